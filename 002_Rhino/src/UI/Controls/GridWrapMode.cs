@@ -1,0 +1,8 @@
+namespace Rhino.UI.Controls
+{
+  public enum GridWrapMode
+  {
+    Horizontal,
+    Vertical,
+  }
+}

@@ -1,0 +1,10 @@
+namespace Rhino.UI.Controls
+{
+  enum GroupBoxBorderType
+  {
+    Bottom,
+    Top,
+    Right,
+    Left,
+  }
+}

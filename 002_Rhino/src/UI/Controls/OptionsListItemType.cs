@@ -1,0 +1,9 @@
+namespace Rhino.UI.Controls
+{
+  internal enum OptionsListItemType
+  {
+    SectionHeader,
+    LabelAndControl,
+    FullRow
+  }
+}

@@ -1,0 +1,18 @@
+namespace Rhino.UI.Controls
+{
+  /// <summary>
+  /// Same option set as the ordinate panel, built on the V9 dimension panel.
+  /// </summary>
+  class OrdinateDimensionV9Panel : DimensionV9Panel
+  {
+    public OrdinateDimensionV9Panel(bool inPanel) : base(
+      alternateTolVis: true,
+      useAngularUnits: false,
+      dimVis: false,
+      toleranceVis: false,
+      precisionVis: false,
+      inPanel: inPanel)
+    {
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace Rhino.UI.Controls
+{
+  public enum borderSide
+  {
+    Left,
+    Top,
+    Right,
+    Bottom
+  }
+}

@@ -1,0 +1,9 @@
+namespace Rhino.UI.DialogPanels
+{
+  enum SectionStyleDialogMode
+  {
+    Layers,
+    Objects,
+    ClippingPlane
+  }
+}

@@ -1,0 +1,9 @@
+namespace Rhino.UI.Forms
+{
+  enum ClippingType
+  {
+    None,
+    All,
+    Custom
+  }
+}

@@ -1,0 +1,7 @@
+namespace Rhino.UI.Forms
+{
+  enum FileDialogType
+  {
+    SavePdf
+  }
+}

@@ -1,0 +1,15 @@
+using Rhino.UI.Controls;
+using Rhino.UI.Gumball;
+
+namespace Rhino.UI.Forms
+{
+  /// <summary>
+  /// Layer dialog layout that passes false to the base layout's constructor.
+  /// </summary>
+  class LayerDialogTableLayout : Controls.RhinoDialogTableLayout
+  {
+    public LayerDialogTableLayout() : base(false)
+    {
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace Rhino.UI.Forms
+{
+  public enum SectionSource
+  {
+    ByClippingPlane,
+    Custom
+  }
+}

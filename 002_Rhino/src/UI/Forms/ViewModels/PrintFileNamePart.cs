@@ -1,0 +1,10 @@
+namespace Rhino.UI.Forms.ViewModels
+{
+  public enum PrintFileNamePart
+  {
+    PageNumber,
+    GroupName,
+    GroupPageNumber,
+    PageName
+  }
+}

@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.DockBars.CommandBars
+{
+  enum CommandLineEditKey
+  {
+    Backspace,
+    Delete,
+    Escape
+  }
+}

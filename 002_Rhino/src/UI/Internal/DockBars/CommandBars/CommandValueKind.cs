@@ -1,0 +1,12 @@
+using System;
+
+namespace Rhino.UI.Internal.DockBars.CommandBars
+{
+  enum CommandValueKind
+  {
+    Command,
+    String,
+    Number,
+    Point,
+  }
+}

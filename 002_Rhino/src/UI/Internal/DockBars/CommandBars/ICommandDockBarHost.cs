@@ -1,0 +1,7 @@
+namespace Rhino.UI.Internal.DockBars.CommandBars
+{
+  interface ICommandDockBarHost
+  {
+    ICommandDockBar CommandDockBar { get; }
+  };
+}

@@ -1,0 +1,10 @@
+using Rhino.UI.Controls;
+using System;
+
+namespace Rhino.UI.Internal.OptionsPages
+{
+  interface IInternalOptionsPage
+  {
+    Guid DisplayModeId { get; }
+  }
+}

@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.OptionsPages
+{
+  enum ListItemEvent
+  {
+    MouseUp,
+    MouseDown,
+    Selected,
+    Modified
+  }
+}

@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.RuiCompare;
+
+enum DiffStatus
+{
+  Same,
+  BetterDataInNew,
+  Different,
+  OnlyOld,
+  OnlyNew
+}

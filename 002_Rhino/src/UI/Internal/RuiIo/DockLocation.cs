@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.RuiIo
+{
+  enum DockLocation
+  {
+    Top,
+    Left,
+    Right,
+    Bottom
+  }
+}

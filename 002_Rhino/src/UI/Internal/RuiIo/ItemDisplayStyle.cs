@@ -1,0 +1,8 @@
+namespace Rhino.UI.Internal.RuiIo;
+
+enum ItemDisplayStyle
+{
+  Bitmap,
+  Text,
+  BitmapAndText
+}

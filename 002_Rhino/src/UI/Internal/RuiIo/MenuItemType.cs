@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.RuiIo;
+
+enum MenuItemType
+{
+  Normal,
+  Separator,
+  Check,
+  Radio
+}

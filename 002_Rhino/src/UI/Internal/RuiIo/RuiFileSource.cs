@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.RuiIo;
+
+enum RuiFileSource
+{
+  Assembly,
+  File,
+  PlugInFolder,
+  PlugInAssembly,
+  MacCustom
+}

@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.RuiIo
+{
+  enum ToolbarItemButtonType
+  {
+    Bitmap,
+    Separator,
+    Sticky,
+    ComboBox
+  }
+}

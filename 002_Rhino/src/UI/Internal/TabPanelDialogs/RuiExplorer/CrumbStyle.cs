@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
+
+enum CrumbStyle
+{
+  Root,
+  Normal,
+  Inactive,
+  Ghost
+}

@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  interface BriroTraEditMode
+  {
+    bool IsSelected { get; set; }
+    void UnselectOthers();
+    void ShiftSelect();
+  }
+}

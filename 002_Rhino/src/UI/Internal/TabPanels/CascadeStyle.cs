@@ -1,0 +1,4 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  enum CascadeStyle { AsMenu, AsPanel }
+}

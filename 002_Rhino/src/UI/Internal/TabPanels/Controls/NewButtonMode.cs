@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels.Controls
+{
+  enum NewButtonMode
+  {
+    NewCommand,
+    SelectCommand,
+    NoCommand,
+    Empty,
+  }
+}

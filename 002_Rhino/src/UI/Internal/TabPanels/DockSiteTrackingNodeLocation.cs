@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  enum DockSiteTrackingNodeLocation
+  {
+    Left,
+    Top,
+    Right,
+    Bottom
+  }
+}

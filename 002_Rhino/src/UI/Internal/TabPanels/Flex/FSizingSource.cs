@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels.Flex
+{
+  internal enum FSizingSource
+  {
+    Flexi,
+    DataWidth,
+    DataHeight,
+    Data
+  }
+}

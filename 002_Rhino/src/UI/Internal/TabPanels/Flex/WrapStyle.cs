@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanels.Flex
+{
+  internal enum WrapStyle
+  {
+    None,
+    Hide,
+    NewLine,
+  }
+}

@@ -1,0 +1,6 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Legacy;
+
+interface ILegacyLocalisedText
+{
+  LegacyLocaleText Name { get; set; }
+}

@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Legacy
+{
+  enum LegacyButtonDisplayMode
+  {
+    None,
+    Bitmap,
+    Text,
+    BitmapAndText
+  }
+}

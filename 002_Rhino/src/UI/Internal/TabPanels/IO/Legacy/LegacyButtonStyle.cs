@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Legacy
+{
+  enum LegacyButtonStyle
+  {
+    Bitmap,
+    Separator,
+    Sticky,
+    ComboBox
+  }
+}

@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Legacy
+{
+  enum LegacyControlSource
+  {
+    None,
+    Copy,
+    Move
+  }
+}

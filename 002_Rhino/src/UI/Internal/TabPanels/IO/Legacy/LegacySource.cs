@@ -1,0 +1,7 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Legacy;
+
+enum LegacySource
+{
+  None,
+  File,
+}

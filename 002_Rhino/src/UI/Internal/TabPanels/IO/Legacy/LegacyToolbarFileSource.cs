@@ -1,0 +1,8 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Legacy
+{
+  enum LegacyToolbarFileSource
+  {
+    None,
+    File
+  }
+}

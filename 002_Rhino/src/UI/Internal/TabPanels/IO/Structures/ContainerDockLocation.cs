@@ -1,0 +1,12 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Structures
+{
+  enum ContainerDockLocation
+  {
+    None,
+    Top,
+    Bottom,
+    Left,
+    Right,
+    Floating
+  }
+}

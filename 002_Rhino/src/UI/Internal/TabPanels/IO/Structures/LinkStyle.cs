@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Structures
+{
+  enum LinkStyle
+  {
+    None,
+    Normal,
+    FloatToTop
+  }
+}

@@ -1,0 +1,8 @@
+namespace Rhino.UI.Internal.TabPanels.IO.Structures
+{
+  enum PanelType
+  {
+    PerDoc,
+    System
+  }
+}

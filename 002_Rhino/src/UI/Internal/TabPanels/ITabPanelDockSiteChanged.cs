@@ -1,0 +1,7 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  interface ITabPanelDockSiteChanged
+  {
+    void DockSiteChanged(ControlBarDockLocation location);
+  }
+}

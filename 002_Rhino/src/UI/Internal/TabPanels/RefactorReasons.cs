@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels;
+
+enum RefactorReasons
+{
+  None,
+  OutOfDate,
+  Unmaintanable,
+  BadPerformance,
+  CleanUp
+}

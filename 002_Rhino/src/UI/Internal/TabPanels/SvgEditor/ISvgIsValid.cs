@@ -1,0 +1,7 @@
+namespace Rhino.UI.Internal.TabPanels.SvgEditor
+{
+  interface ISvgIsValid
+  {
+    bool IsValid();
+  }
+}

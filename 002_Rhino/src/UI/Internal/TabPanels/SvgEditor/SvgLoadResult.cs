@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanels.SvgEditor
+{
+  enum SvgLoadResult
+  {
+    Failure,
+    Success,
+    UserCancelled
+  }
+}

@@ -1,0 +1,9 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  enum TabControlDisplayStyle
+  {
+    Bitmap,
+    Text,
+    BitmapAndText
+  }
+}

@@ -1,0 +1,8 @@
+namespace Rhino.UI.Internal.TabPanels;
+
+enum TabDisplayStyle
+{
+  ImageOnly,
+  TextOnly,
+  ImageAndText
+}

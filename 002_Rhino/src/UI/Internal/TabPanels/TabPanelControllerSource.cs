@@ -1,0 +1,10 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  enum TabPanelControllerSource
+  {
+    Original,
+    Copy,
+    Move,
+    Link,
+  }
+}

@@ -1,0 +1,7 @@
+namespace Rhino.UI.ObjectProperties;
+
+enum ItemValueKey
+{
+  ReadOnlyField,
+  Name
+}

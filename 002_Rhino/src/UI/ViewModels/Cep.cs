@@ -1,0 +1,11 @@
+namespace Rhino.UI.ViewModels;
+
+/// <summary>
+/// The context an annotation view model is used in: creation, editing, or the properties panel.
+/// </summary>
+enum Cep
+{
+  Creation,
+  Edit,
+  Properties
+}
