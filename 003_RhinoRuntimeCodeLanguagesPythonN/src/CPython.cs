@@ -5,9 +5,8 @@ using System.Threading.Tasks;
 using Rhino.Runtime.Code.Diagnostics;
 using Rhino.Runtime.Code.Environments;
 using Rhino.Runtime.Code.Execution;
-using Rhino.Runtime.Code.Languages.PythonNet.Interop.API;
+using Rhino.Runtime.Code.Languages.PythonNet.Diagnostics;
 using Rhino.Runtime.Code.Languages.PythonNet.Stubs;
-using Rhino.Runtime.Code.Languages.PythonNet.Versions;
 using Rhino.Runtime.Code.Registry;
 
 #endregion
@@ -132,7 +131,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       {
         // Resets Support so a half-built server is not exposed after a failure.
         m_pythonnetCPyServer = CPythonLanguageServer.None;
-        m_status.EndInit("Error Initializing Python", new RuntimeInitError("CPY001", Id, e));
+        m_status.EndInit("Error Initializing Python", new RuntimeInitError(Id, e));
         RhinoCode.Logger.Error("Error Initializing Python | "
                                    + e.Message + '\n' + e.StackTrace);
       }
@@ -151,7 +150,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       }
 
       // A No answer ends initialization as cancelled, without touching the runtime.
-      m_status.EndInit("Cancelled Initializing Python", new RuntimeInitCancelledError("CPY002", Id));
+      m_status.EndInit("Cancelled Initializing Python", new RuntimeInitCancelledError(Id));
     }
 
     private void cp() => CPythonStubbler.CreateStubs(m_runtime);

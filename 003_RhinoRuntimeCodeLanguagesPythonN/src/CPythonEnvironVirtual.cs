@@ -87,7 +87,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       // Creation is cancelled after 30 seconds. If it does not finish, pyvenv.cfg may be missing
       // and creation is retried on the next initialization.
       using (var src = new System.Threading.CancellationTokenSource(30000))
-        m_runtime.RunPython(args.ToString(), src.Token, null, waitLonger: true);
+        m_runtime.RunPython(args.ToString(), src.Token, null);
     }
 
     protected bool HasVirtEnvConfig()

@@ -54,6 +54,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
     public string Location { get; }
     public CPythonEnvironSitePackages SitePackages { get; }
     public CPythonEnvironSiteSupport SiteSupport { get; }
+    public IEnumerable<string> SearchPaths => SitePackages.GetSearchPaths();
 
     public override EnvironsIdentity Id { get; } = new EnvironsIdentity("PyPI", "rhinocode.builtin.pip");
 

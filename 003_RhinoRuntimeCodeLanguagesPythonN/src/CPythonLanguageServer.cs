@@ -11,6 +11,7 @@ using Rhino.Runtime.Code.Diagnostics;
 using Diagnostic = Rhino.Runtime.Code.Diagnostics.Diagnostic;
 using Rhino.Runtime.Code.Editing;
 using Rhino.Runtime.Code.Languages.PythonNet.Diagnostics;
+using Rhino.Runtime.Code.Languages.PythonNet.Stubs;
 
 namespace Rhino.Runtime.Code.Languages.PythonNet
 {
@@ -18,7 +19,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
   /// Editor support for CPython scripts that hands each request to a helper Python process over a
   /// named pipe and turns its JSON replies into editor results.
   /// </summary>
-  class CPythonLanguageServer<TCode> : EditorSupport<TCode>
+  public class CPythonLanguageServer<TCode> : EditorSupport<TCode>
     where TCode : CPythonCode
   {
     private readonly CPythonRuntime _runtime;
@@ -63,7 +64,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
       var diagnostics = new List<Diagnostic>();
       
-      var paths = new List<string>(){ CPythonStubbler.StubsRoot };
+      var paths = new List<string>(CPythonStubbler.GetStubsPaths());
       // Input and output names go along so the linter can treat them as defined names rather than
       // flag them as unknown.
       var names = new List<string>(code.Inputs.Names).Concat(code.Outputs.Names).ToList();
@@ -118,7 +119,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
       var results = new List<string>();
 
-      var paths = new List<string>(){ CPythonStubbler.StubsRoot };
+      var paths = new List<string>(CPythonStubbler.GetStubsPaths());
       paths.AddRange(_runtime.ScriptPaths);
 
       var payload = JsonSerializer.Serialize(new Dictionary<string, object>()
@@ -279,5 +280,34 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         return Task.FromResult(part);
       }
     }
+  }
+
+  /// <summary>
+  /// The language's server over any CPython code: Python keywords for the stubs, the placeholder
+  /// used until (or instead of) a started server, and the server thread.
+  /// </summary>
+  public class CPythonLanguageServer : CPythonLanguageServer<CPythonCode>
+  {
+    public static CPythonLanguageServer None { get; } = new CPythonLanguageServer(null, null);
+
+    public static string[] Keywords { get; } =
+    {
+      "and", "as", "assert",
+      "break", "class", "continue",
+      "def", "del",
+      "elif", "else", "except",
+      "False", "finally", "for", "from",
+      "global", "if", "import", "in", "is",
+      "lambda", "None", "nonlocal", "not",
+      "or",
+      "pass", "raise", "return",
+      "True", "try",
+      "while", "with",
+      "yield",
+    };
+
+    public CPythonLanguageServer(CPythonRuntime runtime, LanguageServerConfigs configs) : base(runtime) { }
+
+    public void BeginServerThread(bool captureLogs) => BeginServer();
   }
 }

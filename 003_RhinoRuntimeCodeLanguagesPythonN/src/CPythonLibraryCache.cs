@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Rhino.Runtime.Code.Storage.Local;
 
 namespace Rhino.Runtime.Code.Languages.PythonNet
 {

@@ -100,6 +100,16 @@ public class CPythonRuntime : Runtime
     public IEnumerable<string> SearchPaths => m_searchPaths.Reverse<string>().Distinct();
 
     /// <summary>
+    /// Paths the language server resolves imports in: site-packages, then the runtime's own paths.
+    /// </summary>
+    public IEnumerable<string> ScriptPaths => (Environs?.SearchPaths ?? []).Concat(SearchPaths);
+
+    /// <summary>
+    /// Folder for runtime caches.
+    /// </summary>
+    public string CachesDirectory => m_cachesDirectory;
+
+    /// <summary>
     /// Cached enviroment state for <c>site-packages</c>.
     /// </summary>
     public CPythonEnvirons? Environs { get; private set; }
@@ -173,17 +183,17 @@ public class CPythonRuntime : Runtime
     /// </summary>
     public ICollection<CPythonEmbeddedPackage> Packages { get; } = new CPythonEmbeddedPackage[]
     {
-        new ZIPPackage("site-interop", addToSyspath: true), // package of pre-python site customizations
-        new ZIPPackage("utils", addToSyspath: false),       // package of utility functions and classes
+        new ZIPPackage("site-interop", addToSysPath: true), // package of pre-python site customizations
+        new ZIPPackage("utils", addToSysPath: false),       // package of utility functions and classes
 
         // win32 python extensions
-        new WheelPackage("pywin32-310-cp313-cp313-win_amd64.whl", folder: "pywin32_system32"),    // windows api access
-        new WheelPackage("psutil-7.0.0-cp37-abi3-win_amd64.whl", folder: null),
+        new WheelPackage("pywin32-310-cp313-cp313-win_amd64.whl", dirName: "pywin32_system32"),    // windows api access
+        new WheelPackage("psutil-7.0.0-cp37-abi3-win_amd64.whl", dirName: null),
 
         // pylint and its dependencies
         new WheelPackage(
             "pylint-3.3.7-py3-none-any.whl",
-            folder: null, dependencies:
+            dirName: null, required:
             [
                 // pylint dependencies
                 "astroid-3.3.10-py3-none-any.whl",
@@ -197,22 +207,22 @@ public class CPythonRuntime : Runtime
         ),
 
         // pyflakes and its dependencies
-        new WheelPackage("pyflakes-3.3.2-py2.py3-none-any.whl", folder: null),
-        new WheelPackage("pycodestyle-2.13.0-py2.py3-none-any.whl", folder: null),
+        new WheelPackage("pyflakes-3.3.2-py2.py3-none-any.whl", dirName: null),
+        new WheelPackage("pycodestyle-2.13.0-py2.py3-none-any.whl", dirName: null),
 
         // jedi and its dependencies
         new WheelPackage(
             "jedi-0.19.2-py2.py3-none-any.whl",
-            folder: null, dependencies: [
+            dirName: null, required: [
                 "parso-0.8.4-py2.py3-none-any.whl",
             ]),
 
         // black and its dependencies
         new WheelPackage(
             "black-25.1.0-cp313-cp313-win_amd64.whl",
-            folder: null,
-            architecture: TargetArchitecture.X64,
-            dependencies:
+            dirName: null,
+            arch: TargetArchitecture.X64,
+            required:
             [
                 "click-8.2.1-py3-none-any.whl",
                 "colorama-0.4.6-py2.py3-none-any.whl",
@@ -224,8 +234,8 @@ public class CPythonRuntime : Runtime
         ),
 
         // allow for overriding pip certificates
-        new WheelPackage("certifi-2025.4.26-py3-none-any.whl", folder: null, forceInstall: true),
-        new WheelPackage("truststore-0.10.5-py3-none-any.whl", folder: null, forceInstall: true),
+        new WheelPackage("certifi-2025.4.26-py3-none-any.whl", dirName: null),
+        new WheelPackage("truststore-0.10.5-py3-none-any.whl", dirName: null),
     };
 
     public CPythonRuntime(ICPython cpyLang)
@@ -491,7 +501,7 @@ public class CPythonRuntime : Runtime
         if (m_engine is not null) return;
         try
         {
-            m_engine = new CPythonEngine(this, overrideExisting: false);
+            m_engine = new CPythonEngine(this, sandboxed: false);
         }
         catch (Exception exc)
         {

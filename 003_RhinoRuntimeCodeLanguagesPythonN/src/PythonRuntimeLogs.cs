@@ -1,5 +1,4 @@
 using Rhino.Runtime.Code.Environments;
-using Rhino.Runtime.Code.Extensions;
 
 namespace Rhino.Runtime.Code.Languages.PythonNet
 {
@@ -8,6 +7,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
   /// </summary>
   public enum PythonRuntimeLogs
   {
+    [System.Obsolete] DeployLog,
     GetPipLog,
     PipCommandLog
   }

@@ -1,4 +1,3 @@
-using Rhino.Runtime.Code.Interop;
 
 namespace Rhino.Runtime.Code.Languages.PythonNet
 {

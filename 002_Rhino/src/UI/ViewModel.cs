@@ -249,6 +249,7 @@ namespace Rhino.UI
           m_model_length_units = LengthUnit.Millimeters;
         return m_model_length_units.Value;
       }
+      set { SetProperty<LengthUnit?>(value, ref m_model_length_units); }
     }
 
     [Obsolete("Since 9.0, Use PageUnits")]
@@ -276,6 +277,22 @@ namespace Rhino.UI
           m_page_length_units = LengthUnit.Millimeters;
         return m_page_length_units.Value;
       }
+      set { SetProperty<LengthUnit?>(value, ref m_page_length_units); }
+    }
+
+    /// <summary>
+    /// Reads the document's model (pageUnits false) or page (pageUnits true) length units and
+    /// distance display mode; false when there is no document.
+    /// </summary>
+    static bool GetFormatUnitSystem(RhinoDoc doc, out LengthUnit units, out DistanceDisplayMode displayMode, bool pageUnits)
+    {
+      units = LengthUnit.Millimeters;
+      displayMode = DistanceDisplayMode.Decimal;
+      if (doc == null)
+        return false;
+      units = pageUnits ? doc.PageUnits : doc.ModelUnits;
+      displayMode = pageUnits ? doc.PageDistanceDisplayMode : doc.ModelDistanceDisplayMode;
+      return true;
     }
 
     DistanceDisplayMode m_model_display_mode;

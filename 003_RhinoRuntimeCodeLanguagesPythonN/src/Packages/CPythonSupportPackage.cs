@@ -73,7 +73,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet.Packages
         StringBuilder pipArgs = new StringBuilder(env.GetPipInstallArguments(!HasRequiredPackages));
         _ = pipArgs.Append(' ');
         _ = pipArgs.Append(string.Join(" ", toInstall.Select(p => $"\"{p}\"")));
-        ProcessResult result = env.RunPip(pipArgs.ToString(), configStartInfo: ConfigEnvVars);
+        ProcessResult result = env.RunPip(pipArgs.ToString(), config: ConfigEnvVars);
 
         if (result.ExitCode == 0)
           return Result.Succeed(result.Output.Trim());

@@ -1,5 +1,4 @@
 using System.IO;
-using Rhino.Runtime.Code.Extensions;
 
 
 namespace Rhino.Runtime.Code.Languages.PythonNet.Packages

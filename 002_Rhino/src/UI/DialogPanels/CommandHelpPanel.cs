@@ -5,6 +5,7 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.PlugIns;
 using Rhino.Resources;
+using Rhino.UI.Forms.Internal;
 
 namespace Rhino.UI.DialogPanels
 {

@@ -7,8 +7,6 @@ using Rhino.Resources;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 using Rhino.Runtime;
-using Rhino.Runtime.Code;
-using Rhino.Runtime.InCommon;
 using SearchBox = Eto.Forms.SearchBox;
 using Command = Rhino.Commands.Command;
 using Vector3d = Rhino.Geometry.Vector3d;
@@ -21,6 +19,7 @@ namespace Rhino.UI.DialogPanels
   [System.Runtime.InteropServices.GuidAttribute("1D3D1785-2332-428B-A838-B2FE39EC50F4")]
   public partial class CommandHistoryPanel : Panel, IPanel, IHelp
   {
+    public string HelpUrl => "commands/commandhistory.htm";
     private readonly CommandHistoryControl _commandHistory;
     /// <summary>
     /// This panel is registered only on macOS or when the Eto command UI is enabled.

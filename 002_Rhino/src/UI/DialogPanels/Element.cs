@@ -1,6 +1,5 @@
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Resources.Assets;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Rhino.Resources;

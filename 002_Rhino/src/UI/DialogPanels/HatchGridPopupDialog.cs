@@ -6,9 +6,7 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.UI.Controls;
-using Rhino.UI.Drawing;
 using Rhino.UI.Forms;
-using Rhino.UI.Gallery;
 using Rhino.UI.ViewModels;
 using DrawingPoint = Eto.Drawing.Point;
 using Rhino.UI.Internal.TabPanels.Controls;
@@ -256,7 +254,7 @@ namespace Rhino.UI.DialogPanels
       Rhino.RhinoDoc doc,
       HatchItem selectedItem,
       Control anchorControl,
-      Fonts.Size _,
+      Size _,
       bool showNoneButton)
     {
       TogglePopUp(doc, selectedItem, anchorControl, showNoneButton);

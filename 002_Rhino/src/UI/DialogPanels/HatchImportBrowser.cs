@@ -2,6 +2,7 @@ using Eto.Forms;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI.Controls;
+using Rhino.UI.Controls.Thumbnaillist;
 using System;
 using System.Linq;
 

@@ -10,8 +10,6 @@ using Eto.Forms;
 using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.ApplicationSettings;
-using Rhino.UI.Internal.OptionsDefinitions;
-using Rhino.UI.ToolbarsData;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.Commands;
 using Rhino.Geometry;

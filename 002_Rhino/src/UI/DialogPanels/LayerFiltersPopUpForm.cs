@@ -4,7 +4,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
-using Rhino.UI.ViewModel;
 using Rhino.UI.Controls;
 
 namespace Rhino.UI.DialogPanels

@@ -20,7 +20,6 @@ using Rhino.FileIO;
 using Rhino.Display;
 using Rhino.Render;
 
-using Rhino.UI.Dialogs;
 using System.Linq.Expressions;
 
 namespace Rhino.UI.DialogPanels

@@ -13,7 +13,6 @@ using System.Linq;
 using Rhino.ApplicationSettings;
 using Rhino.Resources;
 using Rhino.PlugIns;
-using Rhino.Collections;
 using Rhino.Geometry;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;

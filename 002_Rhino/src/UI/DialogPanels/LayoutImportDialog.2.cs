@@ -6,7 +6,6 @@ using Rhino.Resources;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Rhino.Resources.Assets.Rhino.Eto;
 
 namespace Rhino.UI.DialogPanels
 {
@@ -182,7 +181,7 @@ namespace Rhino.UI.DialogPanels
   class LayoutImportViewModel : ViewModel
   {
     // Icon constant ensures the resource is fetched once and can be reused by LayoutImportObject.
-    public static readonly Icon CheckImage = Icons.TryGet(ResourceIds.CheckmarkPng, new Size(16, 16));
+    public static readonly Icon CheckImage = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.CheckmarkPng, new Size(16, 16));
 
     bool m_sort_name_ascending;
     string m_search_string;

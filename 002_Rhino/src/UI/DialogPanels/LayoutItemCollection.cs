@@ -1,3 +1,6 @@
+using Eto.Forms;
+using Rhino.Display;
+using Rhino.DocObjects;
 using System.Collections;
 
 namespace Rhino.UI.DialogPanels;

@@ -1,3 +1,7 @@
+using Eto.Drawing;
+using Eto.Forms;
+using Rhino.Display;
+using Rhino.DocObjects;
 namespace Rhino.UI.DialogPanels;
 
 abstract class LayoutTreeGridItem : TreeGridItem

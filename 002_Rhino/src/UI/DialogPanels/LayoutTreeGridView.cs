@@ -8,9 +8,6 @@ using Rhino.Display;
 using Rhino.Geometry;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
-using Rhino.UI.DialogHelpers;
-using Rhino.UI.Menus;
-using Rhino.UI.Renderer;
 using Rhino.Resources;
 
 using Eto.Drawing;

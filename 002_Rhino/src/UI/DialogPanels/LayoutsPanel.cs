@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using Rhino.Display;
 using Rhino.PlugIns;
 using Rhino.Runtime;
-using Rhino.UI.Commands;
 using Rhino.UI.Controls;
 using Rhino.UI.Runtime;
 using Eto.Forms;

@@ -3,8 +3,6 @@ using Eto.Forms;
 using Eto.Drawing;
 using Rhino;
 using Rhino.UI.Controls;
-using Rhino.Collections;
-using Rhino.Runtime.InProcess;
 using System.Runtime.InteropServices;
 
 namespace Rhino.UI.DialogPanels

@@ -7,7 +7,6 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Eto.Drawing;
 using Rhino.UI.Internal.TabPanels;
-using EtoSvgIcons = Rhino.Resources.Assets.Rhino.Eto.Icons;
 
 namespace Rhino.UI.DialogPanels
 {
@@ -518,7 +517,7 @@ namespace Rhino.UI.DialogPanels
 
     public bool IsReference { get; set; }
 
-    public Image DeleteImage => EtoSvgIcons.TryGet(CanDelete ? ResourceIds.Svg_namedItemDeleteHotSvg : ResourceIds.Svg_namedItemDeleteGraySvg, new Size(16, 16));
+    public Image DeleteImage => Assets.Rhino.Eto.Icons.TryGet(CanDelete ? ResourceIds.Svg_namedItemDeleteHotSvg : ResourceIds.Svg_namedItemDeleteGraySvg, new Size(16, 16));
 
     int m_selected_pattern_unit_index;
     public int SelectedPatternUnitIndex
@@ -583,8 +582,8 @@ namespace Rhino.UI.DialogPanels
     public int ObjectUsage { get; set; } //!< number of objects that directly use this linetype.
     public int LayerUsage { get; set; } //!< number of layers that use this linetype.
 
-    private readonly Image m_linetype_in_use_selected = EtoSvgIcons.TryGet(ResourceIds.Svg_contentInUseSelectedSvg, new System.Drawing.Size(16, 16).ToEto());
-    private readonly Image m_linetype_in_use = EtoSvgIcons.TryGet(ResourceIds.Svg_contentInUseSvg, new System.Drawing.Size(16, 16).ToEto());
+    private readonly Image m_linetype_in_use_selected = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_contentInUseSelectedSvg, new System.Drawing.Size(16, 16).ToEto());
+    private readonly Image m_linetype_in_use = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_contentInUseSvg, new System.Drawing.Size(16, 16).ToEto());
     string m_tool_tip;
     public string ToolTip
     {

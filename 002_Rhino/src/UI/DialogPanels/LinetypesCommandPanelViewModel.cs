@@ -7,7 +7,7 @@ using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino.Geometry;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.Commands;
 using Rhino.Input;
 using Rhino.Input.Custom;

@@ -1,6 +1,5 @@
 using Rhino.UI.Controls;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using System;
 using Eto.Drawing;
 using Eto.Forms;

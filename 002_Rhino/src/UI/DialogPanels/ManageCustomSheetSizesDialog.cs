@@ -1,3 +1,4 @@
+using Rhino.FileIO;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

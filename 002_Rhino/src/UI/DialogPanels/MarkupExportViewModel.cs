@@ -9,7 +9,6 @@ using Rhino;
 using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.UI.Forms;
 using Rhino.UI.Forms.ViewModels;
@@ -245,7 +244,7 @@ namespace Rhino.UI.DialogPanels
       Localization.LocalizeString("millimeters", 5321),
     };
 
-    public static readonly Icon CheckImage = Icons.TryGet(ResourceIds.CheckmarkPng, new Size(16, 16));
+    public static readonly Icon CheckImage = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.CheckmarkPng, new Size(16, 16));
 
     /// <summary>
     /// All sizes are portrait and in inches; metric sizes are converted, e.g. A4 210 mm / 25.4 =

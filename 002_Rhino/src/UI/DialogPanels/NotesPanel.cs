@@ -7,13 +7,11 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
 using Rhino.DocObjects;
-using Rhino.Geometry.Collections;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Internal.OptionsPages;
 using Rhino.PlugIns;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
-using Rhino.UI.ImageList;
 
 namespace Rhino.UI.DialogPanels
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Eto.Forms;
 using Rhino;
 using Rhino.UI.Forms;
-using Rhino.UI.ImageList;
 using Rhino.UI;
 using Eto.Drawing;
 

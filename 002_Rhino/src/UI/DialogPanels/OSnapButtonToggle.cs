@@ -2,9 +2,8 @@ using System;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.ApplicationSettings;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
 using Color = Eto.Drawing.Color;
@@ -206,12 +205,12 @@ namespace Rhino.UI.DialogPanels
         // directly are kept.
         if (!string.IsNullOrEmpty(IconResourceId))
         {
-          Icon = Icons.TryGet(IconResourceId, new Size(IconSize, IconSize));
+          Icon = Assets.Rhino.Eto.Icons.TryGet(IconResourceId, new Size(IconSize, IconSize));
         }
 
         if (!string.IsNullOrEmpty(DisabledIconResourceId))
         {
-          DisabledIcon = Icons.TryGet(DisabledIconResourceId, new Size(IconSize, IconSize));
+          DisabledIcon = Assets.Rhino.Eto.Icons.TryGet(DisabledIconResourceId, new Size(IconSize, IconSize));
         }
 
         ctl.Invalidate();

@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.ApplicationSettings;
 using Rhino.DocObjects;
-using Rhino.UI.Internal.PanelControls.OSnapPanel;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System;
 using System.Collections.Generic;

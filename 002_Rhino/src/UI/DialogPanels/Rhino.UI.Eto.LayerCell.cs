@@ -2,9 +2,6 @@ using Rhino.ApplicationSettings;
 using Rhino.Display;
 using Eto.Forms;
 using Eto.Drawing;
-using Rhino.Collections;
-using Material = Rhino.Display.RhinoMaterial;
-using RhinoMaterial = Rhino.Display.RhinoMaterial;
 
 namespace Rhino.UI.DialogPanels
 {

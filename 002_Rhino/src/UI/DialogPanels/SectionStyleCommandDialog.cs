@@ -8,7 +8,6 @@ using Rhino.UI.Controls;
 using Rhino.UI.DialogPanels;
 using Rhino.UI.Forms;
 using Rhino.UI.ViewModels;
-using Rhino.UI.ViewModels.Interfaces;
 
 namespace Rhino.UI.DialogPanels
 {

@@ -4,8 +4,6 @@ using Eto.Forms;
 using Rhino.DocObjects;
 using Rhino;
 using Eto.Drawing;
-using static Rhino.UI.Controls.FilterTextBox;
-using Rhino.Render.ChangeQueue;
 
 namespace Rhino.UI.DialogPanels
 {

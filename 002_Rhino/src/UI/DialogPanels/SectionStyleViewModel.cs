@@ -8,7 +8,6 @@ using Rhino.Input.Custom;
 using Rhino.Render;
 using Rhino.UI.Controls;
 using Rhino.UI.DialogPanels;
-using Rhino.UI.Gumball;
 using Rhino.UI.ObjectProperties;
 
 using System;

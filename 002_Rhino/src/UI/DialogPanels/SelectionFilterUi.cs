@@ -7,9 +7,8 @@ using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.ViewModels;
 using Rhino.UI.Controls;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.Runtime;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Resources;
 using Rhino.DocObjects;
 
@@ -737,7 +736,7 @@ namespace Rhino.UI.DialogPanels
     {
       // A null result leaves the button showing its label, since ShowText is decided from the
       // loaded icon.
-      return string.IsNullOrEmpty(resourceId) ? null : Icons.TryGet(resourceId, new Size(px, px));
+      return string.IsNullOrEmpty(resourceId) ? null : Assets.Rhino.Eto.Icons.TryGet(resourceId, new Size(px, px));
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using Eto.Forms;
 using System.Linq.Expressions;
-using Rhino.UI.Gui.Panels;
 using Rhino.Resources;
 
 namespace Rhino.UI.DialogPanels
@@ -45,7 +44,7 @@ namespace Rhino.UI.DialogPanels
         {
             if (!g_panel_registered)
             {
-                Gui.Panels.Core.Register(typeof(WebBrowserPanel), Localization.LocalizeString("Web Browser", 2455), ResourceIds.Tabs_TabWebBrowserSvg, PanelType.System);
+                Core.Register(typeof(WebBrowserPanel), Localization.LocalizeString("Web Browser", 2455), ResourceIds.Tabs_TabWebBrowserSvg, PanelType.System);
                 g_panel_registered = true;
             }
         }

@@ -1,5 +1,4 @@
 using Rhino.UI.Controls;
-using Rhino.UI.Gumball;
 
 namespace Rhino.UI.Forms
 {

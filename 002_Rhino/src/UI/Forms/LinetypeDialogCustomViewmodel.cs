@@ -9,7 +9,6 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI.Internal;
 using Rhino.UI.ObjectProperties;
-using Rhino.UI.ObjectProperties.Camera;
 using Control = Eto.Forms.Control;
 
 namespace Rhino.UI.Forms

@@ -6,7 +6,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Display;
-using Rhino.Interior;
 using Rhino.Runtime;
 using Rhino.UI.Forms.ViewModels;
 using Rhino.FileIO;

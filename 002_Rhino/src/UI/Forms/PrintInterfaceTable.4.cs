@@ -1,9 +1,7 @@
 using Eto.Forms;
 using Rhino.UI.Controls;
 using Rhino.UI.DialogPanels;
-using Rhino.UI.Forms.Dialogs;
 using Rhino.UI.Forms.ViewModels;
-using Rhino.UI.PrintHelpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

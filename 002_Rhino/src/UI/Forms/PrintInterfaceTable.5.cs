@@ -10,9 +10,7 @@ using Eto.Drawing;
 using Rhino.Display;
 using Rhino.Geometry;
 using Rhino.Render;
-using Rhino.Render.UI;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using Rhino.UI.Forms.ViewModels;
 
 namespace Rhino.UI.Forms

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Eto.Forms;
 using Eto.Drawing;
-using Rhino.Collections;
 using Rhino.DocObjects;
 using Rhino.Input;
 using Rhino.Input.Custom;

@@ -8,7 +8,6 @@ using Eto.Forms;
 using Rhino.UI.Controls;
 using Rhino.Resources;
 
-using Rhino.Collections;
 
 namespace Rhino.UI.Forms
 {

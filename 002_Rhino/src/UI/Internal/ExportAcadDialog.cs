@@ -3,7 +3,6 @@ using Rhino.Commands;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
-using Rhino.Collections;
 using System;
 
 namespace Rhino.UI.Internal

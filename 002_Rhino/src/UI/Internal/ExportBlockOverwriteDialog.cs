@@ -8,6 +8,7 @@ using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.Runtime;
 using Rhino.UI.Forms;
+using Font = Eto.Drawing.Font;
 
 namespace Rhino.UI.Internal
 {

@@ -389,7 +389,7 @@ namespace Rhino.UI.Internal
     TextBox ModelInput { get; set; }
 
     // References
-    EnumRadioButtonList<Rhino.FileIO.USDExportBlockHandling> BlockChoices { get; set; }
+    EnumRadioButtonList<USDExportBlockHandling> BlockChoices { get; set; }
 
     // Data
     CheckBox MeshChoices { get; set; }
@@ -400,7 +400,7 @@ namespace Rhino.UI.Internal
       DefaultLayerInput = new TextBox { PlaceholderText = Localization.LocalizeString("Initial Prim", 4806) };
       ModelInput = new TextBox();
 
-      BlockChoices = new EnumRadioButtonList<Rhino.FileIO.USDExportBlockHandling>
+      BlockChoices = new EnumRadioButtonList<USDExportBlockHandling>
       {
         Spacing = new Size(0, 5),
         Orientation = Orientation.Vertical,
@@ -562,7 +562,7 @@ namespace Rhino.UI.Internal
       ModelInput.BindDataContext((TextBox tb) => tb.Text,
                               (ExportUsdViewModel vm) => vm.ModelName);
 
-      BlockChoices.BindDataContext((EnumRadioButtonList<Rhino.FileIO.USDExportBlockHandling> cb) => cb.SelectedValue,
+      BlockChoices.BindDataContext((EnumRadioButtonList<USDExportBlockHandling> cb) => cb.SelectedValue,
                                          (ExportUsdViewModel vm) => vm.Blocks);
 
       MeshChoices.BindDataContext((CheckBox cb) => cb.Checked,
@@ -573,7 +573,7 @@ namespace Rhino.UI.Internal
 
       // Runs after the bindings above, so the bound list stays on screen while the property
       // afterwards holds a new, unbound, empty list.
-      BlockChoices = new EnumRadioButtonList<Rhino.FileIO.USDExportBlockHandling>();
+      BlockChoices = new EnumRadioButtonList<USDExportBlockHandling>();
     }
 
     internal static void HookProc(object sender, Rhino.Runtime.NamedParametersEventArgs args)

@@ -6,7 +6,6 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using Rhino.DocObjects;
-using Rhino.PersistentSettings;
 using Rhino.Runtime;
 
 #pragma warning disable 1591

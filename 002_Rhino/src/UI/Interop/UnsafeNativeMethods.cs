@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using Rhino.UI.Internal.TabPanels.Controls;
-using Rhino.UI.ObjectManager.ObjectManagerSections;
+using static Rhino.UI.ObjectManager.ObjectManagerSections;
 using Rhino.UI.Runtime;
-using Rhino.UI.Runtime.Initialization;
+using static Rhino.UI.Runtime.Initialization;
 using static Rhino.UI.Interop.Hooks;
 using static Rhino.UI.Runtime.RhinoUiSystemPages;
 

@@ -3,26 +3,21 @@ using System.Linq;
 using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Collections;
-using Rhino.DocObjects.Custom;
 using Rhino.Geometry;
 using Rhino.PlugIns;
 using Rhino.Render;
 using Rhino.UI.Controls;
 using Rhino.UI.ViewModels;
-using Rhino.Render.ChangeQueue;
 using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.DocObjects.Tables;
 using Rhino.Input;
 using Rhino.Input.Custom;
-using Rhino.NodeInCode;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Forms;
 using Rhino.UI.Internal.OptionsPages;
 using Panel = Eto.Forms.Panel;
-using Mouse = Rhino.UI.Forms.Mouse;
 
 namespace Rhino.UI.ObjectManager
 {

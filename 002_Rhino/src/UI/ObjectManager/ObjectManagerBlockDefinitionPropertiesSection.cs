@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.ObjectManager;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using System;
@@ -212,7 +211,7 @@ namespace Rhino.UI.ObjectManager
 
             m_popOut = new ImageButton
             {
-                Image = Bitmaps.TryGet(ResourceIds.Svg_BlockDefinitionPropertiesPopOutSvg, new Size(buttonSize, buttonSize)),
+                Image = Rhino.Resources.Assets.Rhino.Eto.Bitmaps.TryGet(ResourceIds.Svg_BlockDefinitionPropertiesPopOutSvg, new Size(buttonSize, buttonSize)),
                 ToolTip = Localization.LocalizeString("Pop out", 2815)
             };
             // Opens the modal editor for the current document and selection.

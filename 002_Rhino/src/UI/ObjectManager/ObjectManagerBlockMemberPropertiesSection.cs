@@ -7,10 +7,10 @@ using Rhino.DocObjects;
 using Rhino.ObjectManager;
 using Rhino.Render;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.UI.Controls;
 using Rhino.UI.DialogPanels;
 using Rhino.UI.ObjectProperties;
+using NavigationButton = Rhino.UI.DialogPanels.NavigationButton;
 
 namespace Rhino.UI.ObjectManager
 {
@@ -118,7 +118,7 @@ namespace Rhino.UI.ObjectManager
             // object button
             NavigationIcon icon = new NavigationIcon(Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.PropertiesSvg, NavigationIcon.ItemSize), false);
             // user text button
-            NavigationIcon icon2 = new NavigationIcon(Icons.TryGet(ResourceIds.Svg_tabAttributeUserTextSvg, NavigationIcon.ItemSize), false);
+            NavigationIcon icon2 = new NavigationIcon(Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_tabAttributeUserTextSvg, NavigationIcon.ItemSize), false);
             m_btn_object = new NavigationButton(Guid.Empty, icon) { ToolTip = Localization.LocalizeString("Object", 2145) };
             m_btn_usertext = new NavigationButton(Guid.Empty, icon2) { ToolTip = Localization.LocalizeString("Attribute User Text", 1266) };
 

@@ -4,7 +4,6 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI.Controls;
-using Rhino.UI.Search;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Reflection;
 using Rhino.DocObjects;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using Rhino.UI.ViewModels;
 
 namespace Rhino.UI.ObjectProperties

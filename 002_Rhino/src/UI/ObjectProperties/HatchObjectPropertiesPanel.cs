@@ -11,7 +11,6 @@ using Rhino.Commands;
 using Rhino.Display;
 using Rhino.Input;
 using Rhino.Input.Custom;
-using Rhino.Resources.Assets.Rhino.Eto;
 
 namespace Rhino.UI.ObjectProperties
 {
@@ -135,12 +134,12 @@ namespace Rhino.UI.ObjectProperties
         var base_txtbox = new Label { VerticalAlignment = VerticalAlignment.Center }
           .BindDataContext(c => c.Text, (HatchObjectPropertiesViewModel m) => m.BaseLocation);
 
-        var gadget = Icons.TryGet(ResourceIds.Svg_pickSvg, new Size(20, 20));
+        var gadget = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_pickSvg, new Size(20, 20));
         var gadget_bttn = new Button { ToolTip = Localization.LocalizeString("Set Base", 340), Command = ViewModel.SetBaseCommand, Width = 22,  Image = gadget };
         // ApplyTheme re-fetches the icon when the theme changes, so it matches the current theme.
         this.ApplyTheme(gadget_bttn, c =>
         {
-          c.Image = Icons.TryGet(ResourceIds.Svg_pickSvg, new Size(20, 20));
+          c.Image = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_pickSvg, new Size(20, 20));
         });
         gadget_bttn.BindDataContext(c => c.Enabled, (HatchObjectPropertiesViewModel m) => m.EnableButtons);
 
@@ -159,11 +158,11 @@ namespace Rhino.UI.ObjectProperties
          .BindDataContext(c => c.IsAlternateTextVisible, (HatchObjectPropertiesViewModel m) => m.RotationVaries)
          .BindDataContext(c => c.Enabled, (HatchObjectPropertiesViewModel m) => m.HatchRotationAndScaleEnabled);
 
-        var gadget_rr = Icons.TryGet(ResourceIds.Svg_RotateSmallSimpleSvg, new Size(20, 20));
+        var gadget_rr = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_RotateSmallSimpleSvg, new Size(20, 20));
         var set_rotation = new Button { ToolTip = Localization.LocalizeString("Set Rotation", 838), Image = gadget_rr, Width = 22};
         this.ApplyTheme(set_rotation, c =>
         {
-          c.Image = Icons.TryGet(ResourceIds.Svg_RotateSmallSimpleSvg, new Size(20, 20));
+          c.Image = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_RotateSmallSimpleSvg, new Size(20, 20));
         });
         set_rotation.Click += (_, _) =>
         {
@@ -325,19 +324,19 @@ namespace Rhino.UI.ObjectProperties
         var tblextr2 = new TableLayout { Spacing = new Size(8, 8) };
         tblextr2.Rows.Add(new TableRow(new TableCell(repeat_label, false), new TableCell(repeat_val, true), new TableCell(repeat_distcalc)));
 
-        var gadget_gr1 = Icons.TryGet(ResourceIds.Svg_HatchReverseGradientColorsSvg, new Size(20, 20));
+        var gadget_gr1 = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_HatchReverseGradientColorsSvg, new Size(20, 20));
         var revery_bttn = new ImageButton { ToolTip = Localization.LocalizeString("Reverse Gradient Colors", 2116), Image = gadget_gr1 };
         this.ApplyTheme(revery_bttn, c =>
         {
-          c.Image = Icons.TryGet(ResourceIds.Svg_HatchReverseGradientColorsSvg, new Size(20, 20));
+          c.Image = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_HatchReverseGradientColorsSvg, new Size(20, 20));
         });
         revery_bttn.Click += (_, _) => { ViewModel.ReverseGradient(); };
 
-        var gadget_gr2 = Icons.TryGet(ResourceIds.Svg_HatchGradientResetBoundarySvg, new Size(20, 20));
+        var gadget_gr2 = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_HatchGradientResetBoundarySvg, new Size(20, 20));
         var resetbdry_bttn = new ImageButton { Image = gadget_gr2, ToolTip = Localization.LocalizeString("Reset Gradient Boundary", 2117) };
         this.ApplyTheme(resetbdry_bttn, c =>
         {
-          c.Image = Icons.TryGet(ResourceIds.Svg_HatchGradientResetBoundarySvg, new Size(20, 20));
+          c.Image = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_HatchGradientResetBoundarySvg, new Size(20, 20));
         });
         resetbdry_bttn.Click += (_, _) => { ViewModel.ResetGradientBoundary();};
 

@@ -8,7 +8,6 @@ using Rhino.UI.Controls;
 using System;
 
 using Eto.Drawing;
-using Rhino.Geometry.Intersect;
 using Rhino.Runtime;
 
 namespace Rhino.UI.ObjectProperties

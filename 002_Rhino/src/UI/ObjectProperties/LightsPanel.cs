@@ -9,6 +9,7 @@ using Rhino.Geometry;
 using Rhino.Runtime;
 
 using Rhino.UI.Controls;
+using Slider = Rhino.UI.Controls.Slider;
 
 using Rhino.UI.ViewModels;
 

@@ -12,7 +12,6 @@ using Rhino.UI.Forms.Internal;
 using Rhino.UI.Internal;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Display.Internal;
 using Rhino.Runtime;
 using Rhino.UI.Forms;
 

@@ -7,14 +7,12 @@ using Eto.Forms;
 
 using Newtonsoft.Json;
 
-using Rhino.Collections;
 using Rhino.DocObjects;
 using Rhino.PlugIns;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.DialogPanels;
-using Rhino.UI.Internal.IO.Json;
 using System.Collections.Generic;
 using Rhino.UI.ObjectProperties;
 using System.Linq;

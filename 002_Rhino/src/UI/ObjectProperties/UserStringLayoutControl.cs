@@ -79,7 +79,7 @@ namespace Rhino.UI.ObjectProperties
       return IsPageView(args.View);
     }
 
-    public override Icon PageIcon(System.Drawing.Size sizeInPixels)
+    public override System.Drawing.Icon PageIcon(System.Drawing.Size sizeInPixels)
     {
       return Assets.Rhino.SystemDrawing.Icons.TryGet(PageIconEmbeddedResourceString, sizeInPixels);
     }

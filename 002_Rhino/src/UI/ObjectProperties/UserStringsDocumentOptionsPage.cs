@@ -1,5 +1,4 @@
 using System.Reflection;
-using System.Windows.Forms;
 using Rhino.Resources;
 
 namespace Rhino.UI.ObjectProperties

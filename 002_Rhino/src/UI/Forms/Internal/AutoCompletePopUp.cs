@@ -7,6 +7,7 @@ using Eto.Forms;
 
 using Rhino.ApplicationSettings;
 using Rhino.Commands;
+using Rhino.UI.DialogPanels;
 
 namespace Rhino.UI.Forms.Internal
 {

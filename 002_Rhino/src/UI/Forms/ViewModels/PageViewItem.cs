@@ -1,7 +1,5 @@
 using System;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.UI.Internal.TabPanels;
 
 namespace Rhino.UI.Forms.ViewModels
@@ -10,11 +8,11 @@ namespace Rhino.UI.Forms.ViewModels
   {
     public PageViewItem()
     {
-      PageIconImage = Icons.TryGet(
+      PageIconImage = Assets.Rhino.Eto.Icons.TryGet(
         ResourceIds.ViewLayoutPng,
         UI.Internal.TabPanels.ExtensionMethods.ToEto(new System.Drawing.Size(16, 16)));
 
-      m_check_image = Icons.TryGet(
+      m_check_image = Assets.Rhino.Eto.Icons.TryGet(
         ResourceIds.CheckmarkPng,
         UI.Internal.TabPanels.ExtensionMethods.ToEto(new System.Drawing.Size(16, 16)));
     }

@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Rhino.Display;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
-using Rhino.Resources.Assets.Rhino.SystemDrawing;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
 
@@ -222,11 +220,11 @@ namespace Rhino.UI.Forms.ViewModels
         var item = new Eto.Forms.ImageListItem();
 
         if (ShowImageControls)
-          item.Image = (Eto.Drawing.Image)Bitmaps.TryGet(ResourceIds.SaveSvg, new System.Drawing.Size(16, 16)).ToEto();
+          item.Image = (Eto.Drawing.Image)Assets.Rhino.SystemDrawing.Bitmaps.TryGet(ResourceIds.SaveSvg, new System.Drawing.Size(16, 16)).ToEto();
         else if (IsRhinoPdf)
-          item.Image = (Eto.Drawing.Image)Bitmaps.TryGet(ResourceIds.PrintTypePdfSvg, new System.Drawing.Size(16, 16)).ToEto();
+          item.Image = (Eto.Drawing.Image)Assets.Rhino.SystemDrawing.Bitmaps.TryGet(ResourceIds.PrintTypePdfSvg, new System.Drawing.Size(16, 16)).ToEto();
         else
-          item.Image = (Eto.Drawing.Image)Bitmaps.TryGet(ResourceIds.PrintPng).ToEto();
+          item.Image = (Eto.Drawing.Image)Assets.Rhino.SystemDrawing.Bitmaps.TryGet(ResourceIds.PrintPng).ToEto();
         item.Text = Name;
 
         return item;

@@ -1,7 +1,6 @@
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
-using Rhino.UI.Internal.TabPanels.IO.Operations;
 
 namespace Rhino.UI.Internal.Extensions
 {

@@ -4,7 +4,6 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Geometry;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 
@@ -171,20 +170,20 @@ class MeshingStyleListPage : Panel
         var imgSize = new Size(16, 16);
 
         m_gear_select = new ButtonMenuItem()
-        { Text = Localization.LocalizeString("Use selected preset", this, 1429), Image = Icons.TryGet(ResourceIds.CheckSvg, imgSize), Enabled = false };
+        { Text = Localization.LocalizeString("Use selected preset", this, 1429), Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.CheckSvg, imgSize), Enabled = false };
         m_gear_select.Click += (s, e) => ClickOkButton();
 
         m_gear_delete = new ButtonMenuItem()
-        { Text = Localization.LocalizeString("Delete selected preset", this, 1430), Image = Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, imgSize), Enabled = false };
+        { Text = Localization.LocalizeString("Delete selected preset", this, 1430), Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, imgSize), Enabled = false };
         m_gear_delete.Click += (s, e) => this.DeleteStyle();
         m_gear_update = new ButtonMenuItem()
-        { Text = Localization.LocalizeString("Update selected preset", this, 1431), Image = Icons.TryGet(ResourceIds.Svg_namedPositionsUpdateHotSvg, imgSize), Enabled = false };
+        { Text = Localization.LocalizeString("Update selected preset", this, 1431), Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedPositionsUpdateHotSvg, imgSize), Enabled = false };
         m_gear_update.Click += (s, e) => this.AddEditStyle(true);
         m_gear_save = new ButtonMenuItem()
-        { Text = Localization.LocalizeString("Save presets to file", this, 1432), Image = Icons.TryGet(ResourceIds.SaveSvg, imgSize), Enabled = true };
+        { Text = Localization.LocalizeString("Save presets to file", this, 1432), Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.SaveSvg, imgSize), Enabled = true };
         m_gear_save.Click += (s, e) => this.SaveStyles();
         m_gear_import = new ButtonMenuItem()
-        { Text = Localization.LocalizeString("Import presets from file", this, 1433), Image = Icons.TryGet(ResourceIds.OpenSvg, imgSize), Enabled = true };
+        { Text = Localization.LocalizeString("Import presets from file", this, 1433), Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.OpenSvg, imgSize), Enabled = true };
         m_gear_import.Click += (s, e) => this.ImportStyles();
 
         GearMenu.Items.Add(m_gear_select);

@@ -6,6 +6,7 @@ using Eto.Forms;
 
 using Rhino.Runtime;
 using Rhino.UI.Controls;
+using Slider = Eto.Forms.Slider;
 
 namespace Rhino.UI.Internal.MeshingUI
 {

@@ -6,7 +6,6 @@ using Rhino.FileIO;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using System;
@@ -170,28 +169,28 @@ namespace Rhino.UI.Internal.OptionsPages
 			var mi_new = new ButtonMenuItem
 			{
 				Text = Localization.LocalizeString("New", 1304),
-				Image = Icons.TryGet(ResourceIds.DocumentUsertextIco, iconSize)
+				Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.DocumentUsertextIco, iconSize)
 			};
 			mi_new.Click += NewButton_Click;
 
 			var mi_delete = new ButtonMenuItem
 			{
 				Text = Localization.LocalizeString("Delete", 1305),
-				Image = Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, iconSize)
+				Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, iconSize)
 			};
 			mi_delete.Click += DeleteButton_Click;
 
 			var mi_import = new ButtonMenuItem
 			{
 				Text = Localization.LocalizeString("Import", 1306),
-				Image = Icons.TryGet(ResourceIds.Svg_namedItemImportFrom3dmFileHotSvg, iconSize)
+				Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedItemImportFrom3dmFileHotSvg, iconSize)
 			};
 			mi_import.Click += ImportButton_Click;
 
 			var mi_export = new ButtonMenuItem
 			{
 				Text = Localization.LocalizeString("Export", 1307),
-				Image = Icons.TryGet(ResourceIds.Svg_namedItemSaveHotSvg, iconSize)
+				Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedItemSaveHotSvg, iconSize)
 			};
 			mi_export.Click += ExportButton_Click;
 

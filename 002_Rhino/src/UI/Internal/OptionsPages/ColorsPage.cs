@@ -1,7 +1,7 @@
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.TabPanels.ColorModes;
+using static Rhino.UI.Internal.TabPanels.ColorModes;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

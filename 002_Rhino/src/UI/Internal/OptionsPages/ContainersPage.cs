@@ -1,6 +1,5 @@
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Collections;
 using Rhino.Resources;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;

@@ -6,7 +6,7 @@ using Rhino.Commands;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Internal.TabPanels.Drawing;
+using static Rhino.UI.Internal.TabPanels.Drawing;
 
 namespace Rhino.UI.Internal.OptionsPages
 {

@@ -9,10 +9,9 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Res = Rhino.Resources.ResourceIds;
-using Assets = Rhino.Resources.Assets.Rhino.Eto;
+using Assets = Rhino.Resources.Assets;
 using static Rhino.UI.RhinoEtoApp;
 using Rhino.Geometry;
-using Rhino.Render.ChangeQueue;
 
 namespace Rhino.UI.Internal.OptionsPages
 {
@@ -141,13 +140,13 @@ namespace Rhino.UI.Internal.OptionsPages
 
       var addItemButton = new ImageButton
       {
-        Image = Assets.Bitmaps.TryGet(Res.AddItemPng)
+        Image = Assets.Rhino.Eto.Bitmaps.TryGet(Res.AddItemPng)
       };
       addItemButton.Click += AddItem;
 
       var deleteItemButton = new ImageButton
       {
-        Image = Assets.Bitmaps.TryGet(Res.DeletePng)
+        Image = Assets.Rhino.Eto.Bitmaps.TryGet(Res.DeletePng)
       };
       deleteItemButton.Bind(c => c.Enabled, Model, m => m.SomethingToDelete);
       deleteItemButton.Click += DeleteItems;

@@ -6,7 +6,6 @@ using Rhino.Input.Custom;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
-using Rhino.UI.Internal.ViewModel;
 using System;
 using Eto.Drawing;
 using System.Linq;

@@ -4,7 +4,6 @@ using Eto.Forms;
 using Rhino;
 using Rhino.ApplicationSettings;
 using Rhino.Commands;
-using Rhino.PersistentSettings;
 using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.UI.Controls;

@@ -7,10 +7,8 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Input;
 using Rhino.Input.Custom;
-using Rhino.Components;
 using Rhino.PlugIns;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.SystemDrawing;
 using Path = System.IO.Path;
 
 namespace Rhino.UI.Internal.OptionsPages
@@ -28,7 +26,7 @@ namespace Rhino.UI.Internal.OptionsPages
     /// <summary>
     /// The bitmap is fetched once on first access and then cached.
     /// </summary>
-    public override Image PageImage => m_page_image ?? (m_page_image = Bitmaps.TryGet(ResourceIds.MRPlugInSvg, new Size(128, 128)));
+    public override Image PageImage => m_page_image ?? (m_page_image = Assets.Rhino.SystemDrawing.Bitmaps.TryGet(ResourceIds.MRPlugInSvg, new Size(128, 128)));
 
     public override string LocalPageTitle
     {

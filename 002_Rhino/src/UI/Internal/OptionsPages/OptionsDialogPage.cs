@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Rhino.Commands;
-using Rhino.PersistentSettings;
 using Rhino.UI.Internal.OptionsPages;
 
 namespace Rhino.UI.Internal.OptionsPages

@@ -8,7 +8,6 @@ using Eto.Forms;
 using Rhino.PlugIns;
 using Eto.Drawing;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
@@ -120,8 +119,8 @@ namespace Rhino.UI.Internal.OptionsPages
                     }
                 };
 
-                var iconCmds = Icons.TryGet(ResourceIds.CommandsPng);
-                var iconFiles = Icons.TryGet(ResourceIds.ImportPng);
+                var iconCmds = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.CommandsPng);
+                var iconFiles = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.ImportPng);
                 
 
                 // A single read-only, headerless column binds each string to itself, so the data
@@ -463,7 +462,7 @@ namespace Rhino.UI.Internal.OptionsPages
             System.Drawing.Bitmap imgPlugin1X = plug.Info.Icon(new System.Drawing.Size(
                 iconPixelWidth, iconPixelWidth));
 
-            Icon imgPlugin = Icons.TryGet(ResourceIds.RhpFile75pxPng, new Size(75, 75));
+            Icon imgPlugin = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.RhpFile75pxPng, new Size(75, 75));
             // The bundled 75 px add-on file icon is used unless the add-on supplies its own
             // bitmap; that bitmap is wrapped with the same scale so it still occupies 75 logical
             // pixels.
@@ -759,8 +758,8 @@ namespace Rhino.UI.Internal.OptionsPages
 
             fileTypesTextArea.Text = ftSb.ToString();
 
-            var iconCmds = Icons.TryGet(ResourceIds.CommandsPng);
-            var iconFiles = Icons.TryGet(ResourceIds.FolderopenPng);
+            var iconCmds = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.CommandsPng);
+            var iconFiles = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.FolderopenPng);
 
             return new StackLayout
             {

@@ -148,13 +148,13 @@ namespace Rhino.UI.Internal.OptionsPages
       Eto.Drawing.Icon icon;
       switch (pluginType)
       {
-        case PlugInType.Digitize:
+        case PlugInType.Digitizer:
           icon = Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.PluginDigitizeSvg, icon_size);
           break;
-        case PlugInType.Display:
+        case PlugInType.DisplayEngine:
           icon = Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.PluginDisplayEnginePng, icon_size);
           break;
-        case PlugInType.DisplayConduit:
+        case PlugInType.DisplayPipeline:
           icon = Resources.Assets.Rhino.Eto.Icons.TryGet(ResourceIds.PluginDisplayPipelineSvg, icon_size);
           break;
         case PlugInType.FileExport:

@@ -9,7 +9,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.PlugIns;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using Rhino.Runtime;
 
 namespace Rhino.UI.Internal.OptionsPages

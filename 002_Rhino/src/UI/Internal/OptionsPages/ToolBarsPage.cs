@@ -3,6 +3,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
 using Rhino.UI.Controls;
+using Slider = Rhino.UI.Controls.Slider;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Enum = System.Enum;

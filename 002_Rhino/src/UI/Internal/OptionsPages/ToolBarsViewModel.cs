@@ -8,7 +8,7 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Internal.TabPanels.Drawing;
+using static Rhino.UI.Internal.TabPanels.Drawing;
 using TabDisplayStyle = Rhino.UI.Internal.TabPanels.TabControlDisplayStyle;
 
 namespace Rhino.UI.Internal.OptionsPages

@@ -3,7 +3,6 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Input;
 using Rhino.Input.Custom;
-using Rhino.PersistentSettings;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 using Rhino.UI.Internal.RuiIo;

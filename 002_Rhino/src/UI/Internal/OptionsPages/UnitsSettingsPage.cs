@@ -4,13 +4,10 @@ using Rhino.Commands;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Runtime;
-using Rhino.UI.ViewModel;
-using Rhino.UnitSystems.ViewModel;
 using System;
 using System.Collections.Generic;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
-using Rhino.UnitSystems.UI;
 using Command = Rhino.Commands.Command;
 
 namespace Rhino.UI.Internal.OptionsPages

@@ -764,7 +764,7 @@ namespace Rhino.UI.Internal.OptionsPages
       List<string> unitNamesComplete = new List<string>();
       int indexOfCurrentUnitsInList = -1;
       int min = 0;
-      foreach (var item in Rhino.UI.Internal.OptionsPages.UnitSystemNamesDict.NamesComplete)
+      foreach (var item in Rhino.UI.UnitSystemNamesDict.NamesComplete)
       {
         if (Units == item.Key)
           indexOfCurrentUnitsInList = min;

@@ -3,7 +3,6 @@ using Eto.Drawing;
 using Rhino.Commands;
 using Rhino.Geometry;
 using Rhino.Input.Custom;
-using Rhino.PersistentSettings;
 using Rhino.Runtime;
 
 namespace Rhino.UI.Internal.OptionsPages.ModelingAids

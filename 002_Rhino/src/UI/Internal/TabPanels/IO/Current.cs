@@ -22,9 +22,9 @@ namespace Rhino.UI.Internal.TabPanels.IO
 		{
 			get
 			{
-				// A value set through the test-only setter overrides detection. OS.None means no
+				// A value set through the test-only setter overrides detection. OS.Unknown means no
 				// override is in place.
-				if (PrivateOS != OS.None)
+				if (PrivateOS != OS.Unknown)
 					return PrivateOS;
 
 				// OSX is tested first. At most one platform should match, so the order matters

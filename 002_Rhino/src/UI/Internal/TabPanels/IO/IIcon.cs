@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Rhino.UI.Internal.Theme;
 
 namespace Rhino.UI.Internal.TabPanels.IO;
 

@@ -158,6 +158,8 @@ namespace Rhino.UI.Internal.TabPanels.IO
             return map(Value);
         }
 
+        public override Option<U> Cast<U>() => Value is U cast ? Option<U>.Some(cast) : Option.None;
+
         public override T Unwrap() => Value;
     }
 

@@ -1,7 +1,3 @@
-using Rhino.UI.Internal.TabPanels.Enums;
-using Rhino.UI.Internal.TabPanels.IO.Text.Legacy;
-using Rhino.UI.Internal.TabPanels.Objects;
-using Rhino.UI.Internal.TabPanels.Utilities;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,9 +4,6 @@ using System.Runtime.ExceptionServices;
 using Eto.Forms;
 using Rhino.UI;
 using Rhino.UI.Internal.TabPanels.IO.Legacy;
-using Rhino.UI.Internal.TabPanels.IO.Legacy.Helpers;
-using Rhino.UI.Internal.TabPanels.IO.LegacySerializers;
-using Rhino.UI.Internal.TabPanels.IO.Migration;
 
 namespace Rhino.UI.Internal.TabPanels.IO.Legacy;
 

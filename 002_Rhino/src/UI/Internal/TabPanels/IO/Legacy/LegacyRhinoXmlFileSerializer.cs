@@ -131,8 +131,6 @@ internal abstract class LegacyRhinoXmlFileSerializer<TFile> : LegacyRhinoXmlFile
 
   public abstract SerializerResult TryDeserialize(string filePath, XmlDocument doc, out TFile file);
 
-  public abstract SerializerResult TrySerialize(TFile file, out XmlDocument doc);
-
   public abstract SerializerResult TryResolveReferences();
 
   public SerializerResult TryDeserialize(string filePath, out TFile file)

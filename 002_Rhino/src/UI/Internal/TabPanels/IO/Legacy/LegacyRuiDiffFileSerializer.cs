@@ -126,7 +126,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
 
       bool modified = false;
 
-      DeserializeWithInstructions(n, new Dictionary<string, Action<XmlAttribute>>()
+      DeserializeWithInstructions(n, attribs: new Dictionary<string, Action<XmlAttribute>>()
       {
         { "guid", a => id = XmlUtils.GetGuid(a) },
         { "source_guid", b => sourceId = XmlUtils.GetGuid(b) },

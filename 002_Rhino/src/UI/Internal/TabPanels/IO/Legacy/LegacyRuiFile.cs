@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using Rhino.UI.Internal.TabPanels.IO.Legacy.Helpers;
 
 namespace Rhino.UI.Internal.TabPanels.IO.Legacy;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Rhino.UI.Internal.TabPanels.IO.Legacy.Helpers;
 
 namespace Rhino.UI.Internal.TabPanels.IO.Legacy;
 

@@ -285,7 +285,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
       // is kept as a reference that is resolved later.
       var id = Guid.Empty;
       var dockBar = LegacyRefResource<LegacyDockBar>.None;
-      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, new Dictionary<string, Action<XmlAttribute>>()
+      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, attribs: new Dictionary<string, Action<XmlAttribute>>()
         {
           {
             "guid",n=>id = XmlUtils.GetGuid(n)
@@ -464,7 +464,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
     private LegacyDockBarPlacement LoadPlacement(XmlNode node)
     {
       var placement = new LegacyDockBarPlacement();
-      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, new Dictionary<string, Action<XmlAttribute>>()
+      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, attribs: new Dictionary<string, Action<XmlAttribute>>()
       {
         {"dock_location", a=>placement.DockLocation = XmlUtils.GetEnum<LegacyDockLocation>(a)},
         {"recent_dock_location", a=>placement.RecentDockLocation = XmlUtils.GetEnum<LegacyDockLocation>(a)},
@@ -523,7 +523,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
     private void LoadToolbars(LegacyDockBarTab tab, XmlNode node)
     {
       var reference = new LegacyToolbarReference();
-      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, new Dictionary<string, Action<XmlAttribute>>
+      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, attribs: new Dictionary<string, Action<XmlAttribute>>
       {
         { "guid", a=> reference.Toolbar = XmlUtils.GetGuid(a)},
         { "file", a=> reference.File = XmlUtils.GetGuid(a)},
@@ -541,7 +541,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
     private void LoadPanels(LegacyDockBarTab tab, XmlNode node)
     {
       var reference = new LegacyPanelReference();
-      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, new Dictionary<string, Action<XmlAttribute>>
+      LegacyRhinoXmlFileSerializer.DeserializeWithInstructions(node, attribs: new Dictionary<string, Action<XmlAttribute>>
       {
         { "guid", a=> reference.Id = XmlUtils.GetGuid(a)},
         { "plug_in", a=> reference.PlugInId = XmlUtils.GetGuid(a)},

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Rhino.UI.Internal.TabPanels.Fluent;
 using Rhino.UI.Internal.TabPanels.IO.Collections;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 

@@ -1,9 +1,7 @@
 using Eto.Drawing;
 using Newtonsoft.Json;
 using Rhino.Runtime;
-using Rhino.UI.Localization;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
-using Rhino.UI.Runtime;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

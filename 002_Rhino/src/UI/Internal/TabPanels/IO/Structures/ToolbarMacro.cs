@@ -1,4 +1,3 @@
-using Rhino.UI.Localization;
 using System;
 using System.Collections.Generic;
 

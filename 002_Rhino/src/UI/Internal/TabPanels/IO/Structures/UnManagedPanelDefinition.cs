@@ -1,7 +1,5 @@
 using Eto.Drawing;
 using Rhino.UI;
-using Rhino.UI.Localization;
-using Rhino.UI.Runtime;
 using System;
 
 namespace Rhino.UI.Internal.TabPanels.IO.Structures

@@ -1,5 +1,4 @@
 using Eto.Drawing;
-using Rhino.UI.Localization;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,2 @@
+# Turns tracing off.
+__pynet_trace_sys__.settrace(None)

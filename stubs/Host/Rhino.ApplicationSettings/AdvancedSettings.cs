@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's advanced settings.
+namespace Rhino.ApplicationSettings
+{
+  public class AdvancedSettings
+  {
+  }
+}

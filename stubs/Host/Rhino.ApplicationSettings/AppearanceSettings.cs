@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's appearance settings.
+namespace Rhino.ApplicationSettings
+{
+  public static class AppearanceSettings
+  {
+  }
+}

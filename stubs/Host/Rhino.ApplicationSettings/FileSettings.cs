@@ -1,0 +1,11 @@
+// Stand-in for the CAD host's file settings: the data folder is kept in memory and can be set.
+namespace Rhino.ApplicationSettings
+{
+  public static class FileSettings
+  {
+    /// <summary>Where the host keeps its per-user data (UI/*.rui, *.rhw ...).</summary>
+    public static string DataFolder { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "RhinoHostStandIn");
+    public static string GetDataFolder(bool currentUser) => DataFolder;
+    public static string GetSchemeFolder() => System.IO.Path.Combine(DataFolder, "Scheme");
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's display pen.
+namespace Rhino.Display
+{
+  public class DisplayPen
+  {
+  }
+}

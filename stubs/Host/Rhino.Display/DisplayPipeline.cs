@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's display pipeline (records nothing, draws nothing).
+namespace Rhino.Display
+{
+  public class DisplayPipeline
+  {
+  }
+}

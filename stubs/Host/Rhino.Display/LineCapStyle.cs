@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's line cap styles.
+namespace Rhino.Display
+{
+  public enum LineCapStyle
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's layout view.
+namespace Rhino.Display
+{
+  public class RhinoPageView : RhinoView
+  {
+  }
+}

@@ -1,0 +1,17 @@
+// Stand-in for the CAD host's document view table.
+namespace Rhino.Display
+{
+  public class ViewTable : System.Collections.Generic.IEnumerable<RhinoView>
+  {
+    readonly System.Collections.Generic.List<RhinoView> m_views = new System.Collections.Generic.List<RhinoView>();
+    internal ViewTable(RhinoDoc doc) { Document = doc; }
+    public RhinoDoc Document { get; }
+    /// <summary>Adds a view to the document (the host creates its views this way).</summary>
+    public RhinoView Add(string title) { var v = new RhinoView(); v.Document = Document; v.MainViewport.Name = title; m_views.Add(v); if (ActiveView == null) ActiveView = v; return v; }
+    public RhinoView ActiveView { get; set; }
+    public bool RedrawEnabled { get; set; } = true;
+    public void Redraw() { }
+    public System.Collections.Generic.IEnumerator<RhinoView> GetEnumerator() => m_views.GetEnumerator();
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+  }
+}

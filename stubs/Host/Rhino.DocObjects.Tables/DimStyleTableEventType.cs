@@ -1,0 +1,5 @@
+// Stand-in for the CAD host's annotation style table event kinds.
+namespace Rhino.DocObjects.Tables
+{
+  public enum DimStyleTableEventType { Added = 0, Deleted = 1, Undeleted = 2, Modified = 3, Sorted = 4, Current = 5 }
+}

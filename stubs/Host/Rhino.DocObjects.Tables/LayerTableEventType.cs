@@ -1,0 +1,5 @@
+// Stand-in for the CAD host's layer table event kinds.
+namespace Rhino.DocObjects.Tables
+{
+  public enum LayerTableEventType { Added = 0, Deleted = 1, Undeleted = 2, Modified = 3, Sorted = 4, Current = 5 }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's light table event kinds.
+namespace Rhino.DocObjects.Tables
+{
+  public enum LightTableEventType
+  {
+  }
+}

@@ -1,0 +1,73 @@
+// Stand-in for the CAD host's document object table: objects kept in memory, selection and attribute changes raise the document's events.
+namespace Rhino.DocObjects.Tables
+{
+  using System;
+  using System.Collections;
+  using System.Collections.Generic;
+  using System.Linq;
+  using Rhino.DocObjects;
+  public class ObjectTable : IEnumerable<RhinoObject>
+  {
+    readonly List<RhinoObject> m_objects = new List<RhinoObject>();
+    static uint g_next_object_serial = 1;
+    internal ObjectTable(RhinoDoc doc) { Document = doc; }
+    public RhinoDoc Document { get; }
+    public int Count => m_objects.Count(o => !o.IsDeleted);
+    /// <summary>Adds an object to the document, as the host's Add* methods do.</summary>
+    public Guid AddRhinoObject(RhinoObject obj)
+    {
+      obj.Document = Document;
+      obj.RuntimeSerialNumber = g_next_object_serial++;
+      m_objects.Add(obj);
+      RhinoDoc.RaiseAddRhinoObject(obj);
+      return obj.Id;
+    }
+    public RhinoObject Find(Guid objectId) => m_objects.FirstOrDefault(o => o.Id == objectId && !o.IsDeleted);
+    public RhinoObject Find(uint runtimeSerialNumber) => m_objects.FirstOrDefault(o => o.RuntimeSerialNumber == runtimeSerialNumber && !o.IsDeleted);
+    public RhinoObject FindId(Guid id) => Find(id);
+    public bool ModifyAttributes(Guid objectId, ObjectAttributes newAttributes, bool quiet) => ModifyAttributes(Find(objectId), newAttributes, quiet);
+    public bool ModifyAttributes(ObjRef objref, ObjectAttributes newAttributes, bool quiet) => ModifyAttributes(objref?.Object(), newAttributes, quiet);
+    public bool ModifyAttributes(RhinoObject obj, ObjectAttributes newAttributes, bool quiet)
+    {
+      if (obj == null || newAttributes == null) return false;
+      var old = obj.Attributes;
+      obj.Attributes = newAttributes.Duplicate();
+      RhinoDoc.RaiseModifyObjectAttributes(new RhinoModifyObjectAttributesEventArgs(Document, obj, old, obj.Attributes));
+      return true;
+    }
+    public bool Delete(Guid objectId, bool quiet) => Delete(Find(objectId), quiet);
+    public bool Delete(RhinoObject obj, bool quiet)
+    {
+      if (obj == null || obj.IsDeleted) return false;
+      obj.IsDeleted = true;
+      obj.m_selected = false;
+      RhinoDoc.RaiseDeleteRhinoObject(obj);
+      return true;
+    }
+    public bool Select(Guid objectId) => Select(objectId, true);
+    public bool Select(Guid objectId, bool select) => SetSelected(new[] { Find(objectId) }, select) == 1;
+    public int Select(IEnumerable<Guid> objectIds) => Select(objectIds, true);
+    public int Select(IEnumerable<Guid> objectIds, bool select) => SetSelected(objectIds.Select(Find).ToArray(), select);
+    int SetSelected(RhinoObject[] objects, bool select)
+    {
+      var changed = objects.Where(o => o != null && o.m_selected != select).ToArray();
+      foreach (var o in changed) o.m_selected = select;
+      if (changed.Length > 0) RhinoDoc.RaiseSelection(Document, select, changed);
+      return objects.Count(o => o != null);
+    }
+    public int UnselectAll() => UnselectAll(false);
+    public int UnselectAll(bool ignorePersistentSelections)
+    {
+      var selected = m_objects.Where(o => o.m_selected).ToArray();
+      foreach (var o in selected) o.m_selected = false;
+      if (selected.Length > 0) RhinoDoc.RaiseDeselectAll(Document, selected.Length);
+      return selected.Length;
+    }
+    public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
+      => m_objects.Where(o => o.m_selected && !o.IsDeleted && (includeLights || o.ObjectType != ObjectType.Light)).ToArray();
+    public bool SelectedObjectsExist(ObjectType objectType, bool checkSubObjects)
+      => m_objects.Any(o => o.m_selected && !o.IsDeleted && (o.ObjectType & objectType) != 0);
+    public IEnumerator<RhinoObject> GetEnumerator() => m_objects.Where(o => !o.IsDeleted).GetEnumerator();
+    IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document AngularDimensionObject.
+namespace Rhino.DocObjects
+{
+  public class AngularDimensionObject : DimensionObject
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document annotation object base.
+namespace Rhino.DocObjects
+{
+  public class AnnotationObjectBase : RhinoObject
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document CentermarkObject.
+namespace Rhino.DocObjects
+{
+  public class CentermarkObject : DimensionObject
+  {
+  }
+}

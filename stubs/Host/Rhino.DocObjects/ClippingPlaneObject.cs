@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document clipping plane object.
+namespace Rhino.DocObjects
+{
+  public class ClippingPlaneObject : RhinoObject
+  {
+  }
+}

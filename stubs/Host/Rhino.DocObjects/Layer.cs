@@ -1,0 +1,92 @@
+// Stand-in for the CAD host's document layer.
+namespace Rhino.DocObjects
+{
+  using System.Collections.Generic;
+  public class Layer : ModelComponent
+  {
+    internal RhinoDoc m_doc;
+    public Layer() { }
+    public static Layer GetDefaultLayerProperties() => new Layer();
+    public void Default() { CopyFrom(new Layer()); }
+    public void CopyAttributesFrom(Layer other) { var id = Id; var index = Index; var name = Name; CopyFrom(other); Id = id; Index = index; Name = name; }
+    internal void CopyFrom(Layer o)
+    {
+      Id = o.Id; Index = o.Index; Name = o.Name; IsDeleted = o.IsDeleted; IsReference = o.IsReference;
+      Color = o.Color; PlotColor = o.PlotColor; PlotWeight = o.PlotWeight; LinetypeIndex = o.LinetypeIndex;
+      RenderMaterialIndex = o.RenderMaterialIndex; SectionStyleIndex = o.SectionStyleIndex; ParentLayerId = o.ParentLayerId;
+      IsVisible = o.IsVisible; IsLocked = o.IsLocked; IsExpanded = o.IsExpanded; Description = o.Description;
+      ModelIsVisible = o.ModelIsVisible; PersistentVisibility = o.PersistentVisibility; PersistentLocking = o.PersistentLocking;
+      SortIndex = o.SortIndex; m_doc = o.m_doc;
+    }
+    public Layer Duplicate() { var l = new Layer(); l.CopyFrom(this); return l; }
+    public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color PlotColor { get; set; } = System.Drawing.Color.Black;
+    public double PlotWeight { get; set; }
+    public int LinetypeIndex { get; set; } = -1;
+    public int RenderMaterialIndex { get; set; } = -1;
+    public int SectionStyleIndex { get; set; } = -1;
+    public System.Guid ParentLayerId { get; set; }
+    public bool IsVisible { get; set; } = true;
+    public bool IsLocked { get; set; }
+    public bool IsExpanded { get; set; }
+    public bool ModelIsVisible { get; set; } = true;
+    public bool PersistentVisibility { get; set; } = true;
+    public bool PersistentLocking { get; set; }
+    public bool ModelPersistentVisibility { get; set; } = true;
+    public string Description { get; set; } = string.Empty;
+    public int SortIndex { get; set; }
+    public bool IgnoreUserInterface { get; set; }
+    public bool HiddenFromUserInterface { get; set; }
+    public bool IsVisibleAndNotLocked => IsVisible && !IsLocked;
+    public bool GetPersistentVisibility() => PersistentVisibility;
+    public void SetPersistentVisibility(bool v) => PersistentVisibility = v;
+    public bool GetPersistentLocking() => PersistentLocking;
+    public void SetPersistentLocking(bool v) => PersistentLocking = v;
+    public void UnsetPersistentVisibility() { PersistentVisibility = true; }
+    public void UnsetPersistentLocking() { PersistentLocking = false; }
+    public string FullPath
+    {
+      get
+      {
+        if (m_doc == null || ParentLayerId == System.Guid.Empty) return Name;
+        var parent = m_doc.Layers.FindId(ParentLayerId);
+        return parent == null ? Name : parent.FullPath + PathSeparator + Name;
+      }
+    }
+    public static string PathSeparator => "::";
+    public Layer[] GetChildren()
+    {
+      var list = new List<Layer>();
+      if (m_doc != null)
+        foreach (var l in m_doc.Layers) if (!l.IsDeleted && l.ParentLayerId == Id) list.Add(l);
+      return list.Count == 0 ? null : list.ToArray();
+    }
+    public bool IsChildOf(Layer other) { for (var p = ParentOf(this); p != null; p = ParentOf(p)) if (p.Id == other.Id) return true; return false; }
+    public bool IsParentOf(Layer other) => other != null && other.IsChildOf(this);
+    Layer ParentOf(Layer l) => m_doc == null || l.ParentLayerId == System.Guid.Empty ? null : m_doc.Layers.FindId(l.ParentLayerId);
+    public bool HasPerViewportSettings(System.Guid viewportId) => false;
+    public System.Drawing.Color PerViewportColor(System.Guid viewportId) => Color;
+    public void SetPerViewportColor(System.Guid viewportId, System.Drawing.Color color) { }
+    public void DeletePerViewportColor(System.Guid viewportId) { }
+    public System.Drawing.Color PerViewportPlotColor(System.Guid viewportId) => PlotColor;
+    public void SetPerViewportPlotColor(System.Guid viewportId, System.Drawing.Color color) { }
+    public void DeletePerViewportPlotColor(System.Guid viewportId) { }
+    public double PerViewportPlotWeight(System.Guid viewportId) => PlotWeight;
+    public void SetPerViewportPlotWeight(System.Guid viewportId, double weight) { }
+    public void DeletePerViewportPlotWeight(System.Guid viewportId) { }
+    public bool PerViewportIsVisible(System.Guid viewportId) => IsVisible;
+    public void SetPerViewportVisible(System.Guid viewportId, bool visible) { }
+    public bool PerViewportPersistentVisibility(System.Guid viewportId) => PersistentVisibility;
+    public void SetPerViewportPersistentVisibility(System.Guid viewportId, bool persistentVisibility) { }
+    public void UnsetPerViewportPersistentVisibility(System.Guid viewportId) { }
+    public bool PerViewportIsVisibleInNewDetails { get; set; } = true;
+    public void DeletePerViewportVisible(System.Guid viewportId) { }
+    public void DeletePerViewportSettings(System.Guid viewportId) { }
+    public void DeleteModelVisible() { }
+    public int GetCustomSectionStyle(out SectionStyle style) { style = null; return -1; }
+    public SectionStyle GetCustomSectionStyle() => null;
+    public void SetCustomSectionStyle(SectionStyle style) { }
+    public void RemoveCustomSectionStyle() { }
+    public bool CommitChanges() => m_doc != null && m_doc.Layers.Modify(this, Index, false);
+  }
+}

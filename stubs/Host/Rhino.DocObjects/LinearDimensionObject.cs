@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document LinearDimensionObject.
+namespace Rhino.DocObjects
+{
+  public class LinearDimensionObject : DimensionObject
+  {
+  }
+}

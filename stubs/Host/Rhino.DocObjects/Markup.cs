@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document markup.
+namespace Rhino.DocObjects
+{
+  public class Markup : ModelComponent
+  {
+  }
+}

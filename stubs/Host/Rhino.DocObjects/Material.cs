@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's material.
+namespace Rhino.DocObjects
+{
+  public class Material : ModelComponent
+  {
+  }
+}

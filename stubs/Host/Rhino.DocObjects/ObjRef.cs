@@ -1,0 +1,11 @@
+// Stand-in for the CAD host's object reference.
+namespace Rhino.DocObjects
+{
+  public class ObjRef
+  {
+    public ObjRef(RhinoObject obj) { m_object = obj; }
+    readonly RhinoObject m_object;
+    public RhinoObject Object() => m_object;
+    public System.Guid ObjectId => m_object == null ? System.Guid.Empty : m_object.Id;
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's layout group.
+namespace Rhino.DocObjects
+{
+  public class PageViewGroup : ModelComponent
+  {
+  }
+}

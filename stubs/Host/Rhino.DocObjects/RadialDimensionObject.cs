@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's document RadialDimensionObject.
+namespace Rhino.DocObjects
+{
+  public class RadialDimensionObject : DimensionObject
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's view settings read from a file.
+namespace Rhino.DocObjects
+{
+  public class ViewInfo
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's printed page definition.
+namespace Rhino.FileIO
+{
+  public class PrintedPageDefinition
+  {
+  }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the CAD host's axis-aligned bounding box.
+namespace Rhino.Geometry
+{
+  public struct BoundingBox
+  {
+    public BoundingBox(Point3d min, Point3d max) { Min = min; Max = max; }
+    public Point3d Min { get; set; }
+    public Point3d Max { get; set; }
+    public static BoundingBox Empty => new BoundingBox(new Point3d(1, 0, 0), new Point3d(-1, 0, 0));
+    public static BoundingBox Unset => new BoundingBox(Point3d.Unset, Point3d.Unset);
+    public bool IsValid => Min.IsValid && Max.IsValid && Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z;
+    public Point3d Center => new Point3d((Min.X + Max.X) / 2, (Min.Y + Max.Y) / 2, (Min.Z + Max.Z) / 2);
+    public void Union(Point3d p)
+    {
+      if (!IsValid) { Min = p; Max = p; return; }
+      Min = new Point3d(System.Math.Min(Min.X, p.X), System.Math.Min(Min.Y, p.Y), System.Math.Min(Min.Z, p.Z));
+      Max = new Point3d(System.Math.Max(Max.X, p.X), System.Math.Max(Max.Y, p.Y), System.Math.Max(Max.Z, p.Z));
+    }
+    public void Union(BoundingBox other) { if (!other.IsValid) return; Union(other.Min); Union(other.Max); }
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's hatch geometry.
+namespace Rhino.Geometry
+{
+  public class Hatch
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's text dot geometry.
+namespace Rhino.Geometry
+{
+  public class TextDot
+  {
+  }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the CAD host's 3-D vector.
+namespace Rhino.Geometry
+{
+  public struct Vector3d
+  {
+    public Vector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
+    public double X { get; set; }
+    public double Y { get; set; }
+    public double Z { get; set; }
+    public static Vector3d XAxis => new Vector3d(1, 0, 0);
+    public static Vector3d YAxis => new Vector3d(0, 1, 0);
+    public static Vector3d ZAxis => new Vector3d(0, 0, 1);
+    public static Vector3d Zero => new Vector3d(0, 0, 0);
+    public static Vector3d Unset => new Vector3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue);
+    public double Length => System.Math.Sqrt(X * X + Y * Y + Z * Z);
+    public bool IsValid => RhinoMath.IsValidDouble(X) && RhinoMath.IsValidDouble(Y) && RhinoMath.IsValidDouble(Z);
+    public bool IsZero => X == 0 && Y == 0 && Z == 0;
+    public bool Unitize() { var l = Length; if (l <= 0) return false; X /= l; Y /= l; Z /= l; return true; }
+    public static Vector3d operator *(Vector3d a, double t) => new Vector3d(a.X * t, a.Y * t, a.Z * t);
+    public static Vector3d operator *(double t, Vector3d a) => a * t;
+    public static double operator *(Vector3d a, Vector3d b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+    public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+    public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+    public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
+    public static Vector3d CrossProduct(Vector3d a, Vector3d b) => new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
+    public static double VectorAngle(Vector3d a, Vector3d b)
+    {
+      var l = a.Length * b.Length; if (l <= 0) return RhinoMath.UnsetValue;
+      var c = (a * b) / l; if (c > 1) c = 1; if (c < -1) c = -1; return System.Math.Acos(c);
+    }
+    public static implicit operator Point3d(Vector3d v) => new Point3d(v.X, v.Y, v.Z);
+    public static explicit operator Vector3d(Point3d p) => new Vector3d(p.X, p.Y, p.Z);
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's interactive object picking.
+namespace Rhino.Input.Custom
+{
+  public class GetObject
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's interactive point picking.
+namespace Rhino.Input.Custom
+{
+  public class GetPoint
+  {
+  }
+}

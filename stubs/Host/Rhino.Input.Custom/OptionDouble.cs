@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's command-line number option.
+namespace Rhino.Input.Custom
+{
+  public class OptionDouble
+  {
+  }
+}

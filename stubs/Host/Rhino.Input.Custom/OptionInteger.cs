@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's command-line integer option.
+namespace Rhino.Input.Custom
+{
+  public class OptionInteger
+  {
+  }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the CAD host's Object Manager: its head nodes and the add-sections callback the UI library registers.
+namespace Rhino.ObjectManager
+{
+  using System;
+  using System.Collections.Generic;
+  public static class ObjectManager
+  {
+    static readonly List<ObjectManagerNode> g_head_nodes = new List<ObjectManagerNode>();
+    public static ObjectManagerNode[] HeadNodes => g_head_nodes.ToArray();
+    public static void AddHeadNode(ObjectManagerNode node) => g_head_nodes.Add(node);
+    /// <summary>The callback handed over by RHC_SetObjectManagerCallbacks: (holder pointer, section id).</summary>
+    public static Action<IntPtr, Guid> AddSectionsCallback { get; set; }
+  }
+}

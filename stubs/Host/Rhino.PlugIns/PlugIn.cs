@@ -1,0 +1,59 @@
+// Stand-in for the CAD host's plug-in base.
+namespace Rhino.PlugIns
+{
+  public class PlugIn
+  {
+    // ---- installed plug-ins, kept in memory ----
+    static readonly System.Collections.Generic.List<PlugInInfo> g_installed = new System.Collections.Generic.List<PlugInInfo>();
+    /// <summary>Registers an installed plug-in (what the host's plug-in manager would know of).</summary>
+    public static void AddInstalledPlugIn(PlugInInfo info) => g_installed.Add(info);
+    public static bool AskOnLoadProtection { get; set; }
+    public static System.Collections.Generic.Dictionary<System.Guid, string> GetInstalledPlugIns()
+    {
+      var d = new System.Collections.Generic.Dictionary<System.Guid, string>();
+      foreach (var i in g_installed) d[i.Id] = i.Name;
+      return d;
+    }
+    public static string[] GetInstalledPlugInNames() => GetInstalledPlugInNames(PlugInType.Any, true, true);
+    public static string[] GetInstalledPlugInNames(PlugInType typeFilter, bool loaded, bool unloaded)
+      => g_installed.FindAll(i => (i.PlugInType & typeFilter) != 0 && (i.IsLoaded ? loaded : unloaded)).ConvertAll(i => i.Name).ToArray();
+    public static PlugInInfo GetPlugInInfo(System.Guid pluginId) => g_installed.Find(i => i.Id == pluginId);
+    public static System.Guid IdFromName(string pluginName) => g_installed.Find(i => i.Name == pluginName)?.Id ?? System.Guid.Empty;
+    public static string[] GetEnglishCommandNames(System.Guid pluginId) => GetPlugInInfo(pluginId)?.CommandNames ?? new string[0];
+    public static bool PlugInExists(System.Guid id, out bool loaded, out bool loadProtected)
+    {
+      var info = GetPlugInInfo(id);
+      loaded = info?.IsLoaded ?? false;
+      loadProtected = info?.LoadProtected ?? false;
+      return info != null;
+    }
+    public static bool GetLoadProtection(System.Guid pluginId, out bool loadSilently)
+    {
+      loadSilently = false;
+      return GetPlugInInfo(pluginId)?.LoadProtected ?? false;
+    }
+    public static void SetLoadProtection(System.Guid pluginId, bool loadSilently)
+    {
+      var info = GetPlugInInfo(pluginId);
+      if (info != null) info.LoadProtected = loadSilently;
+    }
+    public static bool LoadPlugIn(System.Guid pluginId) => LoadPlugIn(pluginId, true, false);
+    public static bool LoadPlugIn(System.Guid pluginId, bool loadQuietly, bool forceLoad)
+    {
+      var info = GetPlugInInfo(pluginId);
+      if (info == null || (info.PlugInLoadTime == PlugInLoadTime.Disabled && !forceLoad)) return false;
+      return info.IsLoaded = true;
+    }
+    public static LoadPlugInResult LoadPlugIn(string path, out System.Guid plugInId)
+    {
+      var info = g_installed.Find(i => string.Equals(i.FileName, path, System.StringComparison.OrdinalIgnoreCase));
+      plugInId = info?.Id ?? System.Guid.Empty;
+      if (info == null) return LoadPlugInResult.ErrorUnknown;
+      if (info.IsLoaded) return LoadPlugInResult.SuccessAlreadyLoaded;
+      info.IsLoaded = true;
+      return LoadPlugInResult.Success;
+    }
+    /// <summary>Path of the compatibility report written for a plug-in file; none is written here.</summary>
+    public static string GetCompatibilityReport(string pluginPath) => null;
+  }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the CAD host's runtime utilities: platform flags, named callbacks kept by name, exception reports.
+namespace Rhino.Runtime
+{
+  using System;
+  using System.Collections.Generic;
+  public static class HostUtils
+  {
+    static readonly Dictionary<string, EventHandler<NamedParametersEventArgs>> g_named_callbacks = new Dictionary<string, EventHandler<NamedParametersEventArgs>>();
+    static readonly Dictionary<Type, object> g_platform_services = new Dictionary<Type, object>();
+
+    public static bool RunningOnWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+    public static bool RunningOnOSX => false;
+    public static bool RunningOnLinux => !RunningOnWindows;
+    public static bool RunningOnRhinoCore => false;
+    public static bool RunningInRhino => true;
+    public static bool RunningInNetCore => false;
+    public static bool RunningInDarkMode { get; set; }
+    public static bool IsPreRelease => false;
+    /// <summary>Folder the host installs packaged plug-ins into.</summary>
+    public static string AutoInstallPlugInFolder(bool currentUser) => System.IO.Path.Combine(Rhino.ApplicationSettings.FileSettings.GetDataFolder(currentUser), "Packages");
+
+    public static void RegisterNamedCallback(string name, EventHandler<NamedParametersEventArgs> callback) => g_named_callbacks[name] = callback;
+
+    /// <summary>Runs the handler registered under name; false when none is.</summary>
+    public static bool ExecuteNamedCallback(string name, NamedParametersEventArgs args)
+    {
+      if (!g_named_callbacks.TryGetValue(name, out var callback) || callback == null)
+        return false;
+      callback(null, args);
+      return true;
+    }
+
+    /// <summary>Exceptions reported by the library, newest last.</summary>
+    public static List<Exception> ReportedExceptions { get; } = new List<Exception>();
+    public static void ExceptionReport(Exception ex) => ExceptionReport(null, ex);
+    public static void ExceptionReport(string source, Exception ex)
+    {
+      ReportedExceptions.Add(ex);
+      Console.Error.WriteLine((source == null ? "" : source + ": ") + ex);
+    }
+    public static void DebugString(string msg) => System.Diagnostics.Debug.WriteLine(msg);
+    public static void DebugString(string format, params object[] args) => System.Diagnostics.Debug.WriteLine(string.Format(format, args));
+    public static void LogDebugEvent(string message) => System.Diagnostics.Debug.WriteLine(message);
+
+    public static void RegisterPlatformService<T>(T service) where T : class => g_platform_services[typeof(T)] = service;
+    public static T GetPlatformService<T>() where T : class => g_platform_services.TryGetValue(typeof(T), out var s) ? (T)s : null;
+  }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the CAD host's named-parameter bag that native code passes to named callbacks.
+namespace Rhino.Runtime
+{
+  using System.Collections.Generic;
+  public class NamedParametersEventArgs : System.EventArgs
+  {
+    readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
+    public NamedParametersEventArgs() { }
+    bool TryGet<T>(string name, out T value)
+    {
+      if (m_values.TryGetValue(name, out var o) && o is T t) { value = t; return true; }
+      value = default(T);
+      return false;
+    }
+    public bool TryGetString(string name, out string value) => TryGet(name, out value);
+    public bool TryGetBool(string name, out bool value) => TryGet(name, out value);
+    public bool TryGetInt(string name, out int value) => TryGet(name, out value);
+    public bool TryGetUnsignedInt(string name, out uint value) => TryGet(name, out value);
+    public bool TryGetDouble(string name, out double value) => TryGet(name, out value);
+    public bool TryGetGuid(string name, out System.Guid value) => TryGet(name, out value);
+    public bool TryGetColor(string name, out System.Drawing.Color value) => TryGet(name, out value);
+    public bool TryGetPoint(string name, out Rhino.Geometry.Point3d value) => TryGet(name, out value);
+    public bool TryGetWindowHandle(string name, out System.IntPtr value) => TryGet(name, out value);
+    public void Set(string name, string value) => m_values[name] = value;
+    public void Set(string name, bool value) => m_values[name] = value;
+    public void Set(string name, int value) => m_values[name] = value;
+    public void Set(string name, uint value) => m_values[name] = value;
+    public void Set(string name, double value) => m_values[name] = value;
+    public void Set(string name, System.Guid value) => m_values[name] = value;
+    public void Set(string name, System.Drawing.Color value) => m_values[name] = value;
+    public void Set(string name, Rhino.Geometry.Point3d value) => m_values[name] = value;
+    public void SetWindowHandle(string name, System.IntPtr value) => m_values[name] = value;
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's host dialogs.
+namespace Rhino.UI
+{
+  public static class Dialogs
+  {
+  }
+}

@@ -1,0 +1,23 @@
+// Stand-in for the CAD host's localization service: returns the English text it is given.
+namespace Rhino.UI
+{
+  using System;
+  public static class Localization
+  {
+    public static string LocalizeString(string english, int contextId) => english;
+    public static string LocalizeString(string english, object assemblyOrObject, int contextId) => english;
+    public static LocalizeStringPair LocalizeCommandOptionName(string english, int contextId) => new LocalizeStringPair(english, english);
+    public static LocalizeStringPair LocalizeCommandOptionValue(string english, int contextId) => new LocalizeStringPair(english, english);
+    public static int CurrentLanguageId { get; set; } = 1033;
+    public static int LogicalSort(string a, string b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
+    public static string UnitSystemName(UnitSystem units, bool capitalize, bool singular, bool abbreviate)
+    {
+      var name = units.ToString();
+      if (!capitalize) name = name.ToLowerInvariant();
+      if (singular && name.EndsWith("s")) name = name.Substring(0, name.Length - 1);
+      return name;
+    }
+    public static string FormatNumber(double x, UnitSystem units, Rhino.DocObjects.DistanceDisplayMode mode, int precision)
+      => x.ToString("F" + Math.Max(0, precision), System.Globalization.CultureInfo.CurrentCulture);
+  }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the CAD host's pair of an English string and its localized form.
+namespace Rhino.UI
+{
+  public class LocalizeStringPair
+  {
+    public LocalizeStringPair(string english, string local)
+    {
+      English = english;
+      Local = local;
+    }
+    public string English { get; }
+    public string Local { get; }
+    public override string ToString() => Local;
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's mouse states.
+namespace Rhino.UI
+{
+  public enum MouseState
+  {
+  }
+}

@@ -1,0 +1,21 @@
+// Stand-in for the CAD host's registered panel definition, kept by the host's panel registry.
+namespace Rhino.UI
+{
+  public class PanelDefinition
+  {
+    internal PanelDefinition(System.Guid assemblyId, System.Type panelType, string caption, System.Reflection.Assembly iconAssembly, string iconResourceId, PanelType kind)
+    {
+      AssemblyId = assemblyId; PanelType = panelType; LocalCaption = EnglishCaption = caption; IconAssembly = iconAssembly;
+      IconResourceId = iconResourceId; Kind = kind; Id = panelType.GUID;
+    }
+    public System.Guid Id { get; }
+    public System.Guid AssemblyId { get; }
+    public System.Type PanelType { get; }
+    public string LocalCaption { get; }
+    public string EnglishCaption { get; }
+    public System.Reflection.Assembly IconAssembly { get; }
+    public string IconResourceId { get; }
+    public PanelType Kind { get; }
+    public System.Drawing.Icon Icon { get; set; }
+  }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the CAD host's ids of the host's standard panels.
+namespace Rhino.UI
+{
+  using System;
+  public static class PanelIds
+  {
+    public static Guid Layers => new Guid("3610BF83-047D-4F7F-93FD-163EA305B493");
+    public static Guid ObjectSnap => new Guid("d3c4a392-88de-4c4f-88a4-ba5636ef7f38");
+    public static Guid SelectionFilter => new Guid("918191ca-1105-43f9-a34a-dda4276883c1");
+    public static Guid ContextHelp => new Guid("0F8FB4F9-C213-4A6E-8E79-0BECE02DF82A");
+  }
+}

@@ -1,0 +1,44 @@
+// Stand-in for the CAD host's the host's panel manager: creates registered panels by reflection, one per document (PerDoc) or one for all (System).
+namespace Rhino.UI
+{
+  using System;
+  using System.Collections.Generic;
+  public static class Panels
+  {
+    static readonly Dictionary<(Guid, uint), object> g_instances = new Dictionary<(Guid, uint), object>();
+    public static string EtoPanelStyleName => "rhino.panel";
+    public static System.Drawing.Size IconSize { get; set; } = new System.Drawing.Size(24, 24);
+    public static System.Drawing.Size ScaledIconSize => IconSize;
+    public static System.Drawing.Size IconSizeInPixels => IconSize;
+    /// <summary>The panel object for the document; created on first request like the host does when it shows a panel.</summary>
+    public static object GetPanel(Guid panelId, RhinoDoc doc)
+    {
+      var definition = PanelSystem.Definition(panelId);
+      if (definition == null) return null;
+      var serial = definition.Kind == PanelType.PerDoc && doc != null ? doc.RuntimeSerialNumber : 0;
+      if (g_instances.TryGetValue((panelId, serial), out var panel)) return panel;
+      var type = definition.PanelType;
+      if (doc != null && type.GetConstructor(new[] { typeof(RhinoDoc) }) != null)
+        panel = Activator.CreateInstance(type, doc);
+      else if (doc != null && type.GetConstructor(new[] { typeof(uint) }) != null)
+        panel = Activator.CreateInstance(type, doc.RuntimeSerialNumber);
+      else
+        panel = Activator.CreateInstance(type, true);
+      g_instances[(panelId, serial)] = panel;
+      return panel;
+    }
+    public static object[] GetPanels(Guid panelId, RhinoDoc doc)
+    {
+      var panel = GetPanel(panelId, doc);
+      return panel == null ? new object[0] : new[] { panel };
+    }
+    public static void OpenPanel(Guid panelId) => OpenPanel(panelId, true);
+    public static void OpenPanel(Guid panelId, bool makeSelectedPanel)
+    {
+      var doc = RhinoDoc.ActiveDoc;
+      if (GetPanel(panelId, doc) is IPanel panel)
+        panel.PanelShown(doc == null ? 0 : doc.RuntimeSerialNumber, makeSelectedPanel ? ShowPanelReason.ShowAndActivate : ShowPanelReason.Show);
+    }
+    public static void OpenPanel(Guid dockBarId, Guid panelId, bool makeSelectedPanel) => OpenPanel(panelId, makeSelectedPanel);
+  }
+}

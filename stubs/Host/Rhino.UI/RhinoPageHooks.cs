@@ -1,0 +1,32 @@
+// Stand-in for the CAD host's page hooks: the host's page collections, kept in memory by pointer.
+namespace Rhino.UI
+{
+  using System;
+  using System.Collections.Generic;
+  public static class RhinoPageHooks
+  {
+    static readonly Dictionary<IntPtr, List<object>> g_collections = new Dictionary<IntPtr, List<object>>();
+    static readonly Dictionary<IntPtr, ObjectPropertiesPage> g_page_pointers = new Dictionary<IntPtr, ObjectPropertiesPage>();
+    static long g_next_pointer = 1;
+    /// <summary>The pages added to a collection so far (the host reads its collection this way).</summary>
+    public static IList<object> PagesInCollection(IntPtr collection)
+      => g_collections.TryGetValue(collection, out var list) ? list : (IList<object>)new object[0];
+    static void AddToCollection(IntPtr collection, object page)
+    {
+      if (!g_collections.TryGetValue(collection, out var list))
+        g_collections[collection] = list = new List<object>();
+      list.Add(page);
+    }
+    public static IntPtr AddNewIPropertiesPanelPageToCollection(IntPtr collection, uint documentRuntimeSerialNumber, ObjectPropertiesPage page)
+    {
+      AddToCollection(collection, page);
+      var pointer = new IntPtr(g_next_pointer++);
+      g_page_pointers[pointer] = page;
+      return pointer;
+    }
+    public static void AddNewIOptionsPageToCollection(IntPtr collection, OptionsDialogPage page, uint documentRuntimeSerialNumber, bool isModal)
+      => AddToCollection(collection, page);
+    public static ObjectPropertiesPage ObjectPropertiesPageFromPointer(IntPtr pointer)
+      => g_page_pointers.TryGetValue(pointer, out var page) ? page : null;
+  }
+}

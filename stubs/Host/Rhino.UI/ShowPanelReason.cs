@@ -1,0 +1,5 @@
+// Stand-in for the CAD host's why a panel is shown.
+namespace Rhino.UI
+{
+  public enum ShowPanelReason { Show = 0, ShowAndActivate = 1, Activate = 2, Hide = 3 }
+}
