@@ -4,3 +4,6 @@ using System.Runtime.InteropServices;
 // to COM components.  If you need to access a type in this assembly from
 // COM, set the ComVisible attribute to true on that type.
 [assembly: ComVisible(false)]
+
+// MockRhino (the toolbar/workspace host window) is internal: its start (start/MockRhino) creates it.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("MockRhino")]

@@ -1,26 +1,37 @@
 """Builds cpython.zip, the runtime the language deploys, from this machine's CPython.
 
 The code expects a runtime folder laid out as its bundled CPython: python.exe, the shared library
-python{major}{minor}.dll and lib/. Here they are links into the machine's installation:
-  python.exe                        -> the interpreter
+python{major}{minor}.dll and lib/. Here they are taken from the machine's installation:
+  python.exe                        a copy of the interpreter (a real file, so that it finds its
+                                    prefix, this folder, from where it is, as python -I does)
   python{MAJOR}{MINOR}.dll          -> its shared library (libpython)
   lib/pythonX.Y/<every file>        -> the standard library, file by file (folders are real)
-  local/lib/pythonX.Y/dist-packages -> ../../../lib/site-packages (where pip installs, as the code reads it)
+  <purelib of the interpreter>      -> lib/site-packages (pip installs there; the code reads it there)
 Links are zip entries with the unix link mode, as Info-ZIP stores them.
-usage: make_cpython_zip.py <python> <out.zip> <major> <minor>
+usage: make_cpython_zip.py <out.zip> <major> <minor> [python]
+Without [python], a CPython <major>.<minor> of the machine is taken when there is one (the
+system's, else a pyenv build), else the system's python3.
 """
+import glob
 import os
 import subprocess
 import sys
 import zipfile
 
-python, out, major, minor = sys.argv[1], sys.argv[2], sys.argv[3], sys.argv[4]
+out, major, minor = sys.argv[1], sys.argv[2], sys.argv[3]
+wanted = 'python%s.%s' % (major, minor)
+candidates = sys.argv[4:] + ['/usr/bin/' + wanted] \
+    + sorted(glob.glob(os.path.expanduser('~/.pyenv/versions/%s.%s*/bin/%s' % (major, minor, wanted)))) \
+    + ['/usr/bin/python3', sys.executable]
+python = next(c for c in candidates if os.path.exists(c))
+print('cpython.zip from ' + python)
 info = subprocess.check_output([python, '-I', '-c',
     'import sys, sysconfig, os; v = sysconfig.get_config_var; '
     'print(os.path.realpath(sys.executable)); print(sysconfig.get_paths()["stdlib"]); '
-    'print(os.path.join(v("LIBDIR"), v("INSTSONAME") or v("LDLIBRARY"))); print("%d.%d" % sys.version_info[:2])'],
+    'print(os.path.join(v("LIBDIR"), v("INSTSONAME") or v("LDLIBRARY"))); print("%d.%d" % sys.version_info[:2]); '
+    'print(os.path.relpath(sysconfig.get_paths(vars={"base": "/P", "platbase": "/P", "installed_base": "/P", "installed_platbase": "/P"})["purelib"], "/P"))'],
     text=True).split('\n')
-exe, stdlib, libpython, version = info[0], info[1], info[2], info[3]
+exe, stdlib, libpython, version, purelib = info[0], info[1], info[2], info[3], info[4]
 if not os.path.exists(libpython):
     sys.exit('no shared libpython for %s (install libpython3-dev)' % python)
 
@@ -44,7 +55,12 @@ def folder(zf, name):
 
 os.makedirs(os.path.dirname(os.path.abspath(out)), exist_ok=True)
 with zipfile.ZipFile(out, 'w', zipfile.ZIP_DEFLATED) as zf:
-    link(zf, 'python.exe', exe)
+    entry = zipfile.ZipInfo('python.exe')
+    entry.external_attr = (0o100755 << 16)
+    entry.create_system = 3
+    entry.compress_type = zipfile.ZIP_DEFLATED
+    with open(exe, 'rb') as f:
+        zf.writestr(entry, f.read())
     link(zf, 'python%s%s.dll' % (major, minor), os.path.realpath(libpython))
     folder(zf, 'lib/site-packages')
     base = 'lib/python%s' % version
@@ -56,4 +72,4 @@ with zipfile.ZipFile(out, 'w', zipfile.ZIP_DEFLATED) as zf:
         for f in sorted(files):
             if f not in SKIP_FILES:
                 link(zf, here + '/' + f, os.path.join(root, f))
-    link(zf, 'local/lib/python%s/dist-packages' % version, '../../../lib/site-packages')
+    link(zf, purelib, os.path.relpath('lib/site-packages', os.path.dirname(purelib)))

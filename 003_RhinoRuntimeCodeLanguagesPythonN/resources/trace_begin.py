@@ -11,11 +11,11 @@ def __pynet_trace__(frame, event, arg, __globals__=globals()):
     tracer = __globals__.get('__pynet_tracer__')
     if tracer is None:
         return None
+    from Rhino.Runtime.Code.Languages.PythonNet import CPythonTracer
 
     def variables():
         from System.Collections.Generic import List
         from Rhino.Runtime.Code.Execution import ExecSlot, ExecExpression
-        from Rhino.Runtime.Code.Languages.PythonNet import CPythonTracer
         slots = List[ExecSlot]()
         for name, value in list(frame.f_locals.items()):
             if name.startswith('__'):
@@ -33,6 +33,6 @@ def __pynet_trace__(frame, event, arg, __globals__=globals()):
 
     tracer.Trace(__globals__['__id__'], __pynet_trace_threading__.get_ident(),
                  frame.f_code.co_filename, frame.f_lineno, event, str(id(frame)),
-                 variables, __globals__.get('__transformers__'),
+                 CPythonTracer.VariableProvider(variables), __globals__.get('__transformers__'),
                  except_id, except_message, except_trace)
     return __pynet_trace__

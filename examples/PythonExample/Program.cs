@@ -14,15 +14,19 @@ static class Program
 {
   static int Main(string[] args)
   {
-    var script = args.Length > 0 ? File.ReadAllText(args[0]) : "import sys\nprint('hello from python', sys.version.split()[0])";
-    RhinoCode.Directory = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "rhinocode-example");
+    var script = args.Length > 0 && args[0].Length > 0 ? File.ReadAllText(args[0]) : "import sys\nprint('hello from python', sys.version.split()[0])";
+    RhinoCode.Directory = args.Length > 1 && args[1].Length > 0 ? args[1] : Path.Combine(Path.GetTempPath(), "rhinocode-example");
 
-    var python = new CPython3();
-    python.Status.Query?.Answer(true);
-    foreach (var d in python.Status.Diagnostics)
-      Console.Error.WriteLine(d);
+    var python = Start();
     if (python.Status.HasErrors)
-      return 1;
+    {
+      // The first access deploys; a deployment that ended early (on Linux the support wheels can
+      // not be installed) but left a configured runtime is loaded by the next access.
+      Console.Error.WriteLine("Starting again on the deployed runtime");
+      python = Start();
+      if (python.Status.HasErrors)
+        return 1;
+    }
 
     var code = python.CreateCode(script);
     var context = new RunContext { OutputStream = Console.OpenStandardOutput(), ErrorStream = Console.OpenStandardError() };
@@ -31,5 +35,14 @@ static class Program
       Console.Error.WriteLine(context.Error);
     python.Shutdown();
     return ok ? 0 : 2;
+  }
+
+  static CPython3 Start()
+  {
+    var python = new CPython3();
+    python.Status.Query?.Answer(true);
+    foreach (var d in python.Status.Diagnostics)
+      Console.Error.WriteLine(d);
+    return python;
   }
 }

@@ -186,8 +186,9 @@ namespace Rhino.Runtime.Code
 
   /// <summary>
   /// Cross-process access to a named resource under <see cref="RhinoCode.Directory"/>: one holder at
-  /// a time (an exclusive lock file). isFirst is true for the first process to take the resource (no
-  /// other live process took it before); wasAbandoned tells that a holder died before it finished.
+  /// a time (an exclusive lock file). isFirst is true for the first access while no live process
+  /// (this one included) has accessed the resource before, as with a named mutex that each process
+  /// keeps open; wasAbandoned tells that a holder died before it finished.
   /// </summary>
   public static class Access
   {
@@ -203,7 +204,7 @@ namespace Rhino.Runtime.Code
       using (var fs = Acquire(lockFile))
       {
         var isFirst = true;
-        if (File.Exists(ownerFile) && int.TryParse(File.ReadAllText(ownerFile).Trim(), out var owner) && owner != me && IsAlive(owner))
+        if (File.Exists(ownerFile) && int.TryParse(File.ReadAllText(ownerFile).Trim(), out var owner) && IsAlive(owner))
           isFirst = false;
         var wasAbandoned = File.Exists(busyFile) && !(int.TryParse(File.ReadAllText(busyFile).Trim(), out var holder) && (holder == me || IsAlive(holder)));
         if (isFirst) File.WriteAllText(ownerFile, me.ToString());

@@ -12,7 +12,7 @@ namespace Python.Runtime
   /// </summary>
   public sealed class PythonEngineWrapper
   {
-    readonly List<string> _basePaths = new List<string>();
+    static readonly List<string> s_basePaths = new List<string>();
     Func<Exception, bool> _delegateExceptionHandler;
 
     public string PythonHome { get; }
@@ -29,7 +29,7 @@ namespace Python.Runtime
         using (Py.GIL())
         using (var sys = Py.Import("sys"))
         using (var path = sys.GetAttr("path"))
-          foreach (var p in Items(path)) _basePaths.Add(p.As<string>());
+          foreach (var p in Items(path)) s_basePaths.Add(p.As<string>());
         PythonEngine.BeginAllowThreads();
       }
     }
@@ -40,7 +40,7 @@ namespace Python.Runtime
     public void SetSearchPaths(IEnumerable<string> paths)
     {
       using (var sys = Py.Import("sys"))
-      using (var list = new PyList(paths.Concat(_basePaths).Distinct().Select(p => (PyObject)new PyString(p)).ToArray()))
+      using (var list = new PyList(paths.Concat(s_basePaths).Distinct().Select(p => (PyObject)new PyString(p)).ToArray()))
         sys.SetAttr("path", list);
     }
 

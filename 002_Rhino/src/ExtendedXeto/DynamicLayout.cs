@@ -1,3 +1,4 @@
+using Eto.Forms;
 using System.ComponentModel;
 
 namespace ExtendedXeto;

@@ -1,3 +1,4 @@
+using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.IO;
 
 namespace ExtendedXeto;

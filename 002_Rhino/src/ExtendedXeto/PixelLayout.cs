@@ -1,3 +1,5 @@
+using Eto.Drawing;
+using Eto.Forms;
 using Portable.Xaml.Markup;
 using System.ComponentModel;
 

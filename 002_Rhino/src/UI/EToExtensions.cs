@@ -70,7 +70,7 @@ namespace Rhino.UI
       if (grid == null)
         return;
       
-      if (HostUtils.RunningOnWindows) {
+      if (Rhino.Runtime.HostUtils.RunningOnWindows) {
 				//WPF&WinFrom:hides horizontal scrollbar
 				object controlObject = grid.ControlObject;
 				// Reflection is used because the native control type is not referenced here.
@@ -83,7 +83,7 @@ namespace Rhino.UI
 					// "Disabled" member or the setter throws.
 					hsbV.SetValue(controlObject, Enum.Parse(hsbV.PropertyType, "Disabled"));
 				} catch {}
-			} else if (HostUtils.RunningOnOSX) {
+			} else if (Rhino.Runtime.HostUtils.RunningOnOSX) {
 				//MAC:hides horizontal scrollbar
 				object eventControl = grid.Handler?.GetType().GetProperty("ScrollView")?.GetValue(grid.Handler);
 				var hs = eventControl?.GetType().GetProperty("HasHorizontalScroller");
@@ -126,7 +126,7 @@ namespace Rhino.UI
       return type as System.Type;
     }
 
-    internal static PlugIn CommandsPlugIn => _commandsPlugIn ?? (_commandsPlugIn = PlugIn.Find(HostUtils.LoadAssemblyFromName(new AssemblyName("Commands"))));
+    internal static PlugIn CommandsPlugIn => _commandsPlugIn ?? (_commandsPlugIn = PlugIn.Find(Rhino.Runtime.HostUtils.LoadAssemblyFromName(new AssemblyName("Commands"))));
     static PlugIn _commandsPlugIn;
 
 		static PlugIn PlugInFromType(Window window, ref System.Type type)
@@ -448,7 +448,7 @@ namespace Rhino.UI
       form.Properties.Set(RhinoDocPropertyKey, doc.RuntimeSerialNumber, (uint)0);
       // On macOS the window controller serial is also stored so RemapMacWindowControllerDocument
       // can move the form to a different document later.
-      if (HostUtils.RunningOnOSX && MRDocumentModelWindowControllerMap.TryGetRuntimeSerialNumber(doc.RuntimeSerialNumber, out uint macControllerRuntimeSerialNumber))
+      if (Rhino.Runtime.HostUtils.RunningOnOSX && MRDocumentModelWindowControllerMap.TryGetRuntimeSerialNumber(doc.RuntimeSerialNumber, out uint macControllerRuntimeSerialNumber))
       {
         form.Properties.Set(MacControllerRuntimeSerialNumberKey, macControllerRuntimeSerialNumber, (uint)0);
       }
@@ -536,7 +536,7 @@ namespace Rhino.UI
     /// </summary>
     public static void UseRhinoStyle(this Eto.Forms.Control control)
     {
-      HostUtils.GetPlatformService<IEtoStylePageService>()?.ApplyRhinoStyle(control);
+      Rhino.Runtime.HostUtils.GetPlatformService<IEtoStylePageService>()?.ApplyRhinoStyle(control);
 		}
 
     /// <summary>

@@ -19,7 +19,7 @@ namespace Rhino.UI
     /// Gets the Rhino MainWindow if on Windows, otherwise returns null to keep our main window
     /// hidden panels from changing the main window. On mac they will independently show in their own window.
     /// </summary>
-    public static Window MainWindowForOwner => !HostUtils.RunningOnWindows ? null : MainWindow;
+    public static Window MainWindowForOwner => !Rhino.Runtime.HostUtils.RunningOnWindows ? null : MainWindow;
 
     /// <summary>
     /// Gets the main window to use for a RhinoDoc

@@ -113,8 +113,11 @@ def handle(data):
     return json.dumps(handler(json.loads(payload or '{}')))
 
 
+SOCKET_PATH = os.path.join(tempfile.gettempdir(), 'CoreFxPipe_' + PIPE_NAME)
+
+
 def serve_unix():
-    path = os.path.join(tempfile.gettempdir(), 'CoreFxPipe_' + PIPE_NAME)
+    path = SOCKET_PATH
     if os.path.exists(path):
         os.unlink(path)
     server = socket.socket(socket.AF_UNIX, socket.SOCK_STREAM)
@@ -146,6 +149,8 @@ def watch_host():
         try:
             os.kill(pid, 0)
         except OSError:
+            if os.name != 'nt' and os.path.exists(SOCKET_PATH):
+                os.unlink(SOCKET_PATH)
             os._exit(0)
         time.sleep(1)
 

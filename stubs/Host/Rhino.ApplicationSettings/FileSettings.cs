@@ -7,5 +7,8 @@ namespace Rhino.ApplicationSettings
     public static string DataFolder { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "RhinoHostStandIn");
     public static string GetDataFolder(bool currentUser) => DataFolder;
     public static string GetSchemeFolder() => System.IO.Path.Combine(DataFolder, "Scheme");
+    /// <summary>The full path of a file found as given, or null.</summary>
+    public static string FindFile(string fileName) => System.IO.File.Exists(fileName) ? System.IO.Path.GetFullPath(fileName) : null;
+    public static string LocalProfileDataFolder => DataFolder;
   }
 }

@@ -3,5 +3,27 @@ namespace Rhino.Commands
 {
   public abstract class Command
   {
+    /// <summary>Names of the commands the host knows (none are registered in the stand-in unless added).</summary>
+    public static System.Collections.Generic.List<string> RegisteredCommandNames { get; } = new System.Collections.Generic.List<string>();
+    public static string[] GetCommandNames(bool english, bool loaded) => RegisteredCommandNames.ToArray();
+    /// <summary>A command name is letters, digits and underscores, not starting with a digit.</summary>
+    public static bool IsValidCommandName(string name)
+    {
+      if (string.IsNullOrEmpty(name) || char.IsDigit(name[0])) return false;
+      foreach (var c in name) if (!char.IsLetterOrDigit(c) && c != '_') return false;
+      return true;
+    }
+    /// <summary>True while a command runs (set by the host example or a test).</summary>
+    public static bool IsCommandRunning { get; set; }
+    public static bool InCommand() => IsCommandRunning;
+    public static event System.EventHandler<CommandEventArgs> BeginCommand;
+    public static event System.EventHandler<CommandEventArgs> EndCommand;
+    /// <summary>Raises BeginCommand and EndCommand, as the host does around a command it runs.</summary>
+    public static void RaiseBeginCommand(CommandEventArgs e) => BeginCommand?.Invoke(null, e);
+    public static void RaiseEndCommand(CommandEventArgs e) => EndCommand?.Invoke(null, e);
+    public static System.Guid LookupCommandId(string name, bool searchForEnglishName) => System.Guid.Empty;
+    public static string LookupCommandName(System.Guid commandId, bool englishName) => null;
+    public static string GetCommandContextHelpUrl(System.Guid commandId) => string.Empty;
+    public static Style GetCommandStyle(System.Guid commandId) => Style.None;
   }
 }

@@ -11,5 +11,6 @@ namespace Rhino.Commands
     public System.Guid CommandId { get; }
     public Result CommandResult { get; }
     public string CommandPluginName => string.Empty;
+    public string CommandHelpURL { get; set; }
   }
 }

@@ -3,5 +3,12 @@ namespace Rhino.Display
 {
   public struct Color4f
   {
+    public Color4f(System.Drawing.Color color) { R = color.R / 255f; G = color.G / 255f; B = color.B / 255f; A = color.A / 255f; }
+    public Color4f(float red, float green, float blue, float alpha) { R = red; G = green; B = blue; A = alpha; }
+    public float R { get; set; }
+    public float G { get; set; }
+    public float B { get; set; }
+    public float A { get; set; }
+    public System.Drawing.Color AsSystemColor() => System.Drawing.Color.FromArgb((int)System.Math.Round(A * 255), (int)System.Math.Round(R * 255), (int)System.Math.Round(G * 255), (int)System.Math.Round(B * 255));
   }
 }

@@ -3,6 +3,6 @@ namespace Rhino.Display
 {
   public enum DefinedViewportProjection
   {
-    None, Top, Bottom, Left, Right, Front, Back, Perspective, TwoPointPerspective
+    None, Top, Bottom, Left, Right, Front, Back, Perspective, TwoPointPerspective, Parallel
   }
 }

@@ -3,5 +3,8 @@ namespace Rhino.Display
 {
   public class PageViewPropertiesChangeEventArgs : System.EventArgs
   {
+    public PageViewPropertiesChangeEventArgs(RhinoPageView pageView) { PageView = pageView; }
+    public RhinoPageView PageView { get; }
+    public RhinoDoc Document => PageView?.Document;
   }
 }

@@ -8,5 +8,29 @@ namespace Rhino.Display
     public virtual RhinoViewport ActiveViewport => MainViewport;
     public System.Guid ActiveViewportID => ActiveViewport.Id;
     public void ShowToast(string message, int fontPixSize) { }
+    /// <summary>The view's client area sits at the screen origin in the stand-in.</summary>
+    public System.Drawing.Point ClientToScreen(System.Drawing.Point clientPoint) => clientPoint;
+    public DisplayPipeline DisplayPipeline { get; } = new DisplayPipeline();
+    public uint RuntimeSerialNumber { get; } = ++g_next_view_serial;
+    static uint g_next_view_serial;
+    public static RhinoView FromRuntimeSerialNumber(uint serialNumber) { foreach (var d in RhinoDoc.OpenDocuments()) foreach (var v in d.Views) if (v.RuntimeSerialNumber == serialNumber) return v; return null; }
+    public bool InDynamicViewChange => false;
+    public static event System.EventHandler<ViewEventArgs> Modified;
+    internal static void RaiseModified(RhinoView view) => Modified?.Invoke(view, new ViewEventArgs(view));
+    public static event System.EventHandler<ViewEventArgs> SetActive;
+    public static event System.EventHandler<ViewEventArgs> Create;
+    public static event System.EventHandler<ViewEventArgs> Destroy;
+    public static event System.EventHandler<ViewEventArgs> Rename;
+    /// <summary>Raised when a mouse button goes down in any view.</summary>
+    public static event System.EventHandler BeginMouseDown;
+    public static void RaiseBeginMouseDown(RhinoView view) => BeginMouseDown?.Invoke(view, System.EventArgs.Empty);
+    /// <summary>Makes the view its document's active view and raises SetActive, as the host does when a view gets focus.</summary>
+    public void MakeActive()
+    {
+      if (Document != null) Document.Views.ActiveView = this;
+      SetActive?.Invoke(this, new ViewEventArgs(this));
+    }
+    public void Redraw() { }
+    public void RedrawOverlays() { }
   }
 }

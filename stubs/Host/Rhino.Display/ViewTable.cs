@@ -13,5 +13,10 @@ namespace Rhino.Display
     public void Redraw() { }
     public System.Collections.Generic.IEnumerator<RhinoView> GetEnumerator() => m_views.GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    public RhinoView Find(System.Guid mainViewportId) => m_views.Find(v => v.MainViewport.Id == mainViewportId);
+    public RhinoPageView[] GetPageViews() => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<RhinoPageView>(m_views));
+    public int PageViewCount => GetPageViews().Length;
+    /// <summary>The stand-in reads no files: nothing is imported.</summary>
+    public RhinoPageView ImportPageView(string path, System.Guid viewId, string name) => null;
   }
 }

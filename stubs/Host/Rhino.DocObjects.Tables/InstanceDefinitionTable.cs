@@ -6,5 +6,9 @@ namespace Rhino.DocObjects.Tables
     internal InstanceDefinitionTable(RhinoDoc doc) : base(doc) { }
     public int Add(string name, string description)
       => FindName(name) != null ? -1 : AddItem(new Rhino.DocObjects.InstanceDefinition { Name = name, Description = description });
+    public Rhino.DocObjects.InstanceDefinition Find(string instanceDefinitionName) => FindName(instanceDefinitionName);
+    public Rhino.DocObjects.InstanceDefinition Find(System.Guid instanceId, bool ignoreDeletedInstanceDefinitions) { var d = FindId(instanceId); return d != null && ignoreDeletedInstanceDefinitions && d.IsDeleted ? null : d; }
+    /// <summary>Adds a block definition made of the given objects (they stay out of the model).</summary>
+    public int Add(string name, string description, System.Collections.Generic.IEnumerable<Rhino.DocObjects.RhinoObject> objects) { var index = Add(name, description); if (index >= 0) this[index].m_objects.AddRange(objects); return index; }
   }
 }

@@ -44,5 +44,22 @@ namespace Rhino.DocObjects.Tables
       Document.RaiseLayerTableEvent(LayerTableEventType.Deleted, layerIndex, old);
       return true;
     }
+    public bool Modify(Rhino.DocObjects.Layer newSettings, System.Guid layerId, bool quiet) { var l = FindId(layerId); return l != null && Modify(newSettings, l.Index, quiet); }
+    public int Find(System.Guid parentId, string layerName, int notFoundReturnValue)
+  {
+    foreach (var l in m_items) if (!l.IsDeleted && l.ParentLayerId == parentId && string.Equals(l.Name, layerName, System.StringComparison.OrdinalIgnoreCase)) return l.Index;
+    return notFoundReturnValue;
+  }
+    public bool PurgeUnused() => true;
+    /// <summary>"Layer 01", "Layer 02" ...: the first such name no layer has.</summary>
+    public string GetUnusedLayerName()
+    {
+      for (int i = 1; ; i++)
+      {
+        var name = "Layer " + i.ToString("00");
+        if (FindName(name) == null) return name;
+      }
+    }
+    public int Select(System.Collections.Generic.IEnumerable<int> layerIndices, bool select) { var n = 0; foreach (var i in layerIndices) if (this[i] != null) { this[i].IsSelected = select; n++; } return n; }
   }
 }

@@ -3,5 +3,6 @@ namespace Rhino.DocObjects.Tables
 {
   public enum LightTableEventType
   {
+    Added = 0, Deleted = 1, Undeleted = 2, Modified = 3, Sorted = 4
   }
 }

@@ -4,5 +4,41 @@ namespace Rhino.DocObjects.Tables
   public sealed class LinetypeTable : RhinoDocCommonTable<Rhino.DocObjects.Linetype>
   {
     internal LinetypeTable(RhinoDoc doc) : base(doc) { }
+    public string ContinuousLinetypeName => "Continuous";
+    public bool LoadDefaultLinetypes(bool quiet) { if (FindName(ContinuousLinetypeName) == null) AddItem(new Rhino.DocObjects.Linetype { Name = ContinuousLinetypeName }); return true; }
+    public double LinetypeScale { get; set; } = 1.0;
+    public int Add(Rhino.DocObjects.Linetype linetype)
+    {
+      var copy = new Rhino.DocObjects.Linetype(linetype) { Id = System.Guid.NewGuid() };
+      int index = AddItem(copy);
+      Document.RaiseLinetypeTableEvent(LinetypeTableEventType.Added, index, null);
+      return index;
+    }
+    public bool Modify(Rhino.DocObjects.Linetype linetype, int index, bool quiet)
+    {
+      var old = this[index];
+      if (old == null) return false;
+      m_items[index] = new Rhino.DocObjects.Linetype(linetype) { Id = old.Id, Index = index };
+      Document.RaiseLinetypeTableEvent(LinetypeTableEventType.Modified, index, old);
+      return true;
+    }
+    public bool Delete(int index, bool quiet)
+    {
+      var lt = this[index];
+      if (lt == null || lt.IsDeleted) return false;
+      lt.IsDeleted = true;
+      Document.RaiseLinetypeTableEvent(LinetypeTableEventType.Deleted, index, lt);
+      return true;
+    }
+    public string GetUnusedLinetypeName()
+    {
+      for (int i = 1; ; i++) { var name = "Linetype " + i.ToString("00"); if (FindName(name) == null) return name; }
+    }
+    public int Add(string name, System.Collections.Generic.IEnumerable<double> segmentLengths)
+    {
+      var lt = new Rhino.DocObjects.Linetype { Name = name };
+      lt.SetSegments(segmentLengths);
+      return Add(lt);
+    }
   }
 }

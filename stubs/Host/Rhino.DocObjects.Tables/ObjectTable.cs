@@ -25,6 +25,7 @@ namespace Rhino.DocObjects.Tables
     public RhinoObject Find(Guid objectId) => m_objects.FirstOrDefault(o => o.Id == objectId && !o.IsDeleted);
     public RhinoObject Find(uint runtimeSerialNumber) => m_objects.FirstOrDefault(o => o.RuntimeSerialNumber == runtimeSerialNumber && !o.IsDeleted);
     public RhinoObject FindId(Guid id) => Find(id);
+    public IEnumerable<T> GetObjectsByType<T>() where T : RhinoObject => m_objects.Where(o => !o.IsDeleted).OfType<T>();
     public bool ModifyAttributes(Guid objectId, ObjectAttributes newAttributes, bool quiet) => ModifyAttributes(Find(objectId), newAttributes, quiet);
     public bool ModifyAttributes(ObjRef objref, ObjectAttributes newAttributes, bool quiet) => ModifyAttributes(objref?.Object(), newAttributes, quiet);
     public bool ModifyAttributes(RhinoObject obj, ObjectAttributes newAttributes, bool quiet)
@@ -69,5 +70,31 @@ namespace Rhino.DocObjects.Tables
       => m_objects.Any(o => o.m_selected && !o.IsDeleted && (o.ObjectType & objectType) != 0);
     public IEnumerator<RhinoObject> GetEnumerator() => m_objects.Where(o => !o.IsDeleted).GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    public bool Replace(Guid objectId, Rhino.Geometry.GeometryBase geometry) { var obj = Find(objectId); if (obj == null || geometry == null) return false; obj.Geometry = geometry; if (geometry is Rhino.Geometry.Brep) obj.ObjectType = ObjectType.Brep; RhinoDoc.RaiseReplaceRhinoObject(obj); return true; }
+    /// <summary>Moves an instance by multiplying its transform; other objects keep their geometry (no kernel).</summary>
+    public Guid Transform(RhinoObject obj, Rhino.Geometry.Transform xform, bool deleteOriginal) { if (obj == null) return Guid.Empty; if (obj is InstanceObject i) i.InstanceXform = xform * i.InstanceXform; RhinoDoc.RaiseReplaceRhinoObject(obj); return obj.Id; }
+    public bool Replace(ObjRef objref, RhinoObject newObject) { var old = objref?.Object(); if (old == null || newObject == null) return false; old.Geometry = newObject.Geometry; RhinoDoc.RaiseReplaceRhinoObject(old); return true; }
+    /// <summary>A block instance takes the new definition and transform; other objects take the geometry.</summary>
+    public bool Replace(Guid objectId, Rhino.Geometry.InstanceReferenceGeometry instanceReference, bool ignoreModes) { var obj = Find(objectId); if (obj == null || instanceReference == null) return false; if (obj is InstanceObject i) { i.InstanceDefinition = Document.InstanceDefinitions.FindId(instanceReference.ParentIdefId); i.InstanceXform = instanceReference.Xform; } RhinoDoc.RaiseReplaceRhinoObject(obj); return true; }
+    public RhinoObject[] FindByFilter(ObjectEnumeratorSettings filter)
+    {
+      var rc = new List<RhinoObject>();
+      foreach (var o in this)
+      {
+        if (filter.SelectedObjectsFilter && o.IsSelected(false) <= 0) continue;
+        if (filter.LayerIndexFilter >= 0 && o.Attributes.LayerIndex != filter.LayerIndexFilter) continue;
+        if ((filter.ObjectTypeFilter & o.ObjectType) == 0 && filter.ObjectTypeFilter != ObjectType.AnyObject) continue;
+        rc.Add(o);
+      }
+      return rc.ToArray();
+    }
+    public bool AnySelectedObjects(ref bool selectedReferenceObject, ref bool selectedReferenceBlock)
+    {
+      bool any = false;
+      foreach (var o in this) if (o.IsSelected(false) > 0) { any = true; }
+      return any;
+    }
+    public bool Select(ObjRef objref) => objref?.Object() != null && Select(objref.Object().Id, true);
+    public bool Delete(RhinoObject obj) => Delete(obj, true);
   }
 }

@@ -3,5 +3,6 @@ namespace Rhino.DocObjects
 {
   public class ClippingPlaneObject : RhinoObject
   {
+    public Rhino.Geometry.ClippingPlaneSurface ClippingPlaneGeometry => Geometry as Rhino.Geometry.ClippingPlaneSurface;
   }
 }

@@ -31,6 +31,7 @@ namespace Rhino.DocObjects
       foreach (var f in source.m_overrides) m_overrides.Add(f);
     }
     public double TextHeight { get; set; } = 1.0;
+    public System.Drawing.Color MaskColor { get; set; } = System.Drawing.Color.White;
     public double ArrowLength { get; set; } = 1.0;
     public double LeaderArrowLength { get; set; } = 1.0;
     public double DimensionScale { get; set; } = 1.0;
@@ -71,5 +72,13 @@ namespace Rhino.DocObjects
     public enum TextFit { Auto = 0, Inside = 1, Right = 2, Left = 3, HintRight = 4, HintLeft = 5 }
     public enum ArrowFit { Auto = 0, ArrowsInside = 1, ArrowsOutside = 2, Inside = 1, Outside = 2 }
     public enum StackDisplayFormat { None = 0, StackHorizontal = 1, StackDiagonal = 2 }
+    public bool LeaderHasLanding { get; set; }
+    public double LeaderLandingLength { get; set; }
+    public Rhino.DocObjects.TextHorizontalAlignment LeaderTextHorizontalAlignment { get; set; }
+    public Rhino.DocObjects.TextVerticalAlignment LeaderTextVerticalAlignment { get; set; }
+    public double MaskOffset { get; set; }
+    public Rhino.DocObjects.TextHorizontalAlignment TextHorizontalAlignment { get; set; }
+    public Rhino.DocObjects.TextOrientation TextOrientation { get; set; }
+    public Rhino.DocObjects.TextVerticalAlignment TextVerticalAlignment { get; set; }
   }
 }

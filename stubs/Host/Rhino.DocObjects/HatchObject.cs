@@ -3,5 +3,6 @@ namespace Rhino.DocObjects
 {
   public class HatchObject : RhinoObject
   {
+    public Rhino.Geometry.Hatch HatchGeometry => Geometry as Rhino.Geometry.Hatch;
   }
 }

@@ -6,6 +6,8 @@ namespace Rhino.DocObjects
   {
     internal RhinoDoc m_doc;
     public Layer() { }
+    /// <summary>A copy of the document's layer at index, as the library builds from native indices.</summary>
+    public Layer(int index, RhinoDoc doc) { var l = doc?.Layers[index]; if (l != null) CopyFrom(l); m_doc = doc; }
     public static Layer GetDefaultLayerProperties() => new Layer();
     public void Default() { CopyFrom(new Layer()); }
     public void CopyAttributesFrom(Layer other) { var id = Id; var index = Index; var name = Name; CopyFrom(other); Id = id; Index = index; Name = name; }
@@ -88,5 +90,27 @@ namespace Rhino.DocObjects
     public void SetCustomSectionStyle(SectionStyle style) { }
     public void RemoveCustomSectionStyle() { }
     public bool CommitChanges() => m_doc != null && m_doc.Layers.Modify(this, Index, false);
+    public bool IsReferenceParentLayer { get; set; }
+    public bool IsCurrent => m_doc != null && m_doc.Layers.CurrentLayerIndex == Index;
+    public void DeletePlotColor() { PlotColor = Color; }
+    public Layer ParentLayer(bool includeDeleted) => ParentOf(this);
+    public bool HasSelectedObjects(bool checkSubObjects)
+    {
+      if (m_doc == null) return false;
+      foreach (var o in m_doc.Objects) if (o.Attributes.LayerIndex == Index && o.IsSelected(checkSubObjects) > 0) return true;
+      return false;
+    }
+    public Rhino.Render.RenderMaterial RenderMaterial { get; set; }
+    /// <summary>Selected in the layer list (LayerTable.Select).</summary>
+    public bool IsSelected { get; internal set; }
+    public Layer[] GetChildren(bool allChildren)
+    {
+      var list = new List<Layer>();
+      if (m_doc != null)
+        foreach (var l in m_doc.Layers) if (!l.IsDeleted && (allChildren ? l.IsChildOf(this) : l.ParentLayerId == Id)) list.Add(l);
+      return list.ToArray();
+    }
+    public bool IsParentOf(int layerIndex) { var other = m_doc?.Layers[layerIndex]; return other != null && other.IsChildOf(this); }
+    public bool IsChildOf(int layerIndex) { var other = m_doc?.Layers[layerIndex]; return other != null && IsChildOf(other); }
   }
 }

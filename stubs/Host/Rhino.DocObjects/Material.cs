@@ -3,5 +3,8 @@ namespace Rhino.DocObjects
 {
   public class Material : ModelComponent
   {
+    public static Material DefaultMaterial { get; } = new Material { IsDefaultMaterial = true };
+    public bool IsDefaultMaterial { get; set; }
+    public System.Drawing.Color PreviewColor { get; set; } = System.Drawing.Color.White;
   }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the CAD host's base of the document's table entries (layers, linetypes, styles ...).
 namespace Rhino.DocObjects
 {
-  public abstract class ModelComponent
+  public abstract class ModelComponent : Rhino.Runtime.CommonObject
   {
     public System.Guid Id { get; set; } = System.Guid.NewGuid();
     public int Index { get; set; } = -1;
@@ -15,5 +15,12 @@ namespace Rhino.DocObjects
     public bool HasName => !string.IsNullOrEmpty(Name);
     public bool HasIndex => Index >= 0;
     public bool IsDocumentControlled => Index >= 0;
+    /// <summary>A name is valid when it is not empty, has no leading or trailing blanks and holds no control characters.</summary>
+    public static bool IsValidComponentName(string name)
+    {
+      if (string.IsNullOrEmpty(name) || name.Trim() != name) return false;
+      foreach (var c in name) if (char.IsControl(c)) return false;
+      return true;
+    }
   }
 }

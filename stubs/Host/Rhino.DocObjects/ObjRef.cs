@@ -7,5 +7,7 @@ namespace Rhino.DocObjects
     readonly RhinoObject m_object;
     public RhinoObject Object() => m_object;
     public System.Guid ObjectId => m_object == null ? System.Guid.Empty : m_object.Id;
+    public uint RuntimeSerialNumber => m_object == null ? 0 : m_object.RuntimeSerialNumber;
+    public Rhino.Geometry.GeometryBase Geometry() => m_object?.Geometry;
   }
 }

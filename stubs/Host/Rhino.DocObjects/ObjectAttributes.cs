@@ -8,6 +8,8 @@ namespace Rhino.DocObjects
       var copy = (ObjectAttributes)MemberwiseClone();
       copy.m_groups = new System.Collections.Generic.List<int>(m_groups);
       copy.m_user_strings = new System.Collections.Specialized.NameValueCollection(m_user_strings);
+      copy.m_display_mode_overrides = new System.Collections.Generic.Dictionary<System.Guid, System.Guid>(m_display_mode_overrides);
+      copy.m_hide_in_detail = new System.Collections.Generic.List<System.Guid>(m_hide_in_detail);
       return copy;
     }
     System.Collections.Specialized.NameValueCollection m_user_strings = new System.Collections.Specialized.NameValueCollection();
@@ -44,6 +46,37 @@ namespace Rhino.DocObjects
     public ObjectSectionAttributesSource SectionAttributesSource { get; set; } = ObjectSectionAttributesSource.FromLayer;
     public int SectionStyleIndex { get; set; } = -1;
     public int GroupCount => m_groups.Count;
+    public int MaterialIndex { get; set; } = -1;
     internal System.Collections.Generic.List<int> m_groups = new System.Collections.Generic.List<int>();
+    public bool EnableCustomMeshingParameters { get; set; }
+    public Rhino.Geometry.MeshingParameters CustomMeshingParameters { get; set; }
+    SectionStyle m_custom_section_style;
+    public SectionStyle GetCustomSectionStyle() => m_custom_section_style;
+    public void SetCustomSectionStyle(SectionStyle sectionStyle) { m_custom_section_style = sectionStyle; }
+    public void RemoveCustomSectionStyle() { m_custom_section_style = null; }
+    Linetype m_custom_linetype;
+    public Linetype GetCustomLinetype() => m_custom_linetype;
+    public void RemoveCustomLinetype() { m_custom_linetype = null; }
+    System.Collections.Generic.Dictionary<System.Guid, System.Guid> m_display_mode_overrides = new System.Collections.Generic.Dictionary<System.Guid, System.Guid>();
+    /// <summary>Guid.Empty as the viewport id stands for every viewport.</summary>
+    public bool HasDisplayModeOverride(System.Guid viewportId) => viewportId == System.Guid.Empty ? m_display_mode_overrides.Count > 0 : m_display_mode_overrides.ContainsKey(viewportId) || m_display_mode_overrides.ContainsKey(System.Guid.Empty);
+    public System.Guid GetDisplayModeOverride(System.Guid viewportId) => m_display_mode_overrides.TryGetValue(viewportId, out var id) || m_display_mode_overrides.TryGetValue(System.Guid.Empty, out id) ? id : System.Guid.Empty;
+    public bool SetDisplayModeOverride(Rhino.Display.DisplayModeDescription mode, System.Guid rhinoViewportId) { if (mode == null) return false; m_display_mode_overrides[rhinoViewportId] = mode.Id; return true; }
+    public bool SetDisplayModeOverride(Rhino.Display.DisplayModeDescription mode) => SetDisplayModeOverride(mode, System.Guid.Empty);
+    public void RemoveDisplayModeOverride(System.Guid rhinoViewportId) { m_display_mode_overrides.Remove(rhinoViewportId); }
+    public void RemoveDisplayModeOverride() { m_display_mode_overrides.Clear(); }
+    System.Collections.Generic.List<System.Guid> m_hide_in_detail = new System.Collections.Generic.List<System.Guid>();
+    public bool AddHideInDetailOverride(System.Guid detailId) { if (m_hide_in_detail.Contains(detailId)) return false; m_hide_in_detail.Add(detailId); return true; }
+    public System.Guid[] GetHideInDetailOverrides() => m_hide_in_detail.ToArray();
+    public System.Drawing.Color HatchBackgroundFillColor { get; set; }
+    public System.Drawing.Color HatchBackgroundFillPrintColor { get; set; }
+    public System.Drawing.Color HatchBoundaryColor { get; set; }
+    public ItemColorSource HatchBoundaryColorSource { get; set; }
+    public System.Drawing.Color HatchBoundaryPlotColor { get; set; }
+    public ItemColorSource HatchBoundaryPlotColorSource { get; set; }
+    public double HatchBoundaryPlotWeightMillimeters { get; set; }
+    public bool HatchBoundaryVisible { get; set; }
+    public double ComputedPlotWeight(Rhino.RhinoDoc doc) => PlotWeight;
+    public void SetCustomLinetype(Linetype linetype) { m_custom_linetype = linetype; }
   }
 }

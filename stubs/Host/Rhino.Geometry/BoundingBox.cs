@@ -17,5 +17,11 @@ namespace Rhino.Geometry
       Max = new Point3d(System.Math.Max(Max.X, p.X), System.Math.Max(Max.Y, p.Y), System.Math.Max(Max.Z, p.Z));
     }
     public void Union(BoundingBox other) { if (!other.IsValid) return; Union(other.Min); Union(other.Max); }
+    public Vector3d Diagonal => Max - Min;
+    public Point3d[] GetCorners() => new[] { new Point3d(Min.X, Min.Y, Min.Z), new Point3d(Max.X, Min.Y, Min.Z), new Point3d(Max.X, Max.Y, Min.Z), new Point3d(Min.X, Max.Y, Min.Z), new Point3d(Min.X, Min.Y, Max.Z), new Point3d(Max.X, Min.Y, Max.Z), new Point3d(Max.X, Max.Y, Max.Z), new Point3d(Min.X, Max.Y, Max.Z) };
+    public void Inflate(double amount) { Min = new Point3d(Min.X - amount, Min.Y - amount, Min.Z - amount); Max = new Point3d(Max.X + amount, Max.Y + amount, Max.Z + amount); }
+    public void MakeValid() { var min = new Point3d(System.Math.Min(Min.X, Max.X), System.Math.Min(Min.Y, Max.Y), System.Math.Min(Min.Z, Max.Z)); var max = new Point3d(System.Math.Max(Min.X, Max.X), System.Math.Max(Min.Y, Max.Y), System.Math.Max(Min.Z, Max.Z)); Min = min; Max = max; }
+    /// <summary>No geometry kernel here: the box stays as it is.</summary>
+    public bool Transform(Transform xform) => true;
   }
 }

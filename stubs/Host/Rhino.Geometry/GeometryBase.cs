@@ -3,5 +3,10 @@ namespace Rhino.Geometry
 {
   public abstract class GeometryBase
   {
+    public virtual GeometryBase Duplicate() => (GeometryBase)MemberwiseClone();
+    /// <summary>No geometry kernel here: the geometry stays where it is.</summary>
+    public virtual bool Transform(Transform xform) => true;
+    /// <summary>No geometry kernel here: an empty box.</summary>
+    public virtual BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;
   }
 }

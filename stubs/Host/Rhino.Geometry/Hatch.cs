@@ -1,7 +1,18 @@
 // Stand-in for the CAD host's hatch geometry.
 namespace Rhino.Geometry
 {
-  public class Hatch
+  public class Hatch : GeometryBase
   {
+    public int PatternIndex { get; set; } = -1;
+    public Point3d BasePoint { get; set; }
+    public double PatternRotation { get; set; }
+    public double PatternScale { get; set; } = 1.0;
+    public Plane Plane { get; set; }
+    public bool IsValid => true;
+    Rhino.Display.ColorGradient m_gradient;
+    public Rhino.Display.ColorGradient GetGradientFill() => m_gradient;
+    public void SetGradientFill(Rhino.Display.ColorGradient fill) { m_gradient = fill; }
+    public BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;
+    public System.IntPtr ConstPointer() => System.IntPtr.Zero;
   }
 }

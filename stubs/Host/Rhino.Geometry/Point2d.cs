@@ -6,5 +6,7 @@ namespace Rhino.Geometry
     public Point2d(double x, double y) { X = x; Y = y; }
     public double X { get; set; }
     public double Y { get; set; }
+    public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
+    public double DistanceTo(Point2d other) => System.Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y));
   }
 }

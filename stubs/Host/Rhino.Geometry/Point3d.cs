@@ -21,5 +21,9 @@ namespace Rhino.Geometry
     public override bool Equals(object obj) => obj is Point3d p && p == this;
     public override int GetHashCode() => X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode();
     public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2}", X, Y, Z);
+    public Point3d(Point3d point) { X = point.X; Y = point.Y; Z = point.Z; }
+    public bool EpsilonEquals(Point3d other, double epsilon) => System.Math.Abs(X - other.X) <= epsilon && System.Math.Abs(Y - other.Y) <= epsilon && System.Math.Abs(Z - other.Z) <= epsilon;
+    public void Transform(Transform xform) { this = xform * this; }
+    public double DistanceToSquared(Point3d other) { var d = this - other; return d.X * d.X + d.Y * d.Y + d.Z * d.Z; }
   }
 }

@@ -4,5 +4,6 @@ namespace Rhino.Geometry
   public class SubD : GeometryBase
   {
     public static SubD Empty => new SubD();
+    public SubDFaceList Faces { get; } = new SubDFaceList();
   }
 }

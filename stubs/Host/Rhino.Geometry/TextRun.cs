@@ -3,5 +3,22 @@ namespace Rhino.Geometry
 {
   public class TextRun
   {
+    public bool IsListOrdered { get; set; }
+    public bool IsNewLine { get; set; }
+    public bool IsStacked() => m_stacked;
+    bool m_stacked;
+    public bool IsSubscript() => m_script == 1;
+    int m_script;
+    public bool IsSuperscript() => m_script == 2;
+    public bool IsText { get; set; }
+    public int ListDepth { get; set; }
+    public int ListItemNumber { get; set; }
+    public Rhino.Geometry.TextRunType RunType { get; set; }
+    public void SetStacked(char separator) { m_stacked = true; }
+    public void SetSubscript() { m_script = 1; }
+    public void SetSuperscript() { m_script = 2; }
+    public string Text { get; set; }
+    public bool TryGetFont(out Rhino.DocObjects.Font font) { font = Font; return font != null; }
+    public Rhino.DocObjects.Font Font { get; set; }
   }
 }

@@ -7,5 +7,8 @@ namespace Rhino.Geometry
     public double X { get; set; }
     public double Y { get; set; }
     public double Length => System.Math.Sqrt(X * X + Y * Y);
+    public bool Unitize() { var l = Length; if (l <= 0) return false; X /= l; Y /= l; return true; }
+    public static double operator *(Vector2d a, Vector2d b) => a.X * b.X + a.Y * b.Y;
+    public static Vector2d Zero => new Vector2d(0, 0);
   }
 }

@@ -1,7 +1,9 @@
 // Stand-in for the CAD host's command-line option getter.
 namespace Rhino.Input.Custom
 {
-  public class GetOption
+  public class GetOption : GetBaseClass
   {
+    public Rhino.Input.GetResult Get() => m_result;
+    public void AcceptEnterWhenDone(bool enable) { }
   }
 }

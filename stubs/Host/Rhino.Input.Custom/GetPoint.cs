@@ -1,7 +1,21 @@
 // Stand-in for the CAD host's interactive point picking.
 namespace Rhino.Input.Custom
 {
-  public class GetPoint
+  public class GetPoint : GetBaseClass
   {
+    Rhino.Geometry.Point3d m_point;
+    public Rhino.Input.GetResult Get() => m_result;
+    public Rhino.Geometry.Point3d Point() => m_point;
+    public void SetDefaultPoint(Rhino.Geometry.Point3d point) { m_point = point; }
+    public void SetBasePoint(Rhino.Geometry.Point3d basePoint, bool showDistanceInStatusBar) { }
+    public void DrawLineFromPoint(Rhino.Geometry.Point3d startPoint, bool showDistanceInStatusBar) { }
+    public Rhino.Display.RhinoView View() => RhinoDoc.ActiveDoc?.Views.ActiveView;
+    public bool FullFrameRedrawDuringGet { get; set; }
+    public event System.EventHandler<GetPointMouseEventArgs> MouseMove;
+    public void AddSnapPoint(Rhino.Geometry.Point3d point) { }
+    public bool Constrain(Rhino.Geometry.Line line) => true;
+    public void EnableSnapToCurves(bool enable) { }
+    public void PermitObjectSnap(bool permit) { }
+    public void PermitOrthoSnap(bool permit) { }
   }
 }

@@ -3,5 +3,9 @@ namespace Rhino.Input.Custom
 {
   public class OptionDouble
   {
+    public OptionDouble(double initialValue) { CurrentValue = initialValue; }
+    public OptionDouble(double initialValue, bool setLowerLimit, double limit) { CurrentValue = initialValue; }
+    public OptionDouble(double initialValue, double lowerLimit, double upperLimit) { CurrentValue = initialValue; }
+    public double CurrentValue { get; set; }
   }
 }

@@ -3,5 +3,8 @@ namespace Rhino.Input.Custom
 {
   public class OptionInteger
   {
+    public OptionInteger(int initialValue) { CurrentValue = initialValue; }
+    public OptionInteger(int initialValue, bool setLowerLimit, int limit) { CurrentValue = initialValue; }
+    public int CurrentValue { get; set; }
   }
 }

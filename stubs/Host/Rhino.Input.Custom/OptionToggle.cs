@@ -3,5 +3,8 @@ namespace Rhino.Input.Custom
 {
   public class OptionToggle
   {
+    public OptionToggle(bool initialValue, Rhino.UI.LocalizeStringPair offValue, Rhino.UI.LocalizeStringPair onValue) { CurrentValue = initialValue; }
+    public bool CurrentValue { get; set; }
+    public OptionToggle(bool initialValue, string offValue, string onValue) { CurrentValue = initialValue; }
   }
 }

@@ -50,5 +50,6 @@ namespace Rhino.ObjectManager
       foreach (var id in SectionIds)
         ObjectManager.AddSectionsCallback?.Invoke(pointer, id);
     }
+    public Rhino.DocObjects.InstanceDefinition GetBlockDefinition() => Item as Rhino.DocObjects.InstanceDefinition;
   }
 }

@@ -18,6 +18,9 @@ namespace Rhino.PlugIns
     public static string[] GetInstalledPlugInNames(PlugInType typeFilter, bool loaded, bool unloaded)
       => g_installed.FindAll(i => (i.PlugInType & typeFilter) != 0 && (i.IsLoaded ? loaded : unloaded)).ConvertAll(i => i.Name).ToArray();
     public static PlugInInfo GetPlugInInfo(System.Guid pluginId) => g_installed.Find(i => i.Id == pluginId);
+    /// <summary>Id of the installed plug-in whose file has this name (name only, any folder).</summary>
+    public static System.Guid IdFromFileName(string fileName) => g_installed.Find(i => string.Equals(System.IO.Path.GetFileName(i.FileName), fileName, System.StringComparison.OrdinalIgnoreCase))?.Id ?? System.Guid.Empty;
+    public static string PathFromId(System.Guid pluginId) => GetPlugInInfo(pluginId)?.FileName;
     public static System.Guid IdFromName(string pluginName) => g_installed.Find(i => i.Name == pluginName)?.Id ?? System.Guid.Empty;
     public static string[] GetEnglishCommandNames(System.Guid pluginId) => GetPlugInInfo(pluginId)?.CommandNames ?? new string[0];
     public static bool PlugInExists(System.Guid id, out bool loaded, out bool loadProtected)
@@ -55,5 +58,9 @@ namespace Rhino.PlugIns
     }
     /// <summary>Path of the compatibility report written for a plug-in file; none is written here.</summary>
     public static string GetCompatibilityReport(string pluginPath) => null;
+    /// <summary>The loaded plug-in with this id, or null (the headless host loads none).</summary>
+    public static PlugIn Find(System.Guid plugInId) => null;
+    public virtual System.Drawing.Bitmap Icon(System.Drawing.Size size) => null;
+    public static PlugIn Find(System.Reflection.Assembly pluginAssembly) => null;
   }
 }

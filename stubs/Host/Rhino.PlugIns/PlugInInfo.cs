@@ -13,6 +13,7 @@ namespace Rhino.PlugIns
     public string Address { get; set; } = string.Empty;
     public string Country { get; set; } = string.Empty;
     public string Phone { get; set; } = string.Empty;
+    public string Fax { get; set; } = string.Empty;
     public string Email { get; set; } = string.Empty;
     public string WebSite { get; set; } = string.Empty;
     public string UpdateUrl { get; set; } = string.Empty;

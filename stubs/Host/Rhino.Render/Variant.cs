@@ -29,5 +29,6 @@ namespace Rhino.Render
     public ushort ToUInt16(IFormatProvider provider) => Convert.ToUInt16(m_value, provider);
     public uint ToUInt32(IFormatProvider provider) => Convert.ToUInt32(m_value, provider);
     public ulong ToUInt64(IFormatProvider provider) => Convert.ToUInt64(m_value, provider);
+    public uint ToUInt32() => ToUInt32(null);
   }
 }

@@ -17,5 +17,7 @@ namespace Rhino.Runtime.InteropWrappers
     {
       if (m_handle.IsAllocated) m_handle.Free();
     }
+    /// <summary>The native pointer, as the library reads it from the field.</summary>
+    public System.IntPtr m_ptr => NonConstPointer();
   }
 }

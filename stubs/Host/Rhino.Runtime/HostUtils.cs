@@ -44,5 +44,9 @@ namespace Rhino.Runtime
 
     public static void RegisterPlatformService<T>(T service) where T : class => g_platform_services[typeof(T)] = service;
     public static T GetPlatformService<T>() where T : class => g_platform_services.TryGetValue(typeof(T), out var s) ? (T)s : null;
+    /// <summary>The printers the headless host knows: none.</summary>
+    public static string[] GetPrinterNames() => new string[0];
+    public static string[] GetPrinterFormNames(string printerName) => new string[0];
+    public static bool GetPrinterFormSize(string printerName, string formName, out double widthMillimeters, out double heightMillimeters) { widthMillimeters = heightMillimeters = 0; return false; }
   }
 }

@@ -2,7 +2,7 @@
 namespace Rhino.Runtime
 {
   using System.Collections.Generic;
-  public class NamedParametersEventArgs : System.EventArgs
+  public class NamedParametersEventArgs : System.EventArgs, System.IDisposable
   {
     readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
     public NamedParametersEventArgs() { }
@@ -30,5 +30,21 @@ namespace Rhino.Runtime
     public void Set(string name, System.Drawing.Color value) => m_values[name] = value;
     public void Set(string name, Rhino.Geometry.Point3d value) => m_values[name] = value;
     public void SetWindowHandle(string name, System.IntPtr value) => m_values[name] = value;
+    public bool TryGetStrings(string name, out string[] value) => TryGet(name, out value);
+    public bool TryGetGuids(string name, out System.Guid[] value) => TryGet(name, out value);
+    public bool TryGetMeshParameters(string name, out Rhino.Geometry.MeshingParameters value) => TryGet(name, out value);
+    public void Set(string name, System.Collections.Generic.IEnumerable<string> value) => m_values[name] = System.Linq.Enumerable.ToArray(value);
+    public void Set(string name, System.Collections.Generic.IEnumerable<System.Guid> value) => m_values[name] = System.Linq.Enumerable.ToArray(value);
+    public void Set(string name, Rhino.Geometry.MeshingParameters value) => m_values[name] = value;
+    public bool TryGetInts(string name, out int[] value) => TryGet(name, out value);
+    public bool TryGetUnsignedInts(string name, out uint[] value) => TryGet(name, out value);
+    public void Set(string name, System.Collections.Generic.IEnumerable<int> value) => m_values[name] = System.Linq.Enumerable.ToArray(value);
+    public void Set(string name, System.Collections.Generic.IEnumerable<uint> value) => m_values[name] = System.Linq.Enumerable.ToArray(value);
+    public bool TryGetVector(string name, out Rhino.Geometry.Vector3d value) => TryGet(name, out value);
+    public void Set(string name, Rhino.Geometry.Vector3d value) => m_values[name] = value;
+    public bool TryGetWindowImageHandle(string name, out System.IntPtr value) => TryGet(name, out value);
+    public void SetWindowImageHandle(string name, System.IntPtr value) => m_values[name] = value;
+    public void Dispose() { }
+    public bool TryGetPoints(string name, out Rhino.Geometry.Point3d[] value) => TryGet(name, out value);
   }
 }

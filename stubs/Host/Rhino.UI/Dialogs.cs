@@ -3,5 +3,36 @@ namespace Rhino.UI
 {
   public static class Dialogs
   {
+    /// <summary>Messages shown, newest last; the answer the stand-in gives is ShowMessageAnswer.</summary>
+    public static System.Collections.Generic.List<string> Messages { get; } = new System.Collections.Generic.List<string>();
+    /// <summary>The items a multi-list box returns as chosen (set by whoever plays the user); null means cancelled.</summary>
+    public static string[] MultiListBoxAnswer { get; set; }
+    public static string[] ShowMultiListBox(string title, string message, System.Collections.Generic.IList<string> items, System.Collections.Generic.IList<string> defaults) => MultiListBoxAnswer;
+    public static ShowMessageResult ShowMessageAnswer { get; set; } = ShowMessageResult.OK;
+    public static ShowMessageResult ShowMessage(string message, string title) { Messages.Add(message); return ShowMessageAnswer; }
+    public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon) { Messages.Add(message); return ShowMessageAnswer; }
+    public static ShowMessageResult ShowMessage(object parent, string message, string title, ShowMessageButton buttons, ShowMessageIcon icon) { Messages.Add(message); return ShowMessageAnswer; }
+    /// <summary>The colour the stand-in colour dialog picks; null cancels.</summary>
+    public static System.Drawing.Color? ColorDialogAnswer { get; set; }
+    public static bool ShowColorDialog(object parent, ref Rhino.Display.Color4f color, bool allowAlpha)
+    {
+      if (ColorDialogAnswer == null) return false;
+      color = new Rhino.Display.Color4f(ColorDialogAnswer.Value);
+      return true;
+    }
+    /// <summary>The callback sees the colour as it changes, as the host's dialog reports it live.</summary>
+    public static bool ShowColorDialog(object parent, ref Rhino.Display.Color4f color, bool allowAlpha, OnColorChangedEvent colorCallback)
+    {
+      if (!ShowColorDialog(parent, ref color, allowAlpha)) return false;
+      colorCallback?.Invoke(color);
+      return true;
+    }
+    public delegate void OnColorChangedEvent(Rhino.Display.Color4f color);
+    public static double? PrintWidthAnswer { get; set; }
+    public static double ShowPrintWidths(string title, string message, double defaultWidth) => PrintWidthAnswer ?? RhinoMath.UnsetValue;
+    public static System.Guid LinetypeAnswer { get; set; }
+    public static System.Guid ShowLineTypes(string title, string message, RhinoDoc doc, System.Guid selectedLinetypeId) => LinetypeAnswer;
+    public static bool ShowLayerMaterialDialog(RhinoDoc doc, System.Collections.Generic.IEnumerable<int> layerIndices) => false;
+    public static bool ShowSelectLayerDialog(ref int layerIndex, string dialogTitle, bool showNewLayerButton, bool showSetCurrentButton, ref bool initialSetCurrentState) => false;
   }
 }

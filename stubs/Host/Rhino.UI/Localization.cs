@@ -17,6 +17,9 @@ namespace Rhino.UI
       if (singular && name.EndsWith("s")) name = name.Substring(0, name.Length - 1);
       return name;
     }
+    public static string FormatNumber(double x) => x.ToString("G", System.Globalization.CultureInfo.CurrentCulture);
+    public static string FormatNumber(double x, UnitSystem units, Rhino.DocObjects.DistanceDisplayMode mode, int precision, bool appendUnitSystemName)
+      => FormatNumber(x, units, mode, precision) + (appendUnitSystemName ? " " + UnitSystemName(units, false, false, true) : "");
     public static string FormatNumber(double x, UnitSystem units, Rhino.DocObjects.DistanceDisplayMode mode, int precision)
       => x.ToString("F" + Math.Max(0, precision), System.Globalization.CultureInfo.CurrentCulture);
   }

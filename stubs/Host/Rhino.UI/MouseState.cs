@@ -1,7 +1,8 @@
 // Stand-in for the CAD host's mouse states.
 namespace Rhino.UI
 {
-  public enum MouseState
+  public class MouseState
   {
+    public Rhino.Display.RhinoView View { get; set; }
   }
 }

@@ -26,5 +26,9 @@ namespace Rhino.UI
     /// <summary>Runs the callback with the current selection, as the host does when it modifies the page.</summary>
     public void ModifyPage(System.Action<ObjectPropertiesPageEventArgs> callbackAction) => callbackAction?.Invoke(new ObjectPropertiesPageEventArgs(this, RhinoDoc.ActiveDoc));
     public virtual string LocalPageTitle => string.Empty;
+    /// <summary>The objects the page edits: the active document's selection.</summary>
+    public Rhino.DocObjects.RhinoObject[] SelectedObjects => GetSelectedObjects<Rhino.DocObjects.RhinoObject>();
+    /// <summary>True when the selection holds an object of type T (allSupported: every selected object is a T).</summary>
+    public bool AnySelectedObject<T>(bool allMustBeSupported) where T : Rhino.DocObjects.RhinoObject { var e = new ObjectPropertiesPageEventArgs(this, RhinoDoc.ActiveDoc); var n = e.GetObjects<T>().Length; return allMustBeSupported ? n > 0 && n == e.ObjectCount : n > 0; }
   }
 }

@@ -5,12 +5,14 @@ namespace Rhino.UI
   {
     internal PanelDefinition(System.Guid assemblyId, System.Type panelType, string caption, System.Reflection.Assembly iconAssembly, string iconResourceId, PanelType kind)
     {
-      AssemblyId = assemblyId; PanelType = panelType; LocalCaption = EnglishCaption = caption; IconAssembly = iconAssembly;
+      AssemblyId = assemblyId; Type = panelType; LocalCaption = EnglishCaption = caption; IconAssembly = iconAssembly;
       IconResourceId = iconResourceId; Kind = kind; Id = panelType.GUID;
     }
     public System.Guid Id { get; }
     public System.Guid AssemblyId { get; }
-    public System.Type PanelType { get; }
+    public System.Type Type { get; }
+    /// <summary>Per document or one for all (the same as Kind).</summary>
+    public PanelType PanelType => Kind;
     public string LocalCaption { get; }
     public string EnglishCaption { get; }
     public System.Reflection.Assembly IconAssembly { get; }

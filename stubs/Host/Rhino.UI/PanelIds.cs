@@ -7,6 +7,8 @@ namespace Rhino.UI
     public static Guid Layers => new Guid("3610BF83-047D-4F7F-93FD-163EA305B493");
     public static Guid ObjectSnap => new Guid("d3c4a392-88de-4c4f-88a4-ba5636ef7f38");
     public static Guid SelectionFilter => new Guid("918191ca-1105-43f9-a34a-dda4276883c1");
+    public static Guid Sidebar => new Guid("7491FFAC-EBF2-4214-BF42-D3D1E4E0F0E1");
+    public static Guid CommandPrompt => new Guid("1D3D1785-2332-428B-A838-B2FE39EC50F4");
     public static Guid ContextHelp => new Guid("0F8FB4F9-C213-4A6E-8E79-0BECE02DF82A");
   }
 }

@@ -13,6 +13,13 @@ namespace Rhino.UI
       if (Definition(panelType.GUID) != null) return;
       g_definitions.Add(new PanelDefinition(assemblyId, panelType, caption, iconAssembly, iconResourceId, panelKind));
     }
+    /// <summary>English caption to id, sorted by caption.</summary>
+    public static SortedList<string, Guid> GetSortedDefinitionList()
+    {
+      var list = new SortedList<string, Guid>();
+      foreach (var d in g_definitions) list.Add(d.EnglishCaption, d.Id);
+      return list;
+    }
     public static PanelDefinition Definition(Guid panelId) => g_definitions.Find(d => d.Id == panelId);
     public static void ChangePanelIcon(Guid panelId, System.Drawing.Icon icon)
     {

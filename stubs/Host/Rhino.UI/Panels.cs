@@ -6,6 +6,8 @@ namespace Rhino.UI
   public static class Panels
   {
     static readonly Dictionary<(Guid, uint), object> g_instances = new Dictionary<(Guid, uint), object>();
+    /// <summary>The host's dock bar service.</summary>
+    public static PanelsService Service { get; set; } = new PanelsService();
     public static string EtoPanelStyleName => "rhino.panel";
     public static System.Drawing.Size IconSize { get; set; } = new System.Drawing.Size(24, 24);
     public static System.Drawing.Size ScaledIconSize => IconSize;
@@ -17,7 +19,7 @@ namespace Rhino.UI
       if (definition == null) return null;
       var serial = definition.Kind == PanelType.PerDoc && doc != null ? doc.RuntimeSerialNumber : 0;
       if (g_instances.TryGetValue((panelId, serial), out var panel)) return panel;
-      var type = definition.PanelType;
+      var type = definition.Type;
       if (doc != null && type.GetConstructor(new[] { typeof(RhinoDoc) }) != null)
         panel = Activator.CreateInstance(type, doc);
       else if (doc != null && type.GetConstructor(new[] { typeof(uint) }) != null)

@@ -28,5 +28,19 @@ namespace Rhino.UI
       => AddToCollection(collection, page);
     public static ObjectPropertiesPage ObjectPropertiesPageFromPointer(IntPtr pointer)
       => g_page_pointers.TryGetValue(pointer, out var page) ? page : null;
+    /// <summary>The pages of a collection that the host's properties panel shows for the document's selection: those whose ShouldDisplay accepts it; a page with AllObjectsMustBeSupported must accept each selected object on its own.</summary>
+    public static ObjectPropertiesPage[] PagesShown(IntPtr collection, RhinoDoc doc)
+    {
+      var shown = new List<ObjectPropertiesPage>();
+      foreach (var page in PagesInCollection(collection))
+      {
+        if (!(page is ObjectPropertiesPage p)) continue;
+        var e = new ObjectPropertiesPageEventArgs(p, doc);
+        if (!p.ShouldDisplay(e)) continue;
+        if (p.AllObjectsMustBeSupported && !System.Array.TrueForAll(e.Objects, o => p.ShouldDisplay(new ObjectPropertiesPageEventArgs(p, doc, new[] { o })))) continue;
+        shown.Add(p);
+      }
+      return shown.ToArray();
+    }
   }
 }

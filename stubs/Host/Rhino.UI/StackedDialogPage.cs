@@ -8,6 +8,8 @@ namespace Rhino.UI
     public string EnglishPageTitle => m_english_title;
     protected void SetEnglishPageTitle(string englishPageTitle) => m_english_title = englishPageTitle;
     public virtual string LocalPageTitle => m_english_title;
+    /// <summary>The host's service that wraps page controls in native windows.</summary>
+    public static StackedDialogPageService Service { get; set; } = new StackedDialogPageService();
     public abstract object PageControl { get; }
     public virtual System.Drawing.Image PageImage => null;
     public virtual bool ShowDefaultsButton => false;

@@ -25,5 +25,6 @@ namespace Rhino
     public static bool operator !=(LengthUnit a, LengthUnit b) => !(a == b);
     public override bool Equals(object obj) => obj is LengthUnit u && u == this;
     public override int GetHashCode() => m_unit_system.GetHashCode() ^ m_meters_per_unit.GetHashCode();
+    public string DisplayName => Name;
   }
 }

@@ -39,8 +39,13 @@ namespace Rhino
     }
     public void DeleteChild(string key) => m_children.Remove(key);
     public void DeleteItem(string key) => m_values.Remove(key);
+    /// <summary>Typed values by key (the theme reads its colours from here).</summary>
+    public Dictionary<string, SettingValue> Settings { get; } = new Dictionary<string, SettingValue>();
+    /// <summary>Keys the host's settings editor does not list.</summary>
+    public HashSet<string> HiddenKeys { get; } = new HashSet<string>();
+    public void HideSettingFromUserInterface(string key) => HiddenKeys.Add(key);
     public bool ContainsModifiedValues(PersistentSettings allUserSettings) => m_values.Count > 0;
-    public bool HiddenFromUserInterface(string key) => false;
+    public bool HiddenFromUserInterface { get; set; }
     public void SetDefault<T>(string key, T value) => m_defaults[key] = value;
 
     bool TryGet<T>(string key, out T value)
@@ -131,5 +136,6 @@ namespace Rhino
     public T GetEnumValue<T>(string key, T defaultValue) where T : struct, IConvertible => Get(key, defaultValue);
     public bool TryGetEnumValue<T>(string key, out T value) where T : struct, IConvertible => TryGet(key, out value);
     public void SetEnumValue<T>(string key, T value) where T : struct, IConvertible => Set(key, value);
+    public int GetInteger(string key, int defaultValue, int lowerBound, int upperBound) => System.Math.Max(lowerBound, System.Math.Min(upperBound, GetInteger(key, defaultValue)));
   }
 }

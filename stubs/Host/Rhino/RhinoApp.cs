@@ -5,5 +5,48 @@ namespace Rhino
   {
     public static System.Version Version { get; set; } = new System.Version(9, 0);
     public static string SchemeName { get; set; } = string.Empty;
+    public static event System.EventHandler EscapeKeyPressed;
+    /// <summary>Raises EscapeKeyPressed, as the host does when Esc is pressed.</summary>
+    public static void RaiseEscapeKeyPressed() => EscapeKeyPressed?.Invoke(null, System.EventArgs.Empty);
+    public static string LoggedInUserName { get; set; } = string.Empty;
+    public static bool IsLoggedInAsTelteRaUser { get; set; }
+    /// <summary>Scripts run, newest last (the stand-in runs no commands).</summary>
+    public static System.Collections.Generic.List<string> Scripts { get; } = new System.Collections.Generic.List<string>();
+    public static bool RunScript(string script, bool echo) { Scripts.Add(script); return true; }
+    public static bool RunScript(uint documentSerialNumber, string script, bool echo) { Scripts.Add(script); return true; }
+    public static bool RunScript(string script, string mruDisplayString, bool echo) { Scripts.Add(script); return true; }
+    public static bool RunMenuScript(string script) { Scripts.Add(script); return true; }
+    public static event System.EventHandler<CommandPromptChangedEventArgs> CommandPromptChanged;
+    /// <summary>Raises CommandPromptChanged, as the host does when a command shows a new prompt.</summary>
+    public static void RaiseCommandPromptChanged(CommandPromptChangedEventArgs e) => CommandPromptChanged?.Invoke(null, e);
+    public static event System.EventHandler Idle;
+    public delegate void KeyboardHookEvent(int key);
+    public static event KeyboardHookEvent KeyboardEvent;
+    public static void RaiseKeyboardEvent(int key) => KeyboardEvent?.Invoke(key);
+    public static bool IsSafeModeEnabled { get; set; }
+    /// <summary>Raises Idle, as the host does when its message queue is empty.</summary>
+    public static void RaiseIdle() => Idle?.Invoke(null, System.EventArgs.Empty);
+    public static event System.EventHandler AppSettingsChanged;
+    public static void RaiseAppSettingsChanged() => AppSettingsChanged?.Invoke(null, System.EventArgs.Empty);
+    public static event System.EventHandler<PersistentSettingsSavedEventArgs> SettingsSaved;
+    public static void RaiseSettingsSaved() => SettingsSaved?.Invoke(null, new PersistentSettingsSavedEventArgs(true));
+    public static void WriteLine(string message) => System.Console.WriteLine(message);
+    public static void WriteLine(string format, object arg0) => System.Console.WriteLine(format, arg0);
+    public static void WriteLine(string format, object arg0, object arg1) => System.Console.WriteLine(format, arg0, arg1);
+    public static void SetFocusToMainWindow() { }
+    public static void SetFocusToMainWindow(RhinoDoc doc) { }
+    public static void InvokeOnUiThread(System.Delegate method, params object[] args) => method.DynamicInvoke(args);
+    public static bool IsInternetAccessAllowed { get; set; } = true;
+    public static System.Text.StringBuilder Keystrokes { get; } = new System.Text.StringBuilder();
+    public static void SendKeystrokes(string characters, bool appendReturn) { Keystrokes.Append(characters); if (appendReturn) Keystrokes.Append('\n'); }
+    public static int InCommand() => 0;
+    public static int InstallationType => 0;
+    public static bool IsOnMainThread => true;
+    public static void Wait() { }
+    public static System.Guid CurrentRhinoId => new System.Guid("5f4f4a3e-0000-4000-8000-00000000a11e");
+    public static bool IsClosing { get; set; }
+    public static bool IsExiting { get; set; }
+    public static string CommandPrompt { get; set; }
+    public static void SetCommandPrompt(string prompt) { CommandPrompt = prompt; }
   }
 }

@@ -8,6 +8,7 @@ namespace Rhino
     public const int UnsetIntIndex = -2147483647;
     public const double ZeroTolerance = 2.3283064365386963e-10;
     public const double SqrtEpsilon = 1.490116119385000000e-8;
+    public const double Epsilon = 2.2204460492503131e-16;
     public const double DefaultAngleTolerance = System.Math.PI / 180.0;
     public static bool IsValidDouble(double x) => x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x);
     public static bool IsValidSingle(float x) => x != UnsetSingle && !float.IsNaN(x) && !float.IsInfinity(x);

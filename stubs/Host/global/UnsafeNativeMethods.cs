@@ -356,4 +356,323 @@ public static class UnsafeNativeMethods
     }
     return true;
   }
+
+  // ---- splash screen, alias defaults, accelerator keys ----
+  public static bool BootSplashDismissed { get; private set; }
+  public static void CRhinoSkin_DismissBootSplash() => BootSplashDismissed = true;
+  /// <summary>Restores the default alias list (the stand-in's defaults are a few common aliases).</summary>
+  public static void CRhinoAppAliasList_SetToDefaults()
+  {
+    Rhino.ApplicationSettings.CommandAliasList.Clear();
+    Rhino.ApplicationSettings.CommandAliasList.Add("C", "'_Copy");
+    Rhino.ApplicationSettings.CommandAliasList.Add("M", "'_Move");
+    Rhino.ApplicationSettings.CommandAliasList.Add("L", "'_Line");
+  }
+  /// <summary>Accelerator keys the host handled, newest last (key, flags).</summary>
+  public static List<Tuple<int, int>> AcceleratorKeysDown { get; } = new List<Tuple<int, int>>();
+  public static bool RHC_AcceleratorKeyDown(int key, int unused, int flags)
+  {
+    AcceleratorKeysDown.Add(Tuple.Create(key, flags));
+    return false;
+  }
+  /// <summary>Selects the objects on the given layers (a SimpleArrayInt of layer indices); returns how many were selected.</summary>
+  public static int CRhinoLayerUtilities_ExpandSelectObjectlayers(uint docSerialNumber, IntPtr pLayerIndices) { var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber); var layers = Rhino.Runtime.InteropWrappers.SimpleArrayInt.FromPointer(pLayerIndices)?.ToArray(); if (doc == null || layers == null) return 0; var ids = doc.Objects.Where(o => Array.IndexOf(layers, o.Attributes.LayerIndex) >= 0).Select(o => o.Id).ToArray(); return doc.Objects.Select(ids, true); }
+  /// <summary>The custom render mesh settings dialog of the host; the headless host shows none.</summary>
+  public static void RHC_RhObjectPropertiesCustomMesh(uint docSerialNumber, IntPtr pObjectIds) { }
+
+  // ---- layer panel, layer filter, worksession, bridge, markup and panel natives ----
+  static Rhino.Runtime.InteropWrappers.SimpleArrayInt IntArray(IntPtr p) => Rhino.Runtime.InteropWrappers.SimpleArrayInt.FromPointer(p);
+  static Layer[] DocLayers(uint doc) => RhinoDoc.FromRuntimeSerialNumber(doc)?.Layers.Where(l => !l.IsDeleted).ToArray() ?? new Layer[0];
+  static int Fill(IntPtr array, IEnumerable<int> values) { var a = IntArray(array); int n = 0; foreach (var v in values) { a?.Add(v); n++; } return n; }
+
+  /// <summary>Adds a layer with the next unused name "Layer NN" beside (or, for a sublayer, under) the layer at index; returns its index.</summary>
+  public static int CRhinoLayerUtilities_NewLayerAt(uint docSerialNumber, int layerIndex, bool createSublayer, int argb)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    if (doc == null) return -1;
+    var at = doc.Layers[layerIndex];
+    string name;
+    for (int i = 1; ; i++) { name = "Layer " + i.ToString("00"); if (doc.Layers.FindName(name) == null) break; }
+    var layer = new Layer { Name = name, Color = System.Drawing.Color.FromArgb(argb) };
+    if (at != null) layer.ParentLayerId = createSublayer ? at.Id : at.ParentLayerId;
+    return doc.Layers.Add(layer);
+  }
+  /// <summary>Deletes the layers and their sublayers; the ones that cannot go (the current layer and its parents) are written to failed.</summary>
+  public static int CRhinoLayerUtilities_DeleteLayers2(uint docSerialNumber, IntPtr layerIndices, IntPtr failedLayerIndices)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var indices = IntArray(layerIndices)?.ToArray() ?? new int[0];
+    int deleted = 0;
+    foreach (var index in indices)
+    {
+      var layer = doc?.Layers[index];
+      var current = doc?.Layers.CurrentLayer;
+      if (layer == null || layer.IsDeleted) continue;
+      if (current != null && (current.Index == index || current.IsChildOf(layer))) { IntArray(failedLayerIndices)?.Add(index); continue; }
+      foreach (var child in layer.GetChildren() ?? new Layer[0]) doc.Layers.Delete(child.Index, true);
+      if (doc.Layers.Delete(index, true)) deleted++;
+    }
+    return deleted;
+  }
+  public static int CRhinoLayerUtilities_GetRootLayers(uint docSerialNumber, IntPtr layerIndices)
+    => Fill(layerIndices, DocLayers(docSerialNumber).Where(l => l.ParentLayerId == Guid.Empty).OrderBy(l => l.SortIndex).ThenBy(l => l.Index).Select(l => l.Index));
+  public static int CRhinoLayerUtilities_GetChildLayers(uint docSerialNumber, int layerIndex, bool allChildren, IntPtr layerIndices)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var parent = doc?.Layers[layerIndex];
+    if (parent == null) return 0;
+    return Fill(layerIndices, DocLayers(docSerialNumber).Where(l => allChildren ? l.IsChildOf(parent) : l.ParentLayerId == parent.Id).Select(l => l.Index));
+  }
+  public static int CRhinoLayerUtilities_GetSiblingLayers(uint docSerialNumber, int layerIndex, IntPtr layerIndices)
+  {
+    var layer = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Layers[layerIndex];
+    if (layer == null) return 0;
+    return Fill(layerIndices, DocLayers(docSerialNumber).Where(l => l.ParentLayerId == layer.ParentLayerId && l.Index != layerIndex).Select(l => l.Index));
+  }
+  /// <summary>Drops the layers whose parent is also in the list.</summary>
+  public static int CRhinoLayerUtilities_CullChildLayers(uint docSerialNumber, IntPtr layerIndices, IntPtr culledLayerIndices)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var layers = (IntArray(layerIndices)?.ToArray() ?? new int[0]).Select(i => doc?.Layers[i]).Where(l => l != null).ToArray();
+    return Fill(culledLayerIndices, layers.Where(l => !layers.Any(p => p != l && l.IsChildOf(p))).Select(l => l.Index));
+  }
+  public static bool CRhinoLayerUtilities_LayerHasObjects(uint docSerialNumber, int layerIndex)
+    => RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Objects.Any(o => o.Attributes.LayerIndex == layerIndex) == true;
+  /// <summary>Turns every layer off but the one at index (and its parents).</summary>
+  public static void CRhinoLayerUtilities_OneLayerOn(uint docSerialNumber, int layerIndex)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var keep = doc?.Layers[layerIndex];
+    if (keep == null) return;
+    foreach (var l in DocLayers(docSerialNumber))
+    {
+      bool on = l.Index == layerIndex || keep.IsChildOf(l);
+      if (l.IsVisible != on) { var copy = l.Duplicate(); copy.IsVisible = on; doc.Layers.Modify(copy, l.Index, true); }
+    }
+  }
+  public static void CRhinoLayerUtilities_UpdateSortIndices2(uint docSerialNumber, IntPtr layerIndices, bool recordUndo)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var indices = IntArray(layerIndices)?.ToArray() ?? new int[0];
+    for (int i = 0; i < indices.Length; i++) { var l = doc?.Layers[indices[i]]; if (l != null) l.SortIndex = i; }
+  }
+  public static void CRhinoLayerUtilities_SetColor(uint docSerialNumber, IntPtr layerIndices, int argb, Guid viewportId)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    foreach (var i in IntArray(layerIndices)?.ToArray() ?? new int[0])
+    {
+      var l = doc?.Layers[i];
+      if (l == null) continue;
+      var copy = l.Duplicate();
+      copy.Color = System.Drawing.Color.FromArgb(argb);
+      doc.Layers.Modify(copy, i, true);
+    }
+  }
+  public static void CRhinoLayerUtilities_SetColors(uint docSerialNumber, IntPtr layerIndices, IntPtr colors, Guid viewportId)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var indices = IntArray(layerIndices)?.ToArray() ?? new int[0];
+    var argbs = IntArray(colors)?.ToArray() ?? new int[0];
+    for (int k = 0; k < indices.Length && k < argbs.Length; k++)
+    {
+      var l = doc?.Layers[indices[k]];
+      if (l == null) continue;
+      var copy = l.Duplicate();
+      copy.Color = System.Drawing.Color.FromArgb(argbs[k]);
+      doc.Layers.Modify(copy, indices[k], true);
+    }
+  }
+  public static void CRhinoLayerUtilities_CopyLayerProperties(uint docSerialNumber, int sourceLayerIndex, IntPtr layerIndices)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var src = doc?.Layers[sourceLayerIndex];
+    if (src == null) return;
+    foreach (var i in IntArray(layerIndices)?.ToArray() ?? new int[0])
+    {
+      var l = doc.Layers[i];
+      if (l == null) continue;
+      var copy = src.Duplicate();
+      copy.Name = l.Name; copy.ParentLayerId = l.ParentLayerId; copy.Id = l.Id;
+      doc.Layers.Modify(copy, i, true);
+    }
+  }
+  /// <summary>Duplicates the layers (with sublayers when asked) and writes the new indices.</summary>
+  public static int CRhinoLayerUtilities_DuplicateLayersUi(uint docSerialNumber, IntPtr layerIndices, bool duplicateSubLayers, IntPtr newLayerIndices)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    int n = 0;
+    foreach (var i in IntArray(layerIndices)?.ToArray() ?? new int[0])
+    {
+      var l = doc?.Layers[i];
+      if (l == null) continue;
+      var copy = l.Duplicate();
+      copy.Name = l.Name + " 001";
+      Rhino.Runtime.InteropWrappers.SimpleArray2dex.FromPointer(newLayerIndices)?.Add(new IndexPair(i, doc.Layers.Add(copy)));
+      n++;
+    }
+    return n;
+  }
+  /// <summary>The layer-manager commands run in the host; the stand-in records them by name.</summary>
+  public static List<string> LayerCommands { get; } = new List<string>();
+  public static void CRhinoLayerUtilities_LayerManagerSelLayerCommand(uint docSerialNumber, IntPtr layerIndices) => LayerCommands.Add("SelLayer");
+  public static void CRhinoLayerUtilities_LayerManagerChangeLayerCommand(uint docSerialNumber, int layerIndex, IntPtr layerIndices) => LayerCommands.Add("ChangeLayer");
+  public static void CRhinoLayerUtilities_LayerManagerCopyToLayerCommand(uint docSerialNumber, IntPtr layerIndices, IntPtr ids) => LayerCommands.Add("CopyToLayer");
+  public static void CRhinoLayerUtilities_LayerVisibleInDetailAllLayouts(uint docSerialNumber, bool visible, IntPtr layerIndices, IntPtr detailIds) { }
+  public static void CRhinoLayerUtilities_LayerVisibleInDetailThisLayout(uint docSerialNumber, bool visible, IntPtr layerIndices, IntPtr detailIds, uint viewSerialNumber) { }
+  static readonly Dictionary<uint, int[]> g_section_style_state = new Dictionary<uint, int[]>();
+  public static void CRhinoLayerUtilities_SaveSectionStyleState(uint docSerialNumber, IntPtr layerIndices)
+    => g_section_style_state[docSerialNumber] = (IntArray(layerIndices)?.ToArray() ?? new int[0]).Select(i => RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Layers[i]?.SectionStyleIndex ?? -1).ToArray();
+  public static void CRhinoLayerUtilities_RestoreSectionStyleState(uint docSerialNumber) => g_section_style_state.Remove(docSerialNumber);
+  public static void CRhinoLayerUtilities_SetSectionStyle(uint docSerialNumber, IntPtr layerIndices, IntPtr sectionStyle, int sectionStyleIndex)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    foreach (var i in IntArray(layerIndices)?.ToArray() ?? new int[0])
+    {
+      var l = doc?.Layers[i];
+      if (l == null) continue;
+      var copy = l.Duplicate();
+      copy.SectionStyleIndex = sectionStyleIndex;
+      doc.Layers.Modify(copy, i, true);
+    }
+  }
+  public static void CRhinoObjectAttributes_SetSectionStyle(uint docSerialNumber, IntPtr attributes, IntPtr sectionStyle, int source, int sectionStyleIndex) { }
+  public static bool RHC_RhResetLinkedBlockLayerProperties(uint docSerialNumber, int layerIndex) => false;
+  public static bool RHC_TriggerDropOnLayerPanel(int layerIndex, IntPtr dataObject, int effects, int x, int y) => false;
+  public static void Rdk_RenderContent_SetLayerMaterialInstanceId(uint docSerialNumber, int layerIndex, Guid materialInstanceId) { }
+
+  // layer filter: name text, filter type and sort kept per filter object
+  class LayerFilterState { public uint Doc; public string Text = string.Empty; public uint FilterType = 1; public uint SortType; public bool Ascending = true; }
+  public static IntPtr CRhinoLayerFilter_New(uint docSerialNumber) => System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(new LayerFilterState { Doc = docSerialNumber }));
+  static LayerFilterState Filter(IntPtr p) => p == IntPtr.Zero ? null : System.Runtime.InteropServices.GCHandle.FromIntPtr(p).Target as LayerFilterState;
+  public static void CRhinoLayerFilter_Delete(IntPtr filter) { if (filter != IntPtr.Zero) System.Runtime.InteropServices.GCHandle.FromIntPtr(filter).Free(); }
+  public static void CRhinoLayerFilter_Defaults(IntPtr filter) { var f = Filter(filter); if (f != null) { f.Text = string.Empty; f.FilterType = 1; f.SortType = 0; f.Ascending = true; } }
+  public static uint CRhinoLayerFilter_GetSetSortType(IntPtr filter, bool set, uint value) { var f = Filter(filter); if (f == null) return 0; if (set) f.SortType = value; return f.SortType; }
+  public static bool CRhinoLayerFilter_GetSetSortAscending(IntPtr filter, bool set, bool value) { var f = Filter(filter); if (f == null) return true; if (set) f.Ascending = value; return f.Ascending; }
+  public static uint CRhinoLayerFilter_GetSetFilterType(IntPtr filter, bool set, uint value) { var f = Filter(filter); if (f == null) return 1; if (set) f.FilterType = value; return f.FilterType; }
+  public static void CRhinoLayerFilter_GetSetFilterString(IntPtr filter, bool set, string value, IntPtr stringHolder)
+  {
+    var f = Filter(filter);
+    if (f == null) return;
+    if (set) f.Text = value ?? string.Empty;
+    else Rhino.Runtime.InteropWrappers.StringHolder.Set(stringHolder, f.Text);
+  }
+  public static bool CRhinoLayerFilter_IsFiltering(IntPtr filter, uint filterType) { var f = Filter(filter); return f != null && (f.FilterType & filterType) != 0 && filterType != 1; }
+  public static void CRhinoLayerFilter_BuildSelectedList(IntPtr filter, IntPtr layerIndices) { }
+  public static void CRhinoLayerFilter_BuildVisibleList(IntPtr filter) { }
+  public static void CRhinoLayerFilter_BuildContainsGeometryList(IntPtr filter) { }
+  public static void CRhinoLayerFilter_SortAndCull(IntPtr filter, bool buildContainsGeometryList) { }
+  /// <summary>A layer passes when its name holds the filter text (case-insensitive); an empty text passes all.</summary>
+  public static bool CRhinoLayerFilter_PassFilterTest(IntPtr filter, int layerIndex)
+  {
+    var f = Filter(filter);
+    var layer = f == null ? null : RhinoDoc.FromRuntimeSerialNumber(f.Doc)?.Layers[layerIndex];
+    if (layer == null) return false;
+    return string.IsNullOrEmpty(f.Text) || layer.Name.IndexOf(f.Text, StringComparison.OrdinalIgnoreCase) >= 0;
+  }
+  public static int CRhinoLayerFilter_ExpandUiVisibleParents(IntPtr filter, IntPtr layerIndices) => 0;
+
+  // worksessions: the stand-in document has no attached models
+  public static void RHC_RhWorksessionUpdateActiveModelInformation(uint docSerialNumber) { }
+  public static bool RHC_RhWorksessionModelUpdateIsAvailable(uint docSerialNumber, IntPtr layerIndices) => false;
+  public static void RHC_RhWorksessionSetActiveModel(uint docSerialNumber, uint modelSerialNumber) { }
+  public static void RHC_RhWorksessionDetachModel(uint docSerialNumber, IntPtr modelSerialNumbers) { }
+  public static void RHC_RhWorksessionRefreshModel(uint docSerialNumber, IntPtr modelSerialNumbers) { }
+  public static void RHC_RhWorksessionAttachModel(uint docSerialNumber, int count) { }
+  public static uint RHC_RhWorksessionChangeUpdateDocSerialNumber(uint docSerialNumber) => docSerialNumber;
+
+  /// <summary>Values the bridge dialog sent to the native command, newest last, and how it closed (0 OK, 1 cancel).</summary>
+  public static List<Tuple<bool, bool, int, double>> BridgeUpdates { get; } = new List<Tuple<bool, bool, int, double>>();
+  public static List<int> BridgeCloses { get; } = new List<int>();
+  public static void RhBridgeCommandParametersUpdate(bool join, bool crease, int segments, double straightness) => BridgeUpdates.Add(Tuple.Create(join, crease, segments, straightness));
+  public static void RhBridgeCommandDialogClose(int result) => BridgeCloses.Add(result);
+
+  public static bool RHC_InGetPointAndAltDown(uint docSerialNumber) => false;
+  public static int ON_Markup_viewing_index(uint docSerialNumber) => -1;
+  public static bool ON_Markup_WriteToFiles(IntPtr markupIndices, uint docSerialNumber) => false;
+  public static void CRhinoPageViewGroupTable_UpdateSortIndices(uint docSerialNumber, IntPtr indices, bool recordUndo) { }
+  public static void PropertiesEditor_SetNavigationPanelRowCount(Guid hostId, int rowCount, bool isPanelHost) { }
+  public static void RhinoPanels_DisplayContextMenu(Guid panelId) { }
+  public static IntPtr RhinoPanels_GetPanelInfo(Guid panelId, IntPtr localizedCaption, int width, int height, ref bool isSystem) { isSystem = false; return IntPtr.Zero; }
+  public static void CRhinoAppearanceSettings_GetNormalFontName(IntPtr stringHolder) => Rhino.Runtime.InteropWrappers.StringHolder.Set(stringHolder, "Segoe UI");
+  public static void CRhinoFileUtilities_GetRhinoLocalProfileCurrentLanguageFolder(IntPtr stringWrapper) { }
+  public static void CRhinoFileUtilities_GetRhinoProgDataCurrentLanguageFolder(IntPtr stringWrapper) { }
+  public static int CRhAdvancedSettings_GetInt(Rhino.Runtime.AdvancedSetting setting) => setting == Rhino.Runtime.AdvancedSetting.TabstopSize ? 2 : 0;
+  public static bool CRhAdvancedSettings_GetBool(Rhino.Runtime.AdvancedSetting setting) => false;
+  /// <summary>The properties editor hooks, kept by panel id (static hooks under Guid.Empty).</summary>
+  static void SetPropertiesEditorHook(string name, Guid runtimeId, bool isStatic, IntPtr hook) => PropertiesEditorHooks[name + ":" + (isStatic ? Guid.Empty : runtimeId)] = hook;
+  public static void RhCmn_PropertiesEditor_SetLoadPagesHook(uint docSerialNumber, Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("LoadPages", runtimeId, isStatic, hook);
+  public static void RhCmn_PropertiesEditor_SetLoadPlugInPagesHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("LoadPlugInPages", runtimeId, isStatic, hook);
+  public static void RhCmn_PropertiesEditor_SetDisplayPageHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("DisplayPage", runtimeId, isStatic, hook);
+  public static void RhCmn_PropertiesEditor_SetRemovePageHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("RemovePage", runtimeId, isStatic, hook);
+  public static void RhCmn_PropertiesEditor_SetActivePageHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("ActivePage", runtimeId, isStatic, hook);
+  /// <summary>The host's page lists are empty here: the first read returns no page.</summary>
+  public static IntPtr RhCmn_PropertiesEditor_GetLoadPageItem(IntPtr pages, int index, ref Guid pageId, ref bool isSystemPage, ref bool isCorePage, ref bool isDotNet, ref bool isStaticPage, IntPtr pName, IntPtr pEnglishName, ref Rhino.UI.PropertyPageType pageType, ref Guid relatedPage) => IntPtr.Zero;
+  public static IntPtr RhCmn_PropertiesEditor_GetLoadPageItemIcon(Guid pageId) => IntPtr.Zero;
+  /// <summary>The page activations asked of the host, newest last.</summary>
+  public static void RhCmn_PropertiesEditor_CallSetActivePage(uint docSerialNumber, Guid runtimeId, bool isObjectProperties, Guid pageId) => PropertiesEditorActivePageCalls.Add(pageId);
+  public static void PropertiesEditor_CallActivated(Guid runtimeId, Guid pageId, bool activated) { }
+  public static IntPtr IRhinoPropertiesPanelPage_GetWindowHandle(IntPtr pPage, bool create) => IntPtr.Zero;
+  public static readonly Dictionary<string, IntPtr> PropertiesEditorHooks = new Dictionary<string, IntPtr>();
+  public static readonly List<Guid> PropertiesEditorActivePageCalls = new List<Guid>();
+
+  // ---- display settings, floating point unit ----
+  static int g_msaa_sample_count = 4;
+  public static int CRhinoAppSettings_GetMsaaSampleCount() => g_msaa_sample_count;
+  public static void CRhinoAppSettings_SetMsaaSampleCount(int count) => g_msaa_sample_count = count;
+  public static void RHC_ON_FPU_Init() { }
+  public static void CRhinoViewport_SetTargetPoint(IntPtr pViewport, Rhino.Geometry.Point3d targetPoint) { }
+
+  // ---- native panels of the old ribbon and toolbar button clicks ----
+  static long g_next_panel_pointer;
+  /// <summary>Native panels made by RhinoPanels_NewTab: panel type id and document serial number by pointer.</summary>
+  public static readonly Dictionary<IntPtr, Tuple<Guid, uint>> NativePanels = new Dictionary<IntPtr, Tuple<Guid, uint>>();
+  public static IntPtr RhinoPanels_NewTab(Guid panelId, uint docSerialNumber)
+  {
+    var pointer = new IntPtr(++g_next_panel_pointer);
+    NativePanels[pointer] = Tuple.Create(panelId, docSerialNumber);
+    return pointer;
+  }
+  public static void RhinoPanels_Delete(IntPtr panel) => NativePanels.Remove(panel);
+  /// <summary>The window of a native panel: the panel pointer stands for it.</summary>
+  public static IntPtr RhinoPanels_CreatePanelWindow(IntPtr panel) => NativePanels.ContainsKey(panel) ? panel : IntPtr.Zero;
+  public static readonly HashSet<IntPtr> ShownNativePanels = new HashSet<IntPtr>();
+  public static void RhinoPanels_OnShowManagedPanel(IntPtr panel, bool show) { if (show) ShownNativePanels.Add(panel); else ShownNativePanels.Remove(panel); }
+  /// <summary>Toolbar button scripts run through the toolbar manager (script, tooltip), newest last.</summary>
+  public static readonly List<Tuple<string, string>> ToolBarButtonClicks = new List<Tuple<string, string>>();
+  public static bool CRhinoUiToolBarManager_OnToolBarButtonClicked(string script, string tooltip) { ToolBarButtonClicks.Add(Tuple.Create(script, tooltip)); return true; }
+
+  // ---- layer utilities ----
+  /// <summary>Adds a layer beside (or, with asChild, under) the layer at sourceIndex; returns its index or -1.</summary>
+  public static int CRhinoLayerUtilities_NewLayerAt2(uint docSerialNumber, int sourceIndex, bool asChild, int argb, string layerName)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    if (doc == null) return -1;
+    var source = doc.Layers[sourceIndex];
+    var layer = new Layer { Name = string.IsNullOrEmpty(layerName) ? doc.Layers.GetUnusedLayerName() : layerName, Color = System.Drawing.Color.FromArgb(argb) };
+    if (source != null) layer.ParentLayerId = asChild ? source.Id : source.ParentLayerId;
+    return doc.Layers.Add(layer);
+  }
+
+  // ---- command prompt and drag strength ----
+  [Flags]
+  public enum AcceptedCommandValue : uint { None = 0, Number = 1, Point = 2, SnapPoint = 4, Vector = 8, StringInput = 16, OptionList = 32 }
+  /// <summary>What the running command accepts now (set by the host example or a test).</summary>
+  public static AcceptedCommandValue AcceptedCommandValues { get; set; }
+  /// <summary>Tokens and Enter/Escape events posted to the command line, newest last.</summary>
+  public static readonly List<string> PostedTokens = new List<string>();
+  public static readonly List<bool> PostedEnterEscape = new List<bool>();
+  public static void CRhCommandPromptWatcher_PostTokenEvent(string token, bool echo, bool isCommand) => PostedTokens.Add(token);
+  public static void CRhCommandPromptWatcher_PostEnterEscapeEvent(bool escape) => PostedEnterEscape.Add(escape);
+  /// <summary>The options of a native option array (a GCHandle of a CommandLineOption[] here).</summary>
+  static Rhino.Input.Custom.CommandLineOption[] OptionArray(IntPtr options) => options == IntPtr.Zero ? null : System.Runtime.InteropServices.GCHandle.FromIntPtr(options).Target as Rhino.Input.Custom.CommandLineOption[];
+  public static int CRhCommandOptionArray_Count(IntPtr options) => OptionArray(options)?.Length ?? 0;
+  public static IntPtr CRhCommandOptionArray_Get(IntPtr options, int index) => System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(OptionArray(options)[index]));
+  static double g_drag_strength = 100, g_normal_drag_strength = 100;
+  static bool g_drag_strength_enabled, g_normal_drag_strength_enabled;
+  /// <summary>Drag strength settings: set when the first argument is true, and the current value returned.</summary>
+  public static double CRhDragStrength_DragStrength(bool set, double value) => set ? (g_drag_strength = value) : g_drag_strength;
+  public static double CRhDragStrength_NormalDragStrength(bool set, double value) => set ? (g_normal_drag_strength = value) : g_normal_drag_strength;
+  public static bool CRhDragStrength_NormalDragStrengthEnabled(bool set, bool value) => set ? (g_normal_drag_strength_enabled = value) : g_normal_drag_strength_enabled;
+  public static bool CRhDragStrength_Enabled(bool set, bool value) => set ? (g_drag_strength_enabled = value) : g_drag_strength_enabled;
+  public static void RHC_ON_FPU_ClearExceptionStatus() { }
 }

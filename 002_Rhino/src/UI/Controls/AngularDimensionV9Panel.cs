@@ -53,7 +53,7 @@ namespace Rhino.UI.Controls
         Localization.LocalizeString("Angle Roundoff property change", 1));
     }
 
-    public AngularDimensionV9Panel(bool inPanel) : base(curved: false, rotated: false, leaders: true, decoration: true, text: true, inPanel: inPanel)
+    public AngularDimensionV9Panel(bool inPanel) : base(addLinearUnitsAndTolerance: false, addCentermark: false, addDimensionLines: true, addArrows: true, addForceArrowText: true, inPanel: inPanel)
     {
       // Angular
       var angularUnitsLabel = NewEmphasizedLabel(Localization.LocalizeString("Angular units", 153));

@@ -158,7 +158,7 @@ namespace Rhino.UI.Controls
       {
         m_text_box.Focus();
         m_text_box.SelectAll();
-        if (Runtime.HostUtils.RunningOnOSX)
+        if (Rhino.Runtime.HostUtils.RunningOnOSX)
           m_text_box.CaretIndex = m_text_box.Text.Length;
       }
     }

@@ -313,7 +313,7 @@ namespace Rhino.UI.Controls
             m_slider.DontDrawEndLines = this.m_bDontDrawEndLines;
             m_slider.DontDrawTextLabels = this.m_bDontDrawTextLabels;
 
-            if (Runtime.HostUtils.RunningOnWindows)
+            if (Rhino.Runtime.HostUtils.RunningOnWindows)
                 m_font = Resources.EtoFonts.NormalFont;
             else
                 m_font = Resources.EtoFonts.SmallFont;

@@ -63,7 +63,7 @@ namespace Rhino.UI.Controls
         UpdateText();
 
         // On Mac, it select text on mouse up..
-        if (!UnitParsingProvider.ShowAlternateText && !HostUtils.RunningOnOSX)
+        if (!UnitParsingProvider.ShowAlternateText && !Rhino.Runtime.HostUtils.RunningOnOSX)
         {
           SelectInputText();
         }
@@ -414,7 +414,7 @@ namespace Rhino.UI.Controls
     /// Stepper hit area widths differ by platform: 14 on Windows, 20 elsewhere.
     /// </summary>
     private bool IsOverSteppers(PointF location) =>
-      HostUtils.RunningOnWindows ? location.X >= Width - WindowsStepperWidth : location.X >= Width - MacStepperWidth;
+      Rhino.Runtime.HostUtils.RunningOnWindows ? location.X >= Width - WindowsStepperWidth : location.X >= Width - MacStepperWidth;
 
     protected override void OnMouseDoubleClick(MouseEventArgs e)
     {
@@ -452,7 +452,7 @@ namespace Rhino.UI.Controls
       if (m_stepperDrag?.Stop() == true)
       {
         // Workaround to make sure it successfully re-select the input text without drag invalidation issue.
-        if (HostUtils.RunningOnWindows)
+        if (Rhino.Runtime.HostUtils.RunningOnWindows)
         {
           Focus();
         }
@@ -567,7 +567,7 @@ namespace Rhino.UI.Controls
         if (!HasFocus || m_didGetFocus)
         {
           // Fix #153120 - Clicking is not registering any changes (on Windows)
-          if (HostUtils.RunningOnWindows)
+          if (Rhino.Runtime.HostUtils.RunningOnWindows)
           {
             Focus();
           }

@@ -6,11 +6,11 @@ namespace Rhino.UI.Controls
   class OrdinateDimensionV9Panel : DimensionV9Panel
   {
     public OrdinateDimensionV9Panel(bool inPanel) : base(
-      alternateTolVis: true,
-      useAngularUnits: false,
-      dimVis: false,
-      toleranceVis: false,
-      precisionVis: false,
+      addLinearUnitsAndTolerance: true,
+      addCentermark: false,
+      addDimensionLines: false,
+      addArrows: false,
+      addForceArrowText: false,
       inPanel: inPanel)
     {
     }

@@ -15,7 +15,7 @@ namespace Rhino.UI.Controls
 
       // On macOS the line is drawn above the label unless the same-row style is forced. Elsewhere
       // the label and line share one row.
-      bool use9Style= Runtime.HostUtils.RunningOnOSX;
+      bool use9Style= Rhino.Runtime.HostUtils.RunningOnOSX;
       var layout = new TableLayout{ Padding = 0, Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Panel) };
       TableCell acellLineSeparator = new TableCell(Line, false) { ScaleWidth = true }; 
       if (use9Style && style!=SeparatorStyle.ForceSameRow)

@@ -88,13 +88,13 @@ namespace Rhino.UI.Controls
       Size = new Size(20, 20);
 
       var font = SystemFonts.Default();
-      if (HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         m_font = new Font(font.Family, font.Size * 0.85f, font.FontStyle, font.FontDecoration);
         TextColor = SystemColors.ControlText;
       }
 
-      if (HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
       {
         m_font = font;
         TextColor = AppearanceSettings.GetPaintColor(PaintColor.PanelControl).ToEto();

@@ -852,8 +852,6 @@ namespace Rhino.UI.Controls
 
       public Pen HueBlipPen { get; set; } = new Pen(Colors.Black, HueBlipWidth);
 
-      enum ThreeDimensionType { HSV, HSL }
-
       const double ON_SQRT2 = 1.414213562373095048801688724209698078569671875376948073176679;
       const double RadiansToDegrees = 360.0 / (2.0 * System.Math.PI);
       const double DegreesToRadians = (2.0 * System.Math.PI) / 360.0; // Number of radians per degree

@@ -564,6 +564,7 @@ namespace Rhino.UI.Controls
       TopRight = 9,
       BottomLeft = 6,
       BottomRight = 10,
+      Hidden = 16,
     }
 
     delegate Color RangeToColorDelegate(float range);

@@ -278,7 +278,7 @@ namespace Rhino.UI.Controls
         label_color = Colors.Gray;
       }
 
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
       {
         if (this.Enabled)
         {
@@ -296,7 +296,7 @@ namespace Rhino.UI.Controls
       bkgrnd.Inflate(0.5f, 0.5f);
       bkgrnd.Offset(0.5f, 0.5f);
       Color dial_face_bgcolor = Colors.Snow;
-      if (Runtime.HostUtils.RunningInDarkMode)
+      if (Rhino.Runtime.HostUtils.RunningInDarkMode)
       {
         dial_face_bgcolor = Colors.Gray;
       }
@@ -564,7 +564,7 @@ namespace Rhino.UI.Controls
 
       Font df = SystemFonts.Default();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
         m_text_box.Font = new Font(df.Family, 12, df.FontStyle, df.FontDecoration);
       else
         m_text_box.Font = new Font(df.Family, 9, df.FontStyle, df.FontDecoration);

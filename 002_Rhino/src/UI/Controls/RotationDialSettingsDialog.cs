@@ -28,7 +28,7 @@ namespace Rhino.UI.Controls
       Size = new Size(250, 200);
       Resizable = true;
 
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
         BackgroundColor = TabPanelColors.BackgroundColor;
 
       this.UseRhinoStyle();
@@ -52,12 +52,12 @@ namespace Rhino.UI.Controls
 
       // Windows puts OK before Cancel; other platforms put Cancel first and label the default
       // button "Apply".
-      DefaultButton = new Button() { Text = Runtime.HostUtils.RunningOnWindows ? Localization.LocalizeString("OK", 2728) : Localization.LocalizeString("Apply", 2729) };
+      DefaultButton = new Button() { Text = Rhino.Runtime.HostUtils.RunningOnWindows ? Localization.LocalizeString("OK", 2728) : Localization.LocalizeString("Apply", 2729) };
       AbortButton = new Button() { Text = Localization.LocalizeString("Cancel", 2730) };
 
       TableLayout buttons = new TableLayout { Spacing = new Size(5, 5) };
 
-      if(Runtime.HostUtils.RunningOnWindows)
+      if(Rhino.Runtime.HostUtils.RunningOnWindows)
         buttons.Rows.Add(new TableRow(new TableCell(null, true), DefaultButton, AbortButton));
       else
         buttons.Rows.Add(new TableRow(new TableCell(null, true), AbortButton, DefaultButton));

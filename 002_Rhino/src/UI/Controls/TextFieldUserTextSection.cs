@@ -78,7 +78,7 @@ namespace Rhino.UI.Controls
 
       // On macOS a small segmented "+" button matches native list controls; other platforms use an
       // image button that raises the same view model call.
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         var addButton = new SegmentedButton { Style = "mac-small" };
         addButton.Items.Add(new ButtonSegmentedItem { Text = "+", Style = "mac-image-add" });
@@ -138,7 +138,7 @@ namespace Rhino.UI.Controls
       };
       Items.Add(new StackLayoutItem(grid, HorizontalAlignment.Stretch, true));
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         var addButton = new SegmentedButton { Style = "mac-small" };
         addButton.Items.Add(new ButtonSegmentedItem { Text = "+", Style = "mac-image-add" });

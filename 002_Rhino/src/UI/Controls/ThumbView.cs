@@ -143,7 +143,7 @@ namespace Rhino.UI.Controls
       m_thumb_grid.Mode = ViewMode.Grid;
       // On Windows the theme's list background is used; other platforms use the system control
       // background and ignore theme changes.
-      var background_color = Runtime.HostUtils.RunningOnWindows
+      var background_color = Rhino.Runtime.HostUtils.RunningOnWindows
                         ? ThemeSettings.Content.List.Enabled.Background
                         : SystemColors.ControlBackground;
       m_thumb_grid.BackgroundColor = background_color;
@@ -279,7 +279,7 @@ namespace Rhino.UI.Controls
       base.OnLoadComplete(e);
       RegisterControlEvents();
 
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
       {
         // Applies the current theme at once, since the theme may have changed while the control
         // was unloaded and unhooked.
@@ -334,7 +334,7 @@ namespace Rhino.UI.Controls
           new ThumbGridDrawable.ItemRenamedEventHandler(OnItemRenamed);
         m_thumb_grid.OnDeleteKey +=
           new ThumbGridDrawable.DeleteKeyHandler(OnDelete);
-        if (Runtime.HostUtils.RunningOnWindows)
+        if (Rhino.Runtime.HostUtils.RunningOnWindows)
         {
           // The static theme event holds a reference to this control until it is unsubscribed on
           // unload.
@@ -367,7 +367,7 @@ namespace Rhino.UI.Controls
           new ThumbGridDrawable.ItemRenamedEventHandler(OnItemRenamed);
         m_thumb_grid.OnDeleteKey -=
           new ThumbGridDrawable.DeleteKeyHandler(OnDelete);
-        if (Runtime.HostUtils.RunningOnWindows)
+        if (Rhino.Runtime.HostUtils.RunningOnWindows)
         {
           ThemeSettings.ThemeChanged -= OnAppSettingsChanged;
         }

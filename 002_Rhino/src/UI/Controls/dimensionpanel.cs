@@ -466,7 +466,7 @@ namespace Rhino.UI.Controls
       // after closing.
       arrow1_control.DropDownClosed += (s, e) =>
       {
-        if (HostUtils.RunningOnOSX)
+        if (Rhino.Runtime.HostUtils.RunningOnOSX)
           return;
 
         if (DataContext is DimensionViewModel dim)
@@ -799,7 +799,7 @@ namespace Rhino.UI.Controls
           {new TableRow(){
             Cells = {
             new TableCell(m_tol_heightscale_edit, true),
-            new Label(){Text = (HostUtils.RunningOnWindows ? " " : "") + LocalizeString("%", 146),VerticalAlignment = VerticalAlignment.Center}}
+            new Label(){Text = (Rhino.Runtime.HostUtils.RunningOnWindows ? " " : "") + LocalizeString("%", 146),VerticalAlignment = VerticalAlignment.Center}}
              }}})),
           null
 
@@ -866,7 +866,7 @@ namespace Rhino.UI.Controls
       if (maxValue.HasValue)
         res.MaxValue = maxValue.Value;
 
-      if (HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
       {
         res.GotFocus += (s, e) =>
         {

@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;

@@ -1,3 +1,5 @@
+using Command = Rhino.Commands.Command;
+using HostUtils = Rhino.Runtime.HostUtils;
 using System;
 using System.Runtime.InteropServices;
 using Eto.Drawing;
@@ -350,7 +352,7 @@ namespace Rhino.UI.DialogPanels
     {
       get
       {
-        using (Runtime.InteropWrappers.StringWrapper folder = new Runtime.InteropWrappers.StringWrapper())
+        using (Rhino.Runtime.InteropWrappers.StringWrapper folder = new Rhino.Runtime.InteropWrappers.StringWrapper())
         {
           UnsafeNativeMethods.CRhinoFileUtilities_GetRhinoLocalProfileCurrentLanguageFolder(folder.ConstPointer);
           return folder.ToString();
@@ -362,7 +364,7 @@ namespace Rhino.UI.DialogPanels
     {
       get
       {
-        using (Runtime.InteropWrappers.StringWrapper folder = new Runtime.InteropWrappers.StringWrapper())
+        using (Rhino.Runtime.InteropWrappers.StringWrapper folder = new Rhino.Runtime.InteropWrappers.StringWrapper())
         {
           UnsafeNativeMethods.CRhinoFileUtilities_GetRhinoProgDataCurrentLanguageFolder(folder.ConstPointer);
           return folder.ToString();
@@ -378,7 +380,7 @@ namespace Rhino.UI.DialogPanels
     {
       if (string.IsNullOrEmpty(path))
         return;
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
       {
         url = string.Empty;
         // User files are stored in the local profile folder (after being copied there by the installer)
@@ -436,7 +438,7 @@ namespace Rhino.UI.DialogPanels
 
       var embeddedBrowser = "0";
       var platform = "win";
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
         platform = "mac";
 
       if (forContextHelp)
@@ -575,7 +577,7 @@ namespace Rhino.UI.DialogPanels
     private static bool IsCommandHelpEligible(CommandEventArgs e)
     {
       var flags = Command.GetCommandStyle(e.CommandId);
-      if (flags.HasFlag(Style.Hidden) || flags.HasFlag(Style.ScriptRunnerCommand))
+      if (flags.HasFlag(Rhino.Commands.Style.Hidden) || flags.HasFlag(Rhino.Commands.Style.ScriptRunnerCommand))
       {
         return false;
       }
@@ -599,7 +601,7 @@ namespace Rhino.UI.DialogPanels
       {
         // InCommand == 1 limits updates to top-level commands, so a nested command does not take
         // over the page.
-        if (m_checkBox.Checked == true && 1 == RhinoApp.InCommand)
+        if (m_checkBox.Checked == true && 1 == RhinoApp.InCommand())
         {
           SetTextBoxText(e.CommandLocalName);
 

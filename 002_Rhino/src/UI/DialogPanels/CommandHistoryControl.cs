@@ -1,3 +1,4 @@
+using CommandBars = Rhino.UI.Internal.DockBars.CommandBars;
 using System;
 using Eto.Forms;
 using Rhino.UI.Internal.DockBars;

@@ -1,3 +1,4 @@
+using CommandBars = Rhino.UI.Internal.DockBars.CommandBars;
 using Rhino.Runtime;
 using Rhino.UI.Internal.DockBars;
 using Rhino.UI.ObjectProperties;
@@ -27,7 +28,7 @@ namespace Rhino.UI.DialogPanels
       if (HostUtils.RunningOnOSX)
       {
         PlotWidth.Register();
-        Linetype.Register();
+        LinetypePanel.Register();
       }
       TutorialsPanel.Register();
       NotesPanel.Register();

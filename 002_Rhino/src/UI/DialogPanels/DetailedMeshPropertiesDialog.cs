@@ -87,7 +87,7 @@ namespace Rhino.UI.DialogPanels
       {
         // The bound values update on Enter, on losing focus, and once a change has finished,
         // instead of on every keystroke.
-        var mode = Controls.NumericUpDownWithUnitParsingUpdateMode.OnEnterOrLoseFocus | Controls.NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging;
+        var mode = Rhino.UI.Controls.NumericUpDownWithUnitParsingUpdateMode.OnEnterOrLoseFocus | Rhino.UI.Controls.NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging;
         // Density runs from 0 to 1 in steps of 0.1, so 0.5 is reached with five clicks up from 0.
         var density = new Controls.NumericUpDownWithUnitParsing(true)
         {

@@ -135,7 +135,7 @@ namespace Rhino.UI.DialogPanels
       var lb_hatchName = new StaticAlignedLabel(TextAlignment.Center)
         .BindDataContext(c => c.Text, (HatchCommandDialogViewModel m) => m.SelectedHatchItem.Name);
 
-      var dd_hatch_pattern = new HatchDropDownControl(ViewModel.Document, showTopLevel: false);
+      var dd_hatch_pattern = new HatchDropDownControl(ViewModel.Document, showNoneButton: false);
       dd_hatch_pattern.SetSelected(ViewModel.SelectedHatchItem);
       // Hovering a pattern in the popup previews it without selecting it. A null pattern leaves
       // the current preview unchanged.

@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 #pragma warning disable 1591
 
 #pragma warning restore 1591
@@ -549,7 +550,7 @@ namespace Rhino.UI.DialogPanels
         {
             if (e.Handled) return;
 
-            bool runningOsx = Runtime.HostUtils.RunningOnOSX;
+            bool runningOsx = Rhino.Runtime.HostUtils.RunningOnOSX;
 
             var key = e.Key;
             // On macOS, Right or Down opens the popup. Elsewhere, Space or Right does.

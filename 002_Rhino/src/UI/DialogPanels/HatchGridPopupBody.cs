@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -767,7 +768,7 @@ internal sealed class HatchGridPopupBody : Panel
         catch (Exception ex)
         {
             HostUtils.DebugString("Exception caught during hatch export");
-            Runtime.HostUtils.ExceptionReport(ex);
+            Rhino.Runtime.HostUtils.ExceptionReport(ex);
         }
     }
 
@@ -1233,8 +1234,8 @@ internal sealed class HatchGridPopupBody : Panel
         }
         catch (Exception ex)
         {
-            Runtime.HostUtils.DebugString("Exception during single hatch import");
-            Runtime.HostUtils.ExceptionReport(ex);
+            Rhino.Runtime.HostUtils.DebugString("Exception during single hatch import");
+            Rhino.Runtime.HostUtils.ExceptionReport(ex);
             return null;
         }
         finally
@@ -1327,8 +1328,8 @@ internal sealed class HatchGridPopupBody : Panel
         }
         catch (Exception ex)
         {
-            Runtime.HostUtils.DebugString("Exception during single hatch import");
-            Runtime.HostUtils.ExceptionReport(ex);
+            Rhino.Runtime.HostUtils.DebugString("Exception during single hatch import");
+            Rhino.Runtime.HostUtils.ExceptionReport(ex);
             return null;
         }
     }
@@ -1419,8 +1420,8 @@ internal sealed class HatchGridPopupBody : Panel
         }
         catch (Exception ex)
         {
-            Runtime.HostUtils.DebugString("Exception during multiple hatch import");
-            Runtime.HostUtils.ExceptionReport(ex);
+            Rhino.Runtime.HostUtils.DebugString("Exception during multiple hatch import");
+            Rhino.Runtime.HostUtils.ExceptionReport(ex);
             return null;
         }
     }
@@ -1610,7 +1611,7 @@ internal sealed class HatchGridPopupBody : Panel
         catch (Exception ex)
         {
             HostUtils.DebugString("Exception caught during hatch import");
-            Runtime.HostUtils.ExceptionReport(ex);
+            Rhino.Runtime.HostUtils.ExceptionReport(ex);
         }
     }
 
@@ -1661,7 +1662,7 @@ internal sealed class HatchGridPopupBody : Panel
         catch (Exception ex)
         {
             HostUtils.DebugString("Exception caught during Hatch Grid LoadHatchCollection");
-            Runtime.HostUtils.ExceptionReport(ex);
+            Rhino.Runtime.HostUtils.ExceptionReport(ex);
         }
     }
 

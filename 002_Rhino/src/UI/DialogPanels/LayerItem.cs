@@ -603,11 +603,11 @@ namespace Rhino.UI.DialogPanels
           // w < 0.001 is hairline. Other values are rounded to 3 decimals, e.g. 0.12549 shows as
           // "0.125".
           if (0.0 == print_width)
-            return PlotWidth.DefaultString;
+            return Internal.PlotWidth.DefaultString;
           if (print_width < 0)
-            return PlotWidth.NoPrintString;
+            return Internal.PlotWidth.NoPrintString;
           if (print_width > 0 && print_width < 0.001)
-            return PlotWidth.HairlineString;    
+            return Internal.PlotWidth.HairlineString;    
           print_width = System.Math.Round(layer.PlotWeight, 3);
           // Invariant culture keeps the decimal point fixed whatever the user's locale.
           return print_width.ToString("G", CultureInfo.InvariantCulture);
@@ -803,13 +803,13 @@ namespace Rhino.UI.DialogPanels
           var viewportId = ActiveViewportId;
           double print_width = layer.PerViewportPlotWeight(viewportId);
           if (0.0 == print_width)
-            return PlotWidth.DefaultString;
+            return Internal.PlotWidth.DefaultString;
 
           if (print_width < 0)
-            return PlotWidth.NoPrintString;
+            return Internal.PlotWidth.NoPrintString;
 
           if (print_width > 0 && print_width < 0.001)
-            return PlotWidth.HairlineString;
+            return Internal.PlotWidth.HairlineString;
 
           // Same encoding and rounding as PrintWidth, applied to the per-viewport plot weight.
           print_width = System.Math.Round(layer.PerViewportPlotWeight(viewportId), 3);

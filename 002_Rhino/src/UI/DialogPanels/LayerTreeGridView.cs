@@ -849,7 +849,7 @@ namespace Rhino.UI.DialogPanels
             if (IsEditing && cell != null)
             {
                 var column = cell.Column;
-                if (column != null && cell.Type == GridCellType.Cell)
+                if (column != null && cell.Type == GridCellType.Data)
                 {
                     if (LayerColumns.IsColumn(column, LayerColumns.ColumnType.Name) ||
                         LayerColumns.IsColumn(column, LayerColumns.ColumnType.Description))
@@ -903,7 +903,7 @@ namespace Rhino.UI.DialogPanels
             }
 
             // RMouse clicks are not setting the selection on DataContext
-            if (args.Buttons == MouseButtons.Alternate && cell.Type == GridCellType.Cell)
+            if (args.Buttons == MouseButtons.Alternate && cell.Type == GridCellType.Data)
             {
                 var layer_item = cell.Item as LayerItem;
                 if (layer_item != null)
@@ -1080,7 +1080,7 @@ namespace Rhino.UI.DialogPanels
             // MouseDownCell will be set to NULL after the mouse down/up
             // cycle but (IsEditing||IsDragging) false.
 
-            if (MouseDownCell == null || MouseDownCell.Type != GridCellType.Cell)
+            if (MouseDownCell == null || MouseDownCell.Type != GridCellType.Data)
             {
                 // Handle tooltips
                 var cell = GetCellAt(args.Location);
@@ -1409,7 +1409,7 @@ namespace Rhino.UI.DialogPanels
             // The double-click is recorded as the press, so the following mouse up is matched
             // against this cell.
             MouseDownCell = cell;
-            if (cell == null || cell.Type != GridCellType.Cell)
+            if (cell == null || cell.Type != GridCellType.Data)
             {
                 return;
             }

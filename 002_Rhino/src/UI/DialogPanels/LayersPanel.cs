@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using System;
 using System.Runtime.InteropServices;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Command = Rhino.Commands.Command;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
@@ -3344,7 +3345,7 @@ namespace Rhino.UI.DialogPanels
       ReloadSelectedLayerItems(false);
     }
 
-    public int CreateNewLayer(Layer src, bool createSublayer, bool randomColor)
+    public int CreateNewLayer(Layer src = null, bool createSublayer = false, bool randomColor = true)
     {
       int rc = -1; // row in <m_tree_grid_collection> where the new layer appears
       RhinoDoc document = Document;

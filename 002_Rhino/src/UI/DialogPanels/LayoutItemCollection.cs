@@ -1,3 +1,4 @@
+using Rhino.UI.Internal.TabPanels;
 using Eto.Forms;
 using Rhino.Display;
 using Rhino.DocObjects;

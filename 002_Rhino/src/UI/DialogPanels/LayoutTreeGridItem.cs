@@ -1,3 +1,4 @@
+using Rhino.Resources;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Display;

@@ -2316,7 +2316,7 @@ namespace Rhino.UI.DialogPanels
       {
         // Blocks dropping a group below the first root entry at insert index 0, where the group
         // would land above the system group.
-        if (info.Position != GridDragPosition.Below || info.InsertIndex != 0)
+        if (info.Position != GridDragPosition.After || info.InsertIndex != 0)
         {
           description = (selectedGroups.Count > 1) ? Localization.LocalizeString("Move Groups", 2057) :
                                                     Localization.LocalizeString("Move Group", 2058);

@@ -3,6 +3,7 @@ using Eto.Forms;
 using Eto.Drawing;
 using Rhino;
 using Rhino.UI.Controls;
+using Rhino.UI.Forms;
 using System.Runtime.InteropServices;
 
 namespace Rhino.UI.DialogPanels
@@ -11,7 +12,7 @@ namespace Rhino.UI.DialogPanels
   /// Represents a linetype panel in the panels dialog.
   /// </summary>
   [System.Runtime.InteropServices.Guid("92FDF25B-965E-4770-BC60-CDBDBE3C3061")]
-  public class Linetype : Panel
+  public class LinetypePanel : Panel
   {
     private uint m_doc_runtime_serial_number;
     /// <summary>
@@ -19,10 +20,10 @@ namespace Rhino.UI.DialogPanels
     /// </summary>
     public static void Register()
     {
-      Core.Register(typeof(Linetype), "Linetype", Rhino.Resources.ResourceIds.DocPropsLinetypesPng, PanelType.PerDoc);
+      Core.Register(typeof(LinetypePanel), "Linetype", Rhino.Resources.ResourceIds.DocPropsLinetypesPng, PanelType.PerDoc);
     }
 
-    public Linetype(Rhino.RhinoDoc doc)
+    public LinetypePanel(Rhino.RhinoDoc doc)
     {
       // A null document is stored as serial number 0.
       m_doc_runtime_serial_number = doc != null ? doc.RuntimeSerialNumber : 0;

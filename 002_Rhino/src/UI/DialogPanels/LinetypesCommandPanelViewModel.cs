@@ -255,6 +255,15 @@ namespace Rhino.UI.DialogPanels
       RhinoApp.Idle -= RhinoApp_Idle;
     }
 
+    /// <summary>
+    /// Linetype scale and units are document properties: the next idle pass reads them again.
+    /// </summary>
+    private void RhinoDoc_DocumentPropertiesChanged(object sender, DocumentEventArgs e)
+    {
+      RhinoApp.Idle -= RhinoApp_Idle;
+      RhinoApp.Idle += RhinoApp_Idle;
+    }
+
     private void RhinoApp_Idle(object sender, EventArgs e)
     {
       // The guard keeps this handler from running while a reload or edit is already inside setup

@@ -632,7 +632,7 @@ namespace Rhino.UI.DialogPanels
                 MinValue = 0.01,
                 Width = 90,
                 WantReturn = true,
-                ValueUpdateMode = Controls.NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging
+                ValueUpdateMode = Rhino.UI.Controls.NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging
             };
             // The control writes back only when editing is done, so the view model sees one change
             // per edit rather than one per keystroke.
@@ -646,7 +646,7 @@ namespace Rhino.UI.DialogPanels
                 MinValue = 0.01,
                 Width = 90,
                 WantReturn = true,
-                ValueUpdateMode = Controls.NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging
+                ValueUpdateMode = Rhino.UI.Controls.NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging
             };
             nud_height.BindDataContext(c => c.Value, (ViewModel m) => m.SelectedHeight);
             nud_height.BindDataContext(c => c.Enabled, (ViewModel m) => m.EditPaneEnabled);

@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -412,7 +413,7 @@ namespace Rhino.UI.DialogPanels
       {
         // Errors are reported rather than thrown so a failure inside the mouse handler does not
         // escape the event.
-        Runtime.HostUtils.ExceptionReport(ex);
+        Rhino.Runtime.HostUtils.ExceptionReport(ex);
       }
     }
   }

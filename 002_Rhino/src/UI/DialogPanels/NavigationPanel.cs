@@ -7,7 +7,6 @@ using Rhino.UI.Controls;
 using Rhino.UI.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.Resources;
-using UnsafeNativeMethods = global::UnsafeNativeMethods;
 
 namespace Rhino.UI.DialogPanels
 {

@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using Eto.Forms;
 using Rhino.FileIO;
 using Rhino.Geometry;

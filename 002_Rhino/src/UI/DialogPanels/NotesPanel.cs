@@ -1,3 +1,4 @@
+using Font = Eto.Drawing.Font;
 #pragma warning disable 618 // for some reason the warning disable pragmas elsewhere don't disable this warning
 using System;
 using System.Collections.Generic;

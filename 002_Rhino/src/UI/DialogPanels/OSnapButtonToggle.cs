@@ -363,7 +363,7 @@ namespace Rhino.UI.DialogPanels
       var rect = new RectangleF(0, 0, Width, Height);
       var fillColor = ButtonState.BackgroundColor;
 
-      if (ButtonState.State == Internal.TabPanels.ButtonState.Normal)
+      if (ButtonState.State == Internal.TabPanels.ButtonStateColors.ButtonState.Normal)
       {
         // In the Normal state the fill's alpha is used to blend it over the content background,
         // and the color itself is made opaque.

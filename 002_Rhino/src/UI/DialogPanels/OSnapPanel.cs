@@ -1,3 +1,4 @@
+using Font = Eto.Drawing.Font;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.ApplicationSettings;

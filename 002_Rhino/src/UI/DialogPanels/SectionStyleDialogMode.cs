@@ -4,6 +4,9 @@ namespace Rhino.UI.DialogPanels
   {
     Layers,
     Objects,
-    ClippingPlane
+    ClippingPlane,
+    GrabSectionAttributes,
+    Layer = Layers,
+    Object = Objects
   }
 }

@@ -1,3 +1,4 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
@@ -68,7 +69,7 @@ namespace Rhino.UI.DialogPanels
 
       //Save the section style state of the affected layers so previews can be restored
       var indices = m_original_layer_data.Select(c => c.Key).ToArray();
-      using (var settings = new Runtime.InteropWrappers.SimpleArrayInt(indices))
+      using (var settings = new Rhino.Runtime.InteropWrappers.SimpleArrayInt(indices))
       {
         IntPtr pints = settings.ConstPointer();
         UnsafeNativeMethods.CRhinoLayerUtilities_SaveSectionStyleState(Document.RuntimeSerialNumber, pints);
@@ -882,7 +883,7 @@ namespace Rhino.UI.DialogPanels
 
       var indices = m_original_layer_data.Select(c => c.Key).ToArray();
 
-      using (var settings = new Runtime.InteropWrappers.SimpleArrayInt(indices))
+      using (var settings = new Rhino.Runtime.InteropWrappers.SimpleArrayInt(indices))
       {
         IntPtr pints = settings.ConstPointer();
         IntPtr currents = SectionStyle.ConstPointer();
@@ -901,7 +902,7 @@ namespace Rhino.UI.DialogPanels
 
       var indices = m_original_layer_data.Select(c => c.Key).ToArray();
 
-      using (var settings = new Runtime.InteropWrappers.SimpleArrayInt(indices))
+      using (var settings = new Rhino.Runtime.InteropWrappers.SimpleArrayInt(indices))
       {
         IntPtr pints = settings.ConstPointer();
         using (var section_style = new SectionStyle(SectionStyle))
@@ -922,7 +923,7 @@ namespace Rhino.UI.DialogPanels
       if (DialogMode == SectionStyleDialogMode.Layer)
         return;
 
-      using (var object_settings = new Runtime.InternalRhinoObjectArray(m_selected_objects))
+      using (var object_settings = new Rhino.Runtime.InternalRhinoObjectArray(m_selected_objects))
       {
         var currents = SectionStyle != null ? SectionStyle.ConstPointer() : IntPtr.Zero;
         UnsafeNativeMethods.CRhinoObjectAttributes_SetSectionStyle(Document.RuntimeSerialNumber, object_settings.NonConstPointer(), currents, 1, m_selected_section_style_index);
@@ -935,7 +936,7 @@ namespace Rhino.UI.DialogPanels
       if (hatchPattern == null || m_setup || DialogMode == SectionStyleDialogMode.Layer)
         return;
 
-      using (var object_settings = new Runtime.InternalRhinoObjectArray(m_selected_objects))
+      using (var object_settings = new Rhino.Runtime.InternalRhinoObjectArray(m_selected_objects))
       {
         var section_style = new SectionStyle(SectionStyle);
         section_style.HatchIndex = hatchPattern.Index;
@@ -968,7 +969,7 @@ namespace Rhino.UI.DialogPanels
               int source_int = (int)style_source;
               if (source_int < 0 || source_int > 3)
                 source_int = 0;
-              using (var object_settings = new Runtime.InternalRhinoObjectArray(new RhinoObject[] { rhino_object }))
+              using (var object_settings = new Rhino.Runtime.InternalRhinoObjectArray(new RhinoObject[] { rhino_object }))
               {
                 var currents = custom_style != null ? custom_style.ConstPointer() : IntPtr.Zero;
 
@@ -1271,7 +1272,7 @@ namespace Rhino.UI.DialogPanels
       PatternColorItems[PatternColorItems.Count - 1].Color = selected_color;
       PatternColorItems.Refresh();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         Application.Instance.AsyncInvoke(() =>
         {
@@ -1433,7 +1434,7 @@ namespace Rhino.UI.DialogPanels
       BackFillColorItems[BackFillColorItems.Count - 1].Color = selected_color;
       BackFillColorItems.Refresh();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         Application.Instance.AsyncInvoke(() =>
         {
@@ -1646,7 +1647,7 @@ namespace Rhino.UI.DialogPanels
       BoundaryColorItems[BoundaryColorItems.Count - 1].Color = selected_color;
       BoundaryColorItems.Refresh();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         Application.Instance.AsyncInvoke(() =>
         {
@@ -2103,7 +2104,7 @@ namespace Rhino.UI.DialogPanels
       PatternPrintColorItems[PatternPrintColorItems.Count - 1].Color = selected_color;
       PatternPrintColorItems.Refresh();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         Application.Instance.AsyncInvoke(() =>
         {
@@ -2235,7 +2236,7 @@ namespace Rhino.UI.DialogPanels
       BackFillPrintColorItems[BackFillPrintColorItems.Count - 1].Color = selected_color;
       BackFillPrintColorItems.Refresh();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         Application.Instance.AsyncInvoke(() =>
         {
@@ -2369,7 +2370,7 @@ namespace Rhino.UI.DialogPanels
       BoundaryPrintColorItems[BoundaryPrintColorItems.Count - 1].Color = selected_color;
       BoundaryPrintColorItems.Refresh();
 
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
         Application.Instance.AsyncInvoke(() =>
         {
@@ -2799,8 +2800,8 @@ namespace Rhino.UI.DialogPanels
       }
       catch (Exception ex)
       {
-        Runtime.HostUtils.DebugString("Exception caught during HatchObjectPropertiesViewModel LoadHatchCollection");
-        Runtime.HostUtils.ExceptionReport(ex);
+        Rhino.Runtime.HostUtils.DebugString("Exception caught during HatchObjectPropertiesViewModel LoadHatchCollection");
+        Rhino.Runtime.HostUtils.ExceptionReport(ex);
       }
     }
 

@@ -1,3 +1,4 @@
+using Font = Eto.Drawing.Font;
 using System;
 using System.Collections.Generic;
 using System.Linq;

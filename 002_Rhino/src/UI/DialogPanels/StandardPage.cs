@@ -1,5 +1,7 @@
+using HostUtils = Rhino.Runtime.HostUtils;
 using System.Collections.Generic;
 using Rhino;
+using Rhino.FileIO;
 
 namespace Rhino.UI.DialogPanels
 {

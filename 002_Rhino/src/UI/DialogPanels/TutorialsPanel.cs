@@ -5,6 +5,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Resources;
+using Rhino.UI.Controls;
 
 namespace Rhino.UI.DialogPanels
 {

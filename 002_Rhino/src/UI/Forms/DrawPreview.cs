@@ -100,7 +100,7 @@ namespace Rhino.UI.Forms
       base.OnPaint(e);
       // Clears to the platform's dialog background so the margin around the page blends with the
       // window.
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
         e.Graphics.Clear(SystemColors.Control);
       else
         e.Graphics.Clear(ParentWindow.BackgroundColor);

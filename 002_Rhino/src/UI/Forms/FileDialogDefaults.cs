@@ -18,12 +18,12 @@ namespace Rhino.UI.Forms
     }
 
     /// <summary>
-    /// Only the print-file load type has a stored entry. Every other type returns null and is
+    /// Only the save-PDF type has a stored entry. Every other type returns null and is
     /// ignored by both methods below.
     /// </summary>
     private static string Entry(FileDialogType type)
     {
-      if (type == FileDialogType.PRINT_FILE_LOAD)
+      if (type == FileDialogType.SavePdf)
         return "PrintFileDirectory";
 
       return null;

@@ -198,12 +198,12 @@ namespace Rhino.UI.Forms
       var layout = new RhinoTableLayout(RhinoLayout.PaddingType.None, RhinoLayout.SpacingType.PropertiesPage);
 
       layout.Rows.Add(new TableRow
-      {
+      { Cells = {
         new TableCell(new TableLayout
         {
           Rows = { new TableRow(button_layout1, null, button_layout2) }
         })
-      });
+      } });
       layout.Rows.Add(new TableRow(new TableCell(m_name_search)));
       // The checkbox row is only added for block definitions; other types add null.
       layout.Rows.Add(m_dialogtype == 1 ? previewCheckBox : null);

@@ -440,7 +440,7 @@ namespace Rhino.UI.Internal
       var gfx = new Graphics(bmp);
       try
       {
-        gfx.PixelOffsetMode = PixelOffsetMode.HighSpeed;
+        gfx.PixelOffsetMode = PixelOffsetMode.None;
         // Prepare star
         var points = new PointF[numberOfStarPoints * 2];
         var increment = 2 * Math.PI / numberOfStarPoints;

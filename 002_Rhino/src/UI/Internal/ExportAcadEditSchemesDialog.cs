@@ -545,7 +545,7 @@ namespace Rhino.UI.Internal
       close_button.Click += (object sender, EventArgs args) => OnClose();
       var help_button = new Button { Text = Localization.LocalizeString("Help", 1351) };
       // On macOS, the help button takes the platform's help button style.
-      if (Runtime.HostUtils.RunningOnOSX)
+      if (Rhino.Runtime.HostUtils.RunningOnOSX)
         help_button.Style = "mac-help";
       help_button.Click += (object sender, EventArgs args) => OnHelp();
 

@@ -47,7 +47,7 @@ namespace Rhino.UI.Internal
     {
         {USDExportBlockHandling.SeparateFiles,  Localization.LocalizeString("Separate files", 4444)},
         {USDExportBlockHandling.Ignore, Localization.LocalizeString("Ignore", 5502)},
-        {USDExportBlockHandling.Embedded, Localization.LocalizeString("Embedded", 5503)},
+        {USDExportBlockHandling.InsideFile, Localization.LocalizeString("Embedded", 5503)},
     }; 
     #endregion
 

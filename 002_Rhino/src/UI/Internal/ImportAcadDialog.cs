@@ -60,11 +60,11 @@ namespace Rhino.UI.Internal
       // reordering either list changes what MeshPrecision means.
       rbl.SelectedIndexBinding.BindDataContext((ImportAcadViewModel m) => m.MeshPrecision);
 
-      var cbModelUnits = new UnitSystemDropDown(isDocumentProperties: false, includeDashQuotes: false, unitChangedHandler: null);
+      var cbModelUnits = new UnitSystemDropDown();
       cbModelUnits.BindDataContext(c => c.SelectedValue, (ImportAcadViewModel m) => m.ModelUnits);
 
 
-      var cbLayoutUnits = new UnitSystemDropDown(isDocumentProperties: false, includeDashQuotes: false, unitChangedHandler: null);
+      var cbLayoutUnits = new UnitSystemDropDown();
       cbLayoutUnits.BindDataContext(c => c.SelectedValue, (ImportAcadViewModel m) => m.LayoutUnits);
 
       var checkLayerMaterials = new CheckBox { Text = Localization.LocalizeString("Set layer material to layer color", 3662) };

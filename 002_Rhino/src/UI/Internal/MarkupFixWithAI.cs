@@ -1,5 +1,6 @@
 using System.Linq;
 using Rhino.DocObjects;
+using static Rhino.PersistentSettings;
 using Rhino.Runtime;
 
 #pragma warning disable 1591

@@ -395,7 +395,7 @@ class NewCommandList : Dialog
                     // Only macros whose Parent is a ToolbarItem give an icon. The icon is fetched
                     // at 16 pixels for the current dark or light mode when first read.
                     if (macro.Parent is ToolbarItem item)
-                        icons.Add(new(() => item.Icon.GetIcon(16, Runtime.HostUtils.RunningInDarkMode)));
+                        icons.Add(new(() => item.Icon.GetIcon(16, Rhino.Runtime.HostUtils.RunningInDarkMode)));
 
                 }
                 

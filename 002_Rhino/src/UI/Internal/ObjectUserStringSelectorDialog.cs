@@ -110,7 +110,7 @@ namespace Rhino.UI.Internal
           // Client point goes to screen coordinates, then into Eto's screen space.
           var pt = view.ClientToScreen(new System.Drawing.Point((int)p.X, (int)p.Y)).ToEtoScreen(screen: null);
 
-          if (Runtime.HostUtils.RunningOnOSX)
+          if (Rhino.Runtime.HostUtils.RunningOnOSX)
           {
             // On macOS the screen point is divided by the view's DPI scale to put it in the same
             // units as the window location.

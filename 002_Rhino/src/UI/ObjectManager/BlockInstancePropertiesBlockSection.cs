@@ -7,7 +7,6 @@ using System.Linq;
 using Rhino.FileIO;
 using Rhino.Geometry;
 using Rhino.ObjectManager;
-using UnsafeNativeMethods = global::UnsafeNativeMethods;
 
 namespace Rhino.UI.ObjectManager
 {

@@ -27,7 +27,7 @@ namespace Rhino.UI.ObjectManager
       get
       {
         // do auto-adjust the height based on number of controls...
-        return (Runtime.HostUtils.RunningOnWindows) ? (int)((Content.Height + 2) * ((ParentWindow != null) ? ParentWindow.LogicalPixelSize : 1.0f)) : Content.Height + 2;
+        return (Rhino.Runtime.HostUtils.RunningOnWindows) ? (int)((Content.Height + 2) * ((ParentWindow != null) ? ParentWindow.LogicalPixelSize : 1.0f)) : Content.Height + 2;
       }
     }
 
@@ -287,7 +287,7 @@ namespace Rhino.UI.ObjectManager
       get
       {
         // do auto-adjust the height based on number of controls...
-        return (Runtime.HostUtils.RunningOnWindows) ? (int)((Content.Height + 2) * ((ParentWindow != null) ? ParentWindow.LogicalPixelSize : 1.0f)) : Content.Height + 2;
+        return (Rhino.Runtime.HostUtils.RunningOnWindows) ? (int)((Content.Height + 2) * ((ParentWindow != null) ? ParentWindow.LogicalPixelSize : 1.0f)) : Content.Height + 2;
       }
     }
 
@@ -464,7 +464,7 @@ namespace Rhino.UI.ObjectManager
       get
       {
         // do auto-adjust the height based on number of controls...
-        return (Runtime.HostUtils.RunningOnWindows) ? (int)((Content.Height + 2) * ((ParentWindow != null) ? ParentWindow.LogicalPixelSize : 1.0f)) : Content.Height + 2;
+        return (Rhino.Runtime.HostUtils.RunningOnWindows) ? (int)((Content.Height + 2) * ((ParentWindow != null) ? ParentWindow.LogicalPixelSize : 1.0f)) : Content.Height + 2;
       }
     }
 

@@ -35,7 +35,7 @@ namespace Rhino.UI.ObjectManager
     {
       get 
       {
-        if( Runtime.HostUtils.RunningOnWindows)
+        if( Rhino.Runtime.HostUtils.RunningOnWindows)
         {
           float scale_factor = ParentWindow == null ? 1.0f : ParentWindow.LogicalPixelSize;
           // Same scaling as the type section: 100 high at scale 2.0 gives (100 + 2) * 2 = 204.

@@ -241,7 +241,7 @@ namespace Rhino.UI.ObjectManager
             // There is no pop-out button when the section is already hosted in a modal dialog.
             if (!IsHostedInModalDialog)
             {
-                layout1.Rows.Add(new TableRow(new TableCell(m_name_edit, expandControl: true), new TableCell(m_popOut)));
+                layout1.Rows.Add(new TableRow(new TableCell(m_name_edit, scaleWidth: true), new TableCell(m_popOut)));
             }
             else
             {
@@ -252,7 +252,7 @@ namespace Rhino.UI.ObjectManager
             {
                 Padding = new Padding(0),
                 Spacing = s,
-                Rows = { new TableRow(new TableCell(m_desc_edit, expandControl: true), new TableCell(capture_img)) }
+                Rows = { new TableRow(new TableCell(m_desc_edit, scaleWidth: true), new TableCell(capture_img)) }
             };
 
             Content = new TableLayout
@@ -517,9 +517,9 @@ namespace Rhino.UI.ObjectManager
                 Spacing = s,
                 Rows = {
                     new TableRow(
-                        new TableCell(Localization.LocalizeString("URL", 2823), expandControl: false),
-                        new TableCell( m_url_edit, expandControl: true),
-                        new TableCell( m_url_test_button, expandControl: true))
+                        new TableCell(Localization.LocalizeString("URL", 2823), scaleWidth: false),
+                        new TableCell( m_url_edit, scaleWidth: true),
+                        new TableCell( m_url_test_button, scaleWidth: true))
                 }
 
             };
@@ -531,8 +531,8 @@ namespace Rhino.UI.ObjectManager
                 Spacing = s,
                 Rows = {
                     new TableRow(
-                        new TableCell(Localization.LocalizeString("Description", 2824), expandControl: false),
-                        new TableCell(m_url_desc_edit, expandControl: true))
+                        new TableCell(Localization.LocalizeString("Description", 2824), scaleWidth: false),
+                        new TableCell(m_url_desc_edit, scaleWidth: true))
                 }
 
             };

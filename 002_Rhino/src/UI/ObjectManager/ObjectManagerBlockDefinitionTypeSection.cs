@@ -38,7 +38,7 @@ namespace Rhino.UI.ObjectManager
     {
       get 
       {
-        if( Runtime.HostUtils.RunningOnWindows)
+        if( Rhino.Runtime.HostUtils.RunningOnWindows)
         {
           float scale_factor = ParentWindow == null ? 1.0f : ParentWindow.LogicalPixelSize;
           // Windows scales logical height to pixels, e.g. content 100 high at LogicalPixelSize 1.5
@@ -59,7 +59,7 @@ namespace Rhino.UI.ObjectManager
 
       int image_size = HostUtils.RunningOnOSX? m_buttonImageSizeMac: m_buttonImageSizeWindows;
 
-      Eto.Drawing.Bitmap filename_btn_image = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(
+      Eto.Drawing.Bitmap filename_btn_image = Rhino.Resources.Assets.Rhino.Eto.Bitmaps.TryGet(
           Rhino.Resources.ResourceIds.Svg_namedItemImportFrom3dmFileHotSvg,
           new Size(image_size, image_size)
       );
@@ -69,7 +69,7 @@ namespace Rhino.UI.ObjectManager
       };
 
 
-      Eto.Drawing.Bitmap file_edit_image = Rhino.Resources.Assets.Rhino.Eto.Icons.TryGet(
+      Eto.Drawing.Bitmap file_edit_image = Rhino.Resources.Assets.Rhino.Eto.Bitmaps.TryGet(
           Rhino.Resources.ResourceIds.Svg_pencilSvg, 
           new Size(image_size, image_size)
       );

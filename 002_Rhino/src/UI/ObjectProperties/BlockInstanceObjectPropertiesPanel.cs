@@ -1,6 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
+using Rhino.UI.ObjectManager;
 using Rhino.UI.Internal.TabPanels;
 using System;
 using System.Linq;

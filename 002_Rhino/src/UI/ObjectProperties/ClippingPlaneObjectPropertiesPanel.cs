@@ -70,7 +70,7 @@ namespace Rhino.UI.ObjectProperties
       flip_button.Click += (_, _) => ViewModel?.FlipDirectionClick();
 
       var txt_name = new Eto.Forms.TextBox { ShowBorder = true };
-      var txt_binding = txt_name.BindDataContext(c => c.Text, (ClippingPlaneObjectPropertiesViewModel m) => m.NameAttribute);
+      var txt_binding = BindableExtensions.BindDataContext(txt_name, c => c.Text, (ClippingPlaneObjectPropertiesViewModel m) => m.NameAttribute);
       txt_name.BindDataContext(c => c.Enabled, (ClippingPlaneObjectPropertiesViewModel m) => m.PanelEnabled);
       // Only Backspace and Enter are acted on; Delete and every other key fall through untouched.
       // Enter hands focus to the main window, which raises LostFocus and so commits the name.

@@ -408,7 +408,7 @@ namespace Rhino.UI.ObjectProperties
           var assembly = GetType().Assembly;
           ChangeDetailObjectInDocument(doc, dtlobj, Localization.LocalizeString("Object properties detail title change", assembly, 307));
         }
-        info?.ReloadDetailItemsByIds(dtlobj.Id);
+        info?.ReloadDetailItemsByIds(new[] { dtlobj.Id });
       });
     }
 

@@ -409,13 +409,13 @@ namespace Rhino.UI.ObjectProperties
         Content = layout;
 
         // Turns the whole panel on or off from the view model.
-        BindDataContext(c => c.Enabled, (HatchObjectPropertiesViewModel m) => m.EnablePanel);
+        this.BindDataContext(c => c.Enabled, (HatchObjectPropertiesViewModel m) => m.EnablePanel);
 
       }
       catch (System.Exception ex)
       {
-        Runtime.HostUtils.DebugString("Exception caught during CreateUI in HatchObjectPropertiesPanel");
-        Runtime.HostUtils.ExceptionReport(ex);
+        Rhino.Runtime.HostUtils.DebugString("Exception caught during CreateUI in HatchObjectPropertiesPanel");
+        Rhino.Runtime.HostUtils.ExceptionReport(ex);
       }
     }
 

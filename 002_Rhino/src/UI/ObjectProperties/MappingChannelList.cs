@@ -118,7 +118,7 @@ namespace Rhino.UI.ObjectProperties
     public static Color Text => ThemeSettings.Content.List.Enabled.Text;
     public static Color SelectedBackground => ThemeSettings.Content.List.Checked.Background;
     // On non-Windows platforms selected text uses SystemColors.HighlightText.
-    public static Color SelectedText => Runtime.HostUtils.RunningOnWindows
+    public static Color SelectedText => Rhino.Runtime.HostUtils.RunningOnWindows
       ? ThemeSettings.Content.List.Checked.Text
       : SystemColors.HighlightText;
   }

@@ -125,7 +125,7 @@ namespace Rhino.UI.ObjectProperties
         {
           // On macOS a resource with the "_mac" suffix is preferred over the shared one when both
           // exist.
-          string os_suffix = Runtime.HostUtils.RunningOnOSX ? "_mac" : "";
+          string os_suffix = Rhino.Runtime.HostUtils.RunningOnOSX ? "_mac" : "";
           var type = typeof(IObjectPropertiesPage);
           var assembly = type.Assembly;
           // See if there is an OSX specific icon.

@@ -106,7 +106,7 @@ namespace Rhino.UI.ObjectProperties
       .BindDataContext(c => c.ToolTip, (ObjectPropertiesViewModel m) => m.ObjectShortDescription);
 
       TextBox txt_name = new TextBox { ShowBorder = true };
-      var txt_binding = txt_name.BindDataContext(c => c.Text, (ObjectPropertiesViewModel m) => m.ObjectName);
+      var txt_binding = BindableExtensions.BindDataContext(txt_name, c => c.Text, (ObjectPropertiesViewModel m) => m.ObjectName);
       txt_name.BindDataContext(c => c.ToolTip, (ObjectPropertiesViewModel m) => m.ObjectName);
       // While the box has focus the binding is manual so that view model updates do not overwrite
       // text the user is still typing.
@@ -311,7 +311,7 @@ namespace Rhino.UI.ObjectProperties
       var linkBtn = new LinkButton
       {
         Wrap = WrapMode.None,
-        Trimming = TextTrimming.Character
+        Trimming = TextTrimming.CharacterEllipsis
       }
       .BindDataContext(c => c.Text, (ObjectPropertiesViewModel m) => m.Url)
       .BindDataContext(c => c.Enabled, (ObjectPropertiesViewModel m) => m.UrlIsValid)

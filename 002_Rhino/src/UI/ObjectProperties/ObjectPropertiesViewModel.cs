@@ -752,7 +752,7 @@ namespace Rhino.UI.ObjectProperties
 
     public void AdjustCustomMesh()
     {
-      using (var ids = new Runtime.InteropWrappers.SimpleArrayGuid(SelectedObjects.Select(c => c.Id)))
+      using (var ids = new Rhino.Runtime.InteropWrappers.SimpleArrayGuid(SelectedObjects.Select(c => c.Id)))
       {
         var ptr_ids = ids.ConstPointer();
         UnsafeNativeMethods.RHC_RhObjectPropertiesCustomMesh(DocumentSerialNumber, ptr_ids);

@@ -665,7 +665,7 @@ namespace Rhino.UI.ObjectProperties
     {
       base.OnPaint(e);
 
-      if (this.ButtonState.State != Rhino.UI.Internal.TabPanels.ButtonState.Default)
+      if (this.ButtonState.State != Rhino.UI.Internal.TabPanels.ButtonStateColors.ButtonState.Normal)
       {
         // Draw background
         using (var backgroundBrush = new SolidBrush(this.ButtonState.BackgroundColor))

@@ -15,7 +15,7 @@ namespace Rhino.UI.ObjectProperties
   /// edited and deleted on every object of the selection; a key that only some objects have is
   /// marked as not applying to all, and a value that differs shows as "varies".
   /// </summary>
-  class UserStringsPanelControl : Panel
+  public class UserStringsPanelControl : Panel
   {
     readonly bool m_read_only;
     readonly bool m_document_text;

@@ -68,7 +68,7 @@ namespace Rhino.UI.ObjectProperties
       };
 
       var txt_title = new TextBox();
-      var txt_title_binding = txt_title.BindDataContext((TextBox c) => c.Text, (ViewportPropertiesViewModel m) => m.Title);
+      var txt_title_binding = BindableExtensions.BindDataContext(txt_title, (TextBox c) => c.Text, (ViewportPropertiesViewModel m) => m.Title);
       // While the box has focus the binding goes manual, so model refreshes from the periodic
       // update timer do not overwrite text the user is still typing.
       txt_title.GotFocus += (sender, args) => txt_title_binding.Mode = DualBindingMode.Manual;
@@ -107,7 +107,7 @@ namespace Rhino.UI.ObjectProperties
       num_width.BindDataContext((c) => c.Value, (ViewportPropertiesViewModel m) => m.Width);
       // Width and height are editable only when running on Windows; on other platforms they stay
       // visible as read-only values.
-      num_width.Enabled = Runtime.HostUtils.RunningOnWindows;
+      num_width.Enabled = Rhino.Runtime.HostUtils.RunningOnWindows;
 
       var num_height = new NumericUpDownWithUnitParsing(true)
       {
@@ -116,7 +116,7 @@ namespace Rhino.UI.ObjectProperties
         MinValue = 0
       };
       num_height.BindDataContext((c) => c.Value, (ViewportPropertiesViewModel m) => m.Height);
-      num_height.Enabled = Runtime.HostUtils.RunningOnWindows;
+      num_height.Enabled = Rhino.Runtime.HostUtils.RunningOnWindows;
 
       var comboBox = new DropDown();
       comboBox.BindDataContext((DropDown c) => c.DataStore, (ViewportPropertiesViewModel m) => m.ProjectionDescriptions);

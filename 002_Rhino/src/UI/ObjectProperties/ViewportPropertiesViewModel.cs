@@ -8,7 +8,6 @@ using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Runtime;
-using UnsafeNativeMethods = global::UnsafeNativeMethods;
 
 namespace Rhino.UI.ObjectProperties
 {

@@ -23,6 +23,9 @@ namespace Rhino.UI.RuiIo
   /// </summary>
   enum MenuItemType
   {
+    /// <summary>No type read; the type attribute is not written.</summary>
+    Invalid = -1,
+
     /// <summary>Standard menu item.</summary>
     Normal = 0,
 
@@ -64,6 +67,7 @@ namespace Rhino.UI.RuiIo
     /// <summary>
     /// Uses the same numbering as TabControlDisplayStyle.
     /// </summary>
+    None = -1,
     Bitmap = 0,
     Text = 1,
     BitmapAndText = 2

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace Rhino.UI.RuiIo
 {
+  using Runtime = Rhino.Runtime;
   static class Extensions
   {
     #region Guid

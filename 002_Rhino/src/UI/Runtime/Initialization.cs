@@ -43,10 +43,10 @@ namespace Rhino.UI.Runtime
 
             Interop.Hooks.SetHooks();
 
-            if (!HostUtils.RunningOnRhinoCore)
+            if (!Rhino.Runtime.HostUtils.RunningOnRhinoCore)
             {
                 RhinoUiSystemPages.SetHooks();
-                if (!HostUtils.RunningOnOSX)
+                if (!Rhino.Runtime.HostUtils.RunningOnOSX)
                     DefaultColors.Initialize();
 
                 // The new window layouts install their own named callbacks and always create a
@@ -85,9 +85,9 @@ namespace Rhino.UI.Runtime
                 // On Windows template localization is deferred until native code invokes the
                 // "LocalizeTemplateFiles" callback; on other platforms it runs right away, inside
                 // Initialize.
-                if (HostUtils.RunningOnWindows)
+                if (Rhino.Runtime.HostUtils.RunningOnWindows)
                 {
-                    HostUtils.RegisterNamedCallback("LocalizeTemplateFiles", (s, e) =>
+                    Rhino.Runtime.HostUtils.RegisterNamedCallback("LocalizeTemplateFiles", (s, e) =>
                     {    
                         LocalizeTemplateFiles();
                     });
@@ -97,7 +97,7 @@ namespace Rhino.UI.Runtime
                     LocalizeTemplateFiles();
                 }
 
-                HostUtils.RegisterNamedCallback("RestoreDefaultRenderContent", (s, e)=>{
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("RestoreDefaultRenderContent", (s, e)=>{
                     RestoreDefaultRenderContent();
                 });
 
@@ -130,7 +130,7 @@ namespace Rhino.UI.Runtime
                         {
                             // Hatch patterns are localized only on Windows; elsewhere they are
                             // restored without localization.
-                            ShouldLocalize = HostUtils.RunningOnWindows,
+                            ShouldLocalize = Rhino.Runtime.HostUtils.RunningOnWindows,
                             Type = ContentManagerType.HatchPatterns
                         }.RestoreContent();
 
@@ -153,7 +153,7 @@ namespace Rhino.UI.Runtime
                         }.RestoreContent();
 
                         // Bazaar materials are restored only on Windows.
-                        if (HostUtils.RunningOnWindows)
+                        if (Rhino.Runtime.HostUtils.RunningOnWindows)
                         {
                             new ContentManager.ContentManager()
                             {
@@ -173,7 +173,7 @@ namespace Rhino.UI.Runtime
 
                 // Also lets native code stop the background block restore on demand, using the
                 // same cancel-and-wait path as shutdown.
-                HostUtils.RegisterNamedCallback("StopBlocksLocalization", (s, e) =>
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("StopBlocksLocalization", (s, e) =>
                 {
                     StopBlocksLocalization();
                 });
@@ -186,52 +186,52 @@ namespace Rhino.UI.Runtime
                 };
             }
 
-            HostUtils.RegisterNamedCallback("AnalyticsAddListValue", CallsFromCpp.AnalyticsAddListValue);
-            HostUtils.RegisterNamedCallback("LogPluginLoad", CallsFromCpp.LogPluginLoad);
-            HostUtils.RegisterNamedCallback("LogGeometryError", UI.Forms.GeometryErrorReportDialog.LogGeometryError);
-            HostUtils.RegisterNamedCallback("GetDotNetStackTrace", CallsFromCpp.GetDotNetStackTrace);
-            HostUtils.RegisterNamedCallback("ShowUpdateVideoDriverForm", CallsFromCpp.ShowUpdateVideoDriversForm);
-            HostUtils.RegisterNamedCallback("GetLoggedInUserName", CallsFromCpp.GetLoggedInUserName);
-            HostUtils.RegisterNamedCallback("GetOperatingSystemInstallType", CallsFromCpp.GetOperatingSystemInstallType);
-            HostUtils.RegisterNamedCallback("GetLoggedInUserAvatarAsBase64", CallsFromCpp.GetLoggedInUserAvatarAsBase64);
-            HostUtils.RegisterNamedCallback("GetDotNetInformation", CallsFromCpp.GetDotNetInformation);
-            HostUtils.RegisterNamedCallback("GetDotNetRuntime", CallsFromCpp.GetDotNetRuntime);
-            HostUtils.RegisterNamedCallback("GetDotNetStackTrace", CallsFromCpp.GetDotNetStackTrace);
-            if (!HostUtils.RunningOnRhinoCore)
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("AnalyticsAddListValue", CallsFromCpp.AnalyticsAddListValue);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("LogPluginLoad", CallsFromCpp.LogPluginLoad);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("LogGeometryError", UI.Forms.GeometryErrorReportDialog.LogGeometryError);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetDotNetStackTrace", CallsFromCpp.GetDotNetStackTrace);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowUpdateVideoDriverForm", CallsFromCpp.ShowUpdateVideoDriversForm);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetLoggedInUserName", CallsFromCpp.GetLoggedInUserName);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetOperatingSystemInstallType", CallsFromCpp.GetOperatingSystemInstallType);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetLoggedInUserAvatarAsBase64", CallsFromCpp.GetLoggedInUserAvatarAsBase64);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetDotNetInformation", CallsFromCpp.GetDotNetInformation);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetDotNetRuntime", CallsFromCpp.GetDotNetRuntime);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetDotNetStackTrace", CallsFromCpp.GetDotNetStackTrace);
+            if (!Rhino.Runtime.HostUtils.RunningOnRhinoCore)
             {
-                HostUtils.RegisterNamedCallback("ShowUndoRedoDialog", CallsFromCpp.ShowUndoRedoDialog);
-                HostUtils.RegisterNamedCallback("ShowInfoMessageWithDontShowAgain", CallsFromCpp.ShowInfoMessageWithDontShowAgain);
-                HostUtils.RegisterNamedCallback("ShowHatchCreationForm", CallsFromCpp.ShowHatchCreationForm);
-                HostUtils.RegisterNamedCallback("ShowBridgeForm", CallsFromCpp.ShowBridgeForm);
-                HostUtils.RegisterNamedCallback("CloseBridgeForm", CallsFromCpp.CloseBridgeForm);
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowUndoRedoDialog", CallsFromCpp.ShowUndoRedoDialog);
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowInfoMessageWithDontShowAgain", CallsFromCpp.ShowInfoMessageWithDontShowAgain);
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowHatchCreationForm", CallsFromCpp.ShowHatchCreationForm);
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowBridgeForm", CallsFromCpp.ShowBridgeForm);
+                Rhino.Runtime.HostUtils.RegisterNamedCallback("CloseBridgeForm", CallsFromCpp.CloseBridgeForm);
             }
-            HostUtils.RegisterNamedCallback("GetBlockAttributeValue", CallsFromCpp.GetBlockAttributeValue);
-            HostUtils.RegisterNamedCallback("GetBlockAttributesFromTextObject", CallsFromCpp.GetBlockAttributesFromTextObject);
-            HostUtils.RegisterNamedCallback("GetBlockAttributesFromString", CallsFromCpp.GetBlockAttributesFromString);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetBlockAttributeValue", CallsFromCpp.GetBlockAttributeValue);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetBlockAttributesFromTextObject", CallsFromCpp.GetBlockAttributesFromTextObject);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetBlockAttributesFromString", CallsFromCpp.GetBlockAttributesFromString);
             // Rhino core stops here; every registration below needs the user interface.
-            if (HostUtils.RunningOnRhinoCore)
+            if (Rhino.Runtime.HostUtils.RunningOnRhinoCore)
                 return;
-            HostUtils.RegisterNamedCallback("GetPopUpSelectionFilterUi", DialogPanels.SelectionFilterUi.GetPopUpSelectionFilterUi);
-            HostUtils.RegisterNamedCallback("SendPopUpSelectionFilterUiMessage", DialogPanels.SelectionFilterUi.SendPopUpSelectionFilterUiMessage);
-            HostUtils.RegisterNamedCallback("RhColorDialog", CallsFromCpp.RhColorDialog);
-            HostUtils.RegisterNamedCallback("ShowSweep1SubDCommandDialog", DialogPanels.Sweep1SubDCommandDialog.ShowCommandDialogHook);
-            HostUtils.RegisterNamedCallback("ShowSweep2SubDCommandDialog", DialogPanels.Sweep2SubDCommandDialog.ShowCommandDialogHook);
-            HostUtils.RegisterNamedCallback("ShowLoftSubDCommandDialog", DialogPanels.LoftSubDCommandDialog.ShowCommandDialogHook);
-            HostUtils.RegisterNamedCallback("ShowStepTreeDialog", Rhino.UI.Internal.StepTreeDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowStepUnitsAndToleranceDialog", Rhino.UI.Internal.StepUnitsAndToleranceDialog.HookProc);
-            HostUtils.RegisterNamedCallback("Rhino.UI.Internal.FontSubstitutionDialog", Rhino.UI.Internal.FontSubstitutionDialog.HookProc);
-            HostUtils.RegisterNamedCallback("Rhino.UI.Internal.ChooseFontsDialog", Rhino.UI.Internal.ChooseFontsDialog.HookProc);
-            HostUtils.RegisterNamedCallback("Rhino.UI.Internal.SmoothDialog", Rhino.UI.Internal.SmoothDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowSetPtDialog", Rhino.UI.Internal.SetPtDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("GetPopUpSelectionFilterUi", DialogPanels.SelectionFilterUi.GetPopUpSelectionFilterUi);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("SendPopUpSelectionFilterUiMessage", DialogPanels.SelectionFilterUi.SendPopUpSelectionFilterUiMessage);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhColorDialog", CallsFromCpp.RhColorDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowSweep1SubDCommandDialog", DialogPanels.Sweep1SubDCommandDialog.ShowCommandDialogHook);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowSweep2SubDCommandDialog", DialogPanels.Sweep2SubDCommandDialog.ShowCommandDialogHook);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowLoftSubDCommandDialog", DialogPanels.LoftSubDCommandDialog.ShowCommandDialogHook);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowStepTreeDialog", Rhino.UI.Internal.StepTreeDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowStepUnitsAndToleranceDialog", Rhino.UI.Internal.StepUnitsAndToleranceDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.Internal.FontSubstitutionDialog", Rhino.UI.Internal.FontSubstitutionDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.Internal.ChooseFontsDialog", Rhino.UI.Internal.ChooseFontsDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.Internal.SmoothDialog", Rhino.UI.Internal.SmoothDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowSetPtDialog", Rhino.UI.Internal.SetPtDialog.HookProc);
             Internal.PlugInLoad.PlugInLoadDialogs.SetNamedCallbacks();
-            HostUtils.RegisterNamedCallback("ShowUnrollSrfWarning", Rhino.UI.Internal.ShowUnrollSrfWarning.HookProc);
-            HostUtils.RegisterNamedCallback("Rhino.UI.Internal.ExportBlockOverwriteDialog", Rhino.UI.Internal.ExportBlockOverwriteDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowImportSkpDialog", Rhino.UI.Internal.ImportSkpDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowExportSkpDialog", Rhino.UI.Internal.ExportSkpDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowExportSlcDialog", Rhino.UI.Internal.ExportSlcDialog.HookProc);
-            HostUtils.RegisterNamedCallback("Rhino.UI.CallsFromCpp.SVGFromResourceIdHook", CallsFromCpp.SVGFromResourceIdHook);
-            HostUtils.RegisterNamedCallback("Rhino.UI.CallsFromCpp.SVGFromMacroHook", CallsFromCpp.SVGFromMacroHook);
-            HostUtils.RegisterNamedCallback("Rhino.UI.CallsFromCpp.SVGFromRuiMenuItemHook", CallsFromCpp.SVGFromRuiMenuItemHook);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowUnrollSrfWarning", Rhino.UI.Internal.ShowUnrollSrfWarning.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.Internal.ExportBlockOverwriteDialog", Rhino.UI.Internal.ExportBlockOverwriteDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowImportSkpDialog", Rhino.UI.Internal.ImportSkpDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowExportSkpDialog", Rhino.UI.Internal.ExportSkpDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowExportSlcDialog", Rhino.UI.Internal.ExportSlcDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.CallsFromCpp.SVGFromResourceIdHook", CallsFromCpp.SVGFromResourceIdHook);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.CallsFromCpp.SVGFromMacroHook", CallsFromCpp.SVGFromMacroHook);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.CallsFromCpp.SVGFromRuiMenuItemHook", CallsFromCpp.SVGFromRuiMenuItemHook);
             // The RUI file callbacks must match the toolbar system that was hooked above.
             if (ToolbarSettings.UseNewToolbars)
                 NewRuiNamedCallbacks.SetNamedCallbacks();
@@ -239,40 +239,40 @@ namespace Rhino.UI.Runtime
                 Internal.RuiIo.RuiNamedCallbacks.SetNamedCallbacks();
 
 
-            HostUtils.RegisterNamedCallback("ShowImportPDFDialog", Rhino.UI.Internal.ImportPdfDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowExportAcadUI", Rhino.UI.Internal.ExportAcadDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowImportAcadUI", Rhino.UI.Internal.ImportAcadDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowExportUsdDialog", Rhino.UI.Internal.ExportUsdDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowImportFbxDialog", Rhino.UI.Internal.ImportFbxDialog.HookProc);
-            HostUtils.RegisterNamedCallback("ShowExportFbxDialog", Rhino.UI.Internal.ExportFbxDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowImportPDFDialog", Rhino.UI.Internal.ImportPdfDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowExportAcadUI", Rhino.UI.Internal.ExportAcadDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowImportAcadUI", Rhino.UI.Internal.ImportAcadDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowExportUsdDialog", Rhino.UI.Internal.ExportUsdDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowImportFbxDialog", Rhino.UI.Internal.ImportFbxDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowExportFbxDialog", Rhino.UI.Internal.ExportFbxDialog.HookProc);
             
-            HostUtils.RegisterNamedCallback("Rhino.UI.Internal.DocumentProperties.MeshSettingsPage.ShowDialogHookProc", UI.Internal.MeshingUI.MeshSettingsPage.ShowDialogHookProc);
-            HostUtils.RegisterNamedCallback("ShowModelBasePointWarningDialog", UI.Internal.ModelBasePointWarningDialog.HookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("Rhino.UI.Internal.DocumentProperties.MeshSettingsPage.ShowDialogHookProc", UI.Internal.MeshingUI.MeshSettingsPage.ShowDialogHookProc);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowModelBasePointWarningDialog", UI.Internal.ModelBasePointWarningDialog.HookProc);
             
-            HostUtils.RegisterNamedCallback("RhLayerPanelSelectedLayers", CallsFromCpp.RhLayerPanelSelectedLayers);
-            HostUtils.RegisterNamedCallback("RhLayerPanelSelectLayers", CallsFromCpp.RhLayerPanelSelectLayers);
-            HostUtils.RegisterNamedCallback("ShowMatchPropertiesForm", CallsFromCpp.ShowMatchPropertiesForm);
-            HostUtils.RegisterNamedCallback("RhSelectLayerDialog", CallsFromCpp.RhSelectLayerDialog);
-            HostUtils.RegisterNamedCallback("RhSelectLayersDialog", CallsFromCpp.RhSelectLayersDialog);
-            HostUtils.RegisterNamedCallback("RhSelNameDialog", CallsFromCpp.RhSelNameDialog);
-            HostUtils.RegisterNamedCallback("RhSelectLinetypeDialog", CallsFromCpp.RhSelectLinetypeDialog);
-            HostUtils.RegisterNamedCallback("RhLinetypeUnitsDialog", CallsFromCpp.RhLinetypeUnitsDialog);
-            HostUtils.RegisterNamedCallback("ShowPurgeDialog", CallsFromCpp.ShowPurgeDialog);
-            HostUtils.RegisterNamedCallback("RhImportNamedItemsDialog", CallsFromCpp.RhImportNamedItemsDialog);
-            HostUtils.RegisterNamedCallback("RhImportAnnotationStylesDialog", CallsFromCpp.RhImportAnnotationStylesDialog);
-            HostUtils.RegisterNamedCallback("RhDetailScaleMenu", CallsFromCpp.RhDetailScaleMenu);
-            HostUtils.RegisterNamedCallback("ShowScaleGeometryDialog", CallsFromCpp.ShowScaleGeometryDialog);
-            HostUtils.RegisterNamedCallback("RhMarkupTextInputDialog", CallsFromCpp.RhMarkupTextInputDialog);
-            HostUtils.RegisterNamedCallback("RhObjectUserStringSelectorDialog", CallsFromCpp.RhObjectUserStringSelectorDialog);
-            HostUtils.RegisterNamedCallback("RhCRhinoScreenUISliderObjectDblClickDialog", CallsFromCpp.RhCRhinoScreenUISliderObjectDblClickDialog);
-            HostUtils.RegisterNamedCallback("RhMarkupLinetypeSelectorDialog", CallsFromCpp.RhMarkupLinetypeSelectorDialog);
-            HostUtils.RegisterNamedCallback("RhMarkupFontSelectorDialog", CallsFromCpp.RhMarkupFontSelectorDialog);
-            HostUtils.RegisterNamedCallback("RhMarkupFixWithAI", CallsFromCpp.RhMarkupFixWithAI);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhLayerPanelSelectedLayers", CallsFromCpp.RhLayerPanelSelectedLayers);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhLayerPanelSelectLayers", CallsFromCpp.RhLayerPanelSelectLayers);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowMatchPropertiesForm", CallsFromCpp.ShowMatchPropertiesForm);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhSelectLayerDialog", CallsFromCpp.RhSelectLayerDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhSelectLayersDialog", CallsFromCpp.RhSelectLayersDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhSelNameDialog", CallsFromCpp.RhSelNameDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhSelectLinetypeDialog", CallsFromCpp.RhSelectLinetypeDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhLinetypeUnitsDialog", CallsFromCpp.RhLinetypeUnitsDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowPurgeDialog", CallsFromCpp.ShowPurgeDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhImportNamedItemsDialog", CallsFromCpp.RhImportNamedItemsDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhImportAnnotationStylesDialog", CallsFromCpp.RhImportAnnotationStylesDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhDetailScaleMenu", CallsFromCpp.RhDetailScaleMenu);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("ShowScaleGeometryDialog", CallsFromCpp.ShowScaleGeometryDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhMarkupTextInputDialog", CallsFromCpp.RhMarkupTextInputDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhObjectUserStringSelectorDialog", CallsFromCpp.RhObjectUserStringSelectorDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhCRhinoScreenUISliderObjectDblClickDialog", CallsFromCpp.RhCRhinoScreenUISliderObjectDblClickDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhMarkupLinetypeSelectorDialog", CallsFromCpp.RhMarkupLinetypeSelectorDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhMarkupFontSelectorDialog", CallsFromCpp.RhMarkupFontSelectorDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhMarkupFixWithAI", CallsFromCpp.RhMarkupFixWithAI);
             ObjectManager.ObjectManagerSections.SetHooks();
-            HostUtils.RegisterNamedCallback("RhWhatDisplayModeToShow", CallsFromCpp.RhWhatDisplayModeToShow);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("RhWhatDisplayModeToShow", CallsFromCpp.RhWhatDisplayModeToShow);
             GumballTooltip.SetNamedCallbacks();
 
-            HostUtils.RegisterNamedCallback("WorksessionsManagerDialog", CallsFromCpp.WorksessionsManagerDialog);
+            Rhino.Runtime.HostUtils.RegisterNamedCallback("WorksessionsManagerDialog", CallsFromCpp.WorksessionsManagerDialog);
         }
 
         /// <summary>

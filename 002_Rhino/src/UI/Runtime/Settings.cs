@@ -22,7 +22,7 @@ namespace Rhino.UI.Runtime
     {
       // Negative delays are clamped to zero on both read and write. The default is 1.0 on macOS
       // and 0.75 elsewhere.
-      get => Math.Max(0.0, SettingsDictionary.GetDouble(nameof(TextChangingEventsDelay), HostUtils.RunningOnOSX ? 1.0 : 0.75));
+      get => Math.Max(0.0, SettingsDictionary.GetDouble(nameof(TextChangingEventsDelay), Rhino.Runtime.HostUtils.RunningOnOSX ? 1.0 : 0.75));
       set => SettingsDictionary.SetDouble(nameof(TextChangingEventsDelay), Math.Max(0.0, value));
     }
 

@@ -18,6 +18,7 @@ using Rhino.UI.RuiIo;
 using Rhino.UI.Controls;
 using Rhino.UI.RuiIo.Controls;
 using Rhino.UI.Runtime;
+using HostUtils = Rhino.Runtime.HostUtils;
 
 namespace Rhino.UI.TabPanels
 {

@@ -1,7 +1,6 @@
 using System;
 using Eto.Forms;
 using Rhino.ApplicationSettings;
-using Rhino.Runtime.InProcess;
 using Rhino.UI.RuiIo;
 using Rhino.UI.RuiIo.Controls;
 
@@ -97,7 +96,7 @@ namespace Rhino.UI.TabPanels
 
     TabPanelCollectionItemControlList ContentList { get; }
 
-    public bool IsPerDocPanel => Defintion is PanelDefinition p ? p.PanelType == PanelType.PerDocument : false;
+    public bool IsPerDocPanel => Defintion is PanelDefinition p ? p.PanelType == PanelType.PerDoc : false;
 
     public void OnCloseDocuement(RhinoDoc doc)
     {

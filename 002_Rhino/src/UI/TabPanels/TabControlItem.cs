@@ -59,7 +59,7 @@ namespace Rhino.UI.TabPanels
       this.Path = new GraphicsPath();
 
       var includeImage = displayStyle != TabControlDisplayStyle.Text;
-      var includeText = (displayStyle != TabControlDisplayStyle.Image);
+      var includeText = (displayStyle != TabControlDisplayStyle.Bitmap);
 
       var textSize = SizeF.Empty;
       var imageSize = TabControl.ImageSize;

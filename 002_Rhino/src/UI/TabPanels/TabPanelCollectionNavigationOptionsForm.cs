@@ -224,8 +224,7 @@ namespace Rhino.UI.TabPanels
 
             switch (collection.CollectionType)
             {
-                case TabPanelCollecitonType.HorizontalToolBar:
-                case TabPanelCollecitonType.VerticalToolBar:
+                case TabPanelCollecitonType.ToolBar:
                     ToolBarPopUp.Display(control, new PointF((int)controlDrawingRectangle.Left, (int)controlDrawingRectangle.Bottom), collection);
                     break;
                 default:

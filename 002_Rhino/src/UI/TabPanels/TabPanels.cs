@@ -9,7 +9,6 @@ using Eto.Forms;
 using Rhino.Runtime;
 using Rhino.UI.RuiIo;
 using Rhino.UI.RuiIo.Controls;
-using Rhino.UI.RuiIo.Dialogs;
 
 namespace Rhino.UI.TabPanels
 {
@@ -50,7 +49,7 @@ namespace Rhino.UI.TabPanels
       var has_context_found = args.TryGetBool("hasDocContext", out var has_context);
       // If hasDocContext is missing, the panel is treated as document-bound. It becomes System
       // only when the flag is present and false.
-      var panel_type = (!has_context_found || has_context) ? PanelType.OpenDocument : PanelType.System;
+      var panel_type = (!has_context_found || has_context) ? PanelType.PerDoc : PanelType.System;
       // Each empty caption falls back to the other one. If both are blank they stay blank.
       if (string.IsNullOrWhiteSpace(localCaption))
       {
@@ -538,7 +537,7 @@ namespace Rhino.UI.TabPanels
       IconResourceId = iconResourceId;
       switch (panelType)
       {
-        case PanelType.OpenDocument:
+        case PanelType.PerDoc:
           _document_containers = new ConcurrentDictionary<uint, PanelContainers>();
           break;
         case PanelType.System:
@@ -559,7 +558,7 @@ namespace Rhino.UI.TabPanels
         {
           if (!string.IsNullOrWhiteSpace(IconResourceId))
           {
-            _icon = RhinoUiServiceLocater.DialogService.IconFromResourceId(GetType().Assembly, IconResourceId).ToEto(false);
+            _icon = new Rhino.UI.Runtime.InternalIRhinoUiDialogService().IconFromResourceId(GetType().Assembly, IconResourceId).ToEto(false);
           }
 
           if (_icon == null && _iconHandle != IntPtr.Zero)

@@ -14,6 +14,8 @@ namespace Rhino.UI.ViewModels
     /// </summary>
     class AngularDimensionV9ViewModel : DimensionV9ViewModel
     {
+        public AngularDimensionV9ViewModel(uint argsRuntimeSerialNumber, RhinoDoc document, Rhino.DocObjects.AnnotationObjectBase[] dimensionObjects, Cep cep = Cep.Edit) : base(argsRuntimeSerialNumber, new AngularDimensionAnnotationObjects(dimensionObjects, document), cep) { }
+
         protected override void RaisePropertyChanged_IsOverridden()
         {
             base.RaisePropertyChanged_IsOverridden();

@@ -85,15 +85,15 @@ namespace Rhino.UI.ViewModels
         // Each valid object's display text is built from the document's model units and that
         // object's own dimension style, so objects with the same measurement but different styles
         // can still differ.
-        var first_rtf_text = AnnotationTextObjects.
+        var first_rtf_text = AnnotationObjectBases.
           Where(BaseObjectIsValid).
           Select(ro => ro.Geometry as Dimension).
           Select(d => textFormula_func(d, display_text)).
-          First(); // not empty because we've already checked that AnnotationTextObjects has objects
+          First(); // not empty because we've already checked that AnnotationObjectBases has objects
         // This runs the same projection a second time and compares every result ordinally with the
         // first, including the first itself. Any one mismatch makes the whole selection show the
         // "varies" text.
-        if (!AnnotationTextObjects.
+        if (!AnnotationObjectBases.
             Where(BaseObjectIsValid).
             Select(ro => ro.Geometry as Dimension).
             Select(d => textFormula_func(d, display_text)).
@@ -735,6 +735,6 @@ namespace Rhino.UI.ViewModels
         /// The list is rebuilt on every read, so callers should not hold it across selection
         /// changes.
         /// </summary>
-        public List<DimensionObject> DimensionObjects => AnnotationTextObjects.Select(ao => ao as DimensionObject).ToList();
+        public List<DimensionObject> DimensionObjects => AnnotationObjectBases.Select(ao => ao as DimensionObject).ToList();
   }
 }

@@ -50,10 +50,10 @@ namespace Rhino.UI.ViewModels
                 {
                     m_boundary_custom_linetype = null;
                     ObjectPropertySourceItem item;
-                    if (first_hatch.Attributes.LinetypeSource == ObjectLinetypeSource.LinetypeByLayer)
-                        item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeByLayer);
-                    else if (first_hatch.Attributes.LinetypeSource == ObjectLinetypeSource.LinetypeByParent)
-                        item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeByParent);
+                    if (first_hatch.Attributes.LinetypeSource == ObjectLinetypeSource.LinetypeFromLayer)
+                        item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeFromLayer);
+                    else if (first_hatch.Attributes.LinetypeSource == ObjectLinetypeSource.LinetypeFromParent)
+                        item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeFromParent);
                     else
                         item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeFromObject
                                                                          && c.Index == first_hatch.Attributes.LinetypeIndex);
@@ -87,7 +87,7 @@ namespace Rhino.UI.ViewModels
             if (BoundaryLinetypeItems == null)
                 return;
 
-            var by_layer_item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeByLayer);
+            var by_layer_item = BoundaryLinetypeItems.FirstOrDefault(c => c.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeFromLayer);
             if (by_layer_item == null)
                 return;
 
@@ -312,15 +312,15 @@ namespace Rhino.UI.ViewModels
                             // A named or inherited source replaces any custom linetype left over
                             // from an earlier choice.
                             attrs.RemoveCustomLinetype();
-                            if (BoundaryLinetypeItem.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeByParent)
-                                attrs.LinetypeSource = ObjectLinetypeSource.LinetypeByParent;
+                            if (BoundaryLinetypeItem.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeFromParent)
+                                attrs.LinetypeSource = ObjectLinetypeSource.LinetypeFromParent;
                             else if (BoundaryLinetypeItem.ObjectLinetypeSource == ObjectLinetypeSource.LinetypeFromObject)
                             {
                                 attrs.LinetypeSource = ObjectLinetypeSource.LinetypeFromObject;
                                 attrs.LinetypeIndex = BoundaryLinetypeItem.Index;
                             }
                             else
-                                attrs.LinetypeSource = ObjectLinetypeSource.LinetypeByLayer;
+                                attrs.LinetypeSource = ObjectLinetypeSource.LinetypeFromLayer;
                         }
 
                         attrs.LinetypePatternScale = BoundaryLinetypeScale;

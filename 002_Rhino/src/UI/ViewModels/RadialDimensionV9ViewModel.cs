@@ -16,6 +16,8 @@ namespace Rhino.UI.ViewModels
   /// </summary>
   class RadialDimensionV9ViewModel : DimensionV9ViewModel
   {
+    public RadialDimensionV9ViewModel(uint argsRuntimeSerialNumber, RhinoDoc document, AnnotationObjectBase[] dimensionObjects, Cep cep = Cep.Edit) : base(argsRuntimeSerialNumber, new RadialDimensionAnnotationObjects(dimensionObjects, document), cep) { }
+
     private List<ArrowImageListItem> m_arrowListItems;
 
     IRadialDimension RadialAnnotation => Annotation as IRadialDimension;

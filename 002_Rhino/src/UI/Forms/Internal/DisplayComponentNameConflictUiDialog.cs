@@ -204,7 +204,7 @@ namespace Rhino.UI.Forms.Internal
     /// </summary>
     string GetString(UnsafeNativeMethods.CRhinoComponentNameConflictUIGetString key)
     {
-      using (var sh = new Runtime.InteropWrappers.StringHolder())
+      using (var sh = new Rhino.Runtime.InteropWrappers.StringHolder())
       {
         var ptr_str = sh.NonConstPointer();
         UnsafeNativeMethods.CRhinoComponentNameConflictUI_GetString(m_pointer, key, ptr_str);

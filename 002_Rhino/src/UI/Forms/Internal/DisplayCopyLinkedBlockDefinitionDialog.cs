@@ -164,7 +164,7 @@ namespace Rhino.UI.Forms.Internal
 
     string GetString(UnsafeNativeMethods.CRhCopyLinkedBlockDefinitionUIGetString key)
     {
-      using (var sh = new Runtime.InteropWrappers.StringHolder())
+      using (var sh = new Rhino.Runtime.InteropWrappers.StringHolder())
       {
         var ptr_str = sh.NonConstPointer();
         UnsafeNativeMethods.CRhCopyLinkedBlockDefinitionUI_GetString(m_pointer, key, ptr_str);
@@ -184,7 +184,7 @@ namespace Rhino.UI.Forms.Internal
     ObservableCollection<string> GetStringCollection()
     {
       var data = new List<string>();
-      using (var class_array_rh_string = new Runtime.InteropWrappers.ClassArrayString())
+      using (var class_array_rh_string = new Rhino.Runtime.InteropWrappers.ClassArrayString())
       {
         var ptr_array_rh_string = class_array_rh_string.NonConstPointer();
         var num_strings = UnsafeNativeMethods.CRhCopyLinkedBlockDefinitionUI_GetStringCollection(m_pointer, ptr_array_rh_string);

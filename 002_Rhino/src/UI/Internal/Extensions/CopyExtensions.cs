@@ -39,7 +39,7 @@ namespace Rhino.UI.Internal.Extensions
     /// Builds a new localized name from each locale entry: a name that does not match gains the
     /// copy word, and one that matches gets its trailing number raised by one.
     /// </summary>
-    public static LocaleText CreateNameCopy(LocaleText preCopyText)
+    public static LocaleText CreateNameCopy(this LocaleText preCopyText)
       {
       LocaleText localCopyText = new();
       foreach (KeyValuePair<Locale, string> kvp in preCopyText)

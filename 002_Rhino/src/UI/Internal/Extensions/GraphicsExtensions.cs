@@ -114,7 +114,7 @@ namespace Rhino.UI.Internal.Extensions
       g.DrawText(ToolbarStyles.GetFormattedText(text, font, fontSize, bold, textColor, Eto.Drawing.FormattedTextWrapMode.None, horizontalCentered ? Eto.Drawing.FormattedTextAlignment.Center : Eto.Drawing.FormattedTextAlignment.Left, target.Size), target.Location);
     }
 
-    public static Eto.Drawing.GraphicsPath CreateAttachedRoundedRectanglePath(Eto.Drawing.RectangleF bounds, float radius, float rotation = 0)
+    public static Eto.Drawing.GraphicsPath CreateAttachedRoundedRectanglePath(this Eto.Drawing.RectangleF bounds, float radius, float rotation = 0)
     {
       // Bounds is a copy, so moving its top edge down by 2 does not change the caller's rectangle.
       bounds.Top += 2;
@@ -181,7 +181,7 @@ namespace Rhino.UI.Internal.Extensions
       return graphicsPath;
     }
 
-    public static Eto.Drawing.SolidBrush GetBrush(Eto.Drawing.Color color)
+    public static Eto.Drawing.SolidBrush GetBrush(this Eto.Drawing.Color color)
     {
       // Brushes are cached by color forever and never disposed, so all callers share one brush per
       // color.
@@ -193,7 +193,7 @@ namespace Rhino.UI.Internal.Extensions
       return brush;
     }
 
-    public static Eto.Drawing.Pen GetPen(Eto.Drawing.Color color, float thickness = 1)
+    public static Eto.Drawing.Pen GetPen(this Eto.Drawing.Color color, float thickness = 1)
     {
       // Pens are keyed by color and thickness together, and each uses the cached brush for its
       // color.

@@ -82,7 +82,7 @@ namespace Rhino.UI.Internal.Extensions
             {
             if (!RuiCache.GlobalInstance.TryGetDefaultRuiFile(out var defaultRui)) return;
 
-            if (!defaultRui.TryGet(NewToolBar.MostRecentlyUsedId, out var mru)) return;
+            if (!defaultRui.TryGet(NewToolBar.MostRecentlyUsedId, out NewToolBar mru)) return;
 
             int i = 0;
 

@@ -443,7 +443,7 @@ namespace Rhino.UI.Internal.OptionsPages
       }
       catch (Exception ex)
       {
-        Runtime.HostUtils.ExceptionReport(ex);
+        Rhino.Runtime.HostUtils.ExceptionReport(ex);
       }
     }
 

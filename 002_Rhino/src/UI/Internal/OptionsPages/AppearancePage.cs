@@ -17,7 +17,7 @@ namespace Rhino.UI.Internal.OptionsPages
     internal static OptionsPageHost NewHost(uint doc_sn)
     {
       OptionsDialogPage[] pages = null;
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
         pages = new OptionsDialogPage[] {
           ColorsPage.NewHost(doc_sn)
         };
@@ -90,7 +90,7 @@ namespace Rhino.UI.Internal.OptionsPages
       ContentPanel = new AppearancePanel(host, docRuntimeSerialNumber);
       _vm = ContentPanel.ViewModel;
       Border = Eto.Forms.BorderType.None;
-      if (Runtime.HostUtils.RunningOnWindows)
+      if (Rhino.Runtime.HostUtils.RunningOnWindows)
       {
         base.Content = ContentPanel;
       }

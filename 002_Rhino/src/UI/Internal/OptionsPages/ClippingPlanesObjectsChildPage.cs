@@ -296,7 +296,7 @@ namespace Rhino.UI.Internal.OptionsPages
         {
           // Dark mode gets a lighter blue so the navigation text stays readable against a dark
           // background.
-          Host.NavigationTextColor = Runtime.HostUtils.RunningInDarkMode ? Color.FromArgb(72, 137, 255) : Color.Blue;
+          Host.NavigationTextColor = Rhino.Runtime.HostUtils.RunningInDarkMode ? Color.FromArgb(72, 137, 255) : Color.Blue;
           Host.NavigationTextIsBold = true;
         }
         else

@@ -227,7 +227,7 @@ namespace Rhino.UI.Internal.OptionsPages
         {
           // Dark mode gets a lighter blue so the modified highlight stays readable on a dark
           // background.
-          Host.NavigationTextColor = Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255)
+          Host.NavigationTextColor = Rhino.Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255)
             : System.Drawing.Color.Blue;
           Host.NavigationTextIsBold = true;
         }
@@ -287,7 +287,7 @@ namespace Rhino.UI.Internal.OptionsPages
       {
         if (isModified || m_advanced_grid_settings_section.Modified)
         {
-          Host.NavigationTextColor = Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255)
+          Host.NavigationTextColor = Rhino.Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255)
             : System.Drawing.Color.Blue;
           Host.NavigationTextIsBold = true;
         }

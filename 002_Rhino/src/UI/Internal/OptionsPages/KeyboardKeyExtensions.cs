@@ -12,7 +12,7 @@ namespace Rhino.UI.Internal.OptionsPages
     /// <param name="key">The Eto Keys enum. It is Eto's representation of a keyboard button.</param>
     /// <returns>The equivalent KeyboardKey enum, or KeyboardKey.None if no match.</returns>
 
-    public static KeyboardKey RhinoCommonKeyFromEtoKey(Eto.Forms.Keys key)
+    public static KeyboardKey RhinoCommonKeyFromEtoKey(this Eto.Forms.Keys key)
     {
       // Alphabetic Characters
       const Eto.Forms.Keys firstLetter = Eto.Forms.Keys.A;
@@ -89,7 +89,7 @@ namespace Rhino.UI.Internal.OptionsPages
     /// </summary>
     /// <param name="key">The Eto Keys enum. It is Eto's representation of a keyboard button.</param>
     /// <returns>The equivalent ModifierKey enum, or ModifierKey.None if no match.</returns>
-    public static ModifierKey RhinoCommonModifierKeyFromEtoKey(Eto.Forms.Keys key)
+    public static ModifierKey RhinoCommonModifierKeyFromEtoKey(this Eto.Forms.Keys key)
     {
       ModifierKey rhinoKey = ModifierKey.None;
       
@@ -127,7 +127,7 @@ namespace Rhino.UI.Internal.OptionsPages
     /// </summary>
     /// <param name="rhinoKey">A KeyboardKey enum.</param>
     /// <returns>The equivalent Eto.Forms.Keys enum, or Eto.Forms.Keys.None if no match.</returns>
-    public static Eto.Forms.Keys EtoKeyFromRhinoCommonKey(KeyboardKey rhinoKey)
+    public static Eto.Forms.Keys EtoKeyFromRhinoCommonKey(this KeyboardKey rhinoKey)
     {
       // Alphabetic Characters
       const KeyboardKey firstLetter = KeyboardKey.A;
@@ -203,7 +203,7 @@ namespace Rhino.UI.Internal.OptionsPages
     /// </summary>
     /// <param name="rhinoModifier">A ModifierKey enum.</param>
     /// <returns>The equivalent Eto.Forms.Keys enum, or Eto.Forms.Keys.None if no match.</returns>
-    public static Eto.Forms.Keys EtoKeyFromRhinoCommonModifier(ModifierKey rhinoModifier)
+    public static Eto.Forms.Keys EtoKeyFromRhinoCommonModifier(this ModifierKey rhinoModifier)
     {
       Eto.Forms.Keys etoKey = Eto.Forms.Keys.None;
       

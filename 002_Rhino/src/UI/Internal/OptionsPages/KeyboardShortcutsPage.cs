@@ -4,6 +4,7 @@ using Eto.Forms;
 using Rhino;
 using Rhino.ApplicationSettings;
 using Rhino.Commands;
+using static Rhino.PersistentSettings;
 using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.UI.Controls;

@@ -331,7 +331,7 @@ namespace Rhino.UI.Internal.OptionsPages
         {
           // Brighter blue in dark mode, so the navigation text stays readable on a dark
           // background.
-          Host.NavigationTextColor = Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255) : System.Drawing.Color.Blue;
+          Host.NavigationTextColor = Rhino.Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255) : System.Drawing.Color.Blue;
           Host.NavigationTextIsBold = true;
         }
         else

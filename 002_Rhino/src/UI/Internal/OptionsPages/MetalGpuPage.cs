@@ -3,6 +3,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino;
 using Rhino.Display;
+using Rhino.Runtime;
 using Rhino.Resources;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.OptionsPages;

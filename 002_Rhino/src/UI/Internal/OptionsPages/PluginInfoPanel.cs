@@ -11,6 +11,7 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
+using Rhino.UI.ObjectProperties;
 
 namespace Rhino.UI.Internal.OptionsPages
 {

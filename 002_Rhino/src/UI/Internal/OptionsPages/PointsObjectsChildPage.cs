@@ -212,7 +212,7 @@ namespace Rhino.UI.Internal.OptionsPages
         {
           // The modified highlight uses a lighter blue in dark mode. Color.Empty below returns the
           // host to its default text colour.
-          Host.NavigationTextColor = Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255) : System.Drawing.Color.Blue;
+          Host.NavigationTextColor = Rhino.Runtime.HostUtils.RunningInDarkMode ? System.Drawing.Color.FromArgb(72, 137, 255) : System.Drawing.Color.Blue;
           Host.NavigationTextIsBold = true;
         }
         else

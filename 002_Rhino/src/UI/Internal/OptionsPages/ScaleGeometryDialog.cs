@@ -39,8 +39,8 @@ namespace Rhino.UI.Internal.OptionsPages
       // Custom units have no built-in name, so the caller-supplied text is used as is; the
       // built-in name here is requested in a different form than the one for the box examples
       // below.
-      string from = ((UnitSystem.Custom == usFrom) ? strFrom : Localization.UnitSystemName(usFrom, true, false, false));
-      string to = ((UnitSystem.Custom == usTo) ? strTo : Localization.UnitSystemName(usTo, true, false, false));
+      string from = ((UnitSystem.CustomUnits == usFrom) ? strFrom : Localization.UnitSystemName(usFrom, true, false, false));
+      string to = ((UnitSystem.CustomUnits == usTo) ? strTo : Localization.UnitSystemName(usTo, true, false, false));
 
       string strLine0;
       switch (unitMode)
@@ -61,8 +61,8 @@ namespace Rhino.UI.Internal.OptionsPages
       }
 
       string strLine2 = Localization.LocalizeString("Change unit system only.", 2654);
-      from = ((UnitSystem.Custom == usFrom) ? strFrom : Localization.UnitSystemName(usFrom, false, true, false));
-      to = ((UnitSystem.Custom == usTo) ? strTo : Localization.UnitSystemName(usTo, false, true, false));
+      from = ((UnitSystem.CustomUnits == usFrom) ? strFrom : Localization.UnitSystemName(usFrom, false, true, false));
+      to = ((UnitSystem.CustomUnits == usTo) ? strTo : Localization.UnitSystemName(usTo, false, true, false));
       string strLine3 = string.Format(Localization.LocalizeString("(A 1 {0} box becomes a 1 {1} box.)", 2662), from, to);
       string strLine4 = Localization.LocalizeString("Change unit system and maintain object sizes.", 2265);
       string strScale = Localization.FormatNumber(scale);

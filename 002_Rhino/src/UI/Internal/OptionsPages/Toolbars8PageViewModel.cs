@@ -3,6 +3,7 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Input;
 using Rhino.Input.Custom;
+using static Rhino.PersistentSettings;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 using Rhino.UI.Internal.RuiIo;

@@ -88,7 +88,7 @@ namespace Rhino.UI.Internal.RuiCompare
       newRoot = null;
       try
       {
-        var result = AssembledSerialization.TryDeserialize(path, out var file);
+        var result = AssembledSerialization.TryDeserialize(path, out Rhino.UI.Internal.TabPanels.IO.RuiFile file);
         if (result.IsFailure)
         {
           // A failure with no messages gets a generic text so the caller never shows an empty

@@ -752,7 +752,7 @@ namespace Rhino.UI.Internal.RuiIo
             // The new toolbar system gets a separately deserialized copy; this one is kept as
             // well.
             if(Rhino.UI.Internal.TabPanels.ToolbarSettings.UseNewToolbars &&
-              Rhino.UI.Internal.TabPanels.AssembledSerialization.TryDeserialize(fullFileName, out var file).IsSuccess)
+              Rhino.UI.Internal.TabPanels.AssembledSerialization.TryDeserialize(fullFileName, out Rhino.UI.Internal.TabPanels.IO.RuiFile file).IsSuccess)
               Rhino.UI.Internal.TabPanels.IO.RuiCache.GlobalInstance.TryAddRuiFile(file);
 
             return ruiFile;
@@ -799,7 +799,7 @@ namespace Rhino.UI.Internal.RuiIo
 
     internal static IEnumerable<RuiFile> GetOpenFileList()
     {
-      var includeWindowsFiles = Runtime.HostUtils.RunningOnWindows;
+      var includeWindowsFiles = Rhino.Runtime.HostUtils.RunningOnWindows;
       var files = new List<RuiFile>();
       foreach(var ruiFileKeyPair in OpenFiles)
       {

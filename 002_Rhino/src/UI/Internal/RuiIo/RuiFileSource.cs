@@ -2,9 +2,13 @@ namespace Rhino.UI.Internal.RuiIo;
 
 enum RuiFileSource
 {
+  None,
   Assembly,
   File,
   PlugInFolder,
   PlugInAssembly,
-  MacCustom
+  MacCustom,
+  PlugIn,
+  Startup,
+  Rhino
 }

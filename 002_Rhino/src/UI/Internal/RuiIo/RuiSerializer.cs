@@ -211,7 +211,7 @@ namespace Rhino.UI.Internal.RuiIo
 
             // Attributes are written only when they differ from their defaults: item_type when not
             // Normal, enabled only when false, checked and DemandLoadUpdatePlugIn only when true.
-            if (item.ItemType != RuiMenuItem.Type.Normal)
+            if (item.ItemType != MenuItemType.Normal)
             {
                 writer.WriteAttributeString("item_type", item.ItemType.ToString().ToLowerInvariant());
             }
@@ -443,7 +443,7 @@ namespace Rhino.UI.Internal.RuiIo
             WriteObjectAttributes(writer, toolbar);
             writer.WriteAttributeValue("bitmap_id", toolbar.BitmapId);
 
-            if (toolbar.ItemDisplayStyle != ItemDisplayStyle.TextOnly)
+            if (toolbar.ItemDisplayStyle != ItemDisplayStyle.Text)
             {
                 writer.WriteAttributeValue("item_display_style", ItemDisplayStyleString.ToString(toolbar.ItemDisplayStyle));
             }
@@ -470,19 +470,19 @@ namespace Rhino.UI.Internal.RuiIo
 
             writer.WriteAttributeValue("bitmap_id", item.BitmapId);
 
-            if (item.DisplayStyle != ItemDisplayStyle.TextOnly)
+            if (item.DisplayStyle != ItemDisplayStyle.Text)
             {
                 writer.WriteAttributeString("button_display_mode", ItemDisplayStyleString.ToString(item.DisplayStyle));
             }
 
             // display_style_from_parent appears only when false. Likewise, button_display_mode is
-            // written only when not TextOnly and button_style only when not Normal.
+            // written only when not Text and button_style only when not Bitmap.
             if (!item.DisplayModeFromParent)
             {
                 writer.WriteAttributeValue("display_style_from_parent", item.DisplayModeFromParent);
             }
 
-            if (item.ButtonType != ToolbarItemButtonType.Normal)
+            if (item.ButtonType != ToolbarItemButtonType.Bitmap)
             {
                 writer.WriteAttributeValue("button_style", ToolbarItemButtonTypeString.ToString(item.ButtonType));
             }

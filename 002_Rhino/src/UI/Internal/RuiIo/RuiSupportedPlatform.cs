@@ -5,10 +5,11 @@ namespace Rhino.UI.Internal.RuiIo
   [Flags]
   enum RuiSupportedPlatform : uint
   {
+    None = 0,
     /// <summary>
     /// Visible on Windows
     /// </summary>
-    Win = 0x0001,
+    Windows = 0x0001,
     /// <summary>
     /// Visible on Mac
     /// </summary>

@@ -34,7 +34,7 @@ namespace Rhino.UI.Internal.RuiIo
       }
     }
 
-    public static int ValueToInt(this XmlReader reader, int defaultValue)
+    public static int ValueToInt(this XmlReader reader, int defaultValue = 0)
     {
       // Any parse failure, including a null or empty value, yields the caller's default instead of
       // throwing.
@@ -48,7 +48,7 @@ namespace Rhino.UI.Internal.RuiIo
     {
       return Single.TryParse(reader.Value, ParseNumberStyle, ParseNumberFormat, out float v) ? v : defaultValue;
     }
-    public static bool ValueToBool(this XmlReader reader, bool defaultValue)
+    public static bool ValueToBool(this XmlReader reader, bool defaultValue = false)
     {
       // Boolean.TryParse takes only "True" or "False" (any case), so "1" or "yes" falls back to
       // the default.

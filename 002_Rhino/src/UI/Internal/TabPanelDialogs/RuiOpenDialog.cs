@@ -1,10 +1,9 @@
-#if RHINO_TABPANEL_UI && DEBUG
 using System;
 using System.IO;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.PersistentSettings;
 using Rhino.UI.Controls;
+using static Rhino.PersistentSettings;
 
 namespace Rhino.UI.Internal.TabPanelDialogs
 {
@@ -58,4 +57,3 @@ namespace Rhino.UI.Internal.TabPanelDialogs
     }
   }
 }
-#endif

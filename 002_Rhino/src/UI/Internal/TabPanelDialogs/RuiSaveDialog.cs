@@ -41,7 +41,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs
                 if(!File.Exists(value))
                 {
                     string parent = System.IO.Path.GetDirectoryName(value);
-                    if (Directory.Exists(parent))
+                    if (System.IO.Directory.Exists(parent))
                     {
                         this.Directory = new(parent);
                     }

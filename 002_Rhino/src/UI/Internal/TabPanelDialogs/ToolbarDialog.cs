@@ -6,6 +6,7 @@ using Rhino.UI.Internal.TabPanels.IO.Structures;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanelDialogs
 {

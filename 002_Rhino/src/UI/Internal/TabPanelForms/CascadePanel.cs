@@ -64,7 +64,7 @@ internal class CascadePanel : MenuForm
     CascadePanel cascade = new CascadePanel(instance, flexi, ruiFile, toolbar, location);
     SetToLastSize(cascade, lastTornOffSize);
     cascade.Closed += (_, _) => flexi.Options.AllowToolTips = originalValue;
-    cascade.Shown += (_, _) => flexi?.Invalidate(redraw: true, invalidateChildren: true);
+    cascade.Shown += (_, _) => flexi?.Invalidate(forceRecalc: true, invalidateChildren: true);
 
     // During a long hold, any existing popup starting within 2 pixels of this one blocks it, so
     // repeated triggers do not stack popups.
@@ -387,7 +387,7 @@ internal class CascadePanel : MenuForm
 
   protected override void OnShown(EventArgs e)
   {
-    Flexi.Invalidate(redraw: true, invalidateChildren: true);
+    Flexi.Invalidate(forceRecalc: true, invalidateChildren: true);
     base.OnShown(e);
   }
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
-using Rhino.UI.Internal.Commands;
 using Rhino.UI.Internal.Extensions;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;

@@ -7,7 +7,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.ApplicationSettings;
 using Rhino.Runtime;
-using Rhino.UI.Internal.OptionsPages;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
 using Rhino.Runtime;
-using Rhino.UI.Internal.Collections;
 using Rhino.UI.Internal.Extensions;
 using Rhino.UI.Internal.TabPanels.Flex;
 using Rhino.UI.Internal.TabPanels.IO;
@@ -146,7 +145,7 @@ internal class ToolbarContextMenu : ContextMenu
 	/// </summary>
 	private void RunScript(object sender, EventArgs e)
 	{
-		_ = CascadePanel.HideAsync();
+		CascadePanel.Hide();
 		ToolTipForm.HideAll();
 
 		if (sender is not Command command) return;

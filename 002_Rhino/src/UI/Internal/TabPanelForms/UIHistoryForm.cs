@@ -6,8 +6,8 @@ using Eto.Forms;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.Queues;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Internal.TabPanels.DataState;
 using Rhino.UI.Internal.TabPanels.IO;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanelForms;
 
@@ -96,7 +96,7 @@ internal class UIHistoryViewModel : SimpleViewModel
 
   internal record UndoRedoElement
   {
-    public UndoRedoElement(RuiUndoRecord record)
+    public UndoRedoElement(DataState.RuiUndoRecord record)
     {
       CreatedAt = record.CreatedAt.ToShortTimeString();
       SerialNumber = record.SerialNumber;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Internal.PanelViewEtoForms;
 
 namespace Rhino.UI.Internal.TabPanels;
 

@@ -4,7 +4,6 @@ using Eto.Forms;
 using Eto.Drawing;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.MenuEditor;
-using Rhino.UI.Internal.TabPanels.ToolbarEditor;
 
 namespace Rhino.UI.Internal.TabPanels
 {

@@ -179,7 +179,7 @@ namespace Rhino.UI.Internal.TabPanels
 
           // A failed add skips the active-selection check, so a group never selects a toolbar it
           // does not contain.
-          if (!toolbarGroup.TryAdd(new(toolBar, legacyItem.Id)))
+          if (!toolbarGroup.TryAdd(new ToolbarGroupItem(toolBar.Id, legacyItem.Id)))
           {
             Result.Log($"Could not Add Toolbar {toolBar.Name} / {toolBar.Id}",
               Severity.Err);
@@ -326,7 +326,7 @@ namespace Rhino.UI.Internal.TabPanels
           if (menuTranslation != null)
           {
             PushLocales(menuTranslation.Name);
-            Always.Assert(menu.TryAdd(menuTranslation));
+            Always.Assert(menu.TryAdd((RhinoMenuElement)menuTranslation));
           }
           continue;
         }

@@ -1,5 +1,4 @@
 using Eto.Forms;
-using Rhino.Runtime.InProcess;
 
 namespace Rhino.UI.Internal.TabPanels
 {

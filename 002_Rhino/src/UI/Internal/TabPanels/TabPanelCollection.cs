@@ -6,7 +6,6 @@ using Rhino.UI.Internal;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
-using Rhino.UI.Internal.TabPanels.Help;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;

@@ -9,7 +9,6 @@ using Rhino.Runtime;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
-using Rhino.UI.Panels;
 using static Rhino.UI.Internal.TabPanels.TabPanelUtilities;
 
 namespace Rhino.UI.Internal.TabPanels

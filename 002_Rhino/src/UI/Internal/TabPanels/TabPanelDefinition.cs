@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using Eto.Drawing;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Runtime;

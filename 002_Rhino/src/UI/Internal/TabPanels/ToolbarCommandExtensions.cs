@@ -32,7 +32,7 @@ internal static class ToolbarCommandExtensions {
         };
     }
 
-    public static ContextMenu CreateContextMenu(IEnumerable<MenuItem> items) {
+    public static ContextMenu CreateContextMenu(this IEnumerable<MenuItem> items) {
         var menu = new ContextMenu(items) { IncludeSystemItems = ContextMenuSystemItems.None };
         menu.Opening += (_, _) => {
             // Validating every item on opening refreshes names and visibility before the menu is
@@ -48,7 +48,7 @@ internal static class ToolbarCommandExtensions {
         return CreateContextMenu((IEnumerable<ToolbarCommand>)commands);
     }
 
-    public static ContextMenu CreateContextMenu(IEnumerable<ToolbarCommand> commands) {
+    public static ContextMenu CreateContextMenu(this IEnumerable<ToolbarCommand> commands) {
         var menuItems = new List<MenuItem>(commands.Count());
         foreach (var cmd in commands) {
             // Separators get a plain item here rather than through CreateMenuItem, so no validate

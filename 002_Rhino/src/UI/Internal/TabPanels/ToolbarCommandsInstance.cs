@@ -13,6 +13,7 @@ using System.Linq;
 using System;
 using Rhino.UI.Internal.Extensions;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanels;
 
@@ -836,7 +837,7 @@ partial class ToolbarCommandsInstance
                           if (t.Id != selected.Id)
                               continue;
 
-                          newIndex = selected.Parent.Children.IndexOf(t) + 1;
+                          newIndex = selected.Parent.Children.ToList().IndexOf(t) + 1;
                       }
 
                       var couldSlap
@@ -1122,6 +1123,14 @@ partial class ToolbarCommandsInstance
         return Result.Success;
     }
 
+    /// <summary>
+    /// There is no stand-alone icon editor; icons are edited on the RUI Explorer's icon pages.
+    /// </summary>
+    private Result OnShowIconEditor(Control parent)
+    {
+        throw new NotImplementedException("oops");
+    }
+
     private Result OnShowWorkspaceManager(Control parent)
     {
         return new WorkspaceManager(Instance).ShowModal(parent);
@@ -1176,7 +1185,7 @@ partial class ToolbarCommandsInstance
         var result = RuiExplorerDialog
                     .OpenAt(
                         instance: Instance
-                      , toEdit: newToolBar
+                      , toolbar: newToolBar
                     )
                     .ShowModal(OwnerWindow);
 
@@ -1211,7 +1220,7 @@ partial class ToolbarCommandsInstance
     {
         if (maybe is Some<NewToolBar> some)
             return RuiExplorerDialog
-                   .OpenAt(Instance, toEdit: some.Value)
+                   .OpenAt(Instance, toolbar: some.Value)
                    .ShowModal(OwnerWindow);
 
         return Result.Failure;

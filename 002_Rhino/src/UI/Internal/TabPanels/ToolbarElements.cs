@@ -1,7 +1,6 @@
 using System;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.Flex;
-using Rhino.UI.Internal.TabPanels.Fluent;
 using Rhino.UI.Internal.TabPanels.IO.Collections;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 

@@ -24,7 +24,7 @@ internal static class ToolbarStyles
         var key = new FontKey(size, style);
         if (!FontCache.TryGetValue(key, out var font))
         {
-            font = Fonts.Sans(size, style);
+            font = Eto.Drawing.Fonts.Sans(size, style);
             FontCache.Add(key, font);
         }
         return font;

@@ -1,6 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using Rhino.UI.ContentServices;
 
 namespace Rhino.UI.Internal.TabPanels;
 

@@ -147,7 +147,7 @@ internal class UIState : IUIState
 		Modifiers = Keys.None;
 		Key = Keys.None;
 		Buttons = MouseButtons.None;
-		Instance.ToolTip.SetVisibility(visible: false);
+		Instance.ToolTip.SetVisibility(visibility: false);
 		Instance.ToolTip.PreventShowing = false;
 	}
 
@@ -177,7 +177,7 @@ internal class UIState : IUIState
 				return;
 			}
 		}
-		SetMouseOver(null);
+		SetMouseOver((FlexControl)null);
 	}
 
 	public void SetMouseOver(FlexControl control)

@@ -1,6 +1,5 @@
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.Flex;
-using Rhino.UI.Internal.TabPanels.Flex.Extensions;
 using System;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using Rhino.UI.Internal.TabPanels.Logging;
 
 namespace Rhino.UI.Internal.TabPanels;
 

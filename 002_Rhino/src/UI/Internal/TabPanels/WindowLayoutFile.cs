@@ -4,7 +4,6 @@ using System.Xml;
 using System.Linq;
 using System.Collections.Generic;
 using Rhino.Runtime;
-using Rhino.UI.StringResources;
 using Rhino.UI.Internal.RuiIo;
 using System.Collections.Concurrent;
 

@@ -4,6 +4,7 @@ using System.Drawing;
 
 namespace Rhino.UI.RuiIo.Controls
 {
+  using Runtime = Rhino.Runtime;
   static class RuiControls
   {
     /// <summary>

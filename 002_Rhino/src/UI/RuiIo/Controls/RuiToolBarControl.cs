@@ -9,6 +9,7 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.UI.Runtime;
 using Rhino.UI.TabPanels;
+using HostUtils = Rhino.Runtime.HostUtils;
 
 namespace Rhino.UI.RuiIo.Controls
 {

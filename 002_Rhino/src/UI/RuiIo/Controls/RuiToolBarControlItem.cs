@@ -4,11 +4,11 @@ using Eto.Drawing;
 using Rhino.Commands;
 using Rhino.Display;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Custom;
 using Rhino.UI.Controls;
 using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino;
+using Font = Eto.Drawing.Font;
 
 #pragma warning disable 1591
 

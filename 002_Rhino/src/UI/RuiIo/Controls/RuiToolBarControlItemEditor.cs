@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Drawing;
 using Rhino.Runtime;
-using Rhino.UI.Commands;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 

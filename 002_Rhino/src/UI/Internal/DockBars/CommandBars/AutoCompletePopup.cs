@@ -7,7 +7,6 @@ using Eto.Forms;
 
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
-using Rhino.UI.Eto;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars;
 

@@ -1,7 +1,6 @@
 using System;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Internal.Controls;
 using Rhino.UI.Internal.DockBars.CommandBars;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars

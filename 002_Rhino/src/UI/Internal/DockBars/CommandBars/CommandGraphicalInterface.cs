@@ -7,13 +7,9 @@ using Rhino.Input.Custom;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Panels;
-using Rhino.UI.Platform;
-using Rhino.Views;
 using System;
 using System.Collections.Generic;
 using Rhino.Resources;
-using Rhino.UI.Controls.PathFilePicker;
 using Keys = Eto.Forms.Keys;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars

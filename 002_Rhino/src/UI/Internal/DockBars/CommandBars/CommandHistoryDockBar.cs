@@ -5,7 +5,7 @@ using Rhino.UI.DialogPanels;
 using Rhino.UI.Internal.TabPanels;
 using System;
 using System.Runtime.InteropServices;
-using UnsafeNativeMethods;
+using static UnsafeNativeMethods;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars
 {
@@ -19,7 +19,7 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     | PanelStyles.GroupFixedOrder | PanelStyles.EdgeDockable
     | PanelStyles.NameTabWithDocumentTitle |PanelStyles.DocumentDraggableOut
     | PanelStyles.VisibleFromFile | PanelStyles.CanBeAllFloating |PanelStyles.TabsCanBeFloatingFromFile)]
-  internal class CommandHistoryDockBar : Panel, Internal.ICommandDockBarHost
+  internal class CommandHistoryDockBar : Panel, ICommandDockBarHost
   {
     private CommandInterfacePanel _impl;
     private CommandHistoryControl _commandHistoryControl;

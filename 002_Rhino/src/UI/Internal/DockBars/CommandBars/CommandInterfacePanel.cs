@@ -8,7 +8,7 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
   /// <summary>
   /// Holds one prompt implementation and replaces it whenever the global prompt style changes.
   /// </summary>
-  internal class CommandInterfacePanel : Panel, Internal.ICommandDockBarHost
+  internal class CommandInterfacePanel : Panel, ICommandDockBarHost
   {
     private ICommandDockBar _impl;
     private uint _windowRuntimeSerialNumber;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using UnsafeNativeMethods;
+using static UnsafeNativeMethods;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars
 {

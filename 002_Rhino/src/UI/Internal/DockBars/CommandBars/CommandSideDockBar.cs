@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Dock;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
 

@@ -2,7 +2,9 @@ using System;
 using Eto.Drawing;
 using Rhino.Commands;
 using Rhino.Geometry;
+using Rhino.Input;
 using Rhino.Input.Custom;
+using static Rhino.PersistentSettings;
 using Rhino.Runtime;
 
 namespace Rhino.UI.Internal.OptionsPages.ModelingAids
@@ -1270,7 +1272,7 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
 
 
     #region Named constants and formatting properties
-    public static bool RunningOnWindows => Runtime.HostUtils.RunningOnWindows;
+    public static bool RunningOnWindows => Rhino.Runtime.HostUtils.RunningOnWindows;
     public static int ColorSwatchWidth => 100;
     /// <summary>
     /// -1 leaves the swatch height unset, so the layout decides it.

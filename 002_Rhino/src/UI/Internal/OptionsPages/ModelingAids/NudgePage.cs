@@ -1,4 +1,3 @@
-#if (RHINO_TABPANEL_UI && DEBUG)
 using Eto.Forms;
 using Rhino.UI.Controls;
 using System.Globalization;
@@ -165,4 +164,3 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
 
   }
 }
-#endif

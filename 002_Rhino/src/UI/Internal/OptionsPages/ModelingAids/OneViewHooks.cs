@@ -1,5 +1,4 @@
 #pragma warning disable CA1716 // Unable to mark different public parts of the same class differently
-#if (RHINO_TABPANEL_UI && DEBUG)
 namespace Rhino.UI.Internal.OptionsPages.ModelingAids
 {
   static class OneViewHooks
@@ -10,5 +9,4 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
     public static System.Action<bool> SetEnabled { get; set;}
   }
 }
-#endif
 #pragma warning restore CA1716 // Unable to mark different public parts of the same class differently

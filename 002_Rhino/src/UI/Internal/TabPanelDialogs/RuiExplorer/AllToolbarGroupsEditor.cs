@@ -8,6 +8,7 @@ using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 {
@@ -168,7 +169,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
             Collection = new FlexiGridView<NewToolbarGroup>(Model, GetContextMenuItems)
             {
                 Border = BorderType.None,
-                RowHeight = Runtime.HostUtils.RunningOnWindows ? 105 : 95 // Never let the list grow or shrink.
+                RowHeight = Rhino.Runtime.HostUtils.RunningOnWindows ? 105 : 95 // Never let the list grow or shrink.
             };
             Collection.CellClick += SelectCell;
             Collection.CellDoubleClick += delegate (object _, GridCellMouseEventArgs e)

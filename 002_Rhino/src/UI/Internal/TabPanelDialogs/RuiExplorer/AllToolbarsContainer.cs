@@ -1,7 +1,8 @@
+using Eto;
+using Eto.Forms;
 #nullable disable
 
 using System.Collections.ObjectModel;
-using Rhino.UI.Internal.Commands;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Rhino.UI.Internal.TabPanels.IO;

@@ -8,6 +8,7 @@ using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 {
@@ -169,7 +170,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
         {
             Collection = new FlexiGridView<NewToolBar>(Model, GetContextMenuItems, InteractivityOptions.Nothing)
             {
-                RowHeight = Runtime.HostUtils.RunningOnWindows ? 88 : 68, // Never let the list grow or shrink.
+                RowHeight = Rhino.Runtime.HostUtils.RunningOnWindows ? 88 : 68, // Never let the list grow or shrink.
                 Border = BorderType.None
             };
             Collection.CellClick += SelectCell;

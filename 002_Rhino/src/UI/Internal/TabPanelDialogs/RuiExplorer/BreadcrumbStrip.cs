@@ -375,7 +375,7 @@ internal sealed class BreadcrumbStrip : Drawable
 
     private IEnumerable<MenuItem> ToolbarItemList(CrumbData crumb)
     {
-        if (!TryGetParent(crumb.Item.Page.Context.Current, out NewToolBar? toolbar))
+        if (!crumb.Item.Page.Context.Current.TryGetParent(out NewToolBar? toolbar))
             yield break;
 
         foreach (var item in toolbar.Items)
@@ -396,7 +396,7 @@ internal sealed class BreadcrumbStrip : Drawable
 
     private IEnumerable<MenuItem> ToolbarList(CrumbData crumb)
     {
-        if (!TryGetParent(crumb.Item.Page.Context.Current, out RuiFile? file))
+        if (!crumb.Item.Page.Context.Current.TryGetParent(out RuiFile? file))
             yield break;
 
         foreach (var toolbar in file.Toolbars.OrderBy(i => i.Name.GetText()))

@@ -2,7 +2,6 @@
 
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
-using Rhino.UI.Internal.Commands;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
@@ -16,7 +15,7 @@ internal sealed class ContainerGroupsModel(RuiExplorerViewModel parent) : Explor
     /// Only toolbar groups can match; every other node type is left out even when the search is
     /// empty.
     /// </summary>
-    public override bool IncludeInSearch(IToolbarNode node)
+    public override bool IncludeInSearch(object node)
     {
         if (node is not NewToolbarGroup groupNode)
             return false;

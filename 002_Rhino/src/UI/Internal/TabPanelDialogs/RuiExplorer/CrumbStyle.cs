@@ -5,5 +5,11 @@ enum CrumbStyle
   Root,
   Normal,
   Inactive,
-  Ghost
+  Ghost,
+  NotSupported,
+
+  // Names the navigation reads the same values under.
+  Selected = Root,
+  Selectable = Normal,
+  Unselectable = Inactive,
 }

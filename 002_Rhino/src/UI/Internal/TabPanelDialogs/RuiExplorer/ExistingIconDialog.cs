@@ -70,7 +70,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
             return;
         IconGrid.SelectedRow = m.Row;
         m.Handled = true;
-        Close(Result.Success);
+        Close(Rhino.Commands.Result.Success);
     }
 
     public ToolbarIcon SelectedIcon => (IconGrid.SelectedItem as ToolBarRowItem)?.Icon;
@@ -146,7 +146,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
     {
       Eto.Forms.Application.Instance.IsActiveChanged -= ToggleVisibility;
       IsClosed = true;
-      this.SavePosition(typeof(ExistingIconDialog));
+      ((Window)this).SavePosition(typeof(ExistingIconDialog));
       base.OnClosing(e);
     }
 

@@ -24,7 +24,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
        Icon = item is NewToolBar toolBar ? toolBar.Icon : (item as ToolbarItem)?.Icon;
        // The 32-pixel image is built on first access, in the current light or dark theme, so rows
        // that are never displayed are never rendered.
-       PrivateImage = new Lazy<Eto.Drawing.Icon>(() => Icon?.GetIcon(32, Runtime.HostUtils.RunningInDarkMode));
+       PrivateImage = new Lazy<Eto.Drawing.Icon>(() => Icon?.GetIcon(32, Rhino.Runtime.HostUtils.RunningInDarkMode));
      }
 
      public IToolbarNode Item { get; }

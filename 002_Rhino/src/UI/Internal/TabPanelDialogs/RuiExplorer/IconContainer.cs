@@ -10,9 +10,9 @@ using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.Extensions;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Internal.TabPanels.ButtonMklDialog;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
 

@@ -8,12 +8,12 @@ using Eto.Forms;
 
 using Rhino.Commands;
 using Rhino.Runtime;
-using Rhino.UI.Colors;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.Extensions;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 {
@@ -228,8 +228,8 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
             // Only the left side gets IDs. HandleNameBoxChange looks up "left-menu" and
             // "left-tooltip", so only the left macro's texts follow the button name. The right
             // boxes have empty IDs and are never found.
-            LocaleTextBox menuTextBox = new LocaleTextBox(Model.CurrentBinding.AsMacro(left).Cast<IToolbarNode>(), nameof(ToolbarItemBase.MenuText)) { ID = left ? "left-menu" : "" };
-            LocaleTextBox tooltipTextBox = new LocaleTextBox(Model.CurrentBinding.AsMacro(left).Cast<IToolbarNode>(), nameof(ToolbarItemBase.TooltipText)) { ID = left ? "left-tooltip" : "" };
+            LocaleTextBox menuTextBox = new LocaleTextBox(Model.CurrentBinding.AsMacro(left).Cast<IToolbarNode>(), nameof(ToolbarMacro.MenuText)) { ID = left ? "left-menu" : "" };
+            LocaleTextBox tooltipTextBox = new LocaleTextBox(Model.CurrentBinding.AsMacro(left).Cast<IToolbarNode>(), nameof(ToolbarMacro.TooltipText)) { ID = left ? "left-tooltip" : "" };
 
             menuTextBox.BindDataContext(ml => ml.Enabled, (ExplorerViewModel<ToolbarItem> vm) => vm.UserCanEdit);
             tooltipTextBox.BindDataContext(ml => ml.Enabled, (ExplorerViewModel<ToolbarItem> vm) => vm.UserCanEdit);

@@ -1,6 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
-using ImageResources = Rhino.UI.Internal.ImageResources;
+using ImageResources = Rhino.UI.ImageResources;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
@@ -375,9 +375,9 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
         // In Unified mode the light SVG also serves as dark, so the editor shows all modes.
         var svgModes = Model.Mode == IconGroupViewModel.IconEditMode.Unified ? SvgModes.All : SvgModes.Light;
         SvgViewOptions viewOptions = new SvgViewOptions(
-          starter: SvgSwitcher.Regular,
-          locked: false, hideLock: false, hideSvgModes: false, snapSwitch: true, hidePaletteSwitch: true, hideSnapping: true,
-          svgModes: svgModes, previewSizes: SvgPreviewSizes.All, snappingStatus: SvgSnappingStatus.All);
+          SvgSwitcher.Regular,
+          false, false, false, true, true, true,
+          svgModes, SvgPreviewSizes.All, SvgSnappingStatus.All);
         if (SvgSwitcher.OpenSvgEditor(this, GetSvg(Model.Icon.Light), out string svg, viewOptions))
         {
           // A new Guid gives the edited icon a fresh id, so the image cache does not serve the old
@@ -408,9 +408,9 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
       UIInstance.State.PerformUndoableAction(() =>
       {
         SvgViewOptions viewOptions = new SvgViewOptions(
-          starter: SvgSwitcher.Regular,
-          locked: true, hideLock: false, hideSvgModes: false, snapSwitch: true, hidePaletteSwitch: true, hideSnapping: true,
-          svgModes: SvgModes.Dark, previewSizes: SvgPreviewSizes.All, snappingStatus: SvgSnappingStatus.All);
+          SvgSwitcher.Regular,
+          true, false, false, true, true, true,
+          SvgModes.Dark, SvgPreviewSizes.All, SvgSnappingStatus.All);
         // When light is a user SVG and dark is empty or a resource, dark editing starts from the
         // light SVG, because that is what dark currently shows.
         ISvgData data = Model.Icon.Light switch

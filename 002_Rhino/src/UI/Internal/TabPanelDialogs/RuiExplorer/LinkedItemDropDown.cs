@@ -10,6 +10,7 @@ using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Eto.Drawing;
 using Eto.Forms;
+using ToolbarNodeExtensions = Rhino.UI.Internal.TabPanels.IO.Helpers.ToolbarNodeExtensions;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using Container = Eto.Forms.Container;
 using System.Linq;
 using Eto;
 using Eto.Drawing;
@@ -9,8 +10,6 @@ using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
-using Rhino.UI.Internal.TabPanels.IO.Structures.Existing;
-using Rhino.UI.Internal.TabPanels.Utilities;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 {
@@ -147,9 +146,9 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 		{
 			node = new NonExistantNode();
 			if (item == null) return false;
-			var selectedId = Model.Instance?.UIState?.Info?.Selected?.Id ?? Guid.Empty;
+			var selectedId = Model.Instance?.UIState?.Info.Selected.Id ?? Guid.Empty;
 			if (selectedId == Guid.Empty) return false;
-			var selectedItemType = Model.Instance?.UIState?.Info?.Selected?.ItemType;
+			var selectedItemType = Model.Instance?.UIState?.Info.Selected.ItemType;
 			if (selectedItemType != typeof(RuiFile)) {
 				return false;
 			}

@@ -5,6 +5,7 @@ using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using System.Diagnostics;
+using Result = Rhino.Commands.Result;
 using Command = Eto.Forms.Command;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;

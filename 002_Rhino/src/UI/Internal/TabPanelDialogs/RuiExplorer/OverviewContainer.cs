@@ -1,3 +1,4 @@
+using Eto;
 using System.ComponentModel;
 using Eto.Drawing;
 using Eto.Forms;

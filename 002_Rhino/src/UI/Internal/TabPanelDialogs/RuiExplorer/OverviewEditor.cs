@@ -3,9 +3,7 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.PlugIns;
 using Rhino.UI.Internal.Queues;
-using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Internal.TabPanels.BuildIn;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using System;
@@ -15,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using Result = Rhino.Commands.Result;
 using Command = Eto.Forms.Command;
 using IO = Rhino.UI.Internal.TabPanels.IO;
 
@@ -121,7 +120,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
             base.OnSelectionChanged(e);
             if (SelectedItem is null)
             {
-                Model.Parent.Instance.UIState.SetSelected(null);
+                Model.Parent.Instance.UIState.SetSelected((IToolbarNode)null);
             }
 
             if (SelectedItem is not RuiDataContext vm)
@@ -445,7 +444,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
             // to the undo system and skips the later steps.
             UIInstance.State.PerformUndoableAction(() =>
             {
-                if (AssembledSerialization.TryDeserialize(fileDialog.FileName, out var file).IsFailure)
+                if (AssembledSerialization.TryDeserialize(fileDialog.FileName, out RuiFile file).IsFailure)
                     return false;
 
                 _ = Model.Parent.Instance.DocumentSerialNumber;
@@ -575,7 +574,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
                 if (result != DialogResult.Yes)
                     return;
 
-                if (!AssembledSerialization.TryDeserialize(vm.AutoSavePath, out var file).IsSuccess)
+                if (!AssembledSerialization.TryDeserialize(vm.AutoSavePath, out RuiFile file).IsSuccess)
                 {
                     MessageBox.Show(owner, Localization.LocalizeString("The auto save file could not be loaded. Your file has not been changed.", 5511), Localization.LocalizeString("Auto save found", 5512), MessageBoxButtons.OK, MessageBoxType.Error);
                     return;

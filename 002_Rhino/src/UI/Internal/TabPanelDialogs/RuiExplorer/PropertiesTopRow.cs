@@ -5,7 +5,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.Extensions;
-using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer.Entries;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 

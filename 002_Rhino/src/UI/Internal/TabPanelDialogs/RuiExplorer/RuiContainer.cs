@@ -1,3 +1,6 @@
+using Eto;
+using Eto.Forms;
+using System.ComponentModel;
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
 
 [HotReload("InitializeComponent")]

@@ -1,8 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels;
-using Rhino.UI.Internal.TabPanels.Commands;
-using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 

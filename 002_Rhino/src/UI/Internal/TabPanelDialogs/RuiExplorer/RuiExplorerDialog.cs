@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Container = Eto.Forms.Container;
 using System.Linq;
 
 using Eto.Drawing;
@@ -15,6 +16,8 @@ using Rhino.UI.Internal.TabPanels.Flex;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
+using ToolbarNodeExtensions = Rhino.UI.Internal.TabPanels.IO.Helpers.ToolbarNodeExtensions;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 {
@@ -22,6 +25,25 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
   sealed partial class RuiExplorerDialog : ToolbarDialog
   {
     public RuiExplorerViewModel Model => DataContext as RuiExplorerViewModel;
+
+    /// <summary>
+    /// Builds the explorer for one document session: the view model with its page tree, the page
+    /// host, the File and Edit menus and the bindings of the current page.
+    /// </summary>
+    public RuiExplorerDialog(UIInstance instance)
+      : base(instance)
+    {
+      Resizable = true;
+      Layout = new TabPanels.TearOffLayout(instance, this);
+      DataContext = new RuiExplorerViewModel(instance, Layout);
+      CurrentContent = new Panel();
+      MenuButtons = new SegmentedButton();
+      FileMenu = new ContextMenu();
+      EditMenu = new ContextMenu();
+      InitializeComponent();
+      InitMenus();
+      InitBindings();
+    }
 
     public TabPanels.TearOffLayout Layout { get; }
 
@@ -493,7 +515,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
     {
       // On Windows there is no menu bar; the File and Edit segmented buttons take its place.
       if (TabPanels.IO.Current.OS == TabPanels.IO.OS.Windows) return;
-      Menu ??= new MenuBar() { IncludeSystemItems = MenuBarSystemItems.Common | MenuBarSystemItems.Help };
+      Menu ??= new MenuBar() { IncludeSystemItems = MenuBarSystemItems.Common };
       ButtonMenuItem edit = Menu.Items.GetSubmenu(Localization.LocalizeString("Edit", 4821), 0, true, true);
 
       // On Mac, a command with a Mac command name is mapped to the native menu command instead of

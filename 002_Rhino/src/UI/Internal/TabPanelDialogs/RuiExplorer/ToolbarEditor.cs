@@ -16,6 +16,7 @@ using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
+using Result = Rhino.Commands.Result;
 using Binding = Eto.Forms.Binding;
 using Flex = Rhino.UI.Internal.TabPanels.Flex;
 using LabelSeparator = Rhino.UI.Controls.LabelSeparator;

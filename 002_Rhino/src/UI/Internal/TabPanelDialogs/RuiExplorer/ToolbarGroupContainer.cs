@@ -1,3 +1,4 @@
+using Eto;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,6 +14,7 @@ using Rhino.UI.Internal.TabPanels.Flex;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
 using static Rhino.UI.Internal.TabPanels.AssembledSerialization;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer

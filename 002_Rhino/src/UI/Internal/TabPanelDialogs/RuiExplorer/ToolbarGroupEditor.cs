@@ -11,6 +11,7 @@ using Rhino.UI.Internal.TabPanels.Flex;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Result = Rhino.Commands.Result;
 
 
 using Binding = Eto.Forms.Binding;
@@ -101,8 +102,8 @@ sealed class ToolbarGroupEditor : Panel, IExplorerPage {
   public void InitializeComponent() {
     var settings = (
       !ToolbarSettings.UseNewWindowLayouts
-        ? new OldToolbarSettings(interactive: true)
-        : new ToolbarSettings(interactive: true)
+        ? new OldToolbarSettings(readOnly: false)
+        : new ToolbarSettings(readOnly: false)
     ) as IToolbarSettings;
     settings.Tabs.HideSingleTabWhenDocked = false;
     settings.Buttons.ButtonSize = 24;

@@ -18,7 +18,8 @@ using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
-using Collection = Rhino.UI.Internal.TabPanelDialogs.RuiExplorer.FlexiGridView<Rhino.UI.Internal.TabPanels.IO.Structures.NewToolbarGroup>;
+using Result = Rhino.Commands.Result;
+using Collection = Rhino.UI.Internal.FlexiGridView<Rhino.UI.Internal.TabPanels.IO.Structures.NewToolbarGroup>;
 
 namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
 

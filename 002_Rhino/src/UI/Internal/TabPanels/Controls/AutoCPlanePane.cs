@@ -9,10 +9,8 @@ using Rhino.ApplicationSettings;
 using Rhino.Runtime;
 using Rhino.UI;
 using Rhino.UI.Controls;
-using Rhino.UI.Localization;
 using IStrings = Rhino.UI.Localization.LocalizeStringPair;
 using Rhino.UI.Internal.TabPanels.Controls;
-using Rhino.UI.ApplicationSettings;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

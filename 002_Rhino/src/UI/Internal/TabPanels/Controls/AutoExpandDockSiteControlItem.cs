@@ -3,7 +3,6 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.MenuEditor;
-using Rhino.UI.Internal.TabPanels.Utility;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -6,7 +6,6 @@ using Eto.Forms;
 using Rhino.Runtime;
 using Rhino.UI;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.Drawing;
 using Rhino.UI.Theme;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

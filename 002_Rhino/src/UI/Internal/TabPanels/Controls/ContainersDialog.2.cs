@@ -7,8 +7,6 @@ using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 using Command = Eto.Forms.Command;
-using Rhino.Render.ContentHubKits;
-using Rhino.UI.DraggedDrawableExtras;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.Resources;
 

@@ -3,14 +3,12 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Render.ContentHubKits;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 using Rhino.UI.Internal.RuiIo;
 using DragEventArgs = Eto.Forms.DragEventArgs;
 using Rhino.Resources;
-using Rhino.UI.DraggedDrawableExtras;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -3,7 +3,6 @@
 using System;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.PersistentSettings;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels.Flex;
 using Size = Eto.Drawing.Size;

@@ -4,7 +4,6 @@ using Rhino.ApplicationSettings;
 using Rhino.Commands;
 using Rhino.Input;
 using Rhino.Resources;
-using Rhino.UI.ContextMenus;
 using System;
 using System.Reflection;
 using Rhino.Runtime;

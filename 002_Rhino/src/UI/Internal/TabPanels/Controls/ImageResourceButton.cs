@@ -1,7 +1,6 @@
 using System;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

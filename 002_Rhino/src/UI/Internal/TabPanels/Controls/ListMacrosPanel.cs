@@ -1,5 +1,4 @@
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.NewToolBarWizard;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -8,7 +8,6 @@ using Eto.Forms;
 using Rhino;
 using Rhino.Commands;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.Controls;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.Runtime;
 using Size = Eto.Drawing.Size;

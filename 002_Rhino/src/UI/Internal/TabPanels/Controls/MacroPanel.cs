@@ -2,7 +2,6 @@ using System.Linq.Expressions;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.Drawing;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -1,7 +1,6 @@
 using Eto.Forms;
 using Eto.Drawing;
 using Rhino.Resources;
-using Rhino.Platform;
 using Rhino.Runtime;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
-using Rhino.UI.Rhino.Eto.Drawing;
 using System;
 using IStrings = Rhino.UI.Localization.LocalizeStringPair;
 

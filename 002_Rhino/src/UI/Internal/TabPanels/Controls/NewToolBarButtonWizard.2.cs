@@ -1,10 +1,6 @@
 using Eto.Forms;
 using Eto.Drawing;
 using Rhino.Commands;
-using Rhino.UI.Commands;
-using Rhino.UI.Commands.Wizards;
-using Rhino.UI.Commands.Wizards.Steps;
-using Rhino.UI.Commands.Wizards.ViewModels;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -1,8 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
-using Rhino.Mouse;
-using Rhino.UI.Internal.Services;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

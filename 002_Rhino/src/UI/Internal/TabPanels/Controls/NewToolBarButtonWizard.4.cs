@@ -6,7 +6,6 @@ using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI.Forms;
-using Rhino.UI.Forms.Builders;
 using Rhino.UI.Interfaces;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

@@ -1,6 +1,5 @@
 using Eto.Forms;
 using Rhino.Commands;
-using Rhino.UI.Internal.TabPanels.Controls.ViewModels;
 
 namespace Rhino.UI.Internal.TabPanels.Controls;
 

@@ -4,7 +4,6 @@ using Rhino.Display;
 using Rhino.FileIO;
 using Rhino.Resources;
 using Rhino.UI.Controls;
-using Rhino.UI.Functional;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Rhino.FileIO;
 using Rhino.Resources;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal;
-using Rhino.UI.Internal.Controls;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System;

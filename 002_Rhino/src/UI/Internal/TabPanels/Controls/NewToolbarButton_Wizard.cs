@@ -5,10 +5,8 @@ using Rhino.Runtime;
 using Rhino.UI.Controls;
 
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 
 using System;
-using Rhino.UI.Internal.Controls;
 
 using static Rhino.UI.Localization;
 

@@ -6,7 +6,6 @@ using Eto.Forms;
 
 using Rhino.Runtime;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.TabPanels.Drawing;
 
 using CdkThemeSettings = Rhino.UI.ThemeSettings;
 using CdkPreviewImage = Rhino.UI.Internal.TabPanels.Controls.PreviewImage;

@@ -3,7 +3,6 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Runtime;
-using Rhino.UI.InteropWrappers;
 using Rhino.UI.Controls;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

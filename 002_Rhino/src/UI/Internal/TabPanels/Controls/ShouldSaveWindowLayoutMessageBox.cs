@@ -3,7 +3,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 

@@ -7,7 +7,6 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Runtime;
-using Rhino.UI.StackedDialogPage;
 using System;
 using System.Collections.Generic;
 

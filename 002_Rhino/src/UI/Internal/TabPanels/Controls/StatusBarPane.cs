@@ -1,7 +1,6 @@
 #pragma warning disable CA1416
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Resources.Assets;
 using Rhino.UI.Controls;
 using System;
 

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 
 using Rhino.Runtime;
 using Rhino.UI.Internal.RuiIo;
-using Rhino.UI.Internal.TabPanels.Factories;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 

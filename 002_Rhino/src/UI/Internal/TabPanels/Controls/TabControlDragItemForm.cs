@@ -1,4 +1,3 @@
-using Rhino.UI.Internal.TabPanels.Helpers;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;

@@ -1,4 +1,3 @@
-using Rhino.UI.Internal.TabPanels.Helpers;
 using Eto.Drawing;
 using Eto.Forms;
 

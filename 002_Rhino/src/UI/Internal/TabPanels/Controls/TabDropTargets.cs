@@ -1,12 +1,9 @@
-using Rhino.UI.Internal.TabPanels.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Experimental;
-using Rhino.UI.Internal.EtoExtenders.Core;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

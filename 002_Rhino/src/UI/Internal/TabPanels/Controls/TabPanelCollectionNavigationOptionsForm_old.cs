@@ -8,7 +8,6 @@ using System.Security.AccessControl;
 using Rhino.Commands;
 using Rhino.UI.Internal;
 using Rhino.UI.Internal.RuiIo;
-using Rhino.UI.Internal.RuiIo.Wizards;
 
 using CommandResult = Rhino.Commands.Result;
 using DrawingColor = System.Drawing.Color;
@@ -20,8 +19,6 @@ using Rhino.UI;
 using Rhino.UI.Controls;
 using Button = Eto.Forms.Button;
 using Rhino.Resources;
-using Rhino.UI.Tab_Panels.Data_Sources;
-using Rhino.UI.Tab_Panels.Controls;
 using Rhino.UI.Internal.TabPanels.Controls;
 
 

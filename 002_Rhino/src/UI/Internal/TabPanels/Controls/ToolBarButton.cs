@@ -6,7 +6,6 @@ using Rhino.Runtime;
 using Rhino.UI;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.RuiIo;
-using Rhino.UI.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ using Rhino.Resources;
 
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.RuiIo;
-using Rhino.UI.Internal.TabPanels.Actions;
 using Button = Rhino.UI.ThemeSettings.Content.Button;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.Resources;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.Internal.TabPanels.IO;

@@ -1,8 +1,6 @@
 using System;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Runtime.InteropServices;
-using Rhino.UI.Internal.TabPanels.Providers;
 using RectangleF = Eto.Drawing.RectangleF;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

@@ -4,14 +4,8 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
-using Rhino.UI.Internal.TabPanels.Native;
 
-using Rhino.UI.TabPanels.Engine;
 
-using Rhino.UI.TabPanels.Controller;
-using Rhino.UI.TabPanels.View;
-using Rhino.UI.TabPanels.Views.Partials;
-using Rhino.UI.TabPanels.Content;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 

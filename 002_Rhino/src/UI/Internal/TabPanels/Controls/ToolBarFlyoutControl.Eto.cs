@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
-using Rhino.UI.Internal.InteropWrappers;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System;
 using System.Diagnostics;

@@ -4,7 +4,6 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Runtime;
-using Rhino.UI.TabPanelCollections;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

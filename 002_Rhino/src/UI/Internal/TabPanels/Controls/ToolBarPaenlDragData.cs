@@ -1,6 +1,5 @@
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Internal.Controllers;
 using System;
 using System.Linq;
 using System.Runtime.Serialization;

@@ -1,6 +1,5 @@
 using Eto.Forms;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.Controllers;
 using Rhino.Collections;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.Resources;

@@ -3,8 +3,6 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.PlugIns;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
-using Rhino.UI.Commands;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 

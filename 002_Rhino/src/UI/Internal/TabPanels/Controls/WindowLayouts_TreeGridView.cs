@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.UI.Internal;
-using Rhino.UI.Fonts;
 
 using static Rhino.UI.Localization;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -21,7 +21,7 @@ internal class CascadeTriangle : InteractiveFlexControl
 	public CascadeTriangle(ToolbarIconControl parent, ToolbarItem item, FlexiContainer flexi)
 		: base(parent, flexi)
 	{
-		Sizing = FSize.Fixed(15);
+		Sizing = FSize.Fixed(15, 15);
 		Item = item;
 	}
 

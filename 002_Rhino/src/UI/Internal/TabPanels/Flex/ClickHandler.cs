@@ -180,7 +180,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 					return sender.Options.AllowClick && control.OnClick(args);
 				});
 			}
-			else CascadePanel.HideAsync();
+			else CascadePanel.Hide();
 			args.Handled = result;
 		}
 	}

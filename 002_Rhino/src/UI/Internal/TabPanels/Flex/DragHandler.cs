@@ -4,7 +4,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
-using Rhino.UI.Internal.TabPanels.IO.Serialization;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Rhino.UI.Internal.TabPanelForms;
 
@@ -134,7 +133,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 				Resources.ResourceIds.Svg_namedItemDeleteHotSvg,
 				typeof(DragHandler).Assembly,
 				size, size,
-				Runtime.HostUtils.RunningInDarkMode
+				Rhino.Runtime.HostUtils.RunningInDarkMode
 			);
 			if (delIcon is null) return;
 			graphics.DrawImage(delIcon, (bounds.Width - size) / 2f, (bounds.Height - size) / 2f);

@@ -144,7 +144,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             path.MoveTo(bounds.Width, 0);
             path.LineTo(bounds.Width - offSets, offSets);
             path.LineTo(bounds.Width - offSets, bounds.Height - offSets);
-            path.LineTo(bounds.Size);
+            path.LineTo(bounds.Width, bounds.Height);
 
             return path;
         }
@@ -172,7 +172,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             path.MoveTo(0, bounds.Height);
             path.LineTo(offSets, bounds.Height - offSets);
             path.LineTo(bounds.Width - offSets, bounds.Height - offSets);
-            path.LineTo(bounds.Size);
+            path.LineTo(bounds.Width, bounds.Height);
 
             return path;
         }

@@ -5,6 +5,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
     Flexi,
     DataWidth,
     DataHeight,
-    Data
+    Data,
+    None,
   }
 }

@@ -4,7 +4,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
-using Rhino.UI.Internal.Utilities;
 
 namespace Rhino.UI.Internal.TabPanels.Flex;
 
@@ -69,7 +68,7 @@ abstract class FlexControl
 
   public int ZIndex { get; set; } = 0;
   public Point Location { get; set; } = Point.Empty;
-  public Rectangle Bounds => new(Location, new(Sizing.WidthValue, Sizing.HeightValue));
+  public Rectangle Bounds => new(Location, new Size(Sizing.WidthValue, Sizing.HeightValue));
 
   public FLayoutDirection LayoutDirection { get; set; }
   public List<FlexControl> Children { get; } = new();

@@ -116,7 +116,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         /// <summary>
         /// Hit test against a screen point, converted to host coordinates before comparison.
         /// </summary>
-        public static bool IsInside(FlexControl control, ScreenPointF point)
+        public static bool IsInside(this FlexControl control, ScreenPointF point)
         {
             if (control is null) { return false; }
             if (control.Host is null) { return false; }
@@ -142,7 +142,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             return bounds.Contains(local);
         }
 
-        public static bool IsInside(FlexControl control, PointF localPoint)
+        public static bool IsInside(this FlexControl control, PointF localPoint)
         {
             if (control is null) { return false; }
             if (control.Host is null) { return false; }
@@ -166,7 +166,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             return bounds.Contains(localPoint);
         }
 
-        public static RectangleF GetTrueBoundsInsideHost(FlexControl control)
+        public static RectangleF GetTrueBoundsInsideHost(this FlexControl control)
         {
             PointF point = GetTrueLocationInsideHost(control);
             RectangleF result = control.Bounds;

@@ -91,7 +91,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             args.Graphics.FillRectangle(bgColor, rect);
             args.Graphics.DrawRectangle(outlineColor, rect);
             var textRect = RectangleF.FromCenter(rect.Center, new SizeF(rect.Width, 16));
-            args.Graphics.DrawText(Fonts.Sans(8), outlineColor.GetBrush(), textRect, name,
+            args.Graphics.DrawText(Eto.Drawing.Fonts.Sans(8), outlineColor.GetBrush(), textRect, name,
                 FormattedTextWrapMode.Character,
                 FormattedTextAlignment.Center,
                 FormattedTextTrimming.CharacterEllipsis);
@@ -868,7 +868,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         /// </summary>
         private static void WrapElementsByWidth(FlexControl parent)
         {
-            if (parent.Wrapping == WrapMode.None) return;
+            if (parent.Wrapping == WrapStyle.None) return;
             if (parent.Children.Count < 2) return;
 
             int accumulatedLength = 0;

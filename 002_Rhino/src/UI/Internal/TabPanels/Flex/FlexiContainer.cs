@@ -4,9 +4,7 @@ using System.Diagnostics;
 #pragma warning disable
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
-using Rhino.UI.Internal.TabPanels.Flex.XamlMeta;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
-using Rhino.UI.Internal.TabPanels.Mac;
 using Rhino.UI.Internal.TabPanelDialogs;
 using System.IO;
 using System.Linq;

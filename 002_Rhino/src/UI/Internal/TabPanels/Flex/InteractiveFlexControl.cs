@@ -44,7 +44,7 @@ abstract class InteractiveFlexControl : FlexControl
     /// </summary>
     public InteractivityOptions Options => this.Host?.Options ?? new() {AllowSelectItems = false};
 
-    public IUIState State => this.Host?.Instance?.UIState ?? new CurrentUIState();
+    public IUIState State => (IUIState?)this.Host?.Instance?.UIState ?? new CurrentUIState();
 
     public Keys Shortcut { get; set; }
     public InteractiveFlexControl(FlexControl? parent, FlexiContainer? flexi = null) : base(parent, flexi) => CanBeSelected = true;

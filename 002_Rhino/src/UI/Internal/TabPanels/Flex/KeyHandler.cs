@@ -39,7 +39,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
                 {
                     // The hide calls are queued with AsyncInvoke to run later on the UI thread,
                     // rather than inside the key handler.
-                    Eto.Forms.Application.Instance.AsyncInvoke(TabPanelForms.CascadePanel.HideAsync);
+                    Eto.Forms.Application.Instance.AsyncInvoke(TabPanelForms.CascadePanel.Hide);
                     Eto.Forms.Application.Instance.AsyncInvoke(TabPanelForms.ToolTipForm.HideAll);
                 }
             }

@@ -29,7 +29,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 
             if (string.Equals(name, nameof(FlexiContainer.MouseLeave)))
             {
-                State.SetMouseOver(null);
+                State.SetMouseOver((FlexiContainer)null);
             }
 
             if (string.Equals(name, nameof(FlexiContainer.MouseMove)))

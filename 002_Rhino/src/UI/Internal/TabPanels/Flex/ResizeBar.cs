@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.Extensions;
-using Colors = Rhino.UI.Internal.TabPanels.Fluent.Colors;
 
 namespace Rhino.UI.Internal.TabPanels.Flex;
 

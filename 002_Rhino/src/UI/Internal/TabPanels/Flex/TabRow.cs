@@ -86,7 +86,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
       // Top shows prefix space.
       if (this.TabSide == TabRenderSide.Top && !Settings.Tabs.LockLayout)
       {
-        var prefix_space = new SpaceControl(this, new FSize(FDimension.Fixed(20), FDimension.Fixed(Settings.Tabs.TabHeight)), host: this.Host);
+        var prefix_space = new SpaceControl(this, new FSize(FDimension.Fixed(20), FDimension.Fixed(Settings.Tabs.TabHeight)), flexi: this.Host);
         this.Add(prefix_space);
       }
 
@@ -97,14 +97,14 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         {
           if (this.Container is ContainerData data)
           {
-            var gear = new GearSettingsButton(this, data, host: this.Host);
+            var gear = new GearSettingsButton(this, data, flexi: this.Host);
             this.Add(gear);
           }
         }
       }
 
       // The 16 and the Grow(80) swap axes with the side, so the strip always grows along the row.
-      var tabs = new GenericContainer(this, host: this.Host)
+      var tabs = new GenericContainer(this, flexi: this.Host)
       {
         Sizing = this.TabSide switch
         {
@@ -135,7 +135,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         // index 0 gets -2, index 1 gets -1, index 3 gets -1.
         var z_index = i == visual_tab_index ? 1000 : -Math.Abs(i - visual_tab_index);
 
-        var tab_control = new TabIcon(node, this.Container, tabs, host: Host)
+        var tab_control = new TabIcon(node, this.Container, tabs, flexi: Host)
         {
           ZIndex = z_index // alter the z-index so the current tab is always on top
         };
@@ -146,7 +146,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 
       if (Options.AllowMenus)
       {
-        var hidden = new HiddenTabs(this, host: this.Host);
+        var hidden = new HiddenTabs(this, flexi: this.Host);
         this.Add(hidden);
       }
 
@@ -157,7 +157,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         {
           if (this.Container is ContainerData data)
           {
-            var gear = new GearSettingsButton(this, data, host: this.Host);
+            var gear = new GearSettingsButton(this, data, flexi: this.Host);
             this.Add(gear);
           }
         }

@@ -263,7 +263,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
       link = GetTrianglePath();
       mouseInLink = MouseInLink(link, MouseIsOver);
 
-      if (MouseIsOver && Item.Style == ButtonStyle.None && !mouseInLink)
+      if (MouseIsOver && Item.Style == ButtonStyle.Bitmap && !mouseInLink)
       {
         if (Options.AllowSelectItems)
         {
@@ -493,7 +493,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
       }
       else
       {
-        CascadePanel.HideAsync();
+        CascadePanel.Hide();
       }
 
       // Buttons in the most recently used toolbar are copies, so edit gestures are ignored there
@@ -541,7 +541,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         Item.IsLinkDead = false;
       }
 
-      if (Settings.Buttons.Cascade == ToolbarItemCascadeBehavior.NativeContextMenu)
+      if (Settings.Buttons.Cascade == CascadeStyle.AsMenu)
       {
         var cascade = e.Buttons == MouseButtons.Primary
             ? ToolbarContextMenu.CreateLeftClickMenu(Host, toolbar.Items)
@@ -595,7 +595,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 
       // If the chosen side has no script and there is a link, the click opens the fly-out in place
       // of a command.
-      bool checkLink = Item.HasNoDefinedScript(rightSide: e.Buttons != MouseButtons.Alternate);
+      bool checkLink = Item.HasNoDefinedScript(left: e.Buttons != MouseButtons.Alternate);
       if (checkLink && !Item.Link.IsEmpty())
       {
         ShowCascade(e);

@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.Extensions;
-using Rhino.UI.Internal.RhinoEvent;
 using Rhino.UI.Internal.TabPanelForms;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;

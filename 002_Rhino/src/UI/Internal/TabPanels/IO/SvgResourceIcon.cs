@@ -24,7 +24,7 @@ internal sealed record SvgResourceIcon : IIcon
 
 	public Icon GetIcon(int size, bool darkMode) => ImageCache.GetIcon(Id, Svg, size, darkMode);
 
-	public SvgResourceIcon(Guid id, bool darkMode)
+	public SvgResourceIcon(Guid id, bool darkMode = false)
 	{
 		Id = id;
 		DarkMode = darkMode;

@@ -35,7 +35,7 @@ class WorkspaceCache
     if(!File.Exists(filePath))
       return false;
 
-    if(RuiSerialization.TryDeserialize(filePath, out WorkspaceData? newData))
+    if(RuiSerialization.TryDeserialize(filePath, out WorkspaceData? newData).IsSuccess)
     {
       UniqueName name = new UniqueName(newData!.FilePath);
       if(InternalWorkspaces.ContainsKey(name))

@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using Rhino.Resources;
 using Rhino.DocObjects;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.Controls;
-using Rhino.UI.Internal.Utilities;
 
 namespace Rhino.UI.Internal.TabPanels.MenuEditor
 {
@@ -209,7 +207,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
         contextMenu.Items.Add(new Eto.Forms.ButtonMenuItem
         {
           Text = Localization.LocalizeString("Insert", true),
-          Image = Icons.TryGet(ResourceIds.AddTopMenuPng, new Eto.Drawing.Size(16, 16)),
+          Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.AddTopMenuPng, new Eto.Drawing.Size(16, 16)),
           Command = new Eto.Forms.Command((s, e) => InsertWithText(Localization.LocalizeString("Inserted Menu", this), true))
         });
 
@@ -218,7 +216,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
         contextMenu.Items.Add(new Eto.Forms.ButtonMenuItem
         {
           Text = Localization.LocalizeString("Delete", true),
-          Image = Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, new Eto.Drawing.Size(16, 16)),
+          Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, new Eto.Drawing.Size(16, 16)),
           Command = new Eto.Forms.Command((s, e) => DeleteMenu())
         });
 

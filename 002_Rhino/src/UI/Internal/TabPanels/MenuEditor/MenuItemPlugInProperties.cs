@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using Rhino.Commands;
-using Rhino.Resources.Assets.Rhino;
-using Rhino.Resources.Assets.Rhino.Eto;
+using Rhino.Resources;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.Controls;
@@ -148,7 +147,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
         Size = new Eto.Drawing.Size(200, 40);
         ImagePosition = Eto.Forms.ButtonImagePosition.Left;
 
-        Image = Icons.TryGet(resourceId, new Eto.Drawing.Size(40, 40));
+        Image = Assets.Rhino.Eto.Icons.TryGet(resourceId, new Eto.Drawing.Size(40, 40));
       }
     }
 

@@ -6,7 +6,6 @@ using Eto.Forms;
 using Rhino.ApplicationSettings;
 using Rhino.Commands;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanels.Controls;
@@ -901,7 +900,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
           var deleteButton = new ButtonMenuItem
           {
             Text = Localization.LocalizeString("Delete Item", this, 2678),
-            Image = Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, MenuImageSize),
+            Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.Svg_namedItemDeleteHotSvg, MenuImageSize),
           };
           deleteButton.Command = new Command(DeleteClicked);
           deleteButton.Enabled = !ItemViewModel.IsRhinoItem;
@@ -909,14 +908,14 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
           var plugInProps = new ButtonMenuItem
           {
             Text = Localization.LocalizeString("Plug-in Properties...", this, 2680),
-            Image = Icons.TryGet(ResourceIds.PlugInPng, MenuImageSize),
+            Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.PlugInPng, MenuImageSize),
           };
           plugInProps.Command = new Command(PlugInPropertiesClicked);
 
           var propetiesButton = new ButtonMenuItem
           {
             Text = Localization.LocalizeString("Item Properties...", this, 2679),
-            Image = Icons.TryGet(ResourceIds.MenuPropertiesPng, MenuImageSize),
+            Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.MenuPropertiesPng, MenuImageSize),
           };
           propetiesButton.Command = new Command(ItemPropertiesClicked);
 
@@ -927,19 +926,19 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
                 new ButtonMenuItem
                 {
                   Text = Localization.LocalizeString("Insert Menu Item", this, 2675),
-                  Image = Icons.TryGet(ResourceIds.AddSvg, MenuImageSize),
+                  Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.AddSvg, MenuImageSize),
                   Command = new Command(CreateNewMenuItemClicked),
                 },
                 new ButtonMenuItem
                 {
                   Text = Localization.LocalizeString("Insert Separator", this, 2676),
-                  Image = Icons.TryGet(ResourceIds.MenuSeparatorPng, MenuImageSize),
+                  Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.MenuSeparatorPng, MenuImageSize),
                   Command = new Command(CreateNewSeporatorClicked),
                 },
                 new ButtonMenuItem
                 {
                   Text = Localization.LocalizeString("Insert Sub Menu", this, 2677),
-                  Image = Icons.TryGet(ResourceIds.MenuAddSubPng, MenuImageSize),
+                  Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.MenuAddSubPng, MenuImageSize),
                   Command = new Command(CreateNewSubMenuClicked),
                 },
                 new SeparatorMenuItem(),
@@ -1010,19 +1009,19 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
                   new ButtonMenuItem
                   {
                     Text = Localization.LocalizeString("Menu item", this, 2681),
-                    Image = Icons.TryGet(ResourceIds.AddMenuPng, MenuImageSize),
+                    Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.AddMenuPng, MenuImageSize),
                     Command = new Command(CreateNewMenuItemClicked),
                   },
                   new ButtonMenuItem
                   {
                     Text = Localization.LocalizeString("Separator", this, 2682),
-                    Image = Icons.TryGet(ResourceIds.MenuSeparatorPng, MenuImageSize),
+                    Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.MenuSeparatorPng, MenuImageSize),
                     Command = new Command(CreateNewSeporatorClicked),
                   },
                   new ButtonMenuItem
                   {
                     Text = Localization.LocalizeString("Sub menu", this, 2683),
-                    Image = Icons.TryGet(ResourceIds.MenuAddSubPng, MenuImageSize),
+                    Image = Assets.Rhino.Eto.Icons.TryGet(ResourceIds.MenuAddSubPng, MenuImageSize),
                     Command = new Command(CreateNewSubMenuClicked),
                   },
                 }

@@ -1,6 +1,5 @@
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Internal.TabPanels.Data;
 using ToolbarItem = Rhino.UI.Internal.TabPanels.IO.Structures.ToolbarItem;
 
 namespace Rhino.UI.Internal.TabPanels.Models {

@@ -136,7 +136,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 // colour.
                 if (IsDefault(Value))
                 {
-                    var font = Fonts.Sans(11,FontStyle.None, FontDecoration.None);
+                    var font = Eto.Drawing.Fonts.Sans(11,FontStyle.None, FontDecoration.None);
                     e.Graphics.DrawText(font, SvgStyles.Instance.GetBrush(SvgStyles.Instance.TextColor), rect,
                         "D", FormattedTextWrapMode.None, FormattedTextAlignment.Center, FormattedTextTrimming.None);
                 }

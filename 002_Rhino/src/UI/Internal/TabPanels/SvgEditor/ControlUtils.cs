@@ -1,3 +1,4 @@
+using Eto;
 using Eto.Forms;
 
 

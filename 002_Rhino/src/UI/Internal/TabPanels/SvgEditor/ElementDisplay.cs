@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Fx;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes;
-using Rhino.UI.Internal.TabPanels.SvgEditor.Utils;
-using Rhino.UI.Tools;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
 {

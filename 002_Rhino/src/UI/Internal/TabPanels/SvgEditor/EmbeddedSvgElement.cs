@@ -7,7 +7,6 @@ using Eto.Forms;
 using Newtonsoft.Json;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes;
-using Rhino.UI.Internal.TabPanels.SvgEditor.Utils;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
 {

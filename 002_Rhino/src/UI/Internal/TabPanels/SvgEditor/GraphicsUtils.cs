@@ -144,7 +144,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         /// <summary>
         /// Unrecognised values fall back to Miter.
         /// </summary>
-        internal static PenLineJoin GetJoin(StrokeLineJoin join)
+        internal static PenLineJoin GetJoin(this StrokeLineJoin join)
         {
             return join switch
             {
@@ -158,7 +158,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         /// <summary>
         /// Unrecognised values fall back to Square.
         /// </summary>
-        internal static PenLineCap GetCap(StrokeLineCap cap)
+        internal static PenLineCap GetCap(this StrokeLineCap cap)
         {
             return cap switch
             {
@@ -179,7 +179,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             {
                 var svgDoc = new SvgDocument(48.0, 48.0, "1.1");
                 svgDoc.AddElement(svgDoc, element.Element);
-                var options = new SvgSerializerOptions(printingMode: true, isDarkMode, editorFeatures: SvgEditorFeatures.Stable);
+                var options = new SvgSerializerOptions(IncludeDarkMode: true, isDarkMode, Features: SvgEditorFeatures.Stable);
                 if (!SvgSerializer.Serialize(svgDoc, out string svg, options))
                 {
                     return;

@@ -2,7 +2,6 @@ using Eto.Drawing;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
-using Rhino.UI.Internal.TabPanels.SvgEditor.Elements;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor

@@ -113,7 +113,7 @@ internal sealed class ImageToggleCell : CustomCell
     // Cells are reused across rows, so the data context is reassigned on every configure.
     control.DataContext = args.Item;
   }
-  private static Image CheckedImage { get; } = ImageResources.CreateEtoIcon("Rhino.UI.Resources.svg.ObjectManager_Layer_visible.svg", typeof(ImageToggleButton).Assembly, 24, 24, darkModeInvert: false);
-  private static Image UnCheckedImage { get; } = ImageResources.CreateEtoIcon("Rhino.UI.Resources.svg.ObjectManager_Layer_hidden.svg", typeof(ImageToggleButton).Assembly, 24, 24, darkModeInvert: false);
-  private static Image HalfCheckedImage { get; } = ImageResources.CreateEtoIcon("Rhino.UI.Resources.svg.HideShow_varies.svg", typeof(ImageToggleButton).Assembly, 24, 24, darkModeInvert: false);
+  private static Image CheckedImage { get; } = ImageResources.CreateEtoIcon("Rhino.UI.Resources.svg.ObjectManager_Layer_visible.svg", typeof(ImageToggleButton).Assembly, 24, 24, adjustForDarkMode: false);
+  private static Image UnCheckedImage { get; } = ImageResources.CreateEtoIcon("Rhino.UI.Resources.svg.ObjectManager_Layer_hidden.svg", typeof(ImageToggleButton).Assembly, 24, 24, adjustForDarkMode: false);
+  private static Image HalfCheckedImage { get; } = ImageResources.CreateEtoIcon("Rhino.UI.Resources.svg.HideShow_varies.svg", typeof(ImageToggleButton).Assembly, 24, 24, adjustForDarkMode: false);
 }

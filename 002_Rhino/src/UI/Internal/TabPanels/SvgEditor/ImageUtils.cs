@@ -22,7 +22,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         // render and the nearest-neighbour downsample.
         g.AntiAlias = false;
         g.ImageInterpolation = ImageInterpolation.None;
-        g.PixelOffsetMode = PixelOffsetMode.HighQuality;
+        g.PixelOffsetMode = PixelOffsetMode.Half;
         g.ScaleTransform(scale);
         renderPass.Invoke(g);
       }

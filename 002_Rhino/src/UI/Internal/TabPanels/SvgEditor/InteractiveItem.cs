@@ -91,7 +91,7 @@ internal class InteractiveItem : TreeGridItem, INotifyPropertyChanged
   /// Each mode's preview is rendered on first use and then cached, so later changes to Item do not
   /// refresh an already built image.
   /// </summary>
-  public Image? Image => SvgStyles.Instance.Mode == DisplayMode.Light ? LightImage ??= GetImage(false) : DarkImage ??= GetImage(true);
+  public Image? Image => SvgStyles.Instance.Mode == SvgStyles.CurrentMode.LightMode ? LightImage ??= GetImage(false) : DarkImage ??= GetImage(true);
 
   private Image GetImage(bool darkMode)
   {
@@ -105,8 +105,8 @@ internal class InteractiveItem : TreeGridItem, INotifyPropertyChanged
     n.AddElement(n, new InteractiveSvgRectangleElement(
       new SRectangle(bSize, bSize, 0, 0)
       {
-        Fill = new ColorFill(SvgStyles.Instance.GetColourFromKey("Content.Background", isDarkBackground: false)),
-        FillDark = new ColorFill(SvgStyles.Instance.GetColourFromKey("Content.Background", isDarkBackground: true)),
+        Fill = new ColorFill(SvgStyles.Instance.GetColourFromKey("Content.Background", darkMode: false)),
+        FillDark = new ColorFill(SvgStyles.Instance.GetColourFromKey("Content.Background", darkMode: true)),
       }));
 
     if (Item is not null)
@@ -321,7 +321,7 @@ internal sealed class InteractiveTreeStore : DataStoreCollection<InteractiveItem
     Invalidated += (s, e) =>
     {
       // Any row's invalidation clears and redraws the workspace; the view may be absent.
-      view?.Workspace?.Invalidate(clearBackBuffer: true);
+      view?.Workspace?.Invalidate(true);
     };
   }
   public event EventHandler? Invalidated;

@@ -142,28 +142,28 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       grips.Add(
         new InteractiveSvgGrip(
-          point: new PointF((float)Image.X, (float)Image.Y),
-          element: this,
-          action: TopLeftScale,
-          state: SvgGripSelectState.UnSelected
+          origin: new PointF((float)Image.X, (float)Image.Y),
+          host: this,
+          modify: TopLeftScale,
+          selected: SvgGripSelectState.UnSelected
        )
       );
 
       grips.Add(
         new InteractiveSvgGrip(
-          point: new PointF((float)(Image.X + Image.Width / 2), (float)(Image.Y + Image.Height / 2)),
-          element: this,
-          action: null,
-          state: SvgGripSelectState.UnSelected
+          origin: new PointF((float)(Image.X + Image.Width / 2), (float)(Image.Y + Image.Height / 2)),
+          host: this,
+          modify: null,
+          selected: SvgGripSelectState.UnSelected
         )
       );
 
       grips.Add(
         new InteractiveSvgGrip(
-          point: new PointF((float)(Image.X + Image.Width), (float)(Image.Y + Image.Height)),
-          element: this,
-          action: BottomRightScale,
-          state: SvgGripSelectState.UnSelected
+          origin: new PointF((float)(Image.X + Image.Width), (float)(Image.Y + Image.Height)),
+          host: this,
+          modify: BottomRightScale,
+          selected: SvgGripSelectState.UnSelected
         )
       );
 

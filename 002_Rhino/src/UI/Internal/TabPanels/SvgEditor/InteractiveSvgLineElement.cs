@@ -141,8 +141,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       var lineEnd = new PointF((float)Line.X2, (float)Line.Y2);
       var grips = new List<InteractiveSvgGrip>
       {
-        new InteractiveSvgGrip(point: lineStart, element: this, action: ContortLineStart, state: SvgGripSelectState.UnSelected),
-        new InteractiveSvgGrip(point: lineEnd, element: this, action: ContortLineEnd, state: SvgGripSelectState.UnSelected)
+        new InteractiveSvgGrip(origin: lineStart, host: this, modify: ContortLineStart, selected: SvgGripSelectState.UnSelected),
+        new InteractiveSvgGrip(origin: lineEnd, host: this, modify: ContortLineEnd, selected: SvgGripSelectState.UnSelected)
       };
       return grips;
     }

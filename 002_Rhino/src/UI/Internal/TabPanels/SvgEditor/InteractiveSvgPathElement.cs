@@ -168,7 +168,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
     {
         var gPath = new GraphicsPath();
         var path = Path;
-        gPath.FillMode = path.FillRule == SPath.FillRule.Nonzero
+        gPath.FillMode = path.FillRule == FillRule.NonZero
             ? FillMode.Winding
             : FillMode.Alternate;
 
@@ -244,7 +244,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
     {
         var textRect = RectangleF.FromCenter((PointF)point, new SizeF(1, 1));
         g.DrawEllipse(SvgStyles.Instance.GetPen(Colors.Black, .2f), textRect);
-        g.DrawText(Fonts.Sans(1), Colors.Black, textRect.TopRight, text);
+        g.DrawText(Eto.Drawing.Fonts.Sans(1), Colors.Black, textRect.TopRight, text);
     }
     
     private static void RenderDebugAtBounds(Graphics g, SPath.TruePoints points, string text)
@@ -267,7 +267,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             bounds.Union(new RectangleF((float)pnt.X, (float)pnt.Y, 1, 1));
         }
         g.DrawRectangle(SvgStyles.Instance.GetPen(Color.FromArgb(0, 0, 0, 100), .2f), bounds);
-        g.DrawText(Fonts.Sans(1), Colors.Black, bounds.TopRight, text);
+        g.DrawText(Eto.Drawing.Fonts.Sans(1), Colors.Black, bounds.TopRight, text);
     }
 
     internal override void RenderOverlays(Graphics g, Pen pen, Brush brush, bool multiSelect)

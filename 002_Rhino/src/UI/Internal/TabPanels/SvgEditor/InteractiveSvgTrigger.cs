@@ -3,7 +3,6 @@ using Eto.Drawing;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using System.Collections.Generic;
 using System;
-using Eto.Parts;
 using System.Linq;
 using Eto;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Data;
@@ -98,6 +97,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             var el = interactive.InternalObject;
             InteractiveSvgObject obj = interactive switch
             {
+                InteractiveSvgDocumentElement doc => Copy(doc, false),
                 InteractiveSvgElement ia => WithSelection(ia, ia switch
                 {
                     InteractiveSvgLineElement => new InteractiveSvgLineElement((SLine)el),
@@ -114,7 +114,6 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 }, newGuid),
                 InteractiveSvgDefsElement @defs => new InteractiveSvgDefsElement((SDefs)el),
                 InteractiveSvgGradientElement @grad => new InteractiveSvgGradientElement((ISvgGradient)el),
-                InteractiveSvgDocumentElement doc => Copy(doc, false),
                 _ => new InteractiveSvgUnknownElement(el)
             };
             // Each element arm builds the same concrete type it matched, so the cast holds for

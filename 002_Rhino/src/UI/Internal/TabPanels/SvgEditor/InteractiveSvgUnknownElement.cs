@@ -26,7 +26,7 @@ internal class InteractiveSvgUnknownElement : InteractiveSvgElement
 	    doc.AddElement(doc, Element);
 	    if (!SvgSerializer.Serialize(doc, out var svgBounds))
 		    return;
-	    var bitmap = ImageResources.CreateEtoBitmap(svgBounds, 48, 48);
+	    var bitmap = ImageResources.CreateEtoBitmap(svgBounds, 48, 48, false);
 	    ImageUtils.RenderImagePixelPerfect(g, bitmap);
     }
     

@@ -1,7 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.TabPanels.SvgEditor.svgUI;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -19,7 +18,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         /// CTRL on Windows and CMD on OSX.
         /// </summary>
         public static Keys ComMod => Application.Instance == null
-            ? (Runtime.HostUtils.RunningOnOSX ? Keys.Application : Keys.Control)
+            ? (Rhino.Runtime.HostUtils.RunningOnOSX ? Keys.Application : Keys.Control)
             : Application.Instance.CommonModifier;
 
 
@@ -37,7 +36,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             // An explicit model takes precedence over the view's own model. With neither, every
             // model command below silently does nothing, because each call is null-conditional.
             SvgViewModel viewModel = model ?? view?.Model;
-            bool is_mac = Runtime.HostUtils.RunningOnOSX;
+            bool is_mac = Rhino.Runtime.HostUtils.RunningOnOSX;
             New = new SvgCommand(Localization.LocalizeString("New", 3289), () => { view?.NewFile(); },
                 Keys.N | ComMod,
                 "Rhino.UI.Resources.svg.File.svg", "", SvgCommand.EnabledSwitch.Always)
@@ -505,14 +504,14 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 // icon exists, so the light icon is adapted at render time; a dedicated dark or
                 // disabled icon is used as is. Disabled icons are chosen only when the command is
                 // disabled and a disabled path was given, otherwise the normal icon is kept.
-                var (backModeApplied, path) = Runtime.HostUtils.RunningInDarkMode
+                var (backModeApplied, path) = Rhino.Runtime.HostUtils.RunningInDarkMode
                     ? (Enabled || string.IsNullOrEmpty(DisabledDarkModeResourcePath))
                         ? string.IsNullOrEmpty(DarkModeResourcePath)
                             ? (true, ResourcePath)
                             : (false, DarkModeResourcePath)
                         : (false, DisabledDarkModeResourcePath)
                     : (Enabled || string.IsNullOrEmpty(DisabledResourcePath))
-                        ? (Runtime.HostUtils.RunningInDarkMode, ResourcePath)
+                        ? (Rhino.Runtime.HostUtils.RunningInDarkMode, ResourcePath)
                         : (false, DisabledResourcePath);
                 // The constructors without icon arguments leave every path at its "" default, so
                 // this only matters if a caller passed null explicitly.

@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
-using Rhino.UI.Internal.TabPanels.SvgEditor.SvgCommands;
+using static Rhino.UI.Internal.TabPanels.SvgEditor.SvgCommands;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor;
 

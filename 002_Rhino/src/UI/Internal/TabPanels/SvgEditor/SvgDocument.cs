@@ -13,7 +13,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor;
 /// The document is itself the root of its element tree, which is why element lists filter it out by
 /// UniqueId.
 /// </summary>
-internal class SvgDocument : ISvgDocument
+internal class SvgDocument : ISvgDocument, ISvgElement
 {
   #region Tree
   public SvgRelationshipTree Tree { get; set; }

@@ -1,6 +1,5 @@
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.Internal.TabPanels.SvgEditor.Commands;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Data;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor;
@@ -30,17 +29,17 @@ class SvgLayerPanel : SvgTabPanel
 
     // Each command button starts disabled.
     var moveUp = SvgCommands.RegisteredCommands.BringForward.GetButtonRepresentation(
-      IconSize, view.Model, view, showText: true, ignoreIgnore: false);
+      IconSize, view.Model, view);
     moveUp.Enabled = false;
     LayerControls.Add(moveUp);
 
     var moveDown = SvgCommands.RegisteredCommands.SendBackward.GetButtonRepresentation(
-      IconSize, view.Model, view, showText: true, ignoreIgnore: false);
+      IconSize, view.Model, view);
     moveDown.Enabled = false;
     LayerControls.Add(moveDown);
 
     var delete = SvgCommands.RegisteredCommands.DeleteSelected.GetButtonRepresentation(
-      IconSize, view.Model, view, showText: true, ignoreIgnore: false);
+      IconSize, view.Model, view);
     delete.Enabled = false;
     LayerControls.Add(delete);
 
@@ -49,18 +48,18 @@ class SvgLayerPanel : SvgTabPanel
     if (options.ForceNativeDeserialization())
     {
       var group = SvgCommands.RegisteredCommands.GroupSelected.GetButtonRepresentation(
-        IconSize, view.Model, view, showText: true, ignoreIgnore: true);
+        IconSize, view.Model, view);
       group.Enabled = false;
       LayerControls.Add(group);
 
       var unGroup = SvgCommands.RegisteredCommands.UnGroupSelected.GetButtonRepresentation(
-        IconSize, view.Model, view, showText: true, ignoreIgnore: true);
+        IconSize, view.Model, view);
       unGroup.Enabled = false;
       LayerControls.Add(unGroup);
     }
 
     var duplicate = SvgCommands.RegisteredCommands.Duplicate.GetButtonRepresentation(
-      IconSize, view.Model, view, showText: true, ignoreIgnore: false);
+      IconSize, view.Model, view);
     duplicate.Enabled = false;
     LayerControls.Add(duplicate);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
 using Rhino.Runtime;
-using Rhino.UI.Drawing;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
 {

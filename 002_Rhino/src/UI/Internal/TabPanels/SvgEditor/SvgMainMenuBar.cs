@@ -253,7 +253,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         SvgCommands.SvgCommand.EnabledSwitch.UndoAvailabe     => () => EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.UndoAvailabe].Invoke(model, view),
         SvgCommands.SvgCommand.EnabledSwitch.RedoAvailabe     => () => EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.RedoAvailabe].Invoke(model, view),
         SvgCommands.SvgCommand.EnabledSwitch.WorkspaceFocused => () => EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.WorkspaceFocused].Invoke(model, view),
-        SvgCommands.SvgCommand.EnabledSwitch.All               => () => EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.WorkspaceFocused].Invoke(model, view) && EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.ItemSelected].Invoke(model, view),
+        SvgCommands.SvgCommand.EnabledSwitch.ItemSelected | SvgCommands.SvgCommand.EnabledSwitch.WorkspaceFocused => () => EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.WorkspaceFocused].Invoke(model, view) && EnabledFunctions[SvgCommands.SvgCommand.EnabledSwitch.ItemSelected].Invoke(model, view),
         _                                       => () => true,
       };
       return Binding.Property<SvgViewModel, int>(vm=>vm.MenuBindingUpdate).Convert(i=>binding());

@@ -247,7 +247,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
            IndirectBinding<ObservableCollection<ISFill>> binding,
            ObservableCollection<ISFill> fills,
            ObservableCollection<ISFill> darkFills) =>
-            binding.Convert(s => Model.Mode == SvgViewMode.Light ? fills : darkFills).Convert(
+            binding.Convert(s => Model.Mode == SvgStyles.CurrentMode.LightMode ? fills : darkFills).Convert(
                 fills => fills.All(f => f is ColorFill) ? (bool?)true : fills.All(f => f is GradientFill) ? (bool?)false : null);
         
         /// <summary>
@@ -296,7 +296,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             Func<ObservableCollection<ISFill>> darkFills,
             Action<ISFill> update,
             Action<ISFill> updateDark) =>
-            binding.Convert(s => Model.Mode == SvgViewMode.Light ? fills() : darkFills()).Convert(v =>
+            binding.Convert(s => Model.Mode == SvgStyles.CurrentMode.LightMode ? fills() : darkFills()).Convert(v =>
             {
                 if (v?.FirstOrDefault() is GradientFill gradientFill)
                 {
@@ -315,7 +315,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
                     // This branch tests Mode against Light while FillBinding tests IsDark; both
                     // choose which of the light or dark fill lists receives the update.
-                    if (Model.Mode == SvgViewMode.Light)
+                    if (Model.Mode == SvgStyles.CurrentMode.LightMode)
                     {
                         update(val);
                     }
@@ -420,7 +420,6 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                         return "Serif";
                     case SvgFontFamily.SansSerif:
                         return "Sans Serif";
-                    case SvgFontFamily.Unknown:
                     default:
                         return "Unknown";
                 }
@@ -689,7 +688,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         }
 
         private IndirectBinding<bool?> GetCapBinding(StrokeLineCap cap, ImageToggleButton b = null) =>
-            Binding.Property((SvgViewModel vm) => vm.SelectedCaps).Convert(v => b != null && CanHaveCap() && v.Contains(cap),
+            Binding.Property((SvgViewModel vm) => vm.SelectedCaps).Convert(v => (bool?)(b != null && CanHaveCap() && v.Contains(cap)),
             val =>
             {
                 // Unchecking a button does not clear the cap; only a checked value pushes an
@@ -703,7 +702,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             });
 
         private IndirectBinding<bool?> GetJoinBinding(StrokeLineJoin join, ImageToggleButton b = null) =>
-            Binding.Property((SvgViewModel vm) => vm.SelectedJoins).Convert(v => b != null && CanHaveJoin() && v.Contains(join),
+            Binding.Property((SvgViewModel vm) => vm.SelectedJoins).Convert(v => (bool?)(b != null && CanHaveJoin() && v.Contains(join)),
             val =>
             {
                 // Only a checked value writes a join; unchecking leaves the model unchanged.

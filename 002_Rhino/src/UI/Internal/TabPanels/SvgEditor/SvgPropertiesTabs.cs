@@ -4,7 +4,7 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 
-using Rhino.Resources.Assets.Rhino.Eto;
+using Rhino.Resources;
 using Rhino.UI.Controls;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
@@ -55,11 +55,11 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       DefinitionsPanel = new SvgDefinitionsPanel(view, options);
 
       var iconSize = new Size(24, 24);
-      var propertiesIcon = Icons.TryGet("Rhino.UI.Resources.Properties.svg", iconSize);
-      var layerIcon = Icons.TryGet("Rhino.UI.Resources.Layer.svg", iconSize);
-      var textEditIcon = Icons.TryGet("Rhino.UI.Resources.svg.PrintDisplay.svg", iconSize);
-      var debugIcon = Icons.TryGet("Rhino.UI.Resources.svg.Layerbook_Next.svg", iconSize);
-      var definitionsIcon = Icons.TryGet("Rhino.UI.Resources.svg.Layerbook_Next.svg", iconSize);
+      var propertiesIcon = Assets.Rhino.Eto.Icons.TryGet("Rhino.UI.Resources.Properties.svg", iconSize);
+      var layerIcon = Assets.Rhino.Eto.Icons.TryGet("Rhino.UI.Resources.Layer.svg", iconSize);
+      var textEditIcon = Assets.Rhino.Eto.Icons.TryGet("Rhino.UI.Resources.svg.PrintDisplay.svg", iconSize);
+      var debugIcon = Assets.Rhino.Eto.Icons.TryGet("Rhino.UI.Resources.svg.Layerbook_Next.svg", iconSize);
+      var definitionsIcon = Assets.Rhino.Eto.Icons.TryGet("Rhino.UI.Resources.svg.Layerbook_Next.svg", iconSize);
 
       // Tab order here is display order; the first tab added starts active, so Properties is the
       // initial content.

@@ -318,28 +318,28 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 // Interactive wrappers are unwrapped, and the inner shape is written with its own
                 // attributes.
                 case InteractiveSvgLineElement iApplicator:
-                    SerializeSLine(xmlElement, iApplicator.Element as SLine, options);
+                    SerializeSLine(xmlElement, (SLine)iApplicator.Element, options);
                     break;
                 case InteractiveSvgRectangleElement iApplicator:
-                    SerializeSRectangle(xmlElement, iApplicator.Element as SRectangle, options);
+                    SerializeSRectangle(xmlElement, (SRectangle)iApplicator.Element, options);
                     break;
                 case InteractiveSvgCircleElement iApplicator:
-                    SerializeSCircle(xmlElement, iApplicator.Element as SCircle, options);
+                    SerializeSCircle(xmlElement, (SCircle)iApplicator.Element, options);
                     break;
                 case InteractiveSvgEllipseElement iApplicator:
-                    SerializeSEllipse(xmlElement, iApplicator.Element as SEllipse, options);
+                    SerializeSEllipse(xmlElement, (SEllipse)iApplicator.Element, options);
                     break;
                 case InteractiveSvgPolylineElement iApplicator:
-                    SerializePolyline(xmlElement, iApplicator.Element as SPolyline, options);
+                    SerializePolyline(xmlElement, (SPolyline)iApplicator.Element, options);
                     break;
                 case InteractiveSvgPathElement iApplicator:
-                    SerializePath(xmlElement, iApplicator.Element as SPath, options);
+                    SerializePath(xmlElement, (SPath)iApplicator.Element, options);
                     break;
                 case InteractiveSvgImageElement iApplicator:
-                    SerializeImage(xmlElement, iApplicator.Element as SvgImage, options);
+                    SerializeImage(xmlElement, (SvgImage)iApplicator.Element, options);
                     break;
                 case InteractiveSvgTextElement iApplicator:
-                    SerializeText(xmlElement, iApplicator.Element as SText, options);
+                    SerializeText(xmlElement, (SText)iApplicator.Element, options);
                     break;
                 case InteractiveSvgDocumentElement iApplicator:
                     SerializeEmbeddedSvgDocument(xmlElement, iApplicator.Document.SourceSvg, options);
@@ -350,7 +350,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 case InteractiveSvgDefsElement iApplicator:
                     if (options.Features.HasFlag(SvgEditorFeatures.ForceNativeDeserialization))
                     {
-                        SerializeSDefs(xmlElement, iApplicator.InternalObject as SDefs, options);
+                        SerializeSDefs(xmlElement, (SDefs)iApplicator.InternalObject, options);
                     }
                     else
                     {
@@ -360,7 +360,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 case InteractiveSvgGroupElement iApplicator:
                     if (options.Features.HasFlag(SvgEditorFeatures.ForceNativeDeserialization))
                     {
-                        SerializeGroup(xmlElement, iApplicator.InternalObject as SGroup, options);
+                        SerializeGroup(xmlElement, (SGroup)iApplicator.InternalObject, options);
                     }
                     else
                     {
@@ -1114,7 +1114,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 { "fill-opacity", (o, a) => {  if (o is ISvgElement oe){ oe.Fill = DeserializeOpacity(a, oe.Fill, options); return (TSvg)oe; } return o; } },
                 { "stroke-opacity",(o, a) => {  if (o is ISvgElement oe){ oe.Stroke = DeserializeOpacity(a, oe.Stroke, options); return (TSvg)oe; } return o; } },
                 { "stroke-width",(o, a) => {  if (o is ISvgElement oe){ oe.StrokeWidth = a.ReadContentAsNumeric(); return (TSvg)oe; } return o; } },
-                { "fill-rule", (o, a) => {  if (o is ISvgElement oe){ oe.FillRule = DeserializeFillMode(a, options); return (TSvg)oe; } return o; } },
+                { "fill-rule", (o, a) => {  if (o is SPath oe){ oe.FillRule = DeserializeFillMode(a, options); return (TSvg)(ISvgElement)oe; } return o; } },
                 { "style",  (o, a) => DeserializeStyles(o, a, options) },
 
             };
@@ -1317,6 +1317,17 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 }
             }
             return grad;
+        }
+
+        /// <summary>
+        /// Reads a gradient element: its attributes through the shared setters (a gradient keeps
+        /// only its id), then its stop children.
+        /// </summary>
+        static ISvgObject DeserializeGradient<TGradient>(XmlElement xmlElement, SvgSerializerOptions options, Func<TGradient> create) where TGradient : ISvgGradient
+        {
+            var setters = ISvgAttributes<TGradient>(options);
+            var grad = DeserializeAttributes(xmlElement.Attributes, create(), setters);
+            return DeserializeGradientStops(setters, grad, xmlElement, options);
         }
 
         static ISvgObject DeserializeLinearGradient(XmlElement xmlElement, SvgSerializerOptions options)

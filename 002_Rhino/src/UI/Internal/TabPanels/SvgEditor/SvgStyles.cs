@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Rhino.ApplicationSettings;
 using Rhino.Runtime;
-using Rhino.UI.ThemeSettings;
+using static Rhino.UI.ThemeSettings;
 using System.Collections.Generic;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
@@ -36,7 +36,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
     private readonly Dictionary<(string, bool?), Color> CachedColours = [];
 
-    public Pen GetPen(Color color, float thickness, PenLineCap lineCap = PenLineCap.Square,
+    public Pen GetPen(Color color, float thickness = 1, PenLineCap lineCap = PenLineCap.Square,
                                                           PenLineJoin lineJoin = PenLineJoin.Miter,
                                                           params float[] dashes)
     {

@@ -5,7 +5,7 @@ using Eto.Drawing;
 using Eto.Forms;
 
 using Rhino.Commands;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.Runtime;
 
 using Rhino.UI.Forms;
@@ -36,11 +36,11 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       var model = new SvgViewModel(options);
 
       var loadResult = model.TryLoadData(parent, svgData, canvasSize, options, out var doc);
-      // A user cancel ends quietly. Only UnableToLoad shows an alert.
+      // A user cancel ends quietly. Only Failure shows an alert.
       if (loadResult == SvgLoadResult.UserCancelled)
         return false;
 
-      if (loadResult == SvgLoadResult.UnableToLoad)
+      if (loadResult == SvgLoadResult.Failure)
       {
         string svgFailedAlert = Localization.LocalizeString("Unable to load SVG", 3332);
         MessageBox.Show(parent, svgFailedAlert);
@@ -169,7 +169,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       // Set after UseRhinoStyle, so the dark or light choice in the options is the one that takes
       // effect.
-      Model.Mode = model.Options.OpenInDarkMode ? SvgStyles.CurrentMode.Dark : SvgStyles.CurrentMode.Light;
+      Model.Mode = model.Options.OpenInDarkMode ? SvgStyles.CurrentMode.DarkMode : SvgStyles.CurrentMode.LightMode;
 
       // Force repaint on style changed
       StyleChanged += (s, e) => Invalidate(true);

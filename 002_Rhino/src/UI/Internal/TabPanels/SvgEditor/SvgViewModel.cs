@@ -10,7 +10,6 @@ using Eto.Forms;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Data;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes;
-using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes.Path;
 using static Rhino.UI.Internal.TabPanels.SvgEditor.Shapes.SPath;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
@@ -449,7 +448,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       svg = string.Empty;
       try
       {
-        var options = new SvgSerializerOptions(pretty: true, invertDarkMode, Options.Flags);
+        var options = new SvgSerializerOptions(IncludeDarkMode: true, invertDarkMode, Options.Flags);
         if (SvgSerializer.Serialize(CurrentDocument.Document, out var xmlData, options))
           svg = xmlData;
       }
@@ -651,7 +650,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       try
       {
-        var options = new SvgSerializerOptions(pretty: true, false, viewOptions.Flags);
+        var options = new SvgSerializerOptions(IncludeDarkMode: true, false, viewOptions.Flags);
 
         if (SvgSerializer.Deserialize(svgData, options, out var svgDoc))
         {
@@ -1361,7 +1360,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       UserSpecificData.AddRecentFile(BackupName);
 
-      var options = new SvgSerializerOptions(pretty: true, false, Options.Flags);
+      var options = new SvgSerializerOptions(IncludeDarkMode: true, false, Options.Flags);
       if (SvgSerializer.Serialize(CurrentDocument.Document, out var xmlData, options))
       {
         // The old value is deleted before the new string is set, so the key only ever holds the
@@ -1626,7 +1625,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
         // Saving always uses the Stable feature set, not Options.Flags. In dark mode the output is
         // written with dark-mode inversion.
-        var options = new SvgSerializerOptions(pretty: true, Mode == SvgStyles.CurrentMode.DarkMode, SvgEditorFeatures.Stable);
+        var options = new SvgSerializerOptions(IncludeDarkMode: true, Mode == SvgStyles.CurrentMode.DarkMode, SvgEditorFeatures.Stable);
         if (!SvgSerializer.Serialize(copy, out var xmlData, options))
           return;
 

@@ -1,5 +1,5 @@
 using Rhino.Commands;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.Runtime;
 
 using System;

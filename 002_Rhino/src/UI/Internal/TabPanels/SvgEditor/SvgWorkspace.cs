@@ -903,7 +903,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         // crossing selection, matching the rule in HandleDragSelect.
         Pen pen = start.X < end.X ?
                                 SvgStyles.Instance.GetPen(SvgStyles.Instance.SvgEdit, 2)
-                              : SvgStyles.Instance.GetPen(SvgStyles.Instance.SvgEdit, 2, dashStyle: SvgStyles.Instance.SvgEditDash.DashStyle.Dashes);
+                              : SvgStyles.Instance.GetPen(SvgStyles.Instance.SvgEdit, 2, dashes: SvgStyles.Instance.SvgEditDash.DashStyle.Dashes);
         RectangleF rect = ShapeUtils.GetPositiveRectangle(start, end);
         graphics.DrawRectangle(pen, rect);
       }

@@ -1,6 +1,6 @@
-using Rhino.Resources.Assets.Rhino.Eto;
+using Rhino.Resources;
 using Rhino.UI.Controls;
-using svglib.Attributes;
+using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using System;
 using System.Linq;
 
@@ -225,7 +225,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
           resourcePath = "SvgEditor.Resources.RoundEnd.svg";
           break;
       }
-      button.Image = Icons.TryGet(resourcePath, new Eto.Drawing.Size(24, 24));
+      button.Image = Assets.Rhino.Eto.Icons.TryGet(resourcePath, new Eto.Drawing.Size(24, 24));
       return button;
     }
 
@@ -262,7 +262,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
           resourcePath = "SvgEditor.Resources.RoundedEdge.svg";
           break;
       }
-      button.Image = Icons.TryGet(resourcePath, ButtonSize);
+      button.Image = Assets.Rhino.Eto.Icons.TryGet(resourcePath, ButtonSize);
       return button;
     }
 
@@ -271,7 +271,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       var button = new ImageButton
       {
         Size = ButtonSize,
-        Image = Icons.TryGet(resource, ButtonSize),
+        Image = Assets.Rhino.Eto.Icons.TryGet(resource, ButtonSize),
         ToolTip = tooltip,
       };
       button.Click += (s, e) => clickAction();

@@ -1,7 +1,7 @@
 namespace Rhino.UI.Internal.TabPanels.IO.Structures
 {
   /// <summary>
-  /// Values are spaced by 100, so the stored byte does not match declaration position.
+  /// Values are spaced apart, so the stored byte does not match declaration position.
   /// </summary>
   enum BandFillOption : byte
   {
@@ -20,5 +20,10 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
     /// The extent should be divided evenly between all bands with this attribute.
     /// </summary>
     DivideEvenly = 200,
+
+    /// <summary>
+    /// The item keeps the fill it already has.
+    /// </summary>
+    Same = 250,
   }
 }

@@ -28,7 +28,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
       get
       {
         return new RectangleF(
-          point: this.Placement.FloatPoint,
+          location: this.Placement.FloatPoint,
           size: this.Placement.FloatSize);
       }
       set
@@ -203,7 +203,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
 
       // Adding each copy through TryAdd points the copy's Parent at the new container, not at this
       // one.
-      foreach (var child in Copier.CopyMany(this.InternalChildren.Values, recursive: recursive, sameId: maintainIds))
+      foreach (var child in Copier.CopyMany(this.InternalChildren.Values, recursive: recursive, maintainIds: maintainIds))
       {
         copy.TryAdd(child);
       }

@@ -23,6 +23,6 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
     /// maintainIds chooses whether the copy keeps the original identifiers; recursive chooses
     /// whether children are copied too.
     /// </summary>
-    IToolbarNode ReturnCopy(bool recursive, bool maintainIds);
+    IToolbarNode ReturnCopy(bool recursive, bool maintainIds = true);
   };
 }

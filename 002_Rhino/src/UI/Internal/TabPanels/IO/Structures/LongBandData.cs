@@ -37,7 +37,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
       var bands = this.Bands.ToArray();
       for (var i = 0; i < bands.Length; i++)
       {
-        if (Copier.TryReturnCopy(bands[i].Value, recursive: recursive, out var copyOfBand, maintainIds: maintainIds))
+        if (Copier.TryReturnCopy(bands[i].Value, recursive: recursive, out ContainerData copyOfBand, maintainIds: maintainIds))
         {
           // BandFillOption.Same appends each band with its existing fill, so the shares are kept.
           // A band that fails to copy is skipped, and the index i can then be past the end, which
@@ -66,7 +66,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
         return false;
       }
 
-      if (!Bands.TryAdd(item: data, index: index, fill: fill))
+      if (!Bands.TryAdd(value: data, index: index, fill: fill))
       {
         return false;
       }

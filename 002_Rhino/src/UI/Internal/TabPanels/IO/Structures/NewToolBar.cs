@@ -115,7 +115,7 @@ internal sealed class NewToolBar :
             Name = GetUniqueNewName(file),
         };
 
-        newKit.TryAdd(new ToolbarItem(Id: Guid.NewGuid())
+        newKit.TryAdd(new ToolbarItem(id: Guid.NewGuid())
         {
             Name = (LocaleText)LocalizeString("Toolbar item", 2198),
         });

@@ -212,7 +212,7 @@ internal sealed class NewToolbarGroup : IToolbarContainer, IEquatable<NewToolbar
             }
         }
         // If its not in the group we need to check if the file already contains it
-        else if (Parent is RuiFile file && !file.TryGet(toolbar.Id, out _))
+        else if (Parent is RuiFile file && !file.TryGet(toolbar.Id, out NewToolBar _))
         {
             file.TryAdd(toolbar);
         }

@@ -73,7 +73,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
     /// Null and empty text count as equal. The comparison is case-insensitive by default, but
     /// IsEqualTo passes Ordinal.
     /// </summary>
-    public static Boolean TextEquals(LocaleText left, LocaleText right, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
+    public static Boolean TextEquals(this LocaleText left, LocaleText right, StringComparison comparison = StringComparison.OrdinalIgnoreCase)
     {
       if (ReferenceEquals(objA: left, objB: right))
       {

@@ -176,7 +176,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Data
             }
             // The search starts at the other tree's root, so id must exist there; root is a node
             // of this tree chosen by the caller.
-            if (!tree.TryGetNodeFromId(tree.Root, id, out var found))
+            if (!TryGetNodeFromId(tree.Root, id, out var found))
             {
                 return false;
             }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using Rhino.UI.Internal.TabPanels.SvgEditor.Helpers;
-using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes.Infra;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor.Shapes;
 

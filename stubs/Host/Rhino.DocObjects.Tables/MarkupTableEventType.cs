@@ -1,0 +1,5 @@
+// Stand-in for the CAD host's markup table event kinds.
+namespace Rhino.DocObjects.Tables
+{
+  public enum MarkupTableEventType { Added = 0, Deleted = 1, Undeleted = 2, Modified = 3, Sorted = 4 }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's object group.
+namespace Rhino.DocObjects
+{
+  public class Group : ModelComponent
+  {
+  }
+}

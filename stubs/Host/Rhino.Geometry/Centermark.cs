@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's center mark geometry.
+namespace Rhino.Geometry
+{
+  public class Centermark : Dimension
+  {
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's ordinate dimension geometry.
+namespace Rhino.Geometry
+{
+  public class OrdinateDimension : Dimension
+  {
+  }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the CAD host's command-line string getter.
+namespace Rhino.Input.Custom
+{
+  public class GetString : GetBaseClass
+  {
+    public Rhino.Input.GetResult Get() => m_result;
+  }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's texture mapping.
+namespace Rhino.Render
+{
+  public class TextureMapping
+  {
+  }
+}

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Eto.Forms;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Runtime.InteropWrappers;
+using Rhino.UI;
+using Rhino.UI.ObjectProperties;
+using Xunit;
+
+namespace Rhino.Tests.ObjectProperties
+{
+  /// <summary>
+  /// The properties pages as the host uses them: it asks the library's hook for its pages, shows
+  /// the ones whose ShouldDisplay accepts the selection and updates them; the Object Manager
+  /// dialogs open from the callbacks the library registers.
+  /// </summary>
+  public class ObjectPropertiesTests
+  {
+    static readonly Assembly UiAssembly = typeof(UserStringsPanelControl).Assembly;
+    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+    static long s_collection = 1000;
+
+    /// <summary>A host page collection filled by RhinoUiSystemPages' properties hook, once per default page.</summary>
+    static IntPtr CollectionFromHook(RhinoDoc doc, params int[] defaultPages)
+    {
+      var hook = UiAssembly.GetType("Rhino.UI.Runtime.RhinoUiSystemPages", true).GetMethod("AddSystemPropertiesPanelPages", Any);
+      var collection = new IntPtr(++s_collection);
+      foreach (var defaultPage in defaultPages)
+        hook.Invoke(null, new object[] { collection, defaultPage, doc.RuntimeSerialNumber });
+      return collection;
+    }
+
+    static IList<object> PagesFromHook(RhinoDoc doc, int defaultPage) => RhinoPageHooks.PagesInCollection(CollectionFromHook(doc, defaultPage));
+
+    static object Get(object o, string name) =>
+      o.GetType().GetProperty(name, Any)?.GetValue(o) ?? o.GetType().GetField(name, Any).GetValue(o);
+
+    static void Set(object o, string name, object value) => o.GetType().GetProperty(name, Any).SetValue(o, value);
+
+    static RhinoObject AddSelected(RhinoDoc doc, RhinoObject obj)
+    {
+      doc.Objects.AddRhinoObject(obj);
+      doc.Objects.Select(obj.Id);
+      return obj;
+    }
+
+    static RhinoDoc NewDoc()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      doc.Views.Add("Top");
+      return doc;
+    }
+
+    // O1: name, layer, colour, linetype and print width set on the Object page land on both
+    // selected objects' attributes.
+    [Fact]
+    public void ObjectPage_WritesTheAttributesOfTheSelection()
+    {
+      var doc = NewDoc();
+      var l2 = doc.Layers.Add(new Layer { Name = "L2" });
+      doc.Linetypes.LoadDefaultLinetypes(true);
+      var dashed = doc.Linetypes.Add(new Linetype { Name = "Dashed" });
+      var a = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+      var b = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+
+      var page = (ObjectPropertiesPage)PagesFromHook(doc, 1).Single();
+      var args = new ObjectPropertiesPageEventArgs(page, doc);
+      Assert.True(page.ShouldDisplay(args));
+      var vm = Get(page.PageControl, "ViewModel");
+      page.UpdatePage(args);
+
+      Set(vm, "ObjectName", "Bolt");
+      Set(vm, "LayerIndex", l2);
+      var colors = (IList<ObjectPropertySourceItem>)Get(vm, "DisplayColorItems");
+      colors[colors.Count - 1].Color = Eto.Drawing.Colors.Red;
+      Set(vm, "DisplayColorSelectedIndex", colors.Count - 1);
+      var linetypes = (IList<ObjectPropertySourceItem>)Get(vm, "LineTypeItems");
+      Set(vm, "LinetypeIndex", linetypes.IndexOf(linetypes.First(i => i.Text == "Dashed")));
+      Set(vm, "PrintWidthText", "0.5");
+
+      foreach (var obj in new[] { a, b })
+      {
+        var attributes = obj.Attributes;
+        Assert.Equal("Bolt", attributes.Name);
+        Assert.Equal(l2, attributes.LayerIndex);
+        Assert.Equal(ObjectColorSource.ColorFromObject, attributes.ColorSource);
+        Assert.Equal(System.Drawing.Color.Red.ToArgb(), attributes.ObjectColor.ToArgb());
+        Assert.Equal(ObjectLinetypeSource.LinetypeFromObject, attributes.LinetypeSource);
+        Assert.Equal(dashed, attributes.LinetypeIndex);
+        Assert.Equal(ObjectPlotWeightSource.PlotWeightFromObject, attributes.PlotWeightSource);
+        Assert.Equal(0.5, attributes.PlotWeight);
+      }
+    }
+
+    // O1, empty selection: the Object page clears its selection instead of updating from it.
+    [Fact]
+    public void ObjectPage_EmptySelection_ClearsThePageSelection()
+    {
+      var doc = NewDoc();
+      AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+      var page = (ObjectPropertiesPage)PagesFromHook(doc, 1).Single();
+      var vm = Get(page.PageControl, "ViewModel");
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      Assert.Single((RhinoObject[])Get(vm, "SelectedObjects"));
+
+      doc.Objects.UnselectAll();
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+
+      Assert.Empty((RhinoObject[])Get(vm, "SelectedObjects"));
+    }
+
+    // O10: the Dot page, from the classic page list, writes new text onto the selected dot.
+    [Fact]
+    public void DotPage_ChangesTheDotText()
+    {
+      var doc = NewDoc();
+      var dot = new TextDot("A0", Point3d.Origin);
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = dot });
+
+      var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
+      Assert.True(page.ShouldDisplay(new ObjectPropertiesPageEventArgs(page, doc)));
+      var vm = ((Control)page.PageControl).DataContext;
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      Set(vm, "Text", "A1");
+
+      Assert.Equal("A1", dot.Text);
+    }
+
+    // Attribute user text: a key added on the page lands on every selected object, and removing
+    // it takes it off again.
+    [Fact]
+    public void UserTextPage_AddsAndRemovesKeys()
+    {
+      var doc = NewDoc();
+      var a = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+      var b = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Mesh });
+      var page = (ObjectPropertiesPage)Activator.CreateInstance(UiAssembly.GetType("Rhino.UI.ObjectProperties.UserStringsObjectPropertiesPage", true), true);
+      var control = (UserStringsPanelControl)page.PageControl;
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+
+      Assert.True(control.SetUserText("Material", "Steel"));
+      Assert.Equal("Steel", a.Attributes.GetUserString("Material"));
+      Assert.Equal("Steel", b.Attributes.GetUserString("Material"));
+      Assert.Equal(new[] { "Material" }, control.FilterCollection.Select(i => i.Key));
+
+      Assert.True(control.DeleteUserText("Material"));
+      Assert.Null(a.Attributes.GetUserString("Material"));
+      Assert.Null(b.Attributes.GetUserString("Material"));
+      Assert.Empty(control.FilterCollection);
+    }
+
+    // A mixed selection keeps the pages every object shares: the block page asks for blocks only.
+    [Fact]
+    public void MixedSelection_ShowsOnlyThePagesSharedByAllObjects()
+    {
+      var doc = NewDoc();
+      var idef = doc.InstanceDefinitions[doc.InstanceDefinitions.Add("B", "", new RhinoObject[0])];
+      AddSelected(doc, new InstanceObject { InstanceDefinition = idef });
+      var collection = CollectionFromHook(doc, 1, 0);
+      var shown = RhinoPageHooks.PagesShown(collection, doc).Select(p => p.EnglishPageTitle).ToList();
+      Assert.Contains("Block Instance", shown);
+      Assert.Contains("Object", shown);
+
+      AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+
+      shown = RhinoPageHooks.PagesShown(collection, doc).Select(p => p.EnglishPageTitle).ToList();
+      Assert.DoesNotContain("Block Instance", shown);
+      Assert.Contains("Object", shown);
+    }
+
+    // O18: "Count Blocks" from the Object Manager callback lists each definition with its
+    // top-level, nested and total use.
+    [Fact]
+    public void CountBlocksCallback_ListsUseCountsPerDefinition()
+    {
+      var doc = NewDoc();
+      var inner = doc.InstanceDefinitions[doc.InstanceDefinitions.Add("Inner", "", new RhinoObject[0])];
+      var outer = doc.InstanceDefinitions[doc.InstanceDefinitions.Add("Outer", "", new RhinoObject[] { new InstanceObject { InstanceDefinition = inner } })];
+      doc.Objects.AddRhinoObject(new InstanceObject { InstanceDefinition = inner });
+      doc.Objects.AddRhinoObject(new InstanceObject { InstanceDefinition = inner });
+      doc.Objects.AddRhinoObject(new InstanceObject { InstanceDefinition = outer });
+
+      var rows = new List<string>();
+      // What the user sees once the dialog has loaded; closing it ends the modal loop.
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<Dialog<bool>>().Last();
+        var grid = dialog.Children.OfType<TreeGridView>().Single();
+        foreach (var item in (TreeGridItemCollection)grid.DataStore)
+          rows.Add(string.Join(",", new[] { "Name", "TopLevel", "Nested", "Total" }.Select(p => Get(item, p))));
+        dialog.Close();
+      });
+      var callback = UiAssembly.GetType("Rhino.UI.ObjectManager.ObjectManagerSections", true).GetMethod("OnObjectManagerBlockDefinitionCount", Any);
+      using (var ids = new SimpleArrayGuid(new[] { inner.Id, outer.Id }))
+        callback.Invoke(null, new object[] { doc.RuntimeSerialNumber, ids.ConstPointer() });
+
+      Assert.Equal(new[] { "Outer,1,0,1", "Inner,2,1,3" }, rows);
+    }
+  }
+}

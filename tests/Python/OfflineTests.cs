@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Rhino.Runtime.Code;
+using Rhino.Runtime.Code.Languages.PythonNet;
+using Xunit;
+
+namespace Rhino.Tests.Python
+{
+  /// <summary>Jobs that need no running interpreter.</summary>
+  public class OfflineTests : IDisposable
+  {
+    readonly string Root = Path.Combine(Path.GetTempPath(), "rhino-tests-python-offline-" + Guid.NewGuid().ToString("N"));
+
+    public OfflineTests() { Directory.CreateDirectory(Root); }
+    public void Dispose() { Directory.Delete(Root, true); }
+
+    // P7: the stream adaptor writes UTF-8, reports its descriptor and leaves the stream open.
+    [Fact]
+    public void StreamAdaptorWritesUtf8AndLeavesStreamOpen()
+    {
+      var ms = new MemoryStream();
+      var stream = CPythonStream.CreateOutput(ms);
+      stream.write("hé");
+      Assert.Equal(Encoding.UTF8.GetBytes("hé"), ms.ToArray());
+      Assert.Equal((int)PythonStreamFD.STDOUT, stream.fileno());
+      stream.Dispose();
+      Assert.True(ms.CanWrite);
+    }
+
+    // P13: installed packages are read from their dist-info folders.
+    [Fact]
+    public void PackagesAreReadFromDistInfo()
+    {
+      var site = Path.Combine(Root, "p13site");
+      Directory.CreateDirectory(Path.Combine(site, "six-1.16.0.dist-info"));
+      File.WriteAllText(Path.Combine(site, "six-1.16.0.dist-info", "METADATA"), "Name: six\nSummary: S\n\nbody\n");
+      var package = Assert.Single(CPythonPackage.Parse(new[] { site }, "six==1.16.0"));
+      Assert.Equal("six", package.Id);
+      Assert.Equal("S", package.Description);
+      Assert.Empty(CPythonPackage.Parse(new[] { site }, "other==1.0"));
+    }
+
+    // P17: PEP 440 versions are normalised; malformed ones are refused.
+    [Fact]
+    public void VersionsAreNormalised()
+    {
+      var v = new CPythonPackageVersion("v1.2rc1-3");
+      Assert.Equal("1.2rc1.post3", v.ToString());
+      Assert.Equal(1, v.Major);
+      Assert.Equal(2, v.Minor);
+      Assert.Throws<ArgumentException>(() => new CPythonPackageVersion("1.0."));
+      Assert.Throws<ArgumentException>(() => new CPythonPackageVersion("1.x"));
+    }
+
+    // P23: configs: a missing or bad file gives null; store then load keeps the runtime info.
+    [Fact]
+    public void ConfigsStoreAndLoad()
+    {
+      var file = Path.Combine(Root, "p23.json");
+      Assert.Null(CPythonRuntimeConfigs.LoadConfigs(file));
+      File.WriteAllText(file, "{ not json");
+      Assert.Null(CPythonRuntimeConfigs.LoadConfigs(file));
+      Assert.True(CPythonRuntimeConfigs.TryStoreConfigs(new CPythonRuntimeConfigs(file, 7)));
+      Assert.Equal(7, CPythonRuntimeConfigs.LoadConfigs(file).RuntimeInfo.Patch);
+    }
+
+    // P22: stubs are generated for a small assembly (the engine's: namespace Python.Runtime).
+    [Fact]
+    public void StubsAreGeneratedForAnAssembly()
+    {
+      var assembly = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(CPythonRuntime).Assembly.Location), "TelteRa.Python.Runtime.dll"));
+      var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
+      var tree = Activator.CreateInstance(treeType, assembly);
+      var dir = Path.Combine(Root, "p22");
+      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(tree, new object[] { dir });
+
+      Assert.Contains("__all__ = [\"Runtime\"]", File.ReadAllText(Path.Combine(dir, "Python", "__init__.pyi")));
+      var stubs = File.ReadAllText(Path.Combine(dir, "Python", "Runtime", "__init__.pyi"));
+      Assert.Contains("# region: TelteRa.Python.Runtime, Version=", stubs);
+      Assert.Contains("class PythonEngineWrapper(", stubs);
+    }
+  }
+}

@@ -1,0 +1,98 @@
+using System.Linq;
+using System.Xml.Linq;
+using Rhino.UI.Internal.TabPanels.SvgEditor;
+using Rhino.UI.Internal.TabPanels.SvgEditor.Shapes;
+using Xunit;
+
+namespace Rhino.Tests.SvgEditor
+{
+  public class SvgEditorTests
+  {
+    const string Icon =
+      "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"24\" height=\"24\" viewBox=\"0 0 24 24\">" +
+      "<circle cx=\"12\" cy=\"12\" r=\"5\" fill=\"#ff0000\" />" +
+      "<line x1=\"0\" y1=\"0\" x2=\"24\" y2=\"24\" stroke=\"#000000\" />" +
+      "</svg>";
+
+    static SvgViewModel OpenIcon(string svg, SvgViewOptions options)
+    {
+      var model = new SvgViewModel(options);
+      Assert.Equal(SvgLoadResult.Success, model.TryLoadData(null, new SvgStringData(svg), options.GetCanvasSize(), options, out var doc));
+      model.MergeDocuments(doc);
+      return model;
+    }
+
+    static float RectangleLeft(SvgViewModel model) =>
+      model.CurrentDocument.Select(o => o is InteractiveSvgRectangleElement).Cast<InteractiveSvgRectangleElement>().Single().GetBoundingBox().X;
+
+    static string[] ShapeNames(string svg) =>
+      XElement.Parse(svg).Elements().Select(e => e.Name.LocalName).ToArray();
+
+    // R33: an icon opens in the editor; a rectangle is drawn, moved with the editor's nudge
+    // command, undone and redone; the icon is saved as svg and reads back with the same shapes.
+    [Fact]
+    public void EditIcon_DrawMoveUndoRedoSave()
+    {
+      EtoApp.Ensure();
+      var options = new SvgViewOptions(SvgSwitcher.Regular);
+      var model = OpenIcon(Icon, options);
+      var commands = new SvgCommands(null, model);
+
+      model.OnDocumentUpdate(Modification.Add, new InteractiveSvgRectangleElement(new SRectangle(4, 4, 2, 2)));
+      commands.SelectAll.Execute();
+      commands.NudgeRight.Execute();
+      var moved = RectangleLeft(model);
+      Assert.True(moved > 2);
+
+      commands.Undo.Execute();
+      Assert.Equal(2, RectangleLeft(model));
+      commands.Redo.Execute();
+      Assert.Equal(moved, RectangleLeft(model));
+
+      Assert.True(model.TryGetSvg(out var saved));
+      Assert.Equal(new[] { "circle", "line", "rect" }, ShapeNames(saved));
+      Assert.True(model.TryGetSvg(out var again) && again == saved);
+      Assert.True(SvgViewModel.TryLoadDataAsEditable(saved, options.GetCanvasSize(), options, out var reread) == SvgLoadResult.Success);
+      var shapes = reread.GetAllElements().Where(e => e is not ISvgDocument).Select(e => e.GetType().Name);
+      Assert.Equal(new[] { "InteractiveSvgCircleElement", "InteractiveSvgLineElement", "InteractiveSvgRectangleElement" }, shapes.OrderBy(n => n));
+    }
+
+    // R32/R33: the button editor's icon opens through the editor switch's dialog, with the
+    // icon's shapes in the view's model.
+    [Fact]
+    public void IconOpensInTheEditorDialog()
+    {
+      EtoApp.Ensure();
+      var options = new SvgViewOptions(SvgSwitcher.Regular);
+      Assert.True(SvgView.TryGetSvgDialog(null, new SvgStringData(Icon), out var view, options));
+      var shapes = view.Model.CurrentDocument.Select(o => o is not ISvgDocument);
+      Assert.Equal(2, shapes.Count);
+    }
+
+    // An element no reader knows makes the editable load refuse the document; the editor then
+    // keeps the whole svg as one embedded fragment, written back with the unknown element.
+    [Fact]
+    public void UnknownElement_IsKeptAsEmbeddedSvg()
+    {
+      EtoApp.Ensure();
+      var options = new SvgViewOptions(SvgSwitcher.Regular);
+      var svg = "<svg width=\"24\" height=\"24\" viewBox=\"0 0 24 24\"><blink data-x=\"1\" /><circle cx=\"1\" cy=\"1\" r=\"1\" /></svg>";
+      Assert.Equal(SvgLoadResult.Failure, SvgViewModel.TryLoadDataAsEditable(svg, 24, options, out _));
+
+      var model = OpenIcon(svg, options);
+      var element = model.CurrentDocument.Select(o => o is not ISvgDocument).Single();
+      Assert.IsType<EmbeddedSvgElement>(element);
+      Assert.True(model.TryGetSvg(out var saved));
+      Assert.Contains("<blink data-x=\"1\"", saved);
+    }
+
+    // A viewBox that is not four numbers fails the whole parse; no partly read document is kept.
+    [Fact]
+    public void MalformedViewBox_FailsTheParse()
+    {
+      var svg = "<svg viewBox=\"0 0 twenty 24\"><circle cx=\"1\" cy=\"1\" r=\"1\" /></svg>";
+      Assert.False(SvgSerializer.Deserialize(svg, new SvgSerializerOptions(), out var doc));
+      Assert.Empty(doc.GetAllElements());
+    }
+  }
+}
