@@ -7,3 +7,5 @@ using System.Runtime.InteropServices;
 
 // MockRhino (the toolbar/workspace host window) is internal: its start (start/MockRhino) creates it.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("MockRhino")]
+// The tests go through the library's internal screens and view models.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Rhino.Tests")]

@@ -658,6 +658,7 @@ public static class UnsafeNativeMethods
   public enum AcceptedCommandValue : uint { None = 0, Number = 1, Point = 2, SnapPoint = 4, Vector = 8, StringInput = 16, OptionList = 32 }
   /// <summary>What the running command accepts now (set by the host example or a test).</summary>
   public static AcceptedCommandValue AcceptedCommandValues { get; set; }
+  public static AcceptedCommandValue CRhCommandPromptWatcher_GetAcceptedValues() => AcceptedCommandValues;
   /// <summary>Tokens and Enter/Escape events posted to the command line, newest last.</summary>
   public static readonly List<string> PostedTokens = new List<string>();
   public static readonly List<bool> PostedEnterEscape = new List<bool>();

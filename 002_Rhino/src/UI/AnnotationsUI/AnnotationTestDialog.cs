@@ -6,6 +6,7 @@ using System.Text;
 using Eto.Forms;
 using Eto.Drawing;
 using Rhino.Commands;
+using Command = Eto.Forms.Command;
 
 namespace Rhino.UI.AnnotationsUI
 {

@@ -5,6 +5,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.DocObjects;
 using Rhino.UI.Annotations;
+using Font = Eto.Drawing.Font;
 
 namespace Rhino.UI.Controls
 {

@@ -5,6 +5,7 @@ using Rhino.Geometry;
 using Rhino.Runtime;
 using Rhino.UI.ViewModels;
 using System;
+using Command = Rhino.Commands.Command;
 
 namespace Rhino.UI.Controls
 {

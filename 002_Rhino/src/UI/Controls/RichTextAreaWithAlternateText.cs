@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Eto.Forms;
 using Eto.Drawing;
 using System.ComponentModel;
+using Container = Eto.Forms.Container;
 
 namespace Rhino.UI.Controls
 {

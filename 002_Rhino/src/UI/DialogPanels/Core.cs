@@ -36,6 +36,8 @@ namespace Rhino.UI.DialogPanels
       OSnapPanel.Register();
       SelectionFilterUi.Register();
       LayersPanel.Register();
+      Register(typeof(LayoutsPanel), Localization.LocalizeString("Layouts", 1493), Rhino.Resources.ResourceIds.Tabs_TabLayoutsSvg, PanelType.PerDoc);
+      Register(typeof(LinetypesCommandPanel), Localization.LocalizeString("Linetypes", 1803), Rhino.Resources.ResourceIds.Svg_PanelLinetypesSvg, PanelType.PerDoc);
       CommandHistoryPanel.Register();
       CommandBars.CommandUI.Register();
       DisplayPropertiesPanel.Register();

@@ -5,8 +5,8 @@ using Eto.Forms;
 namespace Rhino.UI.ObjectProperties
 {
   /// <summary>
-  /// Data-context bindings for the property pages written as one expression: each call binds like
-  /// Eto's BindDataContext and returns the control, so several bindings chain on one control.
+  /// Bindings for the property pages written as one expression: each call binds like Eto's
+  /// BindDataContext or Bind and returns the control, so several bindings chain on one control.
   /// Calls that need the binding itself go to Eto's BindableExtensions.
   /// </summary>
   static class BindDataContextExtensions
@@ -35,6 +35,16 @@ namespace Rhino.UI.ObjectProperties
       where TWidget : IBindable
     {
       BindableExtensions.BindDataContext(control, controlProperty, Binding.Property<TValue>(contextPropertyName));
+      return control;
+    }
+
+    /// <summary>
+    /// Binds to a property of the given object.
+    /// </summary>
+    public static TWidget Bind<TWidget, TObject, TValue>(this TWidget control, Expression<Func<TWidget, TValue>> controlProperty, TObject source, Expression<Func<TObject, TValue>> sourceProperty, DualBindingMode mode)
+      where TWidget : IBindable
+    {
+      BindableExtensions.Bind(control, controlProperty, source, sourceProperty, mode);
       return control;
     }
   }

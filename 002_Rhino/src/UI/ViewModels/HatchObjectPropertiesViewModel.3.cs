@@ -12,6 +12,7 @@ using Rhino.Input.Custom;
 using Rhino.UI.Internal;
 using Rhino.UI.ObjectProperties;
 using Color = Rhino.Display.Color4f;
+using Command = Rhino.Commands.Command;
 
 namespace Rhino.UI.ViewModels
 {

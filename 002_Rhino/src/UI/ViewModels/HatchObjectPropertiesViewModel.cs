@@ -14,6 +14,7 @@ using Rhino.Geometry;
 using Rhino.UI.DialogPanels;
 using Rhino.UI.Internal;
 using Rhino.UI.ObjectProperties;
+using PlotWidth = Rhino.UI.Internal.PlotWidth;
 
 namespace Rhino.UI.ViewModels
 {
