@@ -7,6 +7,7 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI;
+using Rhino.UI.ObjectManager;
 using Rhino.UI.ObjectProperties;
 using Xunit;
 
@@ -34,11 +35,6 @@ namespace Rhino.Tests.ObjectProperties
     }
 
     static IList<object> PagesFromHook(RhinoDoc doc, int defaultPage) => RhinoPageHooks.PagesInCollection(CollectionFromHook(doc, defaultPage));
-
-    static object Get(object o, string name) =>
-      o.GetType().GetProperty(name, Any)?.GetValue(o) ?? o.GetType().GetField(name, Any).GetValue(o);
-
-    static void Set(object o, string name, object value) => o.GetType().GetProperty(name, Any).SetValue(o, value);
 
     static RhinoObject AddSelected(RhinoDoc doc, RhinoObject obj)
     {
@@ -70,17 +66,15 @@ namespace Rhino.Tests.ObjectProperties
       var page = (ObjectPropertiesPage)PagesFromHook(doc, 1).Single();
       var args = new ObjectPropertiesPageEventArgs(page, doc);
       Assert.True(page.ShouldDisplay(args));
-      var vm = Get(page.PageControl, "ViewModel");
+      var vm = ((ObjectPropertiesPanel)page.PageControl).ViewModel;
       page.UpdatePage(args);
 
-      Set(vm, "ObjectName", "Bolt");
-      Set(vm, "LayerIndex", l2);
-      var colors = (IList<ObjectPropertySourceItem>)Get(vm, "DisplayColorItems");
-      colors[colors.Count - 1].Color = Eto.Drawing.Colors.Red;
-      Set(vm, "DisplayColorSelectedIndex", colors.Count - 1);
-      var linetypes = (IList<ObjectPropertySourceItem>)Get(vm, "LineTypeItems");
-      Set(vm, "LinetypeIndex", linetypes.IndexOf(linetypes.First(i => i.Text == "Dashed")));
-      Set(vm, "PrintWidthText", "0.5");
+      vm.ObjectName = "Bolt";
+      vm.LayerIndex = l2;
+      vm.DisplayColorItems[vm.DisplayColorItems.Count - 1].Color = Eto.Drawing.Colors.Red;
+      vm.DisplayColorSelectedIndex = vm.DisplayColorItems.Count - 1;
+      vm.LinetypeIndex = vm.LineTypeItems.IndexOf(vm.LineTypeItems.First(i => i.Text == "Dashed"));
+      vm.PrintWidthText = "0.5";
 
       foreach (var obj in new[] { a, b })
       {
@@ -103,14 +97,14 @@ namespace Rhino.Tests.ObjectProperties
       var doc = NewDoc();
       AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
       var page = (ObjectPropertiesPage)PagesFromHook(doc, 1).Single();
-      var vm = Get(page.PageControl, "ViewModel");
+      var vm = ((ObjectPropertiesPanel)page.PageControl).ViewModel;
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
-      Assert.Single((RhinoObject[])Get(vm, "SelectedObjects"));
+      Assert.Single(vm.SelectedObjects);
 
       doc.Objects.UnselectAll();
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
 
-      Assert.Empty((RhinoObject[])Get(vm, "SelectedObjects"));
+      Assert.Empty(vm.SelectedObjects);
     }
 
     // O10: the Dot page, from the classic page list, writes new text onto the selected dot.
@@ -123,9 +117,9 @@ namespace Rhino.Tests.ObjectProperties
 
       var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
       Assert.True(page.ShouldDisplay(new ObjectPropertiesPageEventArgs(page, doc)));
-      var vm = ((Control)page.PageControl).DataContext;
+      var vm = (Rhino.UI.ViewModels.TextDotViewModel)((Control)page.PageControl).DataContext;
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
-      Set(vm, "Text", "A1");
+      vm.Text = "A1";
 
       Assert.Equal("A1", dot.Text);
     }
@@ -138,7 +132,7 @@ namespace Rhino.Tests.ObjectProperties
       var doc = NewDoc();
       var a = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
       var b = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Mesh });
-      var page = (ObjectPropertiesPage)Activator.CreateInstance(UiAssembly.GetType("Rhino.UI.ObjectProperties.UserStringsObjectPropertiesPage", true), true);
+      var page = new UserStringsObjectPropertiesPage();
       var control = (UserStringsPanelControl)page.PageControl;
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
 
@@ -190,8 +184,8 @@ namespace Rhino.Tests.ObjectProperties
       {
         var dialog = Application.Instance.Windows.OfType<Dialog<bool>>().Last();
         var grid = dialog.Children.OfType<TreeGridView>().Single();
-        foreach (var item in (TreeGridItemCollection)grid.DataStore)
-          rows.Add(string.Join(",", new[] { "Name", "TopLevel", "Nested", "Total" }.Select(p => Get(item, p))));
+        foreach (ObjectManagerBlockReferenceCountDlg.BlockReferenceGridItem item in (TreeGridItemCollection)grid.DataStore)
+          rows.Add(string.Join(",", item.Name, item.TopLevel, item.Nested, item.Total));
         dialog.Close();
       });
       var callback = UiAssembly.GetType("Rhino.UI.ObjectManager.ObjectManagerSections", true).GetMethod("OnObjectManagerBlockDefinitionCount", Any);

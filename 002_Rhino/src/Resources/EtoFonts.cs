@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Eto.Drawing;
 using Rhino.UI.Runtime;
-using Rhino.UI.Fonts;
 using Style = Rhino.UI.Fonts.Style;
 using Size = Rhino.UI.Fonts.Size;
 

@@ -118,6 +118,50 @@ namespace Rhino.Resources
     }
 
     /// <summary>
+    /// Lists the assembly's embedded image resources by key. A name with an OS or dark-mode
+    /// suffix is recorded on the entry of its plain name, and a scaled name ("@2x") is added to
+    /// the ScalePropertyNames of its plain name, when that plain name exists.
+    /// </summary>
+    public static Dictionary<string, ResourceFile> ScanEmbeddedResources(System.Reflection.Assembly assembly)
+    {
+      var dictionary = new Dictionary<string, ResourceFile>();
+      if (assembly == null)
+        return dictionary;
+
+      var names = assembly.GetManifestResourceNames().Where(HasResrouceFileExtension).ToArray();
+      var existing = new HashSet<string>(names, StringComparer.Ordinal);
+      foreach (var name in names)
+      {
+        if (TryGetScale(name, out var scaledKey, true, existing.Contains))
+        {
+          GetResourceFile(scaledKey, ref dictionary).ScalePropertyNames.Add(name);
+          continue;
+        }
+
+        if (TryGetOs(name, out var osKey, out var osType, existing.Contains))
+        {
+          var file = GetResourceFile(osKey, ref dictionary);
+          switch (osType)
+          {
+            case OsStringType.Win:
+              file.WindowsResourceName = name;
+              break;
+            case OsStringType.Mac:
+              file.MacResourceName = name;
+              break;
+            case OsStringType.DarkMode:
+              file.DarkModeResourceName = name;
+              break;
+          }
+          continue;
+        }
+
+        GetResourceFile(name, ref dictionary);
+      }
+      return dictionary;
+    }
+
+    /// <summary>
     /// Returns the existing entry for the key or adds a new one, so the same key never gets two
     /// ResourceFile objects.
     /// </summary>

@@ -3,13 +3,18 @@ using System.Linq;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.DialogPanels;
+using Rhino.UI.Forms;
+using Rhino.UI.Internal;
+using Rhino.UI.Internal.OptionsPages;
 
 namespace Rhino.UI
 {
   /// <summary>
   /// Targets of the named callbacks that Runtime/Initialization registers for the host. Each takes
-  /// the host's named parameters: the document comes in under "docSerialNumber", and a dialog's
-  /// result goes back under "result" (as the SubD command dialog hooks do).
+  /// the host's named parameters: the document comes in under "docSerialNumber", a dialog's inputs
+  /// under the names of its constructor's parameters, and what the user chose goes back under the
+  /// names of the dialog's result properties, with the dialog's result under "result" (as the SubD
+  /// command dialog hooks do). Screen positions come in as "x" and "y".
   /// </summary>
   internal static class CallsFromCpp
   {
@@ -87,5 +92,213 @@ namespace Rhino.UI
     {
       Panels.OpenPanel(typeof(WorksessionsManagerDlg).GUID);
     }
+
+    static System.Drawing.Point ScreenPoint(NamedParametersEventArgs args)
+    {
+      args.TryGetInt("x", out int x);
+      args.TryGetInt("y", out int y);
+      return new System.Drawing.Point(x, y);
+    }
+
+    static Commands.Result ShowDialog(Eto.Forms.Dialog<Commands.Result> dialog, NamedParametersEventArgs args)
+    {
+      var result = dialog.ShowSemiModal(Document(args) ?? RhinoDoc.ActiveDoc, RhinoEtoApp.MainWindow);
+      args.Set("result", (int)result);
+      return result;
+    }
+
+    /// <summary>Match properties: "names", "fields" and "enabled" in, the checked "fields" back.</summary>
+    public static void ShowMatchPropertiesForm(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetStrings("names", out string[] names);
+      args.TryGetUnsignedInts("fields", out uint[] fields);
+      args.TryGetUnsignedInts("enabled", out uint[] enabled);
+      var dialog = new MatchPropertiesDialog(names ?? new string[0], fields ?? new uint[0], enabled ?? new uint[0]);
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("fields", dialog.Fields);
+    }
+
+    /// <summary>Purge: "names" and "fields" in, the checked "fields" back.</summary>
+    public static void ShowPurgeDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetStrings("names", out string[] names);
+      args.TryGetUnsignedInts("fields", out uint[] fields);
+      var dialog = new PurgeDialog(names ?? new string[0], fields ?? new uint[0]);
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("fields", dialog.Fields);
+    }
+
+    /// <summary>Pick one layer: "title" and "layers" (the preselected indices) in, "layer" and "setCurrentLayer" back.</summary>
+    public static void RhSelectLayerDialog(object sender, NamedParametersEventArgs args) => SelectLayers(args, false);
+
+    /// <summary>Pick several layers: "title" and "layers" in, the picked "layers" back.</summary>
+    public static void RhSelectLayersDialog(object sender, NamedParametersEventArgs args) => SelectLayers(args, true);
+
+    static void SelectLayers(NamedParametersEventArgs args, bool multiple)
+    {
+      var doc = Document(args);
+      if (doc == null)
+      {
+        args.Set("result", (int)Commands.Result.Failure);
+        return;
+      }
+      args.TryGetString("title", out string title);
+      args.TryGetInts("layers", out int[] layers);
+      args.TryGetBool("includeReferenceLayers", out bool includeReferenceLayers);
+      args.TryGetBool("showNewLayerButton", out bool showNewLayerButton);
+      args.TryGetBool("showCurrentLayerButton", out bool showCurrentLayerButton);
+      var dialog = new SelectLayerDialog(doc.RuntimeSerialNumber, title, layers ?? new int[0], multiple, includeReferenceLayers, showNewLayerButton, showCurrentLayerButton);
+      if (ShowDialog(dialog, args) != Commands.Result.Success)
+        return;
+      if (multiple)
+        args.Set("layers", dialog.LayerIndicies);
+      else
+        args.Set("layer", dialog.LayerIndex);
+      args.Set("setCurrentLayer", dialog.SetCurrentLayer);
+    }
+
+    /// <summary>Select objects by name: "objectType" and "emptyName" in; the dialog selects the objects.</summary>
+    public static void RhSelNameDialog(object sender, NamedParametersEventArgs args)
+    {
+      var doc = Document(args);
+      if (doc == null)
+      {
+        args.Set("result", (int)Commands.Result.Failure);
+        return;
+      }
+      args.TryGetInt("objectType", out int objectType);
+      args.TryGetString("emptyName", out string emptyName);
+      ShowDialog(new SelNameDialog(doc, objectType, emptyName), args);
+    }
+
+    /// <summary>Linetype units: the chosen "units" and "allowOverrides" back.</summary>
+    public static void RhLinetypeUnitsDialog(object sender, NamedParametersEventArgs args)
+    {
+      var dialog = new LinetypeUnitsDialog();
+      if (ShowDialog(dialog, args) != Commands.Result.Success)
+        return;
+      args.Set("units", dialog.ViewModel.Units);
+      args.Set("allowOverrides", dialog.ViewModel.AllowOverrides);
+    }
+
+    /// <summary>Annotation styles to import: "names" in, the picked "indices" back.</summary>
+    public static void RhImportAnnotationStylesDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetStrings("names", out string[] names);
+      var ok = ImportAnnotationStylesDialog.Show(RhinoEtoApp.MainWindow, names ?? new string[0], out int[] indices);
+      args.Set("indices", indices);
+      args.Set("result", ok);
+    }
+
+    /// <summary>Unit change: "usFrom", "strFrom", "usTo", "strTo", "scale" and "unitMode" in, "scaleGeometry" back.</summary>
+    public static void ShowScaleGeometryDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetInt("usFrom", out int from);
+      args.TryGetString("strFrom", out string fromName);
+      args.TryGetInt("usTo", out int to);
+      args.TryGetString("strTo", out string toName);
+      args.TryGetDouble("scale", out double scale);
+      args.TryGetInt("unitMode", out int unitMode);
+      var dialog = new ScaleGeometryDialog((UnitSystem)from, fromName, (UnitSystem)to, toName, scale, (ScaleGeometryDialog.UnitMode)unitMode);
+      ShowDialog(dialog, args);
+      args.Set("scaleGeometry", dialog.ScaleGeometry);
+    }
+
+    /// <summary>Markup text: "text" in and back.</summary>
+    public static void RhMarkupTextInputDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetString("text", out string text);
+      var dialog = new MarkupTextInputDialog(text, ScreenPoint(args));
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("text", dialog.Text);
+    }
+
+    /// <summary>User string of an object: "objectId", "viewportId", "point", "direction" and "preselect" in, "key" back.</summary>
+    public static void RhObjectUserStringSelectorDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetGuid("objectId", out Guid objectId);
+      args.TryGetGuid("viewportId", out Guid viewportId);
+      args.TryGetPoint("point", out Geometry.Point3d point);
+      args.TryGetInt("direction", out int direction);
+      args.TryGetString("preselect", out string preselect);
+      var dialog = new ObjectUserStringSelectorDialog(objectId, viewportId, point, direction, preselect);
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("key", dialog.SelectedKey ?? string.Empty);
+    }
+
+    /// <summary>Screen slider value: "value", "min" and "max" in, "value" back.</summary>
+    public static void RhCRhinoScreenUISliderObjectDblClickDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetDouble("value", out double value);
+      args.TryGetDouble("min", out double min);
+      args.TryGetDouble("max", out double max);
+      var dialog = new ScreenUISliderObjectDblClickDialog(value, min, max, ScreenPoint(args));
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("value", dialog.Value);
+    }
+
+    /// <summary>Markup linetype: "index" in and back, and "openLinetypesPanel" when the user asked for the panel.</summary>
+    public static void RhMarkupLinetypeSelectorDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetInt("index", out int index);
+      var dialog = new MarkupLinetypeSelectorDialog(index, ScreenPoint(args));
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("index", dialog.SelectedLinetypeIndex);
+      args.Set("openLinetypesPanel", dialog.OpenLinetypesPanelRequested);
+    }
+
+    /// <summary>Markup font: "fontName" and "fontVaries" in, "fontName" back.</summary>
+    public static void RhMarkupFontSelectorDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetString("fontName", out string fontName);
+      args.TryGetBool("fontVaries", out bool fontVaries);
+      var dialog = new MarkupFontSelectorDialog(fontName, fontVaries, ScreenPoint(args));
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("fontName", dialog.SelectedFontName ?? string.Empty);
+    }
+
+    /// <summary>Markup fix with AI: "markupIndex" in, "result" back.</summary>
+    public static void RhMarkupFixWithAI(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetInt("markupIndex", out int markupIndex);
+      args.Set("result", MarkupFixWithAI.Run(Document(args), markupIndex));
+    }
+
+    public static void ShowUpdateVideoDriversForm(object sender, NamedParametersEventArgs args)
+    {
+      new UpdateVideoDriversForm().ShowModal(RhinoEtoApp.MainWindow);
+    }
+
+    /// <summary>A usage value from native code: "key" and "value" (text or number).</summary>
+    public static void AnalyticsAddListValue(object sender, NamedParametersEventArgs args)
+    {
+      if (!args.TryGetString("key", out string key))
+        return;
+      if (args.TryGetString("value", out string text))
+        RhinoAnalytics.Instance.Add(key, text);
+      else if (args.TryGetInt("value", out int number))
+        RhinoAnalytics.Instance.Add(key, number);
+    }
+
+    /// <summary>The SVG text of a resource: "resourceId" and "darkMode" in, "svg" back.</summary>
+    public static void SVGFromResourceIdHook(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetGuid("resourceId", out Guid resourceId);
+      args.TryGetBool("darkMode", out bool darkMode);
+      args.Set("svg", ImageResources.SvgFromResourceId(resourceId, darkMode) ?? string.Empty);
+    }
+
+    public static void GetLoggedInUserName(object sender, NamedParametersEventArgs args) => args.Set("name", Environment.UserName);
+
+    public static void GetDotNetRuntime(object sender, NamedParametersEventArgs args) => args.Set("runtime", System.Runtime.InteropServices.RuntimeInformation.FrameworkDescription);
+
+    public static void GetDotNetInformation(object sender, NamedParametersEventArgs args)
+    {
+      args.Set("runtime", System.Runtime.InteropServices.RuntimeInformation.FrameworkDescription);
+      args.Set("version", Environment.Version.ToString());
+      args.Set("is64Bit", Environment.Is64BitProcess);
+    }
+
+    public static void GetDotNetStackTrace(object sender, NamedParametersEventArgs args) => args.Set("stackTrace", Environment.StackTrace);
   }
 }

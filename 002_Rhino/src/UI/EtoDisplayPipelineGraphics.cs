@@ -85,7 +85,7 @@ namespace Rhino.UI
       // A handler always needs a pipeline.
       _dp = dp ?? throw new ArgumentNullException(nameof(dp));
       // The native pipeline pointer is exposed as this handler's native handle.
-      _ptrPipeline = Interop.NativeNonConstPointer(_dp);
+      _ptrPipeline = Rhino.Runtime.Interop.NativeNonConstPointer(_dp);
       // Capture the platform's point-to-pixel ratio once and use it to convert Eto font points into pixels.
       _pointsPerPixel = PlatformPointsPerPixel;
       var size = dp.FrameSize;
@@ -2017,7 +2017,7 @@ namespace Rhino.UI
       using (var profile = EtoDisplayPipelineProfiler.Stage(EtoProfileStage.Image_DrawBitmap))
       {
         // The bitmap is placed at origin (0,0) in its own space, and the transform positions it.
-        _dp.DrawBitmap(displayBitmap, 0, 0, deviceWidth, deviceHeight, transform);
+        _dp.DrawBitmap(displayBitmap, 0, 0, deviceWidth, deviceHeight, transform.ToTransform());
       }
       return true;
     }

@@ -292,7 +292,7 @@ namespace Rhino.UI
 
     private static string Name(object value)
     {
-      // Turns enum names like "Draw_Rasterized" into dotted names like "Draw.Rasterized" for the
+      // Turns enum names like "Raster_Total" into dotted names like "Raster.Total" for the
       // report.
       return value.ToString().Replace('_', '.');
     }
@@ -341,8 +341,8 @@ namespace Rhino.UI
     private static void AppendSummary(
       StringBuilder sb, long calls, long opTicks)
     {
-      long rasterTicks = _stages[(int)EtoProfileStage.Draw_Rasterized].TotalTicks;
-      long rasterCalls = _stages[(int)EtoProfileStage.Draw_Rasterized].Count;
+      long rasterTicks = _stages[(int)EtoProfileStage.Raster_Total].TotalTicks;
+      long rasterCalls = _stages[(int)EtoProfileStage.Raster_Total].Count;
       Indent(sb, 1);
       sb.Append("\"summary\": {\n");
       Member(sb, 2, "drawingCallsMs", Ms(opTicks));

@@ -236,4 +236,98 @@ class Transform2d : IMatrix, IDisposable
 	}
 
 	public override string ToString() => $"[{_e[0]}, {_e[1]}, {_e[2]}, {_e[3]}, {_e[4]}, {_e[5]}]";
+
+	// The display pipeline handler (EtoDisplayPipelineGraphics) works with the transform as a value
+	// in the geometry style: row/column elements, factory methods and products that return new
+	// transforms. M00 = xx, M10 = yx, M01 = xy, M11 = yy.
+
+	public double M00 => _e[0];
+	public double M10 => _e[1];
+	public double M01 => _e[2];
+	public double M11 => _e[3];
+
+	public static Transform2d Identity => new Transform2d();
+
+	public static Transform2d Translation(double dx, double dy) => new Transform2d(1, 0, 0, 1, (float)dx, (float)dy);
+
+	/// <summary>
+	/// Counter-clockwise rotation about the origin, in radians.
+	/// </summary>
+	public static Transform2d Rotation(double angleRadians)
+	{
+		var c = (float)Math.Cos(angleRadians);
+		var s = (float)Math.Sin(angleRadians);
+		return new Transform2d(c, s, -s, c, 0, 0);
+	}
+
+	/// <summary>
+	/// Scale about an anchor point, which stays fixed.
+	/// </summary>
+	public static Transform2d Scale(Rhino.Geometry.Point2d anchor, double scaleX, double scaleY)
+		=> new Transform2d((float)scaleX, 0, 0, (float)scaleY, (float)(anchor.X - anchor.X * scaleX), (float)(anchor.Y - anchor.Y * scaleY));
+
+	/// <summary>
+	/// Elements in Eto's order: xx, yx, xy, yy, x0, y0.
+	/// </summary>
+	public static Transform2d FromAffineElements(float[] elements)
+		=> new Transform2d(elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
+
+	public void GetAffineElements(out double m00, out double m10, out double m01, out double m11, out double tx, out double ty)
+	{
+		m00 = _e[0];
+		m10 = _e[1];
+		m01 = _e[2];
+		m11 = _e[3];
+		tx = _e[4];
+		ty = _e[5];
+	}
+
+	public bool IsValid
+	{
+		get
+		{
+			foreach (var e in _e)
+				if (float.IsNaN(e) || float.IsInfinity(e))
+					return false;
+			return true;
+		}
+	}
+
+	public bool TryGetInverse(out Transform2d inverse)
+	{
+		inverse = new Transform2d(_e[0], _e[1], _e[2], _e[3], _e[4], _e[5]);
+		if (inverse.TryInvert())
+			return true;
+		inverse = Identity;
+		return false;
+	}
+
+	/// <summary>
+	/// The same mapping as a 3-D transform in the XY plane.
+	/// </summary>
+	public Rhino.Geometry.Transform ToTransform()
+	{
+		var xf = Rhino.Geometry.Transform.Identity;
+		xf.M00 = _e[0];
+		xf.M01 = _e[2];
+		xf.M03 = _e[4];
+		xf.M10 = _e[1];
+		xf.M11 = _e[3];
+		xf.M13 = _e[5];
+		return xf;
+	}
+
+	/// <summary>
+	/// a * b maps a point through b first, then a.
+	/// </summary>
+	public static Transform2d operator *(Transform2d a, Transform2d b) => Compose(b, a);
+
+	public static Rhino.Geometry.Point2d operator *(Transform2d t, Rhino.Geometry.Point2d p)
+		=> new Rhino.Geometry.Point2d(t._e[0] * p.X + t._e[2] * p.Y + t._e[4], t._e[1] * p.X + t._e[3] * p.Y + t._e[5]);
+
+	/// <summary>
+	/// Vectors are not moved by the translation part.
+	/// </summary>
+	public static Rhino.Geometry.Vector2d operator *(Transform2d t, Rhino.Geometry.Vector2d v)
+		=> new Rhino.Geometry.Vector2d(t._e[0] * v.X + t._e[2] * v.Y, t._e[1] * v.X + t._e[3] * v.Y);
 }

@@ -3,5 +3,6 @@ namespace Rhino.ApplicationSettings
 {
   public class AdvancedSettings
   {
+    public static bool DarkMode { get; set; }
   }
 }

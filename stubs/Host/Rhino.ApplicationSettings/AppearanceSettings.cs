@@ -32,6 +32,9 @@ namespace Rhino.ApplicationSettings
     public static int LanguageIdentifier { get; set; } = 1033;
     public static int EffectiveHelpLanguageIdentifier => LanguageIdentifier;
     public static int CommandPromptFontSize { get; set; } = 10;
+    public static System.Drawing.Color CommandPromptBackgroundColor { get; set; } = System.Drawing.Color.White;
+    public static System.Drawing.Color CommandPromptTextColor { get; set; } = System.Drawing.Color.Black;
+    public static System.Drawing.Color CommandPromptHypertextColor { get; set; } = System.Drawing.Color.Blue;
     public static System.Drawing.Color CrosshairColor { get; set; } = System.Drawing.Color.Black;
     public static System.Drawing.Color LockedObjectColor { get; set; } = System.Drawing.Color.FromArgb(100, 100, 100);
     public static System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;

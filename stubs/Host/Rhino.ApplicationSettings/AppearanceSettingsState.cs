@@ -3,6 +3,7 @@ namespace Rhino.ApplicationSettings
 {
   public class AppearanceSettingsState
   {
+    public string CommandPromptFontName { get; set; } = "Consolas";
     public bool ShowCrosshairs { get; set; }
     public bool CrosshairsAlignedToScreen { get; set; }
     public bool ShowCursorWhenCrosshairsVisible { get; set; } = true;

@@ -7,6 +7,7 @@ namespace Rhino.Display
     protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
     protected virtual void CalculateBoundingBoxZoomExtents(CalculateBoundingBoxEventArgs e) { }
     protected virtual void PostDrawObjects(DrawEventArgs e) { }
+    protected virtual void PreDrawObject(DrawObjectEventArgs e) { }
     protected virtual void DrawForeground(DrawEventArgs e) { }
     protected virtual void DrawOverlay(DrawEventArgs e) { }
   }

@@ -3,6 +3,13 @@ namespace Rhino.Display
 {
   public class DisplayPipeline
   {
+    // Drawing is accepted and draws nothing (no renderer in the stand-in).
+    public DisplayMaterial SetupDisplayMaterial(System.Drawing.Color color) => new DisplayMaterial(color);
+    public void DrawBrepShaded(Rhino.Geometry.Brep brep, DisplayMaterial material) { }
+    public void DrawBrepWires(Rhino.Geometry.Brep brep, System.Drawing.Color color) { }
+    public void DrawMeshShaded(Rhino.Geometry.Mesh mesh, DisplayMaterial material) { }
+    public void DrawPoint(Rhino.Geometry.Point3d point) { }
+    public void DrawCurve(Rhino.Geometry.Curve curve, System.Drawing.Color color, int thickness) { }
     public float DpiScale { get; set; } = 1.0f;
     /// <summary>Multisample counts the display technology offers (1 is none).</summary>
     public static int[] SupportedMultisamlpleModes(DisplayTechnology technology) => new[] { 1, 2, 4, 8 };

@@ -4,6 +4,10 @@ namespace Rhino.Display
   public class RhinoViewport
   {
     public System.Guid Id { get; } = System.Guid.NewGuid();
+    public bool SetCameraDirection(Rhino.Geometry.Vector3d cameraDirection, bool updateTargetLocation) => true;
+    /// <summary>The box the viewport was last zoomed to.</summary>
+    public Rhino.Geometry.BoundingBox ZoomedBox { get; private set; }
+    public bool ZoomBoundingBox(Rhino.Geometry.BoundingBox box) { ZoomedBox = box; return box.IsValid; }
     public string Name { get; set; } = string.Empty;
     readonly System.Collections.Specialized.NameValueCollection m_user_strings = new System.Collections.Specialized.NameValueCollection();
     public System.Collections.Specialized.NameValueCollection GetUserStrings() => new System.Collections.Specialized.NameValueCollection(m_user_strings);

@@ -14,5 +14,6 @@ namespace Rhino.DocObjects.Tables
     public bool Modify(int index, Rhino.Geometry.Light newSettings) { var lo = this[index]; if (lo == null || newSettings == null) return false; lo.Geometry = newSettings; RhinoDoc.RaiseReplaceRhinoObject(lo); return true; }
     public System.Collections.Generic.IEnumerator<Rhino.DocObjects.LightObject> GetEnumerator() => Lights().GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    public int Find(System.Guid id, bool ignoreDeleted) { foreach (var l in Lights()) if (l.Id == id) return l.Index; return -1; }
   }
 }

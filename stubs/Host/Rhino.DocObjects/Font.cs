@@ -22,5 +22,6 @@ namespace Rhino.DocObjects
     public bool IsSingleStrokeFont { get; set; }
     public bool IsSymbolFont { get; set; }
     public bool Strikeout { get; set; }
+    public string EnglishFaceName { get; set; } = "Regular";
   }
 }

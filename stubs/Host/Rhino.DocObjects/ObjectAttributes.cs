@@ -78,5 +78,8 @@ namespace Rhino.DocObjects
     public bool HatchBoundaryVisible { get; set; }
     public double ComputedPlotWeight(Rhino.RhinoDoc doc) => PlotWeight;
     public void SetCustomLinetype(Linetype linetype) { m_custom_linetype = linetype; }
+    public SectionLabelStyle ClippingPlaneLabelStyle { get; set; }
+    public bool DetailBackgroundVisible { get; set; }
+    public ActiveSpace Space { get; set; } = ActiveSpace.ModelSpace;
   }
 }

@@ -44,5 +44,7 @@ namespace Rhino.Geometry
     public double TextRotationRadians { get; set; }
     public bool UseKerning { get; set; }
     public bool WasCreatedWithTextRuns { get; set; }
+    public bool TextIsWrapped { get; set; }
+    public void WrapText() { TextIsWrapped = true; }
   }
 }

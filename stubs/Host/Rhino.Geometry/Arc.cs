@@ -7,5 +7,6 @@ namespace Rhino.Geometry
     public Point3d StartPoint { get; }
     public Point3d MidPoint { get; }
     public Point3d EndPoint { get; }
+    public bool IsValid => StartPoint.IsValid && MidPoint.IsValid && EndPoint.IsValid && StartPoint != EndPoint;
   }
 }

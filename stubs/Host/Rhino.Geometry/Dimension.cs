@@ -48,5 +48,7 @@ namespace Rhino.Geometry
     public int ToleranceResolution { get; set; }
     public double ToleranceUpperValue { get; set; }
     public Rhino.DocObjects.DimensionStyle.ZeroSuppression ZeroSuppression { get; set; }
+    public void SetDimensionLengthDisplayWithZeroSuppressionReset(Rhino.DocObjects.DimensionStyle.LengthDisplay ld) { DimensionLengthDisplay = ld; ZeroSuppression = Rhino.DocObjects.DimensionStyle.ZeroSuppression.None; }
+    public void SetAltDimensionLengthDisplayWithZeroSuppressionReset(Rhino.DocObjects.DimensionStyle.LengthDisplay ld) { AlternateDimensionLengthDisplay = ld; AltZeroSuppression = Rhino.DocObjects.DimensionStyle.ZeroSuppression.None; }
   }
 }

@@ -8,5 +8,6 @@ namespace Rhino.Geometry
     public virtual bool Transform(Transform xform) => true;
     /// <summary>No geometry kernel here: an empty box.</summary>
     public virtual BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;
+    public BoundingBox GetBoundingBox(Plane plane) => GetBoundingBox(true);
   }
 }

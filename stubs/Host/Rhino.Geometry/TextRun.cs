@@ -20,5 +20,14 @@ namespace Rhino.Geometry
     public string Text { get; set; }
     public bool TryGetFont(out Rhino.DocObjects.Font font) { font = Font; return font != null; }
     public Rhino.DocObjects.Font Font { get; set; }
+    public TextRun() { }
+    public TextRun(Rhino.DocObjects.Font font, double textHeight, double stackScale, System.Drawing.Color color, bool bold, bool italic, bool underline, bool strikethrough, string text) { Font = font; TextHeight = textHeight; StackScale = stackScale; Color = color; Bold = bold; Italic = italic; Underline = underline; Strikethrough = strikethrough; Text = text; }
+    public double TextHeight { get; set; }
+    public double StackScale { get; set; }
+    public System.Drawing.Color Color { get; set; }
+    public bool Bold { get; set; }
+    public bool Italic { get; set; }
+    public bool Underline { get; set; }
+    public bool Strikethrough { get; set; }
   }
 }

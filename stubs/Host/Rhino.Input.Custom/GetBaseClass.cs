@@ -36,6 +36,7 @@ namespace Rhino.Input.Custom
     public string StringResult() => m_string;
     public Rhino.Input.GetResult Result() => m_result;
     public Rhino.Commands.Result CommandResult() => m_result == Rhino.Input.GetResult.Cancel ? Rhino.Commands.Result.Cancel : Rhino.Commands.Result.Success;
+    public int AddOption(string englishOption, string englishOptionValue) { m_options.Add(englishOption); return m_options.Count; }
     public int AddOption(Rhino.UI.LocalizeStringPair optionName, string optionValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionList(string englishOptionName, System.Collections.Generic.IEnumerable<string> listValues, int listCurrentIndex) { m_options.Add(englishOptionName); return m_options.Count; }

@@ -14,6 +14,13 @@ namespace Rhino.Input.Custom
     public event System.EventHandler<GetPointMouseEventArgs> MouseMove;
     public void AddSnapPoint(Rhino.Geometry.Point3d point) { }
     public bool Constrain(Rhino.Geometry.Line line) => true;
+    Rhino.Geometry.Curve m_constraint_curve;
+    public bool Constrain(Rhino.Geometry.Curve curve, bool allowPickingPointOffObject) { m_constraint_curve = curve; return true; }
+    /// <summary>The parameter on the constraint curve of the picked point.</summary>
+    public Rhino.Geometry.Curve PointOnCurve(out double t) { t = 0; if (m_constraint_curve is Rhino.Geometry.PolylineCurve pc) pc.ClosestPoint(m_point, out t); return m_constraint_curve; }
+    public event System.EventHandler<GetPointDrawEventArgs> DynamicDraw;
+    protected virtual void OnDynamicDraw(GetPointDrawEventArgs e) => DynamicDraw?.Invoke(this, e);
+    protected virtual void OnMouseMove(GetPointMouseEventArgs e) { }
     public void EnableSnapToCurves(bool enable) { }
     public void PermitObjectSnap(bool permit) { }
     public void PermitOrthoSnap(bool permit) { }

@@ -3,5 +3,7 @@ namespace Rhino.Input.Custom
 {
   public class GetPointMouseEventArgs
   {
+    public Rhino.Geometry.Point3d Point { get; set; }
+    public bool ShiftKeyDown { get; set; }
   }
 }

@@ -3,6 +3,7 @@ namespace Rhino.Input
 {
   public static class RhinoGet
   {
+    public static bool InGetPoint(RhinoDoc doc) => doc != null && doc.InGetPoint;
     public static Rhino.UI.LocalizeStringPair StringToCommandOptionName(string english, string local) => new Rhino.UI.LocalizeStringPair(english, local);
     /// <summary>File names the scripted file prompts return, oldest first (the stand-in has no command line).</summary>
     public static System.Collections.Generic.Queue<string> ScriptedFileNames { get; } = new System.Collections.Generic.Queue<string>();

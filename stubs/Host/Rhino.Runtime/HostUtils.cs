@@ -19,7 +19,18 @@ namespace Rhino.Runtime
     /// <summary>Folder the host installs packaged plug-ins into.</summary>
     public static string AutoInstallPlugInFolder(bool currentUser) => System.IO.Path.Combine(Rhino.ApplicationSettings.FileSettings.GetDataFolder(currentUser), "Packages");
 
-    public static void RegisterNamedCallback(string name, EventHandler<NamedParametersEventArgs> callback) => g_named_callbacks[name] = callback;
+    /// <summary>The folder of the host's managed assemblies.</summary>
+    public static string RhinoAssemblyDirectory => System.IO.Path.GetDirectoryName(typeof(HostUtils).Assembly.Location);
+    public static System.Reflection.Assembly LoadAssemblyFrom(string path) => System.Reflection.Assembly.LoadFrom(path);
+    /// <summary>The names that have a handler, in the order they were first registered.</summary>
+    public static IEnumerable<string> NamedCallbackNames => g_named_callbacks.Keys;
+    /// <summary>How many times a named callback was registered (a name registered again counts again).</summary>
+    public static int NamedCallbackRegistrationCount { get; private set; }
+    public static void RegisterNamedCallback(string name, EventHandler<NamedParametersEventArgs> callback)
+    {
+      NamedCallbackRegistrationCount++;
+      g_named_callbacks[name] = callback;
+    }
 
     /// <summary>Runs the handler registered under name; false when none is.</summary>
     public static bool ExecuteNamedCallback(string name, NamedParametersEventArgs args)
@@ -48,5 +59,9 @@ namespace Rhino.Runtime
     public static string[] GetPrinterNames() => new string[0];
     public static string[] GetPrinterFormNames(string printerName) => new string[0];
     public static bool GetPrinterFormSize(string printerName, string formName, out double widthMillimeters, out double heightMillimeters) { widthMillimeters = heightMillimeters = 0; return false; }
+    public static void GetCurrentProcessInfo(out string processName, out System.Version processVersion) { var p = System.Diagnostics.Process.GetCurrentProcess(); processName = p.ProcessName; processVersion = new System.Version(8, 0); }
+    public static string OperatingSystemInstallationType => "Client";
+    public static string OperatingSystemProductName => System.Environment.OSVersion.Platform.ToString();
+    public static string OperatingSystemVersion => System.Environment.OSVersion.Version.ToString();
   }
 }

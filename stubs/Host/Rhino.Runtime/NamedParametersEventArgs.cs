@@ -6,6 +6,8 @@ namespace Rhino.Runtime
   {
     readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
     public NamedParametersEventArgs() { }
+    /// <summary>Every value set so far, by name (the host reads the results a callback set this way).</summary>
+    public IEnumerable<KeyValuePair<string, object>> Values => m_values;
     bool TryGet<T>(string name, out T value)
     {
       if (m_values.TryGetValue(name, out var o) && o is T t) { value = t; return true; }
@@ -30,6 +32,7 @@ namespace Rhino.Runtime
     public void Set(string name, System.Drawing.Color value) => m_values[name] = value;
     public void Set(string name, Rhino.Geometry.Point3d value) => m_values[name] = value;
     public void SetWindowHandle(string name, System.IntPtr value) => m_values[name] = value;
+    public void Set(string name, System.Collections.Generic.IEnumerable<Rhino.DocObjects.HatchObject> value) => m_values[name] = value;
     public bool TryGetStrings(string name, out string[] value) => TryGet(name, out value);
     public bool TryGetGuids(string name, out System.Guid[] value) => TryGet(name, out value);
     public bool TryGetMeshParameters(string name, out Rhino.Geometry.MeshingParameters value) => TryGet(name, out value);
@@ -46,5 +49,6 @@ namespace Rhino.Runtime
     public void SetWindowImageHandle(string name, System.IntPtr value) => m_values[name] = value;
     public void Dispose() { }
     public bool TryGetPoints(string name, out Rhino.Geometry.Point3d[] value) => TryGet(name, out value);
+    public bool TryGetHatchObjects(string name, out System.Collections.Generic.List<Rhino.DocObjects.HatchObject> value) { value = null; if (!m_values.TryGetValue(name, out var o) || !(o is System.Collections.Generic.IEnumerable<Rhino.DocObjects.HatchObject> list)) return false; value = new System.Collections.Generic.List<Rhino.DocObjects.HatchObject>(list); return true; }
   }
 }

@@ -28,6 +28,8 @@ namespace Rhino.UI
       return true;
     }
     public delegate void OnColorChangedEvent(Rhino.Display.Color4f color);
+    public static bool ShowColorDialog(ref Rhino.Display.Color4f color, bool allowAlpha) => ShowColorDialog(null, ref color, allowAlpha);
+    public static bool ShowColorDialog(ref System.Drawing.Color color) { var c = new Rhino.Display.Color4f(color); if (!ShowColorDialog(null, ref c, false)) return false; color = c.AsSystemColor(); return true; }
     public static double? PrintWidthAnswer { get; set; }
     public static double ShowPrintWidths(string title, string message, double defaultWidth) => PrintWidthAnswer ?? RhinoMath.UnsetValue;
     public static System.Guid LinetypeAnswer { get; set; }

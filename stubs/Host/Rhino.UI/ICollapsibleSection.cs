@@ -9,5 +9,6 @@ namespace Rhino.UI
     bool InitiallyExpanded { get; }
     bool Collapsible { get; }
     System.Drawing.Color BackgroundColor { get; set; }
+    string SettingsTag { get; }
   }
 }

@@ -10,6 +10,7 @@ namespace Rhino.UI
     }
     public string English { get; }
     public string Local { get; }
+    public static implicit operator string(LocalizeStringPair pair) => pair?.Local;
     public override string ToString() => Local;
   }
 }

@@ -47,6 +47,13 @@ namespace Rhino
     public bool ContainsModifiedValues(PersistentSettings allUserSettings) => m_values.Count > 0;
     public bool HiddenFromUserInterface { get; set; }
     public void SetDefault<T>(string key, T value) => m_defaults[key] = value;
+    public void SetDefault(string key, object value) { if (value == null) m_defaults.Remove(key); else m_defaults[key] = value; }
+    /// <summary>The value under key as text (null when there is none); setting stores text.</summary>
+    public string this[string key]
+    {
+      get => m_values.TryGetValue(key, out var o) || m_defaults.TryGetValue(key, out o) ? o?.ToString() : null;
+      set => SetString(key, value);
+    }
 
     bool TryGet<T>(string key, out T value)
     {
@@ -98,6 +105,14 @@ namespace Rhino
     public SD.Color GetColor(string key) => Get<SD.Color>(key);
     public SD.Color GetColor(string key, SD.Color defaultValue) => Get(key, defaultValue);
     public bool TryGetColor(string key, out SD.Color value) => TryGet(key, out value);
+    public bool TryGetColor(string key, out SD.Color? value)
+    {
+      var found = TryGet(key, out SD.Color c);
+      value = found ? c : (SD.Color?)null;
+      return found;
+    }
+    /// <summary>A null colour removes the value, so the default applies again.</summary>
+    public void SetColor(string key, SD.Color? value) { if (value.HasValue) SetColor(key, value.Value); else DeleteItem(key); }
     public void SetColor(string key, SD.Color value) => Set(key, value);
 
     public SD.Rectangle GetRectangle(string key) => Get<SD.Rectangle>(key);

@@ -48,5 +48,13 @@ namespace Rhino
     public static bool IsExiting { get; set; }
     public static string CommandPrompt { get; set; }
     public static void SetCommandPrompt(string prompt) { CommandPrompt = prompt; }
+    public static event System.EventHandler Closing;
+    public static event System.EventHandler Initialized;
+    /// <summary>Raises Initialized, as the host does once it has started up.</summary>
+    public static void RaiseInitialized() => Initialized?.Invoke(null, System.EventArgs.Empty);
+    /// <summary>Raises Closing, as the host does when it shuts down.</summary>
+    public static void RaiseClosing() => Closing?.Invoke(null, System.EventArgs.Empty);
+    public static bool AreTelteRaOnlyFeaturesEnabled { get; set; }
+    public static bool IsRunningUnattended { get; set; }
   }
 }

@@ -145,6 +145,8 @@ namespace Rhino
     public bool IsOpening { get; set; }
     public bool IsClosing { get; set; }
     public bool InGetPoint { get; set; }
+    /// <summary>A number as the document shows it (plain invariant text here).</summary>
+    public string FormatNumber(double value) => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     public System.Guid ActiveCommandId { get; set; }
     public int InCommand(bool bIgnoreScriptRunnerCommands) => 0;
     public bool UndoActive => false;

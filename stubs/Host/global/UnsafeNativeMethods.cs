@@ -397,8 +397,11 @@ public static class UnsafeNativeMethods
     if (at != null) layer.ParentLayerId = createSublayer ? at.Id : at.ParentLayerId;
     return doc.Layers.Add(layer);
   }
-  /// <summary>Deletes the layers and their sublayers; the ones that cannot go (the current layer and its parents) are written to failed.</summary>
-  public static int CRhinoLayerUtilities_DeleteLayers2(uint docSerialNumber, IntPtr layerIndices, IntPtr failedLayerIndices)
+  /// <summary>
+  /// Deletes the layers and their sublayers and writes the indices it deleted; the current layer
+  /// and its parents stay. Returns the number deleted.
+  /// </summary>
+  public static int CRhinoLayerUtilities_DeleteLayers2(uint docSerialNumber, IntPtr layerIndices, IntPtr deletedLayerIndices)
   {
     var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
     var indices = IntArray(layerIndices)?.ToArray() ?? new int[0];
@@ -408,9 +411,10 @@ public static class UnsafeNativeMethods
       var layer = doc?.Layers[index];
       var current = doc?.Layers.CurrentLayer;
       if (layer == null || layer.IsDeleted) continue;
-      if (current != null && (current.Index == index || current.IsChildOf(layer))) { IntArray(failedLayerIndices)?.Add(index); continue; }
-      foreach (var child in layer.GetChildren() ?? new Layer[0]) doc.Layers.Delete(child.Index, true);
-      if (doc.Layers.Delete(index, true)) deleted++;
+      if (current != null && (current.Index == index || current.IsChildOf(layer))) continue;
+      foreach (var child in layer.GetChildren(true))
+        if (doc.Layers.Delete(child.Index, true)) { IntArray(deletedLayerIndices)?.Add(child.Index); deleted++; }
+      if (doc.Layers.Delete(index, true)) { IntArray(deletedLayerIndices)?.Add(index); deleted++; }
     }
     return deleted;
   }
@@ -598,6 +602,8 @@ public static class UnsafeNativeMethods
   public static void CRhinoFileUtilities_GetRhinoProgDataCurrentLanguageFolder(IntPtr stringWrapper) { }
   public static int CRhAdvancedSettings_GetInt(Rhino.Runtime.AdvancedSetting setting) => setting == Rhino.Runtime.AdvancedSetting.TabstopSize ? 2 : 0;
   public static bool CRhAdvancedSettings_GetBool(Rhino.Runtime.AdvancedSetting setting) => false;
+  /// <summary>Whether the display modes are edited on the Eto options page (the stand-in: yes).</summary>
+  public static bool RHC_EtoDisplayModes() => true;
   /// <summary>The properties editor hooks, kept by panel id (static hooks under Guid.Empty).</summary>
   static void SetPropertiesEditorHook(string name, Guid runtimeId, bool isStatic, IntPtr hook) => PropertiesEditorHooks[name + ":" + (isStatic ? Guid.Empty : runtimeId)] = hook;
   public static void RhCmn_PropertiesEditor_SetLoadPagesHook(uint docSerialNumber, Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("LoadPages", runtimeId, isStatic, hook);
@@ -676,4 +682,32 @@ public static class UnsafeNativeMethods
   public static bool CRhDragStrength_NormalDragStrengthEnabled(bool set, bool value) => set ? (g_normal_drag_strength_enabled = value) : g_normal_drag_strength_enabled;
   public static bool CRhDragStrength_Enabled(bool set, bool value) => set ? (g_drag_strength_enabled = value) : g_drag_strength_enabled;
   public static void RHC_ON_FPU_ClearExceptionStatus() { }
+  public static bool CRhinoAppSettings_GetAutocompleteCommands(bool defaults) => true;
+  /// <summary>Command names the autocomplete list offers (none unless added); those starting with the text are returned.</summary>
+  public static readonly List<string> AutocompleteCommandNames = new List<string>();
+  public static void RHC_GetAutocmpleteEntries(string text, IntPtr classArrayString, ref int indexOfBestCandidate)
+  {
+    var matches = AutocompleteCommandNames.Where(n => n.StartsWith(text ?? string.Empty, StringComparison.OrdinalIgnoreCase)).ToList();
+    foreach (var m in matches) Rhino.Runtime.InteropWrappers.ClassArrayString.FromPointer(classArrayString)?.Add(m);
+    indexOfBestCandidate = matches.Count > 0 ? 0 : -1;
+  }
+  public static bool CRhinoAutoGumball_IsUvnActive(uint docSerialNumber) => false;
+  /// <summary>Texture mapping (the RDK): a selected object can carry a mapping when the document has a selection.</summary>
+  public static bool RdkAnySelectedObjectForTextureMapping(uint docSerialNumber) { var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber); return doc != null && doc.Objects.GetSelectedObjects(false, false).Any(); }
+  public static bool MappingMeshEditor_IsTextureMeshObject(IntPtr pRhinoObject) => false;
+  public static bool RdkIsMappingWidget(IntPtr pRhinoObject) => false;
+  public static bool RdkIsCustomRenderMeshForObject(IntPtr pRhinoObject, uint docSerialNumber) => false;
+  /// <summary>Scripted texture mapping properties: the headless host has no command line, so nothing is done (Result.Nothing).</summary>
+  public static int RdkScriptObjectTextureMappingProperties(IntPtr pObjects) => (int)Rhino.Commands.Result.Nothing;
+  public static void RdkMakeMappingTexturesEditable(IntPtr pObjects) { }
+  public static IntPtr RdkInitializeTextureMappingBackEnd(uint docSerialNumber, IntPtr pViewModel) => IntPtr.Zero;
+
+  // ---- interface colours ----
+  /// <summary>The grid line colour between a background and a border colour: their average.</summary>
+  public static int RhColors_GetGridLinePaintColor(int backgroundArgb, int borderArgb)
+  {
+    var a = System.Drawing.Color.FromArgb(backgroundArgb);
+    var b = System.Drawing.Color.FromArgb(borderArgb);
+    return System.Drawing.Color.FromArgb((a.A + b.A) / 2, (a.R + b.R) / 2, (a.G + b.G) / 2, (a.B + b.B) / 2).ToArgb();
+  }
 }

@@ -540,7 +540,7 @@ namespace Rhino.UI.Controls
       bold_italic_underline_buttons.Items.Add(italic_segment_item);
       bold_italic_underline_buttons.Items.Add(m_underlineItem);
       // Each item toggles independently.
-      bold_italic_underline_buttons.SelectionMode = SegmentedSelectionMode.Toggle;
+      bold_italic_underline_buttons.SelectionMode = SegmentedSelectionMode.Single;
 
       bold_italic_underline_buttons.Style = "nofocusnoborder";
 

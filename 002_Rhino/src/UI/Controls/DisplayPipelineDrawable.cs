@@ -94,7 +94,7 @@ namespace Rhino.UI.Controls
       // draws outside this frame are ignored.
       SurfaceConduit.EnsureEnabled();
       t_painting = this;
-      t_paintingViewport = Interop.NativeNonConstPointer(viewport);
+      t_paintingViewport = Rhino.Runtime.Interop.NativeNonConstPointer(viewport);
       // A non-positive scale falls back to 1.
       t_paintingScale = logicalScale > 0 ? logicalScale : 1.0f;
       try
@@ -178,7 +178,7 @@ namespace Rhino.UI.Controls
           return;
         RhinoViewport viewport = e.Viewport;
         // Pointer comparison limits drawing to the viewport passed to DrawFrame.
-        if (viewport == null || Interop.NativeNonConstPointer(viewport) != t_paintingViewport)
+        if (viewport == null || Rhino.Runtime.Interop.NativeNonConstPointer(viewport) != t_paintingViewport)
           return;
 
         try

@@ -3,6 +3,7 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.ViewModels;
+using Rhino.UI.ObjectProperties;
 using HtmlColor = System.Drawing.Color;
 
 namespace Rhino.UI.Controls
@@ -32,7 +33,7 @@ namespace Rhino.UI.Controls
         Items = { CreateButtonSegmentedItem(ToggleButtonType.AlignLeft),
                   CreateButtonSegmentedItem(ToggleButtonType.AlignCenter),
                   CreateButtonSegmentedItem(ToggleButtonType.AlignRight) },
-        SelectionMode = SegmentedSelectionMode.Toggle,
+        SelectionMode = SegmentedSelectionMode.Single,
         Style = "nofocusnoborder"
       }
       .BindDataContext(c => c.SelectedIndex, (RTextViewModel m) => m.HorizontalAlignmentIndex);
@@ -48,7 +49,7 @@ namespace Rhino.UI.Controls
       var vertical_alignment_buttons = new SegmentedButton
       {
         Items = { CreateButtonSegmentedItem(ToggleButtonType.AlignTop), CreateButtonSegmentedItem(ToggleButtonType.AlignMiddle), CreateButtonSegmentedItem(ToggleButtonType.AlignBottom) },
-        SelectionMode = SegmentedSelectionMode.Toggle,
+        SelectionMode = SegmentedSelectionMode.Single,
         Style = "nofocusnoborder"
       }
       .BindDataContext(c => c.SelectedIndex, (RTextViewModel m) => m.VerticalAlignmentIndex);

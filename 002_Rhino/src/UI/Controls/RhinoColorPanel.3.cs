@@ -4,6 +4,7 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Forms;
+using Rhino.UI.ObjectProperties;
 using Rhino.Resources.Assets;
 using Rhino.Resources;
 

@@ -11,13 +11,14 @@ namespace Rhino.UI.Controls
   public class EtoCollapsibleSectionHolder2 : Panel, ICollapsibleSectionHolder
   {
     readonly List<ICollapsibleSection> m_sections = new List<ICollapsibleSection>();
+    readonly StackLayout m_stack = new StackLayout { HorizontalContentAlignment = HorizontalAlignment.Stretch };
     readonly CollapsibleSectionHolderImpl m_impl;
     ICollapsibleSection m_full_height_section;
 
     public EtoCollapsibleSectionHolder2()
     {
       m_impl = new CollapsibleSectionHolderImpl(this);
-      UpdateLayout();
+      Content = m_stack;
     }
 
     public System.IntPtr CppPointer => m_impl.CppPointer;
@@ -49,17 +50,14 @@ namespace Rhino.UI.Controls
 
     void UpdateLayout()
     {
-      var layout = new TableLayout();
+      m_stack.Items.Clear();
       foreach (var section in m_sections)
       {
         if (!(section is Control control))
           continue;
         control.Visible = !section.Hidden;
-        layout.Rows.Add(new TableRow(control) { ScaleHeight = ReferenceEquals(section, m_full_height_section) });
+        m_stack.Items.Add(new StackLayoutItem(control, ReferenceEquals(section, m_full_height_section)));
       }
-      if (m_full_height_section == null)
-        layout.Rows.Add(new TableRow { ScaleHeight = true });
-      Content = layout;
     }
   }
 }

@@ -62,20 +62,20 @@ namespace Rhino.UI.ObjectProperties
       LayoutId = layoutId;
 
       FilterCollection = new FilterCollection<UserStringItem>();
-      m_filter_box = new SearchBox { PlaceholderText = Localization.LocalizeString("Search", 2476) };
+      m_filter_box = new SearchBox { PlaceholderText = Localization.LocalizeString("Search", 1855) };
       m_filter_box.TextChanged += (sender, e) => ApplyFilter();
 
       Grid = new GridView { DataStore = FilterCollection, AllowMultipleSelection = true, Height = 200 };
       Grid.Columns.Add(new GridColumn
       {
-        HeaderText = Localization.LocalizeString("Key", 2477),
+        HeaderText = Localization.LocalizeString("Key", 9000),
         DataCell = new TextBoxCell { Binding = Binding.Property<UserStringItem, string>(item => item.Key) },
         Editable = !readOnly,
         Expand = true,
       });
       Grid.Columns.Add(new GridColumn
       {
-        HeaderText = Localization.LocalizeString("Value", 2478),
+        HeaderText = Localization.LocalizeString("Value", 442),
         DataCell = new TextBoxCell { Binding = Binding.Property<UserStringItem, string>(item => item.Value) },
         Editable = !readOnly,
         Expand = true,
@@ -161,7 +161,7 @@ namespace Rhino.UI.ObjectProperties
       foreach (var key in per_object.SelectMany(strings => strings.AllKeys).Distinct())
       {
         var values = per_object.Where(strings => strings[key] != null).Select(strings => strings[key]).ToArray();
-        var value = values.Distinct().Count() == 1 ? values[0] : Localization.LocalizeString("(varies)", 2479);
+        var value = values.Distinct().Count() == 1 ? values[0] : Localization.LocalizeString("(varies)", 2118);
         items.RemoveAll(item => item.Key == key);
         items.Add(new UserStringItem
         {
@@ -261,7 +261,7 @@ namespace Rhino.UI.ObjectProperties
       if (doc == null)
         return false;
       var changed = false;
-      using (new RhinoDocUndoRecord(doc, Localization.LocalizeString("User text change", 2480)))
+      using (new RhinoDocUndoRecord(doc, Localization.LocalizeString("User text change", 9001)))
       {
         foreach (var obj in SelectedObjects.Where(obj => obj != null && !obj.IsReference))
         {
@@ -299,7 +299,7 @@ namespace Rhino.UI.ObjectProperties
     /// </summary>
     void AddNewKey()
     {
-      var base_name = Localization.LocalizeString("Key", 2481);
+      var base_name = Localization.LocalizeString("Key", 9000);
       var name = base_name;
       for (var i = 1; FilterCollection.Any(item => item.Key == name); i++)
         name = $"{base_name} {i}";

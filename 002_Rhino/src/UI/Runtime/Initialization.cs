@@ -16,6 +16,7 @@ using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Forms.Internal;
 using Rhino.ContentManager;
 using Rhino.UI.Internal.TabPanels;
+using Rhino.UI.TabPanels;
 
 namespace Rhino.UI.Runtime
 {
@@ -80,7 +81,7 @@ namespace Rhino.UI.Runtime
                 // The GCHandle also pins the delegate's lifetime to the process; it is never
                 // freed, so the logging callback stays valid until shutdown.
                 _loggingProcHandle = GCHandle.Alloc(g_log_event_hook);
-                UnsafeNativeMethods.RHC_SetEventLoggingCallback(g_log_event_hook);
+                Interop.UnsafeNativeMethods.RHC_SetEventLoggingCallback(g_log_event_hook);
 
                 // On Windows template localization is deferred until native code invokes the
                 // "LocalizeTemplateFiles" callback; on other platforms it runs right away, inside

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnsafeNativeMethods = global::UnsafeNativeMethods;
 
 using Rhino.UI.ObjectManager;
 using Rhino.UI.ObjectProperties;

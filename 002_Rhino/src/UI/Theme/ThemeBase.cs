@@ -67,7 +67,7 @@ namespace Rhino.UI.Theme
 
     static bool TryGetEtoColor(string id, out Color color)
     {
-      var found = ThemeSettings.Settings.TryGetColor(id, out var drawingColor);
+      var found = ThemeSettings.Settings.TryGetColor(id, out System.Drawing.Color drawingColor);
       if (found)
         color = drawingColor.ToEto();
       else

@@ -2386,7 +2386,7 @@ namespace Rhino.UI.ViewModels
       // Invalid or missing geometry is skipped, and the object keeps its current hatch.
       if (hatchGeometry == null || hatchGeometry.IsValid == false || hatchObject == null) return;
 
-      global::UnsafeNativeMethods.CRhinoHatch_SetHatch(Interop.RhinoObjectConstPointer(hatchObject), hatchGeometry.ConstPointer());
+      global::UnsafeNativeMethods.CRhinoHatch_SetHatch(Rhino.Runtime.Interop.RhinoObjectConstPointer(hatchObject), hatchGeometry.ConstPointer());
       // Keeps the managed Hatch alive until the native call has used its pointer.
       GC.KeepAlive(hatchGeometry);
     }

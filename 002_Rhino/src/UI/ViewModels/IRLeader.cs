@@ -27,7 +27,7 @@ interface IRLeader : IAnnotation
   /// arguments mean no override.
   /// </summary>
   bool WouldAnyBeInvisible(
-    LeaderCurveStyle? curveOverride,
-    ArrowType? arrowOverride
+    LeaderCurveStyle? curveOverride = null,
+    ArrowType? arrowOverride = null
     );
 }

@@ -9,7 +9,7 @@ namespace Rhino.UI.ViewModels
   /// One block definition offered as a user arrowhead: its name and id, and the document it comes
   /// from.
   /// </summary>
-  class InsertInstanceOptions
+  public class InsertInstanceOptions
   {
     public InsertInstanceOptions(InstanceDefinition idef, uint docSerialNumber)
     {
@@ -34,7 +34,7 @@ namespace Rhino.UI.ViewModels
     /// The document's usable block definitions (not deleted, named, not tenuous, not from a
     /// reference), sorted by name.
     /// </summary>
-    public static IEnumerable<InsertInstanceOptions> FromDocument(RhinoDoc doc)
+    public static List<InsertInstanceOptions> FromDocument(RhinoDoc doc)
     {
       var list = new List<InsertInstanceOptions>();
       if (doc == null)

@@ -266,7 +266,7 @@ namespace Rhino.UI.ViewModels
 
         // A type that would make any selected leader invisible is rejected. Raising the change
         // event makes the combo revert to the stored value.
-        if (RLeaderAnnotation.WouldAnyBeInvisible(arrowType: arrow_type_to_set))
+        if (RLeaderAnnotation.WouldAnyBeInvisible(arrowOverride: arrow_type_to_set))
         {
           RaisePropertyChanged(() => ArrowheadType);
           return;
@@ -420,7 +420,7 @@ namespace Rhino.UI.ViewModels
 
         // A curve style that would hide any selected leader is refused, and the combo is reverted
         // the same way as for the arrow type.
-        if (RLeaderAnnotation.WouldAnyBeInvisible(curveStyle: curve_style))
+        if (RLeaderAnnotation.WouldAnyBeInvisible(curveOverride: curve_style))
         {
           RaisePropertyChanged(() => CurveStyle);
           return;
@@ -595,7 +595,7 @@ namespace Rhino.UI.ViewModels
         // Outside the properties panel the pick runs through the window's pick button, so the pick
         // happens with the panel's window out of the way. In the properties context it runs
         // directly.
-        parent.ParentWindow.PushPickButton<EventArgs>(AddCurvePoint);
+        parent.ParentWindow.PushPickButton(AddCurvePoint);
       }
     }
 

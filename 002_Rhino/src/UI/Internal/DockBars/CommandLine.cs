@@ -13,6 +13,8 @@ using System.Runtime.InteropServices;
 
 namespace Rhino.UI.Internal.DockBars
 {
+  using Runtime = Rhino.Runtime;
+  using Command = Rhino.Commands.Command;
   /// <summary>
   /// The GUID doubles as DockBarId, so changing it gives the dock bar a new identity.
   /// </summary>

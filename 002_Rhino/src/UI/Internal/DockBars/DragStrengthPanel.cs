@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using Eto.Forms;
 using Resources = Rhino.Resources.ResourceIds;
 using Eto.Drawing;
+using Slider = Rhino.UI.Controls.Slider;
 
 namespace Rhino.Ui.Internal.DockBars {
 	[Guid("50EB6C7B-0BE0-4166-AD17-EA694C97A6F4")]
@@ -35,7 +36,7 @@ namespace Rhino.Ui.Internal.DockBars {
 			Padding = RhinoLayout.Padding(RhinoLayout.PaddingType.RhinoPanel);
 
 			// Main drag strength slider
-			var sl = new Slider { Decimals = 1 };
+			var sl = new Slider(this) { Decimals = 1 };
 			sl.SetMinMax(0.1, 100.0);
 			sl.ShowSettings = false;
 			sl.BindDataContext(c => c.Value1, (DragStrengthViewModel m) => m.Strength);
@@ -71,7 +72,7 @@ namespace Rhino.Ui.Internal.DockBars {
 			normal_checkbox.BindDataContext(c => c.Checked, (DragStrengthViewModel m) => m.NormalEnabled);
 			normal_checkbox.BindDataContext(c => c.Enabled, (DragStrengthViewModel m) => m.ShowNormalSection, DualBindingMode.OneWay);
 
-			var normal_sl = new Slider { Decimals = 1 };
+			var normal_sl = new Slider(this) { Decimals = 1 };
 			normal_sl.SetMinMax(0.1, 100.0);
 			normal_sl.ShowSettings = false;
 			normal_sl.BindDataContext(c => c.Value1, (DragStrengthViewModel m) => m.NormalStrength);

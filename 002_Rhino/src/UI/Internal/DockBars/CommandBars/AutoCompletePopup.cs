@@ -4,6 +4,7 @@ using System.Linq;
 
 using Eto.Drawing;
 using Eto.Forms;
+using Range = Eto.Forms.Range;
 
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
@@ -688,5 +689,17 @@ class AutoCompletePopup : FloatingForm
       UpdateList();
       SetInputText();
     }
+  }
+}
+
+/// <summary>
+/// The served Eto.Forms (2.13) has no TextBox.TextInset; every box reports no inset, so the list
+/// gets no extra padding.
+/// </summary>
+file static class TextBoxInset
+{
+  extension(TextBox textBox)
+  {
+    public Padding TextInset => Padding.Empty;
   }
 }

@@ -61,9 +61,19 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     protected ControlBarDockLocation DockLocation =>
       TabPanelDockBars.FromDockBarId(DockBarId)?.PlacementFromSerialNumber(WindowRuntimeSerialNumber)?.DockLocation ?? ControlBarDockLocation.Floating;
 
-    protected bool IsFloating => TabPanelDockBars.IsFloating(DockLocation);
+    internal bool IsFloating => TabPanelDockBars.IsFloating(DockLocation);
 
     protected virtual bool IsSideBar => TabPanelDockBars.IsDockedOnSide(DockLocation);
+
+    /// <summary>
+    /// When set, the dock bar is hidden once the command ends.
+    /// </summary>
+    internal bool HideWhenInactive { get; set; }
+
+    /// <summary>
+    /// When set and floating, the window is given the height the new layout asks for.
+    /// </summary>
+    internal bool AutosizeWhenFloating { get; set; }
 
     /// <summary>
     /// Set by derived panels while they resize, so a rebuild keeps what the user is typing.
@@ -201,11 +211,15 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     }
 
     /// <summary>
-    /// Sends a token to the native command line, as if it were typed.
+    /// Sends a token to the native command line, as if it were typed; an empty token sends Enter
+    /// when enterOnEmptyResult is set.
     /// </summary>
-    protected void PostTokenEvent(string token, bool echo, bool isCommand)
+    protected void PostTokenEvent(string token, bool notify, bool append, bool enterOnEmptyResult = false)
     {
-      UnsafeNativeMethods.CRhCommandPromptWatcher_PostTokenEvent(token, echo, isCommand);
+      if (string.IsNullOrEmpty(token) && enterOnEmptyResult)
+        UnsafeNativeMethods.CRhCommandPromptWatcher_PostEnterEscapeEvent(false);
+      else
+        UnsafeNativeMethods.CRhCommandPromptWatcher_PostTokenEvent(token, notify, append);
     }
 
     /// <summary>
@@ -258,14 +272,13 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     }
 
     /// <summary>
-    /// Gives the controls of each same-size group (including those inside the given controls)
-    /// the preferred width of the widest of them.
+    /// Gives the controls of each same-size group inside the container the preferred width of the
+    /// widest of them.
     /// </summary>
-    protected static void MakeChildrenSameSize(IEnumerable<Control> controls)
+    protected static void MakeChildrenSameSize(Container container)
     {
-      var all = controls.Where(c => c != null)
-        .SelectMany(c => c is Container container ? new[] { c }.Concat(container.Children) : new[] { c });
-      foreach (var group in all.Where(c => c.Properties.ContainsKey(SameSizeProperty)).GroupBy(c => c.Properties[SameSizeProperty]))
+      var all = container.Children.Where(c => c.Properties.ContainsKey(SameSizeProperty)).ToList();
+      foreach (var group in all.GroupBy(c => c.Properties[SameSizeProperty]))
       {
         var width = (int)Math.Ceiling(group.Max(c => c.GetPreferredSize().Width));
         foreach (var control in group)
@@ -294,12 +307,16 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
       ActiveCommand = command;
       if (!UpdatePromptOnly())
         BuildUI();
+      if (AutosizeWhenFloating && IsFloating && ParentWindow is Window window)
+        window.ClientSize = new Size(window.ClientSize.Width, (int)Math.Ceiling(GetPreferredSize().Height));
     }
 
     public void EndCommand()
     {
       ActiveCommand = null;
       BuildUI();
+      if (HideWhenInactive)
+        TabPanelDockBars.Show(DocumentSerialNumber, DockBarId, false);
     }
 
     public string GetPrompt() => CommandPrompt?.Text ?? string.Empty;

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using Rhino.Resources;
 using Keys = Eto.Forms.Keys;
+using ToggleButton = Eto.Forms.ToggleButton;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars
 {

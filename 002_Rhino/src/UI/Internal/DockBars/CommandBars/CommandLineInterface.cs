@@ -10,6 +10,7 @@ using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanels;
 
 namespace Rhino.UI.Internal.DockBars.CommandBars;
+using Runtime = Rhino.Runtime;
 
 class CommandLineInterface : CommandBasePanel
 {
@@ -239,7 +240,7 @@ class CommandLineInterface : CommandBasePanel
     {
         // Duplicates are allowed only at the command prompt. While a command is active, repeated
         // values are filtered out.
-        _historyValues = CommandLineHistory.GetMatches(GetAcceptedCommandTypes(), allowDuplicates: !IsActiveCommand);
+        _historyValues = CommandLineHistory.GetMatches(GetAcceptedCommandTypes(), isCommandPrompt: !IsActiveCommand);
         _historyIndex = -1;
         _typedText = null;
 
@@ -420,9 +421,8 @@ class CommandLineInterface : CommandBasePanel
             var canStretch = option.Tag is not "bracket";
             layout.Add(
                 option,
-                row: false,
-                stretchToFitRemainder: forceNewRow && UseButtons && canStretch,
-                isSpacer: option.Tag as string == "spacer");
+                expand: forceNewRow && UseButtons && canStretch,
+                skipIfFirst: option.Tag as string == "spacer");
 
             if (forceNewRow && canStretch)
                 layout.NewRow();

@@ -187,7 +187,7 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     /// </returns>
     public Result SelectFlagsEnum(string prompt)
     {
-      return SelectFlagsEnum(
+      return SelectFlagsEnum<T>(
         prompt,
         Get,
         (feature, newValue) =>

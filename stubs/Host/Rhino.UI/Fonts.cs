@@ -1,0 +1,22 @@
+// Stand-in for the CAD host's UI fonts: the style and size names the host's platform service hands fonts out by.
+namespace Rhino.UI
+{
+  public static class Fonts
+  {
+    public enum Style
+    {
+      Normal,
+      Bold,
+      Italic,
+    }
+
+    public enum Size
+    {
+      Smallest,
+      ExtraSmall,
+      Small,
+      Medium,
+      Large,
+    }
+  }
+}
