@@ -181,6 +181,25 @@ namespace Rhino.UI
       args.Set("allowOverrides", dialog.ViewModel.AllowOverrides);
     }
 
+    /// <summary>Pick a linetype: "title", "message" and "linetypeId" in, the picked "linetypeId" back.</summary>
+    public static void RhSelectLinetypeDialog(object sender, NamedParametersEventArgs args)
+    {
+      var doc = Document(args);
+      if (doc == null)
+      {
+        args.Set("result", false);
+        return;
+      }
+      args.TryGetString("title", out string title);
+      args.TryGetString("message", out string message);
+      args.TryGetGuid("linetypeId", out Guid linetypeId);
+      var dialog = new LineTypeDialog(title, message, doc, linetypeId);
+      var ok = dialog.ShowModal(RhinoEtoApp.MainWindow);
+      if (ok)
+        args.Set("linetypeId", dialog.SelectedLineTypeId);
+      args.Set("result", ok);
+    }
+
     /// <summary>Annotation styles to import: "names" in, the picked "indices" back.</summary>
     public static void RhImportAnnotationStylesDialog(object sender, NamedParametersEventArgs args)
     {

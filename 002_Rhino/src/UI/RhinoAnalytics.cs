@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 
 namespace Rhino.UI
 {

@@ -31,7 +31,7 @@ namespace Rhino.DocObjects.Tables
       var old = layer.Duplicate();
       var id = layer.Id;
       layer.CopyFrom(newSettings);
-      layer.Id = id; layer.Index = layerIndex; layer.m_doc = Document;
+      layer.Id = id; layer.Index = layerIndex; layer.m_doc = Document; layer.ModelSerialNumber = Document.RuntimeSerialNumber;
       Document.RaiseLayerTableEvent(LayerTableEventType.Modified, layerIndex, old);
       return true;
     }

@@ -6,6 +6,9 @@ namespace Rhino.DocObjects.Tables
     internal LinetypeTable(RhinoDoc doc) : base(doc) { }
     public string ContinuousLinetypeName => "Continuous";
     public bool LoadDefaultLinetypes(bool quiet) { if (FindName(ContinuousLinetypeName) == null) AddItem(new Rhino.DocObjects.Linetype { Name = ContinuousLinetypeName }); return true; }
+    public bool LoadDefaultLinetypes() => LoadDefaultLinetypes(true);
+    public int Find(string name) => FindName(name)?.Index ?? -1;
+    public int Find(System.Guid id, bool ignoreDeletedLinetypes) { var lt = FindId(id); return lt == null || (ignoreDeletedLinetypes && lt.IsDeleted) ? -1 : lt.Index; }
     public double LinetypeScale { get; set; } = 1.0;
     public int Add(Rhino.DocObjects.Linetype linetype)
     {

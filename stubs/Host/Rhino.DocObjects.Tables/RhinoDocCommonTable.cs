@@ -16,6 +16,6 @@ namespace Rhino.DocObjects.Tables
     public T FindName(string name) { foreach (var i in m_items) if (!i.IsDeleted && string.Equals(i.Name, name, System.StringComparison.OrdinalIgnoreCase)) return i; return null; }
     public IEnumerator<T> GetEnumerator() => m_items.GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    internal int AddItem(T item) { item.Index = m_items.Count; if (item.Id == System.Guid.Empty) item.Id = System.Guid.NewGuid(); m_items.Add(item); return item.Index; }
+    internal int AddItem(T item) { item.Index = m_items.Count; item.ModelSerialNumber = Document.RuntimeSerialNumber; if (item.Id == System.Guid.Empty) item.Id = System.Guid.NewGuid(); m_items.Add(item); return item.Index; }
   }
 }

@@ -22,6 +22,8 @@ namespace Rhino.DocObjects
       copy.m_doc = null;
       return copy;
     }
+    /// <summary>A copy under a new name and id, as a child of parentId when that is not empty.</summary>
+    public DimensionStyle Duplicate(string newName, Guid newId, Guid newParentId) { var copy = Duplicate(); copy.Name = newName; copy.Id = newId; copy.ParentId = newParentId; return copy; }
     public void CopyFrom(DimensionStyle source)
     {
       foreach (var p in typeof(DimensionStyle).GetProperties())
@@ -31,6 +33,7 @@ namespace Rhino.DocObjects
       foreach (var f in source.m_overrides) m_overrides.Add(f);
     }
     public double TextHeight { get; set; } = 1.0;
+    public int LengthResolution { get; set; } = 2;
     public System.Drawing.Color MaskColor { get; set; } = System.Drawing.Color.White;
     public double ArrowLength { get; set; } = 1.0;
     public double LeaderArrowLength { get; set; } = 1.0;

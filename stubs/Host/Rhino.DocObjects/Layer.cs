@@ -7,9 +7,7 @@ namespace Rhino.DocObjects
     internal RhinoDoc m_doc;
     public Layer() { }
     /// <summary>A copy of the document's layer at index, as the library builds from native indices.</summary>
-    public Layer(int index, RhinoDoc doc) { var l = doc?.Layers[index]; if (l != null) CopyFrom(l); m_doc = doc; }
-    public static Layer GetDefaultLayerProperties() => new Layer();
-    public void Default() { CopyFrom(new Layer()); }
+    public Layer(int index, RhinoDoc doc) { var l = doc?.Layers[index]; if (l != null) CopyFrom(l); m_doc = doc; ModelSerialNumber = doc?.RuntimeSerialNumber ?? 0; }
     public void CopyAttributesFrom(Layer other) { var id = Id; var index = Index; var name = Name; CopyFrom(other); Id = id; Index = index; Name = name; }
     internal void CopyFrom(Layer o)
     {
@@ -37,15 +35,11 @@ namespace Rhino.DocObjects
     public bool ModelPersistentVisibility { get; set; } = true;
     public string Description { get; set; } = string.Empty;
     public int SortIndex { get; set; }
-    public bool IgnoreUserInterface { get; set; }
     public bool HiddenFromUserInterface { get; set; }
-    public bool IsVisibleAndNotLocked => IsVisible && !IsLocked;
     public bool GetPersistentVisibility() => PersistentVisibility;
     public void SetPersistentVisibility(bool v) => PersistentVisibility = v;
     public bool GetPersistentLocking() => PersistentLocking;
     public void SetPersistentLocking(bool v) => PersistentLocking = v;
-    public void UnsetPersistentVisibility() { PersistentVisibility = true; }
-    public void UnsetPersistentLocking() { PersistentLocking = false; }
     public string FullPath
     {
       get
@@ -66,7 +60,6 @@ namespace Rhino.DocObjects
     public bool IsChildOf(Layer other) { for (var p = ParentOf(this); p != null; p = ParentOf(p)) if (p.Id == other.Id) return true; return false; }
     public bool IsParentOf(Layer other) => other != null && other.IsChildOf(this);
     Layer ParentOf(Layer l) => m_doc == null || l.ParentLayerId == System.Guid.Empty ? null : m_doc.Layers.FindId(l.ParentLayerId);
-    public bool HasPerViewportSettings(System.Guid viewportId) => false;
     public System.Drawing.Color PerViewportColor(System.Guid viewportId) => Color;
     public void SetPerViewportColor(System.Guid viewportId, System.Drawing.Color color) { }
     public void DeletePerViewportColor(System.Guid viewportId) { }
@@ -80,10 +73,8 @@ namespace Rhino.DocObjects
     public void SetPerViewportVisible(System.Guid viewportId, bool visible) { }
     public bool PerViewportPersistentVisibility(System.Guid viewportId) => PersistentVisibility;
     public void SetPerViewportPersistentVisibility(System.Guid viewportId, bool persistentVisibility) { }
-    public void UnsetPerViewportPersistentVisibility(System.Guid viewportId) { }
     public bool PerViewportIsVisibleInNewDetails { get; set; } = true;
     public void DeletePerViewportVisible(System.Guid viewportId) { }
-    public void DeletePerViewportSettings(System.Guid viewportId) { }
     public void DeleteModelVisible() { }
     public int GetCustomSectionStyle(out SectionStyle style) { style = null; return -1; }
     public SectionStyle GetCustomSectionStyle() => null;

@@ -31,6 +31,15 @@ namespace Rhino.DocObjects
     /// <summary>Even segments are dashes, odd ones gaps, as the lengths alternate.</summary>
     public void GetSegment(int index, out double length, out bool isSolid) { length = m_segments[index]; isSolid = index % 2 == 0; }
     public bool SetSegments(System.Collections.Generic.IEnumerable<double> segments) { m_segments.Clear(); m_segments.AddRange(segments); return true; }
+    public bool SetSegment(int index, double length, bool isSolid) { if (index < 0 || index >= m_segments.Count) return false; m_segments[index] = length; return true; }
+    public double PatternLength { get { double t = 0; foreach (var s in m_segments) t += System.Math.Abs(s); return t; } }
+    /// <summary>Writes this copy back over the document's linetype of the same index.</summary>
+    public bool CommitChanges()
+    {
+      foreach (var doc in RhinoDoc.OpenDocuments())
+        if (doc.Linetypes[Index] is Linetype current && current.Id == Id) { doc.Linetypes.m_items[Index] = this; return true; }
+      return false;
+    }
     public string PatternString(bool millimeters) => string.Join(" ", m_segments.ConvertAll(s => (s % 1 == 0 ? s.ToString("0", System.Globalization.CultureInfo.InvariantCulture) : s.ToString(System.Globalization.CultureInfo.InvariantCulture))));
     public Rhino.Geometry.Point2d[] GetTaperPoints() => (Rhino.Geometry.Point2d[])m_taper.Clone();
     public bool SetTaper(double startWidth, Rhino.Geometry.Point2d taperPoint, double endWidth)

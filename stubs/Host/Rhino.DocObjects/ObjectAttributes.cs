@@ -81,5 +81,6 @@ namespace Rhino.DocObjects
     public SectionLabelStyle ClippingPlaneLabelStyle { get; set; }
     public bool DetailBackgroundVisible { get; set; }
     public ActiveSpace Space { get; set; } = ActiveSpace.ModelSpace;
+    public Rhino.Collections.ArchivableDictionary UserDictionary { get; } = new Rhino.Collections.ArchivableDictionary();
   }
 }

@@ -46,5 +46,6 @@ namespace Rhino.Geometry
     public bool WasCreatedWithTextRuns { get; set; }
     public bool TextIsWrapped { get; set; }
     public void WrapText() { TextIsWrapped = true; }
+    public bool Disposed { get; set; }
   }
 }

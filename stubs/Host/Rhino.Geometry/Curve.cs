@@ -3,5 +3,7 @@ namespace Rhino.Geometry
 {
   public class Curve : GeometryBase
   {
+    /// <summary>A curve through the points (no geometry kernel here: the curve carries no shape).</summary>
+    public static Curve CreateInterpolatedCurve(System.Collections.Generic.IEnumerable<Point3d> points, int degree) => new Curve();
   }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the CAD host's base of geometry.
 namespace Rhino.Geometry
 {
-  public abstract class GeometryBase
+  public abstract class GeometryBase : Rhino.Runtime.CommonObject
   {
     public virtual GeometryBase Duplicate() => (GeometryBase)MemberwiseClone();
     /// <summary>No geometry kernel here: the geometry stays where it is.</summary>

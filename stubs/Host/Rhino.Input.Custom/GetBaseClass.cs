@@ -39,6 +39,9 @@ namespace Rhino.Input.Custom
     public int AddOption(string englishOption, string englishOptionValue) { m_options.Add(englishOption); return m_options.Count; }
     public int AddOption(Rhino.UI.LocalizeStringPair optionName, string optionValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { m_options.Add(englishName); return m_options.Count; }
+    public int AddOptionDouble(string englishName, ref OptionDouble numberValue) { m_options.Add(englishName); return m_options.Count; }
+    public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
+    public int AddOptionInteger(string englishName, ref OptionInteger intValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionList(string englishOptionName, System.Collections.Generic.IEnumerable<string> listValues, int listCurrentIndex) { m_options.Add(englishOptionName); return m_options.Count; }
     public void SetCommandPrompt(Rhino.UI.LocalizeStringPair prompt) { CommandPrompt = prompt?.Local; }
     public void Dispose() { }

@@ -12,8 +12,15 @@ namespace Rhino.Input.Custom
     public Rhino.Display.RhinoView View() => RhinoDoc.ActiveDoc?.Views.ActiveView;
     public bool FullFrameRedrawDuringGet { get; set; }
     public event System.EventHandler<GetPointMouseEventArgs> MouseMove;
-    public void AddSnapPoint(Rhino.Geometry.Point3d point) { }
+    public void AddSnapPoint(Rhino.Geometry.Point3d point) => m_snap_points.Add(point);
     public bool Constrain(Rhino.Geometry.Line line) => true;
+    readonly System.Collections.Generic.List<Rhino.Geometry.Point3d> m_snap_points = new System.Collections.Generic.List<Rhino.Geometry.Point3d>();
+    public void AddSnapPoints(System.Collections.Generic.IEnumerable<Rhino.Geometry.Point3d> points) => m_snap_points.AddRange(points);
+    public void ClearSnapPoints() => m_snap_points.Clear();
+    public Rhino.Geometry.Point3d[] GetSnapPoints() => m_snap_points.ToArray();
+    public void EnableObjectSnapCursors(bool enable) { }
+    public Rhino.UI.CursorStyle Cursor { get; private set; }
+    public void SetCursor(Rhino.UI.CursorStyle cursor) { Cursor = cursor; }
     Rhino.Geometry.Curve m_constraint_curve;
     public bool Constrain(Rhino.Geometry.Curve curve, bool allowPickingPointOffObject) { m_constraint_curve = curve; return true; }
     /// <summary>The parameter on the constraint curve of the picked point.</summary>

@@ -5,6 +5,8 @@ namespace Rhino.Input
   {
     public static bool InGetPoint(RhinoDoc doc) => doc != null && doc.InGetPoint;
     public static Rhino.UI.LocalizeStringPair StringToCommandOptionName(string english, string local) => new Rhino.UI.LocalizeStringPair(english, local);
+    /// <summary>The text with the characters a command-line option name cannot hold removed.</summary>
+    public static string StringToCommandOptionName(string stringToConvert) => new string(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(stringToConvert ?? string.Empty, c => char.IsLetterOrDigit(c) || c == '_')));
     /// <summary>File names the scripted file prompts return, oldest first (the stand-in has no command line).</summary>
     public static System.Collections.Generic.Queue<string> ScriptedFileNames { get; } = new System.Collections.Generic.Queue<string>();
     public static string GetFileNameScripted(Rhino.Input.Custom.GetFileNameMode mode, string defaultName) => ScriptedFileNames.Count > 0 ? ScriptedFileNames.Dequeue() : null;

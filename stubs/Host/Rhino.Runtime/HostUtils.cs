@@ -50,6 +50,9 @@ namespace Rhino.Runtime
       Console.Error.WriteLine((source == null ? "" : source + ": ") + ex);
     }
     public static void DebugString(string msg) => System.Diagnostics.Debug.WriteLine(msg);
+    /// <summary>Objects the host disposes of when it shuts down.</summary>
+    public static System.Collections.Generic.List<IDisposable> StaticDisposables { get; } = new System.Collections.Generic.List<IDisposable>();
+    public static void RegisterStaticIDisposable(IDisposable disposable) => StaticDisposables.Add(disposable);
     public static void DebugString(string format, params object[] args) => System.Diagnostics.Debug.WriteLine(string.Format(format, args));
     public static void LogDebugEvent(string message) => System.Diagnostics.Debug.WriteLine(message);
 

@@ -18,5 +18,7 @@ namespace Rhino.UI
       Medium,
       Large,
     }
+    /// <summary>The interface's normal font (the system's default font here).</summary>
+    public static System.Drawing.Font NormalFont => System.Drawing.SystemFonts.DefaultFont;
   }
 }

@@ -3,6 +3,13 @@ namespace Rhino.UI
 {
   public class GripUserInterfaceObject
   {
+    public GripUserInterfaceObject() { }
+    public GripUserInterfaceObject(Rhino.Geometry.Point3d location) { GripLocation = location; }
+    /// <summary>The curve, circle or line drags are held to; null frees the grip.</summary>
+    public object Constraint { get; private set; }
+    protected void Constrain(Rhino.Geometry.Curve curve) { Constraint = curve; }
+    protected void Constrain(Rhino.Geometry.Circle circle) { Constraint = circle; }
+    protected void Constrain(Rhino.Geometry.Line line) { Constraint = line; }
     public Rhino.Geometry.Point3d GripLocation { get; set; }
     public System.Drawing.Color GripColor { get; set; }
     public System.Drawing.Color GripFillColor { get; set; }

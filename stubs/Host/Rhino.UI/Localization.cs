@@ -18,9 +18,11 @@ namespace Rhino.UI
       return name;
     }
     public static string FormatNumber(double x) => x.ToString("G", System.Globalization.CultureInfo.CurrentCulture);
-    public static string FormatNumber(double x, UnitSystem units, Rhino.DocObjects.DistanceDisplayMode mode, int precision, bool appendUnitSystemName)
+    public static string FormatNumber(double x, UnitSystem units, DistanceDisplayMode mode, int precision, bool appendUnitSystemName)
       => FormatNumber(x, units, mode, precision) + (appendUnitSystemName ? " " + UnitSystemName(units, false, false, true) : "");
-    public static string FormatNumber(double x, UnitSystem units, Rhino.DocObjects.DistanceDisplayMode mode, int precision)
+    public static string FormatNumber(double x, UnitSystem units, DistanceDisplayMode mode, int precision)
       => x.ToString("F" + Math.Max(0, precision), System.Globalization.CultureInfo.CurrentCulture);
+    /// <summary>The distance as the dimension style's length resolution shows it.</summary>
+    public static string FormatDistanceAndTolerance(double distance, UnitSystem units, Rhino.DocObjects.DimensionStyle dimStyle, bool alternate) => distance.ToString("F" + System.Math.Max(0, dimStyle?.LengthResolution ?? 2), System.Globalization.CultureInfo.CurrentCulture);
   }
 }

@@ -710,4 +710,28 @@ public static class UnsafeNativeMethods
     var b = System.Drawing.Color.FromArgb(borderArgb);
     return System.Drawing.Color.FromArgb((a.A + b.A) / 2, (a.R + b.R) / 2, (a.G + b.G) / 2, (a.B + b.B) / 2).ToArgb();
   }
+  // Display, paint and text-edit natives used by the shared controls and annotation panels.
+  public enum PaintManagerExpanderHeaderDefaultColorPart { Background = 0, Border = 1, Text = 2, Hover = 3 }
+  /// <summary>Default colours of the expander header parts, as ARGB.</summary>
+  public static int CRhinoUiPaintManager_DrawExpanderHeaderDefaultColor(PaintManagerExpanderHeaderDefaultColorPart part)
+    => part == PaintManagerExpanderHeaderDefaultColorPart.Text ? System.Drawing.Color.Black.ToArgb() : part == PaintManagerExpanderHeaderDefaultColorPart.Border ? System.Drawing.Color.DarkGray.ToArgb() : System.Drawing.Color.Gainsboro.ToArgb();
+  public static bool AnnotationOverlayEnabled { get; private set; }
+  public static void RHC_AnnotationOverlayEnabled(bool enabled) { AnnotationOverlayEnabled = enabled; }
+  public static bool HatchOverlayEnabled { get; private set; }
+  public static void RHC_HatchOverlayEnabled(bool enabled) { HatchOverlayEnabled = enabled; }
+  public static bool RHC_SkipOverlayConduitDrawing() => false;
+  public static float RHC_RhinoDpiScale() => 1f;
+  public static void RHC_RhinoDpiTreeViewExpandIconSize(System.IntPtr hwnd, ref int width, ref int height, bool small) { width = small ? 9 : 16; height = width; }
+  /// <summary>Point size of the text editor font; 0 means none is set.</summary>
+  public static int TextEditFontSize { get; set; }
+  public static int RHC_TextEditFontSize() => TextEditFontSize;
+  public static System.IntPtr CRhinoDib_New() => System.IntPtr.Zero;
+  public static void CRhinoDib_Delete(System.IntPtr pDib) { }
+  /// <summary>No native images: returns false and leaves the DIBs empty.</summary>
+  public static bool RhCmnUiOptionsListCtrl_ExpandCollapseImages(System.IntPtr hwnd, System.IntPtr pExpandDib, System.IntPtr pCollapseDib, bool small) => false;
+  public static System.Collections.Generic.List<(uint DocSerial, System.Guid StyleId)> EditDimStylePageRequests { get; } = new System.Collections.Generic.List<(uint, System.Guid)>();
+  public static void CRhinoUiHooks_DisplayEditDimStylePropertiesPage(uint docSerialNumber, System.Guid dimStyleId) => EditDimStylePageRequests.Add((docSerialNumber, dimStyleId));
+  public static void CRhinoHistoryManager_CheckForBrokenRecords(uint docSerialNumber) { }
+  public static int CRhinoDocProperties_GetDistanceDisplayMode(uint docSerialNumber, bool modelSpace) => 0;
+  public static void CRhinoHatch_SetHatch(System.IntPtr pHatchObject, System.IntPtr pHatch) { }
 }

@@ -31,9 +31,9 @@ namespace Rhino.UI.CodeEditor
       var addBtn = new Button { Text = "Add" };
       addBtn.Click += this.AddBtn_Click;
       var removeBtn = new Button { Text = "Remove" };
-      removeBtn.BindDataContext<FilesSearchPathViewModel>(
+      removeBtn.BindDataContext(
         c => c.Enabled,
-        m => m.HasSelectedUserSearchPath);
+        (FilesSearchPathViewModel m) => m.HasSelectedUserSearchPath);
       removeBtn.Click += this.RemoveBtn_Click;
       this.Content = new TableLayout(new[]
       {

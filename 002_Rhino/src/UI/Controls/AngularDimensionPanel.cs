@@ -44,12 +44,12 @@ namespace Rhino.UI.Controls
         }
 
         public AngularDimensionPanel(bool inPanel) : base(
-            displayAppearanceTab: false,
-            displayTextOptionsTab: false,
-            displayUnitsTab: true,
-            displayToleranceTab: true,
-            displayArrowsTab: true,
-            inpanel: inPanel)
+            addLinearUnitsAndTolerance: false,
+            addCentermark: false,
+            addDimensionLines: true,
+            addArrows: true,
+            addForceArrowText: true,
+            inPanel: inPanel)
         {
             #region Format
 

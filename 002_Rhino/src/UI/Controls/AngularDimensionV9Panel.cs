@@ -112,7 +112,7 @@ namespace Rhino.UI.Controls
       };
 
       DialogSectionTables.Add(tableLayout);
-      var expander = NewEmphasizedExpander(Localization.LocalizeString("Angular units", 157), null, tableLayout, expanded: false);
+      var expander = NewEmphasizedExpander(Localization.LocalizeString("Angular units", 157), null, tableLayout, expand: false);
       // The section header is emphasized when any angular setting in it is overridden.
       expander.BindDataContext(c => c.Emphasize, (ViewModels.AngularDimensionV9ViewModel m) => m.AtLeastOneIsOverridden);
       ExpanderTableLayout.Rows.Add(expander);

@@ -4,7 +4,7 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.Render;
 using Rhino.Resources;
 using Rhino.Runtime;
@@ -267,9 +267,9 @@ namespace Rhino.UI.Controls
       Rhino.Commands.Command.BeginCommand -= OnBeginCommand;
       (DataContext as AnnotationViewModel)?.CommitProperty<AnnotationBase, double>
       (
-          propertyGetter: a => a.TextHeight,
+          propValue: a => a.TextHeight,
           compare: Functions.EpsilonEquals,
-          localizedCommandName: Localization.LocalizeString("Text Height property change", 75)
+          actionName: Localization.LocalizeString("Text Height property change", 75)
       );
     }
 
@@ -281,9 +281,9 @@ namespace Rhino.UI.Controls
       Rhino.Commands.Command.BeginCommand -= OnBeginCommand;
       (DataContext as AnnotationViewModel)?.CommitProperty<AnnotationBase, double>
       (
-          propertyGetter: a => a.DimensionScale,
+          propValue: a => a.DimensionScale,
           compare: Functions.EpsilonEquals,
-          localizedCommandName: Localization.LocalizeString("Dimension Scale property change", 218)
+          actionName: Localization.LocalizeString("Dimension Scale property change", 218)
       );
     }
 

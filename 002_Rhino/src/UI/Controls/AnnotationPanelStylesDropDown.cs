@@ -36,7 +36,7 @@ namespace Rhino.UI.Controls
     public static void NewStyle(string n, AnnotationViewModel model)
     {
       // Offers a name not already used, starting from the given one.
-      var dlg = new StringBoxDialog(Localization.LocalizeString("New Style Name", 115), n)
+      var dlg = new StringBoxDialog(Localization.LocalizeString("New Style Name", 115), n, false)
       {
         Value = model?.UnusedStyleName(n)
       };

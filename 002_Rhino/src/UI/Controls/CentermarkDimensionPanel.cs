@@ -13,7 +13,7 @@ namespace Rhino.UI.Controls
     /// range controls; only where it sits varies.
     /// </summary>
     public CentermarkDimensionPanel(bool inPanel)
-      : base(IsSingleDimension: false, HasSlider: true, HasBrep: false, ShowBrepCentermarkButton: false, Editable: false, InPanel: inPanel, ShowRange: false)
+      : base(addLinearUnitsAndTolerance: false, addCentermark: true, addDimensionLines: false, addArrows: false, addForceArrowText: false, inPanel: inPanel, addText: false)
     { }
   }
 }

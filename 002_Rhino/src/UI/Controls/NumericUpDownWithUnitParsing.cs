@@ -49,7 +49,7 @@ namespace Rhino.UI.Controls
         m_value_dirty = true;
         StartTextChanging();
 
-        if ((ValueUpdateMode & NumericUpDownWithUnitParsingUpdateMode.Immediate) != 0)
+        if ((ValueUpdateMode & NumericUpDownWithUnitParsingUpdateMode.OnValueChange) != 0)
         {
           OnValueChanged(new NumericUpDownWithUnitParsingEventArgs(__.PreviousValue, __.NewValue, m_stepper_event_args));
         }
@@ -761,7 +761,7 @@ namespace Rhino.UI.Controls
     // Default input event state
     public static NumericUpDownWithUnitParsingUpdateMode UpdateModeWhenInPanel => NumericUpDownWithUnitParsingUpdateMode.OnEnterOrLoseFocus | NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging;
 
-    NumericUpDownWithUnitParsingUpdateMode m_value_update_mode = NumericUpDownWithUnitParsingUpdateMode.Default;
+    NumericUpDownWithUnitParsingUpdateMode m_value_update_mode = NumericUpDownWithUnitParsingUpdateMode.OnValueChange;
     /// <summary>
     /// Setting zero throws. Pending stepping and text-changing timers are flushed first, so their
     /// done events fire under the old mode. A value still dirty afterwards is reported at once.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.EtoExtensions;
+using static Rhino.UI.EtoExtensions;
 
 namespace Rhino.UI.Controls
 {

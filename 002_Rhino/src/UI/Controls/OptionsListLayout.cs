@@ -1,6 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.EtoExtensions;
+using static Rhino.UI.EtoExtensions;
 
 namespace Rhino.UI.Controls
 {

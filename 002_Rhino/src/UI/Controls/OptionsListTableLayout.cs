@@ -36,7 +36,7 @@ namespace Rhino.UI.Controls
       if (item == null) { throw new ArgumentNullException("item"); }
       // Headers keep their borders; every other item's controls are made borderless so rows read
       // as one flat list.
-      if (item.Type != OptionsListItemType.Header)
+      if (item.Type != OptionsListItemType.SectionHeader)
       {
         SetShowBorderFalse(item.Control);
         SetShowBorderFalse(item.FirstControl);

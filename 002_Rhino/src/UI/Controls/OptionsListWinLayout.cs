@@ -1,5 +1,5 @@
 using System;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 
 namespace Rhino.UI.Controls
 {

@@ -7,13 +7,13 @@ namespace Rhino.UI.Controls
   class OrdinateDimensionPanel : DimensionPanel
   {
     public OrdinateDimensionPanel(bool inPanel) : base(
-      alternateTolVis: true,
-      useAngularUnits: false,
-      dimVis: false,
-      toleranceVis: false,
-      precisionVis: false,
+      addLinearUnitsAndTolerance: true,
+      addCentermark: false,
+      addDimensionLines: false,
+      addArrows: false,
+      addForceArrowText: false,
       inPanel: inPanel,
-      bFixedHeightDecimal: true)
+      addText: true)
     {
     }
   }

@@ -138,7 +138,7 @@ namespace Rhino.UI.Controls
 
             allowAlphaBinding = allowAlphaBinding ?? Binding.Property((RhinoColorPanelViewModel m) => m.AllowAlpha);
             colorBinding = colorBinding ?? Binding.Property((RhinoColorPanelViewModel m) => m.Color);
-            var font = Fonts.Monospace(SystemFonts.Default().Size);
+            var font = Eto.Drawing.Fonts.Monospace(SystemFonts.Default().Size);
             var maskedInput = new MaskedTextBox
             {
                 AutoSelectMode = AutoSelectMode.Always,

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Text;
 using Eto.Forms;
-using Rhino.UI.EtoExtensions;
+using static Rhino.UI.EtoExtensions;
 
 namespace Rhino.UI.Controls
 {

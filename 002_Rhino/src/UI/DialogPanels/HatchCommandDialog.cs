@@ -17,6 +17,8 @@ using Rhino.UI;
 
 namespace Rhino.UI.DialogPanels
 {
+  // the chained BindDataContext that hands back the control
+  using Rhino.UI.ObjectProperties;
   /// <summary>
   /// Modeless command dialog for hatch creation; every control binds to HatchCommandDialogViewModel
   /// through DataContext, and the dialog sets its own height from the preferred size of its

@@ -139,7 +139,7 @@ namespace Rhino.UI.Internal
             y = Math.Max(screenBounds.Top, Math.Min(y, screenBounds.Bottom - size.Height));
           }
 
-          Location = new Point((int)x, (int)y);
+          Location = new Eto.Drawing.Point((int)x, (int)y);
         }
       };
 

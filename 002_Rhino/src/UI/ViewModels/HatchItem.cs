@@ -1,7 +1,7 @@
 using Eto.Drawing;
 using Rhino.DocObjects;
 using Rhino.Geometry;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.UI.Controls;
 using System;
 using System.Drawing.Drawing2D;

@@ -8,7 +8,7 @@ using System;
 using System.Linq;
 using Eto.Drawing;
 using Rhino.Commands;
-using Rhino.PersistentSettings;
+using static Rhino.PersistentSettings;
 using Rhino.UI.Controls;
 using static Rhino.UI.Controls.HatchGrid;
 using static Rhino.UI.Controls.HatchPatternPicker;

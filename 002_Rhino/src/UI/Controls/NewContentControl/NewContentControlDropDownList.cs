@@ -268,7 +268,7 @@ namespace Rhino.UI.Controls.NewContentControl
       m_thumbview.OnAddItemClick += AddItemClick;
 
       m_scrollable = new Scrollable();
-      m_scrollable.Border = BorderType.Line;
+      m_scrollable.Border = Eto.Forms.BorderType.Line;
       // The panel that wraps the view is given a width of 1, so its width comes from the content
       // and the scrollable rather than from a fixed size.
       panel = new Panel { Width = 1, Content = (Control)m_thumbview };

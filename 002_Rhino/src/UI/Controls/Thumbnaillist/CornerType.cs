@@ -7,5 +7,6 @@ namespace Rhino.UI.Controls.Thumbnaillist
   {
     TopRight,
     BottomRight,
+    BottomLeft,
   }
 }

@@ -11,5 +11,7 @@ namespace Rhino.UI.Controls.Thumbnaillist
     AddButtonItem,
     NoContentItem,
     VariesItem,
+    NameLongItem,
+    NameLongItemWithIcicon,
   }
 }

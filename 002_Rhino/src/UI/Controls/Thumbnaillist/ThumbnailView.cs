@@ -631,7 +631,7 @@ namespace Rhino.UI.Controls.Thumbnaillist
 
       m_tree_collection = new TreeGridItemCollection();
 
-      m_tree.Border = BorderType.None;
+      m_tree.Border = Eto.Forms.BorderType.None;
 
       for (int i = 0; i < m_collection.Count; i++)
       {

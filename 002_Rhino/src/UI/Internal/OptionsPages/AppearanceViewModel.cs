@@ -1018,14 +1018,14 @@ public class AppearanceViewModel : ViewModel
   
   internal CommandPromptLocation CommandPromptLocation
   {
-    get => UI.Internal.CommandPanels.PromptLocation;
-    set => UI.Internal.CommandPanels.PromptLocation = value;
+    get => CommandPanels.PromptLocation;
+    set => CommandPanels.PromptLocation = value;
   }
 
   internal CommandPromptStyle CommandPromptStyle
   {
-    get => UI.Internal.CommandPanels.PromptStyle;
-    set => UI.Internal.CommandPanels.PromptStyle = value;
+    get => CommandPanels.PromptStyle;
+    set => CommandPanels.PromptStyle = value;
   }
   
   public class Language : ViewModel

@@ -8,7 +8,6 @@ using System.Drawing;
 using Rhino.Runtime;
 
 #if MAC
-using Rhino.UI.Mac;
 #endif
 
 namespace Rhino.UI.Internal.OptionsPages

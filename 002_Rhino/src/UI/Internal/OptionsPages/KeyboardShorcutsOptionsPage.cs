@@ -93,7 +93,7 @@ internal class KeyboardShorcutsOptionsPage
         }
         if (modifier == Keys.None || modifier == Keys.Shift)
         {
-          bool isLetter = nonModifier >= Keys.A || nonModifier <= Keys.Z;
+          bool isLetter = nonModifier >= Keys.A && nonModifier <= Keys.Z;
           bool isDigit = nonModifier >= Keys.D0 && nonModifier <= Keys.D9;
 
           if (isLetter || isDigit)

@@ -109,11 +109,27 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     }
 
     /// <summary>
-    /// The default value while a command runs, the word "Command" at the command prompt.
+    /// What may be typed: the word "Command" at the command prompt; while a command runs, the
+    /// kinds of value it accepts, for example "number or point".
     /// </summary>
-    protected string GetHintText() => IsActiveCommand
-      ? ActiveCommand.DefaultDisplayString ?? string.Empty
-      : Localization.LocalizeString("Command", 3708);
+    protected string GetHintText()
+    {
+      if (!IsActiveCommand)
+        return Localization.LocalizeString("Command", 3708);
+      var types = GetAcceptedCommandTypes();
+      var hints = new List<string>();
+      if (types.HasFlag(UnsafeNativeMethods.AcceptedCommandValue.Number))
+        hints.Add(LOC.STR("number"));
+      if (types.HasFlag(UnsafeNativeMethods.AcceptedCommandValue.Point) || types.HasFlag(UnsafeNativeMethods.AcceptedCommandValue.SnapPoint))
+        hints.Add(LOC.STR("point"));
+      if (types.HasFlag(UnsafeNativeMethods.AcceptedCommandValue.Vector))
+        hints.Add(LOC.STR("vector"));
+      if (types.HasFlag(UnsafeNativeMethods.AcceptedCommandValue.StringInput))
+        hints.Add(LOC.STR("text"));
+      if (types.HasFlag(UnsafeNativeMethods.AcceptedCommandValue.OptionList))
+        hints.Add(LOC.STR("option"));
+      return string.Join(LOC.STR(" or "), hints);
+    }
 
     protected UnsafeNativeMethods.AcceptedCommandValue GetAcceptedCommandTypes() => UnsafeNativeMethods.CRhCommandPromptWatcher_GetAcceptedValues();
 

@@ -74,6 +74,13 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
 
       BuildUI();
     }
+    protected override void BuildUI()
+    {
+      if (!IsActiveCommand)
+        BuildPromptUI();
+      else
+        BuildOptionsUI();
+    }
     private void SetStyleOverrides()
     {
       _commandPrompt.Font = HostUtils.RunningOnWindows ? EtoFonts.NormalBoldFont : EtoFonts.SmallBoldFont;

@@ -3,7 +3,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using static Rhino.UI.Internal.TabPanels.ExtensionMethods;
 using ResourceIds = Rhino.Resources.ResourceIds;
-using Icons = Rhino.Resources.Assets.Rhino.Eto.Icons;
 using System.Text.RegularExpressions;
 using Rhino.UI.Internal.TabPanels;
 
@@ -12,6 +11,7 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
   internal class HoverButton : Drawable
   {
     const float IconSpacing = 4f;
+    static Rhino.Resources.ResourceCache<Icon, Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
 
     private static readonly object Command_Key = new object();
     private static readonly object CommandParameter_Key = new object();

@@ -1,0 +1,7 @@
+// Stand-in for the CAD host's appearance (geometry, background, lighting) of a content preview.
+namespace Rhino.Render
+{
+  public class PreviewAppearance
+  {
+  }
+}

@@ -1,0 +1,34 @@
+using Rhino.UI;
+using Rhino.UI.Theme;
+using Xunit;
+
+namespace Rhino.Tests.Options
+{
+  public class ThemeTests
+  {
+    const string Key = "Content.Button.Enabled.Background";
+
+    // A fresh content zone reads the settings now (the shared one is built once per run).
+    static ContentThemeZone NewContentZone() => new ContentThemeZone("Content");
+
+    // O55: a theme colour is looked up by its name: the user's setting when there is one, else the
+    // default colour of that name.
+    [Fact]
+    public void ContentButtonBackground_ComesFromSettingElseDefault()
+    {
+      var settings = PersistentSettings.RhinoAppSettings.AddChild("UI").AddChild("ThemeSettings");
+      settings.DeleteItem(Key);
+      Assert.Equal(DefaultColors.GetDefaultColor(Key).Value, NewContentZone().Button.Enabled.Background);
+
+      settings.SetColor(Key, System.Drawing.Color.FromArgb(255, 10, 20, 30));
+      try
+      {
+        Assert.Equal(Eto.Drawing.Color.FromArgb(10, 20, 30), NewContentZone().Button.Enabled.Background);
+      }
+      finally
+      {
+        settings.DeleteItem(Key);
+      }
+    }
+  }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using Rhino.Commands;
+using Rhino.Runtime;
+using Rhino.UI;
+using Xunit;
+
+namespace Rhino.Tests.RuiIo
+{
+  public class RuiIoTests
+  {
+    const string EmptyRui = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<RhinoUI major_ver=\"3\" minor_ver=\"0\" guid=\"2b1f9b5e-4f7d-4a57-9a8e-6a3c0c6f1d21\">\n</RhinoUI>\n";
+
+    static string WriteTemp(string name, string text)
+    {
+      var folder = Path.Combine(Path.GetTempPath(), "rui-tests-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var path = Path.Combine(folder, name);
+      File.WriteAllText(path, text);
+      return path;
+    }
+
+    // R8, old window layouts: the host registers a native panel type through the named callback;
+    // the definition is kept under its factory id (per document when hasDocContext is missing,
+    // the local caption falling back to the English one), and an empty id is refused.
+    [Fact]
+    public void RegisterPanel_KeepsDefinition_EmptyFactoryIdThrows()
+    {
+      Rhino.UI.TabPanels.NamedCallbacks.SetNamedCallbacks();
+      var id = Guid.NewGuid();
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("factoryId", id);
+        args.Set("englishCaption", "Native Panel");
+        Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.TabPanels.NamedCallbacks.RegisterPanel", args));
+      }
+      var definition = Rhino.UI.TabPanels.TabPanels.Definition(id);
+      Assert.Equal("Native Panel", definition.LocalCaption);
+      Assert.Equal(PanelType.PerDoc, definition.PanelType);
+
+      using (var args = new NamedParametersEventArgs())
+        Assert.Throws<ArgumentException>(() => HostUtils.ExecuteNamedCallback("Rhino.UI.TabPanels.NamedCallbacks.RegisterPanel", args));
+    }
+
+    // R28: the native command line sets and reads the prompt's place through the named callbacks
+    // CommandUI registers when the Eto command prompt is on.
+    [Fact]
+    public void CommandLinePresentationStyle_SetThenGet()
+    {
+      EtoApp.Ensure();
+      CommandPanels.UseEtoCommandUI = true;
+      Rhino.UI.Internal.DockBars.CommandBars.CommandUI.Register();
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("mode", (int)CommandPromptLocation.DockableBottom);
+        Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.DockBars.CommandLine.SetPresentationStyle", args));
+      }
+      Assert.Equal(CommandPromptLocation.DockableBottom, CommandPanels.PromptLocation);
+      using (var args = new NamedParametersEventArgs())
+      {
+        HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.DockBars.CommandLine.GetPresentationStyle", args);
+        Assert.True(args.TryGetInt("mode", out var mode));
+        Assert.Equal((int)CommandPromptLocation.DockableBottom, mode);
+      }
+    }
+
+    // R39: both readers load the .rui and the compare window opens.
+    [Fact]
+    public void CompareRui_OpensWindow()
+    {
+      EtoApp.Ensure();
+      var path = WriteTemp("Compare.rui", EmptyRui);
+      Assert.Equal(Result.Success, Rhino.UI.Internal.RuiCompare.RuiCompareDialog.ShowFor(path, null));
+    }
+
+    // R39: a missing file opens no window and says which file was not found.
+    [Fact]
+    public void CompareRui_MissingFile_ShowsMessage()
+    {
+      EtoApp.Ensure();
+      var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rui");
+      Assert.Equal(Result.Failure, Rhino.UI.Internal.RuiCompare.RuiCompareDialog.ShowFor(path, null));
+      Assert.Contains(path, Dialogs.Messages[Dialogs.Messages.Count - 1]);
+    }
+
+    // R41, old reader: a missing file gives null, and so does a file that is not RUI XML; neither
+    // is registered as open.
+    [Fact]
+    public void OldReader_MissingAndMalformedFiles_GiveNull()
+    {
+      var missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rui");
+      Assert.Null(Rhino.UI.Internal.RuiIo.RuiFile.FromFileName(Guid.Empty, Guid.Empty, missing));
+
+      var malformed = WriteTemp("Malformed.rui", "<RhinoUI major_ver=\"3\"><tool_bar");
+      Assert.Null(Rhino.UI.Internal.RuiIo.RuiFile.FromFileName(Guid.Empty, Guid.Empty, malformed));
+      Assert.False(Rhino.UI.Internal.RuiIo.RuiFile.IsFileOpen(malformed));
+    }
+  }
+}
