@@ -16,7 +16,7 @@ static public class Analytics
       string hostPlatform = HostUtils.RunningOnWindows ? @"Windows" : @"Mac";
       string versionType = HostUtils.IsPreRelease ? @"WIP" : @"Release";
       string versionStr = "9.0.25217.12306";
-      var analytics = new Rhino.Runtime.Analytics("UA-TRACKING-ID", "Rhino", hostPlatform, versionType, versionStr);
+      var analytics = new Rhino.UI.Analytics("UA-TRACKING-ID", "Rhino", hostPlatform, versionType, versionStr);
       analytics.Send(Category, Action, Label, Value);
     }
   }

@@ -3,20 +3,54 @@ namespace Rhino.ApplicationSettings
 {
   public static class AppearanceSettings
   {
+    public static string DefaultFontFaceName { get; set; } = "Segoe UI";
+    public static bool EchoPromptsToHistoryWindow { get; set; } = false;
+    public static bool ViewportTabsVisibleAtStart { get; set; } = true;
+    public static bool ShowViewportTitles { get; set; } = true;
+    public static bool ShowTitleBar { get; set; } = true;
+    public static bool ShowStatusBar { get; set; } = true;
+    public static bool ShowFullPathInTitleBar { get; set; } = false;
+    public static bool MenuVisible { get; set; } = true;
+    public static int DirectionArrowIconHeadSize { get; set; } = 8;
+    public static int DirectionArrowIconShaftSize { get; set; } = 20;
+    public static System.Drawing.Color GridZAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 75, 150);
+    public static System.Drawing.Color WorldCoordIconXAxisColor { get; set; } = System.Drawing.Color.Red;
+    public static System.Drawing.Color WorldCoordIconYAxisColor { get; set; } = System.Drawing.Color.Green;
+    public static System.Drawing.Color WorldCoordIconZAxisColor { get; set; } = System.Drawing.Color.Blue;
+    public static System.Drawing.Color PageviewPaperColor { get; set; } = System.Drawing.Color.White;
+    public static System.Drawing.Color FrameBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(210, 210, 210);
+    public static System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.Black;
+    public static System.Drawing.Color CurrentLayerBackgroundColor { get; set; } = System.Drawing.Color.White;
+    public static bool BlackWhiteSwitching { get; set; } = false;
+    public static int HelpLanguageIdentifier { get; set; } = 1033;
+    static readonly System.Collections.Generic.Dictionary<WidgetColor, System.Drawing.Color> g_widget_colors = new System.Collections.Generic.Dictionary<WidgetColor, System.Drawing.Color>();
+    public static System.Drawing.Color DefaultWidgetColor(WidgetColor whichColor) => whichColor == WidgetColor.UAxisColor ? System.Drawing.Color.Red : whichColor == WidgetColor.VAxisColor ? System.Drawing.Color.Green : System.Drawing.Color.Blue;
+    public static System.Drawing.Color GetWidgetColor(WidgetColor whichColor) => g_widget_colors.TryGetValue(whichColor, out var c) ? c : DefaultWidgetColor(whichColor);
+    public static void SetWidgetColor(WidgetColor whichColor, System.Drawing.Color c) => g_widget_colors[whichColor] = c;
+    public static CommandPromptPosition CommandPromptPosition { get; set; } = CommandPromptPosition.Top;
     public static bool ShowCrosshairs { get; set; }
     public static bool CrosshairsAlignedToScreen { get; set; }
     public static bool ShowCursorWhenCrosshairsVisible { get; set; } = true;
     public static int CrosshairScreenLength { get; set; } = 100;
-    public static AppearanceSettingsState GetCurrentState() => new AppearanceSettingsState
+    /// <summary>The state holds the settings of the same names.</summary>
+    public static AppearanceSettingsState GetCurrentState()
     {
-      ShowCrosshairs = ShowCrosshairs, CrosshairsAlignedToScreen = CrosshairsAlignedToScreen,
-      ShowCursorWhenCrosshairsVisible = ShowCursorWhenCrosshairsVisible, CrosshairScreenLength = CrosshairScreenLength
-    };
+      var state = new AppearanceSettingsState();
+      foreach (var p in typeof(AppearanceSettingsState).GetProperties())
+      {
+        var setting = typeof(AppearanceSettings).GetProperty(p.Name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+        if (setting != null && p.CanWrite) p.SetValue(state, setting.GetValue(null));
+      }
+      return state;
+    }
     public static AppearanceSettingsState GetDefaultState() => new AppearanceSettingsState();
     public static void UpdateFromState(AppearanceSettingsState state)
     {
-      ShowCrosshairs = state.ShowCrosshairs; CrosshairsAlignedToScreen = state.CrosshairsAlignedToScreen;
-      ShowCursorWhenCrosshairsVisible = state.ShowCursorWhenCrosshairsVisible; CrosshairScreenLength = state.CrosshairScreenLength;
+      foreach (var p in typeof(AppearanceSettingsState).GetProperties())
+      {
+        var setting = typeof(AppearanceSettings).GetProperty(p.Name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+        if (setting != null && setting.CanWrite) setting.SetValue(null, p.GetValue(state));
+      }
     }
     static readonly System.Collections.Generic.Dictionary<PaintColor, System.Drawing.Color> g_paint_colors = new System.Collections.Generic.Dictionary<PaintColor, System.Drawing.Color>();
     public static System.Drawing.Color GetPaintColor(PaintColor whichColor) => GetPaintColorHook?.Invoke(whichColor) ?? (g_paint_colors.TryGetValue(whichColor, out var c) ? c : System.Drawing.Color.Gray);
@@ -40,7 +74,6 @@ namespace Rhino.ApplicationSettings
     public static System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;
     public static System.Drawing.Color GridXAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(150, 75, 75);
     public static System.Drawing.Color GridYAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 150, 75);
-    public static System.Drawing.Color GetWidgetColor(WidgetColor whichColor) => whichColor == WidgetColor.UAxisColor ? System.Drawing.Color.Red : whichColor == WidgetColor.VAxisColor ? System.Drawing.Color.Green : System.Drawing.Color.Blue;
     /// <summary>Consulted first by GetPaintColor when set; a null answer falls back to the stored colour.</summary>
     public static System.Func<PaintColor, System.Drawing.Color?> GetPaintColorHook { get; set; }
   }

@@ -8,5 +8,24 @@ namespace Rhino.ApplicationSettings
     public bool CrosshairsAlignedToScreen { get; set; }
     public bool ShowCursorWhenCrosshairsVisible { get; set; } = true;
     public int CrosshairScreenLength { get; set; } = 100;
+    public System.Drawing.Color GridThickLineColor { get; set; } = System.Drawing.Color.FromArgb(130, 130, 130);
+    public System.Drawing.Color GridThinLineColor { get; set; } = System.Drawing.Color.FromArgb(150, 150, 150);
+    public string DefaultFontFaceName { get; set; } = "Segoe UI";
+    public System.Drawing.Color CommandPromptBackgroundColor { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color CommandPromptTextColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color CommandPromptHypertextColor { get; set; } = System.Drawing.Color.Blue;
+    public int CommandPromptFontSize { get; set; } = 10;
+    public bool EchoPromptsToHistoryWindow { get; set; } = false;
+    public bool ViewportTabsVisibleAtStart { get; set; } = true;
+    public bool ShowViewportTitles { get; set; } = true;
+    public bool ShowTitleBar { get; set; } = true;
+    public bool ShowStatusBar { get; set; } = true;
+    public bool ShowFullPathInTitleBar { get; set; } = false;
+    public bool MenuVisible { get; set; } = true;
+    public int DirectionArrowIconHeadSize { get; set; } = 8;
+    public int DirectionArrowIconShaftSize { get; set; } = 20;
+    public System.Drawing.Color GridXAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(150, 75, 75);
+    public System.Drawing.Color GridYAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 150, 75);
+    public System.Drawing.Color GridZAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 75, 150);
   }
 }

@@ -10,5 +10,10 @@ namespace Rhino.ApplicationSettings
     /// <summary>The full path of a file found as given, or null.</summary>
     public static string FindFile(string fileName) => System.IO.File.Exists(fileName) ? System.IO.Path.GetFullPath(fileName) : null;
     public static string LocalProfileDataFolder => DataFolder;
+    public static string TemplateFolder { get; set; } = string.Empty;
+    public static string DefaultTemplateFolderForLanguageID(int languageId) => System.IO.Path.Combine(DataFolder, "Templates", languageId.ToString());
+    public static FileSettingsState GetCurrentState() => new FileSettingsState { TemplateFolder = TemplateFolder };
+    public static FileSettingsState GetDefaultState() => new FileSettingsState { TemplateFolder = DefaultTemplateFolderForLanguageID(1033) };
+    public static void UpdateFromState(FileSettingsState state) => TemplateFolder = state.TemplateFolder;
   }
 }

@@ -76,6 +76,8 @@ namespace Rhino.DocObjects.Tables
     public bool Replace(ObjRef objref, RhinoObject newObject) { var old = objref?.Object(); if (old == null || newObject == null) return false; old.Geometry = newObject.Geometry; RhinoDoc.RaiseReplaceRhinoObject(old); return true; }
     /// <summary>A block instance takes the new definition and transform; other objects take the geometry.</summary>
     public bool Replace(Guid objectId, Rhino.Geometry.InstanceReferenceGeometry instanceReference, bool ignoreModes) { var obj = Find(objectId); if (obj == null || instanceReference == null) return false; if (obj is InstanceObject i) { i.InstanceDefinition = Document.InstanceDefinitions.FindId(instanceReference.ParentIdefId); i.InstanceXform = instanceReference.Xform; } RhinoDoc.RaiseReplaceRhinoObject(obj); return true; }
+    public IEnumerable<T> GetObjectsByType<T>(ObjectEnumeratorSettings settings) where T : RhinoObject => FindByFilter(settings).OfType<T>();
+    public bool Replace(ObjRef objref, Rhino.Geometry.GeometryBase geometry) => objref != null && Replace(objref.ObjectId, geometry);
     public RhinoObject[] FindByFilter(ObjectEnumeratorSettings filter)
     {
       var rc = new List<RhinoObject>();
@@ -96,5 +98,6 @@ namespace Rhino.DocObjects.Tables
     }
     public bool Select(ObjRef objref) => objref?.Object() != null && Select(objref.Object().Id, true);
     public bool Delete(RhinoObject obj) => Delete(obj, true);
+    public IEnumerable<RhinoObject> GetObjectList(ObjectEnumeratorSettings settings) => FindByFilter(settings);
   }
 }

@@ -9,5 +9,7 @@ namespace Rhino.Geometry
     /// <summary>No geometry kernel here: an empty box.</summary>
     public virtual BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;
     public BoundingBox GetBoundingBox(Plane plane) => GetBoundingBox(true);
+    /// <summary>No geometry kernel here: the call is accepted and changes nothing.</summary>
+    public bool Scale(double scaleFactor) => true;
   }
 }

@@ -26,6 +26,8 @@ namespace Rhino.Input.Custom
     public int AddOptionInteger(Rhino.UI.LocalizeStringPair optionName, ref OptionInteger intValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionToggle(Rhino.UI.LocalizeStringPair optionName, ref OptionToggle toggleValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionColor(Rhino.UI.LocalizeStringPair optionName, ref OptionColor colorValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
+    public int AddOptionColor(Rhino.UI.LocalizeStringPair optionName, ref OptionColor colorValue) { m_options.Add(optionName.English); return m_options.Count; }
+    public void SetCommandPromptDefault(string defaultValue) { }
     public int AddOptionList(Rhino.UI.LocalizeStringPair optionName, System.Collections.Generic.IEnumerable<Rhino.UI.LocalizeStringPair> listValues, int listCurrentIndex) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionList(Rhino.UI.LocalizeStringPair optionName, System.Collections.Generic.IEnumerable<string> listValues, int listCurrentIndex) { m_options.Add(optionName.English); return m_options.Count; }
     public int OptionIndex() => m_option == null ? -1 : m_option.Index;

@@ -4,7 +4,7 @@ namespace Rhino.UI
   public static class DrawingUtilities
   {
     /// <summary>Preview polylines of a linetype along a curve: kind 0 fills, 1 bands, 2 shapes (no geometry kernel here: none).</summary>
-    public static Rhino.Geometry.Point3d[][] CreateLinetypePreviewGeometryEx(Rhino.Geometry.Curve curve, Rhino.DocObjects.Linetype linetype, int width, int height, double lengthScale, int kind) => new Rhino.Geometry.Point3d[0][];
+    public static System.Collections.Generic.List<System.Drawing.PointF[]> CreateLinetypePreviewGeometryEx(Rhino.Geometry.Curve curve, Rhino.DocObjects.Linetype linetype, int width, int height, double lengthScale, int kind) => new System.Collections.Generic.List<System.Drawing.PointF[]>();
     /// <summary>A blank bitmap of the asked size (the stand-in renders no SVG); null for an empty svg.</summary>
     public static System.Drawing.Bitmap BitmapFromSvg(string svg, int width, int height, bool adjustForDarkMode) => string.IsNullOrEmpty(svg) ? null : new System.Drawing.Bitmap(width, height);
     public static System.Drawing.Bitmap BitmapFromSvg(string svg, int width, int height) => BitmapFromSvg(svg, width, height, false);

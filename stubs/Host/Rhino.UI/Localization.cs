@@ -9,6 +9,13 @@ namespace Rhino.UI
     public static LocalizeStringPair LocalizeCommandOptionName(string english, int contextId) => new LocalizeStringPair(english, english);
     public static LocalizeStringPair LocalizeCommandOptionValue(string english, int contextId) => new LocalizeStringPair(english, english);
     public static int CurrentLanguageId { get; set; } = 1033;
+    /// <summary>The interface languages installed (English only in the stand-in).</summary>
+    public static void GetLanguages(out Rhino.Runtime.InteropWrappers.SimpleArrayInt locales, out Rhino.Runtime.InteropWrappers.ClassArrayString names)
+    {
+      locales = new Rhino.Runtime.InteropWrappers.SimpleArrayInt(new[] { 1033 });
+      names = new Rhino.Runtime.InteropWrappers.ClassArrayString();
+      names.Add("English");
+    }
     public static int LogicalSort(string a, string b) => string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
     public static string UnitSystemName(UnitSystem units, bool capitalize, bool singular, bool abbreviate)
     {

@@ -5,6 +5,8 @@ namespace Rhino
   {
     public string Name { get; set; }
     public ViewUserInterfaceList ViewUserInterface { get; } = new ViewUserInterfaceList();
+    public static event System.EventHandler<Rhino.DocObjects.Tables.LightTableEventArgs> LightTableEvent;
+    internal static void RaiseLightTableEvent(RhinoDoc doc, Rhino.DocObjects.Tables.LightTableEventArgs args) => LightTableEvent?.Invoke(doc, args);
     static readonly System.Collections.Generic.List<RhinoDoc> g_docs = new System.Collections.Generic.List<RhinoDoc>();
     static uint g_next_serial = 1;
     public RhinoDoc()

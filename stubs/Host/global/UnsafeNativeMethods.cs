@@ -734,4 +734,20 @@ public static class UnsafeNativeMethods
   public static void CRhinoHistoryManager_CheckForBrokenRecords(uint docSerialNumber) { }
   public static int CRhinoDocProperties_GetDistanceDisplayMode(uint docSerialNumber, bool modelSpace) => 0;
   public static void CRhinoHatch_SetHatch(System.IntPtr pHatchObject, System.IntPtr pHatch) { }
+
+  // ---- appearance settings kept natively ----
+  static bool g_fuzzy_autocomplete = true;
+  public static void CRhinoAppSettings_SetAutocompleteCommands(bool value) { }
+  public static bool CRhinoAppSettings_GetFuzzyAutocomplete(bool getDefault) => getDefault ? true : g_fuzzy_autocomplete;
+  public static void CRhinoAppSettings_SetFuzzyAutocomplete(bool value) => g_fuzzy_autocomplete = value;
+  public static bool RhColors_GetDefaultWindowsDarkMode() => false;
+  public static void CRhinoWidgetColorSettings_SetToCurrent() { }
+  /// <summary>The command prompt font: a null name keeps the face, a size of 0 keeps the size (tenths of a point).</summary>
+  public static string CommandPromptFontFaceName { get; private set; } = "Segoe UI";
+  public static int CommandPromptFontSizeTenths { get; private set; } = 100;
+  public static void CRhinoAppearanceSettings_CommandPromptFontFaceNameSet(string faceName, int sizeTenths)
+  {
+    if (faceName != null) CommandPromptFontFaceName = faceName;
+    if (sizeTenths != 0) CommandPromptFontSizeTenths = sizeTenths;
+  }
 }

@@ -115,7 +115,7 @@ namespace Rhino.UI.Controls
 
       // Selecting a field type swaps in its section; a null selection or an unmapped type shows a
       // placeholder label.
-      listbox.SelectedValueBinding.Cast<TextFieldData>().Bind(value =>
+      listbox.SelectedValueBinding.Cast<TextFieldData>().Bind(() => null, value =>
       {
         Control page = null;
 
@@ -125,7 +125,7 @@ namespace Rhino.UI.Controls
         }
 
         section_content.Content = page ?? new Label { Text = Localization.LocalizeString("NOT MAPPED", 750), TextAlignment = TextAlignment.Left };
-      });
+      }, mode: DualBindingMode.OneWayToSource);
 
       var description_content = new Label { TextAlignment = TextAlignment.Left };
       description_content.TextBinding.BindDataContext((TextFieldViewModel m) => m.SelectedFieldDescription);

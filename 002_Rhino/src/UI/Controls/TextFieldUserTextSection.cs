@@ -90,7 +90,7 @@ namespace Rhino.UI.Controls
       }
       else
       {
-        var addButton = new ImageButton { Image = Icon.FromResource("Rhino.UI.Resources.add_item.png", null) };
+        var addButton = new ImageButton { Image = Icon.FromResource("Rhino.UI.Resources.add_item.png") };
         addButton.Click += (sender, e) =>
         {
           ((TextFieldViewModel)DataContext).AddNameValuePairButtonClicked(this);
@@ -150,7 +150,7 @@ namespace Rhino.UI.Controls
       }
       else
       {
-        var addButton = new ImageButton { Image = Icon.FromResource("Rhino.UI.Resources.add_item.png", null) };
+        var addButton = new ImageButton { Image = Icon.FromResource("Rhino.UI.Resources.add_item.png") };
         addButton.Click += (sender, e) =>
         {
           ((TextFieldViewModel)DataContext).AddNameValuePairButtonClicked(this);

@@ -8,5 +8,6 @@ enum RtfFontApplyModes
 {
   IfSelectionIsEmptyDoNotApply,
   IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol,
-  IfSelectionIsEmptyThenApplyToEntireString
+  IfSelectionIsEmptyThenApplyToEntireString,
+  IfSelectionIsEmptyThenApplyToWordAtInsertionPoint
 }

@@ -1,5 +1,6 @@
 using Rhino.ApplicationSettings;
 using Rhino.Display;
+using Rhino.Input;
 using Rhino.Input.Custom;
 using System.Collections.Generic;
 using System;

@@ -1,0 +1,6 @@
+namespace Rhino.UI.Internal.TabPanels.Controls
+{
+  internal class ExpandedDockSiteHost
+  {
+  }
+}

@@ -1,0 +1,6 @@
+namespace Rhino.UI.Internal.TabPanels
+{
+  internal class WindowLayouts
+  {
+  }
+}

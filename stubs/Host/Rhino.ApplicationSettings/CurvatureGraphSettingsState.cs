@@ -1,0 +1,10 @@
+// Stand-in for the CAD host's snapshot of the curvature graph settings.
+namespace Rhino.ApplicationSettings
+{
+  public class CurvatureGraphSettingsState
+  {
+    public System.Drawing.Color CurveHairColor { get; set; } = System.Drawing.Color.Magenta;
+    public System.Drawing.Color SurfaceUHairColor { get; set; } = System.Drawing.Color.Red;
+    public System.Drawing.Color SurfaceVHairColor { get; set; } = System.Drawing.Color.Green;
+  }
+}
