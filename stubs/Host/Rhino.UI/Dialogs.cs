@@ -28,6 +28,13 @@ namespace Rhino.UI
       return true;
     }
     public delegate void OnColorChangedEvent(Rhino.Display.Color4f color);
+    /// <summary>The colour lists the stand-in colour dialog was last shown with.</summary>
+    public static Rhino.Display.NamedColorList LastColorList { get; private set; }
+    public static bool ShowColorDialog(object parent, ref Rhino.Display.Color4f color, bool allowAlpha, Rhino.Display.NamedColorList namedColorList, OnColorChangedEvent colorCallback)
+    {
+      LastColorList = namedColorList;
+      return ShowColorDialog(parent, ref color, allowAlpha, colorCallback);
+    }
     public static bool ShowColorDialog(ref Rhino.Display.Color4f color, bool allowAlpha) => ShowColorDialog(null, ref color, allowAlpha);
     public static bool ShowColorDialog(ref System.Drawing.Color color) { var c = new Rhino.Display.Color4f(color); if (!ShowColorDialog(null, ref c, false)) return false; color = c.AsSystemColor(); return true; }
     public static double? PrintWidthAnswer { get; set; }

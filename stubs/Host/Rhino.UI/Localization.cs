@@ -25,6 +25,7 @@ namespace Rhino.UI
       return name;
     }
     public static string FormatNumber(double x) => x.ToString("G", System.Globalization.CultureInfo.CurrentCulture);
+    public static string FormatNumber(double x, LengthUnit lengthUnits, DistanceDisplayMode mode, int precision, bool appendUnitSystemName) => FormatNumber(x, lengthUnits.UnitSystem, mode, precision, appendUnitSystemName);
     public static string FormatNumber(double x, UnitSystem units, DistanceDisplayMode mode, int precision, bool appendUnitSystemName)
       => FormatNumber(x, units, mode, precision) + (appendUnitSystemName ? " " + UnitSystemName(units, false, false, true) : "");
     public static string FormatNumber(double x, UnitSystem units, DistanceDisplayMode mode, int precision)

@@ -3,6 +3,14 @@ namespace Rhino
 {
   public static class RhinoMath
   {
+    /// <summary>Parses a plain number (invariant, then current culture); no unit or expression parsing.</summary>
+    public static bool TryParseNumber(string expression, out double result)
+    {
+      result = UnsetValue;
+      if (string.IsNullOrWhiteSpace(expression)) return false;
+      return double.TryParse(expression, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result)
+        || double.TryParse(expression, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out result);
+    }
     public const double UnsetValue = -1.23432101234321e+308;
     public const float UnsetSingle = -1.234321e+38f;
     public const int UnsetIntIndex = -2147483647;

@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
-using UnsafeNativeMethods = global::UnsafeNativeMethods;
 namespace Rhino.UI.Controls
 {
   public partial class NumericUpDownWithUnitParsing : MaskedTextStepper, INotifyPropertyChanged
@@ -362,6 +361,15 @@ namespace Rhino.UI.Controls
       GetFormatUnitSystem(doc, out unitSystem, out distanceDisplayMode, false);
     }
 
+
+    /// <summary>
+    /// The unit system of the document's model or page units, see GetFormatLengthUnits.
+    /// </summary>
+    public static void GetFormatUnitSystem(RhinoDoc doc, out UnitSystem unitSystem, out DistanceDisplayMode distanceDisplayMode, bool pageUnits)
+    {
+      GetFormatLengthUnits(doc, out var lengthUnits, out distanceDisplayMode, pageUnits);
+      unitSystem = lengthUnits.UnitSystem;
+    }
 
     public static void GetFormatLengthUnits(RhinoDoc doc, out LengthUnit lengthUnits, out DistanceDisplayMode distanceDisplayMode)
     {

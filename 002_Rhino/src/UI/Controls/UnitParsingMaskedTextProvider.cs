@@ -341,6 +341,16 @@ namespace Rhino.UI.Controls
       SetFormatLengthUnits(LengthUnit.FromKnownUnitSystem(unitSystem), distanceDisplayMode);
     }
 
+    /// <summary>
+    /// The units and display mode formatted text uses; the text is rebuilt at once.
+    /// </summary>
+    public void SetFormatLengthUnits(LengthUnit lengthUnits, DistanceDisplayMode distanceDisplayMode)
+    {
+      m_length_units = lengthUnits;
+      m_distance_display_mode = distanceDisplayMode;
+      UpdateText();
+    }
+
     public static DistanceDisplayMode GetDistanceDisplayMode(RhinoDoc rhinoDoc)
     {
       return GetDistanceDisplayMode(rhinoDoc, false);

@@ -1,0 +1,11 @@
+// Stand-in for the CAD host's named list of named colours.
+namespace Rhino.Display
+{
+  public class NamedColorList : System.Collections.Generic.List<NamedColor>
+  {
+    public NamedColorList(string name) { Name = name; }
+    public string Name { get; }
+    /// <summary>The host's default named colours.</summary>
+    public static NamedColorList Default { get; } = new NamedColorList("Default") { new NamedColor("Black", System.Drawing.Color.Black), new NamedColor("White", System.Drawing.Color.White), new NamedColor("Red", System.Drawing.Color.Red), new NamedColor("Green", System.Drawing.Color.Lime), new NamedColor("Blue", System.Drawing.Color.Blue) };
+  }
+}
