@@ -3,6 +3,9 @@ namespace Rhino.Commands
 {
   public abstract class Command
   {
+    public delegate Result RunCommandDelegate(RhinoDoc doc, RunMode mode, object data);
+    /// <summary>Runs the function as a command, interactively.</summary>
+    public static Result RunProxyCommand(RunCommandDelegate commandCallback, RhinoDoc doc, object data) => commandCallback(doc, RunMode.Interactive, data);
     /// <summary>Names of the commands the host knows (none are registered in the stand-in unless added).</summary>
     public static System.Collections.Generic.List<string> RegisteredCommandNames { get; } = new System.Collections.Generic.List<string>();
     public static string[] GetCommandNames(bool english, bool loaded) => RegisteredCommandNames.ToArray();

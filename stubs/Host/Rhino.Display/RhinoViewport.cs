@@ -3,7 +3,19 @@ namespace Rhino.Display
 {
   public class RhinoViewport
   {
+    public bool SetProjection(DefinedViewportProjection projection, string viewName, bool updateConstructionPlane) { m_projection = projection == DefinedViewportProjection.Perspective ? 1 : projection == DefinedViewportProjection.TwoPointPerspective ? 2 : 0; if (viewName != null) Name = viewName; return true; }
     public System.Guid Id { get; } = System.Guid.NewGuid();
+    public RhinoViewport() { }
+    /// <summary>A copy of other's settings (name, display mode, construction plane).</summary>
+    public RhinoViewport(RhinoViewport other)
+    {
+      Name = other.Name;
+      DisplayMode = other.DisplayMode;
+      m_cplane = other.m_cplane.Duplicate();
+    }
+    Rhino.DocObjects.ConstructionPlane m_cplane = new Rhino.DocObjects.ConstructionPlane();
+    public Rhino.DocObjects.ConstructionPlane GetConstructionPlane() => m_cplane.Duplicate();
+    public void SetConstructionPlane(Rhino.DocObjects.ConstructionPlane cplane) => m_cplane = cplane.Duplicate();
     public bool SetCameraDirection(Rhino.Geometry.Vector3d cameraDirection, bool updateTargetLocation) => true;
     /// <summary>The box the viewport was last zoomed to.</summary>
     public Rhino.Geometry.BoundingBox ZoomedBox { get; private set; }

@@ -16,6 +16,7 @@ namespace Rhino.Display
     public RhinoView Find(System.Guid mainViewportId) => m_views.Find(v => v.MainViewport.Id == mainViewportId);
     public RhinoPageView[] GetPageViews() => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OfType<RhinoPageView>(m_views));
     public int PageViewCount => GetPageViews().Length;
+    public RhinoView[] GetViewList(ViewTypeFilter filter) => m_views.FindAll(v => (filter & (v is RhinoPageView ? ViewTypeFilter.Page : ViewTypeFilter.Model)) != 0).ToArray();
     /// <summary>The stand-in reads no files: nothing is imported.</summary>
     public RhinoPageView ImportPageView(string path, System.Guid viewId, string name) => null;
   }

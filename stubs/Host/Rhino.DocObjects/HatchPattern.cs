@@ -3,6 +3,8 @@ namespace Rhino.DocObjects
 {
   public class HatchPattern : ModelComponent
   {
+    /// <summary>Whether any object in the document uses the pattern.</summary>
+    public bool InUse { get; set; }
     /// <summary>The stock patterns a new document gets.</summary>
     public static class Defaults
     {

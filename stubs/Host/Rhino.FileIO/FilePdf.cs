@@ -10,6 +10,7 @@ namespace Rhino.FileIO
     public static FilePdf Create() => new FilePdf();
     /// <summary>Pages added, each with what was drawn on it; the stand-in renders nothing.</summary>
     public System.Collections.Generic.List<System.Collections.Generic.List<string>> Pages { get; } = new System.Collections.Generic.List<System.Collections.Generic.List<string>>();
+    public int AddPage(Rhino.Display.ViewCaptureSettings settings) { Pages.Add(new System.Collections.Generic.List<string>()); return Pages.Count - 1; }
     public int AddPage(int widthInDots, int heightInDots, int dotsPerInch) { Pages.Add(new System.Collections.Generic.List<string>()); return Pages.Count - 1; }
     public void DrawBitmap(int pageNumber, System.Drawing.Bitmap bitmap, float left, float top, float width, float height, float rotationInDegrees) => Pages[pageNumber].Add("bitmap");
     public void DrawText(int pageNumber, string text, double x, double y, float heightPoints, Rhino.DocObjects.Font onfont, System.Drawing.Color fillColor, System.Drawing.Color strokeColor, float strokeWidth, float angleDegrees, Rhino.DocObjects.TextHorizontalAlignment horizontalAlignment, Rhino.DocObjects.TextVerticalAlignment verticalAlignment) => Pages[pageNumber].Add(text);

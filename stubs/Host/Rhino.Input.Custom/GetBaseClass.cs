@@ -24,6 +24,7 @@ namespace Rhino.Input.Custom
     public int AddOptionDouble(Rhino.UI.LocalizeStringPair optionName, ref OptionDouble numberValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionDouble(Rhino.UI.LocalizeStringPair optionName, ref OptionDouble numberValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionInteger(Rhino.UI.LocalizeStringPair optionName, ref OptionInteger intValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
+    public int AddOptionInteger(Rhino.UI.LocalizeStringPair optionName, ref OptionInteger intValue) => AddOptionInteger(optionName, ref intValue, null);
     public int AddOptionToggle(Rhino.UI.LocalizeStringPair optionName, ref OptionToggle toggleValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionColor(Rhino.UI.LocalizeStringPair optionName, ref OptionColor colorValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionColor(Rhino.UI.LocalizeStringPair optionName, ref OptionColor colorValue) { m_options.Add(optionName.English); return m_options.Count; }
@@ -40,6 +41,8 @@ namespace Rhino.Input.Custom
     public Rhino.Commands.Result CommandResult() => m_result == Rhino.Input.GetResult.Cancel ? Rhino.Commands.Result.Cancel : Rhino.Commands.Result.Success;
     public int AddOption(string englishOption, string englishOptionValue) { m_options.Add(englishOption); return m_options.Count; }
     public int AddOption(Rhino.UI.LocalizeStringPair optionName, string optionValue) { m_options.Add(optionName.English); return m_options.Count; }
+    public int AddOption(Rhino.UI.LocalizeStringPair optionName, string optionValue, bool hiddenOption) => AddOption(optionName, optionValue);
+    public int AddOption(Rhino.UI.LocalizeStringPair optionName, bool addToLocalizationTable) => AddOption(optionName);
     public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionDouble(string englishName, ref OptionDouble numberValue) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) { m_options.Add(englishName); return m_options.Count; }

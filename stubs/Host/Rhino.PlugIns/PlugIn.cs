@@ -3,6 +3,8 @@ namespace Rhino.PlugIns
 {
   public class PlugIn
   {
+    /// <summary>The plug-in's persistent settings, kept in memory.</summary>
+    public PersistentSettings Settings { get; } = new PersistentSettings();
     // ---- installed plug-ins, kept in memory ----
     static readonly System.Collections.Generic.List<PlugInInfo> g_installed = new System.Collections.Generic.List<PlugInInfo>();
     /// <summary>Registers an installed plug-in (what the host's plug-in manager would know of).</summary>

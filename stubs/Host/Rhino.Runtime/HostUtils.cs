@@ -62,6 +62,8 @@ namespace Rhino.Runtime
     public static string[] GetPrinterNames() => new string[0];
     public static string[] GetPrinterFormNames(string printerName) => new string[0];
     public static bool GetPrinterFormSize(string printerName, string formName, out double widthMillimeters, out double heightMillimeters) { widthMillimeters = heightMillimeters = 0; return false; }
+    public static bool GetPrinterFormMargins(string printerName, string formName, bool portrait, out double left, out double top, out double right, out double bottom) { left = top = right = bottom = 0; return false; }
+    public static double GetPrinterDPI(string printerName, bool horizontal) => 0;
     public static void GetCurrentProcessInfo(out string processName, out System.Version processVersion) { var p = System.Diagnostics.Process.GetCurrentProcess(); processName = p.ProcessName; processVersion = new System.Version(8, 0); }
     public static string OperatingSystemInstallationType => "Client";
     public static string OperatingSystemProductName => System.Environment.OSVersion.Platform.ToString();

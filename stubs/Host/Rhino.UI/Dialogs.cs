@@ -29,8 +29,8 @@ namespace Rhino.UI
     }
     public delegate void OnColorChangedEvent(Rhino.Display.Color4f color);
     /// <summary>The colour lists the stand-in colour dialog was last shown with.</summary>
-    public static Rhino.Display.NamedColorList LastColorList { get; private set; }
-    public static bool ShowColorDialog(object parent, ref Rhino.Display.Color4f color, bool allowAlpha, Rhino.Display.NamedColorList namedColorList, OnColorChangedEvent colorCallback)
+    public static Rhino.UI.NamedColorList LastColorList { get; private set; }
+    public static bool ShowColorDialog(object parent, ref Rhino.Display.Color4f color, bool allowAlpha, Rhino.UI.NamedColorList namedColorList, OnColorChangedEvent colorCallback)
     {
       LastColorList = namedColorList;
       return ShowColorDialog(parent, ref color, allowAlpha, colorCallback);

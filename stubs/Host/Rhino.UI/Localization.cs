@@ -6,6 +6,7 @@ namespace Rhino.UI
   {
     public static string LocalizeString(string english, int contextId) => english;
     public static string LocalizeString(string english, object assemblyOrObject, int contextId) => english;
+    public static string LocalizeString(string english, object assemblyOrObject) => english;
     public static LocalizeStringPair LocalizeCommandOptionName(string english, int contextId) => new LocalizeStringPair(english, english);
     public static LocalizeStringPair LocalizeCommandOptionValue(string english, int contextId) => new LocalizeStringPair(english, english);
     public static int CurrentLanguageId { get; set; } = 1033;

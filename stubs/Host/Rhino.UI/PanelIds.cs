@@ -9,6 +9,10 @@ namespace Rhino.UI
     public static Guid SelectionFilter => new Guid("918191ca-1105-43f9-a34a-dda4276883c1");
     public static Guid Sidebar => new Guid("7491FFAC-EBF2-4214-BF42-D3D1E4E0F0E1");
     public static Guid CommandPrompt => new Guid("1D3D1785-2332-428B-A838-B2FE39EC50F4");
+    public static Guid CommandHistory => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a10");
+    public static Guid MacSidebar => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a11");
+    public static Guid MacCommandPrompt => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a12");
+    public static Guid MacHistoryPanel => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a13");
     public static Guid ContextHelp => new Guid("0F8FB4F9-C213-4A6E-8E79-0BECE02DF82A");
   }
 }

@@ -23,6 +23,14 @@ namespace Rhino.UI
     public virtual bool NavigationTextIsBold { get; set; }
     public virtual System.Drawing.Color NavigationTextColor { get; set; } = System.Drawing.Color.Empty;
     public System.Collections.Generic.List<StackedDialogPage> Children { get; } = new System.Collections.Generic.List<StackedDialogPage>();
+    StackedDialogPage m_parent;
+    public void InternalAddChildPage(StackedDialogPage page)
+    {
+      Children.Add(page);
+      page.m_parent = this;
+    }
+    /// <summary>Takes the page out of its parent's children.</summary>
+    public void RemovePage() => m_parent?.Children.Remove(this);
     /// <summary>The page the host shows; set by SetActivePageTo.</summary>
     public static StackedDialogPage ActivePage { get; private set; }
     public void SetActivePageTo(string pageName, bool documentPropertiesPage) => ActivePage = Find(this, pageName) ?? ActivePage;

@@ -62,6 +62,9 @@ namespace Rhino
     public bool Modified { get; set; }
     public string Path { get; set; }
     public Rhino.DocObjects.Tables.ObjectTable Objects { get; }
+    Rhino.DocObjects.ConstructionPlaneGridDefaults m_grid_defaults = new Rhino.DocObjects.ConstructionPlaneGridDefaults();
+    public Rhino.DocObjects.ConstructionPlaneGridDefaults GetGridDefaults() => new Rhino.DocObjects.ConstructionPlaneGridDefaults { ShowWorldAxes = m_grid_defaults.ShowWorldAxes };
+    public void SetGridDefaults(Rhino.DocObjects.ConstructionPlaneGridDefaults defaults) => m_grid_defaults = new Rhino.DocObjects.ConstructionPlaneGridDefaults { ShowWorldAxes = defaults.ShowWorldAxes };
     public Rhino.Display.ViewTable Views { get; }
     public static event System.EventHandler<Rhino.DocObjects.RhinoObjectEventArgs> AddRhinoObject;
     public static event System.EventHandler<Rhino.DocObjects.RhinoObjectEventArgs> DeleteRhinoObject;

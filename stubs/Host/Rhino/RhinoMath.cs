@@ -26,6 +26,9 @@ namespace Rhino
     public static int Clamp(int value, int bound1, int bound2) { var min = System.Math.Min(bound1, bound2); var max = System.Math.Max(bound1, bound2); return value < min ? min : value > max ? max : value; }
     public static bool EpsilonEquals(double x, double y, double epsilon) => System.Math.Abs(x - y) <= epsilon;
     public static double UnitScale(UnitSystem from, UnitSystem to) => MetersPerUnit(from) / MetersPerUnit(to);
+    /// <summary>Custom units use the given meters per unit.</summary>
+    public static double UnitScale(UnitSystem from, double fromMetersPerUnit, UnitSystem to, double toMetersPerUnit)
+      => (from == UnitSystem.CustomUnits ? fromMetersPerUnit : MetersPerUnit(from)) / (to == UnitSystem.CustomUnits ? toMetersPerUnit : MetersPerUnit(to));
     static double MetersPerUnit(UnitSystem u)
     {
       switch (u)

@@ -541,6 +541,13 @@ public static class UnsafeNativeMethods
   }
   public static void CRhinoObjectAttributes_SetSectionStyle(uint docSerialNumber, IntPtr attributes, IntPtr sectionStyle, int source, int sectionStyleIndex) { }
   public static bool RHC_RhResetLinkedBlockLayerProperties(uint docSerialNumber, int layerIndex) => false;
+  /// <summary>The printer and sheet the host prints to next; the stand-in keeps them.</summary>
+  public static string ActivePrinterName, ActivePrinterFormName;
+  public static double ActivePrinterWidthMm, ActivePrinterHeightMm;
+  public static void RHC_SetActivePrinterForm(string printerName, string formName, double widthMm, double heightMm) { ActivePrinterName = printerName; ActivePrinterFormName = formName; ActivePrinterWidthMm = widthMm; ActivePrinterHeightMm = heightMm; }
+  /// <summary>The host's printer property sheet; the headless stand-in shows none and reports no change.</summary>
+  public static bool RHC_ShowPrinterProperties(string printerName) => false;
+  public static void RHC_SetActivePrinter(string printerName, double widthMm, double heightMm) => RHC_SetActivePrinterForm(printerName, null, widthMm, heightMm);
   public static bool RHC_TriggerDropOnLayerPanel(int layerIndex, IntPtr dataObject, int effects, int x, int y) => false;
   public static void Rdk_RenderContent_SetLayerMaterialInstanceId(uint docSerialNumber, int layerIndex, Guid materialInstanceId) { }
 
@@ -711,10 +718,10 @@ public static class UnsafeNativeMethods
     return System.Drawing.Color.FromArgb((a.A + b.A) / 2, (a.R + b.R) / 2, (a.G + b.G) / 2, (a.B + b.B) / 2).ToArgb();
   }
   // Display, paint and text-edit natives used by the shared controls and annotation panels.
-  public enum PaintManagerExpanderHeaderDefaultColorPart { Background = 0, Border = 1, Text = 2, Hover = 3 }
+  public enum PaintManagerExpanderHeaderDefaultColorPart { Header = 0, Border = 1, TextColor = 2, DisabledTextColor = 3, Line = 4, DisabledLine = 5 }
   /// <summary>Default colours of the expander header parts, as ARGB.</summary>
   public static int CRhinoUiPaintManager_DrawExpanderHeaderDefaultColor(PaintManagerExpanderHeaderDefaultColorPart part)
-    => part == PaintManagerExpanderHeaderDefaultColorPart.Text ? System.Drawing.Color.Black.ToArgb() : part == PaintManagerExpanderHeaderDefaultColorPart.Border ? System.Drawing.Color.DarkGray.ToArgb() : System.Drawing.Color.Gainsboro.ToArgb();
+    => part == PaintManagerExpanderHeaderDefaultColorPart.TextColor ? System.Drawing.Color.Black.ToArgb() : part == PaintManagerExpanderHeaderDefaultColorPart.Border ? System.Drawing.Color.DarkGray.ToArgb() : System.Drawing.Color.Gainsboro.ToArgb();
   public static bool AnnotationOverlayEnabled { get; private set; }
   public static void RHC_AnnotationOverlayEnabled(bool enabled) { AnnotationOverlayEnabled = enabled; }
   public static bool HatchOverlayEnabled { get; private set; }
@@ -750,4 +757,35 @@ public static class UnsafeNativeMethods
     if (faceName != null) CommandPromptFontFaceName = faceName;
     if (sizeTenths != 0) CommandPromptFontSizeTenths = sizeTenths;
   }
+
+  // Display modes: a display material is a handle with an edit count (two materials compare equal
+  // while both are unedited or edited alike); the lists of realtime engines and registered
+  // pipelines are empty (no renderer in the stand-in).
+  static readonly Dictionary<IntPtr, int> g_display_materials = new Dictionary<IntPtr, int>();
+  static long g_next_display_handle = 1;
+  static IntPtr NewDisplayHandle() => new IntPtr(g_next_display_handle++);
+  public static IntPtr DisplayAttributeMaterial_New() { var p = NewDisplayHandle(); g_display_materials[p] = 0; return p; }
+  public static void DisplayAttributeMaterial_Delete(IntPtr pMaterial) => g_display_materials.Remove(pMaterial);
+  public static bool DisplayAttributeMaterial_Compare(IntPtr pMaterial, IntPtr pOther)
+    => (g_display_materials.TryGetValue(pMaterial, out var a) ? a : 0) == (g_display_materials.TryGetValue(pOther, out var b) ? b : 0);
+  public static void CDisplayAttributeMaterial_Edit(IntPtr pMaterial) => g_display_materials[pMaterial] = (g_display_materials.TryGetValue(pMaterial, out var n) ? n : 0) + 1;
+  public static int DisplayAttrsMgrListDesc_Order(IntPtr pConstDisplayMode)
+  {
+    // Built-in modes have order 0, user modes their position in the list.
+    var mode = Rhino.Display.DisplayModeDescription.FromPointer(pConstDisplayMode);
+    return mode == null || mode.IsBuiltIn ? 0 : (int)pConstDisplayMode;
+  }
+  public static void DisplayAttrsMgr_CurrentSceneLights(IntPtr pLightArray) { }
+  public static void DisplayAttrsMgr_SaveProfile() { } // the modes are kept in memory already
+  public static IntPtr RealtimeDisplayModeList_New() => NewDisplayHandle();
+  public static void RealtimeDisplayModeList_Delete(IntPtr pList) { }
+  public static int RealtimeDisplayModeList_Count(IntPtr pList) => 0;
+  public static Guid RealtimeDisplayModeList_Id(IntPtr pList, int index) => Guid.Empty;
+  public static void RealtimeDisplayModeList_Description(IntPtr pList, IntPtr pString, int index) => Rhino.Runtime.InteropWrappers.StringHolder.Set(pString, "");
+  public static IntPtr RegisteredPipelineList_New() => NewDisplayHandle();
+  public static void RegisteredPipelineList_Delete(IntPtr pList) { }
+  public static int RegisteredPipelineList_Count(IntPtr pList) => 0;
+  public static Guid RegisteredPipelineList_Id(IntPtr pList, int index) => Guid.Empty;
+  public static void RegisteredPipelineList_Description(IntPtr pList, IntPtr pString, int index) => Rhino.Runtime.InteropWrappers.StringHolder.Set(pString, "");
+  public static bool CRhinoDoc_ContainsEditableGeometry(uint docSerialNumber, bool modelUnits) => (RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Objects.Count ?? 0) > 0;
 }

@@ -90,7 +90,7 @@ namespace Rhino.UI.Controls
                 where o.Attributes.Space == space && !ownedSerialNumbers.Contains(o.RuntimeSerialNumber)
                 select o).ToArray();
       }
-      catch (Runtime.DocumentCollectedException)
+      catch (Rhino.Runtime.DocumentCollectedException)
       {
         return result;
       }

@@ -75,7 +75,7 @@ namespace Rhino.UI.Controls
         var scale = screen.LogicalPixelSize;
         // The capture area is sized in logical units so it covers 21x21 physical pixels; at a
         // scale of 2 this is Ceiling(10.5) = 11 logical units.
-        var logicalSize = Size.Ceiling(size / scale);
+        var logicalSize = Size.Ceiling((SizeF)size / scale);
         // Offsets by half the capture size so the cursor position sits at the centre of the
         // grabbed area.
         var logicalLocation = location - screen.Bounds.Location - (SizeF)(logicalSize / 2);
@@ -136,7 +136,7 @@ namespace Rhino.UI.Controls
         var oldIcon = _cursorIcon;
         var oldCursor = _cursor;
         _cursorIcon = _cursorBitmap.WithSize(iconSize);
-        _cursor = new Cursor(_cursorIcon, (PointF)iconSize / 2);
+        _cursor = new Cursor(_cursorIcon.GetFrame(1f).Bitmap, (PointF)(SizeF)iconSize / 2);
         // On macOS the cursor is set through Mouse.SetCursor; other platforms take it through the
         // control's Cursor property.
         if (Platform.IsMac)

@@ -7,6 +7,7 @@ using Padding = Eto.Drawing.Padding;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms.ViewModels;
+using Rhino.UI.ObjectProperties;
 
 namespace Rhino.UI.Forms
 {

@@ -284,7 +284,7 @@ namespace Rhino.UI.Forms
 
       // The value is pushed to OffsetX only when editing ends, so partly typed text does not move
       // the print position.
-      var xOffsetNumericParsing = new NumericUpDownWithUnitParsing(useKeyboardIncrements: true)
+      var xOffsetNumericParsing = new NumericUpDownWithUnitParsing(true)
       {
         DecimalPlaces = 2,
         Width = 60,
@@ -301,7 +301,7 @@ namespace Rhino.UI.Forms
       };
 
       // Same update rule as the X field, applied to OffsetY.
-      var yOffsetNumericParsing = new NumericUpDownWithUnitParsing(useKeyboardIncrements: true)
+      var yOffsetNumericParsing = new NumericUpDownWithUnitParsing(true)
       {
         DecimalPlaces = 2,
         Width = 60,

@@ -17,32 +17,9 @@ namespace Rhino.UI.Forms
 {
   internal partial class PrintInterfaceTable : TableLayout
   {
-    private const int GroupGap = 12;
-    private const int LeftPanelMinimumWidth = 400;
-    static Label m_layout_groups_group_status_label;
-    static Label m_layout_groups_page_status_label;
-    static Panel m_layout_groups_group_pagination_panel;
-    static Panel m_layout_groups_page_pagination_panel;
-    static Panel m_layout_groups_tree_host_panel;
-    static TableLayout m_layout_groups_tree_host_table;
-    static TreeGridView m_layout_groups_tree;
-    static LayoutItemCollection m_layout_groups_tree_items;
-    static Image m_layout_groups_check_image;
-    static Image m_layout_groups_page_image;
-    static Image m_layout_groups_grouped_page_image;
-    static Image m_layout_groups_group_image;
-    static Image m_layout_groups_small_check_image;
-    static bool m_layout_groups_internal_selection_change;
-
-    private const string NamePartDragDataType = "rhino.print.filenamepart";
-    static GridView m_name_parts_grid;
-    static bool m_name_part_dragging;
-
-    static List<LayoutGroupsPaginationBucket> m_layout_groups_pagination_buckets;
+    static List<LayoutGroupsPaginationBucket> m_layout_groups_pagination_buckets = new List<LayoutGroupsPaginationBucket>();
     static int m_layout_groups_selected_bucket_index;
     static int m_layout_groups_selected_page_index;
-
-    public static PrintOptionsViewModel ViewModel { get; set; }
 
     static void OnNamePartsGridDragDrop(object sender, DragEventArgs args)
     {

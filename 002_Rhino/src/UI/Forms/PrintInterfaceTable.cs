@@ -66,6 +66,7 @@ namespace Rhino.UI.Forms
       // pagination buttons and labels below are static fields as well, and each new instance
       // overwrites them.
       ViewModel = viewmodel;
+      GetPageViewItemCollection();
       Spacing = new Size(10, 10);
       BackgroundColor = Color.FromArgb(0xFB);
 

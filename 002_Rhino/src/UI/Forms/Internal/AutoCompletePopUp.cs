@@ -29,7 +29,7 @@ namespace Rhino.UI.Forms.Internal
       ShowInTaskbar = false;
       // The pop-up does not take activation when shown.
       ShowActivated = false;
-      CommandNames = Command.GetCommandNames(false, false);
+      CommandNames = Rhino.Commands.Command.GetCommandNames(false, false);
       // Sorted so that prefix matches appear alphabetically.
       Array.Sort(CommandNames);
       m_compareinfo = new CultureInfo(Panel.GetLanguageString(AppearanceSettings.LanguageIdentifier)).CompareInfo;

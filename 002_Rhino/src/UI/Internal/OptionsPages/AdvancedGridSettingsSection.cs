@@ -69,35 +69,35 @@ namespace Rhino.UI.Internal.OptionsPages
       m_caption = new LocalizeStringPair("Advanced Grid Settings", Localization.LocalizeString("Advanced Grid Settings", 3808));
 
       show_Z_axis_chk = new CheckBox();
-      show_Z_axis_chk.BindDataContext<bool?>(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShowZAxis, DualBindingMode.TwoWay);
+      show_Z_axis_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShowZAxis, DualBindingMode.TwoWay);
 
       axes_size_stepper = new NumericUpDownWithUnitParsing(true);
       axes_size_stepper.DecimalPlaces = 0;
       axes_size_stepper.MinValue = 0;
       axes_size_stepper.MaxValue = 100;
-      axes_size_stepper.BindDataContext<double>(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.AxesSizePercentage, DualBindingMode.TwoWay);
+      axes_size_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.AxesSizePercentage, DualBindingMode.TwoWay);
 
       grid_appearance_dd = new DropDown();
-      grid_appearance_dd.BindDataContext<IEnumerable<object>>(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.GridAppearanceDescriptions, DualBindingMode.TwoWay);
-      grid_appearance_dd.BindDataContext<int>(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.SelectedGridAppearanceIndex, DualBindingMode.TwoWay);
+      grid_appearance_dd.BindDataContext(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.GridAppearanceDescriptions, DualBindingMode.TwoWay);
+      grid_appearance_dd.BindDataContext(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.SelectedGridAppearanceIndex, DualBindingMode.TwoWay);
 
 
       grid_plane_usage_dd = new DropDown();
-      grid_plane_usage_dd.BindDataContext<IEnumerable<object>>(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.GridPlaneUsageDescriptions, DualBindingMode.TwoWay);
-      grid_plane_usage_dd.BindDataContext<int>(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.SelectedGridPlaneUsageIndex, DualBindingMode.TwoWay);
+      grid_plane_usage_dd.BindDataContext(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.GridPlaneUsageDescriptions, DualBindingMode.TwoWay);
+      grid_plane_usage_dd.BindDataContext(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.SelectedGridPlaneUsageIndex, DualBindingMode.TwoWay);
 
       grid_transparency_stepper = new NumericUpDownWithUnitParsing(true);
       grid_transparency_stepper.DecimalPlaces = 0;
       grid_transparency_stepper.MinValue = 0;
       grid_transparency_stepper.MaxValue = 100;
-      grid_transparency_stepper.BindDataContext<double>(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.GridTransparency, DualBindingMode.TwoWay);
+      grid_transparency_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.GridTransparency, DualBindingMode.TwoWay);
 
       grid_fade_stepper = new NumericUpDownWithUnitParsing(true);
       grid_fade_stepper.DecimalPlaces = 0;
       grid_fade_stepper.MinValue = 0;
       // The fade range stops at 99 while the other percentages go to 100.
       grid_fade_stepper.MaxValue = 99;
-      grid_fade_stepper.BindDataContext<double>(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.GridFadePercent, DualBindingMode.TwoWay);
+      grid_fade_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.GridFadePercent, DualBindingMode.TwoWay);
 
       grid_plane_color = new ColorDrawable("PlaneColorEto");
       grid_plane_color.Padding = new Eto.Drawing.Padding(0, DisplayAttributesOptionsPage.RowTopBottomPadding, 0, DisplayAttributesOptionsPage.RowTopBottomPadding);
@@ -108,11 +108,11 @@ namespace Rhino.UI.Internal.OptionsPages
       grid_plane_transparency_stepper.DecimalPlaces = 0;
       grid_plane_transparency_stepper.MinValue = 0;
       grid_plane_transparency_stepper.MaxValue = 100;
-      grid_plane_transparency_stepper.BindDataContext<double>(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.GridPlaneTransparency, DualBindingMode.TwoWay);
+      grid_plane_transparency_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.GridPlaneTransparency, DualBindingMode.TwoWay);
 
       grid_plane_visibility_dd = new DropDown();
-      grid_plane_visibility_dd.BindDataContext<IEnumerable<object>>(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.GridplaneVisibilityDescriptions, DualBindingMode.TwoWay);
-      grid_plane_visibility_dd.BindDataContext<int>(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.SelectedGridPlaneVisibilityIndex, DualBindingMode.TwoWay);
+      grid_plane_visibility_dd.BindDataContext(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.GridplaneVisibilityDescriptions, DualBindingMode.TwoWay);
+      grid_plane_visibility_dd.BindDataContext(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.SelectedGridPlaneVisibilityIndex, DualBindingMode.TwoWay);
 
       // Rows are added in this order, so transparency and fade appear between appearance and plane
       // usage in the list.

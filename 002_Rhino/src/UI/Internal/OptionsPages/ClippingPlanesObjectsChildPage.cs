@@ -103,17 +103,17 @@ namespace Rhino.UI.Internal.OptionsPages
     private void InitializeControls()
     {
       use_section_styles_chk = new CheckBox();
-      use_section_styles_chk.BindDataContext<bool?>(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.UseSectionStyles, DualBindingMode.TwoWay);
+      use_section_styles_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.UseSectionStyles, DualBindingMode.TwoWay);
 
       show_fills_chk = new CheckBox();
-      show_fills_chk.BindDataContext<bool?>(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShowClippingFills, DualBindingMode.TwoWay);
+      show_fills_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShowClippingFills, DualBindingMode.TwoWay);
 
       fill_color_usage_dd = new DropDown();
       fill_color_usage_dd.BindDataContext(c => c.DataStore, (DisplayAttributesOptionsViewModel m) => m.ClippingFillColorUsageDescriptions, DualBindingMode.TwoWay);
       fill_color_usage_dd.BindDataContext(c => c.SelectedIndex, (DisplayAttributesOptionsViewModel m) => m.ClippingFillColorUsageIndex, DualBindingMode.TwoWay);
 
       show_edges_chk = new CheckBox();
-      show_edges_chk.BindDataContext<bool?>(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShowClippingEdges, DualBindingMode.TwoWay);
+      show_edges_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShowClippingEdges, DualBindingMode.TwoWay);
 
       fill_color = new ColorDrawable("ClippingFillColorEto", -1, -1)
       {
@@ -161,10 +161,10 @@ namespace Rhino.UI.Internal.OptionsPages
       plane_transparency_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel c) => c.PlanesTransparency, DualBindingMode.TwoWay);
 
       shade_selected_plane_chk = new CheckBox();
-      shade_selected_plane_chk.BindDataContext<bool?>(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShadeSelectedPlane, DualBindingMode.TwoWay);
+      shade_selected_plane_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ShadeSelectedPlane, DualBindingMode.TwoWay);
 
       clip_selection_highlight_chk = new CheckBox();
-      clip_selection_highlight_chk.BindDataContext<bool?>(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ClipSelectionHighlight, DualBindingMode.TwoWay);
+      clip_selection_highlight_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.ClipSelectionHighlight, DualBindingMode.TwoWay);
     }
 
     private void InitializeLayout()

@@ -18,19 +18,19 @@ namespace Rhino.UI.Internal.OptionsPages
     ColorsViewModel _vm;
 
     /// <summary>
-    /// Builds the host entry for this page. canDocBeNull and isDocRequired allow it to open with no
-    /// document, and the factory captures doc_sn for the page it creates.
+    /// Builds the host entry for this page, with a Defaults button and no Apply button; the factory
+    /// captures doc_sn for the page it creates.
     /// </summary>
     internal static OptionsPageHost NewHost(uint doc_sn)
     {
       return new OptionsPageHost(
-        dialogType: OptionsDialogPage.PageType.Options,
-        title: Localization.LocalizeString("Colors", 2238),
-        pageId: "Colors",
-        iconResourceId: Rhino.Resources.ResourceIds.GridUtilitySvg,
-        canDocBeNull: true,
-        isDocRequired: false,
-        pageFactory: (OptionsPageHost host) => new Rhino.UI.Internal.OptionsPages.ColorsPage(host, doc_sn));
+        pageType: OptionsDialogPage.PageType.Options,
+        localizedTitle: Localization.LocalizeString("Colors", 2238),
+        englishTitle: "Colors",
+        imageResourId: Rhino.Resources.ResourceIds.GridUtilitySvg,
+        showDefaultsButton: true,
+        showApplyButton: false,
+        newPanelFunc: (OptionsPageHost host) => new Rhino.UI.Internal.OptionsPages.ColorsPage(host, doc_sn));
     }
     
     private OptionsPageHost Host

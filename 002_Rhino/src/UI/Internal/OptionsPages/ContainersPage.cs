@@ -22,8 +22,8 @@ namespace Rhino.UI.Internal.OptionsPages
 				title,
 				"Containers",
 				Resources.ResourceIds.MRToolPaletteAppPrefPng,
-				showReset: true,
-				showHelp: false,
+				showDefaultsButton: true,
+				showApplyButton: false,
 				host => new ContainersPage(host, doc_sn)
 			);
 		}

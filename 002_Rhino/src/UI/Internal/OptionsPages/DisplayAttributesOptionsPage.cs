@@ -139,7 +139,7 @@ namespace Rhino.UI.Internal.OptionsPages
       holder.LoadComplete += apply;
     }
 
-    internal static SettingsList NewSectionList(SettingsList.LabelColumnGroup columnGroup) =>
+    internal static SettingsList NewSectionList(SettingsList.LabelColumnGroup columnGroup = null) =>
       new SettingsList(false, columnGroup)
       {
         ContentPadding = new Padding(2, 2, 2, 10),

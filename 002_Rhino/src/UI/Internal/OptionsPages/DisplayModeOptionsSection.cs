@@ -1,6 +1,7 @@
 using Eto.Forms;
 using Rhino.UI.Controls;
 using Eto.Drawing;
+using Rhino.UI.ObjectProperties;
 
 namespace Rhino.UI.Internal.OptionsPages
 {

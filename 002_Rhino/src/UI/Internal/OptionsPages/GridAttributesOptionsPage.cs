@@ -10,10 +10,8 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Render;
 using Rhino.Render.ChangeQueue;
-using Rhino.Render.Fields;
 using Rhino.UI.Internal.TabPanels.Controls;
-using ColorControl = Rhino.UI.Controls.ColorControl;
-using Localization=Rhino.UI.Internal.Localization;
+using Localization=Rhino.UI.Localization;
 
 namespace Rhino.UI.Internal.OptionsPages
 {
@@ -77,9 +75,9 @@ namespace Rhino.UI.Internal.OptionsPages
         Localization.LocalizeString("Grid", 3798),
         "Grid",
         Rhino.Resources.ResourceIds.Tabs_TabDisplaySvg,
-        single_page_only: true,
-        host:host => new GridAttributesOptionsPage(host, vm, dmd),
-        owner_pages: null);
+        showDefaultsButton: true, showApplyButton: false,
+        newPanelFunc: host => new GridAttributesOptionsPage(host, vm, dmd),
+        childPages: null);
     }
 
     public GridAttributesOptionsPage(OptionsPageHost host, DisplayAttributesOptionsViewModel vm, DisplayModeDescription dmd, DisplayModeListItem item = null)

@@ -2,6 +2,7 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Display;
 using Rhino.DocObjects;
+using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Runtime;
 using Rhino.UI.Controls;

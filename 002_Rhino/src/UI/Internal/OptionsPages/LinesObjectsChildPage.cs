@@ -10,7 +10,7 @@ using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanels.Controls;
 using static System.FormattableString;
 using System.ComponentModel;
-using static Rhino.UI.ObjectProperties.DisplayAttributesOptionsViewModel;
+using static Rhino.UI.Internal.OptionsPages.DisplayAttributesOptionsViewModel;
 
 namespace Rhino.UI.Internal.OptionsPages
 {

@@ -1,6 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
+using Rhino.UI.ObjectProperties;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System;
 using System.ComponentModel;

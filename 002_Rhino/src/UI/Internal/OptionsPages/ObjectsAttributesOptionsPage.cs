@@ -7,7 +7,7 @@ using Rhino.UI.Controls;
 using Rhino.UI.ObjectProperties;
 using Rhino.PlugIns;
 using Rhino;
-using Rhino.UI.Controls.SettingsList;
+using static Rhino.UI.Controls.SettingsList;
 using Rhino.Runtime;
 using Rhino.Display;
 
@@ -68,14 +68,14 @@ namespace Rhino.UI.Internal.OptionsPages
       }
 
       return new OptionsPageHost(
-         type: OptionsDialogPage.PageType.Branch,
-         name: Localization.LocalizeString("Objects", 3817),
-         subset_name: "Objects",
-         icon: Rhino.Resources.ResourceIds.Tabs_TabDisplaySvg,
-         object_footprint: true,
-         pre_create: false,
-         page_create: host => new ObjectsAttributesOptionsPage(host, vm, dmd),
-         children: children);
+         pageType: OptionsDialogPage.PageType.Branch,
+         localizedTitle: Localization.LocalizeString("Objects", 3817),
+         englishTitle: "Objects",
+         imageResourId: Rhino.Resources.ResourceIds.Tabs_TabDisplaySvg,
+         showDefaultsButton: true,
+         showApplyButton: false,
+         newPanelFunc: host => new ObjectsAttributesOptionsPage(host, vm, dmd),
+         childPages: children);
     }
 
     /// <summary>

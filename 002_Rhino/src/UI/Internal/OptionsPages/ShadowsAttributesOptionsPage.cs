@@ -1,5 +1,6 @@
 using Eto.Drawing;
 using Eto.Forms;
+using Slider = Eto.Forms.Slider;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal;
 using Rhino.UI.Internal.TabPanels.Controls;

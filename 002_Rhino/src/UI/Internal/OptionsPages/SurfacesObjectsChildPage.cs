@@ -9,7 +9,6 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Commands;
 
-using Rhino.UI.Gumball;
 using Rhino.Display;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.Controls;

@@ -6,6 +6,7 @@ using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal;
 using Rhino.Runtime;
+using Slider = Rhino.UI.Controls.Slider;
 
 namespace Rhino.UI.Internal.OptionsPages
 {

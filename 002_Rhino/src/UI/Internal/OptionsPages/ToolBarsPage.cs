@@ -4,6 +4,7 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.UI.Controls;
 using Slider = Rhino.UI.Controls.Slider;
+using Command = Eto.Forms.Command;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Enum = System.Enum;
@@ -339,7 +340,7 @@ namespace Rhino.UI.Internal.OptionsPages
             {
                 if (sender is Panel panel)
                 {
-                    int xxx = panel.GetPreferredSize().Height;
+                    int xxx = (int)panel.GetPreferredSize().Height;
                 }
             }
 

@@ -291,7 +291,7 @@ namespace Rhino.UI.Internal.OptionsPages
       }
       // A file that exists but fails to load is reported and returns Nothing. The library menu
       // stays open so another file can be tried.
-      if (!AssembledSerialization.TryDeserialize(path, out var libraryFile).IsSuccess)
+      if (!AssembledSerialization.TryDeserialize(path, out RuiFile libraryFile).IsSuccess)
       {
         RhinoApp.WriteLine(Localization.LocalizeString("Unable to open RUI file \"{0}\".", 2586), path);
         return Commands.Result.Nothing;

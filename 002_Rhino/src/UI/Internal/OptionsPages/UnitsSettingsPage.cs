@@ -75,8 +75,8 @@ namespace Rhino.UI.Internal.OptionsPages
       var rc = PageSelect();
       // Both view models are applied in scripted mode even when PageSelect returns Cancel.
       // RunScript passes the cancel result back but does not skip the apply.
-      ModelTabPage.ViewModel.OnApply(scripted: true);
-      PageTabPage.ViewModel.OnApply(scripted: true);
+      ModelTabPage.ViewModel.OnApply(bScripted: true);
+      PageTabPage.ViewModel.OnApply(bScripted: true);
       return rc;
     }
 

@@ -31,6 +31,7 @@ namespace Rhino.UI.Internal.TabPanels
       public const string FileId = "file_guid";
       public const string SourceId = "source_guid";
       public const string SourceFileId = "source_file_guid";
+      public const string SupportedPlatforms = "platforms";
       public const string DeletedItems = "deleted_items";
       public const string DeletedItem = "delete_item";
     }
@@ -55,6 +56,11 @@ namespace Rhino.UI.Internal.TabPanels
     public bool HasNewId => _id.HasValue && !_id.Value.IsEmpty() && _id.Value != SourceId;
 
     public bool IsDeleted { get; set; }
+
+    /// <summary>
+    /// The platforms the object shows on; both unless the layout file says otherwise.
+    /// </summary>
+    public RuiSupportedPlatform SupportedPlatforms { get; set; } = RuiSupportedPlatform.Both;
 
     public virtual bool IsValid => !Id.IsEmpty();
 
@@ -114,6 +120,7 @@ namespace Rhino.UI.Internal.TabPanels
       SourceId = other.SourceId;
       SourceFileId = other.SourceFileId;
       IsDeleted = other.IsDeleted;
+      SupportedPlatforms = other.SupportedPlatforms;
     }
 
     public bool Equals(ToolBarObject other)
@@ -139,6 +146,8 @@ namespace Rhino.UI.Internal.TabPanels
         writer.WriteAttributeValue(Key.SourceId, SourceId);
       if (!SourceFileId.IsEmpty())
         writer.WriteAttributeValue(Key.SourceFileId, SourceFileId);
+      if (SupportedPlatforms != RuiSupportedPlatform.Both)
+        writer.WriteAttributeString(Key.SupportedPlatforms, SupportedPlatforms.ToString());
     }
 
     /// <summary>
@@ -207,6 +216,9 @@ namespace Rhino.UI.Internal.TabPanels
           break;
         case Key.SourceFileId:
           SourceFileId = reader.ValueToGuid();
+          break;
+        case Key.SupportedPlatforms:
+          SupportedPlatforms = reader.ValueToEnum(SupportedPlatforms);
           break;
       }
     }

@@ -30,12 +30,12 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
 
       return new OptionsPageHost(
           pageType: OptionsDialogPage.PageType.General,
-          title: Localization.LocalizeString("Cursor Tooltips", 5098),
-          themeIconName: "Cursor Tooltips",
-          svgIcon: ResourceIds.Svg_MeshFromSurfacePolysurfaceSvg,
-          supportsTabPanel: true,
-          supportsCustomColors: false,
-          func: host => new CursorPage(vm),
+          localizedTitle: Localization.LocalizeString("Cursor Tooltips", 5098),
+          englishTitle: "Cursor Tooltips",
+          imageResourId: ResourceIds.Svg_MeshFromSurfacePolysurfaceSvg,
+          showDefaultsButton: true,
+          showApplyButton: false,
+          newPanelFunc: host => new CursorPage(vm),
           childPages: null);
     }
 

@@ -26,14 +26,14 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
       var vm = new ModelingAidsViewModel(docSn);
 
       var host = new OptionsPageHost(
-        type: OptionsDialogPage.PageType.Leaf,
-        title: Localization.LocalizeString("Gumball", 5110),
-        index: "Gumball",
-        icon: ResourceIds.GumballSvg,
-        canApply: true,
-        canHelp: false,
-        delPage: _ => new GumballPage(vm),
-        children: null);
+        pageType: OptionsDialogPage.PageType.Leaf,
+        localizedTitle: Localization.LocalizeString("Gumball", 5110),
+        englishTitle: "Gumball",
+        imageResourId: ResourceIds.GumballSvg,
+        showDefaultsButton: true,
+        showApplyButton: false,
+        newPanelFunc: _ => new GumballPage(vm),
+        childPages: null);
 
       return host;
     }

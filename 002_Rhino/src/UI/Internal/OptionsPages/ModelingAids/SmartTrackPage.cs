@@ -1,5 +1,6 @@
 using Eto.Forms;
 using Rhino.UI.Controls;
+using Slider = Eto.Forms.Slider;
 using System.Globalization;
 using Rhino.UI.Internal.TabPanels.Controls;
 

@@ -1,5 +1,5 @@
 // Stand-in for the CAD host's colour with a name.
-namespace Rhino.Display
+namespace Rhino.UI
 {
   public class NamedColor
   {

@@ -1,5 +1,5 @@
 // Stand-in for the CAD host's named list of named colours.
-namespace Rhino.Display
+namespace Rhino.UI
 {
   public class NamedColorList : System.Collections.Generic.List<NamedColor>
   {
