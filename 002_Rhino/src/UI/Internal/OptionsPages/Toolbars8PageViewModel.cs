@@ -991,7 +991,7 @@ namespace Rhino.UI.Internal.OptionsPages
       // Must be set for the Enabled bindings on the edit and delete buttons to resolve.
       buttonSection.DataContext = editStates;
 
-      Control midControl = toolbarControl ?? new Label() { Text = Localization.LocalizeString("Empty toolbar - click Add to add buttons", assembly, 3196), TextAlignment = TextAlignment.Center };
+      Control midControl = (Control)toolbarControl ?? new Label() { Text = Localization.LocalizeString("Empty toolbar - click Add to add buttons", assembly, 3196), TextAlignment = TextAlignment.Center };
       var toolbarStackItem = new StackLayoutItem(midControl, true);
       var buttonStackItem = new StackLayoutItem(buttonSection, false);
 
