@@ -13,6 +13,7 @@ namespace Rhino.Runtime.InteropWrappers
     public IntPtr NonConstPointer => GCHandle.ToIntPtr(m_handle);
     public override string ToString() => m_value;
     public static string GetStringFromPointer(IntPtr pointer) => FromPointer(pointer)?.m_value ?? string.Empty;
+    public static void SetStringOnPointer(IntPtr pointer, string value) { var w = FromPointer(pointer); if (w != null) w.m_value = value ?? string.Empty; }
     internal static StringWrapper FromPointer(IntPtr pointer) => pointer == IntPtr.Zero ? null : GCHandle.FromIntPtr(pointer).Target as StringWrapper;
     public void Dispose() { if (m_handle.IsAllocated) m_handle.Free(); }
   }

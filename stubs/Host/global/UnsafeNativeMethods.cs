@@ -66,6 +66,60 @@ public static class UnsafeNativeMethods
     return flags;
   }
 
+  /// <summary>Ids of the toolbar file queries the native core sends to the toolbar hooks.</summary>
+  public enum RuiFileFunctionConsts
+  {
+    RuiCount = 0,
+    RuiFileName = 1,
+    RuiFileAlias = 2,
+    RuiClose = 3,
+    RuiIsOpen = 4,
+    RuiSave = 5,
+    RuiSaveAs = 6,
+    GroupCount = 7,
+    MacroCount = 8,
+    BitmapCount = 9,
+    GroupName = 10,
+    MacroName = 11,
+    MacroToolTip = 12,
+    MacroMenuText = 13,
+    MacroButtonText = 14,
+    MacroHelpText = 15,
+    MacroScript = 16,
+    MacroRunScript = 17,
+    GroupIsVisible = 18,
+    ShowGroup = 19,
+    GroupIsDocked = 20,
+    GroupIsFloating = 21,
+    GroupItemCount = 22,
+    ToolbarCount = 23,
+    ToolbarName = 24,
+    SidebarIsVisible = 25,
+    SvgFromId = 26,
+    ShowToolbar = 27,
+    RuiId = 28,
+    RuiFilePath = 29,
+    RuiIdFromPath = 30,
+    GroupActiveItem = 31,
+    SetGroupActiveItem = 32,
+    GroupItemId = 33,
+    ToolbarIdFromId = 34,
+    ToolbarId = 35,
+    MacroBitmapIdFromId = 36,
+    MacroId = 37,
+    GroupId = 38,
+  }
+  /// <summary>Ids of the toolbar settings commands the native core sends to the toolbar hooks.</summary>
+  public enum ToolbarFileConstants
+  {
+    ShowSidebar = 0,
+    Save = 1,
+    ToolBarMenuImageSize = 2,
+    TabIconSize = 3,
+    MinTabImageSize = 4,
+    SetImageSize = 5,
+    GetImageSize = 6,
+  }
   public enum RhinoObjectManager_Node_SectionIds
   {
     BlockInstanceTransform, BlockInstanceBlock, BlockDefinitionProperties, BlockDefinitionType, BlockDefinitionUnits,

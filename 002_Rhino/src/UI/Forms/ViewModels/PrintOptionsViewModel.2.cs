@@ -216,10 +216,18 @@ namespace Rhino.UI.Forms.ViewModels
         SelectedPrinter.IsPortraitOrientation = portrait;
         if (SelectedPrinter.SelectedPageIndex < 0)
           SelectedPrinter.SelectedPageIndex = 0;
-        // Everything shown for a destination depends on the printer, so all bindings read again.
-        RaisePropertyChanged(null);
-        InvalidatePreview();
+        RaiseDestinationChanged();
       }
+    }
+
+    /// <summary>Everything shown for a destination depends on the printer, so those bindings read again.</summary>
+    private void RaiseDestinationChanged()
+    {
+      foreach (var name in new[] { nameof(PrinterSelectedIndex), nameof(SelectedPrinter), nameof(ShowDestinationImageControls), nameof(ShowNonImageRelatedDestinationOptions),
+                                   nameof(ShowRasterVectorControls), nameof(ShowPortraitOrLandscapeControls), nameof(ShowManageCustomSheetSizesButton), nameof(EnableOrientationControls),
+                                   nameof(EnableUseLayoutSizeControls), nameof(PageSizeSelectedIndex), nameof(ShowCustomPaperSizeControls), nameof(Portrait), nameof(LandScape), nameof(MarginsEnabled) })
+        RaisePropertyChanged(name);
+      InvalidatePreview();
     }
 
     public bool ShowDestinationImageControls => SelectedPrinter.ShowImageControls;
@@ -347,7 +355,8 @@ namespace Rhino.UI.Forms.ViewModels
     public bool LandScape { get => !Portrait; set => Portrait = !value; }
 
     private int m_copies = 1;
-    public int Copies { get => m_copies; set => SetProperty(Math.Max(1, value), ref m_copies, nameof(Copies)); }
+    /// <summary>Whole copies, at least one; a double because the copies field edits a number.</summary>
+    public double Copies { get => m_copies; set => SetProperty(Math.Max(1, (int)value), ref m_copies, nameof(Copies)); }
 
     private bool m_vector_output = true;
     public bool VectorOutput { get => m_vector_output; set { if (SetProperty(value, ref m_vector_output, nameof(VectorOutput))) InvalidatePreview(); } }
@@ -376,8 +385,7 @@ namespace Rhino.UI.Forms.ViewModels
       if (global::UnsafeNativeMethods.RHC_ShowPrinterProperties(SelectedPrinter.Name))
       {
         SelectedPrinter.Reset();
-        RaisePropertyChanged(null);
-        InvalidatePreview();
+        RaiseDestinationChanged();
       }
     }
 
