@@ -425,7 +425,7 @@ namespace Rhino.UI
             {
                 // The bool result is not used. The check relies on the out value having no value
                 // when the key is not found.
-                ThemeSettings.Settings.TryGetColor(kvp.Key, out var color);
+                ThemeSettings.Settings.TryGetColor(kvp.Key, out System.Drawing.Color? color);
                 if (color.HasValue)
                 {
                     var c = color.Value.ToEto();
@@ -441,7 +441,7 @@ namespace Rhino.UI
             // them counts as a change from the default.
             foreach (var key in InheritedKeys.Where(key => !GetColors(darkMode).ColorList.ContainsKey(key)))
             {
-                if (ThemeSettings.Settings.TryGetColor(key, out var color) && color.HasValue)
+                if (ThemeSettings.Settings.TryGetColor(key, out System.Drawing.Color? color) && color.HasValue)
                 {
                     return false;
                 }
@@ -510,7 +510,7 @@ namespace Rhino.UI
         {
             var rc = ErrorARGB;
 
-            ThemeSettings.Settings.TryGetColor(key, out var color);
+            ThemeSettings.Settings.TryGetColor(key, out System.Drawing.Color? color);
             if (color.HasValue)
             {
                 rc = color.Value.ToArgb();

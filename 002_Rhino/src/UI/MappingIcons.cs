@@ -42,7 +42,7 @@ namespace Rhino.UI
         // No interpolation plus a same-size draw copies pixels one to one into the RGBA bitmap
         // without resampling blur.
         g.ImageInterpolation = ImageInterpolation.None;
-        g.PixelOffsetMode = PixelOffsetMode.HighQuality;
+        g.PixelOffsetMode = PixelOffsetMode.None;
         g.DrawImage(b, 0, 0, b.Width, b.Height);
       }
 

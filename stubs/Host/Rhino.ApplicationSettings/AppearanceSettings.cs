@@ -3,6 +3,10 @@ namespace Rhino.ApplicationSettings
 {
   public static class AppearanceSettings
   {
+    public static System.Drawing.Color SelectionWindowStrokeColor { get; set; } = System.Drawing.Color.Black;
+    public static System.Drawing.Color SelectionWindowCrossingStrokeColor { get; set; } = System.Drawing.Color.Black;
+    public static System.Drawing.Color SelectionWindowFillColor { get; set; } = System.Drawing.Color.FromArgb(20, 0, 0, 255);
+    public static System.Drawing.Color SelectionWindowCrossingFillColor { get; set; } = System.Drawing.Color.FromArgb(20, 0, 255, 0);
     public static string DefaultFontFaceName { get; set; } = "Segoe UI";
     public static bool EchoPromptsToHistoryWindow { get; set; } = false;
     public static bool ViewportTabsVisibleAtStart { get; set; } = true;

@@ -33,6 +33,10 @@ namespace Rhino.ApplicationSettings
     public bool UniversalConstructionPlaneMode { get; set; }
     public int MousePickboxRadius { get; set; } = 3;
     public CursorMode OsnapCursorMode { get; set; } = CursorMode.BlackOnWhite;
+    public bool AutoAlignCPlane { get; set; }
+    public bool StickyAutoCPlane { get; set; }
+    public int AutoCPlaneAlignment { get; set; }
+    public PointDisplayMode PointDisplay { get; set; } = PointDisplayMode.CplanePoint;
     internal ModelAidSettingsState Duplicate() => (ModelAidSettingsState)MemberwiseClone();
   }
 }

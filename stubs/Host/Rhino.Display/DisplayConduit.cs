@@ -3,7 +3,10 @@ namespace Rhino.Display
 {
   public abstract class DisplayConduit
   {
-    public bool Enabled { get; set; }
+    bool m_enabled;
+    /// <summary>Setting it to another value calls OnEnable.</summary>
+    public bool Enabled { get => m_enabled; set { if (m_enabled == value) return; m_enabled = value; OnEnable(value); } }
+    protected virtual void OnEnable(bool enable) { }
     protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
     protected virtual void CalculateBoundingBoxZoomExtents(CalculateBoundingBoxEventArgs e) { }
     protected virtual void PostDrawObjects(DrawEventArgs e) { }

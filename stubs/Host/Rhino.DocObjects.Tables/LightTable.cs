@@ -12,6 +12,7 @@ namespace Rhino.DocObjects.Tables
     /// <summary>Adds a light object to the document.</summary>
     public int Add(Rhino.Geometry.Light light) { var lo = new Rhino.DocObjects.LightObject { Geometry = light, ObjectType = Rhino.DocObjects.ObjectType.Light, Index = m_next_index++ }; m_doc.Objects.AddRhinoObject(lo); return lo.Index; }
     public bool Modify(int index, Rhino.Geometry.Light newSettings) { var lo = this[index]; if (lo == null || newSettings == null) return false; lo.Geometry = newSettings; RhinoDoc.RaiseReplaceRhinoObject(lo); return true; }
+    public bool Modify(System.Guid id, Rhino.Geometry.Light newSettings) => Modify(Find(id, true), newSettings);
     public System.Collections.Generic.IEnumerator<Rhino.DocObjects.LightObject> GetEnumerator() => Lights().GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     public int Find(System.Guid id, bool ignoreDeleted) { foreach (var l in Lights()) if (l.Id == id) return l.Index; return -1; }

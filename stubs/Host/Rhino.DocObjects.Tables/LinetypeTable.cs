@@ -10,6 +10,8 @@ namespace Rhino.DocObjects.Tables
     public int Find(string name) => FindName(name)?.Index ?? -1;
     public int Find(System.Guid id, bool ignoreDeletedLinetypes) { var lt = FindId(id); return lt == null || (ignoreDeletedLinetypes && lt.IsDeleted) ? -1 : lt.Index; }
     public double LinetypeScale { get; set; } = 1.0;
+    /// <summary>The index of the linetype the object uses: its attributes' linetype, else its layer's.</summary>
+    public int LinetypeIndexForObject(Rhino.DocObjects.RhinoObject rhinoObject) => rhinoObject == null ? -1 : rhinoObject.Attributes.LinetypeSource == Rhino.DocObjects.ObjectLinetypeSource.LinetypeFromObject ? rhinoObject.Attributes.LinetypeIndex : Document.Layers[rhinoObject.Attributes.LayerIndex]?.LinetypeIndex ?? -1;
     public int Add(Rhino.DocObjects.Linetype linetype)
     {
       var copy = new Rhino.DocObjects.Linetype(linetype) { Id = System.Guid.NewGuid() };

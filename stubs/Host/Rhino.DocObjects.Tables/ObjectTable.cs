@@ -47,6 +47,7 @@ namespace Rhino.DocObjects.Tables
     }
     public bool Select(Guid objectId) => Select(objectId, true);
     public bool Select(Guid objectId, bool select) => SetSelected(new[] { Find(objectId) }, select) == 1;
+    public bool Select(Guid objectId, bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility) => Select(objectId, select);
     public int Select(IEnumerable<Guid> objectIds) => Select(objectIds, true);
     public int Select(IEnumerable<Guid> objectIds, bool select) => SetSelected(objectIds.Select(Find).ToArray(), select);
     int SetSelected(RhinoObject[] objects, bool select)

@@ -8,7 +8,8 @@ namespace Rhino.DocObjects
     public Rhino.Display.RhinoPageView ParentPageView { get; set; }
     public Rhino.Geometry.DetailView DetailGeometry => Geometry as Rhino.Geometry.DetailView;
     public bool CommitViewportChanges() => CommitChanges();
-    public bool IsActive => ParentPageView != null && ParentPageView.ActiveDetailId == Id;
+    /// <summary>Setting it makes this detail (or, with false, the page) the active one of its page view.</summary>
+    public bool IsActive { get => ParentPageView != null && ParentPageView.ActiveDetailId == Id; set => ParentPageView?.SetActiveDetail(value ? Id : System.Guid.Empty); }
     public string DescriptiveTitle => string.IsNullOrEmpty(Name) ? "Detail" : Name;
   }
 }

@@ -3,11 +3,14 @@ namespace Rhino.DocObjects
 {
   public abstract class ModelComponent : Rhino.Runtime.CommonObject
   {
+    /// <summary>Separates the parent and child names in a full name path.</summary>
+    public const string NamePathSeparator = "::";
     public System.Guid Id { get; set; } = System.Guid.NewGuid();
     public int Index { get; set; } = -1;
     public string Name { get; set; } = string.Empty;
     public bool IsDeleted { get; set; }
     public bool IsReference { get; set; }
+    public bool NameIsLocked { get; set; }
     public uint ReferenceModelSerialNumber { get; set; }
     public uint ModelSerialNumber { get; set; }
     public uint InstanceDefinitionModelSerialNumber { get; set; }

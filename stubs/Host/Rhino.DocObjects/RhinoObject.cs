@@ -14,6 +14,10 @@ namespace Rhino.DocObjects
     public int Select(bool on) => Document?.Objects.Select(Id, on) == true ? 1 : 0;
     public uint RuntimeSerialNumber { get; internal set; }
     public bool IsReference { get; set; }
+    /// <summary>No history recording here: an object has no history parents.</summary>
+    public System.Guid[] HistoryParents() => new System.Guid[0];
+    public bool CopyHistoryOnReplace { get; private set; }
+    public void SetCopyHistoryOnReplace(bool bCopy) { CopyHistoryOnReplace = bCopy; }
     /// <summary>The object's geometry; pages edit it in place and call CommitChanges.</summary>
     public Rhino.Geometry.GeometryBase Geometry { get; set; }
     public Rhino.Geometry.GeometryBase DuplicateGeometry() => Geometry?.Duplicate();

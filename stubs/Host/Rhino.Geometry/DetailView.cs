@@ -4,6 +4,8 @@ namespace Rhino.Geometry
   public class DetailView : GeometryBase
   {
     public bool IsProjectionLocked { get; set; }
+    public bool IsParallelProjection { get; set; } = true;
+    public bool IsPerspectiveProjection => !IsParallelProjection;
     public double PageToModelRatio { get; set; } = 1.0;
     /// <summary>Sets the ratio from a model length and the page length it shows.</summary>
     public bool SetScale(double modelLength, LengthUnit modelUnits, double pageLength, LengthUnit pageUnits)

@@ -48,6 +48,10 @@ namespace Rhino.Geometry
     public int ToleranceResolution { get; set; }
     public double ToleranceUpperValue { get; set; }
     public Rhino.DocObjects.DimensionStyle.ZeroSuppression ZeroSuppression { get; set; }
+    /// <summary>The measured value; no geometry kernel here, so it is whatever was set.</summary>
+    public double NumericValue { get; set; }
+    /// <summary>The measured value with the dimension's resolution (no unit conversion here).</summary>
+    public string GetDistanceDisplayText(LengthUnit unitSystem, Rhino.DocObjects.DimensionStyle style) => NumericValue.ToString("F" + System.Math.Max(0, LengthResolution), System.Globalization.CultureInfo.InvariantCulture);
     public void SetDimensionLengthDisplayWithZeroSuppressionReset(Rhino.DocObjects.DimensionStyle.LengthDisplay ld) { DimensionLengthDisplay = ld; ZeroSuppression = Rhino.DocObjects.DimensionStyle.ZeroSuppression.None; }
     public void SetAltDimensionLengthDisplayWithZeroSuppressionReset(Rhino.DocObjects.DimensionStyle.LengthDisplay ld) { AlternateDimensionLengthDisplay = ld; AltZeroSuppression = Rhino.DocObjects.DimensionStyle.ZeroSuppression.None; }
   }

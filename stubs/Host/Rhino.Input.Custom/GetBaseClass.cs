@@ -9,6 +9,7 @@ namespace Rhino.Input.Custom
     public string CommandPrompt { get; private set; }
     public void SetCommandPrompt(string prompt) { CommandPrompt = prompt; }
     public void AcceptNothing(bool enable) { }
+    public void AcceptEnterWhenDone(bool enable) { }
     public void AcceptNumber(bool enable, bool acceptZero) { }
     public void AcceptString(bool enable) { }
     public void AcceptColor(bool enable) { }
@@ -47,6 +48,7 @@ namespace Rhino.Input.Custom
     public int AddOptionDouble(string englishName, ref OptionDouble numberValue) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionInteger(string englishName, ref OptionInteger intValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
+    public int AddOptionString(string englishName, ref OptionString stringValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionList(string englishOptionName, System.Collections.Generic.IEnumerable<string> listValues, int listCurrentIndex) { m_options.Add(englishOptionName); return m_options.Count; }
     public void SetCommandPrompt(Rhino.UI.LocalizeStringPair prompt) { CommandPrompt = prompt?.Local; }
     public void Dispose() { }

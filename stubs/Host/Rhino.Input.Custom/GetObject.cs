@@ -14,10 +14,13 @@ namespace Rhino.Input.Custom
       var doc = RhinoDoc.ActiveDoc;
       if (doc != null)
         foreach (var obj in doc.Objects.GetSelectedObjects(false, false))
-          m_objects.Add(new Rhino.DocObjects.ObjRef(obj));
+          if (CustomGeometryFilter(obj, obj.Geometry, Rhino.Geometry.ComponentIndex.Unset))
+            m_objects.Add(new Rhino.DocObjects.ObjRef(obj));
       m_result = m_objects.Count > 0 ? Rhino.Input.GetResult.Object : Rhino.Input.GetResult.Cancel;
       return m_result;
     }
+    /// <summary>Override to accept only some objects; Get calls it for each candidate.</summary>
+    public virtual bool CustomGeometryFilter(Rhino.DocObjects.RhinoObject rhObject, Rhino.Geometry.GeometryBase geometry, Rhino.Geometry.ComponentIndex componentIndex) => true;
     public int ObjectCount => m_objects.Count;
     public Rhino.DocObjects.ObjRef Object(int index) => m_objects[index];
     public void EnableClearObjectsOnEntry(bool enable) { }

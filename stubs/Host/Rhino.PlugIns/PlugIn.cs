@@ -3,8 +3,12 @@ namespace Rhino.PlugIns
 {
   public class PlugIn
   {
+    static readonly System.Collections.Generic.Dictionary<System.Guid, PlugIn> g_loaded = new System.Collections.Generic.Dictionary<System.Guid, PlugIn>();
+    /// <summary>A loaded plug-in by id; the stand-in host loads none.</summary>
+    public static PlugIn GetLoadedPlugIn(System.Guid id) => g_loaded.TryGetValue(id, out var p) ? p : null;
     /// <summary>The plug-in's persistent settings, kept in memory.</summary>
     public PersistentSettings Settings { get; } = new PersistentSettings();
+    public PersistentSettings WindowPositionSettings { get; } = new PersistentSettings();
     // ---- installed plug-ins, kept in memory ----
     static readonly System.Collections.Generic.List<PlugInInfo> g_installed = new System.Collections.Generic.List<PlugInInfo>();
     /// <summary>Registers an installed plug-in (what the host's plug-in manager would know of).</summary>

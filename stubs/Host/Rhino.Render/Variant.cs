@@ -7,6 +7,12 @@ namespace Rhino.Render
     readonly object m_value;
     public Variant(object value) { m_value = value is Variant v ? v.m_value : value; }
     public object Value => m_value;
+    public enum Types { Null, Bool, Integer, Float, Double, String, Guid, Other }
+    public Types Type => m_value == null ? Types.Null : m_value is bool ? Types.Bool : m_value is int ? Types.Integer : m_value is float ? Types.Float : m_value is double ? Types.Double : m_value is string ? Types.String : m_value is Guid ? Types.Guid : Types.Other;
+    public object AsObject() => m_value;
+    public bool IsNull => m_value == null;
+    /// <summary>True when the value differs across the selection it was read from.</summary>
+    public bool Varies { get; set; }
     public Guid ToGuid() => m_value is Guid g ? g : m_value is string s && Guid.TryParse(s, out var p) ? p : Guid.Empty;
     public Rhino.Geometry.Transform ToTransform() => m_value is Rhino.Geometry.Transform t ? t : Rhino.Geometry.Transform.Identity;
     public Rhino.Geometry.Vector2d ToVector2d() => m_value is Rhino.Geometry.Vector2d v ? v : default(Rhino.Geometry.Vector2d);

@@ -5,6 +5,8 @@ namespace Rhino.Runtime
   {
     public bool Disposed { get; private set; }
     public void Dispose() => Disposed = true;
+    /// <summary>No geometry kernel here: an object is valid until disposed.</summary>
+    public bool IsValid => !Disposed;
     public static string EmptyUserString => string.Empty;
   }
 }

@@ -22,6 +22,8 @@ namespace Rhino.Runtime
     /// <summary>The folder of the host's managed assemblies.</summary>
     public static string RhinoAssemblyDirectory => System.IO.Path.GetDirectoryName(typeof(HostUtils).Assembly.Location);
     public static System.Reflection.Assembly LoadAssemblyFrom(string path) => System.Reflection.Assembly.LoadFrom(path);
+    /// <summary>Loads an assembly by name; null when this machine has none of that name.</summary>
+    public static System.Reflection.Assembly LoadAssemblyFromName(System.Reflection.AssemblyName name) { try { return System.Reflection.Assembly.Load(name); } catch (System.IO.FileNotFoundException) { return null; } }
     /// <summary>The names that have a handler, in the order they were first registered.</summary>
     public static IEnumerable<string> NamedCallbackNames => g_named_callbacks.Keys;
     /// <summary>How many times a named callback was registered (a name registered again counts again).</summary>
@@ -43,6 +45,8 @@ namespace Rhino.Runtime
 
     /// <summary>Exceptions reported by the library, newest last.</summary>
     public static List<Exception> ReportedExceptions { get; } = new List<Exception>();
+    /// <summary>Start-up timing marks; the stand-in keeps none.</summary>
+    public static void RecordInitInstanceTime(string description) { }
     public static void ExceptionReport(Exception ex) => ExceptionReport(null, ex);
     public static void ExceptionReport(string source, Exception ex)
     {

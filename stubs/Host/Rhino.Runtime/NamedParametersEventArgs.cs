@@ -21,6 +21,7 @@ namespace Rhino.Runtime
     public bool TryGetDouble(string name, out double value) => TryGet(name, out value);
     public bool TryGetGuid(string name, out System.Guid value) => TryGet(name, out value);
     public bool TryGetColor(string name, out System.Drawing.Color value) => TryGet(name, out value);
+    public bool TryGetPoint2i(string name, out System.Drawing.Point value) => TryGet(name, out value);
     public bool TryGetPoint(string name, out Rhino.Geometry.Point3d value) => TryGet(name, out value);
     public bool TryGetWindowHandle(string name, out System.IntPtr value) => TryGet(name, out value);
     public void Set(string name, string value) => m_values[name] = value;

@@ -28,6 +28,7 @@ namespace Rhino.UI
     public static System.Drawing.Bitmap BitmapFromIconResource(string resourceName, System.Drawing.Size size, System.Reflection.Assembly assembly) => IconFromResource(resourceName, size, assembly)?.ToBitmap();
     /// <summary>The host renders SVG natively; the headless host renders none.</summary>
     public static byte[] PixelsFromSvg(string svg, int width, int height, bool adjustForDarkMode, System.Drawing.Color backgroundColor) => null;
+    public static byte[] PixelsFromSvg(string svg, int width, int height, bool flag, System.Drawing.Color backgroundColor, bool adjustForDarkMode) => null;
     public static int MakeArgb(byte a, byte r, byte g, byte b) => (a << 24) | (r << 16) | (g << 8) | b;
     /// <summary>The largest extent of the linetype's shapes (no geometry kernel here: 0).</summary>
     public static double LinetypeMaxShapeExtent(Rhino.DocObjects.Linetype linetype) => 0;

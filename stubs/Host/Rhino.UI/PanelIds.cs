@@ -13,6 +13,14 @@ namespace Rhino.UI
     public static Guid MacSidebar => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a11");
     public static Guid MacCommandPrompt => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a12");
     public static Guid MacHistoryPanel => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1a13");
+    public static Guid Environment => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b00");
+    public static Guid LightManager => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b01");
+    public static Guid Sun => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b02");
+    public static Guid GroundPlane => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b03");
+    public static Guid ObjectProperties => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b04");
+    public static Guid Rendering => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b05");
+    public static Guid Materials => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b06");
+    public static Guid Libraries => new Guid("6a1c2e77-5b1f-4d0a-9c3e-2f8d4b7e1b07");
     public static Guid ContextHelp => new Guid("0F8FB4F9-C213-4A6E-8E79-0BECE02DF82A");
   }
 }

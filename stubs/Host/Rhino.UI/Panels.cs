@@ -5,6 +5,14 @@ namespace Rhino.UI
   using System.Collections.Generic;
   public static class Panels
   {
+    public static bool IsPanelVisible(System.Guid panelId) => IsPanelVisible(panelId, false);
+    /// <summary>Whether a panel was created in any document (the stand-in has no tabs to select).</summary>
+    public static bool IsPanelVisible(System.Guid panelId, bool isSelectedTab)
+    {
+      foreach (var key in g_instances.Keys)
+        if (key.Item1 == panelId) return true;
+      return false;
+    }
     static readonly Dictionary<(Guid, uint), object> g_instances = new Dictionary<(Guid, uint), object>();
     /// <summary>The host's dock bar service.</summary>
     public static PanelsService Service { get; set; } = new PanelsService();

@@ -150,6 +150,12 @@ namespace Rhino
     public bool IsOpening { get; set; }
     public bool IsClosing { get; set; }
     public bool InGetPoint { get; set; }
+    public bool InGet { get; set; }
+    public bool IsReverting { get; set; }
+    /// <summary>The base point of the point being picked; false when none.</summary>
+    public bool InGetPointWithBasePoint(out Rhino.Geometry.Point3d basePoint) { basePoint = Rhino.Geometry.Point3d.Unset; return false; }
+    public const int CurrentInfoMode_ObjectSnapToolTip = 0;
+    public const int CurrentInfoMode_SelectSurfaceToolTip = 1;
     /// <summary>A number as the document shows it (plain invariant text here).</summary>
     public string FormatNumber(double value) => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
     public System.Guid ActiveCommandId { get; set; }

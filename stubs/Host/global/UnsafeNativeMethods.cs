@@ -96,7 +96,7 @@ public static class UnsafeNativeMethods
     ToolbarName = 24,
     SidebarIsVisible = 25,
     SvgFromId = 26,
-    ShowToolbar = 27,
+    ShowToolbar1 = 27,
     RuiId = 28,
     RuiFilePath = 29,
     RuiIdFromPath = 30,
@@ -108,6 +108,7 @@ public static class UnsafeNativeMethods
     MacroBitmapIdFromId = 36,
     MacroId = 37,
     GroupId = 38,
+    ShowToolbar2 = 39,
   }
   /// <summary>Ids of the toolbar settings commands the native core sends to the toolbar hooks.</summary>
   public enum ToolbarFileConstants
@@ -761,7 +762,70 @@ public static class UnsafeNativeMethods
   /// <summary>Scripted texture mapping properties: the headless host has no command line, so nothing is done (Result.Nothing).</summary>
   public static int RdkScriptObjectTextureMappingProperties(IntPtr pObjects) => (int)Rhino.Commands.Result.Nothing;
   public static void RdkMakeMappingTexturesEditable(IntPtr pObjects) { }
-  public static IntPtr RdkInitializeTextureMappingBackEnd(uint docSerialNumber, IntPtr pViewModel) => IntPtr.Zero;
+  /// <summary>Gives the controller the three texture-mapping data sources (one channel, 1) and returns the back end's handle.</summary>
+  public static IntPtr RdkInitializeTextureMappingBackEnd(uint docSerialNumber, IntPtr pViewModel)
+  {
+    var channels = new Rhino.Render.DataSources.TextureMapping_Channels();
+    channels.Channels[1] = new Rhino.Render.DataSources.TextureMapping_Channels.Channel();
+    RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping, new Rhino.Render.DataSources.TextureMapping());
+    RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping_Channels, channels);
+    RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping_Mappings, new Rhino.Render.DataSources.TextureMapping_Mappings());
+    return new IntPtr(++g_rdk_next_handle);
+  }
+
+  // ---- render-content controllers (RDK): data sources kept per controller and provider id ----
+  static long g_rdk_next_handle;
+  static readonly Dictionary<IntPtr, Dictionary<Rhino.UI.Controls.DataSource.ProviderIds, object>> g_rdk_sources = new Dictionary<IntPtr, Dictionary<Rhino.UI.Controls.DataSource.ProviderIds, object>>();
+  static readonly Dictionary<IntPtr, Action<Rhino.UI.Controls.DataSource.ProviderIds, IntPtr>> g_rdk_listeners = new Dictionary<IntPtr, Action<Rhino.UI.Controls.DataSource.ProviderIds, IntPtr>>();
+  static readonly Dictionary<IntPtr, IntPtr> g_rdk_ui_controllers = new Dictionary<IntPtr, IntPtr>();
+  static readonly Dictionary<IntPtr, string> g_rdk_open_undo = new Dictionary<IntPtr, string>();
+  /// <summary>Descriptions of the undo records that were closed, oldest first.</summary>
+  public static readonly List<string> RdkUndoRecords = new List<string>();
+  /// <summary>A new controller; onDataChanged is called when one of its data sources is committed.</summary>
+  public static IntPtr RdkCmnController_New(Action<Rhino.UI.Controls.DataSource.ProviderIds, IntPtr> onDataChanged)
+  {
+    var p = new IntPtr(++g_rdk_next_handle);
+    g_rdk_sources[p] = new Dictionary<Rhino.UI.Controls.DataSource.ProviderIds, object>();
+    g_rdk_listeners[p] = onDataChanged;
+    return p;
+  }
+  public static void RdkCmnController_Delete(IntPtr pController) { g_rdk_sources.Remove(pController); g_rdk_listeners.Remove(pController); }
+  public static void RdkCmnController_AddDataSource(IntPtr pController, Rhino.UI.Controls.DataSource.ProviderIds id, object source)
+  {
+    if (g_rdk_sources.TryGetValue(pController, out var sources)) sources[id] = source;
+  }
+  /// <summary>The controller's data source for the provider id, or null.</summary>
+  public static object RdkCmnController_GetData(IntPtr pController, Rhino.UI.Controls.DataSource.ProviderIds id, bool forWrite, bool autoChangeBracket)
+    => g_rdk_sources.TryGetValue(pController, out var sources) && sources.TryGetValue(id, out var source) ? source : null;
+  /// <summary>Tells the controller and every user interface using it that the provider's data changed.</summary>
+  public static void RdkCmnController_Commit(IntPtr pController, Rhino.UI.Controls.DataSource.ProviderIds id)
+  {
+    if (g_rdk_listeners.TryGetValue(pController, out var listener)) listener?.Invoke(id, IntPtr.Zero);
+    foreach (var pair in g_rdk_ui_controllers.ToArray())
+      if (pair.Value == pController && g_rdk_listeners.TryGetValue(pair.Key, out var ui)) ui?.Invoke(id, IntPtr.Zero);
+  }
+  public static IntPtr RdkCmnController_BeginUndo(IntPtr pController, string description)
+  {
+    var p = new IntPtr(++g_rdk_next_handle);
+    g_rdk_open_undo[p] = description;
+    return p;
+  }
+  public static void RdkCmnController_EndUndo(IntPtr pUndo)
+  {
+    if (g_rdk_open_undo.TryGetValue(pUndo, out var description)) { g_rdk_open_undo.Remove(pUndo); RdkUndoRecords.Add(description); }
+  }
+  /// <summary>A new user interface with a controller; onDataChanged is called when its controller's data changes.</summary>
+  public static IntPtr CRdkCmnUiWithController_New(Action<Rhino.UI.Controls.DataSource.ProviderIds, IntPtr> onDataChanged)
+  {
+    var p = new IntPtr(++g_rdk_next_handle);
+    g_rdk_listeners[p] = onDataChanged;
+    return p;
+  }
+  public static void CRdkCmnUiWithController_Delete(IntPtr pUi) { g_rdk_listeners.Remove(pUi); g_rdk_ui_controllers.Remove(pUi); }
+  public static void CRdkCmnUiWithController_SetController(IntPtr pUi, IntPtr pController) { g_rdk_ui_controllers[pUi] = pController; }
+  public static IntPtr CRdkCmnUiWithController_Controller(IntPtr pUi) => g_rdk_ui_controllers.TryGetValue(pUi, out var p) ? p : IntPtr.Zero;
+  /// <summary>Hands the holder's data sources to the controller (none are kept by the stand-in holder).</summary>
+  public static void ExpandableContentUI_CopyDataSourcesTo(IntPtr pExpandableContentUI, IntPtr pController) { }
 
   // ---- interface colours ----
   /// <summary>The grid line colour between a background and a border colour: their average.</summary>
@@ -842,4 +906,94 @@ public static class UnsafeNativeMethods
   public static Guid RegisteredPipelineList_Id(IntPtr pList, int index) => Guid.Empty;
   public static void RegisteredPipelineList_Description(IntPtr pList, IntPtr pString, int index) => Rhino.Runtime.InteropWrappers.StringHolder.Set(pString, "");
   public static bool CRhinoDoc_ContainsEditableGeometry(uint docSerialNumber, bool modelUnits) => (RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Objects.Count ?? 0) > 0;
+
+  #region toolbar-file menus (CRuiCreateMenu): a native menu description keeps what it is given
+  sealed class RuiCreateMenu
+  {
+    public readonly Dictionary<int, int> Ints = new Dictionary<int, int>();
+    public readonly Dictionary<int, uint> UInts = new Dictionary<int, uint>();
+    public readonly Dictionary<int, string> Strings = new Dictionary<int, string>();
+    public readonly Dictionary<int, Guid> Guids = new Dictionary<int, Guid>();
+    public readonly Dictionary<int, bool> Bools = new Dictionary<int, bool>();
+    public readonly List<IntPtr> Items = new List<IntPtr>();
+    public IntPtr SubMenu;
+    public IntPtr Bitmap;
+  }
+  static RuiCreateMenu Menu(IntPtr pointer) => pointer == IntPtr.Zero ? null : System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer).Target as RuiCreateMenu;
+  public static IntPtr CRuiCreateMenu_New() => System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(new RuiCreateMenu()));
+  public static void CRuiCreateMenu_Delete(IntPtr menu)
+  {
+    var m = Menu(menu);
+    if (m == null) return;
+    foreach (var item in m.Items) CRuiCreateMenu_Delete(item);
+    CRuiCreateMenu_Delete(m.SubMenu);
+    System.Runtime.InteropServices.GCHandle.FromIntPtr(menu).Free();
+  }
+  public static void CRuiCreateMenu_SetInt(IntPtr menu, int which, int value) { var m = Menu(menu); if (m != null) m.Ints[which] = value; }
+  /// <summary>Index 3 is the number of menu items.</summary>
+  public static int CRuiCreateMenu_GetInt(IntPtr menu, int which) { var m = Menu(menu); if (m == null) return 0; if (which == 3) return m.Items.Count; return m.Ints.TryGetValue(which, out var v) ? v : 0; }
+  public static void CRuiCreateMenu_SetUInt(IntPtr menu, int which, uint value) { var m = Menu(menu); if (m != null) m.UInts[which] = value; }
+  public static uint CRuiCreateMenu_GetUInt(IntPtr menu, int which) { var m = Menu(menu); return m != null && m.UInts.TryGetValue(which, out var v) ? v : 0; }
+  public static void CRuiCreateMenu_SetString(IntPtr menu, int which, string value) { var m = Menu(menu); if (m != null) m.Strings[which] = value; }
+  public static void CRuiCreateMenu_GetString(IntPtr menu, int which, IntPtr pStringHolder) { var m = Menu(menu); Rhino.Runtime.InteropWrappers.StringHolder.Set(pStringHolder, m != null && m.Strings.TryGetValue(which, out var v) ? v : string.Empty); }
+  public static void CRuiCreateMenu_SetGuid(IntPtr menu, int which, Guid value) { var m = Menu(menu); if (m != null) m.Guids[which] = value; }
+  public static Guid CRuiCreateMenu_GetGuid(IntPtr menu, int which) { var m = Menu(menu); return m != null && m.Guids.TryGetValue(which, out var v) ? v : Guid.Empty; }
+  public static void CRuiCreateMenu_SetBool(IntPtr menu, int which, bool value) { var m = Menu(menu); if (m != null) m.Bools[which] = value; }
+  public static bool CRuiCreateMenu_GetBool(IntPtr menu, int which, bool defaultValue) { var m = Menu(menu); return m != null && m.Bools.TryGetValue(which, out var v) ? v : defaultValue; }
+  /// <summary>set: stores bitmap; otherwise returns the stored one.</summary>
+  public static IntPtr CRuiCreateMenu_Bitmap(IntPtr menu, bool set, IntPtr bitmap) { var m = Menu(menu); if (m == null) return IntPtr.Zero; if (set) m.Bitmap = bitmap; return m.Bitmap; }
+  /// <summary>set: stores subMenu; otherwise returns the stored one.</summary>
+  public static IntPtr CRuiCreateMenu_SubMenu(IntPtr menu, bool set, IntPtr subMenu) { var m = Menu(menu); if (m == null) return IntPtr.Zero; if (set) m.SubMenu = subMenu; return m.SubMenu; }
+  public static IntPtr CRuiCreateMenu_MenuItems_AppendNew(IntPtr menu) { var m = Menu(menu); if (m == null) return IntPtr.Zero; var item = CRuiCreateMenu_New(); m.Items.Add(item); return item; }
+  public static IntPtr CRuiCreateMenu_MenuItems_GetAt(IntPtr menu, int index) { var m = Menu(menu); return m != null && index >= 0 && index < m.Items.Count ? m.Items[index] : IntPtr.Zero; }
+  /// <summary>The stand-in host has no native menus: no handles.</summary>
+  public static IntPtr CRuiCreateMenu_MenuHandle(IntPtr menu) => IntPtr.Zero;
+  public static IntPtr CRuiUpdateUi_GetMenuHandle(IntPtr menu) => IntPtr.Zero;
+  /// <summary>The stand-in host has no menu bar: a menu is accepted when given.</summary>
+  public static bool CRuiCreateMenu_AddMenuToMenuBar(IntPtr menu) => menu != IntPtr.Zero;
+  public static bool CRuiCreateMenu_ModifyMenuBar(Guid idFile, Guid idMenu, IntPtr menu) => menu != IntPtr.Zero;
+  public static bool CRuiCreateMenu_ExtendRhinoMenu(IntPtr menu) => menu != IntPtr.Zero;
+  /// <summary>The host's own menu items; the stand-in host has none.</summary>
+  public static void CRuiCreateMenu_GetRhinoMenuItems(IntPtr menu) { }
+  public static IntPtr CRuiCreateMenu_FindExtendMenuItem(string englishMenuPath, Guid idFile, Guid idMenu, Guid idMenuItem, ref int itemIndex) { itemIndex = -1; return IntPtr.Zero; }
+  public static IntPtr CRuiCreateMenu_MainMenu() => IntPtr.Zero;
+  /// <summary>Old-style toolbar files are not read by the stand-in host.</summary>
+  public static bool CRhinoUiToolBarManager_ReadTBFile(string fileName, bool createToolBars, bool recalcLayout, bool showProgressControl) => false;
+  #endregion
+
+  #region status bar, panels and app settings used by the tab panel code
+  /// <summary>Appearance integer settings, kept by id.</summary>
+  static readonly Dictionary<int, int> s_appearanceInts = new Dictionary<int, int>();
+  public static int CRhinoAppAppearanceSettings_GetInt(int which, IntPtr unused) => s_appearanceInts.TryGetValue(which, out var v) ? v : 0;
+  public static void CRhinoAppAppearanceSettings_SetInt(int which, int value) => s_appearanceInts[which] = value;
+  public static int CRhinoAppSettings_AutoGumballAlignment() => 0;
+  public static int CRhinoAppSettings_StatusBarLayerPaneWidth() => 1;
+  public static bool CRhinoApp_IsInitializing() => false;
+  /// <summary>Non-zero for the host's own plug-in ids; the stand-in host has none.</summary>
+  public static int CRhinoApp_IsRhinoUUID(Guid id) => 0;
+  /// <summary>Selected-object summary for the status bar: the stand-in document reports no selection.</summary>
+  public static uint CRhinoDoc_SelectedObjectInfoPaneData(uint docRuntimeSerialNumber, bool checkSubObjects, ref uint objectType, ref int closedInfo, IntPtr pStringHolder) { objectType = 0; closedInfo = -2; return 0; }
+  public static int CRhinoDoc_SelectedObjectLayerIndex(uint docRuntimeSerialNumber) => -1;
+  public static uint CRhinoDoc_SelectedObjectTypes(uint docRuntimeSerialNumber, bool checkSubObjects) => 0;
+  public static void CRhinoUiPanel_Help(IntPtr panel) { }
+  public static bool MRAppGeneralSettings_useCommandOptionsDialog() => false;
+  /// <summary>The stand-in host offers no updates.</summary>
+  public static void RHC_CRhCheckForUpdatesInfo(ref bool available, IntPtr returnResult, IntPtr info, IntPtr infoUrl, IntPtr downloadUrl, IntPtr buildDate, IntPtr infoUrlSmallPage) { available = false; }
+  public static bool RHC_DeleteMenu(IntPtr menu, int index, bool byPosition) => menu != IntPtr.Zero;
+  public static bool RHC_DockBar_IsAnalysisDockBar(Guid id) => false;
+  public static bool RHC_IsCoreRhinoPanelId(Guid id) => false;
+  /// <summary>The core rewrites an SVG's custom dark-mode attributes in place; the stand-in makes no adjustment.</summary>
+  public static bool ModifySvgForCustomDarkModeAttributes(IntPtr pSvgString) => false;
+  public static void RHC_GetStatusBarMessageString(int messageType, IntPtr pStringWrapper) => Rhino.Runtime.InteropWrappers.StringWrapper.SetStringOnPointer(pStringWrapper, string.Empty);
+  public static bool RHC_InGetPointAndShiftDown(uint windowRuntimeSerialNumber) => false;
+  public static int RHC_RhinoDpiScaleInt(int value) => value;
+  public static uint RHC_StatusBarSaveTime() => 0;
+  public static void RhinoPanels_Destroy(IntPtr panel) => ShownNativePanels.Remove(panel);
+  public static void RhinoPanels_OnDockBarPositionChanged(IntPtr panel, uint dockLocation) { }
+  public static bool RhinoPanels_OnDockContextStartDrag(IntPtr panel, bool start) => true;
+  public static void RhinoPanels_OnShowDockBar(IntPtr panel, uint showArgs) { }
+  public static void RhinoPanels_OnStartTracking(IntPtr panel, bool doneTracking) { }
+  public static void RhinoPanels_OnToggleDocking(IntPtr panel, bool start) { }
+  public static void RhinoPanels_OnShowManagedPanel(IntPtr panel, bool show, Guid dockBarId) => RhinoPanels_OnShowManagedPanel(panel, show);
+  #endregion
 }

@@ -13,7 +13,6 @@ using System.Linq;
 using Eto;
 using Rhino.UI;
 using Rhino.UI.Controls;
-using Newtonsoft.Json.Rhino;
 
 namespace Rhino.UI.Annotations
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Rhino.DocObjects;
 using Rhino.UI.ViewModels;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Commands;
 using Font = Rhino.DocObjects.Font;
 
@@ -12,6 +11,7 @@ namespace Rhino.UI.Annotations
 {
   static class Functions
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     #region FontQuartets and fonts
     /// <summary>
     /// The installed quartets are listed once on first use; fonts installed later are not seen

@@ -52,7 +52,7 @@ namespace Rhino.UI.AnnotationsUI
         .Convert(f => f?.Typefaces.Cast<object>(), null));
 
       var selectedBinding = typedropdown.SelectedValueBinding.Bind(erta, editBinding.Child(a => a.Typeface)
-        .Convert(t => (object)t, t => (Eto.Drawing.Typeface)t));
+        .Convert(t => (object)t, t => (Eto.Drawing.FontTypeface)t));
       // While the typeface list is replaced, the selection binding is switched to manual so the
       // reset of the drop down's selection is not written back into the text attributes; two-way
       // binding resumes once the new list is in place.

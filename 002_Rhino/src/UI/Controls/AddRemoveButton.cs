@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Runtime;
-using Rhino.Resources.Assets;
 using Rhino.Resources;
 
 namespace Rhino.UI.Controls

@@ -5,7 +5,6 @@ using Rhino.Geometry;
 using System;
 using Rhino.Commands;
 using Rhino.UI.Annotations;
-using Rhino.UI.Controls.Expression;
 
 namespace Rhino.UI.Controls
 {

@@ -10,7 +10,6 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.UI.Annotations;
 using Rhino.UI.Controls;
-using Rhino.UI.Resources;
 using Rhino.UI.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -18,7 +17,6 @@ using System.Globalization;
 using System.Linq;
 using System.Security.Policy;
 using Eto.Forms.ThemedControls;
-using Rhino.DocObjects.Custom;
 using Rhino.UI.ObjectProperties;
 
 namespace Rhino.UI.Controls

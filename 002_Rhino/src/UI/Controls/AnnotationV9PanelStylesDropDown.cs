@@ -193,7 +193,7 @@ namespace Rhino.UI.Controls
       m_unowned_selected = Enabled ? UnownedSelectedAnnotations(doc, vm) : System.Array.Empty<Rhino.DocObjects.AnnotationObjectBase>();
       SuppressSelectedAnnotations(Enabled);
 
-      if (doc?.Views is Rhino.DocObjects.Tables.ViewTable tbl && Enabled)
+      if (doc?.Views is Rhino.Display.ViewTable tbl && Enabled)
       {
         // On a layout page only the active page is redrawn; otherwise every model view is.
         if (tbl.ActiveView is Display.RhinoPageView page_view)

@@ -1,5 +1,4 @@
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using System;
 using Eto.Drawing;
 using Eto.Forms;

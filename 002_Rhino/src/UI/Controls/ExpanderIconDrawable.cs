@@ -94,8 +94,8 @@ namespace Rhino.UI.Controls
     {
       base.OnPaint(e);
 
-      // Aliased makes it look a little better
-      e.Graphics.PixelOffsetMode = PixelOffsetMode.Aliased;
+      // Aligned makes it look a little better
+      e.Graphics.PixelOffsetMode = PixelOffsetMode.Aligned;
 
       // To make it look sharper at 9x9 we use two straight lines instead
       // of an arrow

@@ -1,7 +1,6 @@
 using System;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Resources.Assets.Rhino.Eto;
 using Rhino.Resources;
 
 namespace Rhino.UI.Controls
@@ -11,6 +10,7 @@ namespace Rhino.UI.Controls
   /// </summary>
   class GearMenuButton : Button
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     public GearMenuButton()
     {
       if (Rhino.Runtime.HostUtils.RunningOnOSX)

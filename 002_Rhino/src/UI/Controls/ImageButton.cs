@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Resources.Assets;
 using Rhino.Resources;
 using Rhino.UI.Internal;
 using Rhino.UI.Internal.TabPanels;

@@ -11,7 +11,7 @@ namespace Rhino.UI.Controls
   public class ImageToolTipButton : ImageButton
   {
     private readonly ToolTipControl m_tooltip;
-    public ImageToolTipButton(string leftToolTip, string rightToolTip)
+    public ImageToolTipButton(string leftToolTip, string rightToolTip = null)
     {
       m_tooltip = new ToolTipControl(this , () => leftToolTip, () => rightToolTip);
     }
@@ -19,7 +19,7 @@ namespace Rhino.UI.Controls
     /// <summary>
     /// Passes a null plain tooltip, so only the two-part tooltip control shows text.
     /// </summary>
-    public ImageToolTipButton(string normalImageResourceId, string disabledImageResourceId, string leftToolTip, string rightToolTip) : base(normalImageResourceId, disabledImageResourceId, null)
+    public ImageToolTipButton(string normalImageResourceId, string disabledImageResourceId, string leftToolTip, string rightToolTip = null) : base(normalImageResourceId, disabledImageResourceId, null)
     {
       m_tooltip = new ToolTipControl(this, () => leftToolTip, () => rightToolTip);
     }

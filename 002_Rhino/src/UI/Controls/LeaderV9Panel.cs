@@ -2,8 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Runtime;
-using Rhino.ViewModels;
-using Rhino.ViewModels.RibbonHelpers;
 using System;
 using System.Linq;
 using Command = Rhino.Commands.Command;

@@ -5,7 +5,6 @@ using Rhino.PlugIns;
 using Rhino.UI.Annotations;
 using Rhino.UI.ViewModels;
 using System;
-using static Rhino.UI.Annotations.AnnotationUtilities;
 
 namespace Rhino.UI.Controls
 {

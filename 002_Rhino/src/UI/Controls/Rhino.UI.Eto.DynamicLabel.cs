@@ -2,7 +2,6 @@ using Eto.Forms;
 using Eto.Drawing;
 using Rhino.ApplicationSettings;
 using Rhino.Runtime;
-using Rhino.UI.Utilities;
 using Rhino.UI.Runtime;
 
 namespace Rhino.UI.Controls

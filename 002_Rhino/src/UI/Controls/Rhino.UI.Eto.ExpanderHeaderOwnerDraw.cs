@@ -7,7 +7,6 @@ using Rhino.Display;
 using Rhino.ApplicationSettings;
 using Rhino.Render;
 using Rhino.UI.Controls;
-using Rhino.UI.Utilities;
 using Eto.Drawing;
 using Color = Eto.Drawing.Color;
 using PointF = Eto.Drawing.PointF;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Eto.Forms;
-using Rhino.UI.Utilities;
 
 namespace Rhino.UI.Controls
 {

@@ -10,14 +10,9 @@ using Rhino.Geometry;
 using Rhino.PlugIns;
 using Rhino.Render;
 using Rhino.Runtime;
-using Rhino.Runtime.InProcess;
 using Rhino.UI.ObjectProperties;
-using Rhino.UI.ObjectProperties.DocumentProperties;
 using Rhino.UI.Runtime;
-using Rhino.UI.TextFormatting.TextProperties;
-using Rhino.UI.Utilities;
 using Rhino.DocObjects;
-using Rhino.UI.Properties;
 
 namespace Rhino.UI.Controls
 {

@@ -1,7 +1,6 @@
 using System;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.Resources.Assets.Rhino.Eto;
 using static Rhino.UI.Controls.RhinoLayout;
 
 namespace Rhino.UI.Controls
@@ -16,6 +15,7 @@ namespace Rhino.UI.Controls
   /// </remarks>
   public class RhinoButtonRow : StackLayout
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     /// <summary>
     /// Returns a new <see cref="RhinoButtonRow"/> with standard <see cref="PaddingType"/> and
     /// <see cref="SpacingType"/>.

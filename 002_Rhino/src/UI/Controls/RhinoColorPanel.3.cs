@@ -5,7 +5,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Forms;
 using Rhino.UI.ObjectProperties;
-using Rhino.Resources.Assets;
 using Rhino.Resources;
 
 namespace Rhino.UI.Controls

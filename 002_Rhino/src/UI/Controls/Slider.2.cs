@@ -4,8 +4,6 @@ using System.Text;
 using System.Globalization;
 using Eto.Drawing;
 using Eto.Forms;
-using Rhino.UI.RichTextEditor;
-using Rhino.UI.RichTextEditor.Formatting;
 using System.Xml.Linq;
 using System.ComponentModel;
 
@@ -266,7 +264,7 @@ namespace Rhino.UI.Controls
         inc = 0.0001;
       }
 
-      m_text_box = new NumericUpDownWithUnitParsing(supportsUnits: true) {
+      m_text_box = new NumericUpDownWithUnitParsing(true) {
         AlternateText = Localization.LocalizeString("varies", 770),
         DecimalPlaces = decimals,
         Increment = inc,
@@ -473,13 +471,13 @@ namespace Rhino.UI.Controls
       Resizable = true;
       this.UseRhinoStyle();
 
-      m_min_ud = new NumericUpDownWithUnitParsing(supportsUnits: true);
+      m_min_ud = new NumericUpDownWithUnitParsing(true);
       m_min_ud.DecimalPlaces = decimals;
       m_min_ud.Value = min;
       m_min_ud.ShowStepper = false;
       m_min_ud.Enabled = min_range;
 
-      m_max_ud = new NumericUpDownWithUnitParsing(supportsUnits: true);
+      m_max_ud = new NumericUpDownWithUnitParsing(true);
       m_max_ud.DecimalPlaces = decimals;
       m_max_ud.Value = max;
       m_max_ud.ShowStepper = false;
@@ -492,13 +490,13 @@ namespace Rhino.UI.Controls
         decimalIncrement = increment;
       }
 
-      m_increment_ud = new NumericUpDownWithUnitParsing(supportsUnits: true);
+      m_increment_ud = new NumericUpDownWithUnitParsing(true);
       m_increment_ud.DecimalPlaces = 0;
       m_increment_ud.Value = decimalIncrement;
       m_increment_ud.ShowStepper = false;
       m_increment_ud.MinValue = 0;
 
-      m_decimals_ud = new NumericUpDownWithUnitParsing(supportsUnits: true);
+      m_decimals_ud = new NumericUpDownWithUnitParsing(true);
       m_decimals_ud.DecimalPlaces = 0;
       m_decimals_ud.Value = decimals;
       m_decimals_ud.ShowStepper = false;

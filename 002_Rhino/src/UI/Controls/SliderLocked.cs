@@ -7,7 +7,7 @@ namespace Rhino.UI.Controls
     double m_dLockedValue;
     bool m_bIsLocked;
 
-    public SliderLocked(string setting, Control parent, bool showPercent) : base(setting, parent, showPercent){}
+    public SliderLocked(string setting, Control parent, bool showPercent = false) : base(setting, parent, showPercent){}
     public SliderLocked(Control parent, bool showPercent) : base (parent, showPercent){}
     public bool IsLocked => m_bIsLocked;
 

@@ -24,6 +24,11 @@ namespace Rhino.UI.Controls
             textarea.CaretIndex = textarea.Selection.End + 1;
         })
         { }
+        /// <summary>
+        /// Inserts the symbol at the caret of a rich text editor, replacing any selection.
+        /// </summary>
+        public TextSymbolButton(Eto.ExtendedRichTextArea.ExtendedRichTextArea textarea) : this(textarea, textarea.InsertText)
+        { }
         TextSymbolButton(Control editor, Action<string> insertText)
         {
             // The editor must be non-null because every insert refocuses it.

@@ -1,6 +1,4 @@
 using Rhino.Resources;
-using Rhino.Resources.Assets;
-using Icons = Rhino.Resources.Assets.Rhino.Eto.Icons;
 
 namespace Rhino.UI.Controls
 {
@@ -9,6 +7,7 @@ namespace Rhino.UI.Controls
   /// </summary>
   internal class ToggleButton : ImageToggleButton
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     private ToggleButtonType m_toggle_button_type;
 
     public ToggleButtonType ButtonType

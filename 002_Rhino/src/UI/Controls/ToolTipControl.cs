@@ -4,7 +4,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.Resources;
-using Rhino.Resources.Assets;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;

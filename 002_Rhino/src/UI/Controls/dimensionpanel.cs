@@ -275,7 +275,7 @@ namespace Rhino.UI.Controls
                   {
                     // apply default font so rtf string does not override it
                     var defaultfont = Functions.DefaultRhinoFont;
-                    ctrl.Font = defaultfont.ToEto();
+                    ctrl.Font = defaultfont.ToEto(ctrl.Font.Size);
                     inputFormat = RichTextAreaFormat.PlainText; //do not use RTF when single stroke or engraving font
                     str = dimensionviewmodel?.RenderedPlainText ?? "";
                   }

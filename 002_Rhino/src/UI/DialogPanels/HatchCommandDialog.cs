@@ -203,7 +203,7 @@ namespace Rhino.UI.DialogPanels
       baseLayout.Rows.Add(new TableRow(new TableCell(baseLabel, true), new TableCell(addBasePointBtn, false)));
       var chk_use_base = new CheckBox().BindDataContext(c => c.Checked, (HatchCommandDialogViewModel m) => m.SaveBase);
 
-      var num_hatchRotationUpDown = new NumericUpDownWithUnitParsing(applyUnits: true)
+      var num_hatchRotationUpDown = new NumericUpDownWithUnitParsing(true)
       {
         ValueUpdateMode = NumericUpDownWithUnitParsingUpdateMode.Always,
         HideAlternateTextWhenValueChanges = true,
@@ -226,7 +226,7 @@ namespace Rhino.UI.DialogPanels
       var rotationLayout = new TableLayout { Spacing = new Size(8, 8) };
       rotationLayout.Rows.Add(new TableRow(new TableCell(Centered(num_hatchRotationUpDown), true), new TableCell(hatchRotationBtn)));
 
-      var num_hatchScaleUpDown = new NumericUpDownWithUnitParsing(applyUnits: true)
+      var num_hatchScaleUpDown = new NumericUpDownWithUnitParsing(true)
       {
         ValueUpdateMode = NumericUpDownWithUnitParsingUpdateMode.Always,
         HideAlternateTextWhenValueChanges = true,
@@ -271,7 +271,7 @@ namespace Rhino.UI.DialogPanels
       boundaryLinetype.DropDownClosed += (sender, args) =>
         Application.Instance.AsyncInvoke(() => ViewModel?.ShowCustomBoundaryLinetypeDialog(this));
 
-      var boundaryLinetypeScale = new NumericUpDownWithUnitParsing(applyUnits: true)
+      var boundaryLinetypeScale = new NumericUpDownWithUnitParsing(true)
       {
         ValueUpdateMode = NumericUpDownWithUnitParsingUpdateMode.Always,
         MinValue = 0.0,
@@ -361,7 +361,7 @@ namespace Rhino.UI.DialogPanels
         .BindDataContext(c => c.Enabled, (HatchCommandDialogViewModel m) => m.EnableGradient);
       btn_setEnd.Click += (a, b) => ViewModel.GetEndPoint();
 
-      var num_repeat = new NumericUpDownWithUnitParsing(applyUnits: true)
+      var num_repeat = new NumericUpDownWithUnitParsing(true)
       {
         ValueUpdateMode = NumericUpDownWithUnitParsingUpdateMode.Always,
         MinValue = 1,

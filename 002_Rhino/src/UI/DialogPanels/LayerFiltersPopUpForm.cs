@@ -32,7 +32,7 @@ namespace Rhino.UI.DialogPanels
         bool m_bUpdating;
 
         public LayerFiltersPopUpForm(LayersPanelViewModel viewModel)
-         : base(useShadow: false)
+         : base(false)
         {
             this.UseRhinoStyle();
 

@@ -15,12 +15,12 @@ namespace Rhino.UI.DialogPanels
     {
       // The content is passed as a factory rather than built here, so the tooltip content is
       // produced only when the ToolTipControl invokes it.
-      m_tooltip = new ToolTipControl(this, ttc => ttc.CreateLeftRightMouseContent(leftToolTip, rightToolTip));
+      m_tooltip = new ToolTipControl(this, () => leftToolTip, () => rightToolTip);
     }
 
     public LayerImageButton(string normalImageResourceId, string disabledImageResourceId, string leftToolTip, string rightToolTip) :base(normalImageResourceId, disabledImageResourceId)
     {
-      m_tooltip = new ToolTipControl(this, ttc => ttc.CreateLeftRightMouseContent(leftToolTip, rightToolTip));
+      m_tooltip = new ToolTipControl(this, () => leftToolTip, () => rightToolTip);
     }
   }
 }

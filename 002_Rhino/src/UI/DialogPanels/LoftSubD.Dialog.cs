@@ -80,7 +80,7 @@ namespace Rhino.UI.DialogPanels
         Text= Localization.LocalizeString("Adjusted shape segments: ", 723),
       };
 
-      edit_shapesegs = new NumericUpDownWithUnitParsing(isInteger: true)
+      edit_shapesegs = new NumericUpDownWithUnitParsing(true)
       {
         Increment = 1.0,
         Width = 20,
@@ -100,7 +100,7 @@ namespace Rhino.UI.DialogPanels
         Text= Localization.LocalizeString("Divisions between shapes: ", 729),
       };
 
-      var edit_spandivisions = new NumericUpDownWithUnitParsing(isInteger: true)
+      var edit_spandivisions = new NumericUpDownWithUnitParsing(true)
       {
         Increment = 1.0,
         Width = 20,

@@ -625,7 +625,7 @@ namespace Rhino.UI.DialogPanels
 
             // Values below MinValue are not accepted here. Zero widths still come from new items
             // and from existing definitions, and OkEnabled rejects them.
-            var nud_width = new Controls.NumericUpDownWithUnitParsing(parseUnits: true)
+            var nud_width = new Controls.NumericUpDownWithUnitParsing(true)
             {
                 DecimalPlaces = 1,
                 Increment = 0.1,
@@ -639,7 +639,7 @@ namespace Rhino.UI.DialogPanels
             nud_width.BindDataContext(c => c.Value, (ViewModel m) => m.SelectedWidth);
             nud_width.BindDataContext(c => c.Enabled, (ViewModel m) => m.EditPaneEnabled);
 
-            var nud_height = new Controls.NumericUpDownWithUnitParsing(parseUnits: true)
+            var nud_height = new Controls.NumericUpDownWithUnitParsing(true)
             {
                 DecimalPlaces = 1,
                 Increment = 0.1,

@@ -396,10 +396,10 @@ namespace Rhino.UI.DialogPanels
       var chk_allow_open_fills = new CheckBox();
       chk_allow_open_fills.BindDataContext(c => c.Checked, (SectionStyleViewModel m) => m.AllowOpenFills);
 
-      var panel = new PropertyPanelControl(allowVariesText: false) { ShowGridLines = false };
+      var panel = new PropertyPanelControl(false) { ShowGridLines = false };
 
       panel.AddHeaderRow(Rhino.UI.Localization.LocalizeString("Document Styles", 3451));
-      panel.AddFullRow(document_styles, colSpan: 1, rowSpan: 0); // add document styles, don't need a header
+      panel.AddFullRow(document_styles, 1, 0); // add document styles, don't need a header
 
       panel.AddHeaderRow(Rhino.UI.Localization.LocalizeString("Hatch Pattern", 2301));
       panel.AddRow(Rhino.UI.Localization.LocalizeString("Pattern", 2302), hatch_table);

@@ -121,7 +121,7 @@ namespace Rhino.UI.DialogPanels
         Text= Localization.LocalizeString("Adjusted shape segments: ", 710),
       };
 
-      edit_shapesegs = new NumericUpDownWithUnitParsing(isInteger: true)
+      edit_shapesegs = new NumericUpDownWithUnitParsing(true)
       {
         Increment = 1.0,
         Width = 30,
@@ -140,7 +140,7 @@ namespace Rhino.UI.DialogPanels
         Text= Localization.LocalizeString("Adjusted rail segments: ", 712),
       };
 
-      var edit_railsegs = new NumericUpDownWithUnitParsing(isInteger: true)
+      var edit_railsegs = new NumericUpDownWithUnitParsing(true)
       {
         Increment = 1.0,
         Width = 30,

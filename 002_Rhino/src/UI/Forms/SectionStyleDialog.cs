@@ -518,9 +518,4 @@ namespace Rhino.UI.Forms
       return bmp;
     }
   }
-
-  class HatchUiTable : Eto.Forms.Panel
-  {
-
-  }
 }

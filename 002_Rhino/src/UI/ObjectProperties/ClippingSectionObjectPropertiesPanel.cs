@@ -128,7 +128,7 @@ namespace Rhino.UI.ObjectProperties
 
       // Depth cannot be negative and has no practical upper limit; unit text typed into the box is
       // parsed into a number.
-      var depthUpDown = new Controls.NumericUpDownWithUnitParsing(units: true)
+      var depthUpDown = new Controls.NumericUpDownWithUnitParsing(true)
       {
         MinValue = 0,
         MaxValue = Double.MaxValue,
@@ -207,7 +207,7 @@ namespace Rhino.UI.ObjectProperties
       layoutProjectionDropDown2.BindDataContext((DropDown c) => c.SelectedIndex, (ClippingSectionObjectPropertiesViewModel m) => m.SelectedLayoutProjectionIndex);
 
       // The angle is sent only when editing ends, not at each keystroke.
-      var layoutAngleUpDown = new NumericUpDownWithUnitParsing(units: true)
+      var layoutAngleUpDown = new NumericUpDownWithUnitParsing(true)
       {
         ValueUpdateMode = NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging
       };

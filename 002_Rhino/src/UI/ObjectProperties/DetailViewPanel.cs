@@ -142,7 +142,7 @@ namespace Rhino.UI.ObjectProperties
         DecimalPlaces = 1,
       };
       var lmm = Localization.UnitSystemName(UnitSystem.Millimeters, false, false, true);
-      length.SetFormatUnitSystem(UnitSystem.Millimeters);
+      length.SetFormatUnitSystem(UnitSystem.Millimeters, DistanceDisplayMode.Decimal);
       length.Suffix = " " + lmm;
       length.MinValue = 0;
       length.BindDataContext(v => v.Value, nameof(DetailViewViewModel.LensLength));

@@ -138,7 +138,7 @@ namespace Rhino.UI.ObjectProperties
 
     private void InitializeControls()
     {
-      m_intensity_slider = new Slider(showInputControl: false);
+      m_intensity_slider = new Slider(null, false);
 
       // Intensity is typed up to 100000000 in the stepper, but the slider only covers 0 to 5.
       m_intensity_slider.SetMinMax(0, 5);
@@ -163,7 +163,7 @@ namespace Rhino.UI.ObjectProperties
 
       // Intensity stepper control
 
-      m_intensity_stepper = new NumericUpDownWithUnitParsing(allowUnits: true)
+      m_intensity_stepper = new NumericUpDownWithUnitParsing(true)
       {
         Width = 60,
 
@@ -186,7 +186,7 @@ namespace Rhino.UI.ObjectProperties
 
       // Shadow intensity slider control
 
-      m_shadow_intensity_slider = new Slider();
+      m_shadow_intensity_slider = new Slider(null);
 
       m_shadow_intensity_slider.SetMinMax(0, 100);
 
@@ -196,7 +196,7 @@ namespace Rhino.UI.ObjectProperties
 
       // Shadow intensity stepper control
 
-      m_shadow_intensity_stepper = new NumericUpDownWithUnitParsing(allowUnits: true)
+      m_shadow_intensity_stepper = new NumericUpDownWithUnitParsing(true)
       {
         Width = 60,
 
@@ -219,7 +219,7 @@ namespace Rhino.UI.ObjectProperties
 
       // Spotlight hardness slider control
 
-      m_spotlight_hardness_slider = new Slider();
+      m_spotlight_hardness_slider = new Slider(null);
 
       m_spotlight_hardness_slider.SetMinMax(0, 100);
 
@@ -229,7 +229,7 @@ namespace Rhino.UI.ObjectProperties
 
       // Spotlight hardness stepper control
 
-      m_spotlight_hardness_stepper = new NumericUpDownWithUnitParsing(allowUnits: true)
+      m_spotlight_hardness_stepper = new NumericUpDownWithUnitParsing(true)
       {
         Width = 60,
 
@@ -318,7 +318,7 @@ namespace Rhino.UI.ObjectProperties
 
     private static Slider CreateSizeSlider()
     {
-      var slider = new Slider(showInputControl: false);
+      var slider = new Slider(null, false);
       slider.SetMinMax(0, 12.5);
       slider.Decimals = 3;
       slider.MultipleValues = false;
@@ -332,7 +332,7 @@ namespace Rhino.UI.ObjectProperties
 
     private static NumericUpDownWithUnitParsing CreateSizeStepper()
     {
-      return new NumericUpDownWithUnitParsing(allowUnits: true)
+      return new NumericUpDownWithUnitParsing(true)
       {
         Width = 60,
         Height = 20,

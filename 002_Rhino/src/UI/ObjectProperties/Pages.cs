@@ -171,7 +171,7 @@ namespace Rhino.UI.ObjectProperties
     /// <summary>
     /// Same panel arguments as the V9 leader page.
     /// </summary>
-    protected override AnnotationPanel NewAnnotationPanel() => new RLeaderPanel(forGrip: false, forProperties: true);
+    protected override AnnotationPanel NewAnnotationPanel() => new RLeaderPanel(focusOnShow: false, inPanel: true);
 
     protected override AnnotationViewModel NewAnnotationViewModel(uint argsRuntimeSerialNumber, RhinoDoc rhinoDoc, LeaderObject[] selectedObjects) => new RLeaderViewModel(argsRuntimeSerialNumber, rhinoDoc, selectedObjects, Cep.Properties);
 
@@ -194,7 +194,7 @@ namespace Rhino.UI.ObjectProperties
 
     readonly System.Reflection.Assembly m_asm = typeof(V6TextPropertiesPage).Assembly;
 
-    protected override AnnotationPanel NewAnnotationPanel() => new RTextPanel(forGrip: false, forProperties: true, forDimension: false);
+    protected override AnnotationPanel NewAnnotationPanel() => new RTextPanel(focusOnShow: false, inPanel: true, runningTextObject: false);
 
     protected override AnnotationViewModel NewAnnotationViewModel(uint argsRuntimeSerialNumber, RhinoDoc rhinoDoc, TextObject[] selectedObjects) => new RTextViewModel(argsRuntimeSerialNumber, rhinoDoc, selectedObjects, Cep.Properties);
 
@@ -410,7 +410,7 @@ namespace Rhino.UI.ObjectProperties
 
     readonly System.Reflection.Assembly m_asm = typeof(V9LeaderPropertiesPage).Assembly;
 
-    protected override AnnotationV9Panel NewAnnotationV9Panel() => new LeaderV9Panel(forGrip: false, forProperties: true);
+    protected override AnnotationV9Panel NewAnnotationV9Panel() => new LeaderV9Panel(focusOnShow: false, inPanel: true);
 
     protected override AnnotationV9ViewModel NewAnnotationV9ViewModel(uint argsRuntimeSerialNumber, RhinoDoc rhinoDoc, LeaderObject[] selectedObjects) => new LeaderV9ViewModel(argsRuntimeSerialNumber, rhinoDoc, selectedObjects, Cep.Properties);
 
@@ -502,7 +502,7 @@ namespace Rhino.UI.ObjectProperties
 
     readonly System.Reflection.Assembly m_asm = typeof(V9TextPropertiesPage).Assembly;
 
-    protected override AnnotationV9Panel NewAnnotationV9Panel() => new TextV9Panel(forGrip: false, forProperties: true, forDimension: false);
+    protected override AnnotationV9Panel NewAnnotationV9Panel() => new TextV9Panel(focusOnShow: false, inPanel: true, runningTextObject: false);
 
     protected override AnnotationV9ViewModel NewAnnotationV9ViewModel(uint argsRuntimeSerialNumber, RhinoDoc rhinoDoc, TextObject[] selectedObjects) => new TextV9ViewModel(argsRuntimeSerialNumber, rhinoDoc, selectedObjects, Cep.Properties);
 

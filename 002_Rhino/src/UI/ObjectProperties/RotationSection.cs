@@ -241,7 +241,7 @@ namespace Rhino.UI.ObjectProperties
         m_z_rot_updown.Angle = (float)rot.Z;
 
       // hide this section if we're doing planar mapping
-      if (m_vm.TextureMappingType == Rhino.Render.DataSources.TextureMapping_Types.Plane)
+      if (m_vm.TextureMappingType == Rhino.Render.DataSources.TextureMapping_Types.PLANE)
         m_hidden = true;
       else
         m_hidden = false;

@@ -18,6 +18,7 @@ using Rhino.UI.Controls.DataSource;
 using Rhino.UI.ViewModels;
 
 using Slider = Rhino.UI.Controls.Slider;
+using EventArgs = System.EventArgs;
 
 namespace Rhino.UI.ObjectProperties
 {

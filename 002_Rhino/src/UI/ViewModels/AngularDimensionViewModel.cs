@@ -15,6 +15,8 @@ namespace Rhino.UI.ViewModels
     /// </summary>
     class AngularDimensionViewModel : DimensionViewModel
     {
+        public AngularDimensionViewModel(uint argsRuntimeSerialNumber, RhinoDoc document, Rhino.DocObjects.AnnotationObjectBase[] dimensionObjects, Cep cep = Cep.Edit) : base(argsRuntimeSerialNumber, new AngularDimensionAnnotationObjects(dimensionObjects, document), cep) { }
+
         protected override void RaisePropertyChanged_IsOverridden()
         {
             base.RaisePropertyChanged_IsOverridden();

@@ -16,7 +16,6 @@ using Rhino.Runtime;
 using Rhino.UI.Annotations;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
-using Rhino.UI.Gumball;
 using sc = Eto.Drawing.Color;
 
 using Eto.ExtendedRichTextArea;
@@ -1814,7 +1813,8 @@ namespace Rhino.UI.ViewModels
         return;
 
       // With no first annotation there is nothing to map the runs onto, so the edit is dropped.
-      if (Annotation is AnnotationObjects multiAnn && multiAnn.First == null)
+      var multiAnn = Annotation as AnnotationObjects;
+      if (multiAnn != null && multiAnn.First == null)
         return;
 
     // Rebuilds the annotation's text runs from the editor document on every edit, using the

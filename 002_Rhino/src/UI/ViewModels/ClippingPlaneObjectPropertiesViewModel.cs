@@ -8,7 +8,6 @@ using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.UI.DialogPanels;
-using Rhino.UI.Etc;
 using Rhino.UI.Forms;
 using Rhino.UI.ObjectProperties;
 using Rhino.Runtime;
@@ -17,11 +16,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Rhino.Resources;
-using Rhino.Resources.Assets.Rhino.Eto;
 namespace Rhino.UI.ViewModels
 {
   internal class ClippingPlaneObjectPropertiesViewModel : ViewModel
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     public static List<Guid> SelectedClippingPlaneIds { get; set; }
 
     // When opening the style dialog, there is no way of settings its settings, so these values save the previous settings to be remembered.

@@ -8,7 +8,6 @@ using Rhino.UI.Annotations;
 using sd = System.Drawing;
 using static Rhino.UI.Annotations.Functions;
 using System.Linq.Expressions;
-using Rhino.DocObjects.Custom;
 using System.Collections.ObjectModel;
 
 namespace Rhino.UI.ViewModels

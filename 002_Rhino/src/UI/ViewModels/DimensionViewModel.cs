@@ -6,8 +6,6 @@ using Eto.Forms;
 using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.UI.Annotations;
-using Rhino.UI.Ceps;
-using Rhino.UI.OptionsPages;
 
 namespace Rhino.UI.ViewModels
 {

@@ -82,6 +82,7 @@ namespace Rhino.UI.ViewModels
         public int HatchIndex { get; set; }
         public bool Import { get; set; }
         public bool NewHatchPattern { get; set; }
+        public bool IsSolidHatch => IsDefaultHatchPattern(HatchPattern);
 
         public bool CanDelete
         {

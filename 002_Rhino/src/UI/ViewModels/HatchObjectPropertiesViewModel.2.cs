@@ -3,7 +3,6 @@ using System.Linq;
 using Eto.Forms;
 using Eto.Drawing;
 using Rhino.Display;
-using Rhino.UI.Dialogs;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino;

@@ -83,7 +83,7 @@ namespace Rhino.UI.ViewModels
 
       foreach (var so in SelectedObjects)
       {
-        var selected = HatchCollection.FirstOrDefault(c => c.HatchPattern?.Index == so.Index);
+        var selected = HatchCollection.FirstOrDefault(c => c.HatchPattern?.Index == so.HatchGeometry.PatternIndex);
         if (selected != null)
         {
           var index = HatchCollection.IndexOf(selected);
@@ -339,8 +339,8 @@ namespace Rhino.UI.ViewModels
       RaisePropertyChanged(nameof(StopsEnabled));
     }
 
-    void CreateRhinoObjectHatchGradients(bool startColor, bool endColor, bool wrapped, bool linear, bool radial,
-      bool setStartPoint, bool setEndPoint)
+    void CreateRhinoObjectHatchGradients(bool isStartColorChange, bool isEndColorChange, bool isRepeat, bool isGradientTypeLinear, bool isWrappedRepeat,
+      bool isEnabled, bool isEnabledSpecified)
     {
       // No edits are made during setup, system-driven updates or while a command runs, which keeps
       // programmatic property changes out of the undo history.
@@ -413,7 +413,7 @@ namespace Rhino.UI.ViewModels
             }
 
             var colorstops = cg.GetColorStops().ToList();
-            if (startColor)
+            if (isStartColorChange)
             {
               var c = Color.FromArgb(StartColor.ToArgb());
 
@@ -425,7 +425,7 @@ namespace Rhino.UI.ViewModels
               colorstops.Insert(0, new ColorStop(c, 0));
             }
 
-            if (endColor)
+            if (isEndColorChange)
             {
               var c = Color.FromArgb(EndColor.ToArgb());
 
@@ -444,11 +444,11 @@ namespace Rhino.UI.ViewModels
               }
             }
 
-            if (linear) cg.GradientType = GradientType.Linear;
-            if (radial) cg.GradientType = GradientType.Radial;
+            if (isGradientTypeLinear) cg.GradientType = GradientType.Linear;
+            if (isWrappedRepeat) cg.GradientType = GradientType.Radial;
 
-            if (setStartPoint) cg.StartPoint = m_preview_conduit.StartPoint;
-            if (setEndPoint) cg.EndPoint = m_preview_conduit.EndPoint;
+            if (isEnabled) cg.StartPoint = m_preview_conduit.StartPoint;
+            if (isEnabledSpecified) cg.EndPoint = m_preview_conduit.EndPoint;
 
             cg.SetColorStops(colorstops);
 
@@ -467,14 +467,14 @@ namespace Rhino.UI.ViewModels
             {
               // This repeats the linear/radial choice made above because the gradient type may
               // have been changed by the disabled check in between.
-              if (linear) cg.GradientType = GradientType.Linear;
-              if (radial) cg.GradientType = GradientType.Radial;
+              if (isGradientTypeLinear) cg.GradientType = GradientType.Linear;
+              if (isWrappedRepeat) cg.GradientType = GradientType.Radial;
 
               // A wrapped gradient is stored as the negated Repeat value. For example, Repeat 3
               // becomes -3 when wrapped and stays 3 otherwise.
-              if (wrapped)
+              if (isRepeat)
                 cg.Repeat = Repeat * -1;
-              else if (!wrapped)
+              else if (!isRepeat)
                 cg.Repeat = Repeat;
             }
 

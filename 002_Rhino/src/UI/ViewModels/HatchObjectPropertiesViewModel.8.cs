@@ -1,6 +1,5 @@
 using Eto.Forms;
 using Rhino.DocObjects;
-using Rhino.DocObjects.Custom;
 using Rhino.DocObjects.Tables;
 using Rhino.FileIO;
 using Rhino.Geometry;
@@ -11,7 +10,6 @@ using Rhino.Commands;
 using static Rhino.PersistentSettings;
 using Rhino.UI.Controls;
 using static Rhino.UI.Controls.HatchGrid;
-using static Rhino.UI.Controls.HatchPatternPicker;
 using Rhino.Display;
 using Rhino.UI.ObjectProperties;
 using Rhino.UI.Forms;

@@ -18,6 +18,8 @@ namespace Rhino.UI.ViewModels
   {
     private List<ArrowImageListItem> m_arrowListItems;
 
+    public RadialDimensionViewModel(uint argsRuntimeSerialNumber, RhinoDoc document, AnnotationObjectBase[] dimensionObjects, Cep cep = Cep.Edit) : base(argsRuntimeSerialNumber, new RadialDimensionAnnotationObjects(dimensionObjects, document), cep) { }
+
     IRadialDimension RadialAnnotation => Annotation as IRadialDimension;
 
     /// <summary>

@@ -90,7 +90,7 @@ namespace Rhino.UI.ViewModels
 
           // AnnotationRotated is shown through the Justified slot.
           case TextHorizontalAlignment.AnnotationRotated:
-            return (int)TextAlignment.Justified;
+            return 3 /* Justified, which Eto 2.13 lacks */;
 
           // Take "Automatic" (placement automatic right/left based on view)
           // and display as Left align.
@@ -119,7 +119,7 @@ namespace Rhino.UI.ViewModels
           case (int)TextAlignment.Right:
             newVal = TextHorizontalAlignment.Right;
             break;
-          case (int)TextAlignment.Justified:
+          case 3 /* Justified, which Eto 2.13 lacks */:
             newVal = TextHorizontalAlignment.AnnotationRotated;
             break;
           // An unknown index, including -1, is stored as Left rather than ignored.

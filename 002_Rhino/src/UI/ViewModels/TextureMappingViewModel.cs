@@ -11,6 +11,8 @@ using Rhino.UI.Controls;
 using Rhino.FileIO;
 using Rhino.Runtime;
 using Rhino.UI.ObjectProperties;
+using DataSource = Rhino.UI.Controls.DataSource;
+using DataSources = Rhino.Render.DataSources;
 
 namespace Rhino.UI.ViewModels
 {

@@ -3,7 +3,6 @@ using Eto.Forms;
 using Rhino.FileIO;
 using Rhino.Runtime;
 using Rhino.UI.Controls.ThumbnailUI;
-using Rhino.UI.Gallery;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;

@@ -3,7 +3,6 @@ using Eto.Forms;
 using Rhino.Render.DataSources;
 using Rhino.Render;
 using Rhino.UI.Controls.ThumbnailUI;
-using Rhino.UI.Gallery;
 using Rhino.UI;
 using Rhino;
 using System.Collections.Generic;

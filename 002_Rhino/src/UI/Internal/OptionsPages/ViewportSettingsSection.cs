@@ -253,7 +253,7 @@ namespace Rhino.UI.Internal.OptionsPages
 
       // Negative values are accepted so the plane can sit below the origin. Values show two
       // decimals and are typed in without a spinner.
-      custom_groundplane_altitude_stepper = new NumericUpDownWithUnitParsing(supportsNegative: true);
+      custom_groundplane_altitude_stepper = new NumericUpDownWithUnitParsing(true);
       custom_groundplane_altitude_stepper.DecimalPlaces = 2;
       custom_groundplane_altitude_stepper.ShowStepper = false;
       custom_groundplane_altitude_stepper.BindDataContext((c => c.Value), (DisplayAttributesOptionsViewModel m) => m.CustomGroundPlaneAltitude);
@@ -271,7 +271,7 @@ namespace Rhino.UI.Internal.OptionsPages
       pre_process_textures_chk = new CheckBox();
       pre_process_textures_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.PreProcessTextures);
 
-      pre_process_gamma_stepper = new NumericUpDownWithUnitParsing(supportsNegative: true);
+      pre_process_gamma_stepper = new NumericUpDownWithUnitParsing(true);
       pre_process_gamma_stepper.DecimalPlaces = 2;
       pre_process_gamma_stepper.ShowStepper = false;
       pre_process_gamma_stepper.BindDataContext((c => c.Value), (DisplayAttributesOptionsViewModel m) => m.PreProcessGamma);
@@ -279,7 +279,7 @@ namespace Rhino.UI.Internal.OptionsPages
       post_process_framebuffer_chk = new CheckBox();
       post_process_framebuffer_chk.BindDataContext(c => c.Checked, (DisplayAttributesOptionsViewModel m) => m.PostProcessFrameBuffer);
 
-      post_process_gamma_stepper = new NumericUpDownWithUnitParsing(supportsNegative: true);
+      post_process_gamma_stepper = new NumericUpDownWithUnitParsing(true);
       post_process_gamma_stepper.DecimalPlaces = 2;
       post_process_gamma_stepper.ShowStepper = false;
       post_process_gamma_stepper.BindDataContext((c => c.Value), (DisplayAttributesOptionsViewModel m) => m.PostProcessGamma);

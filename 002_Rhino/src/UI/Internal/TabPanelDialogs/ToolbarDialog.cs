@@ -62,7 +62,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs
             // Snapshot taken once, so showing again does not replace the state to revert to.
             if (!UndoSerialNumber.HasValue)
             {
-                Containers = Instance.DocumentSerialNumber.GetCurrentContainers();
+                Containers = OldCodeExtensions.GetCurrentContainers(Instance.DocumentSerialNumber);
                 UndoSerialNumber = UIInstance.State.BeginUndoRecord();
             }
         }
@@ -75,7 +75,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs
             if (this.Result != Result.Success)
             {
                 // Apply the stored document toolbar
-                Instance.DocumentSerialNumber.ResetContainers(Containers);
+                OldCodeExtensions.ResetContainers(Instance.DocumentSerialNumber, Containers);
 
                 if (UndoSerialNumber.HasValue)
                     UIInstance.State.SetUndoStateTo(UndoSerialNumber.Value);
@@ -83,7 +83,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs
 
             // Runs on every close, so toolbars are resynced and refreshed whether changes were
             // kept or reverted.
-            Instance.DocumentSerialNumber.SyncToolbars();
+            OldCodeExtensions.SyncToolbars(Instance.DocumentSerialNumber);
             OldCodeExtensions.RefreshToolbars();
             LocaleText.CurrentLocale = Locale.None;
         }

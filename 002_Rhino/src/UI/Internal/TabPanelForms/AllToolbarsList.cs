@@ -46,7 +46,7 @@ internal sealed class AllToolbarsList : MenuForm
     public AllToolbarsList(RuiCache cache, ContainerData data, UIInstance instance)
     {
         Instance          = instance;
-        DataContext       = new ContainerContentsViewModel(cache, data);
+        DataContext       = new ContainerContentsViewModel(instance, cache, data);
         BackgroundColor = Colors.Transparent;
         InitLayout();
         InitBindings();
@@ -68,7 +68,7 @@ internal sealed class AllToolbarsList : MenuForm
         };
         var iconC = new ImageViewCell
         {
-            Binding = Binding.Property((ToolbarViewModel vm) => vm.Image)
+            Binding = Binding.Property((ToolbarViewModel vm) => vm.Image).Convert(i => i.Value)
         };
 
         List = new()
@@ -94,7 +94,7 @@ internal sealed class AllToolbarsList : MenuForm
         layout.Add(List, xscale: true, yscale: true);
         layout.EndVertical();
 
-        Content = new RoundedPanel(4f)
+        Content = new RoundedPanel(4)
         {
             BackgroundColor = MenuForm.TS.Style.Background with { Ab = 245 },
             Content = layout

@@ -1,4 +1,5 @@
 using Rhino.UI.Internal.TabPanelDialogs;
+using Rhino.UI.Internal.TabPanels;
 
 namespace Rhino.UI.Internal.TabPanelForms;
 
@@ -7,7 +8,7 @@ namespace Rhino.UI.Internal.TabPanelForms;
 /// </summary>
 sealed class ContainerManager : ToolbarDialog
 {
-	public ContainerManager() : base()
+	public ContainerManager(UIInstance instance) : base(instance)
 	{
 	}
 }

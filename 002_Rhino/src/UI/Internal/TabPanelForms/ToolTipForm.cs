@@ -11,6 +11,7 @@ using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Rhino.UI.Internal.OptionsPages;
 
 
 namespace Rhino.UI.Internal.TabPanelForms

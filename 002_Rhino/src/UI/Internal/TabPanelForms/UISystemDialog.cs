@@ -1,6 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.TabPanelDialogs;
+using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Control = Eto.Forms.Control;
@@ -14,7 +15,7 @@ namespace Rhino.UI.Internal.TabPanelForms;
 internal sealed class UISystemDialog : ToolbarDialog
 {
 
-    public UISystemDialog()
+    public UISystemDialog(UIInstance instance) : base(instance)
     {
         Width = 800;
         Height = 600;

@@ -209,7 +209,7 @@ internal static class AssembledSerialization
           ResolveContainerFiles(filePath, out var containers);
           // Syncs the toolbars after the cache is updated, so the containers about to be torn off
           // can resolve their files.
-          var ddm = OldCodeExtensions.SyncToolbars(documentRuntimeSerialNumber);
+          OldCodeExtensions.SyncToolbars(documentRuntimeSerialNumber);
 
           // Tear off the containers from the document
           foreach (var c in containers) OldCodeExtensions.TearOff(documentRuntimeSerialNumber, c);

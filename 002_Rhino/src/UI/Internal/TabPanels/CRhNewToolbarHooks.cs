@@ -20,7 +20,7 @@ using Rhino.UI.Internal.TabPanels.Controls;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
-using AssembledSerialization = Rhino.UI.Internal.RuiIo.AssembledSerialization;
+using AssembledSerialization = Rhino.UI.Internal.TabPanels.AssembledSerialization;
 using RuiFile = Rhino.UI.Internal.TabPanels.IO.RuiFile;
 using RuiFileSerializer = Rhino.UI.Internal.TabPanels.IO.RuiFileSerializer;
 

@@ -14,7 +14,6 @@ namespace Rhino.UI.Internal.TabPanels
   internal static class MRDocumentModelWindowControllerMap
   {
     static ConcurrentDictionary<uint, uint> WindowDocuments { get; } = new ConcurrentDictionary<uint, uint>();
-    static ConcurrentDictionary<uint, PlacementFile> PlacementFiles { get; } = new ConcurrentDictionary<uint, PlacementFile>();
     static ConcurrentDictionary<uint, WindowLayoutFile> WindowLayoutFiles { get; } = new ConcurrentDictionary<uint, WindowLayoutFile>();
 
     /// <summary>
@@ -58,16 +57,6 @@ namespace Rhino.UI.Internal.TabPanels
     {
       windowRuntimeSerialNumber = 0;
       return doc != null && TryGetRuntimeSerialNumber(doc.RuntimeSerialNumber, out windowRuntimeSerialNumber);
-    }
-
-    public static PlacementFile TryGetCachedPlacementFile(uint windowRuntimeSerialNumber) => PlacementFiles.TryGetValue(windowRuntimeSerialNumber, out var file) ? file : null;
-
-    public static void SetCachedPlacementFile(uint windowRuntimeSerialNumber, PlacementFile file)
-    {
-      if (file == null)
-        PlacementFiles.TryRemove(windowRuntimeSerialNumber, out _);
-      else
-        PlacementFiles[windowRuntimeSerialNumber] = file;
     }
 
     public static WindowLayoutFile TryGetCachedWindowLayoutFile(uint windowRuntimeSerialNumber) => WindowLayoutFiles.TryGetValue(windowRuntimeSerialNumber, out var file) ? file : null;

@@ -303,7 +303,7 @@ namespace Rhino.UI.Internal.TabPanels
         }
         catch (Exception ex)
         {
-          Runtime.HostUtils.ExceptionReport(ex);
+          Rhino.Runtime.HostUtils.ExceptionReport(ex);
         }
 
         return _localeToEnglistMenuDictionary;

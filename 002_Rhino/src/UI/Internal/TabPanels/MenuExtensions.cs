@@ -147,7 +147,7 @@ namespace Rhino.UI.Internal.TabPanels
       }
       catch (Exception ex)
       {
-        ex.DumpException();
+        TabPanelUtilities.DumpException(ex);
         return false;
       }
     }
@@ -164,7 +164,7 @@ namespace Rhino.UI.Internal.TabPanels
       }
       catch (Exception ex)
       {
-        ex.DumpException();
+        TabPanelUtilities.DumpException(ex);
       }
     }
   }

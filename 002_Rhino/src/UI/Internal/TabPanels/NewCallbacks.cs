@@ -445,7 +445,7 @@ namespace Rhino.UI.Internal.TabPanels
             if (RuiFileNameFromPlugIn(plugInFileName) is not Some<string> ruiFileName)
                 return;
 
-            if (AssembledSerialization.TryDeserialize<RuiFile>(ruiFileName.Value,
+            if (AssembledSerialization.TryDeserialize(ruiFileName.Value,
                     out RuiFile ruiFile).IsFailureWithTolerance(IO.Severity.Err))
                 return;
             // Settings are updated only when the cache actually accepts the file for this plug-in

@@ -556,7 +556,7 @@ namespace Rhino.UI.Internal.TabPanels
       
       var controller = new ToolBarController(toolbar);
       
-      tpc.AddToolBar(controller);
+      tpc.AddToolBar(controller, Guid.Empty, Guid.Empty, Guid.Empty);
       tpc.Create(false);
       ConvertToOld(toolbarData.Name, tpc.NameText);
       TabPanelCollections.MakeCollectionNameUnique(tpc);
@@ -591,7 +591,7 @@ namespace Rhino.UI.Internal.TabPanels
 
         if (toolbar != null)
         {
-          tpc.AddToolBar(toolbar);
+          tpc.AddToolBar(toolbar, Guid.Empty, Guid.Empty, Guid.Empty);
         }
       }
       
@@ -1222,7 +1222,7 @@ namespace Rhino.UI.Internal.TabPanels
       {
         if (item is ReferencedToolbar toolbar)
         {
-          tpc.AddNewToolBar(toolbar.SourceFileId, toolbar.Id);
+          tpc.AddNewToolBar(toolbar.SourceFileId, toolbar.Id, Guid.Empty, Guid.Empty, Guid.Empty);
         } 
         else if (item is ReferencedPanel panel)
         {
@@ -1241,7 +1241,7 @@ namespace Rhino.UI.Internal.TabPanels
       
       tpc.Create(false);
       TabPanelCollections.MakeCollectionNameUnique(tpc);
-      tpc.Float(docSerialNumber, container.Placement.FloatPoint, container.Placement.FloatSize);
+      tpc.Float(docSerialNumber, container.Placement.FloatPoint, (Size)container.Placement.FloatSize);
       return true;
     }
     

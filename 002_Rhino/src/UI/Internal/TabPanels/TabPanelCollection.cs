@@ -19,7 +19,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
-using ExtensionMethods = Rhino.UI.ExtensionMethods;
+using ExtensionMethods = Rhino.UI.Internal.TabPanels.ExtensionMethods;
 using Size = Eto.Drawing.Size;
 
 namespace Rhino.UI.Internal.TabPanels

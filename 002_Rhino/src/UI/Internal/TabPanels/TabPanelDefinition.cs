@@ -5,6 +5,7 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Runtime;
+using HostUtils = Rhino.Runtime.HostUtils;
 
 namespace Rhino.UI.Internal.TabPanels;
 #pragma warning disable CA1416

@@ -200,7 +200,6 @@ namespace Rhino.UI.Internal.TabPanels
 
     internal static void RecalculateRhinoLayout(RhinoDoc doc) => RecalculateRhinoLayout(doc?.RuntimeSerialNumber ?? 0);
 
-    internal static void RecalculateRhinoLayout() => RecalculateRhinoLayout(0u);
 
     #endregion
 
@@ -246,12 +245,6 @@ namespace Rhino.UI.Internal.TabPanels
       UiSettings.WriteUISettings(writer);
       writer.WriteEndElement();
     }
-
-    /// <summary>
-    /// The older placement file has the same layout as the window layout file.
-    /// </summary>
-    internal static void WritePlacementFile(RhinoDoc doc, XmlWriter writer, string worksessionName, TabPanelCollection collectionToExport, bool exportAll)
-      => WriteWindowLayoutFile(doc, writer, worksessionName, collectionToExport, exportAll);
 
     static void WriteFiles(XmlWriter writer, string key, RuiFileSource source)
     {

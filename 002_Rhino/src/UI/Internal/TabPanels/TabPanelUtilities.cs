@@ -174,7 +174,7 @@ namespace Rhino.UI.Internal.TabPanels
 		/// </summary>
 		/// <param name="control"></param>
 		/// <returns></returns>
-		static public Eto.Drawing.RectangleF ControlRectangleToScreen (Control control)
+		static public Eto.Drawing.RectangleF ControlRectangleToScreen (this Control control)
 		{
 			// A null or disposed control yields an empty rectangle instead of throwing.
 			if (null == control || control.IsDisposed) {

@@ -12,4 +12,7 @@ enum CrumbStyle
   Selected = Root,
   Selectable = Normal,
   Unselectable = Inactive,
+  // and the names BreadCrumb reads them under
+  Current = Root,
+  Disabled = NotSupported,
 }

@@ -465,7 +465,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
                     oldRui.Source = file.FilePath;
                     RuiIo.RuiFile.FileNames.Remove(oldPath.ToLowerInvariant());
                     RuiIo.RuiFile.FileNames.Add(newPath.ToLowerInvariant(), oldRui);
-                    file.SyncRuiFile();
+                    OldCodeExtensions.SyncRuiFile(file);
 
                     // "Reload" is raised only for the legacy remap; "Relink" below is raised on
                     // every successful relink.

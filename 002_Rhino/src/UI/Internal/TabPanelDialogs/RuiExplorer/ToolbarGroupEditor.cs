@@ -102,7 +102,7 @@ sealed class ToolbarGroupEditor : Panel, IExplorerPage {
   public void InitializeComponent() {
     var settings = (
       !ToolbarSettings.UseNewWindowLayouts
-        ? new OldToolbarSettings(readOnly: false)
+        ? (IToolbarSettings)new OldToolbarSettings(readOnly: false)
         : new ToolbarSettings(readOnly: false)
     ) as IToolbarSettings;
     settings.Tabs.HideSingleTabWhenDocked = false;

@@ -125,11 +125,11 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         if (draggedItem is ToolBarTabPanelCollectionItem toolBar)
         {
           if (toolBar.ToolBar != null) 
-            collection.AddToolBar(((ToolBarTabPanelCollectionItem)draggedItem).ToolBar);
+            collection.AddToolBar(((ToolBarTabPanelCollectionItem)draggedItem).ToolBar, Guid.Empty, Guid.Empty, Guid.Empty);
           NewToolBarTabPanelCollectionItem.InformRalsavex("For some reason there was an OLD toolbar. How did you get here? Write down your steps into a YouTrack please!");
         }
         else if(draggedItem is NewToolBarTabPanelCollectionItem newToolBar)
-          collection.AddNewToolBar(newToolBar.FileId, newToolBar.ToolBar.Id);
+          collection.AddNewToolBar(newToolBar.FileId, newToolBar.ToolBar.Id, Guid.Empty, Guid.Empty, Guid.Empty);
         else
           collection.AddTabPanel(draggedItem.Id);
 

@@ -6,7 +6,7 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Internal.RuiIo;
-using static Rhino.UI.Internal.TabPanels.Controls.Drawing;
+using static Rhino.UI.Internal.TabPanels.Drawing;
 using Binding = Eto.Forms.Binding;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

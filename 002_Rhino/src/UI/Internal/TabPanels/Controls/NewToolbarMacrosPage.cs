@@ -3,7 +3,7 @@ using Eto.Forms;
 using Eto.Drawing;
 using Rhino.UI.Controls;
 using Rhino.Resources;
-using Drawing = Rhino.Resources.Drawing;
+using Drawing = Rhino.UI.Internal.TabPanels.Drawing;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

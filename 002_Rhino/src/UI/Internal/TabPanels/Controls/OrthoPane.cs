@@ -2,6 +2,7 @@ using Eto.Forms;
 using System;
 using Rhino.ApplicationSettings;
 using Rhino.Commands;
+using Command = Eto.Forms.Command;
 using Rhino.Resources;
 
 #pragma warning disable 1591

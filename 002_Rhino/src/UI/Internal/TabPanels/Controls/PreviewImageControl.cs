@@ -8,7 +8,7 @@ using Rhino.Runtime;
 using Rhino.UI.Controls;
 
 using CdkThemeSettings = Rhino.UI.ThemeSettings;
-using CdkPreviewImage = Rhino.UI.Internal.TabPanels.Controls.PreviewImage;
+using CdkPreviewImage = Rhino.UI.Internal.TabPanels.PreviewImage;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -9,7 +9,7 @@ using Rhino.UI.Controls;
 
 
 using RUiLocalization = Rhino.UI.Localization;
-using PreviewOption = Rhino.UI.Internal.TabPanels.Controls.PreviewImage.DarkModeOption;
+using PreviewOption = Rhino.UI.Internal.TabPanels.PreviewImage.DarkModeOption;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -7,6 +7,7 @@ using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Runtime;
+using HostUtils = Rhino.Runtime.HostUtils;
 using System;
 using System.Collections.Generic;
 

@@ -294,7 +294,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             {
                 // Exceptions are logged and swallowed so one failed drag event does not end the
                 // drag.
-                ex.DumpException(true);
+                TabPanelUtilities.DumpException(ex, true);
             }
         }
 
@@ -433,7 +433,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             }
             catch (Exception ex)
             {
-                ex.DumpException(true);
+                TabPanelUtilities.DumpException(ex, true);
             }
         }
         #endregion

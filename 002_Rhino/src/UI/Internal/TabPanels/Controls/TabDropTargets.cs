@@ -186,12 +186,12 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             {
                 // The window under the pointer may close during the drag, so this is logged and
                 // the normal result is used.
-                ex.DumpException();
+                TabPanelUtilities.DumpException(ex);
             }
             catch (Exception ex)
             {
                 // Log any unexpected exceptions.
-                ex.DumpException();
+                TabPanelUtilities.DumpException(ex);
 			}
 
             return normalResult;

@@ -1,4 +1,3 @@
-extern alias newtonsoft;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System;
 using System.Collections.Concurrent;

@@ -6,6 +6,7 @@ using Eto.Forms;
 using Rhino.Runtime;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Runtime;
+using HostUtils = Rhino.Runtime.HostUtils;
 using Rhino.Resources;
 using Eto.Drawing;
 using System.Collections.Concurrent;

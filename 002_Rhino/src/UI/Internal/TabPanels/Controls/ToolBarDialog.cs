@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
+using Command = Eto.Forms.Command;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
 using Rhino.UI.Internal;

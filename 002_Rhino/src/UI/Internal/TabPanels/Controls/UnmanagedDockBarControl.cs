@@ -1,6 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Runtime;
+using HostUtils = Rhino.Runtime.HostUtils;
 using System;
 using Rhino.Runtime;
 

@@ -1,6 +1,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
+using Command = Eto.Forms.Command;
 using Rhino.PlugIns;
 using Rhino.Resources;
 using Rhino.UI.Controls;

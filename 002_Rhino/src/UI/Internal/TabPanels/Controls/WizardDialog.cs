@@ -1,6 +1,7 @@
 using System;
 using Eto.Forms;
 using Rhino.Commands;
+using Command = Eto.Forms.Command;
 using Rhino.Resources;
 using Rhino.UI.Controls;
 using static Rhino.UI.EtoExtensions;

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Commands;
+using Command = Eto.Forms.Command;
 using Rhino.Resources;
 using Rhino.Runtime;
 using Rhino.UI.Controls;

@@ -1,5 +1,6 @@
 using Eto.Drawing;
 using Rhino.UI;
+using Rhino.UI.Runtime;
 using System;
 
 namespace Rhino.UI.Internal.TabPanels.IO.Structures

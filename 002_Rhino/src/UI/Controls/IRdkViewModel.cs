@@ -1,0 +1,10 @@
+namespace Rhino.UI.Controls
+{
+  /// <summary>
+  /// The view model of a render-content user interface, as a section hands it out.
+  /// </summary>
+  public interface IRdkViewModel
+  {
+    System.IntPtr CppPointer { get; }
+  }
+}
