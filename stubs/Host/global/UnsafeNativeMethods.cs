@@ -826,6 +826,17 @@ public static class UnsafeNativeMethods
   public static IntPtr CRdkCmnUiWithController_Controller(IntPtr pUi) => g_rdk_ui_controllers.TryGetValue(pUi, out var p) ? p : IntPtr.Zero;
   /// <summary>Hands the holder's data sources to the controller (none are kept by the stand-in holder).</summary>
   public static void ExpandableContentUI_CopyDataSourcesTo(IntPtr pExpandableContentUI, IntPtr pController) { }
+  static readonly Dictionary<IntPtr, List<IntPtr>> g_expandable_sections = new Dictionary<IntPtr, List<IntPtr>>();
+  /// <summary>Keeps the sections added to an expandable content UI (a controller, when given, is not kept).</summary>
+  public static void ExpandableContentUI_AddSection(IntPtr pExpandableContentUI, IntPtr pSection)
+  {
+    if (!g_expandable_sections.TryGetValue(pExpandableContentUI, out var list))
+      g_expandable_sections[pExpandableContentUI] = list = new List<IntPtr>();
+    list.Add(pSection);
+  }
+  public static void ExpandableContentUI_AddSectionController(IntPtr pExpandableContentUI, IntPtr pSection, IntPtr pController) => ExpandableContentUI_AddSection(pExpandableContentUI, pSection);
+  /// <summary>The core's holder of the sections; the stand-in has none.</summary>
+  public static IntPtr ExpandableContentUI_ContentUIHolder(IntPtr pExpandableContentUI) => IntPtr.Zero;
 
   // ---- interface colours ----
   /// <summary>The grid line colour between a background and a border colour: their average.</summary>

@@ -617,21 +617,21 @@ namespace Rhino.UI.Controls
           colorBinding.Convert(c => new ColorCMYK(0, c.M, c.Y, c.K).ToColor()),
           colorBinding.Convert(c => new ColorCMYK(1, c.M, c.Y, c.K).ToColor()),
           Orientation.Horizontal),
-          CreateNumeric(cyanBinding, useKeyDown: true));
+          CreateNumeric(cyanBinding));
 
         var magentaBinding = colorBinding.Child(c => c.M);
         AddSlider(this, Localization.LocalizeString("Magenta:", 367), CreateSlider(magentaBinding,
           colorBinding.Convert(c => new ColorCMYK(c.C, 0, c.Y, c.K).ToColor()),
           colorBinding.Convert(c => new ColorCMYK(c.C, 1, c.Y, c.K).ToColor()),
           Orientation.Horizontal),
-          CreateNumeric(magentaBinding, useKeyDown: true));
+          CreateNumeric(magentaBinding));
 
         var yellowBinding = colorBinding.Child(c => c.Y);
         AddSlider(this, Localization.LocalizeString("Yellow:", 368), CreateSlider(yellowBinding,
           colorBinding.Convert(c => new ColorCMYK(c.C, c.M, 0, c.K).ToColor()),
           colorBinding.Convert(c => new ColorCMYK(c.C, c.M, 1, c.K).ToColor()),
           Orientation.Horizontal),
-          CreateNumeric(yellowBinding, useKeyDown: true));
+          CreateNumeric(yellowBinding));
 
         if (showBlack)
         {
@@ -640,7 +640,7 @@ namespace Rhino.UI.Controls
             colorBinding.Convert(c => new ColorCMYK(c.C, c.M, c.Y, 0).ToColor()),
             colorBinding.Convert(c => new ColorCMYK(c.C, c.M, c.Y, 1).ToColor()),
             Orientation.Horizontal),
-            RhinoColorPanel.CreateNumeric(blackBinding, useKeyDown: true));
+            RhinoColorPanel.CreateNumeric(blackBinding));
         }
 
         AddSpace();
