@@ -24,7 +24,7 @@ namespace Rhino.Tests.RdkControls
       vm.TextureMappingType = TextureMapping_Types.BOX;
 
       Assert.Equal(TextureMapping_Types.BOX, vm.TextureMappingType);
-      Assert.Equal(new[] { ProviderIds.TextureMapping_Mappings }, changed);
+      Assert.Equal(ProviderIds.TextureMapping_Mappings, Assert.Single(changed));
       Assert.Equal("Texture Mapping Types", UnsafeNativeMethods.RdkUndoRecords.Last());
     }
 

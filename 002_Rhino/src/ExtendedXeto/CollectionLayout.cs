@@ -228,7 +228,7 @@ class CollectionLayout : Eto.Forms.Panel
 			{
 				// Nothing in the layout
 				Layout.AddSpace(true, true);
-				Layout.AddSeparateRow(null, null, true, true, null, "No items found.", null);
+				Layout.AddSeparateRow(null, null, true, true, new Control[] { null, "No items found.", null });
 			}
 			
 			this.Layout.AddSpace(true, true);

@@ -253,7 +253,7 @@ public static class XEtoExtensions
             }
 
             var name = split[^2].ToLowerInvariant();
-            XetoResourceNames.TryAdd(name, resource);
+            if (!XetoResourceNames.ContainsKey(name)) XetoResourceNames.Add(name, resource);
         }
     }
 

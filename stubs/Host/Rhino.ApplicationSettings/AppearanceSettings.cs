@@ -48,6 +48,8 @@ namespace Rhino.ApplicationSettings
       return state;
     }
     public static AppearanceSettingsState GetDefaultState() => new AppearanceSettingsState();
+    /// <summary>The default colours of the light or dark scheme; the stand-in has one set of defaults.</summary>
+    public static AppearanceSettingsState GetDefaultState(bool darkMode) => GetDefaultState();
     public static void UpdateFromState(AppearanceSettingsState state)
     {
       foreach (var p in typeof(AppearanceSettingsState).GetProperties())

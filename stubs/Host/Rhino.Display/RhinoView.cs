@@ -30,6 +30,10 @@ namespace Rhino.Display
       if (Document != null) Document.Views.ActiveView = this;
       SetActive?.Invoke(this, new ViewEventArgs(this));
     }
+    public bool Maximized { get; set; }
+    public bool Floating { get; set; }
+    /// <summary>The view's window on the screen: at the origin, the main viewport's size.</summary>
+    public System.Drawing.Rectangle ScreenRectangle => new System.Drawing.Rectangle(System.Drawing.Point.Empty, MainViewport.Size);
     public void Redraw() { }
     public void RedrawOverlays() { }
   }

@@ -67,6 +67,7 @@ namespace Rhino.DocObjects.Tables
     }
     public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
       => m_objects.Where(o => o.m_selected && !o.IsDeleted && (includeLights || o.ObjectType != ObjectType.Light)).ToArray();
+    public int GetSelectedObjectCount(bool includeLights) => GetSelectedObjects(includeLights, false).Count();
     public bool SelectedObjectsExist(ObjectType objectType, bool checkSubObjects)
       => m_objects.Any(o => o.m_selected && !o.IsDeleted && (o.ObjectType & objectType) != 0);
     public IEnumerator<RhinoObject> GetEnumerator() => m_objects.Where(o => !o.IsDeleted).GetEnumerator();

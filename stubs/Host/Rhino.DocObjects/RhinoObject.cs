@@ -14,6 +14,8 @@ namespace Rhino.DocObjects
     public int Select(bool on) => Document?.Objects.Select(Id, on) == true ? 1 : 0;
     public uint RuntimeSerialNumber { get; internal set; }
     public bool IsReference { get; set; }
+    /// <summary>Whether the object is a closed solid; the stand-in keeps what it is told.</summary>
+    public bool IsSolid { get; set; }
     /// <summary>No history recording here: an object has no history parents.</summary>
     public System.Guid[] HistoryParents() => new System.Guid[0];
     public bool CopyHistoryOnReplace { get; private set; }

@@ -18,6 +18,8 @@ namespace Rhino.DocObjects
     internal void CopyTo(Rhino.Display.RhinoViewport viewport) => Copy(m_vp, viewport);
     public bool IsParallelProjection { get => m_vp.IsParallelProjection; set { if (value) m_vp.ChangeToParallelProjection(true); } }
     public Rhino.Geometry.Point3d TargetPoint => m_vp.CameraTarget;
+    /// <summary>The smaller side of the view (the stand-in's frustum is the viewport's size).</summary>
+    public double FrustumMinimumDiameter => System.Math.Min(m_vp.Size.Width, m_vp.Size.Height);
     public double TargetDistance(bool useFrustumCenterFallback) => m_vp.TargetDistance(useFrustumCenterFallback);
     public void SetViewScale(double scaleX, double scaleY, double scaleZ) => m_vp.SetViewScale(scaleX, scaleY, scaleZ);
     public bool ChangeToParallelProjection(bool symmetricFrustum) => m_vp.ChangeToParallelProjection(symmetricFrustum);

@@ -6,5 +6,6 @@ namespace Rhino.Geometry
     /// <summary>A curve through the points (no geometry kernel here: the curve carries no shape).</summary>
     public static Curve CreateInterpolatedCurve(System.Collections.Generic.IEnumerable<Point3d> points, int degree) => new Curve();
     public double GetLength() => 0.0;
+    public bool IsClosed { get; set; }
   }
 }

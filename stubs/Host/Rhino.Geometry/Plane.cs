@@ -8,6 +8,7 @@ namespace Rhino.Geometry
       Origin = origin; XAxis = xDirection; YAxis = yDirection; XAxis.Unitize(); YAxis.Unitize();
       ZAxis = Vector3d.CrossProduct(XAxis, YAxis); ZAxis.Unitize();
     }
+    public Plane(Plane other) { Origin = other.Origin; XAxis = other.XAxis; YAxis = other.YAxis; ZAxis = other.ZAxis; }
     public Plane(Point3d origin, Vector3d normal)
     {
       Origin = origin; ZAxis = normal; ZAxis.Unitize();

@@ -7,6 +7,7 @@ namespace Rhino.Geometry
     public Point2d(Point3d point) { X = point.X; Y = point.Y; }
     public double X { get; set; }
     public double Y { get; set; }
+    public static Point2d operator +(Point2d point, Vector2d vector) => new Point2d(point.X + vector.X, point.Y + vector.Y);
     public static Vector2d operator -(Point2d a, Point2d b) => new Vector2d(a.X - b.X, a.Y - b.Y);
     public double DistanceTo(Point2d other) => System.Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y));
     public static Point2d Origin => new Point2d(0, 0);

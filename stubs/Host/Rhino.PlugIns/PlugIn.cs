@@ -14,6 +14,9 @@ namespace Rhino.PlugIns
     /// <summary>Registers an installed plug-in (what the host's plug-in manager would know of).</summary>
     public static void AddInstalledPlugIn(PlugInInfo info) => g_installed.Add(info);
     public static bool AskOnLoadProtection { get; set; }
+    /// <summary>The settings folder of a plug-in (or of the application when plugIn is null): under the data folder.</summary>
+    public static string SettingsDirectoryHelper(bool localUser, PlugIn plugIn, System.Guid rhinoId)
+      => System.IO.Path.Combine(Rhino.ApplicationSettings.FileSettings.GetDataFolder(localUser), "settings", (plugIn == null ? rhinoId : plugIn.GetType().GUID).ToString());
     public static System.Collections.Generic.Dictionary<System.Guid, string> GetInstalledPlugIns()
     {
       var d = new System.Collections.Generic.Dictionary<System.Guid, string>();

@@ -31,6 +31,7 @@ namespace Rhino.Runtime
     public void Set(string name, double value) => m_values[name] = value;
     public void Set(string name, System.Guid value) => m_values[name] = value;
     public void Set(string name, System.Drawing.Color value) => m_values[name] = value;
+    public void Set(string name, System.Drawing.Point value) => m_values[name] = value;
     public void Set(string name, Rhino.Geometry.Point3d value) => m_values[name] = value;
     public void SetWindowHandle(string name, System.IntPtr value) => m_values[name] = value;
     public void Set(string name, System.Collections.Generic.IEnumerable<Rhino.DocObjects.HatchObject> value) => m_values[name] = value;

@@ -4,9 +4,11 @@ namespace Rhino.UI
   using System;
   public static class Localization
   {
+    public static string LocalizeString(string english) => english;
     public static string LocalizeString(string english, int contextId) => english;
     public static string LocalizeString(string english, object assemblyOrObject, int contextId) => english;
     public static string LocalizeString(string english, object assemblyOrObject) => english;
+    public static string LocalizeString(string english, object assemblyOrObject, string key) => english;
     public static LocalizeStringPair LocalizeCommandOptionName(string english, int contextId) => new LocalizeStringPair(english, english);
     public static LocalizeStringPair LocalizeCommandOptionValue(string english, int contextId) => new LocalizeStringPair(english, english);
     public static int CurrentLanguageId { get; set; } = 1033;

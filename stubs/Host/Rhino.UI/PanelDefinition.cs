@@ -19,5 +19,17 @@ namespace Rhino.UI
     public string IconResourceId { get; }
     public PanelType Kind { get; }
     public System.Drawing.Icon Icon { get; set; }
+    /// <summary>The plug-in that registered the panel (the id it was registered with).</summary>
+    public System.Guid PlugInId => AssemblyId;
+    readonly PanelContainers m_system_containers = new PanelContainers();
+    readonly System.Collections.Generic.Dictionary<uint, PanelContainers> m_doc_containers = new System.Collections.Generic.Dictionary<uint, PanelContainers>();
+    /// <summary>The containers showing this panel: one set for all documents, or one set per document for PerDoc panels.</summary>
+    public PanelContainers Containers(uint documentSerialNumber)
+    {
+      if (Kind != PanelType.PerDoc) return m_system_containers;
+      if (!m_doc_containers.TryGetValue(documentSerialNumber, out var containers))
+        m_doc_containers[documentSerialNumber] = containers = new PanelContainers();
+      return containers;
+    }
   }
 }

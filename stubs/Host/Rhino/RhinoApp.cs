@@ -5,6 +5,8 @@ namespace Rhino
   {
     public static System.Version Version { get; set; } = new System.Version(9, 0);
     public static string SchemeName { get; set; } = string.Empty;
+    /// <summary>Whether the main window is parented to the desktop; the stand-in has no window parent.</summary>
+    public static bool IsParentDesktop { get; set; }
     public static event System.EventHandler EscapeKeyPressed;
     /// <summary>Raises EscapeKeyPressed, as the host does when Esc is pressed.</summary>
     public static void RaiseEscapeKeyPressed() => EscapeKeyPressed?.Invoke(null, System.EventArgs.Empty);
@@ -15,6 +17,7 @@ namespace Rhino
     public static bool RunScript(string script, bool echo) { Scripts.Add(script); return true; }
     public static bool RunScript(uint documentSerialNumber, string script, bool echo) { Scripts.Add(script); return true; }
     public static bool RunScript(string script, string mruDisplayString, bool echo) { Scripts.Add(script); return true; }
+    public static bool RunScript(uint documentSerialNumber, string script, string mruDisplayString, bool echo) { Scripts.Add(script); return true; }
     public static bool RunMenuScript(string script) { Scripts.Add(script); return true; }
     public static event System.EventHandler<CommandPromptChangedEventArgs> CommandPromptChanged;
     /// <summary>Raises CommandPromptChanged, as the host does when a command shows a new prompt.</summary>

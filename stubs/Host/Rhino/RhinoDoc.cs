@@ -80,6 +80,8 @@ namespace Rhino
     internal static void RaiseDeselectAll(RhinoDoc doc, int count) => DeselectAllObjects?.Invoke(doc, new Rhino.DocObjects.RhinoDeselectAllObjectsEventArgs(doc, count));
     public Rhino.DocObjects.Tables.StringTable Strings { get; }
     public static RhinoDoc[] OpenDocuments() => g_docs.ToArray();
+    /// <summary>The open documents; the stand-in has no headless documents to leave out.</summary>
+    public static RhinoDoc[] OpenDocuments(bool includeHeadless) => OpenDocuments();
     internal static void RaiseReplaceRhinoObject(Rhino.DocObjects.RhinoObject obj) => ReplaceRhinoObject?.Invoke(obj.Document, new Rhino.DocObjects.RhinoReplaceObjectEventArgs(obj.Document, obj, obj));
     Rhino.DocObjects.Tables.RuntimeDocumentDataTable m_runtime_data;
     public Rhino.DocObjects.Tables.RuntimeDocumentDataTable RuntimeData => m_runtime_data ?? (m_runtime_data = new Rhino.DocObjects.Tables.RuntimeDocumentDataTable(this));
@@ -158,6 +160,8 @@ namespace Rhino
     public const int CurrentInfoMode_SelectSurfaceToolTip = 1;
     /// <summary>A number as the document shows it (plain invariant text here).</summary>
     public string FormatNumber(double value) => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    /// <summary>The number in model units, with the unit's name after it when asked (the stand-in does not abbreviate).</summary>
+    public string FormatNumber(double value, bool appendUnitSystemName, bool abbreviate) => appendUnitSystemName ? FormatNumber(value) + " " + ModelUnits.DisplayName : FormatNumber(value);
     public System.Guid ActiveCommandId { get; set; }
     public int InCommand(bool bIgnoreScriptRunnerCommands) => 0;
     public bool UndoActive => false;

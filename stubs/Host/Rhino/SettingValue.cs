@@ -8,5 +8,6 @@ namespace Rhino
     public bool TryGetColor(bool useDefault, out System.Drawing.Color? value) { value = Color; return Color.HasValue; }
     public static System.Globalization.CultureInfo ParseCulture => System.Globalization.CultureInfo.InvariantCulture;
     public static System.Globalization.NumberStyles ParseNumberStyle => System.Globalization.NumberStyles.Any;
+    public static System.IFormatProvider ParseNumberFormat => System.Globalization.CultureInfo.InvariantCulture;
   }
 }

@@ -325,6 +325,8 @@ public static class UnsafeNativeMethods
   }
 
   // ---- plot (print) widths ----
+  /// <summary>What a container tells the host about a panel (71, hide, is the value the tree passes as a literal).</summary>
+  public enum RhCmnPanelShowMessage : uint { PanelShown = 70, PanelHidden = 71, PanelClosingKeepUiElements = 72, PanelClosingDeleteContents = 73, PanelCloseAndDocCloseDeleteContents = 74 }
   public enum PlotWidtConstruction { Default = 0, Width = 1 }
   static readonly double[] g_plot_widths_mm = { 0.13, 0.18, 0.25, 0.35, 0.5, 0.7, 1.0, 1.4, 2.0 };
   static string PlotWidthText(RhinoPlotWidthType type, double width)
@@ -823,6 +825,27 @@ public static class UnsafeNativeMethods
   }
   public static void CRdkCmnUiWithController_Delete(IntPtr pUi) { g_rdk_listeners.Remove(pUi); g_rdk_ui_controllers.Remove(pUi); }
   public static void CRdkCmnUiWithController_SetController(IntPtr pUi, IntPtr pController) { g_rdk_ui_controllers[pUi] = pController; }
+  /// <summary>Gives a new-content control's controller its data sources: selection, display list, previews, environments, assignment, editing.</summary>
+  public static void IRhRdkNewContentCtrl_AddDataSources(uint docSerialNumber, IntPtr pController, uint kind)
+  {
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.ContentSelection, new Rhino.Render.RenderContentCollection());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.ContentDisplayCollection, new Rhino.Render.RenderContentCollection());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.ContentLookup, new Rhino.Render.DataSources.RdkContentLookup());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.PreviewSettings, new Rhino.Render.DataSources.PreviewSettings());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.LinearWorkflow, new Rhino.Render.DataSources.LinearWorkflow());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.ContentPreviewRendered, new Rhino.Render.DataSources.ContentPreviewRendered());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.CurrentEnvironment, new Rhino.Render.DataSources.CurrentEnvironment());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.NewContentControlAssignBy, new Rhino.Render.DataSources.NewContentControlAssignBy());
+    RdkCmnController_AddDataSource(pController, Rhino.UI.Controls.DataSource.ProviderIds.RdkEdit, new Rhino.Render.DataSources.RdkEdit());
+  }
+  /// <summary>The new-content control's view model gets the data sources of the controller it works for.</summary>
+  public static void RdkNCCDatasource(int usage, int unused, IntPtr pController, IntPtr pViewModel)
+  {
+    if (!g_rdk_sources.TryGetValue(pController, out var sources)) IRhRdkNewContentCtrl_AddDataSources(0, pViewModel, 0);
+    else foreach (var pair in sources) RdkCmnController_AddDataSource(pViewModel, pair.Key, pair.Value);
+  }
+  /// <summary>An environment slot's new-content control in a section: its view model gets a new-content control's data sources.</summary>
+  public static void RdkEnvironmentNCCDatasource(int usage, int unused, IntPtr pSection, IntPtr pViewModel, IntPtr pBackEnd) => IRhRdkNewContentCtrl_AddDataSources(0, pViewModel, 2);
   public static IntPtr CRdkCmnUiWithController_Controller(IntPtr pUi) => g_rdk_ui_controllers.TryGetValue(pUi, out var p) ? p : IntPtr.Zero;
   /// <summary>Hands the holder's data sources to the controller (none are kept by the stand-in holder).</summary>
   public static void ExpandableContentUI_CopyDataSourcesTo(IntPtr pExpandableContentUI, IntPtr pController) { }
@@ -991,6 +1014,10 @@ public static class UnsafeNativeMethods
   /// <summary>The stand-in host offers no updates.</summary>
   public static void RHC_CRhCheckForUpdatesInfo(ref bool available, IntPtr returnResult, IntPtr info, IntPtr infoUrl, IntPtr downloadUrl, IntPtr buildDate, IntPtr infoUrlSmallPage) { available = false; }
   public static bool RHC_DeleteMenu(IntPtr menu, int index, bool byPosition) => menu != IntPtr.Zero;
+  /// <summary>The stand-in host has no native menu bar to redraw.</summary>
+  public static void RHC_DrawRhinoMenuBar() { }
+  /// <summary>Command-id range of the recent-files menu items; the stand-in host has none (0, 0).</summary>
+  public static void RHC_Get_ID_FILE_MRU_FIRST_LAST(ref int first, ref int last) { first = 0; last = 0; }
   public static bool RHC_DockBar_IsAnalysisDockBar(Guid id) => false;
   public static bool RHC_IsCoreRhinoPanelId(Guid id) => false;
   /// <summary>The core rewrites an SVG's custom dark-mode attributes in place; the stand-in makes no adjustment.</summary>

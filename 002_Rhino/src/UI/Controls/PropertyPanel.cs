@@ -41,6 +41,30 @@ namespace Rhino.UI.Controls
       private readonly List<(Label Label, Control Host)> _labels = new List<(Label, Control)>();
     }
 
+    /// <summary>
+    /// Entries of the shading page's colour-and-material usage list, in list order.
+    /// </summary>
+    public enum ColorMaterial
+    {
+      ObjectColor = 0,
+      Texture = 1,
+      SingleColor = 2,
+      Custom = 3,
+    }
+
+    /// <summary>
+    /// Entries of the shading page's backface usage list, in list order.
+    /// </summary>
+    public enum Backface
+    {
+      UseFrontFaceSettings = 0,
+      CullBackfaces = 1,
+      ObjectColor = 2,
+      SingleColor = 3,
+      RenderingMaterial = 4,
+      CustomMaterial = 5,
+    }
+
     private const int RowInset = 11;
     private const int SectionSpacing = 5;
     private const int RowTopBottomPadding = 2;

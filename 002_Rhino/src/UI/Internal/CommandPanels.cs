@@ -11,7 +11,12 @@ namespace Rhino.UI
     SideBar,
     Sidebar = SideBar,
     CommandHistory,
-    Popout
+    Popout,
+    // the places the Eto command bars dock to
+    Top,
+    DockableBottom,
+    Docked,
+    Tabs
   }
 
   /// <summary>
@@ -23,7 +28,11 @@ namespace Rhino.UI
     Buttons,
     Graphical,
     Popout,
-    Sidebar
+    Sidebar,
+    // the Eto command bars' ways of drawing the prompt
+    EtoForms,
+    DiagnosticString,
+    ImGui
   }
 
   /// <summary>
@@ -40,16 +49,20 @@ namespace Rhino.UI
     /// </summary>
     public static bool UseEtoCommandUI => Settings.GetBool(nameof(UseEtoCommandUI), false);
 
+    /// <summary>Raised when the Appearance page moves the prompt or changes its style.</summary>
+    public static event EventHandler PromptLocationChanged;
+    public static event EventHandler PromptStyleChanged;
+
     public static CommandPromptLocation PromptLocation
     {
       get => Settings.GetEnumValue(nameof(PromptLocation), CommandPromptLocation.Commandline);
-      set => Settings.SetEnumValue(nameof(PromptLocation), value);
+      set { Settings.SetEnumValue(nameof(PromptLocation), value); PromptLocationChanged?.Invoke(null, EventArgs.Empty); }
     }
 
     public static CommandPromptStyle PromptStyle
     {
       get => Settings.GetEnumValue(nameof(PromptStyle), CommandPromptStyle.Links);
-      set => Settings.SetEnumValue(nameof(PromptStyle), value);
+      set { Settings.SetEnumValue(nameof(PromptStyle), value); PromptStyleChanged?.Invoke(null, EventArgs.Empty); }
     }
   }
 }

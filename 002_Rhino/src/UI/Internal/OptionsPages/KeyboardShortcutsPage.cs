@@ -49,7 +49,7 @@ namespace Rhino.UI.Internal.OptionsPages
       var sc_delete = new Button { Text = Localization.LocalizeString("Delete", 0xD2B) };
       sc_delete.Click += sc_delete_Click;
 
-      var shortcut_layout = new RhinoTableLayout(paddingType: RhinoLayout.PaddingType.RhinoPropertiesPage, spacingType: RhinoLayout.SpacingType.PropertiesPage)
+      var shortcut_layout = new RhinoTableLayout(RhinoLayout.PaddingType.RhinoPropertiesPage, RhinoLayout.SpacingType.PropertiesPage)
       {
         Rows =
           {
@@ -61,7 +61,7 @@ namespace Rhino.UI.Internal.OptionsPages
       p.Top = 20;
       shortcut_layout.Padding = p;
 
-      var layout = new RhinoTableLayout(paddingType: RhinoLayout.PaddingType.RhinoPropertiesPage, spacingType: RhinoLayout.SpacingType.PropertiesPage);
+      var layout = new RhinoTableLayout(RhinoLayout.PaddingType.RhinoPropertiesPage, RhinoLayout.SpacingType.PropertiesPage);
       // With no spacing between rows, the 20-unit top padding of the button row sets the gap below
       // the grid.
       layout.Spacing = Size.Empty;

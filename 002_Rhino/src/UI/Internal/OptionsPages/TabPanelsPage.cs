@@ -163,7 +163,7 @@ namespace Rhino.UI.Internal.OptionsPages
 			{
 				// Writes happen only on the changing notification, so the size applies live while
 				// dragging. The cast truncates, e.g. 23.7 becomes 23.
-				if (s is Slider slider && slider.Value1.HasValue && e.PropertyName == nameof(Slider.OnChanging))
+				if (s is Slider slider && slider.Value1.HasValue && e.PropertyName == "OnChanging")
 				{
 					ViewModel.BitmapSize = (int)slider.Value1.Value;
 				}

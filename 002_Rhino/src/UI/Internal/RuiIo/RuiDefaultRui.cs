@@ -17,6 +17,10 @@ namespace Rhino.UI.Internal.RuiIo
   {
     public static Guid Id { get; } = new Guid("c7da84fc-2991-4824-832a-4f2509bd0ede");
     public static Guid MRUId { get; } = new Guid("00211289-60a5-460b-88dc-cc667b234dbd");
+    /// <summary>
+    /// The side bar's dock bar: the default file's side bar group (the same id the RUI files give it).
+    /// </summary>
+    public static Guid SidebarId { get; } = new Guid("7491ffac-ebf2-4214-bf42-d3d1e4e0f0e1");
 
     /// <summary>
     /// Rhino 6 Mac only has 1 top level toolbar and the current standard toolbar we have

@@ -487,7 +487,7 @@ namespace Rhino.UI.Internal.TabPanels
     {
       var attribute = element.OwnerDocument.CreateAttribute(key);
       // Colors are stored as ARGB hex without a leading hash.
-      attribute.Value = value.ToHex(ColorStyles.NoHashArgb);
+      attribute.Value = value.ToHex(ColorStyles.None).TrimStart('#');
       element.Attributes.SetNamedItem(attribute);
     }
 

@@ -73,7 +73,7 @@ namespace Rhino.UI.Internal.TabPanels
           {
             MacroController macro_controller = item.Properties?.Macro;
             // Macro bitmaps are made only on Windows.
-            if (macro_controller != null && item.Properties.ItemType == MenuItemType.Macro && HostUtils.RunningOnWindows)
+            if (macro_controller != null && item.Properties.ItemType == MenuItemType.Normal && HostUtils.RunningOnWindows)
             {
               // currently only windows creates bitmaps for macros
               if (item.File.FileSource != RuiFileSource.None)

@@ -371,7 +371,7 @@ namespace Rhino.UI.Internal.TabPanels
         /// </summary>
         public static bool DocBarIdInUse(Guid dockBarId)
         {
-            return FromDockBarId(dockBarId) != null || Service.DockBarIdInUse(dockBarId);
+            return FromDockBarId(dockBarId) != null || Panels.Service.DockBarIdInUse(dockBarId);
         }
 
         public static TabPanelCollection FromDockBarId(Guid dockBarId)

@@ -41,9 +41,10 @@ namespace Rhino.UI.Internal.TabPanels
 
     /// <summary>
     /// Registers a dock bar whose content is a managed control made per window by createControl.
-    /// False when the id is empty or already taken.
+    /// False when the id is empty or already taken. isSideBar and hasOptions are what the callers
+    /// say of their bar; the managed bar takes its style from its control's RhinoPanelStyle.
     /// </summary>
-    internal static bool Create(Guid id, string englishText, string localizedText, TabPanelDockBarPlacement placement, Func<uint, Control> createControl)
+    internal static bool Create(Guid id, string englishText, string localizedText, TabPanelDockBarPlacement placement, Func<uint, Control> createControl, bool isSideBar = false, bool hasOptions = false)
     {
       if (id.IsEmpty() || DockBars.ContainsKey(id))
         return false;
@@ -158,8 +159,9 @@ namespace Rhino.UI.Internal.TabPanels
     /// <summary>
     /// Sets the size of the bar's floating window in the active document.
     /// </summary>
-    internal static void ResizeFloating(Guid dockBarId, Size size)
+    internal static void ResizeFloating(Guid dockBarId, SizeF sizeF)
     {
+      var size = Size.Round(sizeF);
       var dockBar = FromDockBarId(dockBarId);
       var state = dockBar?.State(DocumentOrActive(0));
       if (state == null || !size.IsSet())

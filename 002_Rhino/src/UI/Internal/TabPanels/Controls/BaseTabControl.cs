@@ -344,7 +344,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             // object is shared with the rest of the paint.
             var oldPixelOffsetMode = graphics.PixelOffsetMode;
             var oldAntiAlias = graphics.AntiAlias;
-            graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
+            graphics.PixelOffsetMode = PixelOffsetMode.Half;
 
             // Always antialiase fill
             graphics.FillPath(background, item.Path);

@@ -3,6 +3,7 @@ using Eto.Drawing;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {
+  using Runtime = Rhino.Runtime;
   using Eto.Forms;
 
   /// <summary>

@@ -75,6 +75,29 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       }
     }
 
+    /// <summary>
+    /// Shows a distance; RhinoMath.UnsetValue clears the pane. With autoFormat the number is
+    /// written the document's way, with its unit; otherwise with the unit name kept from the last
+    /// change of model units.
+    /// </summary>
+    internal void SetDistance(double distance, bool autoFormat)
+    {
+      _distance = distance;
+      _autoFormatDistancePane = autoFormat;
+      var doc = Document;
+      if (!RhinoMath.IsValidDouble(_distance) || doc == null)
+      {
+        Text = "";
+        return;
+      }
+      if (doc.ModelUnits != _previous_input_units)
+      {
+        _previous_input_units = doc.ModelUnits;
+        _input_units_string = doc.ModelUnits.DisplayName;
+      }
+      Text = _autoFormatDistancePane ? doc.FormatNumber(_distance, true, true) : $"{doc.FormatNumber(_distance)} {_input_units_string}";
+    }
+
     public override void UpdateUI()
     {
       var doc = Document;

@@ -251,7 +251,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
    DockSiteBandControl ctrl = null;
 
    // Get the settings for the panel snapping mode
-   int panelSnapMode = RhinoAppSettings.GetInteger( "PanelSnappingMode", 2 );
+   int panelSnapMode = PersistentSettings.RhinoAppSettings.GetInteger( "PanelSnappingMode", 2 );
    _snapMode = PanelSnapMode.None;
 
    if( panelSnapMode == 1 ) _snapMode = PanelSnapMode.HardSnap;

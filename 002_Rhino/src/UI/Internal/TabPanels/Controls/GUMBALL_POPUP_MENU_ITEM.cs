@@ -33,6 +33,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     /// </summary>
     gb_extrude_merge_faces = 0x10000,
     gb_menu_align_to_control_polygon = 0x20000, //when in curve extrude mode, align to the plane of the control polygon
+    gb_menu_repeat_command = 0x40000, // the menu offers the last command line again (the next free bit)
     /// <summary>
     /// Everything sets all 32 bits, including bits with no item defined.
     /// </summary>

@@ -85,7 +85,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       };
       // The filter text is pushed to the model after a delay rather than on every keystroke.
       searchBox.BindDataContext(
-        Binding.Property((SearchBox c) => c.Text).AfterDelay(),
+        Binding.Property((SearchBox c) => c.Text).AfterDelay(0.4),
         Binding.Property<ToolBarFileViewModel, string>(m => m.MacrosFilterString));
       return searchBox;
     }

@@ -3,6 +3,7 @@
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Resources;
+using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanels.Controls;
 using System;

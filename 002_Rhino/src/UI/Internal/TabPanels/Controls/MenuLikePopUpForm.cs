@@ -6,6 +6,7 @@ using Rhino.UI.Controls;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {
+  using Runtime = Rhino.Runtime;
   /// <summary>
   /// Borderless popup that draws a rounded 1-pixel frame on a canvas and places the content panel
   /// inset by Margin on each side.

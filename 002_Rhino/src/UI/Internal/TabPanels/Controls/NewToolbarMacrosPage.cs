@@ -137,7 +137,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             viewModel.SelectedFile = dd.ViewModel.SelectedFile;
         }
       };
-      _dropDown.ViewModel.SelectedId = File?.FileId ?? RuiDefaultRui.Id;
+      _dropDown.ViewModel.SelectedId = File?.FileId ?? RuiIo.RuiDefaultRui.Id;
 
       return RhinoLayout.LabelTableLayout(Localization.LocalizeString("Library", this, 2583), _dropDown, true);
     }

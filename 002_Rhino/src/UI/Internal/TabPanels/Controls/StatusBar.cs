@@ -320,7 +320,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 namedParams.SetDocument(DocumentRuntimeSerialNumber);
                 // The native view handle is passed so the host can anchor the history popover to
                 // this button.
-                namedParams.SetWindowHandle("handle", Service.GetNativePageWindow(_historyButtonTable.Button, false, false, out object nsView));
+                namedParams.SetWindowHandle("handle", StackedDialogPage.Service.GetNativePageWindow(_historyButtonTable.Button, false, false, out object nsView));
 
                 HostUtils.ExecuteNamedCallback("MRDocumentViewStatusController.showHistoryPopover:", namedParams);
               }

@@ -6,6 +6,7 @@ using Eto.Forms;
 using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;
+using Point = Eto.Drawing.Point;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Controls;

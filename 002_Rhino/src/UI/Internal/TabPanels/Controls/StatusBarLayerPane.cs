@@ -220,7 +220,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       // A right click runs the Layer command to show layers, but only when no command is running.
       if(args.Buttons == Eto.Forms.MouseButtons.Alternate) 
       {
-        if(Rhino.RhinoApp.InCommand < 1)
+        if(Rhino.RhinoApp.InCommand() < 1)
         {
           RunScript("_NOECHO _-Layer _Visible=_Yes _Enter");
         }

@@ -6,6 +6,7 @@ using System;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {
+  using Runtime = Rhino.Runtime;
     class StatusBarPane : BaseDrawable
     {
 #pragma warning disable format
@@ -467,7 +468,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             }
         }
 
-        protected void RunScript(string script, string murString)
+        protected void RunScript(string script, string murString = null)
         {
             RhinoDoc doc = Document;
             // Scripts are only run while the status bar has a document.

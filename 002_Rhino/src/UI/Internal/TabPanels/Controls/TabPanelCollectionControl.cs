@@ -389,11 +389,11 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                                     ScaleHeight = true
                                   }
                                 }
-                              }) {ScaleHeight = true})
+                              }) {ScaleWidth = true})
                             {ScaleHeight = true}
                         }
                       })
-                      {ScaleHeight = true}
+                      {ScaleWidth = true}
                     )
                   }
                 };

@@ -227,7 +227,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             var rect = RectangleF.FromSides(drawAt.X, (Height - htxt) / 2, Width, Height);
             e.Graphics.DrawText(font, brush,
               rect, txt,
-              FormattedTextWrapMode.None, FormattedTextAlignment.Left, FormattedTextTrimming.Character);
+              FormattedTextWrapMode.None, FormattedTextAlignment.Left, FormattedTextTrimming.CharacterEllipsis);
           }
 
           drawn = true;

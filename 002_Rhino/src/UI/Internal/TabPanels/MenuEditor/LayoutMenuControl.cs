@@ -175,7 +175,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
       }
     }
 
-    public void RecalculateLayout(MenuEditorViewModel viewModel, bool editSelected)
+    public void RecalculateLayout(MenuEditorViewModel viewModel, bool editSelected = false)
     {
       // A full rebuild drops all open pop-ups and recreates the menu bar.
       Canvas.Contents.Clear();

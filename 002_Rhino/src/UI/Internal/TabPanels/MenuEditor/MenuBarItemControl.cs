@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Eto.Forms;
 using Rhino.Resources;
 using Rhino.DocObjects;
 using Rhino.UI.Controls;
@@ -16,13 +17,13 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
   {
     public MenuBarItemControl(LayoutMenuControl layoutMenuControl, EditMenuItem item)
     {
-      this.DisablePanelColorStyling();
+      RhinoLayout.DisablePanelColorStyling(this);
       LayoutControl = layoutMenuControl;
       Text = new StaticAlignedLabel { VerticalAlignment = Eto.Forms.VerticalAlignment.Center, TextAlignment = Eto.Forms.TextAlignment.Left };
       Text.BindDataContext(c => c.Text, (EditMenuItem m) => m.Text);
       Text.BindDataContext(c => c.TextColor, (EditMenuItem m) => m.TextColor);
       this.BindDataContext(c => c.IsEditing, (EditMenuItem m) => m.IsEditing, Eto.Forms.DualBindingMode.OneWay);
-      Text.DisablePanelColorStyling(RhinoLayout.DisablePanelColorStylingProperty.All);
+      RhinoLayout.DisablePanelColorStyling(Text, RhinoLayout.DisablePanelColorStylingProperty.All);
       EditTextBox = CreateEditTextBox(item.IsClickHereToAddItem);
       ContentPanel = new Eto.Forms.Panel { Padding = new Eto.Drawing.Padding(5, 2) };
       ContentPanel.Content = new Eto.Forms.TableLayout { Padding = 0, Spacing = Eto.Drawing.Size.Empty, Rows = { new Eto.Forms.TableRow(Text, EditTextBox) } };
@@ -79,7 +80,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
       var newMenuId = Guid.NewGuid();
       MenuCreation menuCreation = new MenuCreation
       {
-        CustomMenuType = CustomMenuType.SubMenu,
+        CustomMenuType = (int)MenuCreation.CustomMenuTypeId.XmlMenu,
         IdFile = ownerModel.File.FileId,
         IdMenu = newMenuId,
         IdMenuItem = newMenuId,

@@ -22,7 +22,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
 
     public MenuEditorViewModel()
     {
-      TabPanels.RhinoMenus.GetRhinoMainMenus(out var mainMenus);
+      global::Rhino.UI.Internal.TabPanels.RhinoMenus.GetRhinoMainMenus(out var mainMenus);
       this.RhinoMenus = mainMenus;
     }
 

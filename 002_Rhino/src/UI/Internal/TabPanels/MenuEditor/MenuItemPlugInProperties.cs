@@ -1,4 +1,5 @@
 using System.Linq.Expressions;
+using Eto.Forms;
 using Rhino.Commands;
 using Rhino.Resources;
 using Rhino.UI.Controls;
