@@ -4,6 +4,6 @@ namespace Rhino.Render.DataSources
   public class RdkContentLookup
   {
     public System.Collections.Generic.List<RenderContent> Contents { get; } = new System.Collections.Generic.List<RenderContent>();
-    public RenderContent Find(System.Guid id) => Contents.Find(c => c.Id == id);
+    public RenderContent LookUpContent(System.Guid id) => Contents.Find(c => c.Id == id);
   }
 }

@@ -2,8 +2,6 @@ using Eto.Drawing;
 using Eto.Forms;
 using Rhino.Render;
 using Rhino.UI.Controls.BreadCrumbUI;
-using Rhino.UI.Controls.Definitions;
-using Rhino.UI.Controls.RenderContentSearch;
 using Rhino.UI.Controls.ThumbnailUI;
 using System;
 using System.Collections.ObjectModel;
@@ -68,9 +66,10 @@ namespace Rhino.UI.Controls.BreadCrumb
     #region explicit interface
 
     void IWindow.Move(System.Drawing.Rectangle rect, bool bRepaint, bool bRepaintNC) { Move(rect, bRepaint, bRepaintNC); }
-    Rhino.UI.LocalizeStringPair IWindow.Caption { get { return new Rhino.UI.LocalizeStringPair("BreadCrumb", "BreadCrumb"); } }
-    IntPtr IWindow.Parent { get { return HolderParent; } set { HolderParent = value; } }
-    IntPtr IWindow.Window { get { return HolderParent; } }
+    string IWindow.LocalCaption { get { return new Rhino.UI.LocalizeStringPair("BreadCrumb", "BreadCrumb").Local; } }
+    string IWindow.EnglishCaption { get { return new Rhino.UI.LocalizeStringPair("BreadCrumb", "BreadCrumb").English; } }
+    IntPtr IWindow.Parent { set { HolderParent = value; } }
+    IntPtr IWindow.WindowPtr { get { return HolderParent; } }
     bool IWindow.Shown { get{ return Shown;} set { Shown = value; } }
     bool IWindow.Enabled { get{ return Enabled;} set { Enabled = value; } }
     bool IWindow.Created { get{ return Created;} }

@@ -1,5 +1,4 @@
 using Rhino.Render;
-using Rhino.UI.Controls.Definitions;
 using Rhino.UI.Controls.ThumbnailUI;
 using System;
 using System.Drawing;

@@ -253,27 +253,31 @@ namespace Rhino.UI.Controls.NewContentControl
 			Move(rect, bRepaint, bRepaintNC);
 		}
 
-		LocalizeStringPair IWindow.Caption
+		string IWindow.LocalCaption
 		{
 			get
 			{
-				return new LocalizeStringPair("BreadCrumb", "BreadCrumb");
+				return new LocalizeStringPair("BreadCrumb", "BreadCrumb").Local;
+			}
+		}
+
+		string IWindow.EnglishCaption
+		{
+			get
+			{
+				return new LocalizeStringPair("BreadCrumb", "BreadCrumb").English;
 			}
 		}
 
 		IntPtr IWindow.Parent
 		{
-			get
-			{
-				return this.HolderParent;
-			}
 			set
 			{
 				this.HolderParent = value;
 			}
 		}
 
-		IntPtr IWindow.Window { get { return this.HolderParent; } }
+		IntPtr IWindow.WindowPtr { get { return this.HolderParent; } }
 		bool IWindow.Shown
 		{
 			get

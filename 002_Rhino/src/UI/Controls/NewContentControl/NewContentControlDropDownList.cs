@@ -10,9 +10,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Rhino.UI.Controls.NewContentControlUI;
-using Rhino.UI.Gallery;
 using Rhino.Geometry;
-using RhRdkThumbnailList;
 using Rhino.UI.Controls.ThumbnailUI;
 using Rhino.Runtime;
 

@@ -108,6 +108,19 @@ namespace Rhino.UI.Internal.TabPanels
     }
 
     /// <summary>
+    /// Closes the record that <see cref="BeginUndoRecord"/> opened: the change is done, so redo is
+    /// cleared as on the other commit paths. False when the record is no longer on the undo stack.
+    /// </summary>
+    public bool FinishUndoRecord(uint serialNumber)
+    {
+      if (!Undo.Any(record => record.SerialNumber == serialNumber))
+        return false;
+      Redo.Clear();
+      EventQueue.GlobalInstance.Invoke("undoredo");
+      return true;
+    }
+
+    /// <summary>
     /// Store <paramref name="snapshot"/> in the undo stack and clear redo. Callers are required
     /// to store a deep clone of the cache *before* their modifications were applied, so reverting
     /// the action later restores that pre-modification state; the caller should then apply their

@@ -94,8 +94,8 @@ internal class NewToolBarTabPanelCollectionItem : TabPanelCollectionItem, IToolB
             {
                 // The search uses SideBarId rather than finalGuid, so when only the toolbar
                 // carries a sidebar id, no file is found and fileId stays empty.
-                if (!file.TryGet<NewToolBar>(SideBarId, out _) &&
-                    !file.TryGet<NewToolbarGroup>(SideBarId, out _))
+                if (!file.TryGet(SideBarId, out NewToolBar _) &&
+                    !file.TryGet(SideBarId, out NewToolbarGroup _))
                     continue;
 
                 fileId = file.Id;
@@ -147,7 +147,7 @@ internal class NewToolBarTabPanelCollectionItem : TabPanelCollectionItem, IToolB
         TabPanelCollectionNavigationOptionsForm.Display(
             control,
             Collection.State(args.Instance.DocumentSerialNumber),
-            parentSecondSplitter: false,
+            false,
             point
         );
     }
@@ -169,7 +169,7 @@ internal class NewToolBarTabPanelCollectionItem : TabPanelCollectionItem, IToolB
         // is the whole cache searched by toolbar id.
         if (RuiCache.GlobalInstance.TryGetRuiFile(item.FileId, out var file))
         {
-            if (file.TryGet<NewToolBar>(targetId, out var toolbar))
+            if (file.TryGet(targetId, out NewToolBar toolbar))
             {
                 item.ToolBar = toolbar;
                 item.ToolBarId = item.ToolBar.Id;
@@ -189,7 +189,7 @@ internal class NewToolBarTabPanelCollectionItem : TabPanelCollectionItem, IToolB
 
             // Hidden panels are only given the new child; their layout and redraw wait until they
             // are shown.
-            if (item.Shown) flexiContainer.Invalidate(redraw: true, recalculateLayout: true);
+            if (item.Shown) flexiContainer.Invalidate(true, true);
         }
 
         // The file and sidebar links are refreshed after the toolbar may have moved to another
@@ -328,7 +328,7 @@ internal class NewToolBarTabPanelCollectionItem : TabPanelCollectionItem, IToolB
             if (!RuiCache.GlobalInstance.TryGetRuiFile(RuiFile.DefaultRuiId, out var file))
                 return null;
 
-            if (!file.TryGet<NewToolBar>(Rhino.UI.Internal.RuiIo.RuiDefaultRui.MainToolBarId, out var _))
+            if (!file.TryGet(Rhino.UI.Internal.RuiIo.RuiDefaultRui.MainToolBarId, out NewToolBar _))
                 return null;
 
             return new TemporaryToolBarTabPanelCollectionItem(

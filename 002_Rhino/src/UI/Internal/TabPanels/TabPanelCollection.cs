@@ -117,13 +117,13 @@ namespace Rhino.UI.Internal.TabPanels
 
         using (System.IO.FileStream stream = new System.IO.FileStream(fullPathToFile, System.IO.FileMode.Create, System.IO.FileAccess.Write))
         {
-          WindowLayoutFile.Write(doc, stream, Name, this);
+          WindowLayoutFile.Write(doc, stream, Name, this, false);
         }
         return true;
       }
       catch (Exception e)
       {
-        Internal.TabPanels.IO.TabPanelUtilities.DumpException(e);
+        TabPanelUtilities.DumpException(e);
         return false;
       }
     }
@@ -1072,14 +1072,14 @@ namespace Rhino.UI.Internal.TabPanels
         {
           state?.SelectedItem?.PanelHidden(e.DocumentSerialNumber, ShowPanelReason.Moved);
           state?.SelectedItem?.PanelShown(e.DocumentSerialNumber, ShowPanelReason.Moved);
-          state?.SelectedItem?.PanelClosing(e.DocumentSerialNumber, true);
+          state?.SelectedItem?.PanelClosing(e.DocumentSerialNumber, true, false);
         }
       }
     }
 
     public void PanelClosing(uint documentSerialNumber, bool onCloseDocument)
     {
-      State(documentSerialNumber)?.SelectedItem?.PanelClosing(documentSerialNumber, onCloseDocument);
+      State(documentSerialNumber)?.SelectedItem?.PanelClosing(documentSerialNumber, onCloseDocument, false);
     }
 
     public void PanelHidden(uint documentSerialNumber, ShowPanelReason reason)

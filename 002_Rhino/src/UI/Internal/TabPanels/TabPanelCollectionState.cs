@@ -142,7 +142,7 @@ internal sealed class TabPanelCollectionState : ViewModel, IDisposable
   /// Created lazily on first access and kept until disposed or detached.
   /// </summary>
   public TabPanelCollectionControl Control
-    => _collectionControl ??= new TabPanelCollectionControl(Collection, this, modal: false);
+    => _collectionControl ??= new TabPanelCollectionControl(Collection, this, false);
 
   public TabPanelCollectionControl GetCollectionControl()
     => _collectionControl;

@@ -479,7 +479,7 @@ namespace Rhino.UI.Internal.TabPanels
       foreach (var fileController in ToolBarFileController.AllFileControllers())
       {
         var file = fileController.File;
-        if (file?.FileSource == RuiSource.RuiWorkspace)
+        if (file?.FileSource == RuiFileSource.Startup)
           primaryFileId = fileController.FileId;
       }
       // With no workspace file the pending list is kept, so a later call can still process it.
@@ -580,7 +580,7 @@ namespace Rhino.UI.Internal.TabPanels
       var linkToolBarController = viewModel.LinkedToolBar;
       // No linked toolbar always means Unlinked. Otherwise FloatToTop or FloatToSelf follows the
       // view model's FloatToTop flag.
-      var linkStyle = (linkToolBarController == null) ? RuiIo.ToolbarItemLinkStyle.Unlinked : (viewModel.FloatToTop ? RuiIo.ToolbarItemLinkStyle.FloatToTop : RuiIo.ToolbarItemLinkStyle.FloatToSelf);
+      var linkStyle = (linkToolBarController == null) ? RuiIo.ToolbarItemLinkStyle.Unlinked : (viewModel.FloatToTop ? RuiIo.ToolbarItemLinkStyle.FloatToTop : RuiIo.ToolbarItemLinkStyle.Normal);
       if (linkStyle != ItemLinkStyle)
       {
         ItemLinkStyle = linkStyle;

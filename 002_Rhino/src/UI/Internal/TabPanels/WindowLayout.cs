@@ -225,7 +225,7 @@ namespace Rhino.UI.Internal.TabPanels
             TabPanelDockBar db = TabPanelDockBars.FromDockBarId(guid);
             if (db == null && placement.Visible && !entry.Unmanaged && entry.TabCollection != null)
             {
-              entry.CreateCollection(doc);
+              entry.CreateCollection(doc, false);
             }
             else if (db != null)
             {
@@ -235,9 +235,9 @@ namespace Rhino.UI.Internal.TabPanels
                 // added back.
                 while (db.Collection.Count > 0)
                 {
-                  db.Collection.RemoveTabPanel(db.Collection.Items[0].Id);
+                  db.Collection.RemoveTabPanel(db.Collection.Items[0].Id, true);
                 }
-                entry.AddMissing(db.Collection);
+                entry.AddMissing(db.Collection, false);
               }
 
               db.Placement(doc).CopyFrom(placement);
@@ -438,7 +438,7 @@ namespace Rhino.UI.Internal.TabPanels
 
             using (var memStrm = new MemoryStream())
             {
-              using (var layoutUiWriter = memStrm.Create(Encoding.UTF8))
+              using (var layoutUiWriter = XmlWriterExtension.Create(memStrm, Encoding.UTF8))
               {
                 // The settings are serialized to a separate buffer and imported because nodes from
                 // another XmlDocument cannot be appended directly.
@@ -455,7 +455,7 @@ namespace Rhino.UI.Internal.TabPanels
 
             using (var memStrm = new MemoryStream())
             {
-              using (var ruiWriter = memStrm.Create(Encoding.UTF8))
+              using (var ruiWriter = XmlWriterExtension.Create(memStrm, Encoding.UTF8))
               {
                 TabPanelDockBars.WriteRuiAndDiffFiles(ruiWriter, null, true);
                 ruiWriter.Flush();

@@ -86,7 +86,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 if (DockBar.Collection.ItemFromId(itemId) is NewToolBarTabPanelCollectionItem newToolBarItem)
                 {
                     int size = Math.Min(Size.Width, Size.Height);
-                    Image = newToolBarItem.ToolBar.Icon.GetIcon(size);
+                    Image = newToolBarItem.ToolBar.Icon.GetIcon(size, Rhino.Runtime.HostUtils.RunningInDarkMode);
                 }
                 else if (DockBar.Collection.ItemFromId(itemId) is ToolBarTabPanelCollectionItem oldToolBarItem)
                 {
@@ -94,7 +94,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                     if (oldToolBarItem != null && oldToolBarItem.ToolBar != null)
                     {
                         int size = Math.Min(Size.Width, Size.Height);
-                        Image = PreviewImage.CreateIcon(oldToolBarItem.ToolBar.FileController, oldToolBarItem.ToolBar.BitmapId, size);
+                        Image = PreviewImage.CreateIcon(oldToolBarItem.ToolBar.FileController, oldToolBarItem.ToolBar.BitmapId, size, Rhino.Runtime.HostUtils.RunningInDarkMode);
                     }
                 }
             }

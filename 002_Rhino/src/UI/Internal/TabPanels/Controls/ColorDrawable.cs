@@ -24,7 +24,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     private bool m_allow_alpha;
     private bool m_draw_outline;
 
-    public ColorDrawable(string propertyName, int width, int height)
+    public ColorDrawable(string propertyName, int width = -1, int height = -1)
     {
       m_property_name = propertyName;
       Size = new Size(width, height);

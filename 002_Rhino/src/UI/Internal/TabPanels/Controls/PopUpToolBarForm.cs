@@ -94,7 +94,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 
                 if (Rhino.UI.Internal.TabPanels.IO.RuiCache.GlobalInstance.TryGetRuiFile(toolBar.FileId, out var ruiFile))
                 {
-                    if (ruiFile.TryGet(toolBar.Id, out var newToolBar))
+                    if (ruiFile.TryGet(toolBar.Id, out NewToolBar newToolBar))
                     {
                         var size = GetTornOffSize(toolBar, newToolBar);
                         if(ToolbarSettings.Instance.Buttons.Cascade == CascadeStyle.AsPanel)

@@ -178,7 +178,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                             if (null != sOutput)
                                 sOutput = sMessage;
                             else if (!infoPane.ProgressMeterVisible())
-                                Rhino.UI.StatusBar.SetMessagePane(sMessage);
+                                infoPane.Text = sMessage;
                             break;
                         case RhinoDoc.CurrentInfoMode_SelectSurfaceToolTip:
                             String sCurveParam = Localization.LocalizeString("Curve parameter/UV coordinates:", this, 1961);

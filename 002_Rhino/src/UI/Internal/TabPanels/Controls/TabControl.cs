@@ -255,12 +255,12 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     protected override void DisplayAddPanelMenu()
     {
       if (Controller.IsSideBar) return;
-      TabPanelCollectionNavigationOptionsForm.Display(this, ControllerState, displayNewTab : true, new PointF());
+      TabPanelCollectionNavigationOptionsForm.Display(this, ControllerState, true, new PointF());
     }
 
     protected override void DisplayGearMenu()
     {
-      TabPanelCollectionNavigationOptionsForm.Display(this, ControllerState, displayNewTab : false, new PointF());
+      TabPanelCollectionNavigationOptionsForm.Display(this, ControllerState, false, new PointF());
     }
 
     protected override void DisplayCloseMenu()
@@ -567,7 +567,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         {
           if (!Controller.IsSideBar)
           {
-            TabPanelCollectionNavigationOptionsForm.Display(this, ControllerState, displayNewTab : true, e.Location);
+            TabPanelCollectionNavigationOptionsForm.Display(this, ControllerState, true, e.Location);
           }
         }
       }

@@ -354,7 +354,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       args.WindowRuntimeSerialNumber();
       switch (msg)
       {
-        case (int)TabPanelCollections.EtoPanelMessage.Destroy:
+        case (int)TabPanelCollections.EtoPanelMessage.Dealloc:
           // Content is detached before the controller is disposed, so the loaded layout no longer
           // holds controls from disposed bands.
           if (control.Loaded)

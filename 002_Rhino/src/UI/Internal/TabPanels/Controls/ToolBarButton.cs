@@ -1,4 +1,3 @@
-#if RHINO_SDK
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino;
@@ -401,4 +400,3 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     }
 
 }
-#endif
