@@ -5,5 +5,8 @@ namespace Rhino.Render.DataSources
   {
     public PreviewJobSignature Signature { get; set; }
     public PreviewJobSignature JobSignature() => Signature;
+    /// <summary>The finished preview image.</summary>
+    public System.Drawing.Bitmap Image { get; set; }
+    public System.Drawing.Bitmap Dib() => Image;
   }
 }

@@ -7,6 +7,7 @@ using Eto.Drawing;
 using Eto.Forms;
 
 using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
+using Navigation = Rhino.UI.Internal.TabPanelDialogs.RuiExplorer.Navigation;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Flex;
 using Rhino.UI.Internal.TabPanels.IO;

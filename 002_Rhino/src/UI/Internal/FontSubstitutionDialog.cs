@@ -147,7 +147,7 @@ namespace Rhino.UI.Internal
       dontShowAgain.CheckedBinding.BindDataContext((DialogViewModel m) => m.DontShowAgain);
 
 
-      var layout = new Controls.RhinoTableLayout(Controls.RhinoLayout.PaddingType.Dialog, Controls.RhinoLayout.SpacingType.Dialog)
+      var layout = new Rhino.UI.Controls.RhinoTableLayout(Rhino.UI.Controls.RhinoLayout.PaddingType.Dialog, Rhino.UI.Controls.RhinoLayout.SpacingType.Dialog)
       {
         Rows =
         {

@@ -72,7 +72,7 @@ namespace Rhino.UI.Internal
       var filter_text_box = new SearchBox { PlaceholderText = Localization.LocalizeString("Search", 5534) };
       filter_text_box.TextBinding.Bind(GetFilterText, SetFilterText);
 
-      var layout = new Controls.RhinoTableLayout(Controls.RhinoLayout.PaddingType.RhinoPanel, Controls.RhinoLayout.SpacingType.Dialog);
+      var layout = new Rhino.UI.Controls.RhinoTableLayout(Rhino.UI.Controls.RhinoLayout.PaddingType.RhinoPanel, Rhino.UI.Controls.RhinoLayout.SpacingType.Dialog);
       layout.Rows.Add(new TableRow(new TableCell(new Label { Text = Localization.LocalizeString("Select annotation styles to import", 5535) }, false)));
       layout.Rows.Add(new TableRow(new TableCell(filter_text_box, true)));
       layout.Rows.Add(new TableRow(new TableCell(m_grid, true)) { ScaleHeight = true });

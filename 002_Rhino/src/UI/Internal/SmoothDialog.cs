@@ -7,6 +7,7 @@ using Rhino.UI.Forms;
 using Rhino.DocObjects;
 using Eto.Drawing;
 using Eto.Forms;
+using Slider = Eto.Forms.Slider;
 using static Rhino.UI.Controls.RhinoLayout;
 
 namespace Rhino.UI.Internal

@@ -238,7 +238,7 @@ namespace Rhino.UI.Controls.NewContentControl
       public void SetPreviewSettings(ContentSettings cs)
       {
          Sizes size = cs.Size;
-         IRhRdkThumbnailList_Modes mode = cs.Mode;
+         Modes mode = cs.Mode;
          bool show_labels = cs.ShowLabels;
          bool show_units = cs.ShowUnits;
          m_size_mode = size;

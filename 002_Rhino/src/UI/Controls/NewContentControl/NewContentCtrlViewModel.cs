@@ -290,7 +290,7 @@ namespace Rhino.UI.Controls.NewContentControl
         UnsafeNativeMethods.IRhRdkNewContentCtrl_AddDataSources(doc.RuntimeSerialNumber, base.CppPointer, (uint)kind);
     }
 
-    public NewContentCtrlViewModel(Rhino.UI.EtoCollapsibleSection section, Usage usage, Rhino.Render.DataSources.RdkRenderSettingsBackEnd BackEnd)
+    public NewContentCtrlViewModel(Rhino.UI.Controls.EtoCollapsibleSection section, Usage usage, Rhino.Render.DataSources.RdkRenderSettingsBackEnd BackEnd)
     {
       if (usage == Usage.kAny)
       {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
+using Slider = Eto.Forms.Slider;
 using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;

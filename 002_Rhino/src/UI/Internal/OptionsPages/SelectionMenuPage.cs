@@ -105,9 +105,6 @@ namespace Rhino.UI.Internal.OptionsPages
 
     private OptionsList SelectionMenuPanel()
     {
-      // Passed to the offset and height rows so those edit boxes keep their own width instead of
-      // filling the row.
-      const bool full_width = false;
 #pragma warning disable 0219 // Suppress unused variable warning
       var panel = new OptionsList(false, 0, false);
 
@@ -127,9 +124,7 @@ namespace Rhino.UI.Internal.OptionsPages
                                                                                         Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Dialog ),
                                                                                         Rows = { new TableRow(xedit,
                                                                                                               new Label { Text = Localization.LocalizeString("pixels", 31)},
-                                                                                                              null)}},
-                                  full_width,
-                                  RhinoLayout.PanelItemData.ExtentType.Cell);
+                                                                                                              null)}});
 
 
       var yedit = MakeEditBox();
@@ -138,9 +133,7 @@ namespace Rhino.UI.Internal.OptionsPages
                                                                                             Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Dialog ),
                                                                                        Rows = { new TableRow(yedit,
                                                                                                               new Label { Text = Localization.LocalizeString("pixels", 33)},
-                                                                                                              null)}},
-                                  full_width,
-                                  RhinoLayout.PanelItemData.ExtentType.Cell);
+                                                                                                              null)}});
 
 
 
@@ -160,9 +153,7 @@ namespace Rhino.UI.Internal.OptionsPages
                                                                                                        Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Dialog ),
                                                                                     Rows = { new TableRow( maxItemMaxEdit,
                                                                                                            new Label { Text = Localization.LocalizeString("items", 257)},
-                                                                                                           null)}},
-                                  full_width,
-                                  RhinoLayout.PanelItemData.ExtentType.Cell);
+                                                                                                           null)}});
 
 
 
@@ -226,7 +217,7 @@ namespace Rhino.UI.Internal.OptionsPages
       panel.AddSectionItem(Localization.LocalizeString("Custom highlight color", 3049) , ctrl);
 
       // The colour swatch binds by property name, and -1 sizes leave its size to the control.
-      panel.AddSectionItem(Localization.LocalizeString("Highlight color", 3050) , new ColorDrawable("HighlightColor", -1, -1), RhinoLayout.PanelItemData.ExtentType.Cell);
+      panel.AddSectionItem(Localization.LocalizeString("Highlight color", 3050) , new ColorDrawable("HighlightColor", -1, -1));
 
 
       return panel;

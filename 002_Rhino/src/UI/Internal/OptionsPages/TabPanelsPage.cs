@@ -52,7 +52,7 @@ namespace Rhino.UI.Internal.OptionsPages
 		{
 			// Defaults are written straight to the settings, bypassing the view model setters, so
 			// controls only catch up through the binding refresh that follows.
-			TabPanelSettings.SetToDefaults();
+			TabPanelSettings.SetToDefaults(null);
 			UpdateBindings(BindingUpdateMode.Destination);
 		}
 

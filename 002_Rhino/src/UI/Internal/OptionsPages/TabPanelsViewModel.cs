@@ -41,7 +41,7 @@ namespace Rhino.UI.Internal.OptionsPages
 			TabPanelSettings.LockDockedWindows = _lockDockedWindows == true;
 			// Sidebar visibility is kept by the dock bars, not in TabPanelSettings, so it is
 			// restored through the collection.
-			TabPanelCollection.ShowSideBar(_sideBarIsVisible == true);
+			TabPanelCollection.ShowSideBar(0, _sideBarIsVisible == true);
 		}
 
 		public TabControlDisplayStyle HorizontalDisplayStyle
@@ -120,7 +120,7 @@ namespace Rhino.UI.Internal.OptionsPages
 				{
 					// A null value hides the sidebar. Since null never equals a bool, it still
 					// counts as a change.
-					TabPanelCollection.ShowSideBar(value == true);
+					TabPanelCollection.ShowSideBar(0, value == true);
 					RaisePropertyChanged();
 				}
 			}

@@ -14,5 +14,6 @@ namespace Rhino.UI.Internal.TabPanels
     ToolBar = 4,
     SideBar = TabPanel | ToolBar | 8,
     DockBar = 16,
+    Floating = 32,
   };
 }

@@ -4,7 +4,6 @@ using Rhino.FileIO;
 using Rhino.PlugIns;
 using Rhino.Runtime;
 using Rhino.UI.Internal.RuiIo;
-using UnsafeNativeMethods = global::UnsafeNativeMethods;
 
 namespace Rhino.UI.Internal.TabPanels
 {

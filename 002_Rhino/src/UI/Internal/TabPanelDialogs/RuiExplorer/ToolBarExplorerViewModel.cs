@@ -9,6 +9,17 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 {
   sealed class ToolBarExplorerViewModel : ExplorerViewModel<NewToolBar>
   {
+    /// <summary>
+    /// Sortable columns of the macro list; a column's ID is its lower-cased name here.
+    /// </summary>
+    public enum ColumnHeader
+    {
+      Name,
+      LeftScript,
+      RightScript,
+      LinkedToolbar
+    }
+
     public bool MacroIsSelected { get; set; }
     public string SortByHeader { get; internal set; }
 
@@ -85,9 +96,9 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
       var f = SortByHeader switch
       {
         "name" => item.Name,
-        "left" => item.Left,
-        "right" => item.Right,
-        "link" => item.Linked,
+        "leftscript" => item.Left,
+        "rightscript" => item.Right,
+        "linkedtoolbar" => item.Linked,
         _ => item.Name
       };
 

@@ -173,9 +173,9 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         if(item.Collection != null && (TabPanelCollectionType.DockBar | TabPanelCollectionType.Floating) != (item.Collection.CollectionType & (TabPanelCollectionType.DockBar | TabPanelCollectionType.Floating)))
         {
           // check to see if we already have one with the same id
-          var isnew = !TreeItemCollection.FirstOrDefault(
+          var isnew = !(TreeItemCollection.FirstOrDefault(
             i => i is CollectionItem ci && ci?.Container?.Collection != null && ci?.Container?.Collection.DockBarId == item.Collection.DockBarId
-            ) is CollectionItem;
+            ) is CollectionItem);
           if(isnew)
             AddNewItem(item.Collection);
         }
