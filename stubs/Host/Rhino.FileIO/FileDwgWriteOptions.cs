@@ -54,5 +54,22 @@ namespace Rhino.FileIO
     public double CurveMaxAngleDegrees { get; set; }
     public bool CurveUseSegmentLength { get; set; }
     public double CurveSegmentLength { get; set; }
+    public double MinPointDistance { get; set; }
+    public bool FullLayerPath { get; set; }
+    public bool ExplodeHatches { get; set; }
+    public bool SavePreviewImage { get; set; }
+
+    // Hands the options back to the caller of the export hook, one named value per option.
+    public void SetNamedParameters(Rhino.Runtime.NamedParametersEventArgs args)
+    {
+      foreach (var p in typeof(FileDwgWriteOptions).GetProperties())
+      {
+        var v = p.GetValue(this);
+        if (v is bool b) args.Set(p.Name, b);
+        else if (v is double d) args.Set(p.Name, d);
+        else if (v is string s) args.Set(p.Name, s);
+        else if (v is System.Enum) args.Set(p.Name, System.Convert.ToInt32(v));
+      }
+    }
   }
 }

@@ -22,7 +22,7 @@ namespace Rhino
     }
 
     public IEnumerable<string> Keys => m_values.Keys.ToArray();
-    public IEnumerable<string> ChildKeys => m_children.Keys.ToArray();
+    public ICollection<string> ChildKeys => m_children.Keys.ToArray();
     public IEnumerable<KeyValuePair<string, PersistentSettings>> Children => m_children.ToArray();
     public event EventHandler SettingsChanged;
 

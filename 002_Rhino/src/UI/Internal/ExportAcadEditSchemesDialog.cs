@@ -33,9 +33,9 @@ namespace Rhino.UI.Internal
       Title = Localization.LocalizeString("AutoCAD Export Schemes", 1352);
 
 
-      Content = new RhinoDialogTableLayout
+      Content = new RhinoDialogTableLayout(false)
       {
-        Spacing = RhinoLayout.Spacing(),
+        Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Dialog),
         Rows =
         {
           new LabelSeparator { Text = Localization.LocalizeString("Export Scheme", 4092)},
@@ -215,7 +215,7 @@ namespace Rhino.UI.Internal
             Rows =
             {
               new RhinoDialogTableLayout(true) {
-                Spacing = RhinoLayout.Spacing(),
+                Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Dialog),
                 Rows =
                 {
                   new TableRow(new Label { Text = Localization.LocalizeString("AutoCAD version", 4084), VerticalAlignment = VerticalAlignment.Center }, VersionDropDown()),
@@ -418,7 +418,7 @@ namespace Rhino.UI.Internal
               //uses another table within this table to split into into two columns
               new RhinoDialogTableLayout(true)
               {
-                Spacing = RhinoLayout.Spacing(),
+                Spacing = RhinoLayout.Spacing(RhinoLayout.SpacingType.Dialog),
                 Rows =
                 {
                   new TableRow(new Label { Text = Localization.LocalizeString("Rhino Objects", 1334)}, new Label { Text = Localization.LocalizeString("AutoCAD Objects", 1335)}),

@@ -1709,7 +1709,7 @@ namespace Rhino.UI.Internal
           int opt_selected = go.OptionIndex();
           if (opt_selected == opt_acadVersion)
           {
-            acadVersion = go.m_option.CurrentListOptionIndex;
+            acadVersion = go.Option().CurrentListOptionIndex;
             if (acadVersion == 0)
               input.VersionEx = FileDwgWriteOptions.AutocadVersion.R12;
             else if (acadVersion == 1)
@@ -1729,7 +1729,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_surfacesAs)
           {
-            indexSurfaces = go.m_option.CurrentListOptionIndex;
+            indexSurfaces = go.Option().CurrentListOptionIndex;
             if (indexSurfaces == 0)
               input.ExportSurfacesAs = FileDwgWriteOptions.ExportSurfaceMode.Curves;
             else if (indexSurfaces == 1)
@@ -1739,7 +1739,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_meshesAs)
           {
-            indexMeshes = go.m_option.CurrentListOptionIndex;
+            indexMeshes = go.Option().CurrentListOptionIndex;
             if (indexMeshes == 0)
               input.ExportMeshesAs = FileDwgWriteOptions.ExportMeshMode.Mesh;
             else if (indexMeshes == 1)
@@ -1747,7 +1747,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_project)
           {
-            indexProject = go.m_option.CurrentListOptionIndex;
+            indexProject = go.Option().CurrentListOptionIndex;
             if (indexProject == 0)
               input.Flatten = FileDwgWriteOptions.FlattenMode.None;
             else if (indexProject == 1)
@@ -1784,7 +1784,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_linesAs)
           {
-            indexLines = go.m_option.CurrentListOptionIndex;
+            indexLines = go.Option().CurrentListOptionIndex;
             if (indexLines == 0)
               input.ExportLinesAs = FileDwgWriteOptions.ExportLineMode.Lines;
             else if (indexLines == 1)
@@ -1796,7 +1796,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_arcsAs)
           {
-            indexArcs = go.m_option.CurrentListOptionIndex;
+            indexArcs = go.Option().CurrentListOptionIndex;
             if (indexArcs == 0)
               input.ExportArcsAs = FileDwgWriteOptions.ExportArcMode.Lines;
             else if (indexArcs == 1)
@@ -1812,7 +1812,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_polylinesAs)
           {
-            indexPolylines = go.m_option.CurrentListOptionIndex;
+            indexPolylines = go.Option().CurrentListOptionIndex;
             if (indexPolylines == 0)
               input.ExportPolylinesAs = FileDwgWriteOptions.ExportPolylineMode.Lines;
             else if (indexPolylines == 1)
@@ -1824,7 +1824,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_splinesAs)
           {
-            indexSplines = go.m_option.CurrentListOptionIndex;
+            indexSplines = go.Option().CurrentListOptionIndex;
             if (indexSplines == 0)
               input.ExportSplinesAs = FileDwgWriteOptions.ExportSplineMode.Lines;
             else if (indexSplines == 1)
@@ -1836,7 +1836,7 @@ namespace Rhino.UI.Internal
           }
           else if (opt_selected == opt_polycurvesAs)
           {
-            indexPolycurves = go.m_option.CurrentListOptionIndex;
+            indexPolycurves = go.Option().CurrentListOptionIndex;
             if (indexPolycurves == 0)
               input.ExportPolycurvesAs = FileDwgWriteOptions.ExportPolycurveMode.Curves;
             else if (indexPolycurves == 1)
