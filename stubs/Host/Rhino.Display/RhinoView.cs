@@ -22,8 +22,8 @@ namespace Rhino.Display
     public static event System.EventHandler<ViewEventArgs> Destroy;
     public static event System.EventHandler<ViewEventArgs> Rename;
     /// <summary>Raised when a mouse button goes down in any view.</summary>
-    public static event System.EventHandler BeginMouseDown;
-    public static void RaiseBeginMouseDown(RhinoView view) => BeginMouseDown?.Invoke(view, System.EventArgs.Empty);
+    public static event System.EventHandler<Rhino.UI.MouseCallbackEventArgs> BeginMouseDown;
+    public static void RaiseBeginMouseDown(RhinoView view) => BeginMouseDown?.Invoke(view, new Rhino.UI.MouseCallbackEventArgs(view));
     /// <summary>Makes the view its document's active view and raises SetActive, as the host does when a view gets focus.</summary>
     public void MakeActive()
     {

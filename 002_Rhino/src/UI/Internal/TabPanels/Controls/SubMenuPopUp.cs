@@ -7,6 +7,7 @@ using System.Linq;
 using Eto.Drawing;
 using Eto.Forms;
 using Rhino.UI.Controls;
+using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using static Rhino.UI.Localization;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
@@ -376,7 +377,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           TopControls.Add(NewLabel(LocalizeString("Toolbars", 2005)));
 
           // toolbar drop down
-          var toolbarDropDown = new ToolBarFilesDropDown(forSubMenu: true);
+          var toolbarDropDown = new ToolBarFilesDropDown(true);
 
           if (ControllerState.SelectedItem is NewToolBarTabPanelCollectionItem newTbItem)
           {

@@ -132,7 +132,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           // mirrored into the matching old toolbar, found by id and file path, when one exists.
           NewToolBarTabPanelCollectionItem.InformRalsavexOldToolbar();
           newToolBarTabPanelCollectionItem.ToolBar.Name.UpdateText(LocaleText.CurrentLocale, TextBox.Text);
-          if (newToolBarTabPanelCollectionItem.ToolBar.TryGetParent<RuiFile>(out var ruiFile) && OldCodeExtensions.TryGetOld(newToolBarTabPanelCollectionItem.ToolBarId, ruiFile.FilePath, out var toolBar))
+          if (newToolBarTabPanelCollectionItem.ToolBar.TryGetParent<IO.RuiFile>(out var ruiFile) && OldCodeExtensions.TryGetOld(newToolBarTabPanelCollectionItem.ToolBarId, ruiFile.FilePath, out var toolBar))
           {
             toolBar.Text.Strings[(int) LocaleText.CurrentLocale] = TextBox.Text;
           }

@@ -139,12 +139,12 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             if (Item is ToolBarTabPanelCollectionItem toolBarItem)
             {
                 if (toolBarItem?.ToolBar != null)
-                    result = toolBarItem.ToolBar.CalculateSizeToContent();
+                    result = toolBarItem.ToolBar.CalculateSizeToContent(true, null);
             }
             else if (Item is NewToolBarTabPanelCollectionItem newToolBarItem)
             {
                 if (newToolBarItem?.ToolBar != null)
-                    result = newToolBarItem.CalculateSizeToContent();
+                    result = newToolBarItem.CalculateSizeToContent(true, null);
             }
 
             return result;
@@ -503,7 +503,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
             // originalCollection is read before MoveTo, so the sync runs from the old collection
             // to the new one.
-            originalCollection.SyncToolbarGroups(collection);
+            OldCodeExtensions.SyncToolbarGroups(originalCollection, collection);
         }
 
         #region Nested Types
@@ -567,7 +567,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 _dockLocation = dockLocation;
 
                 var showImage = _displayStyle != TabControlDisplayStyle.Text;
-                var showText = _displayStyle != TabControlDisplayStyle.ImageOnly && TextWidth > 0 && !String.IsNullOrEmpty(Text);
+                var showText = _displayStyle != TabControlDisplayStyle.Bitmap && TextWidth > 0 && !String.IsNullOrEmpty(Text);
 
                 var tabControl = DragItemForm.GetTabControlFromOverDockBar();
 

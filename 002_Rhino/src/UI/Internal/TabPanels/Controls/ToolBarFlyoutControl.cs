@@ -73,7 +73,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
       // Tracking starts before Show, so a press that began on the opening button carries into the
       // pop-up. The pop-up itself stands in when there is no sender.
-      flyout.StartTracking(doc, sender ?? fromControl ?? flyout);
+      flyout.StartTracking(doc, sender ?? (Control)fromControl ?? flyout);
       flyout.ItemScreenRectangle = itemScreenRectangle;
       flyout.ItemDockLocation = (fromControl?.DataContext as TabPanelCollection)?.State(doc).DockLocation;
 
@@ -437,7 +437,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       {
         case ToolBarTabPanelCollectionItem toolbarItem:
           // When the toolbar cannot size itself, 200 by 200 is used.
-          _desiredSize = toolbarItem?.ToolBar.CalculateSizeToContent() ?? new Size(200, 200);
+          _desiredSize = toolbarItem?.ToolBar.CalculateSizeToContent(false, null) ?? new Size(200, 200);
 #pragma warning disable RhinoCommonEtoAppUse
           NewToolBarTabPanelCollectionItem.InformRalsavexOldToolbar();
 #pragma warning restore RhinoCommonEtoAppUse
@@ -568,7 +568,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
       _desiredSize = toolbar.CalculateSizeToContent(false, toolbar.LastTornOffSize);
 
-      ContentToolBarControl = new ToolBarControl(toolbar, ToolBarDisplayStyle.NewStyle != toolbar.ItemDisplayStyle) { BackgroundColor = TabPanelColors.BackgroundColor };
+      ContentToolBarControl = new ToolBarControl(toolbar, RuiIo.ItemDisplayStyle.Bitmap != toolbar.ItemDisplayStyle) { BackgroundColor = TabPanelColors.BackgroundColor };
 
       _mainPanel = new Panel()
       {
@@ -728,8 +728,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
                 TabPanelCollections.MakeCollectionNameUnique(collection);
 
-                collection.AddToolBar(ContentToolBar);
-                collection.Create();
+                collection.AddToolBar(ContentToolBar, Guid.Empty, Guid.Empty, Guid.Empty);
+                collection.Create(true);
 
                 // The caption band is swapped for the tab strip height and 6 pixels of border are
                 // added. A saved torn-off size overrides all of this.

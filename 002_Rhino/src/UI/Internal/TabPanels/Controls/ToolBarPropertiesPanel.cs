@@ -49,7 +49,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       textBox.TextBinding.BindDataContext<PropertiesViewModel>(m => m.ToolBarName, DualBindingMode.TwoWay);
       // The Enabled binding is typed to NewToolBarDialogViewModel while this panel's data context
       // is a PropertiesViewModel.
-      textBox.BindDataContext<NewToolBarDialogViewModel>(c => c.Enabled, m => m.EnableToolBarName, DualBindingMode.TwoWay);
+      textBox.BindDataContext(c => c.Enabled, (NewToolBarDialogViewModel m) => m.EnableToolBarName, DualBindingMode.TwoWay);
       RhinoIndentedTableLayout layout1 = new RhinoIndentedTableLayout(RhinoLayout.SpacingType.Dialog)
       {
         Rows =
