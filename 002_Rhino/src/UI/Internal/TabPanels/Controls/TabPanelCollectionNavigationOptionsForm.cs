@@ -290,7 +290,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
               return;
             }
 
-            (nti.Control(uiInstance.DocumentSerialNumber) as ToolBarControl)?.Invalidate(true, true);
+            nti.Control(uiInstance.DocumentSerialNumber)?.Invalidate(true, true);
 
             var wizard = Rhino.UI.Internal.TabPanelDialogs.RuiExplorer.RuiExplorerDialog.OpenAt(uiInstance, newToolBarItem);
 
@@ -310,7 +310,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
             if (tbp?.ToolBar != null)
             {
-              var result = NewToolBarButtonWizard.Show(Rhino.RhinoDoc.ActiveDoc, tbp?.ToolBar);
+              var result = NewToolBarButtonWizard.Show(Rhino.RhinoDoc.ActiveDoc, tbp?.ToolBar, ParentControl);
 
               if (result == Rhino.Commands.Result.Success)
               {
@@ -345,7 +345,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
             nti.ToolBar.TryAdd(separator);
 
-            (nti.Control(uiInstance.DocumentSerialNumber) as ToolBarControl).Invalidate(true, true);
+            nti.Control(uiInstance.DocumentSerialNumber).Invalidate(true, true);
           }
           else if (activeToolBar is ToolBarTabPanelCollectionItem bti)
           {
@@ -376,7 +376,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
             wizard.ShowModal();
 
-            (nti.Control(uiInstance.DocumentSerialNumber) as ToolBarControl).Invalidate(true, true);
+            nti.Control(uiInstance.DocumentSerialNumber).Invalidate(true, true);
           }
           else if (activeToolBar is ToolBarTabPanelCollectionItem && s is MenuItem)
           {
@@ -433,13 +433,13 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
                 // The collection is updated only after the dialog succeeds, and the new toolbar
                 // becomes the selected tab.
-                var col = ControllerState.Collection.AddNewToolBar(ruiId, newKitItem.Id, newKitItem.SideBarFileId, newKitItem.SideBarItemId);
+                var col = ControllerState.Collection.AddNewToolBar(ruiId, newKitItem.Id, newKitItem.SideBarFileId, newKitItem.SideBarItemId, Guid.Empty);
 
                 ControllerState.SelectedItemId = newKitItem.Id;
 
                 if (col is NewToolBarTabPanelCollectionItem tpc)
                 {
-                  (tpc.Control(uiInstance.DocumentSerialNumber) as ToolBarControl).Invalidate(true, true);
+                  tpc.Control(uiInstance.DocumentSerialNumber).Invalidate(true, true);
                 }
               }
               else
@@ -500,7 +500,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           {
             // This walks up from the toolbar's control to the floating window that holds it. If
             // there is no such window, nothing is resized.
-            for (var c = nti.Control (ControllerState.DocumentRuntimeSerialNumber); c != null; c = c.Parent)
+            for (Control c = nti.Control (ControllerState.DocumentRuntimeSerialNumber); c != null; c = c.Parent)
             {
               if (c is TabPanelDockBarFloatingForm tpdbff)
               {
@@ -593,7 +593,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
             wizard.ShowModal();
 
-            (nti.Control(uiInstance.DocumentSerialNumber) as ToolBarControl).Invalidate(true, true);
+            nti.Control(uiInstance.DocumentSerialNumber).Invalidate(true, true);
           }
           else
           {

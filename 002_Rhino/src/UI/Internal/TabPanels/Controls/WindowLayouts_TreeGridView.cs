@@ -241,7 +241,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       if (windowLayout != null)
       {
         // Falls back to this control as owner when it is not hosted in a window.
-        windowLayout.Restore(Document, ParentWindow ?? (Control)this);
+        windowLayout.Restore(Document, ParentWindow ?? (Control)this, false);
       }
     }
 

@@ -87,7 +87,7 @@ internal abstract class WizardDialog : Dialog<Result>
 
 	private void InitializeMainContent()
 	{
-		UseRhinoStyle(this);
+		this.UseRhinoStyle();
 
 		var frame = new Panel
 		{
@@ -230,7 +230,7 @@ internal abstract class WizardDialog : Dialog<Result>
 			return;
 		}
 
-		LocalizeAndRestore(this, RootPage.GetType());
+		this.LocalizeAndRestore(RootPage.GetType());
 	}
 
 	protected class CaptionPanel : Panel
@@ -248,7 +248,7 @@ internal abstract class WizardDialog : Dialog<Result>
 			{
 				TextAlignment = TextAlignment.Left,
 				VerticalAlignment = VerticalAlignment.Center,
-				Font = EtoFonts.GetUiFont(Fonts.Style.Italic)
+				Font = EtoFonts.GetUiFont(Fonts.Style.Italic, Fonts.Size.Small)
 			};
 
 			Content = new TableLayout

@@ -14,7 +14,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     protected Eto.Forms.Control DefaultContentMessage(string text)
     {
-      return new StaticAlignedLabel
+      return new Rhino.UI.Controls.StaticAlignedLabel
       {
         Text = text,
         TextAlignment = Eto.Forms.TextAlignment.Center,

@@ -87,6 +87,6 @@ internal class YesNoMessageBox : Dialog<DialogResult>
 			}
 		};
 
-		UseRhinoStyle(this);
+		this.UseRhinoStyle();
 	}
 }
