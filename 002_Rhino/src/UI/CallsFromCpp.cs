@@ -319,5 +319,142 @@ namespace Rhino.UI
     }
 
     public static void GetDotNetStackTrace(object sender, NamedParametersEventArgs args) => args.Set("stackTrace", Environment.StackTrace);
+
+    /// <summary>A plug-in load for the usage report: every text value of the arguments, by name.</summary>
+    public static void LogPluginLoad(object sender, NamedParametersEventArgs args)
+    {
+      RhinoAnalytics.Instance.CachePluginLoad(args.Values.Where(v => v.Value is string).ToDictionary(v => v.Key, v => (string)v.Value));
+    }
+
+    public static void GetOperatingSystemInstallType(object sender, NamedParametersEventArgs args) => args.Set("installType", HostUtils.OperatingSystemInstallationType);
+
+    /// <summary>The host keeps no picture of the logged-in user: the "avatar" is empty.</summary>
+    public static void GetLoggedInUserAvatarAsBase64(object sender, NamedParametersEventArgs args) => args.Set("avatar", string.Empty);
+
+    /// <summary>Undo or redo several steps: "title" and "names" (the steps, newest first) in, the number of steps to take back under "count".</summary>
+    public static void ShowUndoRedoDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetString("title", out string title);
+      args.TryGetStrings("names", out string[] names);
+      names = names ?? new string[0];
+      var picked = Dialogs.ShowListBox(title, null, names) as string;
+      var count = picked == null ? 0 : Array.IndexOf(names, picked) + 1;
+      args.Set("count", count);
+      args.Set("result", count > 0);
+    }
+
+    /// <summary>Information with a "don't show again" box: "title", "message" and "key" (the setting that keeps the choice) in.</summary>
+    public static void ShowInfoMessageWithDontShowAgain(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetString("title", out string title);
+      args.TryGetString("message", out string message);
+      args.TryGetString("key", out string key);
+      if (!Internal.TabPanels.TabPanelSettings.DisplayWarning(key))
+        return;
+      var dialog = new Eto.Forms.Dialog<Eto.Forms.DialogResult> { Title = title, Result = Eto.Forms.DialogResult.Ok };
+      dialog.DefaultButton = new Eto.Forms.Button { Text = Localization.LocalizeString("OK") };
+      dialog.DefaultButton.Click += (s, e) => dialog.Close(Eto.Forms.DialogResult.Ok);
+      dialog.Content = new Eto.Forms.StackLayout { Padding = 10, Spacing = 10, Items = { new Internal.TabPanels.Controls.QuestionPanel(key, message, null), new Eto.Forms.StackLayoutItem(dialog.DefaultButton, Eto.Forms.HorizontalAlignment.Right) } };
+      dialog.ShowModal(RhinoEtoApp.MainWindow);
+    }
+
+    /// <summary>The value a block instance holds for an attribute: "objectId" and "key" in, "value" back.</summary>
+    public static void GetBlockAttributeValue(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetGuid("objectId", out Guid objectId);
+      args.TryGetString("key", out string key);
+      var value = key == null ? null : Document(args)?.Objects.FindId(objectId)?.Attributes.GetUserString(key);
+      args.Set("value", value ?? string.Empty);
+      args.Set("result", value != null);
+    }
+
+    /// <summary>The BlockAttributeText fields of a text object's text: "objectId" in, "keys", "prompts" and "defaults" back.</summary>
+    public static void GetBlockAttributesFromTextObject(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetGuid("objectId", out Guid objectId);
+      var text = Document(args)?.Objects.FindId(objectId) as DocObjects.TextObject;
+      SetBlockAttributes(args, text?.AnnotationGeometry?.PlainTextWithFields);
+    }
+
+    /// <summary>The BlockAttributeText fields of "text": "keys", "prompts" and "defaults" back.</summary>
+    public static void GetBlockAttributesFromString(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetString("text", out string text);
+      SetBlockAttributes(args, text);
+    }
+
+    // The field as the text field dialog writes it: %<BlockAttributeText("key","prompt","default")>%
+    static readonly System.Text.RegularExpressions.Regex g_block_attribute_field = new System.Text.RegularExpressions.Regex("%<BlockAttributeText\\(\"([^\"]*)\",\"([^\"]*)\",\"([^\"]*)\"\\)>%");
+
+    static void SetBlockAttributes(NamedParametersEventArgs args, string text)
+    {
+      var fields = g_block_attribute_field.Matches(text ?? string.Empty).Cast<System.Text.RegularExpressions.Match>().ToArray();
+      args.Set("keys", fields.Select(m => m.Groups[1].Value));
+      args.Set("prompts", fields.Select(m => m.Groups[2].Value));
+      args.Set("defaults", fields.Select(m => m.Groups[3].Value));
+    }
+
+    /// <summary>The SVG text of a macro's image: "fileId", "macroId" and "darkMode" in, "svg" back.</summary>
+    public static void SVGFromMacroHook(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetGuid("fileId", out Guid fileId);
+      args.TryGetGuid("macroId", out Guid macroId);
+      args.TryGetBool("darkMode", out bool darkMode);
+      args.Set("svg", MacroSvg(Internal.TabPanels.ToolBarFileController.FromFileId(fileId)?.Macros.GetItem(macroId), darkMode));
+    }
+
+    /// <summary>The SVG text of a RUI menu item's macro image: "fileId", "menuId", "menuItemId" and "darkMode" in, "svg" back.</summary>
+    public static void SVGFromRuiMenuItemHook(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetGuid("fileId", out Guid fileId);
+      args.TryGetGuid("menuId", out Guid menuId);
+      args.TryGetGuid("menuItemId", out Guid menuItemId);
+      args.TryGetBool("darkMode", out bool darkMode);
+      args.Set("svg", MacroSvg(Internal.TabPanels.ToolBarFileController.MenuItemFromId(fileId, menuId, menuItemId)?.Properties?.Macro, darkMode));
+    }
+
+    /// <summary>The file's own image of the macro (its light one when it has no dark one), else the built-in resource of that id.</summary>
+    static string MacroSvg(Internal.TabPanels.MacroController macro, bool darkMode)
+    {
+      if (macro == null)
+        return string.Empty;
+      var image = macro.FileController?.Icons.GetItem(macro.BitmapId);
+      if (image != null)
+        return (darkMode ? image.DarkSvg ?? image.LightSvg : image.LightSvg) ?? string.Empty;
+      return ImageResources.SvgFromResourceId(macro.BitmapId, darkMode) ?? string.Empty;
+    }
+
+    /// <summary>Named items to import: "title", "message" and "names" in, the picked "indices" back.</summary>
+    public static void RhImportNamedItemsDialog(object sender, NamedParametersEventArgs args)
+    {
+      args.TryGetString("title", out string title);
+      args.TryGetString("message", out string message);
+      args.TryGetStrings("names", out string[] names);
+      names = names ?? new string[0];
+      var picked = Dialogs.ShowMultiListBox(title, message, names, names) ?? new string[0];
+      var indices = Enumerable.Range(0, names.Length).Where(i => picked.Contains(names[i])).ToArray();
+      args.Set("indices", indices);
+      args.Set("result", indices.Length > 0);
+    }
+
+    /// <summary>The detail scale menu at "x", "y": the picked "index" into the standard scales and its model "scale" back.</summary>
+    public static void RhDetailScaleMenu(object sender, NamedParametersEventArgs args)
+    {
+      var index = Dialogs.ShowContextMenu(StandardScales.Descriptions, ScreenPoint(args), null);
+      args.Set("index", index);
+      if (index >= 0)
+        args.Set("scale", StandardScales.Scales[index].Key);
+      args.Set("result", index >= 0);
+    }
+
+    /// <summary>The display mode menu at "x", "y": the picked "displayModeId" back.</summary>
+    public static void RhWhatDisplayModeToShow(object sender, NamedParametersEventArgs args)
+    {
+      var modes = Rhino.Display.DisplayModeDescription.GetDisplayModes();
+      var index = Dialogs.ShowContextMenu(modes.Select(m => m.LocalName), ScreenPoint(args), null);
+      if (index >= 0)
+        args.Set("displayModeId", modes[index].Id);
+      args.Set("result", index >= 0);
+    }
   }
 }

@@ -534,9 +534,10 @@ namespace Rhino.UI
     /// <summary>
     /// Changes the padding, darkens background, etc to integrate with Rhino style themes
     /// </summary>
-    public static void UseRhinoStyle(this Eto.Forms.Control control)
+    public static T UseRhinoStyle<T>(this T control) where T : Eto.Forms.Control
     {
       Rhino.Runtime.HostUtils.GetPlatformService<IEtoStylePageService>()?.ApplyRhinoStyle(control);
+      return control;
 		}
 
     /// <summary>

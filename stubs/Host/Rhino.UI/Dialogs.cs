@@ -8,6 +8,12 @@ namespace Rhino.UI
     /// <summary>The items a multi-list box returns as chosen (set by whoever plays the user); null means cancelled.</summary>
     public static string[] MultiListBoxAnswer { get; set; }
     public static string[] ShowMultiListBox(string title, string message, System.Collections.Generic.IList<string> items, System.Collections.Generic.IList<string> defaults) => MultiListBoxAnswer;
+    /// <summary>The item a list box returns as chosen (set by whoever plays the user); null means cancelled.</summary>
+    public static object ListBoxAnswer { get; set; }
+    public static object ShowListBox(string title, string message, System.Collections.IList items) => ListBoxAnswer;
+    /// <summary>The index a context menu returns as picked (set by whoever plays the user); -1 means dismissed.</summary>
+    public static int ContextMenuAnswer { get; set; } = -1;
+    public static int ShowContextMenu(System.Collections.Generic.IEnumerable<string> items, System.Drawing.Point screenPoint, System.Collections.Generic.IEnumerable<int> modes) => ContextMenuAnswer;
     public static ShowMessageResult ShowMessageAnswer { get; set; } = ShowMessageResult.OK;
     public static ShowMessageResult ShowMessage(string message, string title) { Messages.Add(message); return ShowMessageAnswer; }
     public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon) { Messages.Add(message); return ShowMessageAnswer; }

@@ -284,7 +284,7 @@ namespace Rhino.UI.Controls
     /// In its full generality, a LabelRow returns a <see cref="TableRow"/>, not a <see cref="TableLayout"/>;
     /// this is a convenience method that returns a <see cref="TableLayout"/> to contain the <see cref="TableRow"/>.
     /// </summary>
-    public static TableLayout LabelTableLayout(string text, Control editControl, bool stretch, SpacingType spacingType)
+    public static TableLayout LabelTableLayout(string text, Control editControl, bool stretch = true, SpacingType spacingType = SpacingType.Dialog)
     {
       return LabelTableLayout(new Label { Text = text }, editControl, stretch, spacingType);
     }

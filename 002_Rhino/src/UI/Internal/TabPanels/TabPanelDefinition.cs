@@ -15,6 +15,7 @@ namespace Rhino.UI.Internal.TabPanels;
 /// </summary>
 internal  class TabPanelDefinition
 {
+  static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
   /// <summary>
   /// Shared by all definitions and computed once per process.
   /// </summary>

@@ -9,7 +9,7 @@ using Rhino.ApplicationSettings;
 using Rhino.Runtime;
 using Rhino.UI;
 using Rhino.UI.Controls;
-using IStrings = Rhino.UI.Localization.LocalizeStringPair;
+using IStrings = Rhino.UI.LocalizeStringPair;
 using Rhino.UI.Internal.TabPanels.Controls;
 
 namespace Rhino.UI.Internal.TabPanels.Controls

@@ -219,7 +219,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             Padding = Padding.Empty,
             Spacing = Size.Empty,
             Rows = {new TableRow(itemDisplayStyleList, new TableCell(CreatePreviewControl(previewViewModel), true))}
-          }.ToRow()
+          }
         }
       };
       appearanceTableGroup.Rows.Add(RhinoLayout.LabelTableLayout(Localization.LocalizeString("Text:", this, 2990), textBox));

@@ -11,6 +11,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
   /// </summary>
   internal sealed class ImageResourceButton : BaseDrawable
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     private ButtonStateColors _state;
     bool _leftSidebarPin;
 

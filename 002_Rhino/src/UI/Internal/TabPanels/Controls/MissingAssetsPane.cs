@@ -3,7 +3,7 @@ using Eto.Forms;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using System;
-using IStrings = Rhino.UI.Localization.LocalizeStringPair;
+using IStrings = Rhino.UI.LocalizeStringPair;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {

@@ -1,6 +1,7 @@
 #pragma warning disable CA1416
 using Eto.Drawing;
 using Eto.Forms;
+using Rhino.Resources;
 using Rhino.UI.Controls;
 using System;
 

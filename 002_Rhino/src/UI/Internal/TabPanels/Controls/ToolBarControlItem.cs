@@ -10,7 +10,6 @@ using Rhino.Resources;
 
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.RuiIo;
-using Button = Rhino.UI.ThemeSettings.Content.Button;
 
 namespace Rhino.UI.Internal.TabPanels.Controls
 {
@@ -19,6 +18,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
   /// </summary>
   sealed class ToolBarControlItem : Drawable
   {
+    // the content zone's button colours (ThemeSettings.Content is a property, so no alias can name it)
+    static Rhino.UI.Theme.ButtonThemeElement Button => ThemeSettings.Content.Button;
     private readonly BriroTraEditMode _editMode;
     private ToolBarControlItemDragData _data;
     private bool _isDragging;

@@ -11,6 +11,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 {
   class WindowLayoutsDialog : TabPanelModalDialogPanel
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     private WindowLayoutsTreeGridView _treeGridView;
     /// <summary>
     /// Opens the dialog modally and returns its result once it is closed; the using block disposes

@@ -19,6 +19,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
   /// </summary>
   class WindowLayoutsTreeGridView : TreeGridView
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     public WindowLayoutsTreeGridView(RhinoDoc doc)
       : base()
     {
@@ -359,6 +360,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
   /// </summary>
   class WindowLayoutTreeGridItem : TreeGridItem, System.ComponentModel.INotifyPropertyChanged 
   {
+    static Rhino.Resources.ResourceCache<Eto.Drawing.Icon, Eto.Drawing.Size> Icons => Rhino.Resources.Assets.Rhino.Eto.Icons;
     /// <summary>
     /// Child row for a known dock bar. The text falls back to the bar's own text. Only bars with a
     /// tab collection get an icon.
@@ -405,7 +407,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       {
         var workspace_icon = Icons.TryGet(ResourceIds.WorkspacesPanelSvg, WindowLayoutsTreeGridView.TreeIconSize);
 
-        Image = workspace_icon.DrawStarOverlay(5);
+        Image = BitmapHelpers.DrawStarOverlay(workspace_icon, 5);
       }
 
       var file = layout.File;

@@ -37,7 +37,7 @@ internal abstract class WizardDialog : Dialog<Result>
 		Padding = 0;
 
 		Caption = new CaptionPanel();
-		ContentPanel = new BasePanel {Padding = RhinoLayout.Padding(RhinoLayout.PaddingType.Dialog)};
+		ContentPanel = new BasePanel(false) {Padding = RhinoLayout.Padding(RhinoLayout.PaddingType.Dialog)};
 		InitializeButtons();
 		InitializeMainContent();
 
@@ -97,7 +97,7 @@ internal abstract class WizardDialog : Dialog<Result>
 			Content = ContentPanel
 		};
 
-		var content = new BasePanel
+		var content = new BasePanel(false)
 		{
 			Padding = 20
 		};
