@@ -23,6 +23,9 @@ namespace Rhino.Tests
         {
           Eto.Headless.Platform.Output = TextWriter.Null;
           s_app = Eto.Forms.Application.Instance ?? new Eto.Forms.Application(new Eto.Headless.Platform());
+          // the host's platform layer hands the library its platform service
+          if (Rhino.UI.Runtime.PlatformServiceProvider.Service == null)
+            Rhino.UI.Runtime.PlatformServiceProvider.Service = new Rhino.HostPlatform.HeadlessPlatformService();
         }
         return s_app;
       }

@@ -48,7 +48,7 @@ namespace Rhino.Tests.RuiIo
     public void CommandLinePresentationStyle_SetThenGet()
     {
       EtoApp.Ensure();
-      CommandPanels.UseEtoCommandUI = true;
+      PersistentSettings.RhinoAppSettings.AddChild("CommandPanels").SetBool("UseEtoCommandUI", true);
       Rhino.UI.Internal.DockBars.CommandBars.CommandUI.Register();
       using (var args = new NamedParametersEventArgs())
       {
