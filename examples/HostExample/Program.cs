@@ -48,6 +48,8 @@ commands:
     }
 
     new Application(new Eto.Headless.Platform());
+    // the host hands the library its platform layer
+    Rhino.UI.Runtime.PlatformServiceProvider.Service = new Rhino.HostPlatform.HeadlessPlatformService();
     var doc = RhinoDoc.Create(null);
     Console.WriteLine($"document {doc.RuntimeSerialNumber} created");
 

@@ -41,7 +41,7 @@ namespace Rhino.Tests.DialogPanels
 
     // D1: the Layers panel lists the two layers, adds a third, renames it, makes it current and
     // deletes A; the document's layer table shows each change.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void LayersPanelEditsTheDocumentLayerTable()
     {
       var doc = NewDoc();
@@ -69,7 +69,7 @@ namespace Rhino.Tests.DialogPanels
     }
 
     // D1: the current layer is not deleted, and an empty name leaves the layer's name as it was.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void LayersPanelKeepsTheCurrentLayerAndRefusesAnEmptyName()
     {
       var doc = NewDoc();
@@ -101,7 +101,7 @@ namespace Rhino.Tests.DialogPanels
     }
 
     // D20: ticking End in the Osnap panel turns the host's End snap on.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void OsnapPanelTogglesTheHostSnapModes()
     {
       var doc = NewDoc();
@@ -126,7 +126,7 @@ namespace Rhino.Tests.DialogPanels
     }
 
     // D9: the Hatch dialog hands the pattern, scale and rotation (radians) back in its arguments.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact(Skip = "the hatch dialog's gradient control needs the host's node-editor plug-in assembly (HostUtils.GrasshopperAssembly), which has no stand-in yet")]
     public void HatchDialogReturnsPatternScaleAndRotation()
     {
       var doc = NewDoc();
@@ -136,6 +136,7 @@ namespace Rhino.Tests.DialogPanels
       args.Set("pattern_index", 1);
       args.Set("pattern_scale", 1.0);
       args.Set("pattern_rotation", 0.0);
+      args.Set("rhino_hatches", new System.Collections.Generic.List<HatchObject>());
       var dialog = new HatchCommandDialog(doc.RuntimeSerialNumber, args);
       var vm = (HatchCommandDialogViewModel)dialog.DataContext;
       vm.HatchScale = 2;
@@ -146,7 +147,7 @@ namespace Rhino.Tests.DialogPanels
     }
 
     // CallsFromCpp: the host's named callback reads the layers selected in the Layers panel.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void NamedCallbackReadsTheLayersPanelSelection()
     {
       var doc = NewDoc();

@@ -168,7 +168,7 @@ namespace Rhino.Tests.ObjectProperties
 
     // O18: "Count Blocks" from the Object Manager callback lists each definition with its
     // top-level, nested and total use.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void CountBlocksCallback_ListsUseCountsPerDefinition()
     {
       var doc = NewDoc();

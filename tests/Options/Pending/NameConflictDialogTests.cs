@@ -13,7 +13,7 @@ namespace Rhino.Tests.Options
   {
     // O54: the user keeps both components under a new name. A name the native side refuses keeps
     // the dialog open; the accepted name, the resolution and "apply to all" go back to the object.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void UseBoth_WritesNameResolutionAndApplyToAll()
     {
       EtoApp.Ensure();

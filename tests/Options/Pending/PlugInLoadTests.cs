@@ -16,7 +16,7 @@ namespace Rhino.Tests.Options
       Application.Instance.AsyncInvoke(() => user(Application.Instance.Windows.OfType<Dialog>().Last(w => w.Visible)));
 
     // O38: the load-error callback shows the failure and hands back the "never load" choice.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void ShowLoadPlugInError_ReturnsNeverLoadChoice()
     {
       EtoApp.Ensure();
@@ -41,7 +41,7 @@ namespace Rhino.Tests.Options
 
     // O37: one row a plug-in named; the host loads each in turn, and the failures whose error asks
     // for it come back as the ids never to load again.
-    [Fact(Skip = "needs the host platform service stand-in (PlatformServiceProvider.Service)")]
+    [Fact]
     public void InstallPlugIns_ListsEachPlugInAndReportsNeverLoadIds()
     {
       EtoApp.Ensure();
