@@ -94,7 +94,7 @@ namespace MockRhinoInterface
           {
             // Remember the workspace before reloading so the same one can be restored from the
             // freshly loaded files.
-            var old = Instance.CurrentWorkspace?.Name.GetText();
+            var old = Instance.CurrentWorkspace?.UniqueName;
             Assembler.LoadFromFolder(SettingsFolder);
             if (!Instance.TrySetCurrentWorkspaceFile(old))
             {

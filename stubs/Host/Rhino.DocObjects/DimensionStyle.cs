@@ -73,7 +73,7 @@ namespace Rhino.DocObjects
     public enum MaskType { BackgroundColor = 0, MaskColor = 1 }
     public enum MaskFrame { NoFrame = 0, RectangleFrame = 1, CapsuleFrame = 2, CircleFrame = 3, TriangleFrame = 4, SquareFrame = 5, DiamondFrame = 6, HexagonFrame = 7, HexCapsuleFrame = 8, RoundedRectangleFrame = 9 }
     public enum TextFit { Auto = 0, Inside = 1, Right = 2, Left = 3, HintRight = 4, HintLeft = 5 }
-    public enum ArrowFit { Auto = 0, ArrowsInside = 1, ArrowsOutside = 2, Inside = 1, Outside = 2 }
+    public enum ArrowFit { Auto = 0, Inside = 1, Outside = 2 }
     public enum StackDisplayFormat { None = 0, StackHorizontal = 1, StackDiagonal = 2 }
     public bool LeaderHasLanding { get; set; }
     public double LeaderLandingLength { get; set; }

@@ -190,7 +190,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
       base.OnLoad(e);
     }
 
-    List<RuiFile> PriorToOpeningToolbars { get; set; }
+    List<RuiFile> PriorToOpeningToolbars { get; set; } = new List<RuiFile>();
 
     bool IsShown { get; set; }
 

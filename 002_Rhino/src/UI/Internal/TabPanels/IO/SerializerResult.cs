@@ -34,14 +34,13 @@ internal record SerializerResult
     }
 
     /// <summary>
-    /// No messages returns true here as well, so an empty result is both a success and a failure
-    /// under any tolerance.
+    /// No messages is no failure under any tolerance.
     /// </summary>
     public bool IsFailureWithTolerance(Severity tolerance)
     {
         if (Messages.Count == 0)
         {
-            return true;
+            return false;
         }
         return Messages.All(m => m.Level >= tolerance);
     }

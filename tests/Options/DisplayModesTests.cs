@@ -1,3 +1,5 @@
+using System.Linq;
+using Eto.Forms;
 using Rhino.Display;
 using Rhino.UI.Internal.OptionsPages;
 using Xunit;
@@ -47,6 +49,24 @@ namespace Rhino.Tests.Options
       snapshot.do_not_write_data = false;
       snapshot.ModifyViewportProperties(null, true);
       Assert.Equal(before, mode.DisplayAttributes.ShowGrid);
+    }
+
+    // A blank name typed on a mode's General page does not become the page's title: the page
+    // keeps the last name.
+    [Fact]
+    public void BlankName_KeepsPageTitle()
+    {
+      EtoApp.Ensure();
+      var mode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.CopyDisplayMode(DisplayModeDescription.ShadedId, "Shaded 3"));
+      var vm = new DisplayAttributesOptionsViewModel { SelectedDisplayModeId = mode.Id, DisplayModeDescription = mode };
+      var page = GeneralAttributesOptionsPage.NewHost(0, mode, vm, new DisplayModeList());
+      var name = ((Container)page.PageControl).Children.OfType<TextBox>().First(t => t.Text == "Shaded 3");
+
+      name.Text = "Shaded 4";
+      Assert.Equal("Shaded 4", page.LocalPageTitle);
+      name.Text = "  ";
+
+      Assert.Equal("Shaded 4", page.LocalPageTitle);
     }
   }
 }

@@ -1,4 +1,7 @@
+using System.Linq;
+using Eto.Forms;
 using Rhino.ApplicationSettings;
+using Rhino.UI.Controls;
 using Rhino.UI.Internal.OptionsPages;
 using Xunit;
 
@@ -24,6 +27,24 @@ namespace Rhino.Tests.Options
 
       page.Defaults();
       Assert.Equal(ChooseOneObjectSettings.GetDefaultState().XOffset, new SelectionMenuViewModel(0).XOffset);
+    }
+
+    // A negative offset typed in the page's box is held at the box's minimum, 0, before it lands
+    // in the settings; Cancel puts back the value the page was shown with.
+    [Fact]
+    public void NegativeOffsetTyped_IsHeldAtZero()
+    {
+      EtoApp.Ensure();
+      new SelectionMenuViewModel(0).XOffset = 7;
+      var page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Selection Menu");
+      var xedit = ((Container)page.PageControl).Children.OfType<NumericUpDownWithUnitParsing>().First();
+      page.OnActivate(true);
+
+      xedit.Text = "-5";
+
+      Assert.Equal(0, ChooseOneObjectSettings.XOffset);
+      page.OnCancel();
+      Assert.Equal(7, ChooseOneObjectSettings.XOffset);
     }
   }
 }

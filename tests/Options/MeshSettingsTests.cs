@@ -1,4 +1,8 @@
+using System;
+using System.Linq;
+using Eto.Forms;
 using Rhino.Geometry;
+using Rhino.UI.Controls;
 using Rhino.UI.Internal.MeshingUI;
 using Xunit;
 
@@ -25,6 +29,28 @@ namespace Rhino.Tests.Options
       Assert.Equal(15.0, doc.GetCurrentMeshingParameters().RefineAngleInDegrees, 9);
       Assert.False(page.Detailed);
       Assert.Equal("False", doc.Strings.GetValue(".Custom Mesh Parameters", ".DetailedSimpleButton"));
+    }
+
+    // Text that is no number, typed in the angle box of the detailed Mesh page (Document
+    // Properties) and left, is dropped: the box shows the last angle again.
+    [Fact]
+    public void UnreadableAngleTyped_IsDropped()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      doc.Strings.SetString(".Custom Mesh Parameters", ".DetailedSimpleButton", "True");
+      var page = OptionsHook.Page(doc, 1, "Mesh");
+      var control = (Container)page.PageControl;
+      var vm = (MeshSettingsViewModel)control.DataContext;
+      vm.MaximumAngle = 20.0;
+      var edit = control.Children.OfType<NumericUpDownWithUnitParsing>().Single(e => e.MaxValue == 180.0);
+
+      edit.Text = "steep";
+      ((Control.ICallback)((Eto.ICallbackSource)edit).Callback).OnLostFocus(edit, EventArgs.Empty);
+
+      Assert.Equal(20.0, vm.MaximumAngle);
+      Assert.Equal(20.0, edit.Value);
+      Assert.NotEqual("steep", edit.Text);
     }
   }
 }

@@ -1,0 +1,119 @@
+using System.Linq;
+using System.Reflection;
+using Eto.Forms;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.Runtime;
+using Rhino.UI;
+using Rhino.UI.Controls;
+using Rhino.UI.Forms;
+using Rhino.UI.ViewModels;
+using Xunit;
+
+namespace Rhino.Tests.Controls
+{
+  /// <summary>
+  /// The annotation panels and controls as the host reaches them: the colour picker from its named
+  /// callback, the dimension panel with the view model its properties page gives it, the fields
+  /// dialog from the annotation panels' fields button (TextFieldPanel.CreateDialog), and the
+  /// unit-parsing number box the panels use.
+  /// </summary>
+  public class PanelControlsTests
+  {
+    /// <summary>Plays the user on the dialog the next modal loop shows.</summary>
+    static void WhenShown<T>(System.Action<T> user) where T : Window
+      => Application.Instance.AsyncInvoke(() => user(Application.Instance.Windows.OfType<T>().Last()));
+
+    // D32: the host's "RhColorDialog" callback shows the picker with the colour it passes and
+    // gets back the colour the user picked.
+    [Fact]
+    public void ColorDialogCallback_ReturnsThePickedColour()
+    {
+      EtoApp.Ensure();
+      RhinoDoc.Create(null);
+      Rhino.UI.Runtime.Initialization.Initialize();
+      var args = new NamedParametersEventArgs();
+      args.Set("color", System.Drawing.Color.Red);
+
+      WhenShown<RhinoColorDialog>(dialog =>
+      {
+        dialog.Color = Eto.Drawing.Colors.Lime;
+        dialog.DefaultButton.PerformClick();
+      });
+      Assert.True(HostUtils.ExecuteNamedCallback("RhColorDialog", args));
+
+      Assert.True(args.TryGetBool("result", out bool ok) && ok);
+      Assert.True(args.TryGetColor("color", out System.Drawing.Color picked));
+      Assert.Equal(System.Drawing.Color.Lime.ToArgb(), picked.ToArgb());
+    }
+
+    // D14: picking "Layer name" and layer A in the Text Field dialog builds the layer field
+    // expression with A's id.
+    [Fact]
+    public void TextFieldDialog_BuildsTheLayerNameField()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      var a = doc.Layers[doc.Layers.Add(new Rhino.DocObjects.Layer { Name = "A" })];
+      var vm = new TextFieldViewModel(doc, true);
+      var dialog = TextFieldPanel.CreateDialog(vm);
+
+      WhenShown<CommandDialog>(d =>
+      {
+        d.Children.OfType<ListBox>().Single().SelectedKey = "LayerName";
+        d.Children.OfType<DropDown>().Single().SelectedIndex = vm.LayerNames.IndexOf("A");
+        d.DefaultButton.PerformClick();
+      });
+      Assert.Equal(Rhino.Commands.Result.Success, dialog.ShowModal());
+
+      Assert.Equal("%<LayerName(\"" + a.Id + "\")>%", vm.CalculateFinalFormatString());
+    }
+
+    /// <summary>Types a value into one of a panel's number boxes and leaves it, as the user does.</summary>
+    static void Enter(object panel, System.Type panelType, string field, double value)
+    {
+      var box = (NumericUpDownWithUnitParsing)panelType.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+      box.Value = value;
+      typeof(NumericUpDownWithUnitParsing).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { System.EventArgs.Empty });
+    }
+
+    // D12: arrow size and text height typed into the dimension panel land on the selected
+    // dimension as overrides of its style.
+    [Fact]
+    public void DimensionPanel_WritesArrowSizeAndTextHeight()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      var style = doc.DimStyles[0];
+      var dim = new LinearDimension { DimensionStyleId = style.Id, ParentDimensionStyle = style, Font = style.Font, FirstCharFont = style.Font };
+      var obj = new LinearDimensionObject { ObjectType = ObjectType.Annotation, Geometry = dim };
+      doc.Objects.AddRhinoObject(obj);
+      var panel = new LinearDimensionV9Panel(true);
+      panel.SetDataContext(new LinearDimensionV9ViewModel(1, doc, new AnnotationObjectBase[] { obj }, Cep.Properties));
+
+      Enter(panel, typeof(DimensionV9Panel), "m_size_up_down", 0.4);
+      Enter(panel, typeof(AnnotationV9Panel), "m_height_updown", 2.5);
+
+      var after = (LinearDimension)doc.Objects.FindId(obj.Id).Geometry;
+      Assert.Equal(0.4, after.ArrowSize, 6);
+      Assert.Equal(2.5, after.TextHeight, 6);
+      Assert.True(after.IsPropertyOverridden(DimensionStyle.Field.TextHeight));
+    }
+
+    // An entry that does not parse keeps the last value and shows the text as invalid.
+    [Fact]
+    public void NumberBox_InvalidEntryKeepsTheValue()
+    {
+      EtoApp.Ensure();
+      var box = new NumericUpDownWithUnitParsing { Value = 2.5, InvalidTextColor = Eto.Drawing.Colors.Red };
+      int changes = 0;
+      box.ValueChanged += (s, e) => changes++;
+
+      box.Text = "abc";
+
+      Assert.Equal(2.5, box.Value);
+      Assert.Equal(Eto.Drawing.Colors.Red, box.TextColor);
+      Assert.Equal(0, changes);
+    }
+  }
+}

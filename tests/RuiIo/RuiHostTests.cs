@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Rhino.Runtime;
+using Rhino.UI.Internal.TabPanels;
+using Rhino.UI.Internal.TabPanels.IO;
+using Rhino.UI.Internal.TabPanels.IO.Helpers;
+using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Xunit;
+
+namespace Rhino.Tests.RuiIo
+{
+  /// <summary>
+  /// The RUI jobs as the host reaches them: its named callbacks, and the toolbar file hooks that the
+  /// native core calls back. Data/UI holds default.rui and Shapes.rui (one macro, toolbar and group).
+  /// </summary>
+  public class RuiHostTests
+  {
+    static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
+    static readonly Guid CircleMacroId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000a1");
+    static readonly Guid ShapesGroupId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
+
+    // the native core calling back the toolbar file int hook (stubs/Native)
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
+
+    static string DataFolder([CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "Data");
+
+    /// <summary>A copy of Data in a fresh folder, so that saves do not touch the repository.</summary>
+    static string CopyOfData()
+    {
+      var folder = Path.Combine(Path.GetTempPath(), "rui-host-tests-" + Guid.NewGuid().ToString("N"));
+      foreach (var file in Directory.GetFiles(DataFolder(), "*", SearchOption.AllDirectories))
+      {
+        var target = Path.Combine(folder, file.Substring(DataFolder().Length + 1));
+        Directory.CreateDirectory(Path.GetDirectoryName(target));
+        File.Copy(file, target);
+      }
+      return folder;
+    }
+
+    /// <summary>An empty RUI cache holding the data folder's .rui files.</summary>
+    static string LoadCopyOfData()
+    {
+      var folder = CopyOfData();
+      RuiCache.PushNewCache(new RuiCache());
+      AssembledSerialization.LoadFromFolder(Path.Combine(folder, "UI"));
+      return folder;
+    }
+
+    // R1: at startup the host asks for the toolbars; both .rui files of <data>/UI are loaded, and
+    // a later call loads nothing more.
+    [Fact]
+    public void LoadInitialToolbars_LoadsDataFolderOnce()
+    {
+      EtoApp.Ensure();
+      var hostDataFolder = ApplicationSettings.FileSettings.DataFolder;
+      ApplicationSettings.FileSettings.DataFolder = CopyOfData();
+      RuiCache.PushNewCache(new RuiCache());
+      NewCallbacks.SetNamedCallbacks();
+      try
+      {
+        using (var args = new NamedParametersEventArgs())
+          Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.NamedCallbacks.LoadInitialToolbars", args));
+        Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(RuiFile.DefaultRuiId, out _));
+        Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(ShapesRuiId, out _));
+
+        RuiCache.PushNewCache(new RuiCache());
+        using (var args = new NamedParametersEventArgs())
+          HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.NamedCallbacks.LoadInitialToolbars", args);
+        Assert.Empty(RuiCache.GlobalInstance.Files);
+      }
+      finally
+      {
+        ApplicationSettings.FileSettings.DataFolder = hostDataFolder;
+      }
+    }
+
+    // R5: the host imports a .rhw into the default RUI, then switches the document's UI to it by its
+    // unique name (the RUI's alias, a dot and the layout's name).
+    [Fact]
+    public void ImportWindowLayout_ThenRestoreByName()
+    {
+      EtoApp.Ensure();
+      var folder = LoadCopyOfData();
+      var doc = RhinoDoc.Create(null);
+      NewCallbacks.SetNamedCallbacks();
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("filename", Path.Combine(folder, "Drafting.rhw"));
+        HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.TabPanels.NamedCallbacks.ImportWindowLayout", args);
+        Assert.True(args.TryGetBool("result", out var imported) && imported);
+      }
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("name", "default.Drafting");
+        args.Set("documentSerialNumber", doc.RuntimeSerialNumber);
+        HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.TabPanels.NamedCallbacks.RestoreWindowLayout", args);
+        Assert.True(args.TryGetBool("result", out var restored) && restored);
+      }
+      Assert.True(UIInstance.TryGetNewOrExistingInstance(doc.RuntimeSerialNumber, out var instance));
+      Assert.Equal("default.Drafting", instance.CurrentWorkspace.UniqueName);
+    }
+
+    // R22: the native core saves a modified .rui; the file on disk is rewritten and the content
+    // from before the save is kept beside it as <file>.bak.
+    [Fact]
+    public void SaveModifiedRui_WritesFileAndBackup()
+    {
+      var folder = LoadCopyOfData();
+      CRhNewToolbarHooks.SetHooks();
+      var path = Path.Combine(folder, "UI", "Shapes.rui");
+      var before = File.ReadAllText(path);
+      Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(ShapesRuiId, out var rui));
+      Assert.True(rui.TryGetChild(CircleMacroId, out ToolbarMacro macro));
+      macro.Script = "_Circle _Pause";
+
+      Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiSave, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
+      Assert.Equal(before, File.ReadAllText(path + ".bak"));
+      Assert.Contains("_Circle _Pause", File.ReadAllText(path));
+    }
+
+    // R20: the host looks up a group and a macro by id through the RUI named callbacks.
+    [Fact]
+    public void GroupAndMacroLookups_AnswerFromCache()
+    {
+      LoadCopyOfData();
+      NewRuiNamedCallbacks.SetNamedCallbacks();
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("id", ShapesGroupId.ToString());
+        HostUtils.ExecuteNamedCallback("Rhino.UI.RuiIo.ToolBarNamedCallbacks.GetGroup", args);
+        Assert.True(args.TryGetBool("success", out var found) && found);
+        Assert.True(args.TryGetString("text", out var text));
+        Assert.Equal("Shapes", text);
+      }
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("id", CircleMacroId.ToString());
+        HostUtils.ExecuteNamedCallback("Rhino.UI.RuiIo.ToolBarNamedCallbacks.GetMacro", args);
+        Assert.True(args.TryGetBool("success", out var found) && found);
+        Assert.True(args.TryGetString("script", out var script));
+        Assert.Equal("_Circle", script);
+      }
+    }
+
+    // R25: the native core runs a macro; its script and tooltip go to the host's toolbar button
+    // manager.
+    [Fact]
+    public void MacroRunScript_HandsScriptToHost()
+    {
+      LoadCopyOfData();
+      CRhNewToolbarHooks.SetHooks();
+      Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.MacroRunScript, ShapesRuiId, CircleMacroId, IntPtr.Zero, 0));
+      Assert.Equal(Tuple.Create("_Circle", "Draw a circle"), UnsafeNativeMethods.ToolBarButtonClicks.Last());
+    }
+  }
+}
