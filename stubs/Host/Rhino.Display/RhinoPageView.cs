@@ -20,6 +20,8 @@ namespace Rhino.Display
     public bool RemoveFromPageViewGroup(int groupIndex) => m_group_sort.Remove(groupIndex);
     public bool IsInPageViewGroup(int groupIndex) => m_group_sort.ContainsKey(groupIndex);
     public void SetPageViewGroupSortIndex(int groupIndex, int sortIndex) { if (m_group_sort.ContainsKey(groupIndex)) m_group_sort[groupIndex] = sortIndex; }
+    /// <summary>The active detail's viewport, else the page's own.</summary>
+    public override RhinoViewport ActiveViewport { get { foreach (var d in GetDetailViews()) if (d.Id == ActiveDetailId) return d.Viewport; return MainViewport; } }
     public bool SetActiveDetail(System.Guid detailId) { ActiveDetailId = detailId; PageIsActive = detailId == System.Guid.Empty; return true; }
     public void SetPageAsActive() { ActiveDetailId = System.Guid.Empty; PageIsActive = true; }
     public void Close() { }

@@ -4,7 +4,7 @@ namespace Rhino.Display
   public class RhinoViewport
   {
     public bool SetProjection(DefinedViewportProjection projection, string viewName, bool updateConstructionPlane) { m_projection = projection == DefinedViewportProjection.Perspective ? 1 : projection == DefinedViewportProjection.TwoPointPerspective ? 2 : 0; if (viewName != null) Name = viewName; return true; }
-    public System.Guid Id { get; } = System.Guid.NewGuid();
+    public System.Guid Id { get; internal set; } = System.Guid.NewGuid();
     public RhinoViewport() { }
     /// <summary>A copy of other's settings (name, display mode, construction plane).</summary>
     public RhinoViewport(RhinoViewport other)
@@ -25,7 +25,7 @@ namespace Rhino.Display
     public System.Collections.Specialized.NameValueCollection GetUserStrings() => new System.Collections.Specialized.NameValueCollection(m_user_strings);
     public bool SetUserString(string key, string value) { if (string.IsNullOrEmpty(key)) return false; m_user_strings[key] = value; return true; }
     public bool DeleteUserString(string key) { if (m_user_strings[key] == null) return false; m_user_strings.Remove(key); return true; }
-    public DisplayModeDescription DisplayMode { get; set; }
+    public DisplayModeDescription DisplayMode { get; set; } = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.WireframeId);
     /// <summary>A plain camera: location, target, up, lens and the kind of projection.</summary>
     public Rhino.Geometry.Point3d CameraLocation { get; private set; } = new Rhino.Geometry.Point3d(0, 0, 100);
     public Rhino.Geometry.Point3d CameraTarget { get; private set; } = Rhino.Geometry.Point3d.Origin;

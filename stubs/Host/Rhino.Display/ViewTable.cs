@@ -8,6 +8,8 @@ namespace Rhino.Display
     public RhinoDoc Document { get; }
     /// <summary>Adds a view to the document (the host creates its views this way).</summary>
     public RhinoView Add(string title) { var v = new RhinoView(); v.Document = Document; v.MainViewport.Name = title; m_views.Add(v); if (ActiveView == null) ActiveView = v; return v; }
+    /// <summary>Adds a layout (page view) to the document.</summary>
+    public RhinoPageView AddPageView(string title) { var v = new RhinoPageView { PageName = title }; v.Document = Document; v.MainViewport.Name = title; v.MainViewport.ViewportType = ViewportType.PageViewMainViewport; m_views.Add(v); return v; }
     public RhinoView ActiveView { get; set; }
     public bool RedrawEnabled { get; set; } = true;
     public void Redraw() { }

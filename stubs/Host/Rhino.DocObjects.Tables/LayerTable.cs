@@ -29,8 +29,10 @@ namespace Rhino.DocObjects.Tables
       var layer = this[layerIndex];
       if (layer == null) return false;
       var old = layer.Duplicate();
-      var id = layer.Id;
+      var id = layer.Id; var name = layer.Name;
       layer.CopyFrom(newSettings);
+      // settings copied into a new Layer (CopyAttributesFrom) carry no name: the layer keeps its own
+      if (string.IsNullOrEmpty(layer.Name)) layer.Name = name;
       layer.Id = id; layer.Index = layerIndex; layer.m_doc = Document; layer.ModelSerialNumber = Document.RuntimeSerialNumber;
       Document.RaiseLayerTableEvent(LayerTableEventType.Modified, layerIndex, old);
       return true;

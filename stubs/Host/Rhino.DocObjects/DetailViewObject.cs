@@ -4,7 +4,9 @@ namespace Rhino.DocObjects
   public class DetailViewObject : RhinoObject
   {
     public DetailViewObject() { ObjectType = ObjectType.Detail; }
-    public Rhino.Display.RhinoViewport Viewport { get; } = new Rhino.Display.RhinoViewport { ViewportType = Rhino.Display.ViewportType.DetailViewport };
+    readonly Rhino.Display.RhinoViewport m_viewport = new Rhino.Display.RhinoViewport { ViewportType = Rhino.Display.ViewportType.DetailViewport };
+    /// <summary>The detail's viewport; it has the detail object's id (the library finds the detail by it).</summary>
+    public Rhino.Display.RhinoViewport Viewport { get { m_viewport.Id = Id; return m_viewport; } }
     public Rhino.Display.RhinoPageView ParentPageView { get; set; }
     public Rhino.Geometry.DetailView DetailGeometry => Geometry as Rhino.Geometry.DetailView;
     public bool CommitViewportChanges() => CommitChanges();

@@ -9,7 +9,8 @@ namespace Rhino.Geometry
     public double PatternScale { get; set; } = 1.0;
     public Plane Plane { get; set; }
     public bool IsValid => true;
-    Rhino.Display.ColorGradient m_gradient;
+    // a hatch without a gradient reports one of type None (the library reads its type unchecked)
+    Rhino.Display.ColorGradient m_gradient = new Rhino.Display.ColorGradient { GradientType = Rhino.Display.GradientType.None };
     public Rhino.Display.ColorGradient GetGradientFill() => m_gradient;
     public void SetGradientFill(Rhino.Display.ColorGradient fill) { m_gradient = fill; }
     public BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;

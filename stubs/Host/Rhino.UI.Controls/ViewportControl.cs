@@ -1,7 +1,8 @@
-// Stand-in for the CAD host's viewport control: an Eto drawable that owns a viewport (draws nothing).
+// Stand-in for the CAD host's viewport control: a plain Eto control (no container) that owns a viewport (draws nothing).
 namespace Rhino.UI.Controls
 {
-  public class ViewportControl : Eto.Forms.Drawable
+  [Eto.Handler(typeof(Eto.Forms.Control.IHandler))]
+  public class ViewportControl : Eto.Forms.Control
   {
     public Rhino.Display.RhinoViewport Viewport { get; } = new Rhino.Display.RhinoViewport();
     public void Refresh() => Invalidate();

@@ -42,7 +42,7 @@ namespace Rhino
     public static bool IsInternetAccessAllowed { get; set; } = true;
     public static System.Text.StringBuilder Keystrokes { get; } = new System.Text.StringBuilder();
     public static void SendKeystrokes(string characters, bool appendReturn) { Keystrokes.Append(characters); if (appendReturn) Keystrokes.Append('\n'); }
-    public static int InCommand() => 0;
+    public static int InCommand() => Rhino.Commands.Command.IsCommandRunning ? 1 : 0;
     public static int InstallationType => 0;
     public static bool IsOnMainThread => true;
     public static void Wait() { }

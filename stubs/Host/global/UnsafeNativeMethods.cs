@@ -665,7 +665,9 @@ public static class UnsafeNativeMethods
   public static void CRhinoFileUtilities_GetRhinoLocalProfileCurrentLanguageFolder(IntPtr stringWrapper) { }
   public static void CRhinoFileUtilities_GetRhinoProgDataCurrentLanguageFolder(IntPtr stringWrapper) { }
   public static int CRhAdvancedSettings_GetInt(Rhino.Runtime.AdvancedSetting setting) => setting == Rhino.Runtime.AdvancedSetting.TabstopSize ? 2 : 0;
-  public static bool CRhAdvancedSettings_GetBool(Rhino.Runtime.AdvancedSetting setting) => false;
+  /// <summary>The advanced on/off settings the host was started with (none by default).</summary>
+  public static readonly HashSet<Rhino.Runtime.AdvancedSetting> AdvancedSettingsOn = new HashSet<Rhino.Runtime.AdvancedSetting>();
+  public static bool CRhAdvancedSettings_GetBool(Rhino.Runtime.AdvancedSetting setting) => AdvancedSettingsOn.Contains(setting);
   /// <summary>Whether the display modes are edited on the Eto options page (the stand-in: yes).</summary>
   public static bool RHC_EtoDisplayModes() => true;
   /// <summary>The properties editor hooks, kept by panel id (static hooks under Guid.Empty).</summary>

@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Eto.Forms;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.UI;
+using Rhino.UI.ObjectProperties;
+using Xunit;
+
+namespace Rhino.Tests.ObjectProperties
+{
+  /// <summary>
+  /// Further properties pages, each taken from the library's properties-panel hook as the host
+  /// asks for them, with the change checked on the document.
+  /// </summary>
+  public class MorePropertiesTests
+  {
+    static readonly Assembly UiAssembly = typeof(UserStringsPanelControl).Assembly;
+    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+    static long s_collection = 0x4D500000;
+
+    static IntPtr CollectionFromHook(RhinoDoc doc, int defaultPage)
+    {
+      var hook = UiAssembly.GetType("Rhino.UI.Runtime.RhinoUiSystemPages", true).GetMethod("AddSystemPropertiesPanelPages", Any);
+      var collection = new IntPtr(++s_collection);
+      hook.Invoke(null, new object[] { collection, defaultPage, doc.RuntimeSerialNumber });
+      return collection;
+    }
+
+    static IList<object> PagesFromHook(RhinoDoc doc, int defaultPage) => RhinoPageHooks.PagesInCollection(CollectionFromHook(doc, defaultPage));
+
+    static ObjectPropertiesPage ShownPage(RhinoDoc doc, int defaultPage, string title)
+    {
+      var page = PagesFromHook(doc, defaultPage).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == title);
+      var args = new ObjectPropertiesPageEventArgs(page, doc);
+      Assert.True(page.ShouldDisplay(args));
+      _ = page.PageControl;
+      page.UpdatePage(args);
+      return page;
+    }
+
+    static T AddSelected<T>(RhinoDoc doc, T obj) where T : RhinoObject
+    {
+      doc.Objects.AddRhinoObject(obj);
+      doc.Objects.Select(obj.Id);
+      return obj;
+    }
+
+    static RhinoDoc NewDoc()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      doc.Views.Add("Perspective");
+      return doc;
+    }
+
+    // O2: the Object page's Hyperlink row opens the hyperlink dialog; the address typed there and
+    // accepted with OK becomes the selected object's URL.
+    [Fact]
+    public void ObjectPageHyperlinkDialog_SetsTheObjectUrl()
+    {
+      var doc = NewDoc();
+      var curve = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+      var page = ShownPage(doc, 1, "Object");
+      var vm = ((ObjectPropertiesPanel)page.PageControl).ViewModel;
+
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<Rhino.UI.Forms.Internal.HyperlinkDialog>().Last();
+        dialog.Children.OfType<TextBox>().Single().Text = "https://example.com/part";
+        dialog.DefaultButton.PerformClick();
+      });
+      vm.SetUrlClick();
+
+      Assert.Equal("https://example.com/part", curve.Attributes.Url);
+    }
+
+    // O3: the Object page's layer picker opens its tree with the child under its parent; picking
+    // the child moves the selected object to that layer.
+    [Fact]
+    public void ObjectPageLayerPicker_ShowsNestedLayersAndMovesTheObject()
+    {
+      var doc = NewDoc();
+      var parent = doc.Layers.Add(new Layer { Name = "Parent" });
+      var child = doc.Layers.Add(new Layer { Name = "Child", ParentLayerId = doc.Layers[parent].Id });
+      var curve = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
+      var page = ShownPage(doc, 1, "Object");
+      var picker = ((Container)page.PageControl).Children.OfType<LayerDropDown>().Single();
+
+      typeof(Control).GetMethod("OnMouseDown", Any).Invoke(picker, new object[] { new MouseEventArgs(MouseButtons.Primary, Keys.None, Eto.Drawing.PointF.Empty) });
+      var grid = Application.Instance.Windows.Last().Children.OfType<TreeGridView>().Single();
+      var parentItem = ((IEnumerable<object>)grid.DataStore).OfType<Rhino.UI.Forms.LayerTreeGridItem>().Single(i => i.Index == parent);
+      var childItem = parentItem.Children.Cast<Rhino.UI.Forms.LayerTreeGridItem>().Single(i => i.Index == child);
+      grid.SelectedItem = childItem;
+
+      Assert.Equal(child, curve.Attributes.LayerIndex);
+    }
+
+    // O4: with nothing selected, the lens length typed on the Viewport page reaches the active
+    // viewport once the page's queued change runs.
+    [Fact]
+    public void ViewportPage_SetsTheActiveViewportLens()
+    {
+      var doc = NewDoc();
+      var viewport = doc.Views.ActiveView.ActiveViewport;
+      viewport.ChangeToPerspectiveProjection(true, 50);
+      var page = ShownPage(doc, 2, "Viewport");
+      var vm = ((ViewportPropertiesPanel)page.PageControl).ViewModel;
+
+      vm.LensLength = 35;
+      Application.Instance.RunIteration();
+
+      Assert.Equal(35, viewport.Camera35mmLensLength);
+    }
+
+    // O5: with a detail active on a layout, a 1:50 scale typed on its Viewport page sets the
+    // detail's page-to-model ratio.
+    [Fact]
+    public void DetailViewportPage_SetsTheActiveDetailScale()
+    {
+      var doc = NewDoc();
+      var layout = doc.Views.AddPageView("Sheet 1");
+      doc.Views.ActiveView = layout;
+      var detail = new DetailViewObject { Geometry = new DetailView(), ParentPageView = layout };
+      doc.Objects.AddRhinoObject(detail);
+      detail.IsActive = true;
+      var page = ShownPage(doc, 0, "Viewport Properties");
+      var vm = (DetailViewViewModel)((Control)page.PageControl).DataContext;
+
+      vm.ModelLengthInModelUnits = 50;
+
+      Assert.Equal(1.0 / 50, ((DetailViewObject)doc.Objects.FindId(detail.Id)).DetailGeometry.PageToModelRatio, 9);
+    }
+
+    // O6: with a layout active, the Layout page renames the layout's main viewport (its tab).
+    [Fact]
+    public void LayoutPage_RenamesTheActiveLayout()
+    {
+      var doc = NewDoc();
+      var layout = doc.Views.AddPageView("Sheet 1");
+      doc.Views.ActiveView = layout;
+      var page = ShownPage(doc, 0, "Layout Properties");
+      var vm = (LayoutViewViewModel)((Control)page.PageControl).DataContext;
+
+      vm.Name = "Sheet 2";
+
+      Assert.Equal("Sheet 2", layout.MainViewport.Name);
+    }
+
+    // O7: locking the selected detail on the Detail View page locks its projection.
+    [Fact]
+    public void DetailPage_LocksTheSelectedDetail()
+    {
+      var doc = NewDoc();
+      var layout = doc.Views.AddPageView("Sheet 1");
+      doc.Views.ActiveView = layout;
+      var detail = AddSelected(doc, new DetailViewObject { Geometry = new DetailView(), ParentPageView = layout });
+      var page = ShownPage(doc, 0, "Detail View");
+      var vm = (Rhino.UI.ViewModels.DetailPropertiesViewModel)((Control)page.PageControl).DataContext;
+
+      vm.Locked = true;
+
+      Assert.True(((DetailViewObject)doc.Objects.FindId(detail.Id)).DetailGeometry.IsProjectionLocked);
+    }
+
+    // O11: a selected linear dimension brings up the Linear Dimension page alone among the
+    // annotation pages, and the page fills from it.
+    [Fact]
+    public void LinearDimensionSelected_ShowsOnlyTheLinearDimensionPage()
+    {
+      var doc = NewDoc();
+      AddSelected(doc, new LinearDimensionObject { ObjectType = ObjectType.Annotation, Geometry = new LinearDimension() });
+
+      var shown = RhinoPageHooks.PagesShown(CollectionFromHook(doc, 0), doc).Select(p => p.EnglishPageTitle).ToList();
+
+      Assert.Contains("Linear Dimension", shown);
+      Assert.DoesNotContain("Text", shown);
+      Assert.DoesNotContain("Angular Dimension", shown);
+      Assert.DoesNotContain("Radial Dimension", shown);
+      Assert.NotNull(ShownPage(doc, 0, "Linear Dimension").PageControl);
+    }
+
+    // O12: a selected centermark brings up the Center-mark page (the older annotation base).
+    [Fact]
+    public void CentermarkSelected_ShowsTheCentermarkPage()
+    {
+      var doc = NewDoc();
+      AddSelected(doc, new CentermarkObject { ObjectType = ObjectType.Annotation, Geometry = new Centermark() });
+
+      Assert.NotNull(ShownPage(doc, 0, "Center-mark").PageControl);
+    }
+
+    // O13: a rotation typed on the Hatch page replaces the selected hatch with one turned by
+    // that angle (degrees on the page, radians on the hatch).
+    [Fact]
+    public void HatchPage_RotatesTheSelectedHatch()
+    {
+      var doc = NewDoc();
+      var hatch = AddSelected(doc, new HatchObject { ObjectType = ObjectType.Hatch, Geometry = new Hatch() });
+      var page = ShownPage(doc, 0, "Hatch Properties");
+      var vm = (Rhino.UI.ViewModels.HatchObjectPropertiesViewModel)((Control)page.PageControl).DataContext;
+
+      vm.HatchRotation = 45;
+
+      var rotated = (HatchObject)doc.Objects.FindId(hatch.Id);
+      Assert.Equal(Math.PI / 4, rotated.HatchGeometry.PatternRotation, 9);
+    }
+
+    // O14: the name typed on the Clipping Plane page lands on the selected clipping plane.
+    [Fact]
+    public void ClippingPlanePage_NamesTheSelectedPlane()
+    {
+      var doc = NewDoc();
+      var plane = AddSelected(doc, new ClippingPlaneObject { ObjectType = ObjectType.ClipPlane, Geometry = new ClippingPlaneSurface() });
+      var page = ShownPage(doc, 0, "Clipping Plane Properties");
+      var vm = (Rhino.UI.ViewModels.ClippingPlaneObjectPropertiesViewModel)((Control)page.PageControl).DataContext;
+
+      vm.NameAttribute = "Cut A";
+
+      Assert.Equal("Cut A", doc.Objects.FindId(plane.Id).Attributes.Name);
+    }
+
+    // O18: "Used By" from the Object Manager callback lists each definition (by name, descending)
+    // with the definitions that contain it, one row per container.
+    [Fact]
+    public void UsedByCallback_ListsTheContainersOfEachDefinition()
+    {
+      var doc = NewDoc();
+      var inner = doc.InstanceDefinitions[doc.InstanceDefinitions.Add("Inner", "", new RhinoObject[0])];
+      doc.InstanceDefinitions.Add("Outer", "", new RhinoObject[] { new InstanceObject { InstanceDefinition = inner } });
+      doc.InstanceDefinitions.Add("Frame", "", new RhinoObject[] { new InstanceObject { InstanceDefinition = inner } });
+      var outer = doc.InstanceDefinitions.Find("Outer");
+
+      var rows = new List<string>();
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<Dialog<bool>>().Last();
+        var grid = dialog.Children.OfType<TreeGridView>().Single();
+        foreach (Rhino.UI.ObjectManager.ObjectManagerBlockReferenceListDlg.BlockReferenceGridItem item in (TreeGridItemCollection)grid.DataStore)
+          rows.Add(item.Name + "," + item.UsedBy);
+        dialog.Close();
+      });
+      var callback = UiAssembly.GetType("Rhino.UI.ObjectManager.ObjectManagerSections", true).GetMethod("OnObjectManagerBlockDefinitionUsedBy", Any);
+      using (var ids = new Rhino.Runtime.InteropWrappers.SimpleArrayGuid(new[] { inner.Id, outer.Id }))
+        callback.Invoke(null, new object[] { doc.RuntimeSerialNumber, ids.ConstPointer() });
+
+      Assert.Equal(new[] { "Outer,", "Inner,Outer", ",Frame" }, rows);
+    }
+
+  }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Eto.Forms;
+using MockRhinoInterface;
+using Rhino.UI.Controls;
+using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
+using Rhino.UI.Internal.TabPanels.IO;
+using Xunit;
+using Headless = Eto.Headless.Platform;
+
+namespace Rhino.Tests.SvgEditor
+{
+  /// <summary>The SVG editor as the program opens it: from the RUI Explorer of the toolbar host window.</summary>
+  public class EditorJobsTests : IDisposable
+  {
+    private readonly string root = Path.Combine(Path.GetTempPath(), "EditorJobsTests", Guid.NewGuid().ToString("N"));
+
+    public void Dispose()
+    {
+      if (Directory.Exists(root))
+        Directory.Delete(root, true);
+    }
+
+    // R30/R32/R33: Window > RUI Explorer, the button editor of the Shapes toolbar's button, and the
+    // light icon's Edit menu opens the icon in the SVG editor.
+    [Fact]
+    public void ExplorerButtonEditor_LightIconEdit_OpensSvgEditor()
+    {
+      EtoApp.Ensure();
+      var window = new MockRhino { SettingsFolder = Folder() };
+      var printed = new StringWriter();
+      Headless.Output = printed;
+      try
+      {
+        Application.Instance.AsyncInvoke(() =>
+        {
+          // runs while the explorer is up: the explorer goes to the button's editor page
+          Application.Instance.AsyncInvoke(() =>
+          {
+            var item = RuiCache.GlobalInstance.Files.SelectMany(f => f.Toolbars).SelectMany(t => t.Items)
+              .Single(i => i.Id == new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000c1"));
+            var dialog = RuiExplorerDialog.OpenAt(window.Instance, item);
+            var light = dialog.Children.OfType<ImageButton>().Single(b => b.ID == "light");
+            light.ContextMenu.Items.Single(i => i.Text == "Edit").PerformClick();
+          });
+          var menu = window.Menu.Items.OfType<SubMenuItem>().Single(m => m.Text == "Window");
+          menu.Items.Single(i => i.Text == "RUI Explorer").PerformClick();
+        });
+        window.ShowModal();
+      }
+      finally
+      {
+        Headless.Output = TextWriter.Null;
+      }
+
+      Assert.Contains("SvgView : ", printed.ToString());
+    }
+
+    /// <summary>A fresh copy of the two-workspace folder with the Shapes file (one toolbar, one button).</summary>
+    private string Folder([CallerFilePath] string here = "")
+    {
+      var tests = Path.GetDirectoryName(Path.GetDirectoryName(here));
+      var folder = Path.Combine(root, Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      foreach (var file in Directory.GetFiles(Path.Combine(tests, "Toolbars", "Data", "TwoWorkspaces")))
+        File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+      File.Copy(Path.Combine(tests, "RuiIo", "Data", "UI", "Shapes.rui"), Path.Combine(folder, "Shapes.rui"));
+      return folder;
+    }
+  }
+}
