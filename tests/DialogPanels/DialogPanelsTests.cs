@@ -126,7 +126,7 @@ namespace Rhino.Tests.DialogPanels
     }
 
     // D9: the Hatch dialog hands the pattern, scale and rotation (radians) back in its arguments.
-    [Fact(Skip = "the hatch dialog's gradient control needs the host's node-editor plug-in assembly (HostUtils.GrasshopperAssembly), which has no stand-in yet")]
+    [Fact(Skip = "the hatch dialog's gradient control needs the host's node-editor plug-in assembly, which has no stand-in yet")]
     public void HatchDialogReturnsPatternScaleAndRotation()
     {
       var doc = NewDoc();
