@@ -1,0 +1,212 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Rhino.Runtime;
+using Rhino.UI.Internal.TabPanels;
+using Rhino.UI.Internal.TabPanels.IO;
+using Xunit;
+
+namespace Rhino.Tests.RuiIo
+{
+  /// <summary>More RUI jobs as the host reaches them through its named callbacks.</summary>
+  public class MoreRuiJobsTests
+  {
+    const string TP = "Rhino.UI.Internal.TabPanels.NamedCallbacks.";
+    static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
+
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
+
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern IntPtr RhcStandIn_GetHook(string name);
+
+    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+    delegate int NativeSizeHook(int commandId, int mode, ref Rhino.Geometry.Point2d size);
+
+    /// <summary>A fresh RUI cache holding a temp copy of Data/UI; returns the copy's folder.</summary>
+    static string LoadCopyOfUi([CallerFilePath] string source = "")
+    {
+      var data = Path.Combine(Path.GetDirectoryName(source), "Data", "UI");
+      var folder = Path.Combine(Path.GetTempPath(), "more-rui-jobs-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      foreach (var file in Directory.GetFiles(data))
+        File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+      RuiCache.PushNewCache(new RuiCache());
+      AssembledSerialization.LoadFromFolder(folder);
+      return folder;
+    }
+
+    // R9: the host toggles the lock of the docked containers; the new state comes back and the
+    // host's later query reports the same state.
+    [Fact]
+    public void ToggleLockDockedWindows_FlipsAndReportsLock()
+    {
+      EtoApp.Ensure();
+      NewCallbacks.SetNamedCallbacks();
+      var before = ToolbarSettings.Instance.Tabs.LockLayout;
+      try
+      {
+        using (var args = new NamedParametersEventArgs())
+        {
+          Assert.True(HostUtils.ExecuteNamedCallback(TP + "ToggleLockDockedWindows", args));
+          Assert.True(args.TryGetBool("locked", out var locked));
+          Assert.Equal(!before, locked);
+        }
+        using (var args = new NamedParametersEventArgs())
+        {
+          HostUtils.ExecuteNamedCallback(TP + "DockingLocationLocked", args);
+          Assert.True(args.TryGetBool("locked", out var locked));
+          Assert.Equal(!before, locked);
+        }
+      }
+      finally
+      {
+        ToolbarSettings.Instance.Tabs.LockLayout = before;
+      }
+    }
+
+    // R10: the host creates a window's status bar (a handle and a height come back; both are 0 on
+    // the headless platform), fills its panes and then shows the progress meter on it.
+    [Fact]
+    public void CreateStatusBar_ThenShowProgressMeter()
+    {
+      EtoApp.Ensure();
+      NewCallbacks.SetNamedCallbacks();
+      var doc = RhinoDoc.Create(null);
+      var window = doc.RuntimeSerialNumber; // off macOS a window is known by its document's serial
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("windowRuntimeSerialNumber", window);
+        args.Set("documentSerialNumber", doc.RuntimeSerialNumber);
+        HostUtils.ExecuteNamedCallback(TP + "CreateStatusBar", args);
+        Assert.True(args.TryGetWindowHandle("handle", out _));
+        Assert.True(args.TryGetInt("height", out _));
+      }
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("windowRuntimeSerialNumber", window);
+        HostUtils.ExecuteNamedCallback(TP + "CreateSingleMessagePane", args);
+      }
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("windowRuntimeSerialNumber", window);
+        args.Set("lowerLimit", 0);
+        args.Set("upperLimit", 10);
+        args.Set("label", "Meshing");
+        HostUtils.ExecuteNamedCallback(TP + "ShowProgressMeter", args);
+        Assert.True(args.TryGetInt("result", out var result));
+        Assert.Equal(1, result);
+      }
+    }
+
+    // R11: the host opens the gumball pop-up menu; it asks the host for the checked states while
+    // it fills the menu, and with nothing picked it answers gb_menu_nothing (0).
+    [Fact]
+    public void GumballShowHook_FillsMenuAndAnswersNothingPicked()
+    {
+      EtoApp.Ensure();
+      NewCallbacks.SetNamedCallbacks();
+      var asked = 0;
+      HostUtils.RegisterNamedCallback("CRhinoGumballPopUpMenu::GetCheckedStates", (s, a) => asked++);
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("menuItems", 0x0001u);
+        args.Set("screenPoint", new System.Drawing.Point(10, 10));
+        HostUtils.ExecuteNamedCallback(TP + "GumballContextMenu.ShowHook", args);
+        Assert.True(args.TryGetUnsignedInt("result", out var result));
+        Assert.Equal(0u, result);
+      }
+      Assert.True(asked > 0);
+    }
+
+    // R15: the host reports a dark-mode switch; the theme restores its colours and tells the
+    // library's listeners.
+    [Fact]
+    public void OnDarkModeChanged_TellsThemeListeners()
+    {
+      EtoApp.Ensure();
+      NewCallbacks.SetNamedCallbacks();
+      var told = 0;
+      EventHandler listener = (s, e) => told++;
+      Rhino.UI.ThemeSettings.DarkModeChanged += listener;
+      try
+      {
+        using (var args = new NamedParametersEventArgs())
+          HostUtils.ExecuteNamedCallback(TP + "OnDarkModeChanged", args);
+      }
+      finally
+      {
+        Rhino.UI.ThemeSettings.DarkModeChanged -= listener;
+      }
+      Assert.Equal(1, told);
+    }
+
+    // R16: asked for the container list, the new layouts answer with empty lists.
+    [Fact]
+    public void GetToolBarOrContainerList_AnswersEmptyLists()
+    {
+      EtoApp.Ensure();
+      NewCallbacks.SetNamedCallbacks();
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("getContainers", true);
+        HostUtils.ExecuteNamedCallback(TP + "CNamedCallbacks::GetToolBarOrContainerList", args);
+        Assert.True(args.TryGetStrings("englishNames", out var names));
+        Assert.Empty(names);
+        Assert.True(args.TryGetGuids("ids", out var ids));
+        Assert.Empty(ids);
+      }
+    }
+
+    // R21: the native core closes a RUI file; it leaves the cache (one file fewer) and stays on disk.
+    [Fact]
+    public void RuiClose_RemovesFileFromCacheOnly()
+    {
+      EtoApp.Ensure();
+      var folder = LoadCopyOfUi();
+      CRhNewToolbarHooks.SetHooks();
+      var count = RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiCount, Guid.Empty, Guid.Empty, IntPtr.Zero, 0);
+      Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiClose, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
+      Assert.Equal(count - 1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiCount, Guid.Empty, Guid.Empty, IntPtr.Zero, 0));
+      Assert.False(RuiCache.GlobalInstance.TryGetRuiFile(ShapesRuiId, out _));
+      Assert.True(File.Exists(Path.Combine(folder, "Shapes.rui")));
+    }
+
+    // R23: the native core counts the macros and groups of a RUI file (Shapes.rui: one of each).
+    [Fact]
+    public void MacroAndGroupCount_FromRuiFile()
+    {
+      EtoApp.Ensure();
+      LoadCopyOfUi();
+      CRhNewToolbarHooks.SetHooks();
+      Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.MacroCount, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
+      Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.GroupCount, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
+    }
+
+    // R26: the native core stores a toolbar icon size through the size hook (the larger component
+    // of the point is kept) and reads it back as a square size.
+    [Fact]
+    public void IconSizeHook_StoresAndReadsBackSize()
+    {
+      CRhNewToolbarHooks.SetHooks();
+      // Mono hands back the library's own delegate for a pointer it made, so call it untyped.
+      var hook = Marshal.GetDelegateForFunctionPointer(RhcStandIn_GetHook("CRhCmnToolBarsCallbacks_SetRhinoUiFileHooks.sizeCallback"), typeof(NativeSizeHook));
+      var before = TabPanelSettings.ToolBarImageSize;
+      try
+      {
+        var store = new object[] { (int)UnsafeNativeMethods.ToolbarFileConstants.GetImageSize, 0, new Rhino.Geometry.Point2d(24, 32) };
+        Assert.Equal(1, hook.DynamicInvoke(store));
+        var read = new object[] { (int)UnsafeNativeMethods.ToolbarFileConstants.SetImageSize, 0, new Rhino.Geometry.Point2d(0, 0) };
+        Assert.Equal(1, hook.DynamicInvoke(read));
+        var size = (Rhino.Geometry.Point2d)read[2];
+        Assert.Equal(32, size.X);
+        Assert.Equal(32, size.Y);
+      }
+      finally
+      {
+        TabPanelSettings.ToolBarImageSize = before;
+      }
+    }
+  }
+}
