@@ -362,15 +362,20 @@ namespace Rhino.UI.Forms.ViewModels
     public bool VectorOutput { get => m_vector_output; set { if (SetProperty(value, ref m_vector_output, nameof(VectorOutput))) InvalidatePreview(); } }
 
     private ViewCaptureSettings.ColorMode m_color_mode = ViewCaptureSettings.ColorMode.PrintColor;
-    private void SetColorMode(bool on, ViewCaptureSettings.ColorMode mode)
+    private void SetColorMode(bool on, ViewCaptureSettings.ColorMode mode) =>
+      SetRadioChoice(on, ref m_color_mode, mode, nameof(PrintColor), nameof(DisplayColor), nameof(BlackAndWhite));
+
+    /// <summary>
+    /// One radio of a group was set: only the radio being checked decides (the one being cleared says
+    /// nothing); every radio of the group is told and the preview is redrawn.
+    /// </summary>
+    private void SetRadioChoice<T>(bool on, ref T field, T value, params string[] radios)
     {
-      // Only the radio being checked decides; the one being cleared says nothing.
-      if (!on || m_color_mode == mode)
+      if (!on || EqualityComparer<T>.Default.Equals(field, value))
         return;
-      m_color_mode = mode;
-      RaisePropertyChanged(nameof(PrintColor));
-      RaisePropertyChanged(nameof(DisplayColor));
-      RaisePropertyChanged(nameof(BlackAndWhite));
+      field = value;
+      foreach (var radio in radios)
+        RaisePropertyChanged(radio);
       InvalidatePreview();
     }
     public bool PrintColor { get => m_color_mode == ViewCaptureSettings.ColorMode.PrintColor; set => SetColorMode(value, ViewCaptureSettings.ColorMode.PrintColor); }

@@ -63,16 +63,8 @@ namespace Rhino.UI.Forms.ViewModels
     public bool DisableLayouts => m_views.OfType<RhinoPageView>().Any();
 
     private ViewCaptureSettings.ViewArea m_view_area = ViewCaptureSettings.ViewArea.Viewport;
-    private void SetViewArea(bool on, ViewCaptureSettings.ViewArea area)
-    {
-      if (!on || m_view_area == area)
-        return;
-      m_view_area = area;
-      RaisePropertyChanged(nameof(Viewport));
-      RaisePropertyChanged(nameof(Extents));
-      RaisePropertyChanged(nameof(Window));
-      InvalidatePreview();
-    }
+    private void SetViewArea(bool on, ViewCaptureSettings.ViewArea area) =>
+      SetRadioChoice(on, ref m_view_area, area, nameof(Viewport), nameof(Extents), nameof(Window));
     public bool Viewport { get => m_view_area == ViewCaptureSettings.ViewArea.Viewport; set => SetViewArea(value, ViewCaptureSettings.ViewArea.Viewport); }
     public bool Extents { get => m_view_area == ViewCaptureSettings.ViewArea.Extents; set => SetViewArea(value, ViewCaptureSettings.ViewArea.Extents); }
     public bool Window { get => m_view_area == ViewCaptureSettings.ViewArea.Window; set => SetViewArea(value, ViewCaptureSettings.ViewArea.Window); }
