@@ -43,6 +43,14 @@ namespace Eto.Headless
       set => output = value;
     }
 
+    /// <summary>File names that the next open/save file dialogs answer with (Ok), one per dialog, in
+    /// order; with none queued a file dialog answers Cancel. Set by whoever plays the user.</summary>
+    public static System.Collections.Generic.Queue<string> FileDialogAnswers { get; } = new System.Collections.Generic.Queue<string>();
+
+    /// <summary>Texts of the items that the next shown context menus pick (clicked after the menu is
+    /// written), one per menu, in order; with none queued a context menu picks nothing.</summary>
+    public static System.Collections.Generic.Queue<string> ContextMenuAnswers { get; } = new System.Collections.Generic.Queue<string>();
+
     /// <summary>The title and control tree of a window (or any control), as it is written when shown.</summary>
     public static string Describe(Control control) => ScreenWriter.Describe(control);
   }

@@ -223,3 +223,40 @@ RHC_EXPORT int RhcStandIn_CallEventLoggingCallback(void *category, void *action,
   rhc_log_event_callback cb = (rhc_log_event_callback)hook("RHC_SetEventLoggingCallback.cb");
   return cb ? cb(category, action, label, value) : -1;
 }
+
+/* The core's own "a RUI file changed" callback, handed to the library through the registerModifiedCallback
+ * hook; it counts the calls and keeps the file id of the last one. 0 when no hook is kept. */
+typedef void (*rhc_modified_callback)(rhc_guid fileId, rhc_guid itemId, rhc_guid eventId);
+typedef void (*rhc_register_modified_hook)(rhc_modified_callback callback);
+static int g_rui_modified_count;
+static rhc_guid g_rui_modified_file_id;
+
+static void on_rui_modified(rhc_guid fileId, rhc_guid itemId, rhc_guid eventId)
+{
+  (void)itemId; (void)eventId;
+  g_rui_modified_count++;
+  g_rui_modified_file_id = fileId;
+}
+
+RHC_EXPORT int RhcStandIn_RegisterRuiModifiedCallback(void)
+{
+  rhc_register_modified_hook cb = (rhc_register_modified_hook)hook("CRhCmnToolBarsCallbacks_SetRhinoUiFileHooks.registerModifiedCallback");
+  if (!cb)
+    return 0;
+  cb(on_rui_modified);
+  return 1;
+}
+
+RHC_EXPORT int RhcStandIn_RuiModifiedCount(void) { return g_rui_modified_count; }
+RHC_EXPORT rhc_guid RhcStandIn_LastRuiModifiedFileId(void) { return g_rui_modified_file_id; }
+
+/* The core popping up a toolbar by name (the string pointer is passed through); 0 when no hook is kept. */
+typedef void (*rhc_popup_toolbar_callback)(void *sToolbar);
+RHC_EXPORT int RhcStandIn_CallPopUpToolBarHook(void *sToolbar)
+{
+  rhc_popup_toolbar_callback cb = (rhc_popup_toolbar_callback)hook("CRhCmnToolBarsCallbacks_SetRhinoUiFileHooks.popUpToolbarCallback");
+  if (!cb)
+    return 0;
+  cb(sToolbar);
+  return 1;
+}

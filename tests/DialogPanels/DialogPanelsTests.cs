@@ -126,7 +126,7 @@ namespace Rhino.Tests.DialogPanels
     }
 
     // D9: the Hatch dialog hands the pattern, scale and rotation (radians) back in its arguments.
-    [Fact(Skip = "the hatch dialog's gradient control needs the host's node-editor plug-in assembly, which has no stand-in yet")]
+    [Fact(Skip = "the hatch dialog's gradient control loads the host's node-editor plug-in assembly by its file name from the plug-in's folder and its gradient type by full name: a stand-in would have to carry the plug-in's name")]
     public void HatchDialogReturnsPatternScaleAndRotation()
     {
       var doc = NewDoc();

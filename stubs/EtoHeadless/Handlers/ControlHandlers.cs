@@ -1,5 +1,6 @@
 // Stand-in for an Eto platform (no Eto platform package is served): the controls that need more than
-// kept properties (size, child controls, selection, tabs, pages, the menu bar, context menus).
+// kept properties (size, child controls, selection, tabs, pages, the menu bar, context menus, which pick
+// Platform.ContextMenuAnswers when queued).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,6 +134,32 @@ namespace Eto.Headless.Handlers
     public IEnumerable<object> SelectedItems => SelectedItem == null ? Enumerable.Empty<object>() : new object[] { SelectedItem };
   }
 
+  /// <summary>Radio buttons created with the same controller form one group: checking one unchecks the
+  /// others (each raising its changed callback), as a real platform's radio group does.</summary>
+  public class RadioButtonHandler : ControlHandler
+  {
+    private List<RadioButtonHandler> group = new List<RadioButtonHandler>();
+
+    public void Create(RadioButton controller)
+    {
+      if (controller?.Handler is RadioButtonHandler first)
+        group = first.group;
+      group.Add(this);
+    }
+
+    public bool Checked
+    {
+      get => Get<bool>("Checked");
+      set
+      {
+        Set("Checked", value);
+        if (value)
+          foreach (var other in group.Where(h => h != this))
+            other.Set("Checked", false);
+      }
+    }
+  }
+
   public class TabControlHandler : ControlHandler
   {
     private int count;
@@ -213,6 +240,11 @@ namespace Eto.Headless.Handlers
       ScreenWriter.Write(menu);
       callback?.OnClosing(menu, EventArgs.Empty);
       callback?.OnClosed(menu, EventArgs.Empty);
+      if (Platform.ContextMenuAnswers.Count > 0)
+      {
+        var text = Platform.ContextMenuAnswers.Dequeue();
+        menu.Items.First(i => i.Text == text).PerformClick();
+      }
     }
   }
 }

@@ -33,6 +33,7 @@ namespace Eto.Headless.Handlers
       Tuple.Create(typeof(DocumentControl.IHandler), typeof(DocumentControlHandler)),
       Tuple.Create(typeof(RichTextArea.IHandler), typeof(RichTextAreaHandler)),
       Tuple.Create(typeof(TextArea.IHandler), typeof(TextAreaHandler)),
+      Tuple.Create(typeof(RadioButton.IHandler), typeof(RadioButtonHandler)),
       Tuple.Create(typeof(Control.IHandler), typeof(ControlHandler)),
       Tuple.Create(typeof(MenuBar.IHandler), typeof(MenuBarHandler)),
       Tuple.Create(typeof(ContextMenu.IHandler), typeof(ContextMenuHandler)),

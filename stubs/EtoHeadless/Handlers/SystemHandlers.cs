@@ -1,5 +1,6 @@
 // Stand-in for an Eto platform (no Eto platform package is served): message boxes and common dialogs
-// (written to the output, answered with their default), the clipboard (in memory), screens and folders.
+// (written to the output, answered with their default; a file dialog with Platform.FileDialogAnswers
+// when queued), the clipboard (in memory), screens and folders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +39,13 @@ namespace Eto.Headless.Handlers
   {
     public DialogResult ShowDialog(Window parent)
     {
+      if (Widget is FileDialog && Platform.FileDialogAnswers.Count > 0)
+      {
+        Set("FileName", Platform.FileDialogAnswers.Dequeue());
+        Set("Filenames", new[] { Get<string>("FileName") });
+        ScreenWriter.WriteLine($"[{ScreenWriter.TypeName(Widget)}] \"{Get<string>("Title")}\" -> Ok {Get<string>("FileName")}");
+        return DialogResult.Ok;
+      }
       ScreenWriter.WriteLine($"[{ScreenWriter.TypeName(Widget)}] \"{Get<string>("Title")}\" -> Cancel");
       return DialogResult.Cancel;
     }

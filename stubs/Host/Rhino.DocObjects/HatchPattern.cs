@@ -28,8 +28,16 @@ namespace Rhino.DocObjects
     public bool AlwaysModelDistances { get; set; }
     public bool IsSystemComponent { get; set; }
     public static HatchPattern[] GetDefaultHatchPatterns() => new[] { Defaults.Solid, Defaults.Hatch1, Defaults.Hatch2, Defaults.Hatch3, Defaults.Dash, Defaults.Grid, Defaults.Grid60, Defaults.Plus, Defaults.Squares };
-    /// <summary>The stand-in reads and writes no pattern files.</summary>
-    public static HatchPattern[] ReadFromFile(string filename, bool quiet) => new HatchPattern[0];
-    public static bool WriteToFile(string filename, System.Collections.Generic.IEnumerable<HatchPattern> patterns) => false;
+    /// <summary>Reads a pattern file (.pat): each "*Name, description" line starts a pattern; the stand-in keeps
+    /// names and descriptions, not the line definitions. A file without such lines (a .3dm here) gives none.</summary>
+    public static HatchPattern[] ReadFromFile(string filename, bool quiet) => !System.IO.File.Exists(filename) ? new HatchPattern[0] : System.Linq.Enumerable.ToArray(
+      System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(System.IO.File.ReadAllLines(filename), l => l.StartsWith("*")),
+        l => { var part = l.Substring(1).Split(new[] { ',' }, 2); return new HatchPattern { Name = part[0].Trim(), Description = part.Length > 1 ? part[1].Trim() : string.Empty }; }));
+    /// <summary>Writes the patterns as a .pat file, one "*Name, description" line each.</summary>
+    public static bool WriteToFile(string filename, System.Collections.Generic.IEnumerable<HatchPattern> patterns)
+    {
+      try { System.IO.File.WriteAllLines(filename, System.Linq.Enumerable.Select(patterns, p => "*" + p.Name + ", " + p.Description)); return true; }
+      catch (System.Exception e) when (e is System.IO.IOException || e is System.UnauthorizedAccessException) { return false; }
+    }
   }
 }

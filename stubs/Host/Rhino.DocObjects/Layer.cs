@@ -11,7 +11,7 @@ namespace Rhino.DocObjects
     public void CopyAttributesFrom(Layer other) { var id = Id; var index = Index; var name = Name; CopyFrom(other); Id = id; Index = index; Name = name; }
     internal void CopyFrom(Layer o)
     {
-      Id = o.Id; Index = o.Index; Name = o.Name; IsDeleted = o.IsDeleted; IsReference = o.IsReference;
+      Id = o.Id; Index = o.Index; Name = o.Name; IsDeleted = o.IsDeleted; IsReference = o.IsReference; IsReferenceParentLayer = o.IsReferenceParentLayer; ReferenceModelSerialNumber = o.ReferenceModelSerialNumber;
       Color = o.Color; PlotColor = o.PlotColor; PlotWeight = o.PlotWeight; LinetypeIndex = o.LinetypeIndex;
       RenderMaterialIndex = o.RenderMaterialIndex; SectionStyleIndex = o.SectionStyleIndex; ParentLayerId = o.ParentLayerId;
       IsVisible = o.IsVisible; IsLocked = o.IsLocked; IsExpanded = o.IsExpanded; Description = o.Description;

@@ -19,14 +19,14 @@ namespace Rhino.Input.Custom
     string m_string;
     double m_number;
     System.Drawing.Color m_color;
-    public void ClearCommandOptions() { m_options.Clear(); }
+    public void ClearCommandOptions() { m_options.Clear(); m_toggles.Clear(); }
     public int AddOption(Rhino.UI.LocalizeStringPair optionName) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOption(string englishOption) { m_options.Add(englishOption); return m_options.Count; }
     public int AddOptionDouble(Rhino.UI.LocalizeStringPair optionName, ref OptionDouble numberValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionDouble(Rhino.UI.LocalizeStringPair optionName, ref OptionDouble numberValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionInteger(Rhino.UI.LocalizeStringPair optionName, ref OptionInteger intValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionInteger(Rhino.UI.LocalizeStringPair optionName, ref OptionInteger intValue) => AddOptionInteger(optionName, ref intValue, null);
-    public int AddOptionToggle(Rhino.UI.LocalizeStringPair optionName, ref OptionToggle toggleValue) { m_options.Add(optionName.English); return m_options.Count; }
+    public int AddOptionToggle(Rhino.UI.LocalizeStringPair optionName, ref OptionToggle toggleValue) { m_options.Add(optionName.English); m_toggles[m_options.Count] = toggleValue; return m_options.Count; }
     public int AddOptionColor(Rhino.UI.LocalizeStringPair optionName, ref OptionColor colorValue, string prompt) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOptionColor(Rhino.UI.LocalizeStringPair optionName, ref OptionColor colorValue) { m_options.Add(optionName.English); return m_options.Count; }
     public void SetCommandPromptDefault(string defaultValue) { }
@@ -44,7 +44,7 @@ namespace Rhino.Input.Custom
     public int AddOption(Rhino.UI.LocalizeStringPair optionName, string optionValue) { m_options.Add(optionName.English); return m_options.Count; }
     public int AddOption(Rhino.UI.LocalizeStringPair optionName, string optionValue, bool hiddenOption) => AddOption(optionName, optionValue);
     public int AddOption(Rhino.UI.LocalizeStringPair optionName, bool addToLocalizationTable) => AddOption(optionName);
-    public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { m_options.Add(englishName); return m_options.Count; }
+    public int AddOptionToggle(string englishName, ref OptionToggle toggleValue) { m_options.Add(englishName); m_toggles[m_options.Count] = toggleValue; return m_options.Count; }
     public int AddOptionDouble(string englishName, ref OptionDouble numberValue) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
     public int AddOptionInteger(string englishName, ref OptionInteger intValue, string prompt) { m_options.Add(englishName); return m_options.Count; }
@@ -52,5 +52,19 @@ namespace Rhino.Input.Custom
     public int AddOptionList(string englishOptionName, System.Collections.Generic.IEnumerable<string> listValues, int listCurrentIndex) { m_options.Add(englishOptionName); return m_options.Count; }
     public void SetCommandPrompt(Rhino.UI.LocalizeStringPair prompt) { CommandPrompt = prompt?.Local; }
     public void Dispose() { }
+    /// <summary>What the user types at the next option gets, one per get: an option's English name picks
+    /// it (a toggle flips), "" presses Enter. Set by whoever plays the user; with none queued a get cancels.</summary>
+    public static System.Collections.Generic.Queue<string> ScriptedOptions { get; } = new System.Collections.Generic.Queue<string>();
+    readonly System.Collections.Generic.Dictionary<int, OptionToggle> m_toggles = new System.Collections.Generic.Dictionary<int, OptionToggle>();
+    protected Rhino.Input.GetResult TakeScriptedOption()
+    {
+      m_option = null;
+      if (ScriptedOptions.Count == 0) return Rhino.Input.GetResult.Cancel;
+      var name = ScriptedOptions.Dequeue();
+      if (name.Length == 0) return Rhino.Input.GetResult.Nothing;
+      m_option = new CommandLineOption(m_options.IndexOf(name) + 1, name);
+      if (m_toggles.TryGetValue(m_option.Index, out var toggle)) m_option.CurrentToggleValue = toggle.CurrentValue = !toggle.CurrentValue;
+      return Rhino.Input.GetResult.Option;
+    }
   }
 }

@@ -3,7 +3,7 @@ namespace Rhino.Input.Custom
 {
   public class GetOption : GetBaseClass
   {
-    public Rhino.Input.GetResult Get() => m_result;
+    public Rhino.Input.GetResult Get() => m_result = TakeScriptedOption();
     public void AcceptEnterWhenDone(bool enable) { }
   }
 }

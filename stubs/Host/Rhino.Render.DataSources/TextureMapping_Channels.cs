@@ -6,7 +6,19 @@ namespace Rhino.Render.DataSources
   using Rhino.Runtime.InteropWrappers;
   public class TextureMapping_Channels
   {
-    public class Channel { public string Name = string.Empty; public string Type = string.Empty; public bool WidgetShown; public bool WidgetActive; }
+    public class Channel { public string Name = string.Empty; public string Type = string.Empty; public bool WidgetShown; public bool WidgetActive; public TextureMapping_Types MappingType; }
+    /// <summary>The English names the host gives the mapping types in the channel list.</summary>
+    static readonly Dictionary<TextureMapping_Types, string> g_type_names = new Dictionary<TextureMapping_Types, string>
+    {
+      { TextureMapping_Types.SURFACE, "Surface" }, { TextureMapping_Types.PLANE, "Planar (UV)" }, { TextureMapping_Types.PLANE_UVW, "Planar (UVW)" },
+      { TextureMapping_Types.BOX, "Box" }, { TextureMapping_Types.BOX_FACES, "Box (sides only)" }, { TextureMapping_Types.SPHERE, "Spherical" },
+      { TextureMapping_Types.CYLINDER, "Cylindrical" }, { TextureMapping_Types.CAPPED_CYLINDER, "Capped cylindrical" },
+      { TextureMapping_Types.CUSTOM, "Custom object" }, { TextureMapping_Types.OCS, "OCS frame" },
+    };
+    /// <summary>Gives a channel's mapping a type; its row then reports the type's name.</summary>
+    internal static void SetMappingType(Channel channel, TextureMapping_Types type) { channel.MappingType = type; channel.Type = g_type_names.TryGetValue(type, out var name) ? name : string.Empty; }
+    /// <summary>The channels selected in the list, first selected first.</summary>
+    internal IEnumerable<Channel> SelectedChannels => m_selection.Where(m_channels.ContainsKey).Select(id => m_channels[id]);
     readonly SortedDictionary<int, Channel> m_channels = new SortedDictionary<int, Channel>();
     readonly List<int> m_selection = new List<int>();
     bool m_using_multiple;
@@ -24,7 +36,7 @@ namespace Rhino.Render.DataSources
     public void DuplicateMappingForChannel(int channel)
     {
       if (!m_channels.TryGetValue(channel, out var c)) return;
-      m_channels[m_channels.Keys.Max() + 1] = new Channel { Name = c.Name, Type = c.Type, WidgetShown = c.WidgetShown };
+      m_channels[m_channels.Keys.Max() + 1] = new Channel { Name = c.Name, Type = c.Type, WidgetShown = c.WidgetShown, MappingType = c.MappingType };
     }
     public void GetChannelDisplayList(SimpleArrayInt list) { foreach (var id in m_channels.Keys) list.Add(id); }
     public void GetMappingChanNameAndType(int channel, ref string chan, ref string name, ref string type)

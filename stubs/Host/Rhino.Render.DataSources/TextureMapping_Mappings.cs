@@ -1,6 +1,7 @@
 // Stand-in for the CAD host's texture-mapping values data source (type, projection, position, size ...): values kept in memory.
 namespace Rhino.Render.DataSources
 {
+  using System.Linq;
   using Rhino.Geometry;
   public class TextureMapping_Mappings
   {
@@ -14,10 +15,13 @@ namespace Rhino.Render.DataSources
     public string Custom = string.Empty;
     public int MappingWidgets { get; set; }
     public int Mappings { get; set; }
-    public Variant Name() => new Variant(MappingName);
-    public void SetName(string name) { MappingName = name; }
-    public TextureMapping_Types Type() => MappingType;
-    public void SetType(TextureMapping_Types type) { MappingType = type; }
+    /// <summary>The back end's channel table: when set, the name and type are those of the mapping on the selected channels.</summary>
+    internal TextureMapping_Channels Channels { get; set; }
+    TextureMapping_Channels.Channel SelectedChannel => Channels?.SelectedChannels.FirstOrDefault();
+    public Variant Name() => new Variant(SelectedChannel?.Name ?? MappingName);
+    public void SetName(string name) { MappingName = name; foreach (var c in Channels?.SelectedChannels ?? new TextureMapping_Channels.Channel[0]) c.Name = name ?? string.Empty; }
+    public TextureMapping_Types Type() => SelectedChannel?.MappingType ?? MappingType;
+    public void SetType(TextureMapping_Types type) { MappingType = type; foreach (var c in Channels?.SelectedChannels ?? new TextureMapping_Channels.Channel[0]) TextureMapping_Channels.SetMappingType(c, type); }
     public TextureMapping_Projs Projection() => MappingProjection;
     public void SetProjection(TextureMapping_Projs proj) { MappingProjection = proj; }
     public TextureMapping_TexSpaces TextureSpace() => MappingTextureSpace;

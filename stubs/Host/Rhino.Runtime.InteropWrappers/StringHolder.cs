@@ -8,6 +8,8 @@ namespace Rhino.Runtime.InteropWrappers
     GCHandle m_handle;
     string m_value = string.Empty;
     public StringHolder() { m_handle = GCHandle.Alloc(this); }
+    /// <summary>A string the native core holds and hands over, as the native side would fill it.</summary>
+    public StringHolder(string value) : this() { m_value = value ?? string.Empty; }
     public IntPtr ConstPointer() => GCHandle.ToIntPtr(m_handle);
     public IntPtr NonConstPointer() => GCHandle.ToIntPtr(m_handle);
     public override string ToString() => m_value;

@@ -26,9 +26,11 @@ namespace Rhino.UI
     public static System.Drawing.Bitmap LoadBitmapWithScaleDown(string resourceName, int width, System.Reflection.Assembly assembly) { var image = ImageFromResource(resourceName, assembly); if (image == null) return null; var height = image.Width > 0 ? image.Height * width / image.Width : width; return new System.Drawing.Bitmap(image, new System.Drawing.Size(width, System.Math.Max(1, height))); }
     public static System.Drawing.Bitmap BitmapFromIconResource(string resourceName, System.Reflection.Assembly assembly) => IconFromResource(resourceName, assembly)?.ToBitmap();
     public static System.Drawing.Bitmap BitmapFromIconResource(string resourceName, System.Drawing.Size size, System.Reflection.Assembly assembly) => IconFromResource(resourceName, size, assembly)?.ToBitmap();
-    /// <summary>The host renders SVG natively; the headless host renders none.</summary>
-    public static byte[] PixelsFromSvg(string svg, int width, int height, bool adjustForDarkMode, System.Drawing.Color backgroundColor) => null;
-    public static byte[] PixelsFromSvg(string svg, int width, int height, bool flag, System.Drawing.Color backgroundColor, bool adjustForDarkMode) => null;
+    /// <summary>The host renders SVG natively; no renderer here: an SVG gives a blank (transparent) RGBA buffer of the asked size; no SVG or no size gives null.</summary>
+    public static byte[] PixelsFromSvg(string svg, int width, int height, bool adjustForDarkMode, System.Drawing.Color backgroundColor)
+      => string.IsNullOrEmpty(svg) || width < 1 || height < 1 ? null : new byte[width * height * 4];
+    public static byte[] PixelsFromSvg(string svg, int width, int height, bool flag, System.Drawing.Color backgroundColor, bool adjustForDarkMode)
+      => PixelsFromSvg(svg, width, height, adjustForDarkMode, backgroundColor);
     public static int MakeArgb(byte a, byte r, byte g, byte b) => (a << 24) | (r << 16) | (g << 8) | b;
     /// <summary>The largest extent of the linetype's shapes (no geometry kernel here: 0).</summary>
     public static double LinetypeMaxShapeExtent(Rhino.DocObjects.Linetype linetype) => 0;

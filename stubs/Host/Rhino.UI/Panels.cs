@@ -30,6 +30,8 @@ namespace Rhino.UI
       var type = definition.Type;
       if (doc != null && type.GetConstructor(new[] { typeof(RhinoDoc) }) != null)
         panel = Activator.CreateInstance(type, doc);
+      else if (doc != null && type.GetConstructor(new[] { typeof(Guid), typeof(RhinoDoc) }) != null)
+        panel = Activator.CreateInstance(type, Guid.NewGuid(), doc); // a new runtime id for each panel instance
       else if (doc != null && type.GetConstructor(new[] { typeof(uint) }) != null)
         panel = Activator.CreateInstance(type, doc.RuntimeSerialNumber);
       else

@@ -17,12 +17,36 @@ namespace Rhino.UI
         g_collections[collection] = list = new List<object>();
       list.Add(page);
     }
+    static readonly Dictionary<IntPtr, List<IntPtr>> g_collection_page_pointers = new Dictionary<IntPtr, List<IntPtr>>();
+    static readonly Dictionary<IntPtr, Guid> g_page_ids = new Dictionary<IntPtr, Guid>();
     public static IntPtr AddNewIPropertiesPanelPageToCollection(IntPtr collection, uint documentRuntimeSerialNumber, ObjectPropertiesPage page)
     {
       AddToCollection(collection, page);
       var pointer = new IntPtr(g_next_pointer++);
       g_page_pointers[pointer] = page;
+      g_page_ids[pointer] = Guid.NewGuid();
+      if (!g_collection_page_pointers.TryGetValue(collection, out var pointers))
+        g_collection_page_pointers[collection] = pointers = new List<IntPtr>();
+      pointers.Add(pointer);
       return pointer;
+    }
+    /// <summary>The index-th properties page added to a collection, with its pointer and the id the host gave it; null past the end.</summary>
+    public static ObjectPropertiesPage PropertiesPageAt(IntPtr collection, int index, out IntPtr pointer, out Guid pageId)
+    {
+      pointer = IntPtr.Zero;
+      pageId = Guid.Empty;
+      if (!g_collection_page_pointers.TryGetValue(collection, out var pointers) || index < 0 || index >= pointers.Count)
+        return null;
+      pointer = pointers[index];
+      pageId = g_page_ids[pointer];
+      return g_page_pointers[pointer];
+    }
+    /// <summary>The id the host gave a registered properties page (Guid.Empty for an unknown page).</summary>
+    public static Guid PropertiesPageId(ObjectPropertiesPage page)
+    {
+      foreach (var pair in g_page_pointers)
+        if (ReferenceEquals(pair.Value, page)) return g_page_ids[pair.Key];
+      return Guid.Empty;
     }
     public static void AddNewIOptionsPageToCollection(IntPtr collection, OptionsDialogPage page, uint documentRuntimeSerialNumber, bool isModal)
       => AddToCollection(collection, page);

@@ -677,8 +677,21 @@ public static class UnsafeNativeMethods
   public static void RhCmn_PropertiesEditor_SetDisplayPageHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("DisplayPage", runtimeId, isStatic, hook);
   public static void RhCmn_PropertiesEditor_SetRemovePageHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("RemovePage", runtimeId, isStatic, hook);
   public static void RhCmn_PropertiesEditor_SetActivePageHook(Guid runtimeId, bool isStatic, IntPtr hook) => SetPropertiesEditorHook("ActivePage", runtimeId, isStatic, hook);
-  /// <summary>The host's page lists are empty here: the first read returns no page.</summary>
-  public static IntPtr RhCmn_PropertiesEditor_GetLoadPageItem(IntPtr pages, int index, ref Guid pageId, ref bool isSystemPage, ref bool isCorePage, ref bool isDotNet, ref bool isStaticPage, IntPtr pName, IntPtr pEnglishName, ref Rhino.UI.PropertyPageType pageType, ref Guid relatedPage) => IntPtr.Zero;
+  /// <summary>The index-th page the library added to the host's page collection (RhinoPageHooks), as the host's page item: id, managed, titles, page type; zero past the end.</summary>
+  public static IntPtr RhCmn_PropertiesEditor_GetLoadPageItem(IntPtr pages, int index, ref Guid pageId, ref bool isSystemPage, ref bool isCorePage, ref bool isDotNet, ref bool isStaticPage, IntPtr pName, IntPtr pEnglishName, ref Rhino.UI.PropertyPageType pageType, ref Guid relatedPage)
+  {
+    var page = Rhino.UI.RhinoPageHooks.PropertiesPageAt(pages, index, out var pointer, out pageId);
+    if (page == null) return IntPtr.Zero;
+    isSystemPage = false;
+    isCorePage = false;
+    isDotNet = true;
+    isStaticPage = false;
+    Rhino.Runtime.InteropWrappers.StringWrapper.SetStringOnPointer(pName, page.LocalPageTitle);
+    Rhino.Runtime.InteropWrappers.StringWrapper.SetStringOnPointer(pEnglishName, page.EnglishPageTitle);
+    pageType = page.PageType;
+    relatedPage = Guid.Empty;
+    return pointer;
+  }
   public static IntPtr RhCmn_PropertiesEditor_GetLoadPageItemIcon(Guid pageId) => IntPtr.Zero;
   /// <summary>The page activations asked of the host, newest last.</summary>
   public static void RhCmn_PropertiesEditor_CallSetActivePage(uint docSerialNumber, Guid runtimeId, bool isObjectProperties, Guid pageId) => PropertiesEditorActivePageCalls.Add(pageId);
@@ -758,22 +771,28 @@ public static class UnsafeNativeMethods
     indexOfBestCandidate = matches.Count > 0 ? 0 : -1;
   }
   public static bool CRhinoAutoGumball_IsUvnActive(uint docSerialNumber) => false;
-  /// <summary>Texture mapping (the RDK): a selected object can carry a mapping when the document has a selection.</summary>
-  public static bool RdkAnySelectedObjectForTextureMapping(uint docSerialNumber) { var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber); return doc != null && doc.Objects.GetSelectedObjects(false, false).Any(); }
+  /// <summary>Texture mapping (the RDK): true when a selected object is of a kind that gets render meshes (surfaces, polysurfaces, SubDs, extrusions, meshes, block instances).</summary>
+  public static bool RdkAnySelectedObjectForTextureMapping(uint docSerialNumber)
+  {
+    const Rhino.DocObjects.ObjectType mappable = Rhino.DocObjects.ObjectType.Surface | Rhino.DocObjects.ObjectType.Brep | Rhino.DocObjects.ObjectType.SubD | Rhino.DocObjects.ObjectType.Extrusion | Rhino.DocObjects.ObjectType.Mesh | Rhino.DocObjects.ObjectType.InstanceReference;
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    return doc != null && doc.Objects.GetSelectedObjects(false, false).Any(o => (o.ObjectType & mappable) != 0);
+  }
   public static bool MappingMeshEditor_IsTextureMeshObject(IntPtr pRhinoObject) => false;
   public static bool RdkIsMappingWidget(IntPtr pRhinoObject) => false;
   public static bool RdkIsCustomRenderMeshForObject(IntPtr pRhinoObject, uint docSerialNumber) => false;
   /// <summary>Scripted texture mapping properties: the headless host has no command line, so nothing is done (Result.Nothing).</summary>
   public static int RdkScriptObjectTextureMappingProperties(IntPtr pObjects) => (int)Rhino.Commands.Result.Nothing;
   public static void RdkMakeMappingTexturesEditable(IntPtr pObjects) { }
-  /// <summary>Gives the controller the three texture-mapping data sources (one channel, 1) and returns the back end's handle.</summary>
+  /// <summary>Gives the controller the three texture-mapping data sources over one mapping table (channel 1: the surface mapping every object starts with; the mappings source edits the mapping of the selected channels) and returns the back end's handle.</summary>
   public static IntPtr RdkInitializeTextureMappingBackEnd(uint docSerialNumber, IntPtr pViewModel)
   {
     var channels = new Rhino.Render.DataSources.TextureMapping_Channels();
     channels.Channels[1] = new Rhino.Render.DataSources.TextureMapping_Channels.Channel();
+    Rhino.Render.DataSources.TextureMapping_Channels.SetMappingType(channels.Channels[1], Rhino.Render.DataSources.TextureMapping_Types.SURFACE);
     RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping, new Rhino.Render.DataSources.TextureMapping());
     RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping_Channels, channels);
-    RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping_Mappings, new Rhino.Render.DataSources.TextureMapping_Mappings());
+    RdkCmnController_AddDataSource(pViewModel, Rhino.UI.Controls.DataSource.ProviderIds.TextureMapping_Mappings, new Rhino.Render.DataSources.TextureMapping_Mappings { Channels = channels });
     return new IntPtr(++g_rdk_next_handle);
   }
 

@@ -8,6 +8,7 @@ using Rhino.UI.Controls;
 
 namespace Rhino.UI.ObjectManager
 {
+  [System.Runtime.InteropServices.Guid("26423429-DCFB-424E-AD7F-38FFE9BB5707")]
   class ObjectManagerBlockRootNodeVisibilitySection : ObjectManagerSectionExtended
   {
     public ObjectManagerBlockRootNodeVisibilitySection()
@@ -271,6 +272,7 @@ namespace Rhino.UI.ObjectManager
     #endregion
   }
 
+  [System.Runtime.InteropServices.Guid("0BA8D3FE-2431-4B28-9E5D-10956A5C3756")]
   class ObjectManagerBlockRootNodeUpdatingSection : ObjectManagerSectionExtended
   {
     public ObjectManagerBlockRootNodeUpdatingSection()
@@ -448,6 +450,7 @@ namespace Rhino.UI.ObjectManager
     #endregion
   }
 
+  [System.Runtime.InteropServices.Guid("0D09CEA0-2BD7-4ADF-B424-0F51BE5D28E5")]
   class ObjectManagerBlockInstanceRootNodeVisibilitySection : ObjectManagerSectionExtended
   {
     public ObjectManagerBlockInstanceRootNodeVisibilitySection()

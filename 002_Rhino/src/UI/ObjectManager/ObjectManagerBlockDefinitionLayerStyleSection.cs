@@ -14,6 +14,7 @@ namespace Rhino.UI.ObjectManager
   /// Property section for the layer style (Active or Reference) of block definitions. It shows only
   /// when every selected definition is linked-only.
   /// </summary>
+  [System.Runtime.InteropServices.Guid("C5D0523F-0A73-48A7-932E-DD22434F8BC1")]
   class ObjectManagerBlockDefinitionLayerStyleSection : ObjectManagerBlockDefinitionSection 
   {
     public ObjectManagerBlockDefinitionLayerStyleSection()

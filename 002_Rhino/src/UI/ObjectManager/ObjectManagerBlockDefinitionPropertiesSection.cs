@@ -120,6 +120,7 @@ namespace Rhino.UI.ObjectManager
 
     }
 
+    [System.Runtime.InteropServices.Guid("625C1142-CB50-4EA5-BBDE-9DE3DB3E47D2")]
     internal class ObjectManagerBlockDefinitionPropertiesSection : ObjectManagerBlockDefinitionSection
     {
         public ObjectManagerBlockDefinitionPropertiesSection()
@@ -468,6 +469,7 @@ namespace Rhino.UI.ObjectManager
     /// <summary>
     /// Edits a definition's hyperlink URL and description, with a button that opens the URL.
     /// </summary>
+    [System.Runtime.InteropServices.Guid("FF7A0FBE-4D75-4737-914A-3446049C0BBC")]
     internal class ObjectManagerBlockDefinitionHyperlinkSection : ObjectManagerBlockDefinitionSection
     {
         public ObjectManagerBlockDefinitionHyperlinkSection()

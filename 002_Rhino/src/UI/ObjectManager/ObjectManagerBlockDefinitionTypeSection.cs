@@ -20,6 +20,7 @@ namespace Rhino.UI.ObjectManager
   /// Property section for block definition child nodes. It edits the definition type (embedded,
   /// linked, or both), the source file, and whether nested linked blocks are read from that file.
   /// </summary>
+  [System.Runtime.InteropServices.Guid("D00279E1-8BDC-4ACE-8107-FFE949BAB23E")]
   class ObjectManagerBlockDefinitionTypeSection : ObjectManagerBlockDefinitionSection 
   {
     public ObjectManagerBlockDefinitionTypeSection()

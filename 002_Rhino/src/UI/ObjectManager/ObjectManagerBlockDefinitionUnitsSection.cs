@@ -15,6 +15,7 @@ namespace Rhino.UI.ObjectManager
   /// Section that shows and sets the units of the selected block definitions. When a change would
   /// rescale anything, it asks whether to scale the geometry too.
   /// </summary>
+  [System.Runtime.InteropServices.Guid("651DBC87-6521-4DE4-92B7-9759C4B78337")]
   class ObjectManagerBlockDefinitionUnitsSection : ObjectManagerBlockDefinitionSection
   {
     UnitSystemDropDown m_unitsCombo;

@@ -18,6 +18,7 @@ namespace Rhino.UI.ObjectManager
   /// Block picker for the selected block nodes. It is registered for both instance and definition
   /// block node types.
   /// </summary>
+  [System.Runtime.InteropServices.Guid("E74776A5-6B4F-4C27-8866-8B590E571718")]
   internal class ObjectManagerBlockInstanceBlockSection : ObjectManagerSectionExtended
   {
     public ObjectManagerBlockInstanceBlockSection()

@@ -14,6 +14,7 @@ namespace Rhino.UI.ObjectManager
   /// Edits position, rotation in degrees and scale of the selected block instances as one transform
   /// per edit.
   /// </summary>
+  [System.Runtime.InteropServices.Guid("5420A723-5B47-42D2-AA21-752F4D12E95A")]
   class ObjectManagerBlockInstanceTransformSection : ObjectManagerSectionExtended
   {
     private BlockNumericUpDown m_position_x;

@@ -11,6 +11,7 @@ namespace Rhino.UI.ObjectManager
   /// Shows only a read-only notice. It appears when every selected node sits somewhere below a
   /// block definition whose update type is not Static.
   /// </summary>
+  [System.Runtime.InteropServices.Guid("35957CA1-0438-49CA-9D74-EC6C5098CA0F")]
   internal class ObjectManagerBlockMemberLabelSection : ObjectManagerSectionExtended
   {
     /// <summary>

@@ -14,6 +14,7 @@ using NavigationButton = Rhino.UI.DialogPanels.NavigationButton;
 
 namespace Rhino.UI.ObjectManager
 {
+    [System.Runtime.InteropServices.Guid("D8147371-0B1D-4F08-82E0-4980C9A07B39")]
     class ObjectManagerBlockMemberPropertiesSection : ObjectManagerSectionExtended
     {
         #region Members

@@ -862,7 +862,7 @@ namespace Rhino.UI.Internal.RuiIo
         return;
 
       // Remove the path from the names dictionary.
-      FileNames.Remove(file.Source);
+      FileNames.Remove(file.Source.ToLower());
       OpenFiles.Remove(file.Id);
     }
 

@@ -44,7 +44,8 @@ internal sealed class GearMenu : ContextMenu
 	{
 		base.Items.Clear();
 		Option<IToolbarOrPanel> selected = Model.SelectedItem;
-		Option<NewToolBar> selectedToolbar = selected.Cast<NewToolBar>();
+		// A docked container holds references to toolbars; the entries below edit the referenced toolbar.
+		Option<NewToolBar> selectedToolbar = (selected.Cast<ReferencedToolbar>() is Some<ReferencedToolbar> reference ? Option.Maybe(reference.Value.GetReference()) : selected).Cast<NewToolBar>();
 		Option<PanelItem> selectedPanel = selected.Cast<PanelItem>();
 
 		List<MenuItem> items = new List<MenuItem>();

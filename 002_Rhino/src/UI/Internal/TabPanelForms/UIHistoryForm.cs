@@ -136,6 +136,7 @@ internal class UIHistoryViewModel : SimpleViewModel
     // A new collection replaces the old one rather than being edited, so the bound grid gets one
     // property change and reloads in full.
     model.Elements = new ObservableCollection<UndoRedoElement>(collection);
+    model.SelectedRow = UIInstance.State.AvailableUndo.Count; // the "Current" row
     model.RaisePropertyChanged(nameof(Elements));
     model.RaisePropertyChanged(nameof(SelectedRow));
   }

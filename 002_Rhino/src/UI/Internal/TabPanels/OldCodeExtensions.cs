@@ -891,6 +891,7 @@ namespace Rhino.UI.Internal.TabPanels
       RuiIo.RuiFile.FileNames[file.FilePath.ToLowerInvariant()] = oldFile;
       // The return value is unused; the call only makes the controller for this alias exist.
       ToolBarFileController.FromFileAlias(oldFile.Alias);
+      SyncRuiFile(file, oldFile);
       return true;
     }
 
@@ -904,7 +905,7 @@ namespace Rhino.UI.Internal.TabPanels
 
       if (oldFile.ToolBars.ContainsItem(toolbar.Id)) return true;
       
-      var rui = ToolBarFileController.FromFileAlias(file.Alias);
+      var rui = ToolBarFileController.FromFileAlias(oldFile.Alias);
 
       if (rui == null) return false;
 

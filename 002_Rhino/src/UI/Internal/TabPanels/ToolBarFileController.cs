@@ -272,7 +272,7 @@ namespace Rhino.UI.Internal.TabPanels
       {
         if (!show)
           return null;
-        var collection = TabPanelCollection.Create(docRuntimeSerialNumber, toolBar.TextString, Guid.Empty, Guid.Empty);
+        var collection = new TabPanelCollection(docRuntimeSerialNumber) { Name = toolBar.TextString };
         collection.AddToolBar(toolBar, Guid.Empty, Guid.Empty, Guid.Empty);
         dockBar = collection.Create(placement ?? new TabPanelDockBarPlacement
         {

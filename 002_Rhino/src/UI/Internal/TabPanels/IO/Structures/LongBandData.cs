@@ -32,8 +32,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
 
     public IToolbarNode ReturnCopy(Boolean recursive, Boolean maintainIds = true)
     {
-      // Name and Size are not copied; Size stays at 0 on the copy.
-      var copy = new LongBandData(maintainIds ? this.Id : Guid.NewGuid());
+      var copy = new LongBandData(maintainIds ? this.Id : Guid.NewGuid()) { Name = this.Name, Size = this.Size };
       var bands = this.Bands.ToArray();
       for (var i = 0; i < bands.Length; i++)
       {

@@ -114,7 +114,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
         /// </summary>
         public IToolbarNode ReturnCopy(bool recursive, bool maintainIds = true)
         {
-            WorkspaceData clone = new WorkspaceData(maintainIds ? Id : Guid.NewGuid());
+            WorkspaceData clone = new WorkspaceData(maintainIds ? Id : Guid.NewGuid()) { SourceId = SourceId, Name = Name.ReturnCopy(), FilePath = FilePath, UniqueName = UniqueName };
             clone.Left = recursive ? (OrientatedDockSite)Left.ReturnCopy(recursive) : OrientatedDockSite.CreateLeft(clone);
             clone.Top = recursive ? (OrientatedDockSite)Top.ReturnCopy(recursive) : OrientatedDockSite.CreateTop(clone);
             clone.Right = recursive ? (OrientatedDockSite)Right.ReturnCopy(recursive) : OrientatedDockSite.CreateRight(clone);

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using Eto.Forms;
+using Rhino.Runtime;
+using Rhino.UI.Controls;
+using Rhino.UI.Forms;
+using Rhino.UI.Internal.OptionsPages;
+using Xunit;
+
+namespace Rhino.Tests.Options
+{
+  public class RemainingOptionsTests
+  {
+    // O24: off Windows and Mac the Appearance page from the options hook shows the colour schemes.
+    // Shown in the host's window, picking "Dark" turns dark mode on and shows the scheme's list;
+    // picking "Custom" again shows the custom colours.
+    [Fact]
+    public void Colors_PickDarkThenCustom()
+    {
+      EtoApp.Ensure();
+      bool before = AdvancedSettings.DarkMode;
+      var page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Appearance");
+      var control = (Container)page.PageControl;
+      using (var window = new Form { Content = control })
+      {
+        window.Show();
+        page.OnActivate(true);
+        var radios = control.Children.OfType<RadioButtonList>().Single().Children.OfType<RadioButton>().ToList();
+        var lists = control.Children.OfType<ColorsPanel>().Single().Children.OfType<OptionsList>().ToList();
+
+        radios.Single(r => r.Text == "Dark").Checked = true;
+        Assert.True(AdvancedSettings.DarkMode);
+        Assert.Equal(new[] { false, true }, lists.Select(l => l.Visible));
+
+        radios.Single(r => r.Text == "Custom").Checked = true;
+        Assert.Equal(new[] { true, false }, lists.Select(l => l.Visible));
+      }
+      AdvancedSettings.DarkMode = before;
+    }
+
+    // O52: Export PDF with "Layouts" chosen hands the host one (page name, capture settings) pair
+    // per layout of the document.
+    [Fact]
+    public void ExportPdf_LayoutsChosen_OneCapturePerLayout()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      doc.Views.Add("Top");
+      var pages = new[] { doc.Views.AddPageView("Page 1"), doc.Views.AddPageView("Page 2") };
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<Dialog>().Last(w => !w.IsDisposed && w.Visible);
+        dialog.Children.OfType<RadioButton>().Single(r => r.Text == "Layouts").Checked = true;
+        dialog.DefaultButton.PerformClick();
+      });
+
+      var captures = PrintDialogUi.EtoExportPdf(doc.RuntimeSerialNumber, PersistentSettings.FromPlugInId(Guid.NewGuid()), false);
+
+      Assert.Equal(new[] { "Page 1", "Page 2" }, captures.Select(c => c.Key));
+      Assert.Equal(pages.Select(p => p.MainViewport.Id), captures.Select(c => c.Value.ViewportId));
+    }
+  }
+}

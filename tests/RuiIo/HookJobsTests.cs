@@ -1,0 +1,194 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Rhino.Runtime;
+using Rhino.Runtime.InteropWrappers;
+using Rhino.UI.Internal.TabPanels;
+using Rhino.UI.Internal.TabPanels.IO;
+using Rhino.UI.Internal.TabPanels.IO.Helpers;
+using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Xunit;
+using Consts = UnsafeNativeMethods.RuiFileFunctionConsts;
+
+namespace Rhino.Tests.RuiIo
+{
+  /// <summary>
+  /// Toolbar jobs the native core reaches through the hooks CRhNewToolbarHooks hands it (called back
+  /// through stubs/Native), and the host's named callbacks for icons and dialogs.
+  /// </summary>
+  public class HookJobsTests
+  {
+    static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
+    static readonly Guid ShapesGroupId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
+
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern Guid RhcStandIn_CallRuiGuidHook(int commandId, IntPtr stringPointer, Guid uuid1, Guid uuid2, Guid uuid3, int i);
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_CallPopUpToolBarHook(IntPtr toolbarName);
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_RegisterRuiModifiedCallback();
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_RuiModifiedCount();
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern Guid RhcStandIn_LastRuiModifiedFileId();
+
+    static string DataFile(string name, [CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "Data", name);
+
+    /// <summary>A temp copy of a data file, so that nothing touches the repository.</summary>
+    static string CopyOf(string name)
+    {
+      var folder = Path.Combine(Path.GetTempPath(), "hook-jobs-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var path = Path.Combine(folder, Path.GetFileName(name));
+      File.Copy(DataFile(name), path);
+      return path;
+    }
+
+    /// <summary>The native core opens a .rui by path (into a fresh cache); its file id comes back.</summary>
+    static Guid OpenRuiFromNative(string path)
+    {
+      RuiCache.PushNewCache(new RuiCache());
+      CRhNewToolbarHooks.SetHooks();
+      using (var wrapper = new StringWrapper(path))
+        return RhcStandIn_CallRuiGuidHook((int)Consts.RuiIdFromPath, wrapper.ConstPointer, Guid.Empty, Guid.Empty, Guid.Empty, 0);
+    }
+
+    static int IntHook(Consts command, Guid uuid1, Guid uuid2) => RhcStandIn_CallRuiIntHook((int)command, uuid1, uuid2, IntPtr.Zero, 0);
+
+    /// <summary>The Shapes group of the open file, left floating (a docked one goes to the window's
+    /// dock sites, which the headless host has none of).</summary>
+    static void FloatShapesGroup()
+    {
+      Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(ShapesRuiId, out var rui));
+      Assert.True(rui.TryGetChild(ShapesGroupId, out NewToolbarGroup group));
+      group.Info.Floating = true;
+    }
+
+    // R24: the native core shows a toolbar group of an opened .rui and asks whether it is visible.
+    [Fact]
+    public void ShowGroup_MakesGroupVisible()
+    {
+      EtoApp.Ensure();
+      RhinoDoc.Create(null);
+      Assert.Equal(ShapesRuiId, OpenRuiFromNative(CopyOf("UI/Shapes.rui")));
+      FloatShapesGroup();
+      Assert.Equal(1, IntHook(Consts.ShowGroup, ShapesRuiId, ShapesGroupId));
+      Assert.Equal(1, IntHook(Consts.GroupIsVisible, ShapesRuiId, ShapesGroupId));
+      IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty); // closing the file takes its containers down again
+    }
+
+    // R21, R24: a .rui the native core closed and opens again from the same path shows its group again.
+    [Fact]
+    public void RuiReopenedFromSamePath_ShowsGroupAgain()
+    {
+      EtoApp.Ensure();
+      RhinoDoc.Create(null);
+      var path = CopyOf("UI/Shapes.rui");
+      OpenRuiFromNative(path);
+      IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
+      OpenRuiFromNative(path);
+      FloatShapesGroup();
+      Assert.Equal(1, IntHook(Consts.ShowGroup, ShapesRuiId, ShapesGroupId));
+      IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
+    }
+
+    // R24: the native core shows a toolbar by its name: it gets a floating container of its own.
+    [Fact]
+    public void ShowToolbarByName_FloatsToolbar()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      OpenRuiFromNative(CopyOf("UI/Shapes.rui"));
+      using (var name = new StringWrapper("Shapes"))
+        Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)Consts.ShowToolbar1, Guid.Empty, Guid.Empty, name.ConstPointer, 0));
+      var dockBar = TabPanelDockBars.FromToolBarId(ShapesRuiId, new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000b1"));
+      Assert.True(TabPanelDockBars.IsVisible(doc.RuntimeSerialNumber, dockBar.Id));
+      IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
+    }
+
+    // R14: the native core pops up a toolbar by name at the mouse (new pop-ups on): the toolbar's
+    // pop-up form opens; an unknown name gives the "No toolbar named" message.
+    [Fact]
+    public void PopUpToolBar_OpensPopUpForm()
+    {
+      EtoApp.Ensure();
+      RhinoDoc.Create(null);
+      OpenRuiFromNative(CopyOf("UI/Shapes.rui"));
+      var before = AdvancedSettings.UseNewToolBarPopUps;
+      AdvancedSettings.UseNewToolBarPopUps = true;
+      try
+      {
+        using (var name = new StringHolder("Shapes"))
+          Assert.Equal(1, RhcStandIn_CallPopUpToolBarHook(name.ConstPointer()));
+        var popUp = Eto.Forms.Application.Instance.Windows.OfType<Rhino.UI.Internal.TabPanels.Controls.PopUpToolBarForm>().Last();
+        Assert.True(popUp.Visible);
+        popUp.Close();
+        using (var name = new StringHolder("Nope"))
+          RhcStandIn_CallPopUpToolBarHook(name.ConstPointer());
+        Assert.StartsWith("No toolbar named \"Nope\"", Rhino.UI.Dialogs.Messages.Last());
+      }
+      finally
+      {
+        AdvancedSettings.UseNewToolBarPopUps = before;
+        IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
+      }
+    }
+
+    // R27: the native core registers its "RUI file changed" callback; closing a .rui calls it, with
+    // empty ids.
+    [Fact]
+    public void RuiFileChange_CallsNativeModifiedCallback()
+    {
+      EtoApp.Ensure();
+      OpenRuiFromNative(CopyOf("UI/Shapes.rui"));
+      Assert.Equal(1, RhcStandIn_RegisterRuiModifiedCallback());
+      var count = RhcStandIn_RuiModifiedCount();
+      Assert.Equal(1, IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty));
+      Assert.Equal(count + 1, RhcStandIn_RuiModifiedCount());
+      Assert.Equal(Guid.Empty, RhcStandIn_LastRuiModifiedFileId());
+    }
+
+    // R45: the native core asks for the SVG of a macro's image: the file's own icon comes back,
+    // its dark variant when asked for dark mode.
+    [Fact]
+    public void SvgFromMacroHook_AnswersFileIcon()
+    {
+      EtoApp.Ensure();
+      RhinoDoc.Create(null);
+      Rhino.UI.Runtime.Initialization.Initialize();
+      var file = ToolBarFileController.LinkToFile(Guid.Empty, CopyOf("Icons.rui"));
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("fileId", file.FileId);
+        args.Set("macroId", new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000001a1"));
+        args.Set("darkMode", true);
+        Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.CallsFromCpp.SVGFromMacroHook", args));
+        Assert.True(args.TryGetString("svg", out var svg));
+        Assert.Contains("fill=\"white\"", svg);
+      }
+    }
+
+    // R46: running unattended, the standard dialogs the host asks the library's dialog service
+    // for open nothing and answer their cancel value.
+    [Fact]
+    public void DialogService_Unattended_AnswersCancelValues()
+    {
+      EtoApp.Ensure();
+      var service = new Rhino.UI.Runtime.RhinoUiServiceLocator().GetService<Rhino.UI.IRhinoUiDialogService>();
+      RhinoApp.IsRunningUnattended = true;
+      try
+      {
+        Assert.Null(service.ShowListBox("Pick", "Pick one", new[] { "a", "b" }, "a"));
+        Assert.Equal(RhinoMath.UnsetValue, service.ShowPrintWidths("Width", "Pick a width"));
+      }
+      finally
+      {
+        RhinoApp.IsRunningUnattended = false;
+      }
+    }
+  }
+}
