@@ -198,6 +198,17 @@ RHC_EXPORT int RhcStandIn_CallRuiIntHook(int commandId, rhc_guid uuid1, rhc_guid
   return cb ? cb(commandId, uuid1, uuid2, stringPointer, i) : 0;
 }
 
+/* The toolbar system's VoidCallback (ShowSidebar, Save); 0 when none is kept. */
+typedef void (*rhc_void_callback)(int commandId, int i1, int i2);
+RHC_EXPORT int RhcStandIn_CallRuiVoidHook(int commandId, int i1, int i2)
+{
+  rhc_void_callback cb = (rhc_void_callback)hook("CRhCmnToolBarsCallbacks_SetRhinoUiFileHooks.voidCallback");
+  if (!cb)
+    return 0;
+  cb(commandId, i1, i2);
+  return 1;
+}
+
 /* The Options dialog and the Properties panel asking the library for its pages; 0 when no hook is kept. */
 RHC_EXPORT int RhcStandIn_CallAddSystemOptionsPagesHook(void *collection, int isDocPropPage, unsigned int rhinoDocRuntimeSerialNumber)
 {

@@ -578,7 +578,9 @@ namespace Rhino.UI.Internal.TabPanels
 
       var tpc = new TabPanelCollection(docSerialNumber, TabPanelCollectionType.Anything)
       {
-        TornOff = !isFloating
+        TornOff = !isFloating,
+        SourceToolBarGroupFile = ruiFile.Id,
+        SourceToolBarGroup = group.Id
       };
 
       foreach (var toolbarData in group.Toolbars)

@@ -97,6 +97,7 @@ namespace Rhino.UI.RuiIo.Controls
           Orientation = Orientation.Vertical,
           GetText = v => DisplayStyles[v]
         };
+        displayStyleList.AddValue += (s, e) => e.ShouldAdd = e.Value != ItemDisplayStyle.None; // None has no text: the inherit entry stands for it
         _test = displayStyleList;
         // Inserted at index 0 so the inherit option is listed above the enum values. It uses a
         // special key rather than an enum member.

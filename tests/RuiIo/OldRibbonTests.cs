@@ -1,0 +1,104 @@
+using System;
+using System.Linq;
+using Eto.Forms;
+using Rhino.Runtime;
+using Rhino.UI.RuiIo.Controls;
+using Rhino.UI.TabPanels;
+using Xunit;
+
+namespace Rhino.Tests.RuiIo
+{
+  /// <summary>
+  /// The old-layout Eto ribbon as the host reaches it through the old layout's named callbacks, built
+  /// from the Standard group of the default RUI embedded in the library (002_Rhino/resources/default.rui).
+  /// </summary>
+  public class OldRibbonTests
+  {
+    const string NC = "Rhino.UI.TabPanels.NamedCallbacks.";
+    static readonly Guid StandardDockBarId = new Guid("c7da84fc-0000-4000-8000-0000000000e1");
+
+    /// <summary>Asks for the ribbon as the host does, with UseEtoRibbonBar on; returns the args answered.</summary>
+    static NamedParametersEventArgs GetRibbon()
+    {
+      EtoApp.Ensure();
+      var advanced = PersistentSettings.RhinoAppSettings.AddChild("Options").AddChild("Advanced");
+      advanced.SetBool("UseEtoRibbonBar", true);
+      NamedCallbacks.SetNamedCallbacks();
+      var args = new NamedParametersEventArgs();
+      args.Set("documentRuntimeSerialNumber", RhinoDoc.Create(null).RuntimeSerialNumber);
+      args.Set("tabPanelToGet", 0);
+      try { HostUtils.ExecuteNamedCallback(NC + "GetRhinoUITabPanel", args); }
+      finally { advanced.SetBool("UseEtoRibbonBar", false); }
+      return args;
+    }
+
+    static TabPanelCollectionControl Panel(NamedParametersEventArgs args)
+    {
+      Assert.True(args.TryGetWindowHandle("view", out var view));
+      return (TabPanelCollectionControl)UI.StackedDialogPage.Service.Pages[view];
+    }
+
+    // R17: the host asks for the Standard ribbon; it gets the group's dock bar, a serial number and a
+    // window whose selected tab shows the Standard toolbar's buttons.
+    [Fact]
+    public void GetRhinoUITabPanel_ShowsStandardButtons()
+    {
+      using (var args = GetRibbon())
+      {
+        Assert.True(args.TryGetString("dockBarId", out var dockBarId)); // the library hands it as a string
+        Assert.Equal(StandardDockBarId, Guid.Parse(dockBarId));
+        Assert.True(args.TryGetUnsignedInt("runtimeSerialNumber", out _));
+        var panel = Panel(args);
+        Assert.Equal("Standard", panel.Controller.SelectedItem.EnglishText);
+        Assert.Equal(new[] { "New", "Open" }, panel.Children.OfType<RuiToolBarControlItem>().Select(i => i.ButtonTextString));
+      }
+    }
+
+    // R18: the core hides, shows and finally deallocates the ribbon by dock bar and serial number.
+    [Fact]
+    public void MessageFromCore_HidesShowsAndDeallocates()
+    {
+      using (var args = GetRibbon())
+      {
+        var panel = Panel(args);
+        args.TryGetUnsignedInt("runtimeSerialNumber", out var serial);
+        void Send(int message)
+        {
+          using (var m = new NamedParametersEventArgs())
+          {
+            m.Set("dockBarId", StandardDockBarId);
+            m.Set("message", message);
+            m.Set("runtimeSerialNumber", serial);
+            HostUtils.ExecuteNamedCallback(NC + "MessageFromCore", m);
+          }
+        }
+        Send(3); // Hide
+        Assert.False(panel.Visible);
+        Send(1); // WillShow
+        Assert.True(panel.Visible);
+        Send(0); // Dealloc
+        Assert.Empty(panel.Controller.Items);
+      }
+    }
+
+    // R49: shift + right click on a ribbon button opens the button editor on that button's command.
+    [Fact]
+    public void ShiftRightClick_OpensButtonEditorOnTheButton()
+    {
+      using (var args = GetRibbon())
+      {
+        var button = Panel(args).Children.OfType<RuiToolBarControlItem>().First();
+        string shown = null;
+        Application.Instance.AsyncInvoke(() =>
+        {
+          var editor = Application.Instance.Windows.OfType<RuiToolBarControlItemEditor>().Single(w => w.Visible);
+          shown = string.Join("|", editor.Children.OfType<RichTextArea>().Select(t => t.Text));
+          editor.Close();
+        });
+        var callback = (Control.ICallback)((Eto.ICallbackSource)button).Callback;
+        callback.OnMouseDown(button, new MouseEventArgs(MouseButtons.Alternate, Keys.Shift, new Eto.Drawing.PointF(1, 1)));
+        Assert.Equal("_New|", shown);
+      }
+    }
+  }
+}
