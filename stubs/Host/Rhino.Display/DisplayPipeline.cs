@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's display pipeline (records nothing, draws nothing).
+// Stand-in for the CAD host's display pipeline: draws nothing, records each draw call in Calls.
 namespace Rhino.Display
 {
   public class DisplayPipeline
