@@ -317,5 +317,24 @@ namespace Rhino.Tests.DialogPanels
       var data = (System.Collections.Generic.Dictionary<string, object>)typeof(RhinoAnalytics).GetField("m_data", Any).GetValue(RhinoAnalytics.Instance);
       Assert.Equal(3, data["View.Zoom.Extents"]);
     }
+
+    // D39: the core's "AnalyticsAddListValue" callback appends each value to the key's list.
+    [Fact]
+    public void AnalyticsListValuesFromTheCoreAreAppended()
+    {
+      EtoApp.Ensure();
+      Rhino.UI.Runtime.Initialization.Initialize();
+      foreach (var value in new[] { "A.rhp", "B.rhp" })
+      {
+        using (var args = new NamedParametersEventArgs())
+        {
+          args.Set("key", "test.plugins");
+          args.Set("value", value);
+          HostUtils.ExecuteNamedCallback("AnalyticsAddListValue", args);
+        }
+      }
+      var data = (System.Collections.Generic.Dictionary<string, object>)typeof(RhinoAnalytics).GetField("m_data", Any).GetValue(RhinoAnalytics.Instance);
+      Assert.Equal(new object[] { "A.rhp", "B.rhp" }, (System.Collections.Generic.List<object>)data["test.plugins"]);
+    }
   }
 }

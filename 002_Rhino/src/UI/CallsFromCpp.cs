@@ -294,9 +294,9 @@ namespace Rhino.UI
       if (!args.TryGetString("key", out string key))
         return;
       if (args.TryGetString("value", out string text))
-        RhinoAnalytics.Instance.Add(key, text);
+        RhinoAnalytics.Instance.AddListValue(key, text);
       else if (args.TryGetInt("value", out int number))
-        RhinoAnalytics.Instance.Add(key, number);
+        RhinoAnalytics.Instance.AddListValue(key, number);
     }
 
     /// <summary>The SVG text of a resource: "resourceId" and "darkMode" in, "svg" back.</summary>
