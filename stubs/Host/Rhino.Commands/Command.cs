@@ -24,8 +24,17 @@ namespace Rhino.Commands
     /// <summary>Raises BeginCommand and EndCommand, as the host does around a command it runs.</summary>
     public static void RaiseBeginCommand(CommandEventArgs e) => BeginCommand?.Invoke(null, e);
     public static void RaiseEndCommand(CommandEventArgs e) => EndCommand?.Invoke(null, e);
-    public static System.Guid LookupCommandId(string name, bool searchForEnglishName) => System.Guid.Empty;
-    public static string LookupCommandName(System.Guid commandId, bool englishName) => null;
+    static readonly System.Collections.Generic.Dictionary<string, System.Guid> g_command_ids = new System.Collections.Generic.Dictionary<string, System.Guid>(System.StringComparer.OrdinalIgnoreCase);
+    /// <summary>The id of a known command (each registered name gets one when first looked up); Guid.Empty for an unknown name.</summary>
+    public static System.Guid LookupCommandId(string name, bool searchForEnglishName)
+    {
+      var registered = name == null ? null : RegisteredCommandNames.Find(n => string.Equals(n, name, System.StringComparison.OrdinalIgnoreCase));
+      if (registered == null) return System.Guid.Empty;
+      if (!g_command_ids.TryGetValue(registered, out var id)) g_command_ids[registered] = id = System.Guid.NewGuid();
+      return id;
+    }
+    /// <summary>The name of the command with that id, or null.</summary>
+    public static string LookupCommandName(System.Guid commandId, bool englishName) { foreach (var pair in g_command_ids) if (pair.Value == commandId) return pair.Key; return null; }
     public static string GetCommandContextHelpUrl(System.Guid commandId) => string.Empty;
     public static Style GetCommandStyle(System.Guid commandId) => Style.None;
   }

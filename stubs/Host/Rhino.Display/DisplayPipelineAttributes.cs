@@ -11,6 +11,8 @@ namespace Rhino.Display
     public string LocalName { get; set; } = "";
     public FrameBufferFillMode FillMode { get; set; }
     public LightingSchema LightingScheme { get; set; } = LightingSchema.DefaultLighting;
+    /// <summary>The lights of the "Custom lighting" method; null until some are set.</summary>
+    public Rhino.Render.LightArray CustomLights { get; set; }
     public bool ShadingEnabled { get; set; }
     public bool UseAssignedObjectMaterial { get; set; }
     public bool UseCustomObjectMaterial { get; set; }

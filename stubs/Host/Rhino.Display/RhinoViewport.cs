@@ -16,7 +16,15 @@ namespace Rhino.Display
     Rhino.DocObjects.ConstructionPlane m_cplane = new Rhino.DocObjects.ConstructionPlane();
     public Rhino.DocObjects.ConstructionPlane GetConstructionPlane() => m_cplane.Duplicate();
     public void SetConstructionPlane(Rhino.DocObjects.ConstructionPlane cplane) => m_cplane = cplane.Duplicate();
-    public bool SetCameraDirection(Rhino.Geometry.Vector3d cameraDirection, bool updateTargetLocation) => true;
+    /// <summary>Points the camera along the direction at the same distance: the target moves (updateTargetLocation) or the camera location does.</summary>
+    public bool SetCameraDirection(Rhino.Geometry.Vector3d cameraDirection, bool updateTargetLocation)
+    {
+      var distance = CameraDirection.Length;
+      if (!cameraDirection.Unitize()) return false;
+      if (updateTargetLocation) CameraTarget = CameraLocation + cameraDirection * distance;
+      else CameraLocation = CameraTarget - cameraDirection * distance;
+      return true;
+    }
     /// <summary>The box the viewport was last zoomed to.</summary>
     public Rhino.Geometry.BoundingBox ZoomedBox { get; private set; }
     public bool ZoomBoundingBox(Rhino.Geometry.BoundingBox box) { ZoomedBox = box; return box.IsValid; }

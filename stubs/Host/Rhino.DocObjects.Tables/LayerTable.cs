@@ -52,7 +52,14 @@ namespace Rhino.DocObjects.Tables
     foreach (var l in m_items) if (!l.IsDeleted && l.ParentLayerId == parentId && string.Equals(l.Name, layerName, System.StringComparison.OrdinalIgnoreCase)) return l.Index;
     return notFoundReturnValue;
   }
-    public bool PurgeUnused() => true;
+    /// <summary>Deletes the layers that hold no objects, have no sublayer in use and are not the current layer or its parent.</summary>
+    public bool PurgeUnused()
+    {
+      foreach (var l in m_items.ToArray())
+        if (!l.IsDeleted && l.Index != m_current && CurrentLayer?.IsChildOf(l) != true && !System.Linq.Enumerable.Any(Document.Objects, o => o.Attributes.LayerIndex == l.Index || (this[o.Attributes.LayerIndex]?.IsChildOf(l) ?? false)))
+          Delete(l.Index, true);
+      return true;
+    }
     /// <summary>"Layer 01", "Layer 02" ...: the first such name no layer has.</summary>
     public string GetUnusedLayerName()
     {

@@ -95,7 +95,7 @@ namespace Rhino.DocObjects.Tables
     public bool AnySelectedObjects(ref bool selectedReferenceObject, ref bool selectedReferenceBlock)
     {
       bool any = false;
-      foreach (var o in this) if (o.IsSelected(false) > 0) { any = true; }
+      foreach (var o in this) if (o.IsSelected(false) > 0) { any = true; if (o.IsReference) selectedReferenceObject = true; }
       return any;
     }
     public bool Select(ObjRef objref) => objref?.Object() != null && Select(objref.Object().Id, true);

@@ -17,7 +17,24 @@ namespace Rhino.DocObjects
       IsVisible = o.IsVisible; IsLocked = o.IsLocked; IsExpanded = o.IsExpanded; Description = o.Description;
       ModelIsVisible = o.ModelIsVisible; PersistentVisibility = o.PersistentVisibility; PersistentLocking = o.PersistentLocking;
       SortIndex = o.SortIndex; m_doc = o.m_doc;
+      m_custom_section_style = o.m_custom_section_style;
+      m_per_viewport = new Dictionary<System.Guid, PerViewport>();
+      foreach (var pair in o.m_per_viewport) m_per_viewport[pair.Key] = pair.Value.Copy();
     }
+    /// <summary>The settings a layer has for one viewport (null: the layer's own).</summary>
+    class PerViewport
+    {
+      public System.Drawing.Color? Color, PlotColor;
+      public double? PlotWeight;
+      public bool? Visible, PersistentVisibility;
+      public PerViewport Copy() => (PerViewport)MemberwiseClone();
+    }
+    Dictionary<System.Guid, PerViewport> m_per_viewport = new Dictionary<System.Guid, PerViewport>();
+    PerViewport ForViewport(System.Guid viewportId) { if (!m_per_viewport.TryGetValue(viewportId, out var v)) m_per_viewport[viewportId] = v = new PerViewport(); return v; }
+    PerViewport Find(System.Guid viewportId) => m_per_viewport.TryGetValue(viewportId, out var v) ? v : null;
+    /// <summary>The settings of one viewport, or of every viewport for Guid.Empty (what the Delete* calls clear).</summary>
+    IEnumerable<PerViewport> Matching(System.Guid viewportId) => viewportId == System.Guid.Empty ? (IEnumerable<PerViewport>)m_per_viewport.Values : Find(viewportId) is PerViewport v ? new[] { v } : new PerViewport[0];
+    SectionStyle m_custom_section_style;
     public Layer Duplicate() { var l = new Layer(); l.CopyFrom(this); return l; }
     public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Black;
     public System.Drawing.Color PlotColor { get; set; } = System.Drawing.Color.Black;
@@ -60,26 +77,26 @@ namespace Rhino.DocObjects
     public bool IsChildOf(Layer other) { for (var p = ParentOf(this); p != null; p = ParentOf(p)) if (p.Id == other.Id) return true; return false; }
     public bool IsParentOf(Layer other) => other != null && other.IsChildOf(this);
     Layer ParentOf(Layer l) => m_doc == null || l.ParentLayerId == System.Guid.Empty ? null : m_doc.Layers.FindId(l.ParentLayerId);
-    public System.Drawing.Color PerViewportColor(System.Guid viewportId) => Color;
-    public void SetPerViewportColor(System.Guid viewportId, System.Drawing.Color color) { }
-    public void DeletePerViewportColor(System.Guid viewportId) { }
-    public System.Drawing.Color PerViewportPlotColor(System.Guid viewportId) => PlotColor;
-    public void SetPerViewportPlotColor(System.Guid viewportId, System.Drawing.Color color) { }
-    public void DeletePerViewportPlotColor(System.Guid viewportId) { }
-    public double PerViewportPlotWeight(System.Guid viewportId) => PlotWeight;
-    public void SetPerViewportPlotWeight(System.Guid viewportId, double weight) { }
-    public void DeletePerViewportPlotWeight(System.Guid viewportId) { }
-    public bool PerViewportIsVisible(System.Guid viewportId) => IsVisible;
-    public void SetPerViewportVisible(System.Guid viewportId, bool visible) { }
-    public bool PerViewportPersistentVisibility(System.Guid viewportId) => PersistentVisibility;
-    public void SetPerViewportPersistentVisibility(System.Guid viewportId, bool persistentVisibility) { }
+    public System.Drawing.Color PerViewportColor(System.Guid viewportId) => Find(viewportId)?.Color ?? Color;
+    public void SetPerViewportColor(System.Guid viewportId, System.Drawing.Color color) => ForViewport(viewportId).Color = color;
+    public void DeletePerViewportColor(System.Guid viewportId) { foreach (var v in Matching(viewportId)) v.Color = null; }
+    public System.Drawing.Color PerViewportPlotColor(System.Guid viewportId) => Find(viewportId)?.PlotColor ?? PlotColor;
+    public void SetPerViewportPlotColor(System.Guid viewportId, System.Drawing.Color color) => ForViewport(viewportId).PlotColor = color;
+    public void DeletePerViewportPlotColor(System.Guid viewportId) { foreach (var v in Matching(viewportId)) v.PlotColor = null; }
+    public double PerViewportPlotWeight(System.Guid viewportId) => Find(viewportId)?.PlotWeight ?? PlotWeight;
+    public void SetPerViewportPlotWeight(System.Guid viewportId, double weight) => ForViewport(viewportId).PlotWeight = weight;
+    public void DeletePerViewportPlotWeight(System.Guid viewportId) { foreach (var v in Matching(viewportId)) v.PlotWeight = null; }
+    public bool PerViewportIsVisible(System.Guid viewportId) => Find(viewportId)?.Visible ?? IsVisible;
+    public void SetPerViewportVisible(System.Guid viewportId, bool visible) => ForViewport(viewportId).Visible = visible;
+    public bool PerViewportPersistentVisibility(System.Guid viewportId) => Find(viewportId)?.PersistentVisibility ?? PersistentVisibility;
+    public void SetPerViewportPersistentVisibility(System.Guid viewportId, bool persistentVisibility) => ForViewport(viewportId).PersistentVisibility = persistentVisibility;
     public bool PerViewportIsVisibleInNewDetails { get; set; } = true;
-    public void DeletePerViewportVisible(System.Guid viewportId) { }
+    public void DeletePerViewportVisible(System.Guid viewportId) { foreach (var v in Matching(viewportId)) v.Visible = v.PersistentVisibility = null; }
     public void DeleteModelVisible() { }
     public int GetCustomSectionStyle(out SectionStyle style) { style = null; return -1; }
-    public SectionStyle GetCustomSectionStyle() => null;
-    public void SetCustomSectionStyle(SectionStyle style) { }
-    public void RemoveCustomSectionStyle() { }
+    public SectionStyle GetCustomSectionStyle() => m_custom_section_style;
+    public void SetCustomSectionStyle(SectionStyle style) { m_custom_section_style = style; }
+    public void RemoveCustomSectionStyle() { m_custom_section_style = null; }
     public bool CommitChanges() => m_doc != null && m_doc.Layers.Modify(this, Index, false);
     public bool IsReferenceParentLayer { get; set; }
     public bool IsCurrent => m_doc != null && m_doc.Layers.CurrentLayerIndex == Index;

@@ -76,7 +76,8 @@ namespace Rhino.DocObjects
     public ItemColorSource HatchBoundaryPlotColorSource { get; set; }
     public double HatchBoundaryPlotWeightMillimeters { get; set; }
     public bool HatchBoundaryVisible { get; set; }
-    public double ComputedPlotWeight(Rhino.RhinoDoc doc) => PlotWeight;
+    /// <summary>The print width in effect: the layer's for a by-layer source, else the object's own.</summary>
+    public double ComputedPlotWeight(Rhino.RhinoDoc doc) => PlotWeightSource == ObjectPlotWeightSource.PlotWeightFromLayer && doc?.Layers[LayerIndex] is Layer layer ? layer.PlotWeight : PlotWeight;
     public void SetCustomLinetype(Linetype linetype) { m_custom_linetype = linetype; }
     public SectionLabelStyle ClippingPlaneLabelStyle { get; set; }
     public bool DetailBackgroundVisible { get; set; }

@@ -21,7 +21,14 @@ namespace Rhino.Geometry
     public Point3d[] GetCorners() => new[] { new Point3d(Min.X, Min.Y, Min.Z), new Point3d(Max.X, Min.Y, Min.Z), new Point3d(Max.X, Max.Y, Min.Z), new Point3d(Min.X, Max.Y, Min.Z), new Point3d(Min.X, Min.Y, Max.Z), new Point3d(Max.X, Min.Y, Max.Z), new Point3d(Max.X, Max.Y, Max.Z), new Point3d(Min.X, Max.Y, Max.Z) };
     public void Inflate(double amount) { Min = new Point3d(Min.X - amount, Min.Y - amount, Min.Z - amount); Max = new Point3d(Max.X + amount, Max.Y + amount, Max.Z + amount); }
     public void MakeValid() { var min = new Point3d(System.Math.Min(Min.X, Max.X), System.Math.Min(Min.Y, Max.Y), System.Math.Min(Min.Z, Max.Z)); var max = new Point3d(System.Math.Max(Min.X, Max.X), System.Math.Max(Min.Y, Max.Y), System.Math.Max(Min.Z, Max.Z)); Min = min; Max = max; }
-    /// <summary>No geometry kernel here: the box stays as it is.</summary>
-    public bool Transform(Transform xform) => true;
+    /// <summary>The box around the transformed corners; false for an invalid box.</summary>
+    public bool Transform(Transform xform)
+    {
+      if (!IsValid) return false;
+      var box = Empty;
+      foreach (var c in GetCorners()) box.Union(xform * c);
+      Min = box.Min; Max = box.Max;
+      return true;
+    }
   }
 }

@@ -14,6 +14,12 @@ namespace Rhino.Geometry
     public Rhino.Display.ColorGradient GetGradientFill() => m_gradient;
     public void SetGradientFill(Rhino.Display.ColorGradient fill) { m_gradient = fill; }
     public BoundingBox GetBoundingBox(bool accurate) => BoundingBox.Empty;
-    public System.IntPtr ConstPointer() => System.IntPtr.Zero;
+    System.Runtime.InteropServices.GCHandle m_handle;
+    /// <summary>A handle of this hatch stands as its native pointer (a copy made by Duplicate gets its own).</summary>
+    public System.IntPtr ConstPointer()
+    {
+      if (!m_handle.IsAllocated || m_handle.Target != this) m_handle = System.Runtime.InteropServices.GCHandle.Alloc(this, System.Runtime.InteropServices.GCHandleType.Weak);
+      return System.Runtime.InteropServices.GCHandle.ToIntPtr(m_handle);
+    }
   }
 }

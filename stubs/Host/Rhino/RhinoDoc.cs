@@ -163,7 +163,7 @@ namespace Rhino
     /// <summary>The number in model units, with the unit's name after it when asked (the stand-in does not abbreviate).</summary>
     public string FormatNumber(double value, bool appendUnitSystemName, bool abbreviate) => appendUnitSystemName ? FormatNumber(value) + " " + ModelUnits.DisplayName : FormatNumber(value);
     public System.Guid ActiveCommandId { get; set; }
-    public int InCommand(bool bIgnoreScriptRunnerCommands) => 0;
+    public int InCommand(bool bIgnoreScriptRunnerCommands) => Rhino.Commands.Command.IsCommandRunning ? 1 : 0;
     public bool UndoActive => false;
     public bool RedoActive => false;
     public bool AddCustomUndoEvent(string description, System.EventHandler<Rhino.Commands.CustomUndoEventArgs> undoEvent, object tag) => true;

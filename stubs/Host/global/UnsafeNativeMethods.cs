@@ -580,10 +580,24 @@ public static class UnsafeNativeMethods
   public static void CRhinoLayerUtilities_LayerManagerCopyToLayerCommand(uint docSerialNumber, IntPtr layerIndices, IntPtr ids) => LayerCommands.Add("CopyToLayer");
   public static void CRhinoLayerUtilities_LayerVisibleInDetailAllLayouts(uint docSerialNumber, bool visible, IntPtr layerIndices, IntPtr detailIds) { }
   public static void CRhinoLayerUtilities_LayerVisibleInDetailThisLayout(uint docSerialNumber, bool visible, IntPtr layerIndices, IntPtr detailIds, uint viewSerialNumber) { }
-  static readonly Dictionary<uint, int[]> g_section_style_state = new Dictionary<uint, int[]>();
+  static readonly Dictionary<uint, Dictionary<int, int>> g_section_style_state = new Dictionary<uint, Dictionary<int, int>>();
+  /// <summary>Keeps the section style index of each given layer (layer index to style index).</summary>
   public static void CRhinoLayerUtilities_SaveSectionStyleState(uint docSerialNumber, IntPtr layerIndices)
-    => g_section_style_state[docSerialNumber] = (IntArray(layerIndices)?.ToArray() ?? new int[0]).Select(i => RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Layers[i]?.SectionStyleIndex ?? -1).ToArray();
-  public static void CRhinoLayerUtilities_RestoreSectionStyleState(uint docSerialNumber) => g_section_style_state.Remove(docSerialNumber);
+    => g_section_style_state[docSerialNumber] = (IntArray(layerIndices)?.ToArray() ?? new int[0]).Distinct().ToDictionary(i => i, i => RhinoDoc.FromRuntimeSerialNumber(docSerialNumber)?.Layers[i]?.SectionStyleIndex ?? -1);
+  /// <summary>Puts the kept section style indices back on their layers.</summary>
+  public static void CRhinoLayerUtilities_RestoreSectionStyleState(uint docSerialNumber)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    if (doc == null || !g_section_style_state.TryGetValue(docSerialNumber, out var saved)) return;
+    foreach (var pair in saved)
+    {
+      var l = doc.Layers[pair.Key];
+      if (l == null || l.SectionStyleIndex == pair.Value) continue;
+      var copy = l.Duplicate();
+      copy.SectionStyleIndex = pair.Value;
+      doc.Layers.Modify(copy, pair.Key, true);
+    }
+  }
   public static void CRhinoLayerUtilities_SetSectionStyle(uint docSerialNumber, IntPtr layerIndices, IntPtr sectionStyle, int sectionStyleIndex)
   {
     var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
@@ -606,7 +620,13 @@ public static class UnsafeNativeMethods
   public static bool RHC_ShowPrinterProperties(string printerName) => false;
   public static void RHC_SetActivePrinter(string printerName, double widthMm, double heightMm) => RHC_SetActivePrinterForm(printerName, null, widthMm, heightMm);
   public static bool RHC_TriggerDropOnLayerPanel(int layerIndex, IntPtr dataObject, int effects, int x, int y) => false;
-  public static void Rdk_RenderContent_SetLayerMaterialInstanceId(uint docSerialNumber, int layerIndex, Guid materialInstanceId) { }
+  /// <summary>Gives the layer the document's render material with that instance id.</summary>
+  public static void Rdk_RenderContent_SetLayerMaterialInstanceId(uint docSerialNumber, int layerIndex, Guid materialInstanceId)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var layer = doc?.Layers[layerIndex];
+    if (layer != null) layer.RenderMaterial = doc.RenderMaterials.Find(materialInstanceId);
+  }
 
   // layer filter: name text, filter type and sort kept per filter object
   class LayerFilterState { public uint Doc; public string Text = string.Empty; public uint FilterType = 1; public uint SortType; public bool Ascending = true; }
@@ -657,7 +677,13 @@ public static class UnsafeNativeMethods
   public static bool RHC_InGetPointAndAltDown(uint docSerialNumber) => false;
   public static int ON_Markup_viewing_index(uint docSerialNumber) => -1;
   public static bool ON_Markup_WriteToFiles(IntPtr markupIndices, uint docSerialNumber) => false;
-  public static void CRhinoPageViewGroupTable_UpdateSortIndices(uint docSerialNumber, IntPtr indices, bool recordUndo) { }
+  /// <summary>Gives the layout groups at the given indices their position in the list as sort index.</summary>
+  public static void CRhinoPageViewGroupTable_UpdateSortIndices(uint docSerialNumber, IntPtr indices, bool recordUndo)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    var list = IntArray(indices)?.ToArray() ?? new int[0];
+    for (int i = 0; i < list.Length; i++) { var g = doc?.PageViewGroups[list[i]]; if (g != null) g.SortIndex = i; }
+  }
   public static void PropertiesEditor_SetNavigationPanelRowCount(Guid hostId, int rowCount, bool isPanelHost) { }
   public static void RhinoPanels_DisplayContextMenu(Guid panelId) { }
   public static IntPtr RhinoPanels_GetPanelInfo(Guid panelId, IntPtr localizedCaption, int width, int height, ref bool isSystem) { isSystem = false; return IntPtr.Zero; }
@@ -761,7 +787,8 @@ public static class UnsafeNativeMethods
   public static bool CRhDragStrength_NormalDragStrengthEnabled(bool set, bool value) => set ? (g_normal_drag_strength_enabled = value) : g_normal_drag_strength_enabled;
   public static bool CRhDragStrength_Enabled(bool set, bool value) => set ? (g_drag_strength_enabled = value) : g_drag_strength_enabled;
   public static void RHC_ON_FPU_ClearExceptionStatus() { }
-  public static bool CRhinoAppSettings_GetAutocompleteCommands(bool defaults) => true;
+  static bool g_autocomplete_commands = true;
+  public static bool CRhinoAppSettings_GetAutocompleteCommands(bool defaults) => defaults ? true : g_autocomplete_commands;
   /// <summary>Command names the autocomplete list offers (none unless added); those starting with the text are returned.</summary>
   public static readonly List<string> AutocompleteCommandNames = new List<string>();
   public static void RHC_GetAutocmpleteEntries(string text, IntPtr classArrayString, ref int indexOfBestCandidate)
@@ -912,12 +939,23 @@ public static class UnsafeNativeMethods
   public static System.Collections.Generic.List<(uint DocSerial, System.Guid StyleId)> EditDimStylePageRequests { get; } = new System.Collections.Generic.List<(uint, System.Guid)>();
   public static void CRhinoUiHooks_DisplayEditDimStylePropertiesPage(uint docSerialNumber, System.Guid dimStyleId) => EditDimStylePageRequests.Add((docSerialNumber, dimStyleId));
   public static void CRhinoHistoryManager_CheckForBrokenRecords(uint docSerialNumber) { }
-  public static int CRhinoDocProperties_GetDistanceDisplayMode(uint docSerialNumber, bool modelSpace) => 0;
-  public static void CRhinoHatch_SetHatch(System.IntPtr pHatchObject, System.IntPtr pHatch) { }
+  /// <summary>The document's distance display mode (0 decimal, 1 fractional, 2 feet and inches) for the layouts or the model.</summary>
+  public static int CRhinoDocProperties_GetDistanceDisplayMode(uint docSerialNumber, bool pageUnits)
+  {
+    var doc = RhinoDoc.FromRuntimeSerialNumber(docSerialNumber);
+    return doc == null ? 0 : (int)(pageUnits ? doc.PageDistanceDisplayMode : doc.ModelDistanceDisplayMode);
+  }
+  /// <summary>Gives the hatch object a copy of the hatch (the object pointer is its runtime serial number, the hatch pointer a handle of the hatch).</summary>
+  public static void CRhinoHatch_SetHatch(System.IntPtr pHatchObject, System.IntPtr pHatch)
+  {
+    var obj = Rhino.Runtime.Interop.RhinoObjectFromPointer(pHatchObject);
+    var hatch = pHatch == IntPtr.Zero ? null : System.Runtime.InteropServices.GCHandle.FromIntPtr(pHatch).Target as Rhino.Geometry.Hatch;
+    if (obj != null && hatch != null) obj.Geometry = hatch.Duplicate();
+  }
 
   // ---- appearance settings kept natively ----
   static bool g_fuzzy_autocomplete = true;
-  public static void CRhinoAppSettings_SetAutocompleteCommands(bool value) { }
+  public static void CRhinoAppSettings_SetAutocompleteCommands(bool value) => g_autocomplete_commands = value;
   public static bool CRhinoAppSettings_GetFuzzyAutocomplete(bool getDefault) => getDefault ? true : g_fuzzy_autocomplete;
   public static void CRhinoAppSettings_SetFuzzyAutocomplete(bool value) => g_fuzzy_autocomplete = value;
   public static bool RhColors_GetDefaultWindowsDarkMode() => false;
@@ -1026,10 +1064,24 @@ public static class UnsafeNativeMethods
   public static bool CRhinoApp_IsInitializing() => false;
   /// <summary>Non-zero for the host's own plug-in ids; the stand-in host has none.</summary>
   public static int CRhinoApp_IsRhinoUUID(Guid id) => 0;
-  /// <summary>Selected-object summary for the status bar: the stand-in document reports no selection.</summary>
-  public static uint CRhinoDoc_SelectedObjectInfoPaneData(uint docRuntimeSerialNumber, bool checkSubObjects, ref uint objectType, ref int closedInfo, IntPtr pStringHolder) { objectType = 0; closedInfo = -2; return 0; }
-  public static int CRhinoDoc_SelectedObjectLayerIndex(uint docRuntimeSerialNumber) => -1;
-  public static uint CRhinoDoc_SelectedObjectTypes(uint docRuntimeSerialNumber, bool checkSubObjects) => 0;
+  static RhinoObject[] SelectedObjects(uint docRuntimeSerialNumber) => RhinoDoc.FromRuntimeSerialNumber(docRuntimeSerialNumber)?.Objects.GetSelectedObjects(false, false).ToArray() ?? new RhinoObject[0];
+  /// <summary>Selected-object summary for the status bar: the number selected, their types, closed status undefined (-2) and their description.</summary>
+  public static uint CRhinoDoc_SelectedObjectInfoPaneData(uint docRuntimeSerialNumber, bool checkSubObjects, ref uint objectType, ref int closedInfo, IntPtr pStringHolder)
+  {
+    var selected = SelectedObjects(docRuntimeSerialNumber);
+    objectType = CRhinoDoc_SelectedObjectTypes(docRuntimeSerialNumber, checkSubObjects);
+    closedInfo = -2;
+    if (selected.Length > 0)
+      Rhino.Runtime.InteropWrappers.StringHolder.Set(pStringHolder, selected.Select(o => o.ObjectType).Distinct().Count() == 1 ? selected[0].ShortDescription(selected.Length > 1) : "objects");
+    return (uint)selected.Length;
+  }
+  /// <summary>The layer of the selected objects: -1 when they are on different layers, -2 when none is selected.</summary>
+  public static int CRhinoDoc_SelectedObjectLayerIndex(uint docRuntimeSerialNumber)
+  {
+    var layers = SelectedObjects(docRuntimeSerialNumber).Select(o => o.Attributes.LayerIndex).Distinct().ToArray();
+    return layers.Length == 0 ? -2 : layers.Length == 1 ? layers[0] : -1;
+  }
+  public static uint CRhinoDoc_SelectedObjectTypes(uint docRuntimeSerialNumber, bool checkSubObjects) => (uint)SelectedObjects(docRuntimeSerialNumber).Aggregate(ObjectType.None, (t, o) => t | o.ObjectType);
   public static void CRhinoUiPanel_Help(IntPtr panel) { }
   public static bool MRAppGeneralSettings_useCommandOptionsDialog() => false;
   /// <summary>The stand-in host offers no updates.</summary>

@@ -508,6 +508,10 @@ namespace Rhino.UI.Internal.TabPanels
         if (toolBar != null)
           file.ToolBars.AddItem(toolBar.Id, toolBar);
       });
+      // CloneRoot starts the groups and icons empty too: the file's own, then the icons changed at runtime.
+      source.ToolBarGroups.Iterate((id, group) => file.ToolBarGroups.AddItem(id, group));
+      source.Icons.Iterate((id, icon) => file.Icons.AddItem(id, icon));
+      Icons.Iterate((id, icon) => file.Icons.AddItem(id, RuiVectorImage.CloneAsImage(id, file, icon.Name, icon.LightSvg, icon.DarkSvg, icon.Bitmaps)));
       file.AlternateBitmapTableToWrite = source.Bitmaps;
       return new RuiSerializer(file).Write(path) == RuiSerializer.WriteResult.Success;
     }

@@ -9,7 +9,7 @@ namespace Rhino.UI.Internal.TabPanels
   /// points at its source item in a RUI file (SourceFileId/SourceId); it gets an id and file id of
   /// its own only when it is new or copied (CreateNewId), otherwise Id and FileId follow the
   /// source. Reading goes attribute by attribute (ReadAttribute), then DoneReadingAttributes, then
-  /// child element by child element (ReadElement), so derived classes handle their own keys and
+  /// element by element below it, list elements included (ReadElement), so derived classes handle their own keys and
   /// pass the rest down.
   /// </summary>
   internal class ToolBarObject : ViewModel
@@ -183,15 +183,18 @@ namespace Rhino.UI.Internal.TabPanels
         }
         if (reader.Depth <= depth)
           break;
-        if (reader.NodeType == XmlNodeType.Element && reader.Depth == depth + 1)
+        // Every element below the object is offered, so items inside a list element (the
+        // tool_bar_item elements of tool_bar_items) reach ReadElement too.
+        if (reader.NodeType == XmlNodeType.Element)
         {
           var name = reader.Name;
+          var elementDepth = reader.Depth;
           var line = lineInfo?.LineNumber ?? 0;
           var position = lineInfo?.LinePosition ?? 0;
           ReadElement(reader, file);
           // A reader that did not move is stepped on here; one moved by ReadElement carries on
           // from where it stopped.
-          if (reader.NodeType == XmlNodeType.Element && reader.Depth == depth + 1 && reader.Name == name
+          if (reader.NodeType == XmlNodeType.Element && reader.Depth == elementDepth && reader.Name == name
             && (lineInfo?.LineNumber ?? 0) == line && (lineInfo?.LinePosition ?? 0) == position)
             reader.Read();
         }
