@@ -97,6 +97,8 @@ namespace Rhino.UI.ObjectProperties
           new TableRow(new TableLayout(new TableRow(Grid) { ScaleHeight = true })) { ScaleHeight = true },
         }
       };
+      if (documentText)
+        LoadDocumentStrings();
     }
 
     public RhinoDoc Document { get; set; }

@@ -32,7 +32,7 @@ namespace Rhino.UI.ViewModels
 
     /// <summary>
     /// The document's usable block definitions (not deleted, named, not tenuous, not from a
-    /// reference), sorted by name.
+    /// reference, not hidden: a name starting with "*"), sorted by name.
     /// </summary>
     public static List<InsertInstanceOptions> FromDocument(RhinoDoc doc)
     {
@@ -41,7 +41,7 @@ namespace Rhino.UI.ViewModels
         return list;
       foreach (var idef in doc.InstanceDefinitions)
       {
-        if (idef == null || idef.IsDeleted || idef.Id == Guid.Empty || idef.Name == null || idef.IsTenuous || idef.IsReference)
+        if (idef == null || idef.IsDeleted || idef.Id == Guid.Empty || idef.Name == null || idef.IsTenuous || idef.IsReference || idef.Name.StartsWith("*"))
           continue;
         list.Add(new InsertInstanceOptions(idef, doc.RuntimeSerialNumber));
       }

@@ -49,9 +49,9 @@ namespace Rhino.UI.ViewModels
     {
       base.SyncPropertiesWithAnnotationStyle();
 
-      // Style values are copied back onto the annotation only while editing, and not during a
-      // refresh driven by the annotation itself, so a refresh does not overwrite the user's own
-      // values. In the properties context only notifications are raised.
+      // Style values are copied back onto the annotation only while editing (the classic view
+      // model has no refresh-from-annotation flag to skip). In the properties context only
+      // notifications are raised.
       if (m_cep == Cep.Edit) {
         var style = RLeaderAnnotation.ParentDimensionStyle;
         RLeaderAnnotation.VerticalAlignment = style.LeaderTextVerticalAlignment;

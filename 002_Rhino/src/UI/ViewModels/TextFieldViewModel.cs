@@ -156,6 +156,8 @@ namespace Rhino.UI.ViewModels
     void UpdateFormatString()
     {
       FormatString = BuildFormatString();
+      RaisePropertyChanged(nameof(DimValueFormattedResult));
+      RaisePropertyChanged(nameof(BlockInsertionCoordinateFormattedResult));
     }
 
     static string Field(string name, params string[] args) => "%<" + name + "(" + string.Join(",", args.Select(a => "\"" + a + "\"")) + ")>%";
@@ -203,7 +205,7 @@ namespace Rhino.UI.ViewModels
         case TextFieldType.LayoutUserText:
           return m_selected_layout_index > 0 && m_selected_layout_index < LayoutNameKeyValues.Count
             ? Field(type.ToString(), LayoutNameKeyValues[m_selected_layout_index].Value.ToString(), m_user_string_item?.Key ?? m_layout_user_text_key)
-            : Field(type.ToString(), m_layout_user_text_key);
+            : Field(type.ToString(), m_user_string_item?.Key ?? m_layout_user_text_key);
         case TextFieldType.FileName:
           return Field(type.ToString(), IncludeFullPath.ToString(), IncludeFileExtension.ToString());
         case TextFieldType.LayerName:

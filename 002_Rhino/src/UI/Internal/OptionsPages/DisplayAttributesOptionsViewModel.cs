@@ -97,6 +97,7 @@ namespace Rhino.UI.Internal.OptionsPages
           m_copy = new DisplayAttributesOptionsViewModel { do_not_write_data = true };
           m_copy.m_display_mode = m_display_mode;
           m_copy.m_attributes = m_display_mode?.DefaultDisplayAttributes.Duplicate() ?? new DisplayPipelineAttributes();
+          m_copy.light_list = CopyLights(m_copy.m_attributes.CustomLights);
         }
         return m_copy;
       }
@@ -111,6 +112,7 @@ namespace Rhino.UI.Internal.OptionsPages
     {
       if (m_display_mode != null)
         m_attributes = m_display_mode.DisplayAttributes.Duplicate();
+      light_list = CopyLights(m_attributes.CustomLights);
       foreach (var property in GetType().GetProperties())
         RaisePropertyChanged(property.Name);
       EnableDisableControls();
@@ -155,7 +157,7 @@ namespace Rhino.UI.Internal.OptionsPages
       var stored = CopyDisplayModeDescription.m_attributes;
       foreach (var property in typeof(DisplayPipelineAttributes).GetProperties())
       {
-        if (!Equals(property.GetValue(m_attributes), property.GetValue(stored)))
+        if (property.PropertyType != typeof(LightArray) && !Equals(property.GetValue(m_attributes), property.GetValue(stored)))
           return true;
       }
       return ModifiedLights(CopyDisplayModeDescription);
@@ -170,8 +172,8 @@ namespace Rhino.UI.Internal.OptionsPages
     void OnAttributeChanged([CallerMemberName] string propertyName = null)
     {
       RaisePropertyChanged(propertyName);
-      EnableDisableControls();
       ModifyViewportProperties(propertyName);
+      EnableDisableControls();
     }
 
     public object Clone()
@@ -190,7 +192,7 @@ namespace Rhino.UI.Internal.OptionsPages
 
     public void SetCustomLights(LightArray lights)
     {
-      light_list = CopyLights(lights);
+      m_attributes.CustomLights = light_list = CopyLights(lights);
       OnAttributeChanged(nameof(light_list));
     }
 

@@ -1,0 +1,122 @@
+using System.Linq;
+using Eto.Forms;
+using Rhino.Display;
+using Rhino.DocObjects;
+using Rhino.Geometry;
+using Rhino.UI.Controls;
+using Rhino.UI.Forms;
+using Rhino.UI.Internal.OptionsPages;
+using Rhino.UI.ObjectProperties;
+using Rhino.UI.ViewModels;
+using Xunit;
+
+namespace Rhino.Tests.Options
+{
+  /// <summary>
+  /// The view models and controls written for the tree (the display modes view model, the text
+  /// field view model, the user strings grid), driven through the pages and dialogs that use them.
+  /// </summary>
+  public class WrittenViewModelsTests
+  {
+    static bool Shown(Control c)
+    {
+      for (; c != null; c = c.Parent)
+        if (!c.Visible)
+          return false;
+      return true;
+    }
+
+    // O25: picking "2 color gradient" as a built-in mode's background in its viewport settings
+    // section shows the gradient colour rows at once (the rows follow the mode, written first).
+    // The section stands alone: on this platform the General page has no child pages to check.
+    [Fact]
+    public void BackgroundGradient_ShowsGradientRows()
+    {
+      EtoApp.Ensure();
+      var mode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.RenderedId);
+      var vm = new DisplayAttributesOptionsViewModel { SelectedDisplayModeId = mode.Id, DisplayModeDescription = mode };
+      var section = new ViewportSettingsSection(null, vm) { DataContext = vm };
+      var background = section.Children.OfType<DropDown>().First(d => d.DataStore == vm.BackgroundModeDescriptions);
+      var top_color = section.Children.OfType<Label>().First(l => l.Text == "Top color");
+      try
+      {
+        background.SelectedIndex = (int)DisplayPipelineAttributes.FrameBufferFillMode.Gradient2Color;
+        Assert.True(Shown(top_color));
+      }
+      finally
+      {
+        vm.SelectedBackgroundModeIndex = (int)DisplayPipelineAttributes.FrameBufferFillMode.SolidColor;
+      }
+    }
+
+    // O26: lights set with "Customize..." are kept by the display mode, so the page opened again
+    // on that mode shows them.
+    [Fact]
+    public void CustomLights_KeptByTheMode()
+    {
+      EtoApp.Ensure();
+      var mode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.CopyDisplayMode(DisplayModeDescription.ShadedId, "Shaded Kept Lights"));
+      var section = new LightingSchemeSection(null, new DisplayAttributesOptionsViewModel { SelectedDisplayModeId = mode.Id, DisplayModeDescription = mode });
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<CustomLightsDialog>().Last(w => !w.IsDisposed && w.Visible);
+        dialog.Children.OfType<NumericUpDownWithUnitParsing>().ElementAt(3).Value = 5;
+        dialog.Close(true);
+      });
+      section.Children.OfType<Button>().Single(b => b.Text == "Customize...").PerformClick();
+
+      var reopened = new DisplayAttributesOptionsViewModel { DisplayModeDescription = mode }.GetCustomLights();
+      Assert.Equal(5, reopened.ElementAt(1).Direction.X);
+    }
+
+    // D14: in the Text Field dialog the "Document text" section lists the document's user text,
+    // and the "Dim value" section's evaluated result follows the chosen style.
+    [Fact]
+    public void TextFieldDialog_ListsDocumentTextAndDimValueResult()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      doc.Strings.SetString("Client", "Acme");
+      var vm = new TextFieldViewModel(doc, true);
+      var dialog = TextFieldPanel.CreateDialog(vm);
+      string[] keys = null;
+      string dim_result = null;
+
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var d = Application.Instance.Windows.OfType<CommandDialog>().Last();
+        var list = d.Children.OfType<ListBox>().Single();
+        list.SelectedKey = "DocumentText";
+        keys = d.Children.OfType<UserStringsPanelControl>().Single().FilterCollection.Select(i => i.Key).ToArray();
+        list.SelectedKey = "DimValue";
+        d.Children.OfType<DropDown>().Single().SelectedIndex = 0;
+        dim_result = d.Children.OfType<Label>().FirstOrDefault(l => l.Text.StartsWith("%<DimValue"))?.Text;
+        d.Close(Rhino.Commands.Result.Cancel);
+      });
+      dialog.ShowModal();
+
+      Assert.Equal(new[] { "Client" }, keys);
+      Assert.Equal(vm.FormatString, dim_result);
+      Assert.Contains(doc.DimStyles[0].Name, dim_result);
+    }
+
+    // D12: the dimension panel's user arrowhead list offers the document's blocks but not the
+    // hidden ones (names starting with "*").
+    [Fact]
+    public void DimensionPanel_UserArrowListSkipsHiddenBlocks()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      doc.InstanceDefinitions.Add("*Hidden", "");
+      doc.InstanceDefinitions.Add("Arrow", "");
+      var style = doc.DimStyles[0];
+      var obj = new LinearDimensionObject { ObjectType = ObjectType.Annotation, Geometry = new LinearDimension { DimensionStyleId = style.Id, ParentDimensionStyle = style, Font = style.Font, FirstCharFont = style.Font } };
+      doc.Objects.AddRhinoObject(obj);
+      var panel = new LinearDimensionV9Panel(true);
+      panel.SetDataContext(new LinearDimensionV9ViewModel(1, doc, new AnnotationObjectBase[] { obj }, Cep.Properties));
+
+      var blocks = panel.Children.OfType<DropDown>().Select(d => d.DataStore?.Cast<object>().ToList()).First(l => l != null && l.Contains("Arrow"));
+      Assert.DoesNotContain("*Hidden", blocks);
+    }
+  }
+}
