@@ -130,12 +130,6 @@ namespace Rhino.Runtime.Code
 
     protected virtual TextContainer CreateTextContainer() => new TextContainer(this, null);
 
-    public void SetStorage(Uri uri)
-    {
-      _storage = new CodeStorage(uri);
-      OnStorageSet(new CodeStorageSetEventArgs(_storage));
-    }
-
     protected virtual void OnStorageSet(CodeStorageSetEventArgs args) { }
 
     public string GetAbsoluteStoragePath() => Uri.IsFile ? Uri.LocalPath : Uri.ToString();
@@ -219,8 +213,6 @@ namespace Rhino.Runtime.Code
       }
       finally { _current = null; }
     }
-
-    public Task RunAsync(RunContext context) => Task.Run(() => Run(context));
 
     /// <summary>Runs the code several times with one set-up (a loop, a debug session).</summary>
     public void RunGroup(RunGroup group, IEnumerable<RunContext> contexts)

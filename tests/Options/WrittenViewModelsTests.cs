@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Eto.Forms;
 using Rhino.Display;
@@ -117,6 +118,66 @@ namespace Rhino.Tests.Options
 
       var blocks = panel.Children.OfType<DropDown>().Select(d => d.DataStore?.Cast<object>().ToList()).First(l => l != null && l.Contains("Arrow"));
       Assert.DoesNotContain("*Hidden", blocks);
+    }
+
+    // Runs user on the dialog about to be shown, then closes it.
+    static void WhenDialogShown(Action<Dialog> user) => Application.Instance.AsyncInvoke(() =>
+    {
+      var dialog = Application.Instance.Windows.OfType<Dialog>().Last(w => !w.IsDisposed && w.Visible);
+      user(dialog);
+      dialog.Close();
+    });
+
+    // O52: the print dialog opened on a saved image resolution of 300 shows the "300 dpi" preset.
+    [Fact]
+    public void PrintDialog_SavedImageResolutionShowsItsPreset()
+    {
+      EtoApp.Ensure();
+      var settings = PersistentSettings.FromPlugInId(Guid.NewGuid());
+      settings.SetDouble("ImageResolution", 300);
+      object preset = null;
+      WhenDialogShown(d => preset = d.Children.OfType<DropDown>().Single(dd => dd.DataStore?.Cast<object>().Contains("300 dpi") == true).SelectedValue);
+      new PrintDialogUi(RhinoDoc.Create(null).RuntimeSerialNumber, settings);
+      Assert.Equal("300 dpi", preset);
+    }
+
+    // O48/O51: the host's "RhSelectLinetypeDialog" callback lists each linetype with its pattern.
+    [Fact]
+    public void SelectLinetypeDialog_ShowsPatterns()
+    {
+      EtoApp.Ensure();
+      Rhino.UI.Runtime.Initialization.Initialize();
+      var doc = RhinoDoc.Create(null);
+      doc.Linetypes.Add("Dash", new[] { 5.0, 2.0 });
+      using var args = new Rhino.Runtime.NamedParametersEventArgs();
+      args.Set("docSerialNumber", doc.RuntimeSerialNumber);
+      string[] patterns = null;
+      WhenDialogShown(d => patterns = d.Children.OfType<GridView>().Single().DataStore.Cast<LineTypeItem>().Select(i => i.Pattern).ToArray());
+
+      Assert.True(Rhino.Runtime.HostUtils.ExecuteNamedCallback("RhSelectLinetypeDialog", args));
+      Assert.Contains("5 2", patterns);
+    }
+
+    // D14: "Select Object" in the Curve Length section picks only a curve, not the dot also selected.
+    [Fact]
+    public void TextFieldDialog_CurveLengthPicksACurve()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      foreach (var obj in new RhinoObject[] { new TextDotObject { ObjectType = ObjectType.TextDot }, new CurveObject { ObjectType = ObjectType.Curve } })
+      {
+        doc.Objects.AddRhinoObject(obj);
+        doc.Objects.Select(obj.Id);
+      }
+      var vm = new TextFieldViewModel(doc, true);
+      WhenDialogShown(d =>
+      {
+        d.Children.OfType<ListBox>().Single().SelectedKey = "CurveLength";
+        d.Children.OfType<Button>().Single(b => b.Text == "Select Object").PerformClick();
+      });
+      TextFieldPanel.CreateDialog(vm).ShowModal();
+
+      Assert.IsType<CurveObject>(vm.SelectedObject);
     }
   }
 }

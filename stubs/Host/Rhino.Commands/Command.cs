@@ -21,9 +21,8 @@ namespace Rhino.Commands
     public static bool InCommand() => IsCommandRunning;
     public static event System.EventHandler<CommandEventArgs> BeginCommand;
     public static event System.EventHandler<CommandEventArgs> EndCommand;
-    /// <summary>Raises BeginCommand and EndCommand, as the host does around a command it runs.</summary>
+    /// <summary>Raises BeginCommand, as the host does when it starts a command.</summary>
     public static void RaiseBeginCommand(CommandEventArgs e) => BeginCommand?.Invoke(null, e);
-    public static void RaiseEndCommand(CommandEventArgs e) => EndCommand?.Invoke(null, e);
     static readonly System.Collections.Generic.Dictionary<string, System.Guid> g_command_ids = new System.Collections.Generic.Dictionary<string, System.Guid>(System.StringComparer.OrdinalIgnoreCase);
     /// <summary>The id of a known command (each registered name gets one when first looked up); Guid.Empty for an unknown name.</summary>
     public static System.Guid LookupCommandId(string name, bool searchForEnglishName)

@@ -10,7 +10,6 @@ namespace Rhino.Commands
     public string CommandLocalName => CommandEnglishName;
     public System.Guid CommandId { get; }
     public Result CommandResult { get; }
-    public string CommandPluginName => string.Empty;
     public string CommandHelpURL { get; set; }
   }
 }

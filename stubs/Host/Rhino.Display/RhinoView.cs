@@ -16,20 +16,12 @@ namespace Rhino.Display
     public static RhinoView FromRuntimeSerialNumber(uint serialNumber) { foreach (var d in RhinoDoc.OpenDocuments()) foreach (var v in d.Views) if (v.RuntimeSerialNumber == serialNumber) return v; return null; }
     public bool InDynamicViewChange => false;
     public static event System.EventHandler<ViewEventArgs> Modified;
-    internal static void RaiseModified(RhinoView view) => Modified?.Invoke(view, new ViewEventArgs(view));
     public static event System.EventHandler<ViewEventArgs> SetActive;
     public static event System.EventHandler<ViewEventArgs> Create;
     public static event System.EventHandler<ViewEventArgs> Destroy;
     public static event System.EventHandler<ViewEventArgs> Rename;
     /// <summary>Raised when a mouse button goes down in any view.</summary>
     public static event System.EventHandler<Rhino.UI.MouseCallbackEventArgs> BeginMouseDown;
-    public static void RaiseBeginMouseDown(RhinoView view) => BeginMouseDown?.Invoke(view, new Rhino.UI.MouseCallbackEventArgs(view));
-    /// <summary>Makes the view its document's active view and raises SetActive, as the host does when a view gets focus.</summary>
-    public void MakeActive()
-    {
-      if (Document != null) Document.Views.ActiveView = this;
-      SetActive?.Invoke(this, new ViewEventArgs(this));
-    }
     public bool Maximized { get; set; }
     public bool Floating { get; set; }
     /// <summary>The view's window on the screen: at the origin, the main viewport's size.</summary>

@@ -4,7 +4,6 @@ namespace Rhino.DocObjects.Tables
   public class LightTableEventArgs
   {
     public LightTableEventType EventType { get; set; }
-    public int LightIndex { get; set; }
     public Rhino.DocObjects.LightObject NewState { get; set; }
     public Rhino.Geometry.Light OldState { get; set; }
   }

@@ -9,11 +9,7 @@ namespace Rhino.DocObjects
     public Guid ParentId { get; set; }
     public bool IsChild => ParentId != Guid.Empty;
     public bool IsChildOf(Guid parentId) => ParentId == parentId && parentId != Guid.Empty;
-    public bool IsFieldOverriden(Field field) => m_overrides.Contains(field);
-    public void SetFieldOverride(Field field) => m_overrides.Add(field);
-    public void ClearFieldOverride(Field field) => m_overrides.Remove(field);
     public void ClearAllFieldOverrides() => m_overrides.Clear();
-    public bool HasFieldOverrides => m_overrides.Count > 0;
     public DimensionStyle Duplicate()
     {
       var copy = (DimensionStyle)MemberwiseClone();
@@ -35,8 +31,6 @@ namespace Rhino.DocObjects
     public double TextHeight { get; set; } = 1.0;
     public int LengthResolution { get; set; } = 2;
     public System.Drawing.Color MaskColor { get; set; } = System.Drawing.Color.White;
-    public double ArrowLength { get; set; } = 1.0;
-    public double LeaderArrowLength { get; set; } = 1.0;
     public double DimensionScale { get; set; } = 1.0;
     public Font Font { get; set; } = new Font("Arial");
     public enum Field

@@ -93,7 +93,6 @@ namespace Rhino.DocObjects
     public bool PerViewportIsVisibleInNewDetails { get; set; } = true;
     public void DeletePerViewportVisible(System.Guid viewportId) { foreach (var v in Matching(viewportId)) v.Visible = v.PersistentVisibility = null; }
     public void DeleteModelVisible() { }
-    public int GetCustomSectionStyle(out SectionStyle style) { style = null; return -1; }
     public SectionStyle GetCustomSectionStyle() => m_custom_section_style;
     public void SetCustomSectionStyle(SectionStyle style) { m_custom_section_style = style; }
     public void RemoveCustomSectionStyle() { m_custom_section_style = null; }

@@ -14,10 +14,7 @@ namespace Rhino.DocObjects
     public uint ReferenceModelSerialNumber { get; set; }
     public uint ModelSerialNumber { get; set; }
     public uint InstanceDefinitionModelSerialNumber { get; set; }
-    public bool HasId => Id != System.Guid.Empty;
     public bool HasName => !string.IsNullOrEmpty(Name);
-    public bool HasIndex => Index >= 0;
-    public bool IsDocumentControlled => Index >= 0;
     /// <summary>A name is valid when it is not empty, has no leading or trailing blanks and holds no control characters.</summary>
     public static bool IsValidComponentName(string name)
     {

@@ -27,7 +27,6 @@ namespace Rhino.DocObjects
       m_user_strings.Remove(key);
       return true;
     }
-    public int UserStringCount => m_user_strings.Count;
     public int LayerIndex { get; set; }
     public string Name { get; set; } = string.Empty;
     public ObjectColorSource ColorSource { get; set; } = ObjectColorSource.ColorFromLayer;

@@ -36,7 +36,6 @@ namespace Rhino.DocObjects
     public System.IntPtr ConstPointer() => new System.IntPtr(RuntimeSerialNumber);
     public System.IntPtr _InternalGetConstPointer() => ConstPointer();
     public static RhinoObject FromRuntimeSerialNumber(uint serialNumber) { foreach (var d in RhinoDoc.OpenDocuments()) { var o = d.Objects.Find(serialNumber); if (o != null) return o; } return null; }
-    public bool IsHighlighted(bool checkSubObjects) => m_highlighted;
     bool m_highlighted;
     public bool Highlight(bool enable) { m_highlighted = enable; return true; }
     /// <summary>The object's render material: the document's material at the attributes' index, else the default one.</summary>

@@ -19,7 +19,6 @@ namespace Rhino.Geometry
     public double Intensity { get; set; } = 1.0;
     public double ShadowIntensity { get; set; } = 1.0;
     public double HotSpot { get; set; } = 0.5;
-    public double SpotAngleRadians { get; set; } = System.Math.PI / 4;
     public Attenuation AttenuationType { get; set; } = Attenuation.Constant;
     public Vector3d AttenuationVector { get; set; } = new Vector3d(1, 0, 0);
     public Point3d Location { get; set; }

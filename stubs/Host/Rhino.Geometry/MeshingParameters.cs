@@ -23,7 +23,6 @@ namespace Rhino.Geometry
     public static MeshingParameters Default => new MeshingParameters();
     public static MeshingParameters FastRenderMesh => new MeshingParameters { GridAmplification = 1.0, GridAngle = 0.0, GridAspectRatio = 6.0, GridMinCount = 16, RefineAngle = 0.0, RelativeTolerance = 0.65, JaggedSeams = false, RefineGrid = true, SimplePlanes = true, MinimumEdgeLength = 0.0001 };
     public static MeshingParameters QualityRenderMesh => new MeshingParameters { GridAmplification = 1.0, GridAngle = System.Math.PI / 9.0, GridAspectRatio = 0.0, GridMinCount = 16, RefineAngle = System.Math.PI / 9.0, RelativeTolerance = 0.8, JaggedSeams = false, RefineGrid = true, SimplePlanes = false, MinimumEdgeLength = 0.0001 };
-    public static MeshingParameters DefaultAnalysisMesh => new MeshingParameters { GridAspectRatio = 0.0, GridMinCount = 16, RefineAngle = System.Math.PI / 9.0, RelativeTolerance = 0.9 };
 
     public double Density { get; private set; } = -1.0;
     public double Tolerance { get; set; }

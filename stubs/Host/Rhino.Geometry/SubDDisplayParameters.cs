@@ -3,7 +3,6 @@ namespace Rhino.Geometry
 {
   public class SubDDisplayParameters
   {
-    public const uint MinimumDensity = 0;
     public const uint MaximumDensity = 6;
     public const uint DefaultDensity = 4;
 

@@ -30,11 +30,6 @@ namespace Rhino.Geometry
     public static Vector3d operator -(Vector3d a, Vector3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
     public static Vector3d operator -(Vector3d a) => new Vector3d(-a.X, -a.Y, -a.Z);
     public static Vector3d CrossProduct(Vector3d a, Vector3d b) => new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-    public static double VectorAngle(Vector3d a, Vector3d b)
-    {
-      var l = a.Length * b.Length; if (l <= 0) return RhinoMath.UnsetValue;
-      var c = (a * b) / l; if (c > 1) c = 1; if (c < -1) c = -1; return System.Math.Acos(c);
-    }
     public static implicit operator Point3d(Vector3d v) => new Point3d(v.X, v.Y, v.Z);
     public static explicit operator Vector3d(Point3d p) => new Vector3d(p.X, p.Y, p.Z);
     public double this[int index] { get => index == 0 ? m_x : index == 1 ? m_y : m_z; set { if (index == 0) m_x = value; else if (index == 1) m_y = value; else m_z = value; } }

@@ -7,14 +7,14 @@ namespace Rhino.Input.Custom
     public Rhino.DocObjects.ObjectType GeometryFilter { get; set; }
     public bool SubObjectSelect { get; set; } = true;
     public bool GroupSelect { get; set; }
-    /// <summary>Headless host: ends with the objects selected in the active document, Cancel when none is.</summary>
+    /// <summary>Headless host: ends with the objects selected in the active document that pass the filters, Cancel when none does.</summary>
     public Rhino.Input.GetResult Get()
     {
       m_objects.Clear();
       var doc = RhinoDoc.ActiveDoc;
       if (doc != null)
         foreach (var obj in doc.Objects.GetSelectedObjects(false, false))
-          if (CustomGeometryFilter(obj, obj.Geometry, Rhino.Geometry.ComponentIndex.Unset))
+          if ((GeometryFilter == Rhino.DocObjects.ObjectType.None || (obj.ObjectType & GeometryFilter) != 0) && CustomGeometryFilter(obj, obj.Geometry, Rhino.Geometry.ComponentIndex.Unset))
             m_objects.Add(new Rhino.DocObjects.ObjRef(obj));
       m_result = m_objects.Count > 0 ? Rhino.Input.GetResult.Object : Rhino.Input.GetResult.Cancel;
       return m_result;

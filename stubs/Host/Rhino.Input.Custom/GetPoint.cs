@@ -15,7 +15,6 @@ namespace Rhino.Input.Custom
     public void AddSnapPoint(Rhino.Geometry.Point3d point) => m_snap_points.Add(point);
     public bool Constrain(Rhino.Geometry.Line line) => true;
     readonly System.Collections.Generic.List<Rhino.Geometry.Point3d> m_snap_points = new System.Collections.Generic.List<Rhino.Geometry.Point3d>();
-    public void AddSnapPoints(System.Collections.Generic.IEnumerable<Rhino.Geometry.Point3d> points) => m_snap_points.AddRange(points);
     public void ClearSnapPoints() => m_snap_points.Clear();
     public Rhino.Geometry.Point3d[] GetSnapPoints() => m_snap_points.ToArray();
     public void EnableObjectSnapCursors(bool enable) { }

@@ -7,7 +7,6 @@ namespace Rhino.ObjectManager
   {
     static readonly List<ObjectManagerNode> g_head_nodes = new List<ObjectManagerNode>();
     public static ObjectManagerNode[] HeadNodes => g_head_nodes.ToArray();
-    public static void AddHeadNode(ObjectManagerNode node) => g_head_nodes.Add(node);
     /// <summary>The add-sections callback (holder pointer, section id) the host calls for a node's sections; the library hands it to the native core (RHC_SetObjectManagerCallbacks), whoever plays the host sets it here.</summary>
     public static Action<IntPtr, Guid> AddSectionsCallback { get; set; }
   }

@@ -11,8 +11,6 @@ namespace Rhino.PlugIns
     public PersistentSettings WindowPositionSettings { get; } = new PersistentSettings();
     // ---- installed plug-ins, kept in memory ----
     static readonly System.Collections.Generic.List<PlugInInfo> g_installed = new System.Collections.Generic.List<PlugInInfo>();
-    /// <summary>Registers an installed plug-in (what the host's plug-in manager would know of).</summary>
-    public static void AddInstalledPlugIn(PlugInInfo info) => g_installed.Add(info);
     public static bool AskOnLoadProtection { get; set; }
     /// <summary>The settings folder of a plug-in (or of the application when plugIn is null): under the data folder.</summary>
     public static string SettingsDirectoryHelper(bool localUser, PlugIn plugIn, System.Guid rhinoId)

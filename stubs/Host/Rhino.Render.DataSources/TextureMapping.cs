@@ -14,7 +14,6 @@ namespace Rhino.Render.DataSources
       var array = pObjectArray == System.IntPtr.Zero ? null : System.Runtime.InteropServices.GCHandle.FromIntPtr(pObjectArray).Target as Rhino.Runtime.InternalRhinoObjectArray;
       m_objects = array?.ToArray() ?? new Rhino.DocObjects.RhinoObject[0];
     }
-    public Rhino.DocObjects.RhinoObject[] ObjectSelection => m_objects;
     public TextureMapping_OSCFlags ObjectSelectionContains() => m_objects.Length > 0 ? TextureMapping_OSCFlags.IsOnlyObject : TextureMapping_OSCFlags.None;
     public bool EditChannel_On() => m_edit_channel_on;
     public void EditChannel_SetOn(bool on) { m_edit_channel_on = on; }

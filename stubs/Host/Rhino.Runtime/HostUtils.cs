@@ -60,7 +60,6 @@ namespace Rhino.Runtime
     public static void DebugString(string format, params object[] args) => System.Diagnostics.Debug.WriteLine(string.Format(format, args));
     public static void LogDebugEvent(string message) => System.Diagnostics.Debug.WriteLine(message);
 
-    public static void RegisterPlatformService<T>(T service) where T : class => g_platform_services[typeof(T)] = service;
     public static T GetPlatformService<T>() where T : class => g_platform_services.TryGetValue(typeof(T), out var s) ? (T)s : null;
     /// <summary>The printers the headless host knows: none.</summary>
     public static string[] GetPrinterNames() => new string[0];

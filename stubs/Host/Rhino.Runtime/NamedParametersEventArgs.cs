@@ -48,7 +48,6 @@ namespace Rhino.Runtime
     public bool TryGetVector(string name, out Rhino.Geometry.Vector3d value) => TryGet(name, out value);
     public void Set(string name, Rhino.Geometry.Vector3d value) => m_values[name] = value;
     public bool TryGetWindowImageHandle(string name, out System.IntPtr value) => TryGet(name, out value);
-    public void SetWindowImageHandle(string name, System.IntPtr value) => m_values[name] = value;
     public void Dispose() { }
     public bool TryGetPoints(string name, out Rhino.Geometry.Point3d[] value) => TryGet(name, out value);
     public bool TryGetHatchObjects(string name, out System.Collections.Generic.List<Rhino.DocObjects.HatchObject> value) { value = null; if (!m_values.TryGetValue(name, out var o) || !(o is System.Collections.Generic.IEnumerable<Rhino.DocObjects.HatchObject> list)) return false; value = new System.Collections.Generic.List<Rhino.DocObjects.HatchObject>(list); return true; }

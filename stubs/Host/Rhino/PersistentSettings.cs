@@ -45,7 +45,6 @@ namespace Rhino
     /// <summary>Keys the host's settings editor does not list.</summary>
     public HashSet<string> HiddenKeys { get; } = new HashSet<string>();
     public void HideSettingFromUserInterface(string key) => HiddenKeys.Add(key);
-    public bool ContainsModifiedValues(PersistentSettings allUserSettings) => m_values.Count > 0;
     public bool HiddenFromUserInterface { get; set; }
     public void SetDefault<T>(string key, T value) => m_defaults[key] = value;
     public void SetDefault(string key, object value) { if (value == null) m_defaults.Remove(key); else m_defaults[key] = value; }
@@ -90,8 +89,6 @@ namespace Rhino
     public bool TryGetInteger(string key, out int value) => TryGet(key, out value);
     public void SetInteger(string key, int value) => Set(key, value);
 
-    public uint GetUnsignedInteger(string key, uint defaultValue) => Get(key, defaultValue);
-    public void SetUnsignedInteger(string key, uint value) => Set(key, value);
 
     public double GetDouble(string key) => Get<double>(key);
     public double GetDouble(string key, double defaultValue) => Get(key, defaultValue);
@@ -134,7 +131,6 @@ namespace Rhino
     public bool TryGetGuid(string key, out Guid value) => TryGet(key, out value);
     public void SetGuid(string key, Guid value) => Set(key, value);
 
-    public DateTime GetDate(string key, DateTime defaultValue) => Get(key, defaultValue);
     public bool TryGetDate(string key, out DateTime value) => TryGet(key, out value);
     public void SetDate(string key, DateTime value) => Set(key, value);
 

@@ -8,8 +8,6 @@ namespace Rhino
     /// <summary>Whether the main window is parented to the desktop; the stand-in has no window parent.</summary>
     public static bool IsParentDesktop { get; set; }
     public static event System.EventHandler EscapeKeyPressed;
-    /// <summary>Raises EscapeKeyPressed, as the host does when Esc is pressed.</summary>
-    public static void RaiseEscapeKeyPressed() => EscapeKeyPressed?.Invoke(null, System.EventArgs.Empty);
     public static string LoggedInUserName { get; set; } = string.Empty;
     public static bool IsLoggedInAsTelteRaUser { get; set; }
     /// <summary>Scripts run, newest last (the stand-in runs no commands).</summary>
@@ -20,19 +18,15 @@ namespace Rhino
     public static bool RunScript(uint documentSerialNumber, string script, string mruDisplayString, bool echo) { Scripts.Add(script); return true; }
     public static bool RunMenuScript(string script) { Scripts.Add(script); return true; }
     public static event System.EventHandler<CommandPromptChangedEventArgs> CommandPromptChanged;
-    /// <summary>Raises CommandPromptChanged, as the host does when a command shows a new prompt.</summary>
-    public static void RaiseCommandPromptChanged(CommandPromptChangedEventArgs e) => CommandPromptChanged?.Invoke(null, e);
     public static event System.EventHandler Idle;
     public delegate void KeyboardHookEvent(int key);
     public static event KeyboardHookEvent KeyboardEvent;
-    public static void RaiseKeyboardEvent(int key) => KeyboardEvent?.Invoke(key);
     public static bool IsSafeModeEnabled { get; set; }
     /// <summary>Raises Idle, as the host does when its message queue is empty.</summary>
     public static void RaiseIdle() => Idle?.Invoke(null, System.EventArgs.Empty);
     public static event System.EventHandler AppSettingsChanged;
     public static void RaiseAppSettingsChanged() => AppSettingsChanged?.Invoke(null, System.EventArgs.Empty);
     public static event System.EventHandler<PersistentSettingsSavedEventArgs> SettingsSaved;
-    public static void RaiseSettingsSaved() => SettingsSaved?.Invoke(null, new PersistentSettingsSavedEventArgs(true));
     public static void WriteLine(string message) => System.Console.WriteLine(message);
     public static void WriteLine(string format, object arg0) => System.Console.WriteLine(format, arg0);
     public static void WriteLine(string format, object arg0, object arg1) => System.Console.WriteLine(format, arg0, arg1);
@@ -55,8 +49,6 @@ namespace Rhino
     public static event System.EventHandler Initialized;
     /// <summary>Raises Initialized, as the host does once it has started up.</summary>
     public static void RaiseInitialized() => Initialized?.Invoke(null, System.EventArgs.Empty);
-    /// <summary>Raises Closing, as the host does when it shuts down.</summary>
-    public static void RaiseClosing() => Closing?.Invoke(null, System.EventArgs.Empty);
     public static bool AreTelteRaOnlyFeaturesEnabled { get; set; }
     public static bool IsRunningUnattended { get; set; }
   }

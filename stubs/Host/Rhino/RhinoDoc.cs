@@ -6,7 +6,6 @@ namespace Rhino
     public string Name { get; set; }
     public ViewUserInterfaceList ViewUserInterface { get; } = new ViewUserInterfaceList();
     public static event System.EventHandler<Rhino.DocObjects.Tables.LightTableEventArgs> LightTableEvent;
-    internal static void RaiseLightTableEvent(RhinoDoc doc, Rhino.DocObjects.Tables.LightTableEventArgs args) => LightTableEvent?.Invoke(doc, args);
     static readonly System.Collections.Generic.List<RhinoDoc> g_docs = new System.Collections.Generic.List<RhinoDoc>();
     static uint g_next_serial = 1;
     public RhinoDoc()
@@ -96,11 +95,9 @@ namespace Rhino
     public double ModelAbsoluteTolerance { get; set; } = 0.001;
     public double ModelAngleToleranceRadians { get; set; } = System.Math.PI / 180.0;
     public double ModelAngleToleranceDegrees { get => ModelAngleToleranceRadians * 180.0 / System.Math.PI; set => ModelAngleToleranceRadians = value * System.Math.PI / 180.0; }
-    public double ModelRelativeTolerance { get; set; }
     public double PageAbsoluteTolerance { get; set; } = 0.001;
     public double PageAngleToleranceRadians { get; set; } = System.Math.PI / 180.0;
     public double PageAngleToleranceDegrees { get => PageAngleToleranceRadians * 180.0 / System.Math.PI; set => PageAngleToleranceRadians = value * System.Math.PI / 180.0; }
-    public double PageRelativeTolerance { get; set; }
     /// <summary>The scale the last unit change applied to the model's or the layouts' geometry (1 when not scaled).</summary>
     public double LastModelUnitScale { get; private set; } = 1.0;
     public double LastPageUnitScale { get; private set; } = 1.0;
@@ -170,15 +167,11 @@ namespace Rhino
     public static event System.EventHandler<DocumentEventArgs> NewDocument;
     public static event System.EventHandler<DocumentEventArgs> CloseDocument;
     public static event System.EventHandler<DocumentEventArgs> ActiveDocumentChanged;
-    /// <summary>Raises ActiveDocumentChanged, as the host does when another document becomes active.</summary>
-    public static void RaiseActiveDocumentChanged(RhinoDoc doc) => ActiveDocumentChanged?.Invoke(doc, new DocumentEventArgs(doc));
     public static event System.EventHandler<DocumentOpenEventArgs> BeginOpenDocument;
     public static event System.EventHandler<DocumentOpenEventArgs> EndOpenDocument;
     public static event System.EventHandler<DocumentSaveEventArgs> BeginSaveDocument;
     public static event System.EventHandler<DocumentSaveEventArgs> EndSaveDocument;
     public static event System.EventHandler<DocumentEventArgs> DocumentPropertiesChanged;
-    /// <summary>Raises DocumentPropertiesChanged, as the host does after the document's properties change.</summary>
-    public void RaiseDocumentPropertiesChanged() => DocumentPropertiesChanged?.Invoke(this, new DocumentEventArgs(this));
     public static event System.EventHandler<Rhino.DocObjects.Tables.LinetypeTableEventArgs> LinetypeTableEvent;
     internal void RaiseLinetypeTableEvent(Rhino.DocObjects.Tables.LinetypeTableEventType type, int index, Rhino.DocObjects.Linetype oldState)
       => LinetypeTableEvent?.Invoke(this, new Rhino.DocObjects.Tables.LinetypeTableEventArgs(this, type, index, oldState));

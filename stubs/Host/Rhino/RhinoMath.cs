@@ -17,9 +17,7 @@ namespace Rhino
     public const double ZeroTolerance = 2.3283064365386963e-10;
     public const double SqrtEpsilon = 1.490116119385000000e-8;
     public const double Epsilon = 2.2204460492503131e-16;
-    public const double DefaultAngleTolerance = System.Math.PI / 180.0;
     public static bool IsValidDouble(double x) => x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x);
-    public static bool IsValidSingle(float x) => x != UnsetSingle && !float.IsNaN(x) && !float.IsInfinity(x);
     public static double ToRadians(double degrees) => degrees * System.Math.PI / 180.0;
     public static double ToDegrees(double radians) => radians * 180.0 / System.Math.PI;
     public static double Clamp(double value, double bound1, double bound2) { var min = System.Math.Min(bound1, bound2); var max = System.Math.Max(bound1, bound2); return value < min ? min : value > max ? max : value; }

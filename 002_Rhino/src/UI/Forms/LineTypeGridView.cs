@@ -48,7 +48,8 @@ namespace Rhino.UI.Forms
       LineTypeCollection.Add(new LineTypeItem(lineType.Id)
       {
         Name = lineTypeName,
-        LinetypeIndex = lineType.Index
+        LinetypeIndex = lineType.Index,
+        Pattern = lineType.PatternString(PersistentSettings.RhinoAppSettings.GetInteger("LinetypeUseMM", 0) != 1)
       });
     }
   }

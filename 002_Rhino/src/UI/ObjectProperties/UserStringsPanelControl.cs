@@ -313,6 +313,8 @@ namespace Rhino.UI.ObjectProperties
       m_editing = Math.Max(0, m_editing - 1);
       if (!(e.Item is UserStringItem item))
         return;
+      // A value still reading "(varies)" is not written, as on the Object page; the row reloads.
+      if (item.Value == Localization.LocalizeString("(varies)", 2118)) { Reload(); return; }
       if (e.Column == 0)
       {
         // A renamed key: its value moves to the new key.

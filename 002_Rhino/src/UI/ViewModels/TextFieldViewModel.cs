@@ -21,7 +21,6 @@ namespace Rhino.UI.ViewModels
     public TextFieldViewModel(RhinoDoc doc, bool fromAnnotation = false)
     {
       Doc = doc;
-      FromAnnotation = fromAnnotation;
       FieldTypes = Enum.GetValues(typeof(TextFieldType))
         .Cast<TextFieldType>()
         .Where(t => t != TextFieldType.None)
@@ -39,11 +38,6 @@ namespace Rhino.UI.ViewModels
     #region Document and object
 
     public RhinoDoc Doc { get; }
-
-    /// <summary>
-    /// True when the dialog was opened from an annotation editor.
-    /// </summary>
-    public bool FromAnnotation { get; }
 
     RhinoObject m_selected_object;
     /// <summary>
@@ -100,6 +94,9 @@ namespace Rhino.UI.ViewModels
           break;
         case TextFieldType.DimValue:
           go.GeometryFilter = ObjectType.Annotation;
+          break;
+        case TextFieldType.CurveLength:
+          go.GeometryFilter = ObjectType.Curve;
           break;
       }
       go.Get();

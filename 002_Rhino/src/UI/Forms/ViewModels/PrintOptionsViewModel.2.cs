@@ -37,6 +37,7 @@ namespace Rhino.UI.Forms.ViewModels
       m_settings = settings;
       var pdf = new PrinterDefinition(LOC.STR("Rhino PDF"), settings, InvalidatePreview) { IsRhinoPdf = true, EnablePaperSize = true, ShowResolutionControls = true };
       m_printers.Add(pdf);
+      ShowHardwareDestinationControls = showPrinters;
       if (showPrinters)
       {
         m_printers.Add(new PrinterDefinition(LOC.STR("Image file"), settings, InvalidatePreview) { ShowImageControls = true });
@@ -68,6 +69,7 @@ namespace Rhino.UI.Forms.ViewModels
       m_color_mode = (ViewCaptureSettings.ColorMode)s.GetInteger("ColorMode", (int)ViewCaptureSettings.ColorMode.PrintColor);
       m_resolution = s.GetDouble("Resolution", 300);
       m_image_resolution = s.GetDouble("ImageResolution", 72);
+      m_resolution_preset_index = Math.Max(0, Array.IndexOf(g_resolution_presets, m_image_resolution));
       m_image_width = s.GetDouble("ImageWidth", 1920);
       m_image_height = s.GetDouble("ImageHeight", 1080);
       m_image_units_index = s.GetInteger("ImageUnits", g_size_units.Length - 1);

@@ -144,8 +144,6 @@ namespace Rhino.UI.Internal.TabPanels
       return RunningOnOSX ? null : FromDocument(runtimeSerialNumber);
     }
 
-    public static IEnumerable<TabPanelDockSites> GetDockSites() => Items.Values.ToList();
-
     /// <summary>
     /// Native hook: shows the command prompt's dock bar in the window or document given.
     /// </summary>

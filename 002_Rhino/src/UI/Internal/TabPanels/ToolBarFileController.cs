@@ -140,8 +140,6 @@ namespace Rhino.UI.Internal.TabPanels
         return null;
       RuiFile.LinkFile(file);
       var controller = FromFileId(file.Id);
-      if (controller != null)
-        FileLinked?.Invoke(controller, EventArgs.Empty);
       return controller;
     }
 
@@ -159,16 +157,10 @@ namespace Rhino.UI.Internal.TabPanels
         RuiFile.UnlinkFile(file);
       if (file == null && controller == null)
         return false;
-      FileUnlinked?.Invoke(controller, EventArgs.Empty);
       return true;
     }
 
     public static bool UnlinkFile(ToolBarFileController controller) => controller != null && UnlinkFile(controller.FileId);
-
-    /// <summary>Raised after a file was linked; the sender is its controller.</summary>
-    public static event EventHandler FileLinked;
-    /// <summary>Raised after a file was unlinked; the sender is its controller, when it had one.</summary>
-    public static event EventHandler FileUnlinked;
 
     /// <summary>
     /// Asks for a .rui file to open.
