@@ -518,6 +518,7 @@ namespace Rhino.Tests.Options
     public void GeometryError_OfferedOnNextIdleOnce()
     {
       EtoApp.Ensure();
+      RhinoDoc.Create(null); // the dialog's preview redraws the active document's views
       Rhino.UI.Runtime.Initialization.Initialize();
       using var args = new NamedParametersEventArgs();
       args.Set("Filename", "/tmp/no-such-dir/fragment.3dm");
