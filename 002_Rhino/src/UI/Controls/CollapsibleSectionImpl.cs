@@ -18,11 +18,6 @@ namespace Rhino.UI.Controls
 
     public IntPtr CppPointer => m_ui.CppPointer;
 
-    /// <summary>
-    /// The section the host's callbacks go to.
-    /// </summary>
-    public ICollapsibleSection Client => m_client;
-
     public void ReplaceClient(ICollapsibleSection client)
     {
       m_client = client;
@@ -35,14 +30,6 @@ namespace Rhino.UI.Controls
     }
 
     public event EventHandler ViewModelActivated;
-
-    /// <summary>
-    /// Called just before the section is displayed with its controller.
-    /// </summary>
-    public void OnViewModelActivated()
-    {
-      ViewModelActivated?.Invoke(m_client, EventArgs.Empty);
-    }
 
     public IRdkViewModel ViewModel => GenericController.FromCppPointer(UnsafeNativeMethods.CRdkCmnUiWithController_Controller(m_ui.CppPointer)) as IRdkViewModel;
 

@@ -8,8 +8,6 @@ namespace Rhino.UI.Controls
   /// </summary>
   public interface IHeaderButtonHandler
   {
-    void DeleteThis();
-
     bool OnButtonClicked(int index);
 
     bool ButtonDetails(int index, ref Bitmap iconOut, ref string sToolTipOut);

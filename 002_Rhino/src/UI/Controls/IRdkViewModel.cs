@@ -5,6 +5,5 @@ namespace Rhino.UI.Controls
   /// </summary>
   public interface IRdkViewModel
   {
-    System.IntPtr CppPointer { get; }
   }
 }

@@ -7,14 +7,12 @@ namespace Rhino.UI.Controls
   public abstract class EtoCollapsibleSection3 : EtoCollapsibleSection
   {
     /// <summary>
-    /// The bits passed to UpdateView: refresh the data, enable or disable the controls, update the
-    /// layout.
+    /// The bits passed to UpdateView: refresh the data, update the layout.
     /// </summary>
     [System.Flags]
     public enum UpdateLevel : uint
     {
       Data = 1,
-      EnableDisable = 2,
       Layout = 4,
     }
 

@@ -21,8 +21,6 @@ namespace Rhino.UI.Controls
       Content = m_stack;
     }
 
-    public System.IntPtr CppPointer => m_impl.CppPointer;
-
     public IEnumerable<ICollapsibleSection> Sections => m_sections.ToArray();
 
     public void Add(ICollapsibleSection section)

@@ -9,11 +9,9 @@ namespace Rhino.UI.Controls.BreadCrumbUI
   class BreadCrumbImpl : IDisposable
   {
     private readonly UiWithController m_ui = new UiWithController();
-    private readonly IBreadCrumb m_bread_crumb;
 
     public BreadCrumbImpl(IBreadCrumb breadCrumb)
     {
-      m_bread_crumb = breadCrumb;
     }
 
     public IntPtr CppPointer => m_ui.CppPointer;

@@ -7,8 +7,8 @@ using Rhino.UI.Controls.ThumbnailUI;
 namespace Rhino.UI.Controls.BreadCrumbUI
 {
   /// <summary>
-  /// View model of the bread crumb: the path from the top-level content down to the first selected
-  /// content, read from the controller's content selection, which SelectContents replaces.
+  /// View model of the bread crumb: the first selected content followed by its ancestors, read from
+  /// the controller's content selection, which SelectContents replaces.
   /// </summary>
   class RdkBreadCrumbViewModel : GenericController, INotifyPropertyChanged
   {
@@ -36,8 +36,8 @@ namespace Rhino.UI.Controls.BreadCrumbUI
     }
 
     /// <summary>
-    /// Rebuilds Collection as the chain of contents from the top level down to the first selected
-    /// content; it is empty when nothing is selected.
+    /// Rebuilds Collection as the first selected content (with its 16 pixel icon) followed by its
+    /// ancestors up to the top level; it is empty when nothing is selected.
     /// </summary>
     public void DisplayData()
     {
@@ -49,13 +49,14 @@ namespace Rhino.UI.Controls.BreadCrumbUI
         InternalThumbData child = null;
         for (RenderContent content = selection.ContentAt(0); content != null; content = content.Parent)
         {
-          var data = new InternalThumbData { Id = content.Id, Name = content.Name, Content = content };
+          content.Icon(new System.Drawing.Size(16, 16), out var icon);
+          var data = new InternalThumbData { Id = content.Id, Name = content.Name, Content = content, Image = icon };
           if (child != null)
           {
             child.Parent = data;
             data.Children = new System.Collections.Generic.List<InternalThumbData> { child };
           }
-          collection.Insert(0, data);
+          collection.Add(data);
           child = data;
         }
       }

@@ -15,8 +15,8 @@ namespace Rhino.UI.Controls.NewContentControlUI
     event PropertyChangedEventHandler DropDownChanged;
     ObservableCollection<InternalThumbData> DropDownCollection { get; }
     InternalThumbData DropDownPreviewInternalThumbData { get; }
-    int DropDownThumbWidth { get; set; }
-    int DropDownThumbHeigth { get; set; }
+    int DropDownThumbWidth { get; }
+    int DropDownThumbHeigth { get; }
     Rhino.Render.DataSources.Modes Mode { get; }
     Rhino.Render.DataSources.Sizes Size { get; }
     bool ShowLabels { get; }

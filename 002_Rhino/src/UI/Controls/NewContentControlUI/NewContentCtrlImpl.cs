@@ -10,11 +10,9 @@ namespace Rhino.UI.Controls.NewContentControlUI
   class NewContentCtrlImpl : IDisposable
   {
     private readonly UiWithController m_ui = new UiWithController();
-    private readonly INewContentCtrl m_ctrl;
 
     public NewContentCtrlImpl(INewContentCtrl ctrl)
     {
-      m_ctrl = ctrl;
       ViewModel = new RdkNewContentCtrlViewModel(m_ui.CppPointer, Usage.kAny);
     }
 

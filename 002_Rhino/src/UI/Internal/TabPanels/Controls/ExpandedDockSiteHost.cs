@@ -12,8 +12,6 @@ namespace Rhino.UI.Internal.TabPanels.Controls
   {
     internal ExpandedDockSiteHost(TabPanelDockSiteControl dockSite, TabPanelDockBar dockBar, float dockSiteBandSize, RectangleF dockSiteScreenRectangle)
     {
-      DockSite = dockSite;
-      DockBar = dockBar;
       Resizable = true;
       var bandSize = Math.Max(1, (int)Math.Round(dockSiteBandSize));
       var site = Rectangle.Round(dockSiteScreenRectangle);
@@ -34,10 +32,6 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           break;
       }
     }
-
-    internal TabPanelDockSiteControl DockSite { get; }
-
-    internal TabPanelDockBar DockBar { get; }
 
     internal void SetContent(Control content)
     {

@@ -10,10 +10,8 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
     {
         public XmlArrayAttribute(string elementName)
         {
-            ElementName = elementName;
         }
 
-        public string ElementName { get; }
         public string ChildName { get; set; } = string.Empty;
     }
 }

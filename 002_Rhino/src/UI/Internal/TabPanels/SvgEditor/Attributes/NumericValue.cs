@@ -72,7 +72,6 @@ internal readonly record struct NumericValue(double Value, NumberUnit Unit) : IF
   public static NumericValue operator +(NumericValue left, double right) => left with { Value = left.Value + right };
   public static NumericValue operator -(NumericValue left, double right) => left with { Value = left.Value - right };
   public static NumericValue operator *(NumericValue left, double right) => left with { Value = left.Value * right };
-  public static NumericValue operator /(NumericValue left, double right) => left with { Value = left.Value / right };
   public static NumericValue operator *(NumericValue left, NumericValue right) => left with { Value = left.Value * right.Value };
   public static NumericValue operator /(NumericValue left, NumericValue right) => left with { Value = left.Value / right.Value };
   public static bool operator <(NumericValue left, double right) => left.Value < right;
