@@ -62,10 +62,8 @@ namespace Rhino.Runtime.Code.Text
   /// <summary>Transformers a language applies to a text before running it; maps positions back.</summary>
   public sealed class TransformerStack
   {
-    public int LineOffset { get; set; }
-    public TextPosition ConvertPosition(Execution.BuildKind kind, TextPosition position) => Convert(position);
-    public TextPosition ConvertPosition(SourceGroup group, TextPosition position) => Convert(position);
-    TextPosition Convert(TextPosition p) => new TextPosition(p.LineNumber - LineOffset, p.Column);
+    public TextPosition ConvertPosition(Execution.BuildKind kind, TextPosition position) => position;
+    public TextPosition ConvertPosition(SourceGroup group, TextPosition position) => position;
   }
 }
 
@@ -77,12 +75,9 @@ namespace Rhino.Runtime.Code.Editing
 
   public sealed class EditorSupportCapabilities
   {
-    public bool Diagnostics { get; private set; }
-    public bool Completion { get; private set; }
-    public bool Formatting { get; private set; }
-    public EditorSupportCapabilities WithDiagnostics() { Diagnostics = true; return this; }
-    public EditorSupportCapabilities WithCompletion() { Completion = true; return this; }
-    public EditorSupportCapabilities WithFormatting() { Formatting = true; return this; }
+    public EditorSupportCapabilities WithDiagnostics() => this;
+    public EditorSupportCapabilities WithCompletion() => this;
+    public EditorSupportCapabilities WithFormatting() => this;
   }
 
   /// <summary>Editor support of a language for its code type.</summary>

@@ -16,10 +16,7 @@ namespace Rhino.Runtime.Code.Environments
 
   public sealed class ProgressReport
   {
-    public float Progress { get; }
-    public string Message { get; }
-    public bool IsError { get; }
-    public ProgressReport(float progress, string message, bool isError) { Progress = progress; Message = message; IsError = isError; }
+    public ProgressReport(float progress, string message, bool isError) { }
   }
 
   public class EnvironException : Exception
@@ -54,7 +51,7 @@ namespace Rhino.Runtime.Code.Environments
         var x = i < a.Length ? a[i] : 0; var y = i < b.Length ? b[i] : 0;
         if (x != y) return x.CompareTo(y);
       }
-      return string.Compare(ToVersionString(), other?.ToVersionString(), StringComparison.OrdinalIgnoreCase) == 0 ? 0 : 0;
+      return 0;
     }
     public bool Equals(PackageVersionSpec other) => other is object && string.Equals(ToVersionString(), other.ToVersionString(), StringComparison.OrdinalIgnoreCase);
     public override bool Equals(object obj) => Equals(obj as PackageVersionSpec);
@@ -323,8 +320,7 @@ namespace Rhino.Runtime.Code.Environments
   public abstract class EnvironConnection<TEnviron> : IDisposable
   {
     protected readonly TEnviron m_environ;
-    protected readonly ConnectionContext m_context;
-    protected EnvironConnection(TEnviron environ, ConnectionContext context) { m_environ = environ; m_context = context; }
+    protected EnvironConnection(TEnviron environ, ConnectionContext context) { m_environ = environ; }
     public abstract IEnumerable<IPackageInfo> QueryLocal(CancellationToken token);
     public abstract IEnumerable<IPackageInfo> QueryLocal(IEnumerable<PackageSpec> specs, CancellationToken token);
     public abstract IEnumerable<IPackageInfo> Query(IEnumerable<PackageSpec> specs, EnvironQueryOptions options, CancellationToken token);

@@ -68,9 +68,7 @@ namespace Rhino.Runtime.Code.Execution
   public class RunContext : BuildContext
   {
     public RunContext() { }
-    public RunContext(bool record, bool recompute) { Record = record; Recompute = recompute; }
-    public bool Record { get; }
-    public bool Recompute { get; }
+    public RunContext(bool record, bool recompute) { }
     public CachePolicy CachePolicy { get; set; } = CachePolicy.Cache;
     public bool RecordDocumentUndo { get; set; } = true;
     public bool AutoApplyParams { get; set; } = true;
@@ -203,11 +201,9 @@ namespace Rhino.Runtime.Code.Execution
   public abstract class ParamValueCollectionConverter : IParamValueConverter
   {
     public ParamConverterIdentity Id { get; }
-    public ParamType InputType { get; }
-    public ParamType OutputType { get; }
     public string Category { get; set; }
     public string Description { get; set; }
-    protected ParamValueCollectionConverter(ParamConverterIdentity id, ParamType input, ParamType output) { Id = id; InputType = input; OutputType = output; }
+    protected ParamValueCollectionConverter(ParamConverterIdentity id, ParamType input, ParamType output) { Id = id; }
     public abstract bool Cast(ConvertDirection direction, object data, out object target);
   }
 
@@ -244,20 +240,13 @@ namespace Rhino.Runtime.Code.Execution
   public sealed class ExecFrame
   {
     public ExecEvent Event { get; }
-    public ExecContextId Context { get; }
-    public int ThreadId { get; }
-    public int FrameId { get; }
     public CodeReference Reference { get; }
     public ExecFrameScope Scope { get; }
-    public string ExceptionId { get; }
-    public string ExceptionMessage { get; }
-    public string ExceptionTrace { get; }
-    ExecFrame(ExecEvent e, ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s, string ei = null, string em = null, string et = null)
-    { Event = e; Context = c; ThreadId = t; FrameId = f; Reference = r; Scope = s; ExceptionId = ei; ExceptionMessage = em; ExceptionTrace = et; }
-    public static ExecFrame OnCall(ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s) => new ExecFrame(ExecEvent.Call, c, t, f, r, s);
-    public static ExecFrame OnLine(ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s) => new ExecFrame(ExecEvent.Line, c, t, f, r, s);
-    public static ExecFrame OnReturn(ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s) => new ExecFrame(ExecEvent.Return, c, t, f, r, s);
-    public static ExecFrame OnException(ExecContextId c, int t, int f, CodeReference r, string id, string message, string trace) => new ExecFrame(ExecEvent.Exception, c, t, f, r, null, id, message, trace);
+    ExecFrame(ExecEvent e, CodeReference r, ExecFrameScope s) { Event = e; Reference = r; Scope = s; }
+    public static ExecFrame OnCall(ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s) => new ExecFrame(ExecEvent.Call, r, s);
+    public static ExecFrame OnLine(ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s) => new ExecFrame(ExecEvent.Line, r, s);
+    public static ExecFrame OnReturn(ExecContextId c, int t, int f, CodeReference r, ExecFrameScope s) => new ExecFrame(ExecEvent.Return, r, s);
+    public static ExecFrame OnException(ExecContextId c, int t, int f, CodeReference r, string id, string message, string trace) => new ExecFrame(ExecEvent.Exception, r, null);
   }
 
   public abstract class ExecFrameScope
@@ -313,11 +302,10 @@ namespace Rhino.Runtime.Code.Execution
     public ExecSlotIdentity Id { get; }
     public ExecExpression Expression { get; }
     public string TypeIdentifier { get; }
-    public string ValueRepr { get; }
     public bool CanExpand { get; }
     public bool CanUnroll => m_value is System.Collections.IEnumerable && !(m_value is string);
     protected ExecSlot(ExecSlotIdentity id, ExecExpression expression, string typeRepr, string valueRepr, object value, bool expandable)
-    { Id = id; Expression = expression; TypeIdentifier = typeRepr; ValueRepr = valueRepr; m_value = value; CanExpand = expandable; }
+    { Id = id; Expression = expression; TypeIdentifier = typeRepr; m_value = value; CanExpand = expandable; }
     public virtual ExecSlot[] Expand(bool unrollSeqs) => m_slots.Values.ToArray();
     protected virtual bool TryEvalElement(ExecExpressionToken token, out ExecSlot slot) { slot = null; return false; }
     protected virtual bool TryEvalMember(ExecExpressionToken token, out ExecSlot slot) { slot = m_slots.Values.FirstOrDefault(token.Matches); return slot != null; }

@@ -87,8 +87,7 @@ namespace Rhino.Runtime.Code
   public sealed class QueryYesNo
   {
     readonly Action<QueryChoiceYesNo> _callback;
-    public string Message { get; }
-    public QueryYesNo(string message, Action<QueryChoiceYesNo> callback) { Message = message; _callback = callback; }
+    public QueryYesNo(string message, Action<QueryChoiceYesNo> callback) { _callback = callback; }
     public void Answer(bool yes) => _callback(new QueryChoiceYesNo(yes));
   }
 
@@ -98,35 +97,24 @@ namespace Rhino.Runtime.Code
     public QueryChoiceYesNo(bool yes) { IsYes = yes; }
   }
 
-  /// <summary>Initialization status of a language: steps, a pending query, the end and its diagnostics.</summary>
+  /// <summary>Initialization status of a language: a pending query and the diagnostics its end gives.</summary>
   public sealed class ProgressStatus<T>
   {
     readonly List<Diagnostic> _diagnostics = new List<Diagnostic>();
-    public T Owner { get; }
-    public bool IsInitializing { get; private set; }
-    public bool IsInitialized { get; private set; }
-    public string Message { get; private set; } = string.Empty;
-    public float Progress { get; private set; }
     public QueryYesNo Query { get; private set; }
     public IReadOnlyList<Diagnostic> Diagnostics => _diagnostics;
     public bool HasErrors => _diagnostics.Any(d => d.Severity == DiagnosticSeverity.Error);
-    public event EventHandler Changed;
 
-    public ProgressStatus(T owner) { Owner = owner; }
+    public ProgressStatus(T owner) { }
 
-    public void BeginInit(string message) { IsInitializing = true; IsInitialized = false; Message = message; Progress = 0; Changed?.Invoke(this, EventArgs.Empty); }
-    public void BeginStep(string message, float progress) { Message = message; Progress = progress; Changed?.Invoke(this, EventArgs.Empty); }
-    public void BeginQuery(QueryYesNo query) { Query = query; Message = query.Message; Changed?.Invoke(this, EventArgs.Empty); }
+    public void BeginInit(string message) { }
+    public void BeginStep(string message, float progress) { }
+    public void BeginQuery(QueryYesNo query) { Query = query; }
     public void EndInit() => EndInit(string.Empty, null);
     public void EndInit(string message, Diagnostic diagnostic)
     {
       Query = null;
-      IsInitializing = false;
-      IsInitialized = true;
-      Message = message;
-      Progress = 1;
       if (diagnostic != null) _diagnostics.Add(diagnostic);
-      Changed?.Invoke(this, EventArgs.Empty);
     }
   }
 

@@ -103,19 +103,16 @@ namespace Rhino.Runtime.Code
   public abstract class LanguageStoredLibrary : ILanguageLibrary
   {
     public LanguageSpec LanguageSpec { get; }
-    public Uri Uri { get; }
     public string Name { get; }
-    public PackageSpecifierByText Specifier { get; }
-    public event EventHandler LibraryChanged;
     protected LanguageStoredLibrary(LanguageSpec spec, Uri uri, PackageSpecifierByText specifier)
     {
-      LanguageSpec = spec; Uri = uri; Specifier = specifier;
+      LanguageSpec = spec;
       Name = System.IO.Path.GetFileNameWithoutExtension(uri.IsFile ? uri.LocalPath.TrimEnd('/', '\\') : uri.ToString());
     }
     public abstract LanguageSourceLibrary CreateSourceLibrary();
     /// <summary>The host calls this when the library's files change.</summary>
     public void NotifyChanged() => OnLibraryChanged();
-    protected virtual void OnLibraryChanged() => LibraryChanged?.Invoke(this, EventArgs.Empty);
+    protected virtual void OnLibraryChanged() { }
   }
 
   /// <summary>A script library being edited (sources in memory).</summary>
@@ -123,11 +120,9 @@ namespace Rhino.Runtime.Code
   {
     public LanguageSpec LanguageSpec { get; }
     public string Name { get; }
-    public PackageSpecifierByText Specifier { get; }
-    public event EventHandler LibraryChanged;
-    protected LanguageSourceLibrary(LanguageSpec spec, string name, PackageSpecifierByText specifier) { LanguageSpec = spec; Name = name; Specifier = specifier; }
+    protected LanguageSourceLibrary(LanguageSpec spec, string name, PackageSpecifierByText specifier) { LanguageSpec = spec; Name = name; }
     public void NotifyChanged() => OnLibraryChanged();
-    protected virtual void OnLibraryChanged() => LibraryChanged?.Invoke(this, EventArgs.Empty);
+    protected virtual void OnLibraryChanged() { }
   }
 
   public abstract class PythonModule : LanguageStoredLibrary

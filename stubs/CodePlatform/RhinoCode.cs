@@ -41,10 +41,9 @@ namespace Rhino.Runtime.Code
   public sealed class PlatformLogger : ILogger
   {
     readonly List<string> _lines = new List<string>();
-    public bool Verbose { get; set; }
     public IEnumerable<string> Lines { get { lock (_lines) return _lines.ToArray(); } }
-    public void Info(string message) { lock (_lines) _lines.Add("INFO " + message); if (Verbose) Console.Error.WriteLine("INFO " + message); }
-    public void Warn(string message) { lock (_lines) _lines.Add("WARN " + message); if (Verbose) Console.Error.WriteLine("WARN " + message); }
+    public void Info(string message) { lock (_lines) _lines.Add("INFO " + message); }
+    public void Warn(string message) { lock (_lines) _lines.Add("WARN " + message); }
     public void Error(string message) { lock (_lines) _lines.Add("ERROR " + message); Console.Error.WriteLine("ERROR " + message); }
   }
 

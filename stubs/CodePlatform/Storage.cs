@@ -23,10 +23,9 @@ namespace Rhino.Runtime.Code.Storage
 
   public sealed class PackageExtractZipResult : Result
   {
-    public string Directory { get; }
-    PackageExtractZipResult(bool ok, string message, string dir, Exception e) : base(ok, message, e) { Directory = dir; }
-    public static PackageExtractZipResult Extracted(string dir) => new PackageExtractZipResult(true, "Extracted to " + dir, dir, null);
-    public static PackageExtractZipResult Failed(string message, Exception e = null) => new PackageExtractZipResult(false, message, null, e);
+    PackageExtractZipResult(bool ok, string message, Exception e) : base(ok, message, e) { }
+    public static PackageExtractZipResult Extracted(string dir) => new PackageExtractZipResult(true, "Extracted to " + dir, null);
+    public static PackageExtractZipResult Failed(string message, Exception e = null) => new PackageExtractZipResult(false, message, e);
   }
 
   /// <summary>A resource embedded in an assembly (a file or a zip).</summary>

@@ -13,13 +13,9 @@ namespace Python.Runtime
   public sealed class PythonEngineWrapper
   {
     static readonly List<string> s_basePaths = new List<string>();
-    Func<Exception, bool> _delegateExceptionHandler;
-
-    public string PythonHome { get; }
 
     public PythonEngineWrapper(string pythonHome, int major, int minor)
     {
-      PythonHome = pythonHome;
       if (!PythonEngine.IsInitialized)
       {
         Runtime.PythonDLL = Path.Combine(pythonHome, $"python{major}{minor}.dll");
@@ -190,8 +186,9 @@ namespace Python.Runtime
     public object MarshOutput(object value) => ToManaged(value);
     public object MarshOutput(object value, object context) => ToManaged(value);
 
-    public void BindDelegateExceptionHandler(Func<Exception, bool> handler) => _delegateExceptionHandler = handler;
-    public void BindDefaultDelegateExceptionHandler() => _delegateExceptionHandler = null;
+    // pythonnet raises a callback's Python error to the .NET caller; there is no handler to bind
+    public void BindDelegateExceptionHandler(Func<Exception, bool> handler) { }
+    public void BindDefaultDelegateExceptionHandler() { }
 
     static IEnumerable<PyObject> Items(PyObject o)
     {

@@ -185,29 +185,6 @@ namespace Eto.Headless.Handlers
     }
   }
 
-  public class DocumentControlHandler : ControlHandler
-  {
-    private readonly List<DocumentPage> pages = new List<DocumentPage>();
-
-    public void InsertPage(int index, DocumentPage page)
-    {
-      pages.Insert(index, page);
-      if (Get<int>("SelectedIndex") < 0)
-        Set("SelectedIndex", 0);
-    }
-
-    public DocumentPage GetPage(int index) => pages[index];
-
-    public int GetPageCount() => pages.Count;
-
-    public void RemovePage(int index)
-    {
-      pages.RemoveAt(index);
-      if (Get<int>("SelectedIndex") >= pages.Count)
-        Set("SelectedIndex", pages.Count - 1);
-    }
-  }
-
   public class MenuBarHandler : HeadlessHandler
   {
     public ButtonMenuItem ApplicationMenu => FindOrAdd("&File", 0);

@@ -364,7 +364,7 @@ namespace Eto.Headless.Handlers
     public IEnumerable<FontFamily> AvailableFontFamilies => new[] { FontFamilies.SansFamilyName, FontFamilies.SerifFamilyName, FontFamilies.MonospaceFamilyName }
       .Select(n => new FontFamily(n)).ToList();
 
-    public bool FontFamilyAvailable(string fontFamily) => true;
+    public bool FontFamilyAvailable(string fontFamily) => AvailableFontFamilies.Any(f => string.Equals(f.Name, new FontFamily(fontFamily).Name, StringComparison.OrdinalIgnoreCase));
   }
 
   public class FormattedTextHandler : HeadlessHandler

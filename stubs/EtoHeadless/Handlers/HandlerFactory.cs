@@ -30,7 +30,6 @@ namespace Eto.Headless.Handlers
       Tuple.Create(typeof(TreeGridView.IHandler), typeof(TreeGridViewHandler)),
       Tuple.Create(typeof(Grid.IHandler), typeof(GridHandler)),
       Tuple.Create(typeof(TabControl.IHandler), typeof(TabControlHandler)),
-      Tuple.Create(typeof(DocumentControl.IHandler), typeof(DocumentControlHandler)),
       Tuple.Create(typeof(RichTextArea.IHandler), typeof(RichTextAreaHandler)),
       Tuple.Create(typeof(TextArea.IHandler), typeof(TextAreaHandler)),
       Tuple.Create(typeof(RadioButton.IHandler), typeof(RadioButtonHandler)),

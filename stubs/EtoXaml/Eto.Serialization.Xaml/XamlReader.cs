@@ -24,13 +24,6 @@ namespace Eto.Serialization.Xaml
     const string XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
     const BindingFlags InstanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    /// <summary>Loads the embedded resource named after the instance's type (full name + ".xeto").</summary>
-    public static void Load<T>(T instance)
-      where T : Widget
-    {
-      Load(instance, instance.GetType().FullName + ".xeto");
-    }
-
     /// <summary>Loads the named embedded resource of the instance type's assembly into the instance.</summary>
     public static void Load<T>(T instance, string resourceName)
       where T : Widget

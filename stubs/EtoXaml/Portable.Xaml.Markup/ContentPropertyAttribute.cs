@@ -7,10 +7,6 @@ namespace Portable.Xaml.Markup
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
   public sealed class ContentPropertyAttribute : Attribute
   {
-    public ContentPropertyAttribute()
-    {
-    }
-
     public ContentPropertyAttribute(string name)
     {
       Name = name;
