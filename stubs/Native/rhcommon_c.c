@@ -209,6 +209,14 @@ RHC_EXPORT int RhcStandIn_CallRuiVoidHook(int commandId, int i1, int i2)
   return 1;
 }
 
+/* The toolbar system's SizeCallback: point is an (x, y) pair of doubles read or written; 0 when none is kept. */
+typedef int (*rhc_size_callback)(int commandId, int mode, double *point);
+RHC_EXPORT int RhcStandIn_CallRuiSizeHook(int commandId, int mode, double *point)
+{
+  rhc_size_callback cb = (rhc_size_callback)hook("CRhCmnToolBarsCallbacks_SetRhinoUiFileHooks.sizeCallback");
+  return cb ? cb(commandId, mode, point) : 0;
+}
+
 /* The Options dialog and the Properties panel asking the library for its pages; 0 when no hook is kept. */
 RHC_EXPORT int RhcStandIn_CallAddSystemOptionsPagesHook(void *collection, int isDocPropPage, unsigned int rhinoDocRuntimeSerialNumber)
 {

@@ -18,12 +18,6 @@ namespace Rhino.Tests.RuiIo
     [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
     static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
 
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern IntPtr RhcStandIn_GetHook(string name);
-
-    [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    delegate int NativeSizeHook(int commandId, int mode, ref Rhino.Geometry.Point2d size);
-
     /// <summary>A fresh RUI cache holding a temp copy of Data/UI; returns the copy's folder.</summary>
     static string LoadCopyOfUi([CallerFilePath] string source = "")
     {
@@ -182,31 +176,6 @@ namespace Rhino.Tests.RuiIo
       CRhNewToolbarHooks.SetHooks();
       Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.MacroCount, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
       Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.GroupCount, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
-    }
-
-    // R26: the native core stores a toolbar icon size through the size hook (the larger component
-    // of the point is kept) and reads it back as a square size.
-    [Fact]
-    public void IconSizeHook_StoresAndReadsBackSize()
-    {
-      CRhNewToolbarHooks.SetHooks();
-      // Mono hands back the library's own delegate for a pointer it made, so call it untyped.
-      var hook = Marshal.GetDelegateForFunctionPointer(RhcStandIn_GetHook("CRhCmnToolBarsCallbacks_SetRhinoUiFileHooks.sizeCallback"), typeof(NativeSizeHook));
-      var before = TabPanelSettings.ToolBarImageSize;
-      try
-      {
-        var store = new object[] { (int)UnsafeNativeMethods.ToolbarFileConstants.GetImageSize, 0, new Rhino.Geometry.Point2d(24, 32) };
-        Assert.Equal(1, hook.DynamicInvoke(store));
-        var read = new object[] { (int)UnsafeNativeMethods.ToolbarFileConstants.SetImageSize, 0, new Rhino.Geometry.Point2d(0, 0) };
-        Assert.Equal(1, hook.DynamicInvoke(read));
-        var size = (Rhino.Geometry.Point2d)read[2];
-        Assert.Equal(32, size.X);
-        Assert.Equal(32, size.Y);
-      }
-      finally
-      {
-        TabPanelSettings.ToolBarImageSize = before;
-      }
     }
   }
 }

@@ -414,9 +414,9 @@ namespace Rhino.UI.Controls
                 numeric.BindDataContext(c => c.MaximumDecimalPlaces, useDecimal.Convert(b => b ? UnitSystem.ModelDistanceDisplayPrecision : 0));
                 numeric.BindDataContext(c => c.Increment, useDecimal.Convert<double>(b => b ? 1e-5 : 1.0));
                 numeric.BindDataContext(c => c.Width, useDecimal.Convert(b => (int)numeric.Font.MeasureString(b ? "1.2222222" : "255").Width + 4));
-                // In integer mode, values coming back from the control are rounded to whole
-                // numbers before reaching the model.
-                binding = binding.Convert<float>(i => i, m => ((decimal)m).RoundToInt());
+                // In integer mode the 0-1 component shows as 0-maxIntegralValue, and values coming
+                // back from the control are rounded to whole numbers and scaled back to 0-1.
+                binding = binding.Convert<float>(i => useDecimal.GetValue(numeric.DataContext) ? i : i * maxIntegralValue, m => useDecimal.GetValue(numeric.DataContext) ? m : ((decimal)m).RoundToInt() / maxIntegralValue);
             }
             else
             {

@@ -785,7 +785,7 @@ namespace Rhino.UI.Internal.RuiIo
 
     /// <summary>
     /// Saves off a given RUI file for retrieval by file name or a specific id.  The file is first added to the
-    /// open files collection, and if it is present there it is also stored under its source in the file names.
+    /// open files collection, and if it is present there it is also stored under its lower-cased source in the file names.
     /// </summary>
     /// <param name="file">The RUI file to link to the RUI manager.</param>
     public static void LinkFile(RuiFile file)
@@ -794,7 +794,7 @@ namespace Rhino.UI.Internal.RuiIo
       // This guards against a null or empty id, which AppendOpenFiles rejects.
       if (!OpenFiles.ContainsKey(file.Id)) return;
       // Save off the path in the names dictionary.
-      FileNames[file.Source] = file;
+      FileNames[file.Source.ToLower()] = file;
     }
 
     internal static IEnumerable<RuiFile> GetOpenFileList()

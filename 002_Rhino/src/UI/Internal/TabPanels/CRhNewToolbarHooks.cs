@@ -800,11 +800,11 @@ namespace Rhino.UI.Internal.TabPanels
                     point.X = Drawing.TabIconSize.Width;
                     point.Y = Drawing.TabIconSize.Height;
                     return 1;
-                case (int)UnsafeNativeMethods.ToolbarFileConstants.SetImageSize:
+                case (int)UnsafeNativeMethods.ToolbarFileConstants.GetImageSize:
                     // Both components receive the same stored toolbar image size.
                     point.X = point.Y = TabPanelSettings.ToolBarImageSize;
                     return 1;
-                case (int)UnsafeNativeMethods.ToolbarFileConstants.GetImageSize:
+                case (int)UnsafeNativeMethods.ToolbarFileConstants.SetImageSize:
                     // The stored size is the larger of the two components. For example, (24, 32)
                     // stores 32.
                     TabPanelSettings.ToolBarImageSize = (int)Math.Max(point.X, point.Y);

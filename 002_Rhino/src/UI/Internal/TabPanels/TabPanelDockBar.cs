@@ -599,7 +599,7 @@ namespace Rhino.UI.Internal.TabPanels
         var placement = Placement(docRuntimeSerialNumber);
         var state = Collection?.State(docRuntimeSerialNumber);
         if (state != null && placement != null)
-          dockSite.Control?.Expand(this, placement.DockBandSize.Width, Guid.Empty);
+          dockSite.Control?.Expand(this, dockSite.IsDockedOnSide ? placement.DockBandSize.Width : placement.DockBandSize.Height, Guid.Empty);
       }
     }
 

@@ -338,7 +338,8 @@ namespace Rhino.UI.Internal.TabPanels
     public ToolBarController ToolBar(RuiToolBar toolBar) => toolBar == null ? null : ToolBars.GetItem(toolBar.Id);
 
     /// <summary>
-    /// The toolbar at index in iteration order, or null.
+    /// The toolbar at index in iteration order among those supported on this platform (as
+    /// FileToolBarCount counts them), or null.
     /// </summary>
     public ToolBarController ToolBarFromIndex(int index)
     {
@@ -348,7 +349,7 @@ namespace Rhino.UI.Internal.TabPanels
       ToolBarController found = null;
       ToolBars.IterateToolBars(true, (id, tb) =>
       {
-        if (i++ == index)
+        if (tb.IsSupportedOnThisPlatform && i++ == index)
           found = tb;
         return found == null;
       });

@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Reflection;
+using Rhino.Runtime;
+using Rhino.Runtime.InteropWrappers;
+using Rhino.UI.Internal.TabPanels;
+using Rhino.UI.Internal.TabPanels.Controls;
+using Xunit;
+using Consts = UnsafeNativeMethods.ToolbarFileConstants;
+
+namespace Rhino.Tests.RuiIo
+{
+  /// <summary>Slips reviewers suspected in the toolbar hooks, as the native core reaches them.</summary>
+  public class SuspectedSlipsTests
+  {
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern Guid RhcStandIn_CallRuiGuidHook(int commandId, IntPtr stringPointer, Guid uuid1, Guid uuid2, Guid uuid3, int i);
+    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
+    static extern int RhcStandIn_CallRuiSizeHook(int commandId, int mode, double[] point);
+
+    static string DataFile(string name, [CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "Data", name);
+
+    // R23 (old toolbars: CRhToolbarHooks): Platforms.rui holds a Mac-only toolbar and one for all
+    // platforms; the native core counts the toolbars here (1), then asks for ids 0..count-1 and
+    // gets the supported one, not the Mac-only one.
+    [Fact]
+    public void ToolBarIdByIndex_SkipsToolBarsOfOtherPlatform()
+    {
+      EtoApp.Ensure();
+      var path = Path.Combine(Path.GetTempPath(), "slips-" + Guid.NewGuid().ToString("N"), "Platforms.rui");
+      Directory.CreateDirectory(Path.GetDirectoryName(path));
+      File.Copy(DataFile("Slips/Platforms.rui"), path);
+      CRhToolbarHooks.SetHooks();
+      Guid fileId;
+      using (var wrapper = new StringWrapper(path))
+        fileId = RhcStandIn_CallRuiGuidHook((int)ToolBarCommandIdType.LinkToFile, wrapper.ConstPointer, Guid.Empty, Guid.Empty, Guid.Empty, 0);
+      Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)ToolBarCommandIdType.FileToolBarCount, fileId, Guid.Empty, IntPtr.Zero, 0));
+      Assert.Equal(new Guid("7c2d1e4f-3a5b-4d6c-8e9f-0000000000b2"),
+        RhcStandIn_CallRuiGuidHook((int)ToolBarCommandIdType.FileToolBarIdByToolBarIndex, IntPtr.Zero, fileId, Guid.Empty, Guid.Empty, 0));
+    }
+
+    // R26: the native core sets the toolbar image size, then gets it back.
+    [Fact]
+    public void ImageSize_SetThenGet_KeepsSize()
+    {
+      var before = TabPanelSettings.ToolBarImageSize;
+      CRhNewToolbarHooks.SetHooks();
+      try
+      {
+        Assert.Equal(1, RhcStandIn_CallRuiSizeHook((int)Consts.SetImageSize, 0, new double[] { 24, 32 }));
+        var point = new double[2];
+        Assert.Equal(1, RhcStandIn_CallRuiSizeHook((int)Consts.GetImageSize, 0, point));
+        Assert.Equal(new double[] { 32, 32 }, point);
+        Assert.Equal(32, TabPanelSettings.ToolBarImageSize);
+      }
+      finally
+      {
+        TabPanelSettings.ToolBarImageSize = before;
+      }
+    }
+
+    // R2, R6: the default group restored for a document is docked on the top site, which auto-hides;
+    // showing it pops the site out one band deep: the band's height (the width is the depth on a
+    // side site).
+    [Fact]
+    public void ShowOnAutoHideTopSite_PopsOutBandHeight()
+    {
+      EtoApp.Ensure();
+      NewCallbacks.SetNamedCallbacks();
+      var doc = RhinoDoc.Create(null);
+      foreach (var name in new[] { "Rhino.UI.Internal.TabPanels.NamedCallbacks.CreateWindowsDockSite", "Rhino.UI.Internal.NamedCallbacks.RestoreTabPanelCollections" })
+        using (var args = new NamedParametersEventArgs())
+        {
+          args.Set("documentSerialNumber", doc.RuntimeSerialNumber);
+          args.Set("dockSite", (uint)ControlBarDockLocation.Top);
+          Assert.True(HostUtils.ExecuteNamedCallback(name, args));
+        }
+      var bar = TabPanelDockBars.FromDockBarId(new Guid("5A5B89A0-830F-C90D-5F60-35C2E907E18C"));
+      var placement = bar.Placement(doc.RuntimeSerialNumber);
+      var (location, bandSize) = (placement.DockLocation, placement.DockBandSize);
+      var site = TabPanelDockSites.FindOrCreate(0, doc).Top;
+      try
+      {
+        bar.Show(doc.RuntimeSerialNumber, false);
+        bar.SetDockLocation(doc.RuntimeSerialNumber, ControlBarDockLocation.Top);
+        placement.DockBandSize = new Eto.Drawing.Size(250, 60);
+        site.AutoHide = true;
+        TabPanelDockBars.Show(doc.RuntimeSerialNumber, bar.Id);
+        var popOut = (Eto.Forms.Window)typeof(TabPanelDockSiteControl).GetField("_autoForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(site.Control);
+        Assert.Equal(60, popOut.Bounds.Height);
+      }
+      finally
+      {
+        site.Control.CloseExpanded();
+        site.AutoHide = false;
+        bar.Show(doc.RuntimeSerialNumber, false);
+        bar.SetDockLocation(doc.RuntimeSerialNumber, location);
+        placement.DockBandSize = bandSize;
+      }
+    }
+  }
+}
