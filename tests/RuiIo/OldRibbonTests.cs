@@ -45,8 +45,8 @@ namespace Rhino.Tests.RuiIo
     {
       using (var args = GetRibbon())
       {
-        Assert.True(args.TryGetString("dockBarId", out var dockBarId)); // the library hands it as a string
-        Assert.Equal(StandardDockBarId, Guid.Parse(dockBarId));
+        Assert.True(args.TryGetGuid("dockBarId", out var dockBarId));
+        Assert.Equal(StandardDockBarId, dockBarId);
         Assert.True(args.TryGetUnsignedInt("runtimeSerialNumber", out _));
         var panel = Panel(args);
         Assert.Equal("Standard", panel.Controller.SelectedItem.EnglishText);
@@ -62,11 +62,12 @@ namespace Rhino.Tests.RuiIo
       {
         var panel = Panel(args);
         args.TryGetUnsignedInt("runtimeSerialNumber", out var serial);
+        args.TryGetGuid("dockBarId", out var dockBarId); // the host hands back the id it was given
         void Send(int message)
         {
           using (var m = new NamedParametersEventArgs())
           {
-            m.Set("dockBarId", StandardDockBarId);
+            m.Set("dockBarId", dockBarId);
             m.Set("message", message);
             m.Set("runtimeSerialNumber", serial);
             HostUtils.ExecuteNamedCallback(NC + "MessageFromCore", m);

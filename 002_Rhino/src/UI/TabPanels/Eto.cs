@@ -131,7 +131,7 @@ namespace Rhino.UI.TabPanels
 
         args.Set("runtimeSerialNumber", _nextGroupControlRuntimeSerialNumber);
         args.SetWindowHandle("view", hwnd);
-        args.SetGuid("dockBarId", viewModel.DockBarId);
+        args.Set("dockBarId", viewModel.DockBarId);
         TabPanels.Add(control);
       }
     }
