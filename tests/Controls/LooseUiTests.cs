@@ -7,18 +7,13 @@ namespace Rhino.Tests.Controls
 {
   public class LooseUiTests
   {
-    // D42: nested dictionaries of the allowed primitives become compact JSON.
+    // D42: nested dictionaries of the allowed primitives become compact JSON; any other type (a
+    // bool here) is refused.
     [Fact]
-    public void SerializeToJson_WritesCompactJson()
+    public void SerializeToJson_WritesCompactJsonAndRefusesOtherTypes()
     {
       var data = new Dictionary<string, object> { { "a", 1 }, { "b", new Dictionary<string, object> { { "c", "x" } } } };
       Assert.Equal("{\"a\":1,\"b\":{\"c\":\"x\"}}", DataSerializer.SerializeToJson(data));
-    }
-
-    // D42: any other type (a bool here) is refused.
-    [Fact]
-    public void SerializeToJson_RefusesUnsupportedTypes()
-    {
       Assert.Throws<InvalidOperationException>(() => DataSerializer.SerializeToJson(true));
     }
 

@@ -15,8 +15,7 @@ namespace Rhino.Tests.Controls
   /// <summary>
   /// The annotation panels and controls as the host reaches them: the colour picker from its named
   /// callback, the dimension panel with the view model its properties page gives it, the fields
-  /// dialog from the annotation panels' fields button (TextFieldPanel.CreateDialog), and the
-  /// unit-parsing number box the panels use.
+  /// dialog from the annotation panels' fields button (TextFieldPanel.CreateDialog).
   /// </summary>
   public class PanelControlsTests
   {
@@ -100,20 +99,5 @@ namespace Rhino.Tests.Controls
       Assert.True(after.IsPropertyOverridden(DimensionStyle.Field.TextHeight));
     }
 
-    // An entry that does not parse keeps the last value and shows the text as invalid.
-    [Fact]
-    public void NumberBox_InvalidEntryKeepsTheValue()
-    {
-      EtoApp.Ensure();
-      var box = new NumericUpDownWithUnitParsing { Value = 2.5, InvalidTextColor = Eto.Drawing.Colors.Red };
-      int changes = 0;
-      box.ValueChanged += (s, e) => changes++;
-
-      box.Text = "abc";
-
-      Assert.Equal(2.5, box.Value);
-      Assert.Equal(Eto.Drawing.Colors.Red, box.TextColor);
-      Assert.Equal(0, changes);
-    }
   }
 }

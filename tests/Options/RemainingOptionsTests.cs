@@ -59,5 +59,24 @@ namespace Rhino.Tests.Options
       Assert.Equal(new[] { "Page 1", "Page 2" }, captures.Select(c => c.Key));
       Assert.Equal(pages.Select(p => p.MainViewport.Id), captures.Select(c => c.Value.ViewportId));
     }
+
+    // O24: off Windows, Cancel on the Appearance page puts back the colour scheme picked on it.
+    [Fact]
+    public void Appearance_CancelRevertsDarkMode()
+    {
+      EtoApp.Ensure();
+      bool before = AdvancedSettings.DarkMode;
+      var page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Appearance");
+      var control = (Container)page.PageControl;
+      using (var window = new Form { Content = control })
+      {
+        window.Show();
+        control.Children.OfType<RadioButton>().Single(r => r.Text == (before ? "Light" : "Dark")).Checked = true;
+      }
+      Assert.Equal(!before, AdvancedSettings.DarkMode);
+
+      page.OnCancel();
+      Assert.Equal(before, AdvancedSettings.DarkMode);
+    }
   }
 }

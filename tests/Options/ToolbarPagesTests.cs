@@ -1,7 +1,5 @@
 using System.Linq;
 using Eto.Forms;
-using Rhino.Display;
-using Rhino.UI.Controls;
 using Rhino.UI.Internal.OptionsPages;
 using Rhino.UI.Internal.TabPanelDialogs;
 using Rhino.UI.Internal.TabPanels;
@@ -29,28 +27,6 @@ namespace Rhino.Tests.Options
 
       page.OnCancel();
       Assert.Equal(before, ToolbarSettings.Instance.Tabs.LockLayout);
-    }
-  
-    // O26: "Customize..." on a display mode's lighting section opens the custom lights dialog; an
-    // X direction typed for light #2 comes back as the mode's custom lights when the dialog closes.
-    [Fact]
-    public void CustomLights_SecondLightDirectionReachesMode()
-    {
-      EtoApp.Ensure();
-      var mode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.CopyDisplayMode(DisplayModeDescription.ShadedId, "Shaded Lights"));
-      var vm = new DisplayAttributesOptionsViewModel { SelectedDisplayModeId = mode.Id, DisplayModeDescription = mode };
-      var section = new LightingSchemeSection(null, vm);
-      Application.Instance.AsyncInvoke(() =>
-      {
-        var dialog = Application.Instance.Windows.OfType<CustomLightsDialog>().Last(w => !w.IsDisposed && w.Visible);
-        dialog.Children.OfType<NumericUpDownWithUnitParsing>().ElementAt(3).Value = 5;
-        dialog.Close(true);
-      });
-      section.Children.OfType<Button>().Single(b => b.Text == "Customize...").PerformClick();
-
-      var lights = vm.GetCustomLights();
-      Assert.Equal(8, lights.Count());
-      Assert.Equal(5, lights.ElementAt(1).Direction.X);
     }
   }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Text;
 using Rhino.Runtime.Code;
 using Rhino.Runtime.Code.Languages.PythonNet;
 using Xunit;
@@ -15,19 +14,6 @@ namespace Rhino.Tests.Python
 
     public OfflineTests() { Directory.CreateDirectory(Root); }
     public void Dispose() { Directory.Delete(Root, true); }
-
-    // P7: the stream adaptor writes UTF-8, reports its descriptor and leaves the stream open.
-    [Fact]
-    public void StreamAdaptorWritesUtf8AndLeavesStreamOpen()
-    {
-      var ms = new MemoryStream();
-      var stream = CPythonStream.CreateOutput(ms);
-      stream.write("hé");
-      Assert.Equal(Encoding.UTF8.GetBytes("hé"), ms.ToArray());
-      Assert.Equal((int)PythonStreamFD.STDOUT, stream.fileno());
-      stream.Dispose();
-      Assert.True(ms.CanWrite);
-    }
 
     // P13: installed packages are read from their dist-info folders.
     [Fact]

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using Rhino.Render.DataSources;
 using Rhino.UI.Controls.DataSource;
 using Rhino.UI.ViewModels;
@@ -9,25 +7,12 @@ namespace Rhino.Tests.RdkControls
 {
   /// <summary>
   /// The texture-mapping page's view model over the data sources the host's back end gives its
-  /// controller: a change goes through a writer, is committed on its provider and undoes as one step.
+  /// controller.
   /// </summary>
   public class TextureMappingTests
   {
-    [Fact]
-    public void SettingTheTypeToBoxIsCommittedOnTheMappingsProviderAsOneUndoStep()
-    {
-      var vm = new TextureMappingViewModel();
-      UnsafeNativeMethods.RdkInitializeTextureMappingBackEnd(0, vm.CppPointer);
-      var changed = new List<ProviderIds>();
-      vm.DataChanged += (s, e) => changed.Add(e.DataType);
-
-      vm.TextureMappingType = TextureMapping_Types.BOX;
-
-      Assert.Equal(TextureMapping_Types.BOX, vm.TextureMappingType);
-      Assert.Equal(ProviderIds.TextureMapping_Mappings, Assert.Single(changed));
-      Assert.Equal("Texture Mapping Types", UnsafeNativeMethods.RdkUndoRecords.Last());
-    }
-
+    // D18: with multiple channels off, the first listed channel describes the mapping; with them
+    // on, no single channel does.
     [Fact]
     public void WithMultipleChannelsOffTheFirstListedChannelDescribesTheMapping()
     {

@@ -32,8 +32,8 @@ namespace Rhino.Tests.RuiIo
 
     static int IntHook(Consts command, Guid uuid1 = default, Guid uuid2 = default) => RhcStandIn_CallRuiIntHook((int)command, uuid1, uuid2, IntPtr.Zero, 0);
 
-    // R24: the native core shows a floating toolbar group of a .rui it opened, then asks where it
-    // sits: floating, not docked.
+    // R24: the native core shows a floating toolbar group of a .rui it opened, then asks whether it
+    // is visible and where it sits: floating, not docked.
     [Fact]
     public void ShownFloatingGroup_IsFloatingNotDocked()
     {
@@ -51,6 +51,7 @@ namespace Rhino.Tests.RuiIo
       try
       {
         Assert.Equal(1, IntHook(Consts.ShowGroup, ShapesRuiId, ShapesGroupId));
+        Assert.Equal(1, IntHook(Consts.GroupIsVisible, ShapesRuiId, ShapesGroupId));
         Assert.Equal(1, IntHook(Consts.GroupIsFloating, ShapesRuiId, ShapesGroupId));
         Assert.Equal(0, IntHook(Consts.GroupIsDocked, ShapesRuiId, ShapesGroupId));
       }

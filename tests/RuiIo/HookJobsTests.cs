@@ -68,19 +68,6 @@ namespace Rhino.Tests.RuiIo
       group.Info.Floating = true;
     }
 
-    // R24: the native core shows a toolbar group of an opened .rui and asks whether it is visible.
-    [Fact]
-    public void ShowGroup_MakesGroupVisible()
-    {
-      EtoApp.Ensure();
-      RhinoDoc.Create(null);
-      Assert.Equal(ShapesRuiId, OpenRuiFromNative(CopyOf("UI/Shapes.rui")));
-      FloatShapesGroup();
-      Assert.Equal(1, IntHook(Consts.ShowGroup, ShapesRuiId, ShapesGroupId));
-      Assert.Equal(1, IntHook(Consts.GroupIsVisible, ShapesRuiId, ShapesGroupId));
-      IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty); // closing the file takes its containers down again
-    }
-
     // R21, R24: a .rui the native core closed and opens again from the same path shows its group again.
     [Fact]
     public void RuiReopenedFromSamePath_ShowsGroupAgain()

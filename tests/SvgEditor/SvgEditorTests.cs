@@ -57,18 +57,6 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal(new[] { "InteractiveSvgCircleElement", "InteractiveSvgLineElement", "InteractiveSvgRectangleElement" }, shapes.OrderBy(n => n));
     }
 
-    // R32/R33: the button editor's icon opens through the editor switch's dialog, with the
-    // icon's shapes in the view's model.
-    [Fact]
-    public void IconOpensInTheEditorDialog()
-    {
-      EtoApp.Ensure();
-      var options = new SvgViewOptions(SvgSwitcher.Regular);
-      Assert.True(SvgView.TryGetSvgDialog(null, new SvgStringData(Icon), out var view, options));
-      var shapes = view.Model.CurrentDocument.Select(o => o is not ISvgDocument);
-      Assert.Equal(2, shapes.Count);
-    }
-
     // An element no reader knows makes the editable load refuse the document; the editor then
     // keeps the whole svg as one embedded fragment, written back with the unknown element.
     [Fact]

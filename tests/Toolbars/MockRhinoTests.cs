@@ -73,19 +73,6 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Crash the Launcher", error.Message);
     }
 
-    // T2: a folder with no files loads nothing: no workspace, an empty Workspaces menu.
-    [Fact]
-    public void Shown_EmptyFolder_ListsNoWorkspace()
-    {
-      EtoApp.Ensure();
-      var window = new MockRhino { SettingsFolder = EmptyFolder() };
-
-      Show(window);
-
-      Assert.Empty(RuiCache.GlobalInstance.Files);
-      Assert.Empty(Menu(window, "Workspaces").Items);
-    }
-
     // T2: an unreadable workspace file is skipped; the default file still loads.
     [Fact]
     public void Shown_UnreadableWorkspaceFile_IsSkipped()

@@ -40,6 +40,7 @@ namespace Rhino.UI.Internal.OptionsPages
     public void OnCancel()
     {
       ViewModel.OnCancel();
+      m_colorspage_for_mac?.OnCancel();
     }
 
     /// <summary>
