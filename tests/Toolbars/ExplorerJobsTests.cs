@@ -287,6 +287,32 @@ namespace Rhino.Tests.Toolbars
       Assert.True(File.Exists(path));
     }
 
+    // R34: with the new window layouts, a right click on the contents of a docked toolbar opens the
+    // container's gear menu, whose New Button adds a button to the referenced toolbar.
+    [Fact]
+    public void DockedToolbarRightClick_GearMenuNewButton_AddsButton()
+    {
+      var window = Open();
+      const string NewLayouts = "Rhino.Options.TabPanels.UseNewWindowLayouts";
+      PersistentSettings.RhinoAppSettings.SetBool(NewLayouts, true);
+      try
+      {
+        Show(window, () =>
+        {
+          DockShapes(window);
+          Application.Instance.AsyncInvoke(() =>
+          {
+            Headless.ContextMenuAnswers.Enqueue("New Button");
+            window.Instance.Left.Child.GetDescendants().OfType<ToolbarTabContents>().Single()
+              .OnClick(new MouseEventArgs(MouseButtons.Alternate, Keys.None, Eto.Drawing.PointF.Empty));
+          });
+        });
+      }
+      finally { PersistentSettings.RhinoAppSettings.SetBool(NewLayouts, false); }
+
+      Assert.Equal(2, Toolbar().Items.Count);
+    }
+
     /// <summary>Shows the window, docks a container holding the Shapes toolbar on the left of the
     /// current workspace, clicks the container's gear button and picks <paramref name="item"/>;
     /// <paramref name="inDialog"/> runs while a dialog it opens is up.</summary>

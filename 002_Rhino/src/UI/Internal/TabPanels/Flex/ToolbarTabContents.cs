@@ -72,8 +72,9 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             if (e.Buttons == MouseButtons.Alternate)
             {
                 // The gear menu is built here only with the new window layouts and a container
-                // parent; otherwise the host is asked to show it.
-                if (ToolbarSettings.UseNewWindowLayouts && Toolbar.Parent is ContainerData container)
+                // (the toolbar's parent, or for a docked container's toolbar reference the tabbed
+                // control above these contents); otherwise the host is asked to show it.
+                if (ToolbarSettings.UseNewWindowLayouts && (Toolbar.Parent as ContainerData ?? (Parent?.Parent as TabbedControl)?.Data as ContainerData) is ContainerData container)
                 {
                     new GearMenu(Host.Instance, container, RhinoWorkspacePosition.Floating, Host).Show();
                 }
