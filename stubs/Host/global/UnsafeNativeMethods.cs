@@ -1069,7 +1069,7 @@ public static class UnsafeNativeMethods
   public static uint CRhinoDoc_SelectedObjectInfoPaneData(uint docRuntimeSerialNumber, bool checkSubObjects, ref uint objectType, ref int closedInfo, IntPtr pStringHolder)
   {
     var selected = SelectedObjects(docRuntimeSerialNumber);
-    objectType = CRhinoDoc_SelectedObjectTypes(docRuntimeSerialNumber, checkSubObjects);
+    objectType = TypesOf(selected);
     closedInfo = -2;
     if (selected.Length > 0)
       Rhino.Runtime.InteropWrappers.StringHolder.Set(pStringHolder, selected.Select(o => o.ObjectType).Distinct().Count() == 1 ? selected[0].ShortDescription(selected.Length > 1) : "objects");
@@ -1081,7 +1081,8 @@ public static class UnsafeNativeMethods
     var layers = SelectedObjects(docRuntimeSerialNumber).Select(o => o.Attributes.LayerIndex).Distinct().ToArray();
     return layers.Length == 0 ? -2 : layers.Length == 1 ? layers[0] : -1;
   }
-  public static uint CRhinoDoc_SelectedObjectTypes(uint docRuntimeSerialNumber, bool checkSubObjects) => (uint)SelectedObjects(docRuntimeSerialNumber).Aggregate(ObjectType.None, (t, o) => t | o.ObjectType);
+  static uint TypesOf(RhinoObject[] objects) => (uint)objects.Aggregate(ObjectType.None, (t, o) => t | o.ObjectType);
+  public static uint CRhinoDoc_SelectedObjectTypes(uint docRuntimeSerialNumber, bool checkSubObjects) => TypesOf(SelectedObjects(docRuntimeSerialNumber));
   public static void CRhinoUiPanel_Help(IntPtr panel) { }
   public static bool MRAppGeneralSettings_useCommandOptionsDialog() => false;
   /// <summary>The stand-in host offers no updates.</summary>

@@ -151,6 +151,9 @@ namespace Rhino.UI.ObjectProperties
         GetSelectedObjectUserText(SelectedObjects, true);
     }
 
+    /// <summary>The text a value that differs between the selected objects shows.</summary>
+    static string VariesText => Localization.LocalizeString("(varies)", 2118);
+
     /// <summary>
     /// Lists the keys of all objects. A key missing on some objects has AppliesToAll false; a value
     /// that differs between objects shows as "varies". clear empties the list first.
@@ -163,7 +166,7 @@ namespace Rhino.UI.ObjectProperties
       foreach (var key in per_object.SelectMany(strings => strings.AllKeys).Distinct())
       {
         var values = per_object.Where(strings => strings[key] != null).Select(strings => strings[key]).ToArray();
-        var value = values.Distinct().Count() == 1 ? values[0] : Localization.LocalizeString("(varies)", 2118);
+        var value = values.Distinct().Count() == 1 ? values[0] : VariesText;
         items.RemoveAll(item => item.Key == key);
         items.Add(new UserStringItem
         {
@@ -314,7 +317,7 @@ namespace Rhino.UI.ObjectProperties
       if (!(e.Item is UserStringItem item))
         return;
       // A value still reading "(varies)" is not written, as on the Object page; the row reloads.
-      if (item.Value == Localization.LocalizeString("(varies)", 2118)) { Reload(); return; }
+      if (item.Value == VariesText) { Reload(); return; }
       if (e.Column == 0)
       {
         // A renamed key: its value moves to the new key.
