@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Eto.Forms;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
@@ -11,16 +10,13 @@ using Rhino.UI.Controls;
 using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels;
 using Xunit;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.Controls
 {
   /// <summary>Slips the reviewers suspected in the first commit, reproduced where the program reaches them.</summary>
   public class SuspectedSlipsTests
   {
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern Guid RhcStandIn_CallRuiGuidHook(int commandId, IntPtr stringPointer, Guid uuid1, Guid uuid2, Guid uuid3, int i);
 
     // D32: in the picker's RGB sliders (0-255 mode) red shows as 255, and 255 typed for green
     // gives back yellow.

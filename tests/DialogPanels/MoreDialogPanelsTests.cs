@@ -9,6 +9,7 @@ using Rhino.Runtime.InteropWrappers;
 using Rhino.UI;
 using Rhino.UI.DialogPanels;
 using Xunit;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.DialogPanels
 {
@@ -39,10 +40,6 @@ namespace Rhino.Tests.DialogPanels
     /// <summary>Plays the user on the dialog the next modal loop shows.</summary>
     static void WhenShown<T>(Action<T> user) where T : Window
       => Application.Instance.AsyncInvoke(() => user(Application.Instance.Windows.OfType<T>().Last()));
-
-    /// <summary>A hook the library handed to the native core (stubs/Native keeps it by name).</summary>
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern IntPtr RhcStandIn_GetHook(string name);
 
     static NamedParametersEventArgs DocArgs(uint serial)
     {

@@ -11,6 +11,7 @@ using Rhino.UI.Controls;
 using Rhino.UI.ObjectManager;
 using Rhino.UI.ObjectProperties;
 using Xunit;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.ObjectProperties
 {
@@ -23,9 +24,6 @@ namespace Rhino.Tests.ObjectProperties
     static readonly Assembly UiAssembly = typeof(UserStringsPanelControl).Assembly;
     const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
     static long s_collection = 0x52500000;
-
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern IntPtr RhcStandIn_GetHook(string name);
 
     /// <summary>The add-sections callback the library hands the native core at start-up (ObjectManagerSections.SetHooks, from Initialize).</summary>
     static ObjectManagerSections.ObjMgrAddUiSectionsDelegate AddSectionsHook()

@@ -9,6 +9,7 @@ using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Xunit;
 using Consts = UnsafeNativeMethods.RuiFileFunctionConsts;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
@@ -21,10 +22,6 @@ namespace Rhino.Tests.RuiIo
     static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
     static readonly Guid ShapesGroupId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
 
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern Guid RhcStandIn_CallRuiGuidHook(int commandId, IntPtr stringPointer, Guid uuid1, Guid uuid2, Guid uuid3, int i);
     [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
     static extern int RhcStandIn_CallRuiVoidHook(int commandId, int i1, int i2);
 

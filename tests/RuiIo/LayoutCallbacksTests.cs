@@ -9,6 +9,7 @@ using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Xunit;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
@@ -35,9 +36,6 @@ namespace Rhino.Tests.RuiIo
     static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
     static readonly Guid ShapesToolBarId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000b1");
     static readonly Guid CurvesRuiId = new Guid("6b3f0c2e-1d4a-4f5e-9c8b-0000000000f2");
-
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern Guid RhcStandIn_CallRuiGuidHook(int commandId, IntPtr stringPointer, Guid uuid1, Guid uuid2, Guid uuid3, int i);
 
     static string Data(string name, [CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "Data", name);
 

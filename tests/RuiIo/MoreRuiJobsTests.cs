@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Xunit;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
@@ -14,9 +14,6 @@ namespace Rhino.Tests.RuiIo
   {
     const string TP = "Rhino.UI.Internal.TabPanels.NamedCallbacks.";
     static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
-
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
 
     /// <summary>A fresh RUI cache holding a temp copy of Data/UI; returns the copy's folder.</summary>
     static string LoadCopyOfUi([CallerFilePath] string source = "")

@@ -2,13 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Xunit;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
@@ -21,10 +21,6 @@ namespace Rhino.Tests.RuiIo
     static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
     static readonly Guid CircleMacroId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000a1");
     static readonly Guid ShapesGroupId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
-
-    // the native core calling back the toolbar file int hook (stubs/Native)
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
 
     static string DataFolder([CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "Data");
 

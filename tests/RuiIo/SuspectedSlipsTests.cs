@@ -9,16 +9,13 @@ using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
 using Xunit;
 using Consts = UnsafeNativeMethods.ToolbarFileConstants;
+using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
   /// <summary>Slips reviewers suspected in the toolbar hooks, as the native core reaches them.</summary>
   public class SuspectedSlipsTests
   {
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern int RhcStandIn_CallRuiIntHook(int commandId, Guid uuid1, Guid uuid2, IntPtr stringPointer, int i);
-    [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
-    static extern Guid RhcStandIn_CallRuiGuidHook(int commandId, IntPtr stringPointer, Guid uuid1, Guid uuid2, Guid uuid3, int i);
     [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
     static extern int RhcStandIn_CallRuiSizeHook(int commandId, int mode, double[] point);
 
