@@ -581,10 +581,11 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         var msg = $"Uninstalling \"{pkgArgs}\"";
         RhinoCode.Logger.Info(msg);
         progress?.Report(new ProgressReport(0.0f, msg, false));
+        var installed = QueryPackages().ToArray();
         var installResult = PipUninstallSpecs(pkgSpecs, progress);
         if (installResult.ExitCode == 0) {
           RhinoCode.Logger.Info(installResult.Output);
-          return QueryRemovedPackages(installResult);
+          return QueryRemovedPackages(installResult, installed);
         }
 
         // An uninstall failure is marked Extraneous and never goes through the connectivity check.
@@ -764,9 +765,11 @@ import site
       return QueryPackagesFromOutput(pipInstallResult, "Successfully installed");
     }
 
-    protected IEnumerable<CPythonPackage> QueryRemovedPackages(ProcessResult pipUninstallResult)
+    protected IEnumerable<CPythonPackage> QueryRemovedPackages(ProcessResult pipUninstallResult, CPythonPackage[] installed)
     {
-      return QueryPackagesFromOutput(pipUninstallResult, "Successfully uninstalled");
+      // pip has deleted the dist-info folders of what it removed, so the removed packages are taken
+      // from those queried before the uninstall, e.g. "Successfully uninstalled six-1.16.0".
+      return installed.Where(pkg => pipUninstallResult.Output.Contains($"Successfully uninstalled {pkg.Id}-{pkg.Version}"));
     }
 
     protected IEnumerable<CPythonPackage> QueryPackagesFromOutput(ProcessResult pipResult, string prefix)

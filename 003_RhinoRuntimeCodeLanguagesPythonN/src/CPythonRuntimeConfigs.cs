@@ -123,8 +123,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         purged.UnionWith(newest);
       }
 
-      // Receives the full current set, not the kept subset, before the field is replaced.
-      await CPythonStubbler.PurgeExceptAsync(_stubs);
+      await CPythonStubbler.PurgeExceptAsync(purged);
       _stubs = purged;
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Rhino.Runtime.Code;
 using Rhino.Runtime.Code.Languages.PythonNet;
 using Xunit;
@@ -52,20 +51,22 @@ namespace Rhino.Tests.Python
       Assert.Equal(7, CPythonRuntimeConfigs.LoadConfigs(file).RuntimeInfo.Patch);
     }
 
-    // P22: stubs are generated for a small assembly (the engine's: namespace Python.Runtime).
+    // P22: stubs are generated for an assembly (the language's own: namespace
+    // Rhino.Runtime.Code.Languages.PythonNet); instance methods take self, setters the value's type.
     [Fact]
     public void StubsAreGeneratedForAnAssembly()
     {
-      var assembly = Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(CPythonRuntime).Assembly.Location), "TelteRa.Python.Runtime.dll"));
       var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
-      var tree = Activator.CreateInstance(treeType, assembly);
+      var tree = Activator.CreateInstance(treeType, typeof(CPythonRuntime).Assembly);
       var dir = Path.Combine(Root, "p22");
       treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(tree, new object[] { dir });
 
-      Assert.Contains("__all__ = [\"Runtime\"]", File.ReadAllText(Path.Combine(dir, "Python", "__init__.pyi")));
-      var stubs = File.ReadAllText(Path.Combine(dir, "Python", "Runtime", "__init__.pyi"));
-      Assert.Contains("# region: TelteRa.Python.Runtime, Version=", stubs);
-      Assert.Contains("class PythonEngineWrapper(", stubs);
+      Assert.Contains("__all__ = [\"Runtime\"]", File.ReadAllText(Path.Combine(dir, "Rhino", "__init__.pyi")));
+      var stubs = File.ReadAllText(Path.Combine(dir, "Rhino", "Runtime", "Code", "Languages", "PythonNet", "__init__.pyi"));
+      Assert.Contains("# region: Rhino.Runtime.Code.Languages.PythonNet, Version=", stubs);
+      Assert.Contains("class CPythonRuntime(", stubs);
+      Assert.Contains("    def QueryPackages(self) -> ", stubs);
+      Assert.Contains("    def CurrentCulture(self, value: Globalization.CultureInfo): ...", stubs);
     }
   }
 }

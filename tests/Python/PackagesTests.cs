@@ -88,14 +88,18 @@ namespace Rhino.Tests.Python
         Assert.Equal(new[] { "demo-pkg" }, connection.QueryLocal(new[] { new PackageSpec("demo") }, CancellationToken.None).Select(p => p.Id).ToArray());
     }
 
-    // P12: an installed package is uninstalled with pip.
+    // P12: an installed package is uninstalled with pip; it is returned and PackagesRemoved tells of it.
     [PythonFact]
     public void InstalledPackageIsUninstalled()
     {
       var env = NewEnviron("rm");
       env.AddPackages(Environs.Parse(BuildWheel())).ToArray();
       Assert.True(env.Contains(new PackageSpec("demo-pkg")));
-      env.RemovePackages(new[] { new PackageSpec("demo-pkg") }).ToArray();
+      PackagesEventArgs removedArgs = null;
+      env.PackagesRemoved += (_, args) => removedArgs = args;
+      var removed = Assert.Single(env.RemovePackages(new[] { new PackageSpec("demo-pkg") }).ToArray());
+      Assert.Equal("demo-pkg 1.0 Demo package", $"{removed.Id} {removed.Version} {removed.Description}");
+      Assert.Same(removed, Assert.Single(removedArgs.Packages));
       Assert.False(env.Contains(new PackageSpec("demo-pkg")));
     }
 

@@ -122,6 +122,20 @@ namespace Rhino.Tests.Python
       Assert.Contains(path, _py.Runtime.SearchPaths);
     }
 
+    // P23: purging configs that hold stubs of cad 6.0, 7.1, 8.2 and 8.10 keeps 8.2 and 8.10 on disk.
+    [PythonFact]
+    public void PurgeDeletesStubsOfDroppedVersions()
+    {
+      var ids = new[] { "cad-6.0", "cad-7.1", "cad-8.2", "cad-8.10" };
+      var stubsDir = Path.Combine(_py.Runtime.RuntimeDirectory, "site-stubs");
+      foreach (var id in ids) Directory.CreateDirectory(Path.Combine(stubsDir, id));
+      var file = Path.Combine(_py.Root, "p23.json");
+      File.WriteAllText(file, "{ \"runtime\": { \"arch\": \"X64\", \"patch\": 3 }, \"stubs\": ["
+        + string.Join(", ", ids.Select(id => $"{{ \"id\": \"{id}\", \"name\": \"cad\", \"version\": \"{id.Substring(4)}\" }}")) + "] }");
+      CPythonRuntimeConfigs.LoadConfigs(file).PurgeAsync().Wait();
+      Assert.Equal(new[] { "cad-8.10", "cad-8.2" }, Directory.GetDirectories(stubsDir).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+    }
+
     // P25: the interpreter locale follows the runtime's culture.
     [PythonFact]
     public void CultureSetsInterpreterLocale()

@@ -260,7 +260,7 @@ internal class StubsBranch
           // The setter decorator refers to the getter property by name, so it relies on
           // MethodComparer ordering get_X before set_X.
           stubsfile.Source.AppendLine($"    @{name}.setter");
-          stubsfile.Source.AppendLine($"    def {name}(self, value: {returnId}): ...");
+          stubsfile.Source.AppendLine($"    def {name}(self, value: {BuildTypeId(methodInfo.GetParameters().Last().ParameterType, type.Namespace, stubsfile)}): ...");
           continue;
         }
       
@@ -287,6 +287,8 @@ internal class StubsBranch
         else
           stubsfile.Source.Append(inParamIds);
       }
+      else if (!methodInfo.IsStatic)
+        stubsfile.Source.Append("self");
 
       var outParams = methodInfo.GetParameters().Where(p => p.IsOut || p.ParameterType.IsByRef).ToArray();
 
