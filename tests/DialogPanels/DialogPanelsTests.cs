@@ -100,27 +100,40 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal("hello", doc.Notes);
     }
 
-    // D20: ticking End in the Osnap panel turns the host's End snap on.
+    /// <summary>A left click on the control, as the user makes it.</summary>
+    static void Click(Eto.Forms.Control control)
+    {
+      var callback = (Eto.Forms.Control.ICallback)((Eto.ICallbackSource)control).Callback;
+      var e = new Eto.Forms.MouseEventArgs(Eto.Forms.MouseButtons.Primary, Eto.Forms.Keys.None, new Eto.Drawing.PointF(1, 1));
+      callback.OnMouseDown(control, e);
+      callback.OnMouseUp(control, e);
+    }
+
+    // D20: a left click on End in the Osnap panel turns the host's End snap on.
     [Fact]
     public void OsnapPanelTogglesTheHostSnapModes()
     {
       var doc = NewDoc();
-      var panel = OpenPanel<OSnapPanel>(doc);
+      ModelAidSettings.Osnap = true;
       ModelAidSettings.OsnapModes = OsnapModes.None;
-      ((OSnapViewModel)panel.DataContext).End = true;
+      var panel = OpenPanel<OSnapPanel>(doc);
+      panel.Size = new Eto.Drawing.Size(600, 200);
+      Eto.Forms.Application.Instance.RunIteration();
+      Click(panel.Children.OfType<OSnapButtonToggle>().Single(b => b.Text == "End"));
       Assert.Equal(OsnapModes.End, ModelAidSettings.OsnapModes);
     }
 
-    // D21: unticking Curves in the selection filter drops curves from the global filter.
+    // D21: a left click on Curves in the selection filter drops curves from the global filter.
     [Fact]
     public void SelectionFilterNarrowsObjectTypes()
     {
       var doc = NewDoc();
-      var panel = OpenPanel<SelectionFilterUi>(doc);
+      SelectionFilterSettings.Enabled = true;
       SelectionFilterSettings.GlobalGeometryFilter = ObjectType.AnyObject;
-      var vm = (SelectionFilterViewModel)panel.DataContext;
-      vm.Curves = true;
-      vm.Curves = false;
+      RhinoApp.RaiseAppSettingsChanged();
+      var panel = OpenPanel<SelectionFilterUi>(doc);
+      panel.Size = new Eto.Drawing.Size(600, 200);
+      Click(panel.Children.OfType<OSnapButtonToggle>().Single(b => b.ID == "Curves"));
       Assert.Equal(ObjectType.None, SelectionFilterSettings.GlobalGeometryFilter & ObjectType.Curve);
       Assert.NotEqual(ObjectType.None, SelectionFilterSettings.GlobalGeometryFilter & ObjectType.Surface);
     }

@@ -142,7 +142,7 @@ namespace Rhino.Tests.DialogPanels
         var panel = OpenPanel<TutorialsPanel>(doc);
         var vm = (TutorialsViewModel)panel.DataContext;
         vm.PopulateTopics();
-        Assert.Equal("Internet Access Disabled. Contact your IT Department.", vm.Topics.Children.OfType<TutorialItem>().Last().Description);
+        Assert.Equal("Internet Access Disabled. Contact your IT Department.", Assert.Single(vm.Topics.Children.OfType<TutorialItem>()).Description);
       }
       finally
       {

@@ -57,11 +57,13 @@ namespace Rhino.Tests.ObjectProperties
     }
 
     // O2: the Object page's Hyperlink row opens the hyperlink dialog; the address typed there and
-    // accepted with OK becomes the selected object's URL.
+    // accepted with OK becomes the selected object's URL. "Multiple Viewports..." opens the
+    // per-viewport display mode dialog; "Shaded" picked in the Top row becomes the Top override.
     [Fact]
-    public void ObjectPageHyperlinkDialog_SetsTheObjectUrl()
+    public void ObjectPageDialogs_SetTheObjectUrlAndTopDisplayMode()
     {
       var doc = NewDoc();
+      var top = doc.Views.Add("Top");
       var curve = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
       var page = ShownPage(doc, 1, "Object");
       var vm = ((ObjectPropertiesPanel)page.PageControl).ViewModel;
@@ -75,6 +77,22 @@ namespace Rhino.Tests.ObjectProperties
       vm.SetUrlClick();
 
       Assert.Equal("https://example.com/part", curve.Attributes.Url);
+
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<Rhino.UI.Forms.CommandDialog>().Last(w => w.Visible);
+        var grid = dialog.Children.OfType<GridView>().Single();
+        var row = grid.DataStore.Cast<object>().Single(r => (string)r.GetType().GetProperty("ViewportName").GetValue(r) == "Top");
+        // the platform makes the row's drop-down cell and hands it the row
+        var dropDown = (DropDown)((CustomCell)grid.Columns[1].DataCell).CreateCell(new CellEventArgs(grid, null, 0, 1, row, CellStates.None, null));
+        dropDown.DataContext = row;
+        dropDown.SelectedIndex = dropDown.DataStore.Cast<string>().ToList().IndexOf("Shaded");
+        dialog.DefaultButton.PerformClick();
+      });
+      vm.DisplayOverrideSelectedIndex = vm.DisplayOverrideSourceItems.Count - 1;
+      vm.ShowDisplayOverrideDialog();
+
+      Assert.Equal(Rhino.Display.DisplayModeDescription.ShadedId, curve.Attributes.GetDisplayModeOverride(top.ActiveViewportID));
     }
 
     // O3: the Object page's layer picker opens its tree with the child under its parent; picking

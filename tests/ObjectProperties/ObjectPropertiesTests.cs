@@ -107,7 +107,8 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Empty(vm.SelectedObjects);
     }
 
-    // O10: the Dot page, from the classic page list, writes new text onto the selected dot.
+    // O10: the Dot page, from the classic page list, writes new text onto the selected dot; with a
+    // second dot of other text selected as well, the page's text reads "(varies)".
     [Fact]
     public void DotPage_ChangesTheDotText()
     {
@@ -122,6 +123,10 @@ namespace Rhino.Tests.ObjectProperties
       vm.Text = "A1";
 
       Assert.Equal("A1", dot.Text);
+
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = new TextDot("B7", Point3d.Origin) });
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      Assert.Equal("(varies)", ((Container)page.PageControl).Children.OfType<TextArea>().First().Text);
     }
 
     // Attribute user text: a key added on the page lands on every selected object, and removing

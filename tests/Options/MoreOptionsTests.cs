@@ -206,7 +206,7 @@ namespace Rhino.Tests.Options
     }
 
     // O40: unticking "Import unreferenced layers" in the DWG/DXF import options comes back in the
-    // callback's args with Success.
+    // callback's args with Success; the dialog shows Cancel beside OK.
     [Fact]
     public void ImportAcad_UntickedOptionComesBack()
     {
@@ -214,21 +214,25 @@ namespace Rhino.Tests.Options
       Rhino.UI.Runtime.Initialization.Initialize();
       using var args = new NamedParametersEventArgs();
       args.Set("ImportUnreferencedLayers", true);
+      bool? cancelShown = null;
       WhenDialogShown(dialog =>
       {
+        cancelShown = dialog.AbortButton.Visible;
         dialog.Children.OfType<CheckBox>().Single(c => c.Text == "Import unreferenced layers").Checked = false;
         dialog.DefaultButton.PerformClick();
       });
 
       Assert.True(HostUtils.ExecuteNamedCallback("ShowImportAcadUI", args));
 
+      Assert.True(cancelShown);
       Assert.True(args.TryGetBool("Success", out var ok) && ok);
       Assert.True(args.TryGetBool("ImportUnreferencedLayers", out var layers));
       Assert.False(layers);
     }
 
     // O41: in the SLC export options, slicing from meshes turns the angle box off; the choices go
-    // back in the args and success comes back as an int.
+    // back in the args and success comes back as an int. The USD export options dialog (not
+    // scripted) answers OK with success as a bool.
     [Fact]
     public void ExportSlc_UseMeshesDisablesAngleAndComesBack()
     {
@@ -251,6 +255,12 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetBool("UseMeshes", out var meshes) && meshes);
       Assert.True(args.TryGetInt("success", out var success));
       Assert.Equal((int)Rhino.Commands.Result.Success, success);
+
+      using var usd = new NamedParametersEventArgs();
+      usd.Set("scripting", false);
+      WhenDialogShown(dialog => dialog.DefaultButton.PerformClick());
+      Assert.True(HostUtils.ExecuteNamedCallback("ShowExportUsdDialog", usd));
+      Assert.True(usd.TryGetBool("success", out var usdSuccess) && usdSuccess);
     }
 
     // O42: an export-block file conflict skipped "for all conflicts" comes back as Skip (4) and
@@ -386,9 +396,10 @@ namespace Rhino.Tests.Options
       Assert.Equal(new uint[] { 1, 0, 1 }, fields);
     }
 
-    // O47: the layer picked in the Select Layer dialog comes back as its index.
+    // O47: the layer picked in the Select Layer dialog comes back as its index; the name picked in
+    // the Select names dialog comes back under "names".
     [Fact]
-    public void SelectLayer_ReturnsPickedIndex()
+    public void SelectLayerAndSelName_ReturnThePicks()
     {
       EtoApp.Ensure();
       Rhino.UI.Runtime.Initialization.Initialize();
@@ -410,6 +421,20 @@ namespace Rhino.Tests.Options
 
       Assert.True(args.TryGetInt("layer", out var layer));
       Assert.Equal(1, layer);
+
+      foreach (var name in new[] { "Beam", "Column" })
+        doc.Objects.AddRhinoObject(new Rhino.DocObjects.RhinoObject { ObjectType = Rhino.DocObjects.ObjectType.Curve, Attributes = { Name = name } });
+      using var sel = new NamedParametersEventArgs();
+      sel.Set("docSerialNumber", doc.RuntimeSerialNumber);
+      WhenDialogShown(dialog =>
+      {
+        var grid = dialog.Children.OfType<GridView>().Single();
+        grid.SelectRow(grid.DataStore.Cast<Rhino.UI.Forms.SelNameDialogGridItem>().ToList().FindIndex(r => r.Name == "Beam"));
+        dialog.DefaultButton.PerformClick();
+      });
+      Assert.True(HostUtils.ExecuteNamedCallback("RhSelNameDialog", sel));
+      Assert.True(sel.TryGetStrings("names", out var names));
+      Assert.Equal(new[] { "Beam" }, names);
     }
 
     // O48: the linetype units picked (inches, no overrides) come back in the callback's args.

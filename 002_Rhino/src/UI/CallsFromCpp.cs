@@ -157,7 +157,7 @@ namespace Rhino.UI
       args.Set("setCurrentLayer", dialog.SetCurrentLayer);
     }
 
-    /// <summary>Select objects by name: "objectType" and "emptyName" in; the dialog selects the objects.</summary>
+    /// <summary>Select objects by name: "objectType" and "emptyName" in, the picked "names" back.</summary>
     public static void RhSelNameDialog(object sender, NamedParametersEventArgs args)
     {
       var doc = Document(args);
@@ -168,7 +168,9 @@ namespace Rhino.UI
       }
       args.TryGetInt("objectType", out int objectType);
       args.TryGetString("emptyName", out string emptyName);
-      ShowDialog(new SelNameDialog(doc, objectType, emptyName), args);
+      var dialog = new SelNameDialog(doc, objectType, emptyName);
+      if (ShowDialog(dialog, args) == Commands.Result.Success)
+        args.Set("names", dialog.ViewModel.SelectedNames);
     }
 
     /// <summary>Linetype units: the chosen "units" and "allowOverrides" back.</summary>

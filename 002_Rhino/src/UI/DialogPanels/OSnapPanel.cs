@@ -113,7 +113,7 @@ namespace Rhino.UI.DialogPanels
       public OsnapModes Mode;
       public string Id;
       /// <summary>
-      /// The bindings are expressions so BindDataContext can bind one-way to the view model.
+      /// The bindings are expressions so BindDataContext can bind them to the view model.
       /// </summary>
       public Expression<Func<OSnapViewModel, bool?>> Checked;
       public Expression<Func<OSnapViewModel, bool>> Enabled;
@@ -1059,9 +1059,8 @@ namespace Rhino.UI.DialogPanels
           ? Math.Max(0,m_control_size.Width -4)
           : 0;
 
-        // Every binding is one-way from the view model; the controls do not write Checked back
-        // through the binding.
-        btn.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.OneWay);
+        // Checked is bound both ways, so a click writes the snap back to the view model.
+        btn.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.TwoWay);
         if (item.Enabled != null)
           btn.BindDataContext(c => c.Enabled, item.Enabled, DualBindingMode.OneWay);
         btn.CanFocus = true;
@@ -1075,7 +1074,7 @@ namespace Rhino.UI.DialogPanels
           ToolTip = item.ToolTip,
           OSnapMode = item.Mode
         };
-        cb.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.OneWay);
+        cb.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.TwoWay);
         if (item.Enabled != null)
           cb.BindDataContext(c => c.Enabled, item.Enabled, DualBindingMode.OneWay);
         control = cb;
@@ -1213,46 +1212,46 @@ namespace Rhino.UI.DialogPanels
       OsnapContextMenu.Items.Clear( );
 
       var chkEnd = new CheckMenuItem { Text = m_end, ToolTip = m_end_tt };
-      chkEnd.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.End, DualBindingMode.OneWay);
+      chkEnd.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.End, DualBindingMode.TwoWay);
       chkEnd.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkNear = new CheckMenuItem { Text = m_near, ToolTip = m_near_tt };
-      chkNear.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Near, DualBindingMode.OneWay);
+      chkNear.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Near, DualBindingMode.TwoWay);
       chkNear.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPoint = new CheckMenuItem { Text = m_point, ToolTip = m_point_tt };
-      chkPoint.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Point, DualBindingMode.OneWay);
+      chkPoint.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Point, DualBindingMode.TwoWay);
       chkPoint.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkMid = new CheckMenuItem { Text = m_mid, ToolTip = m_mid_tt };
-      chkMid.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Mid, DualBindingMode.OneWay);
+      chkMid.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Mid, DualBindingMode.TwoWay);
       chkMid.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkCen = new CheckMenuItem { Text = m_cen, ToolTip = m_cen_tt };
-      chkCen.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Cen, DualBindingMode.OneWay);
+      chkCen.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Cen, DualBindingMode.TwoWay);
       chkCen.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkInt = new CheckMenuItem { Text = m_int, ToolTip = m_int_tt };
-      chkInt.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Intersect, DualBindingMode.OneWay);
+      chkInt.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Intersect, DualBindingMode.TwoWay);
       chkInt.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPerp = new CheckMenuItem { Text = m_perp, ToolTip = m_perp_tt };
-      chkPerp.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Perp, DualBindingMode.OneWay);
+      chkPerp.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Perp, DualBindingMode.TwoWay);
       chkPerp.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkTan = new CheckMenuItem { Text = m_tan, ToolTip = m_tan_tt };
-      chkTan.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Tan, DualBindingMode.OneWay);
+      chkTan.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Tan, DualBindingMode.TwoWay);
       chkTan.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkQuad = new CheckMenuItem { Text = m_quad, ToolTip = m_quad_tt };
-      chkQuad.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Quad, DualBindingMode.OneWay);
+      chkQuad.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Quad, DualBindingMode.TwoWay);
       chkQuad.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkKnot = new CheckMenuItem { Text = m_knot, ToolTip = m_knot_tt };
-      chkKnot.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Knot, DualBindingMode.OneWay);
+      chkKnot.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Knot, DualBindingMode.TwoWay);
       chkKnot.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkVertex = new CheckMenuItem { Text = m_vertex, ToolTip = m_vertex_tt };
-      chkVertex.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Vertex, DualBindingMode.OneWay);
+      chkVertex.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Vertex, DualBindingMode.TwoWay);
       chkVertex.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       var chkProject = new CheckMenuItem { Text = m_project, ToolTip = m_project_tt };
-      chkProject.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Project, DualBindingMode.OneWay);
+      chkProject.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Project, DualBindingMode.TwoWay);
       chkProject.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       var chkDisable = new CheckMenuItem { Text = m_disable, ToolTip = m_disable_tt };
       // Disable has no Enabled binding, so it stays usable while the other snaps are disabled.
-      chkDisable.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Disable, DualBindingMode.OneWay);
+      chkDisable.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Disable, DualBindingMode.TwoWay);
 
       OsnapContextMenu.Items.Add(chkEnd);
       OsnapContextMenu.Items.Add(chkNear);
@@ -1275,44 +1274,44 @@ namespace Rhino.UI.DialogPanels
       OsnapContextMenu.Items.Clear( );
 
       var chkEndShift = new CheckMenuItem { Text = m_end, ToolTip = m_os_end_tt };
-      chkEndShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.EndShift, DualBindingMode.OneWay);
+      chkEndShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.EndShift, DualBindingMode.TwoWay);
       chkEndShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkNearShift = new CheckMenuItem { Text = m_near, ToolTip = m_os_near_tt };
-      chkNearShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.NearShift, DualBindingMode.OneWay);
+      chkNearShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.NearShift, DualBindingMode.TwoWay);
       chkNearShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPointShift = new CheckMenuItem { Text = m_point, ToolTip = m_os_point_tt };
-      chkPointShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.PointShift, DualBindingMode.OneWay);
+      chkPointShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.PointShift, DualBindingMode.TwoWay);
       chkPointShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkMidShift = new CheckMenuItem { Text = m_mid, ToolTip = m_os_mid_tt };
-      chkMidShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.MidShift, DualBindingMode.OneWay);
+      chkMidShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.MidShift, DualBindingMode.TwoWay);
       chkMidShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkCenShift = new CheckMenuItem { Text = m_cen, ToolTip = m_os_cen_tt };
-      chkCenShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.CenShift, DualBindingMode.OneWay);
+      chkCenShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.CenShift, DualBindingMode.TwoWay);
       chkCenShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkIntShift = new CheckMenuItem { Text = m_int, ToolTip = m_os_int_tt };
-      chkIntShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.IntersectShift, DualBindingMode.OneWay);
+      chkIntShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.IntersectShift, DualBindingMode.TwoWay);
       chkIntShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPerpShift = new CheckMenuItem { Text = m_perp, ToolTip = m_os_perp_tt };
-      chkPerpShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.PerpShift, DualBindingMode.OneWay);
+      chkPerpShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.PerpShift, DualBindingMode.TwoWay);
       chkPerpShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkTanShift = new CheckMenuItem { Text = m_tan, ToolTip = m_os_tan_tt };
-      chkTanShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.TanShift, DualBindingMode.OneWay);
+      chkTanShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.TanShift, DualBindingMode.TwoWay);
       chkTanShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkQuadShift = new CheckMenuItem { Text = m_quad, ToolTip = m_os_quad_tt };
-      chkQuadShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.QuadShift, DualBindingMode.OneWay);
+      chkQuadShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.QuadShift, DualBindingMode.TwoWay);
       chkQuadShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkKnotShift = new CheckMenuItem { Text = m_knot, ToolTip = m_os_knot_tt };
-      chkKnotShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.KnotShift, DualBindingMode.OneWay);
+      chkKnotShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.KnotShift, DualBindingMode.TwoWay);
       chkKnotShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkVertexShift = new CheckMenuItem { Text = m_vertex, ToolTip = m_os_vertex_tt };
-      chkVertexShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.VertexShift, DualBindingMode.OneWay);
+      chkVertexShift.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.VertexShift, DualBindingMode.TwoWay);
       chkVertexShift.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       var chkBetween = new CheckMenuItem { Text = m_os_between, ToolTip = m_os_between_tt };
-      chkBetween.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Between, DualBindingMode.OneWay);
+      chkBetween.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Between, DualBindingMode.TwoWay);
       chkBetween.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPercent = new CheckMenuItem { Text = m_os_percent, ToolTip = m_os_percent_tt };
-      chkPercent.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Percent, DualBindingMode.OneWay);
+      chkPercent.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.Percent, DualBindingMode.TwoWay);
       chkPercent.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       OsnapContextMenu.Items.Add(chkEndShift);
@@ -1336,42 +1335,42 @@ namespace Rhino.UI.DialogPanels
       OsnapContextMenu.Items.Clear( );
 
       var chkFrom = new CheckMenuItem { Text = m_os_from_point, ToolTip = m_os_from_point_tt };
-      chkFrom.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.From, DualBindingMode.OneWay);
+      chkFrom.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.From, DualBindingMode.TwoWay);
       chkFrom.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPerpFrom = new CheckMenuItem { Text = m_os_perp_from, ToolTip = m_os_perp_from_tt };
-      chkPerpFrom.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.PerpFrom, DualBindingMode.OneWay);
+      chkPerpFrom.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.PerpFrom, DualBindingMode.TwoWay);
       chkPerpFrom.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkTanFrom = new CheckMenuItem { Text = m_os_tan_from, ToolTip = m_os_tan_from_tt };
-      chkTanFrom.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.TanFrom, DualBindingMode.OneWay);
+      chkTanFrom.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.TanFrom, DualBindingMode.TwoWay);
       chkTanFrom.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkAlongP = new CheckMenuItem { Text = m_os_along_p, ToolTip = m_os_along_p_tt };
-      chkAlongP.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.AlongP, DualBindingMode.OneWay);
+      chkAlongP.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.AlongP, DualBindingMode.TwoWay);
       chkAlongP.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       var chkOnCrv = new CheckMenuItem { Text = m_os_on_crv, ToolTip = m_os_on_crv_tt };
-      chkOnCrv.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnCrv, DualBindingMode.OneWay);
+      chkOnCrv.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnCrv, DualBindingMode.TwoWay);
       chkOnCrv.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkOnSrf = new CheckMenuItem { Text = m_os_on_srf, ToolTip = m_os_on_srf_tt };
-      chkOnSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnSrf, DualBindingMode.OneWay);
+      chkOnSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnSrf, DualBindingMode.TwoWay);
       chkOnSrf.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkOnPSrf = new CheckMenuItem { Text = m_os_on_poly_srf, ToolTip = m_os_on_poly_srf_tt };
-      chkOnPSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnPSrf, DualBindingMode.OneWay);
+      chkOnPSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnPSrf, DualBindingMode.TwoWay);
       chkOnPSrf.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkOnMesh = new CheckMenuItem { Text = m_os_on_mesh, ToolTip = m_os_on_mesh_tt };
-      chkOnMesh.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnMesh, DualBindingMode.OneWay);
+      chkOnMesh.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.OnMesh, DualBindingMode.TwoWay);
       chkOnMesh.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       var chkPOnCrv = new CheckMenuItem { Text = m_os_persistent_on_crv, ToolTip = m_os_persistent_on_crv_tt };
-      chkPOnCrv.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnCrv, DualBindingMode.OneWay);
+      chkPOnCrv.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnCrv, DualBindingMode.TwoWay);
       chkPOnCrv.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPOnSrf = new CheckMenuItem { Text = m_os_persistent_on_srf, ToolTip = m_os_persistent_on_srf_tt };
-      chkPOnSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnSrf, DualBindingMode.OneWay);
+      chkPOnSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnSrf, DualBindingMode.TwoWay);
       chkPOnSrf.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPOnPSrf = new CheckMenuItem { Text = m_os_persistent_on_poly_srf, ToolTip = m_os_persistent_on_poly_srf_tt };
-      chkPOnPSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnPSrf, DualBindingMode.OneWay);
+      chkPOnPSrf.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnPSrf, DualBindingMode.TwoWay);
       chkPOnPSrf.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       var chkPOnMesh = new CheckMenuItem { Text = m_os_persistent_on_mesh, ToolTip = m_os_persistent_on_mesh_tt };
-      chkPOnMesh.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnMesh, DualBindingMode.OneWay);
+      chkPOnMesh.BindDataContext(c => c.Checked, (OSnapViewModel m) => m.POnMesh, DualBindingMode.TwoWay);
       chkPOnMesh.BindDataContext(c => c.Enabled, (OSnapViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
 
       OsnapContextMenu.Items.Add(chkFrom);

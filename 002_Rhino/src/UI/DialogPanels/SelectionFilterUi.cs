@@ -1116,9 +1116,9 @@ namespace Rhino.UI.DialogPanels
         // buttons, where the block already fills the button.
         button.AlignBlockWidth = uniformSize && display != ButtonDisplay.Text ? Math.Max(0, m_control_size.Width - (ButtonInset * 2)) : 0;
 
-        // Bindings are one-way: clicks do not write the checked state back through them, and mouse
-        // handling reports the control to the view model instead.
-        button.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.OneWay);
+        // Checked is bound both ways, so a click writes the filter back to the view model; mouse
+        // handling also reports the control to the view model.
+        button.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.TwoWay);
         if (item.Enabled != null)
           button.BindDataContext(c => c.Enabled, item.Enabled, DualBindingMode.OneWay);
         if (item.Visible != null)
@@ -1142,7 +1142,7 @@ namespace Rhino.UI.DialogPanels
         if (item.IsSubObjectsToggle)
           checkBox.ThreeState = false;
 
-        checkBox.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.OneWay);
+        checkBox.BindDataContext(c => c.Checked, item.Checked, DualBindingMode.TwoWay);
         if (item.Enabled != null)
           checkBox.BindDataContext(c => c.Enabled, item.Enabled, DualBindingMode.OneWay);
         if (item.Visible != null)
@@ -1260,7 +1260,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select annotations", 431),
         ID = "Annotations"
       };
-      chk_annotations.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Annotations, DualBindingMode.OneWay);
+      chk_annotations.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Annotations, DualBindingMode.TwoWay);
       chk_annotations.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_annotations.Tag = ObjectType.Annotation | ObjectType.TextDot;
 
@@ -1270,7 +1270,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select blocks", 432),
         ID = "Blocks"
       };
-      chk_blocks.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Blocks, DualBindingMode.OneWay);
+      chk_blocks.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Blocks, DualBindingMode.TwoWay);
       chk_blocks.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_blocks.Tag = ObjectType.InstanceReference;
 
@@ -1280,7 +1280,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select control points", 433),
         ID = "ControlPoints"
       };
-      chk_control_points.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.ControlPoints, DualBindingMode.OneWay);
+      chk_control_points.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.ControlPoints, DualBindingMode.TwoWay);
       chk_control_points.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_control_points.Tag = ObjectType.Grip;
       CheckMenuItem chk_curves = new CheckMenuItem()
@@ -1289,7 +1289,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select curves", 434),
         ID = "Curves"
       };
-      chk_curves.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Curves, DualBindingMode.OneWay);
+      chk_curves.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Curves, DualBindingMode.TwoWay);
       chk_curves.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_curves.Tag = ObjectType.Curve | ObjectType.MeshEdge;
       CheckMenuItem chk_hatches = new CheckMenuItem()
@@ -1298,7 +1298,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select hatches", 435),
         ID = "Hatches"
       };
-      chk_hatches.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Hatches, DualBindingMode.OneWay);
+      chk_hatches.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Hatches, DualBindingMode.TwoWay);
       chk_hatches.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_hatches.Tag = ObjectType.Hatch;
 
@@ -1308,7 +1308,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select lights", 436),
         ID = "Lights"
       };
-      chk_lights.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Lights, DualBindingMode.OneWay);
+      chk_lights.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Lights, DualBindingMode.TwoWay);
       chk_lights.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_lights.Tag = ObjectType.Light;
 
@@ -1318,7 +1318,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select meshes", 441),
         ID = "Meshes"
       };
-      chk_meshes.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Meshes, DualBindingMode.OneWay);
+      chk_meshes.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Meshes, DualBindingMode.TwoWay);
       chk_meshes.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_meshes.Tag = ObjectType.Mesh;
 
@@ -1328,7 +1328,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select control cages, morph control objects, detail view and clipping plane objects", 442),
         ID = "Others"
       };
-      chk_others.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Others, DualBindingMode.OneWay);
+      chk_others.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Others, DualBindingMode.TwoWay);
       chk_others.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_others.Tag = ObjectType.Detail | ObjectType.MorphControl | ObjectType.Cage | ObjectType.Phantom | ObjectType.ClipPlane;
 
@@ -1338,7 +1338,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select points", 451),
         ID = "Points"
       };
-      chk_points.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Points, DualBindingMode.OneWay);
+      chk_points.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Points, DualBindingMode.TwoWay);
       chk_points.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_points.Tag = ObjectType.Point | ObjectType.BrepVertex | ObjectType.MeshVertex;
       CheckMenuItem chk_point_clouds = new CheckMenuItem()
@@ -1347,7 +1347,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select point clouds", 452),
         ID = "PointClouds"
       };
-      chk_point_clouds.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.PointClouds, DualBindingMode.OneWay);
+      chk_point_clouds.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.PointClouds, DualBindingMode.TwoWay);
       chk_point_clouds.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_point_clouds.Tag = ObjectType.PointSet;
       CheckMenuItem chk_polysurfaces = new CheckMenuItem()
@@ -1356,7 +1356,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select polysurfaces", 453),
         ID = "Polysurfaces"
       };
-      chk_polysurfaces.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.PolySurfaces, DualBindingMode.OneWay);
+      chk_polysurfaces.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.PolySurfaces, DualBindingMode.TwoWay);
       chk_polysurfaces.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_polysurfaces.Tag = ObjectType.Brep | ObjectType.PolysrfFilter | ObjectType.Extrusion;
 
@@ -1366,7 +1366,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select SubD objects", 698),
         ID = "SubD"
       };
-      chk_subd.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.SubD, DualBindingMode.OneWay);
+      chk_subd.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.SubD, DualBindingMode.TwoWay);
       chk_subd.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_subd.Tag = ObjectType.SubD;
 
@@ -1376,7 +1376,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select surfaces", 454),
         ID = "Surfaces"
       };
-      chk_surfaces.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Surfaces, DualBindingMode.OneWay);
+      chk_surfaces.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Surfaces, DualBindingMode.TwoWay);
       chk_surfaces.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.CheckBoxEnabledState, DualBindingMode.OneWay);
       chk_surfaces.Tag = ObjectType.Surface | ObjectType.Brep | ObjectType.MeshFace | ObjectType.Extrusion;
 
@@ -1386,7 +1386,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Disable selection filter", 1867),
         ID = "Disable"
       };
-      chk_disable.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Disable, DualBindingMode.OneWay);
+      chk_disable.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.Disable, DualBindingMode.TwoWay);
       chk_disable.BindDataContext(c => c.Enabled, (SelectionFilterViewModel m) => m.DisableCheckBoxVisibilityState, DualBindingMode.OneWay);
       chk_disable.BindDataContext(c => c.Visible, (SelectionFilterViewModel m) => m.DisableCheckBoxVisibilityState, DualBindingMode.OneWay);
 
@@ -1396,7 +1396,7 @@ namespace Rhino.UI.DialogPanels
         ToolTip = Localization.LocalizeString("Select sub-objects", 1868),
         ID = "SubObjects"
       };
-      chk_sub_objects.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.SubObjects, DualBindingMode.OneWay);
+      chk_sub_objects.BindDataContext(c => c.Checked, (SelectionFilterViewModel m) => m.SubObjects, DualBindingMode.TwoWay);
       // Relabels the three filters whose names change in sub-objects mode, matching the panel's
       // own labels.
       chk_sub_objects.CheckedChanged += (sender, args) =>

@@ -280,6 +280,7 @@ namespace Rhino.UI.DialogPanels
       var uri = new Uri(url);
       if (!RhinoApp.IsInternetAccessAllowed)
       {
+        Topics.Children.Clear();
         Topics.Children.Add(new TutorialItem(null, Localization.LocalizeString("Internet Access Disabled. Contact your IT Department.", 347), string.Empty, null));
         return;
       }

@@ -37,7 +37,7 @@ namespace Rhino.UI.Forms
 
 		#region Implementation
 		
-		ButtonFlag m_buttons;
+		ButtonFlag m_buttons = (ButtonFlag)DefaultShowButtons;
 
 		public Control Content
 		{

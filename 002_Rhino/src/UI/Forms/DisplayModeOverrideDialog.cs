@@ -257,9 +257,7 @@ namespace Rhino.UI.Forms
       public DisplayOverrideDropDown()
       {
         this.BindDataContext(c => c.DataStore, (DisplayModeOverrideInfo m) => m.DisplayModes, DualBindingMode.OneWay);
-        // One-way binding: the drop-down reads the index but user picks do not flow back through
-        // this binding.
-        this.BindDataContext(c => c.SelectedIndex, (DisplayModeOverrideInfo m) => m.DisplayModeSelectedIndex, DualBindingMode.OneWay);
+        this.BindDataContext(c => c.SelectedIndex, (DisplayModeOverrideInfo m) => m.DisplayModeSelectedIndex, DualBindingMode.TwoWay);
       }
     }
 

@@ -456,7 +456,7 @@ namespace Rhino.UI.Internal
               UserStringChoices
             )
           ),
-          new TableRow(null),
+          null,
         }
       };
 

@@ -81,8 +81,9 @@ namespace Rhino.UI.ViewModels
         }
       }
 
-      // Text and Text2 already raise their own notifications through their setters; these cover
-      // the font and height values.
+      // Text and Text2 are raised again here, after their varies flags are known.
+      RaisePropertyChanged(() => Text);
+      RaisePropertyChanged(() => Text2);
       RaisePropertyChanged(() => TextHeightVaries);
       RaisePropertyChanged(() => PixelHeight);
       RaisePropertyChanged(() => FontDataStore);
