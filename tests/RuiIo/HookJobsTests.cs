@@ -95,7 +95,8 @@ namespace Rhino.Tests.RuiIo
     }
 
     // R14: the native core pops up a toolbar by name at the mouse (new pop-ups on): the toolbar's
-    // pop-up form opens; an unknown name gives the "No toolbar named" message.
+    // pop-up form opens; an unknown name gives the "No toolbar named" message. With new pop-ups
+    // off, the new window layouts' named callback opens the toolbar's cascade panel.
     [Fact]
     public void PopUpToolBar_OpensPopUpForm()
     {
@@ -114,6 +115,14 @@ namespace Rhino.Tests.RuiIo
         using (var name = new StringHolder("Nope"))
           RhcStandIn_CallPopUpToolBarHook(name.ConstPointer());
         Assert.StartsWith("No toolbar named \"Nope\"", Rhino.UI.Dialogs.Messages.Last());
+
+        AdvancedSettings.UseNewToolBarPopUps = false;
+        NewCallbacks.SetNamedCallbacks();
+        using (var name = new StringHolder("Shapes"))
+          RhcStandIn_CallPopUpToolBarHook(name.ConstPointer());
+        var cascade = Eto.Forms.Application.Instance.Windows.OfType<Rhino.UI.Internal.TabPanelForms.CascadePanel>().Last();
+        Assert.True(cascade.Visible);
+        cascade.Close();
       }
       finally
       {

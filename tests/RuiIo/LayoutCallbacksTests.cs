@@ -17,7 +17,7 @@ namespace Rhino.Tests.RuiIo
   /// The window-layout jobs as the host reaches them through the named callbacks of the new window
   /// layouts (what Initialize() registers when UseNewWindowLayouts is set), on a host data folder
   /// made from Data: UI/default.rui, UI/Shapes.rui and Layouts/LeftPanels.rhw (the Shapes toolbar
-  /// docked on the left).
+  /// and the Zebra panel docked on the left).
   /// </summary>
   public class LayoutCallbacksTests : IDisposable
   {
@@ -144,7 +144,7 @@ namespace Rhino.Tests.RuiIo
     }
 
     // R7: with the Left Panels workspace current, the host asks which tabs are open (the docked
-    // Shapes toolbar) and whether a registered panel that is not in it is visible.
+    // Shapes toolbar and Zebra panel) and whether the registered Zebra panel is visible.
     [Fact]
     public void OpenTabIdsAndTabVisible()
     {
@@ -154,11 +154,11 @@ namespace Rhino.Tests.RuiIo
       using (var args = Run(TP + "CRhinoTabbedDockBarDialog::GetOpenTabIds", doc))
       {
         Assert.True(args.TryGetGuids("panelIds", out var ids));
-        Assert.Contains(ShapesToolBarId, ids);
+        Assert.Equal(new[] { ShapesToolBarId, typeof(ZebraPage).GUID }, ids);
       }
       RegisterZebraPage();
       using (var args = Run(IN + "RhinoUiIsTabVisible", doc, a => a.Set("factoryId", typeof(ZebraPage).GUID)))
-        Assert.True(args.TryGetBool("isVisible", out var visible) && !visible);
+        Assert.True(args.TryGetBool("isVisible", out var visible) && visible);
     }
 
     /// <summary>A plug-in's panel, registered with the host's panel system.</summary>

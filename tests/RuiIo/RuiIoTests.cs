@@ -22,7 +22,8 @@ namespace Rhino.Tests.RuiIo
 
     // R8, old window layouts: the host registers a native panel type through the named callback;
     // the definition is kept under its factory id (per document when hasDocContext is missing,
-    // the local caption falling back to the English one), and an empty id is refused.
+    // the local caption falling back to the English one), and an empty id is refused. New window
+    // layouts: the definition is kept as well.
     [Fact]
     public void RegisterPanel_KeepsDefinition_EmptyFactoryIdThrows()
     {
@@ -40,6 +41,19 @@ namespace Rhino.Tests.RuiIo
 
       using (var args = new NamedParametersEventArgs())
         Assert.Throws<ArgumentException>(() => HostUtils.ExecuteNamedCallback("Rhino.UI.TabPanels.NamedCallbacks.RegisterPanel", args));
+
+      EtoApp.Ensure();
+      Rhino.UI.Internal.TabPanels.NewCallbacks.SetNamedCallbacks();
+      using (var args = new NamedParametersEventArgs())
+      {
+        args.Set("factoryId", id);
+        args.Set("englishCaption", "Native Panel");
+        args.Set("hasDocContext", false);
+        Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.TabPanels.NamedCallbacks.RegisterUnmanagedPanel", args));
+      }
+      var newDefinition = Rhino.UI.Internal.TabPanels.TabPanels.Definition(id);
+      Assert.Equal("Native Panel", newDefinition.LocalCaption);
+      Assert.Equal(PanelType.System, newDefinition.PanelType);
     }
 
     // R28: the native command line sets and reads the prompt's place through the named callbacks

@@ -134,7 +134,7 @@ namespace Rhino.UI.Internal.TabPanels
                     var ids = new List<Guid>();
                     if (!workspace.TryGetChildren(out IEnumerable<ContainerData> containers)) return;
                     foreach (ContainerData container in containers)
-                    foreach (ReferencedToolbar child in container.Toolbars)
+                    foreach (IToolbarNode child in container.Children)
                         ids.Add(child.Id);
 
                     a.Handled(true);
@@ -730,6 +730,7 @@ namespace Rhino.UI.Internal.TabPanels
             Point location = (Eto.Drawing.Point) Eto.Forms.Mouse.Position;
             if (args.TryGetPoint2i("location", out System.Drawing.Point loc))
                 location = loc.ToEto();
+            PopUpToolBarForm.PopUp(instance.Doc, toolBarName, location);
         }
 
         private static void RegisterUnmanagedPanel(object sender, NamedParametersEventArgs args)
@@ -743,20 +744,7 @@ namespace Rhino.UI.Internal.TabPanels
 
             if (PanelSystem.Definition(panelId) is { } def) return;
 
-            if (!args.TryGetGuid("plugInId", out var plugInId)) return;
-            if (!args.TryGetWindowImageHandle("imageHandle",
-                    out IntPtr imageHandle)) return;
-            if (!args.TryGetString("englishCaption",
-                    out var englishCaption)) return;
-            if (!args.TryGetString("localizedCaption",
-                    out var localizedCaption)) return;
-            if (!args.TryGetString("iconResourceId",
-                    out var iconResourceId)) return;
-            args.TryGetBool("hasDocContext", out var documentContext);
-
-            // Each caption stands in for the other when blank. If both are blank they stay blank.
-            if (string.IsNullOrWhiteSpace(localizedCaption)) localizedCaption = englishCaption;
-            if (string.IsNullOrWhiteSpace(englishCaption)) englishCaption = localizedCaption;
+            TabPanels.RegisterUnmanagedPanel(args);
         }
 
 
@@ -950,20 +938,21 @@ namespace Rhino.UI.Internal.TabPanels
             if (workspace == null) return;
             bool isVisible = false;
             // The search stops at the first toolbar or panel whose non-empty id matches the
-            // definition. isVisible stays false when the definition is null.
-            foreach (var container in workspace.Children.OfType<ContainerData>())
+            // factory id, in the containers of the dock sites' bands.
+            workspace.TryGetChildren(out IEnumerable<ContainerData> containers);
+            foreach (var container in containers)
             {
                 if (isVisible) break;
                 foreach (var child in container.Children.OfType<IToolbarOrPanel>())
                 {
-                    if (child is NewToolBar toolBar && (tabPanelDefinition?.Id == toolBar.Id &&
+                    if (child is ReferencedToolbar toolBar && (guid == toolBar.Id &&
                                                         toolBar.Id != Guid.Empty))
                     {
                         isVisible = true;
                         break;
                     }
 
-                    if (child is PanelItem panelItem && (tabPanelDefinition?.Id == panelItem.Id &&
+                    if (child is ReferencedPanel panelItem && (guid == panelItem.Id &&
                                                          panelItem.Id != Guid.Empty))
                     {
                         isVisible = true;
