@@ -145,24 +145,25 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(Guid.Empty, RhcStandIn_LastRuiModifiedFileId());
     }
 
-    // R45: the native core asks for the SVG of a macro's image: the file's own icon comes back,
-    // its dark variant when asked for dark mode.
+    // R45: the native core opens a .rui and asks for the SVG of a macro's image: the file's own
+    // icon comes back, its dark variant when asked for dark mode.
     [Fact]
     public void SvgFromMacroHook_AnswersFileIcon()
     {
       EtoApp.Ensure();
       RhinoDoc.Create(null);
       Rhino.UI.Runtime.Initialization.Initialize();
-      var file = ToolBarFileController.LinkToFile(Guid.Empty, CopyOf("Icons.rui"));
+      var fileId = OpenRuiFromNative(CopyOf("Icons.rui"));
       using (var args = new NamedParametersEventArgs())
       {
-        args.Set("fileId", file.FileId);
+        args.Set("fileId", fileId);
         args.Set("macroId", new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000001a1"));
         args.Set("darkMode", true);
         Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.CallsFromCpp.SVGFromMacroHook", args));
         Assert.True(args.TryGetString("svg", out var svg));
         Assert.Contains("fill=\"white\"", svg);
       }
+      IntHook(Consts.RuiClose, fileId, Guid.Empty);
     }
 
     // R46: running unattended, the standard dialogs the host asks the library's dialog service

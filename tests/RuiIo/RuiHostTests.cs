@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Rhino.Runtime;
+using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
@@ -118,7 +119,8 @@ namespace Rhino.Tests.RuiIo
       Assert.Contains("_Circle _Pause", File.ReadAllText(path));
     }
 
-    // R20: the host looks up a group and a macro by id through the RUI named callbacks.
+    // R20: the host looks up a group (with its item's toolbar id, item id and minor version) and a
+    // macro by id through the RUI named callbacks.
     [Fact]
     public void GroupAndMacroLookups_AnswerFromCache()
     {
@@ -131,6 +133,12 @@ namespace Rhino.Tests.RuiIo
         Assert.True(args.TryGetBool("success", out var found) && found);
         Assert.True(args.TryGetString("text", out var text));
         Assert.Equal("Shapes", text);
+        Assert.True(args.TryGetStrings("item.tool_bar_id", out var toolBarIds));
+        Assert.Equal(new[] { "5a1e0f3c-2d4b-4c6e-8f90-0000000000b1" }, toolBarIds);
+        Assert.True(args.TryGetStrings("item.guid", out var itemIds));
+        Assert.Equal(new[] { "5a1e0f3c-2d4b-4c6e-8f90-0000000000e1" }, itemIds);
+        Assert.True(args.TryGetStrings("item.minor_version", out var minorVersions));
+        Assert.Equal(new[] { "1" }, minorVersions);
       }
       using (var args = new NamedParametersEventArgs())
       {
@@ -143,14 +151,33 @@ namespace Rhino.Tests.RuiIo
     }
 
     // R25: the native core runs a macro; its script and tooltip go to the host's toolbar button
-    // manager.
+    // manager. For a .rui the core opened, a menu item's help text comes back and picking the item
+    // runs its macro as a menu script.
     [Fact]
     public void MacroRunScript_HandsScriptToHost()
     {
-      LoadCopyOfData();
+      EtoApp.Ensure();
+      var folder = LoadCopyOfData();
       CRhNewToolbarHooks.SetHooks();
       Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.MacroRunScript, ShapesRuiId, CircleMacroId, IntPtr.Zero, 0));
       Assert.Equal(Tuple.Create("_Circle", "Draw a circle"), UnsafeNativeMethods.ToolBarButtonClicks.Last());
+
+      Guid fileId;
+      using (var path = new StringWrapper(Path.Combine(folder, "Icons.rui")))
+        fileId = RhcStandIn_CallRuiGuidHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiIdFromPath, path.ConstPointer, Guid.Empty, Guid.Empty, Guid.Empty, 0);
+      var menuId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000001e1");
+      var menuItemId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000001e2");
+      using (var help = new StringWrapper())
+      {
+        MenuHook("getMenuItemMessageString", typeof(CRhNewToolbarHooks.GetMenuItemMessageCallback)).DynamicInvoke(fileId, menuId, menuItemId, 0UL, help.NonConstPointer);
+        Assert.Equal("Draws a box", help.ToString());
+      }
+      MenuHook("menuWmCommand", typeof(CRhNewToolbarHooks.OnMenuWmCommandCallback)).DynamicInvoke(fileId, menuId, menuItemId, 0UL);
+      Assert.Equal("_Box", RhinoApp.Scripts.Last());
+      RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiClose, fileId, Guid.Empty, IntPtr.Zero, 0);
     }
+
+    /// <summary>A menu hook the native core keeps (Mono hands back the library's own delegate for it).</summary>
+    static Delegate MenuHook(string name, Type type) => System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(RhcStandIn_GetHook("CRhCmnToolBarsCallbacks_SetMenuHooks." + name), type);
   }
 }

@@ -7,8 +7,10 @@ using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.Controls;
+using Rhino.UI.Internal.TabPanels.IO;
 using Xunit;
 using Consts = UnsafeNativeMethods.ToolbarFileConstants;
+using RuiConsts = UnsafeNativeMethods.RuiFileFunctionConsts;
 using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
@@ -40,9 +42,10 @@ namespace Rhino.Tests.RuiIo
         RhcStandIn_CallRuiGuidHook((int)ToolBarCommandIdType.FileToolBarIdByToolBarIndex, IntPtr.Zero, fileId, Guid.Empty, Guid.Empty, 0));
     }
 
-    // R26: the native core sets the toolbar image size, then gets it back.
+    // R26: the native core sets the toolbar image size, then gets it back; it opens a .rui and
+    // asks for a button's dark SVG by the icon's id.
     [Fact]
-    public void ImageSize_SetThenGet_KeepsSize()
+    public void ImageSizeKept_DarkSvgById()
     {
       var before = TabPanelSettings.ToolBarImageSize;
       CRhNewToolbarHooks.SetHooks();
@@ -58,6 +61,21 @@ namespace Rhino.Tests.RuiIo
       {
         TabPanelSettings.ToolBarImageSize = before;
       }
+
+      EtoApp.Ensure();
+      RuiCache.PushNewCache(new RuiCache());
+      var path = Path.Combine(Path.GetTempPath(), "slips-" + Guid.NewGuid().ToString("N"), "Icons.rui");
+      Directory.CreateDirectory(Path.GetDirectoryName(path));
+      File.Copy(DataFile("Icons.rui"), path);
+      Guid fileId;
+      using (var wrapper = new StringWrapper(path))
+        fileId = RhcStandIn_CallRuiGuidHook((int)RuiConsts.RuiIdFromPath, wrapper.ConstPointer, Guid.Empty, Guid.Empty, Guid.Empty, 0);
+      using (var svg = new StringWrapper())
+      {
+        Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)RuiConsts.SvgFromId, fileId, new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000001b1"), svg.NonConstPointer, 1));
+        Assert.Contains("fill=\"white\"", svg.ToString());
+      }
+      RhcStandIn_CallRuiIntHook((int)RuiConsts.RuiClose, fileId, Guid.Empty, IntPtr.Zero, 0);
     }
 
     // R2, R6: the default group restored for a document is docked on the top site, which auto-hides;

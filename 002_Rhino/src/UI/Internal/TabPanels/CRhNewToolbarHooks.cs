@@ -258,7 +258,7 @@ namespace Rhino.UI.Internal.TabPanels
 
             bool TrySetIcon(ToolbarIcon icon)
             {
-                if ((!darkMode && icon.Light.Id == svgId) || icon.Id == svgId)
+                if (!darkMode && (icon.Light.Id == svgId || icon.Id == svgId))
                 {
                     var light = icon.Light;
                     var s = light is SvgIcon svgIcon ? svgIcon.Svg : light is SvgResourceIcon resourceIcon ? resourceIcon.Svg : null;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
@@ -89,9 +90,12 @@ namespace Rhino.UI.Internal.TabPanels
         foreach (var toolbar in group.Toolbars)
         {
           // Ids in the detail callbacks are lower-cased, while the list callbacks send them in the
-          // default Guid.ToString format.
-          guid.Add(toolbar.Id.ToString().ToLowerInvariant());
+          // default Guid.ToString format. The minor version is the one the RUI writer gives each
+          // group item.
+          ids.Add(toolbar.Id.ToString().ToLowerInvariant());
+          guid.Add(group.Items.First(item => item.ToolbarId == toolbar.Id).ItemId.ToString().ToLowerInvariant());
           text.Add(toolbar.Name.GetText());
+          minorVersion.Add("1");
         }
         args.Set("item.tool_bar_id", ids);
         args.Set("item.guid", guid);

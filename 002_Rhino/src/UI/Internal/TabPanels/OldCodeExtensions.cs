@@ -883,9 +883,10 @@ namespace Rhino.UI.Internal.TabPanels
       if (TryGetOldRuiByPath(file.FilePath, out var oldFile))
         return true;
       
-      oldFile = RuiIo.RuiFile.CreateFile(false, Guid.Empty, file.FilePath);
-      // CreateFile registers the new record under its own id; it is unlinked and registered again
-      // under the new file's id so both models share one id for the same path.
+      oldFile = RuiIo.RuiFile.FromFileName(Guid.Empty, Guid.Empty, file.FilePath) ?? RuiIo.RuiFile.CreateFile(false, Guid.Empty, file.FilePath);
+      // The record is read from the file on disk (empty from CreateFile when there is none) and
+      // registered under its own id; it is unlinked and registered again under the new file's id
+      // so both models share one id for the same path.
       RuiIo.RuiFile.UnlinkFile(oldFile.Id);
       oldFile.Id = file.Id;
       RuiIo.RuiFile.OpenFiles[oldFile.Id] = oldFile;
