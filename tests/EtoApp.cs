@@ -22,7 +22,11 @@ namespace Rhino.Tests
         if (s_app == null)
         {
           Eto.Headless.Platform.Output = TextWriter.Null;
-          s_app = Eto.Forms.Application.Instance ?? new Eto.Forms.Application(new Eto.Headless.Platform());
+          var platform = new Eto.Headless.Platform();
+          // the host's platform layer installs the library's Eto styles and handlers before it
+          // creates the application
+          Rhino.UI.Runtime.EtoStyles.Apply(platform);
+          s_app = Eto.Forms.Application.Instance ?? new Eto.Forms.Application(platform);
           // the host's platform layer hands the library its platform service
           if (Rhino.UI.Runtime.PlatformServiceProvider.Service == null)
             Rhino.UI.Runtime.PlatformServiceProvider.Service = new Rhino.HostPlatform.HeadlessPlatformService();

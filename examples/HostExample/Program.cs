@@ -47,7 +47,11 @@ commands:
         commands.Add(arg);
     }
 
-    new Application(new Eto.Headless.Platform());
+    var platform = new Eto.Headless.Platform();
+    // the host's platform layer installs the library's Eto styles and handlers before it creates
+    // the application (by name: the class is internal)
+    System.Reflection.Assembly.Load("Rhino.UI").GetType("Rhino.UI.Runtime.EtoStyles", true).GetMethod("Apply").Invoke(null, new object[] { platform });
+    new Application(platform);
     // the host hands the library its platform layer
     Rhino.UI.Runtime.PlatformServiceProvider.Service = new Rhino.HostPlatform.HeadlessPlatformService();
     var doc = RhinoDoc.Create(null);
@@ -144,11 +148,11 @@ commands:
   static void OpenPage(string title, RhinoDoc doc, bool properties)
   {
     var pages = new List<object>();
-    for (var kind = 0; kind < (properties ? 1 : 2); kind++)
+    for (var kind = 0; kind < (properties ? 3 : 2); kind++)
     {
       var collection = new IntPtr(++g_page_collections);
       var called = properties
-        ? Core.RhcStandIn_CallAddSystemPropertiesPanelPagesHook(collection, 0, doc.RuntimeSerialNumber)
+        ? Core.RhcStandIn_CallAddSystemPropertiesPanelPagesHook(collection, kind, doc.RuntimeSerialNumber)
         : Core.RhcStandIn_CallAddSystemOptionsPagesHook(collection, kind, doc.RuntimeSerialNumber);
       if (called == 0)
       {

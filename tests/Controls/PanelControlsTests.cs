@@ -24,7 +24,8 @@ namespace Rhino.Tests.Controls
       => Application.Instance.AsyncInvoke(() => user(Application.Instance.Windows.OfType<T>().Last()));
 
     // D32: the host's "RhColorDialog" callback shows the picker with the colour it passes and
-    // gets back the colour the user picked.
+    // gets back the colour the user picked; an Eto colour dialog the library opens answers through
+    // the host's colour dialog and raises ColorChanged.
     [Fact]
     public void ColorDialogCallback_ReturnsThePickedColour()
     {
@@ -44,6 +45,16 @@ namespace Rhino.Tests.Controls
       Assert.True(args.TryGetBool("result", out bool ok) && ok);
       Assert.True(args.TryGetColor("color", out System.Drawing.Color picked));
       Assert.Equal(System.Drawing.Color.Lime.ToArgb(), picked.ToArgb());
+
+      Dialogs.ColorDialogAnswer = System.Drawing.Color.Blue;
+      var etoDialog = new ColorDialog { Color = Eto.Drawing.Colors.Red };
+      var changed = 0;
+      etoDialog.ColorChanged += (s, e) => changed++;
+      var result = etoDialog.ShowDialog((Control)null);
+      Dialogs.ColorDialogAnswer = null;
+      Assert.Equal(DialogResult.Ok, result);
+      Assert.Equal(Eto.Drawing.Colors.Blue, etoDialog.Color);
+      Assert.True(changed > 0);
     }
 
     // D14: picking "Layer name" and layer A in the Text Field dialog builds the layer field
@@ -77,9 +88,9 @@ namespace Rhino.Tests.Controls
     }
 
     // D12: arrow size and text height typed into the dimension panel land on the selected
-    // dimension as overrides of its style.
+    // dimension as overrides of its style; text typed in its editor comes back on the next pass.
     [Fact]
-    public void DimensionPanel_WritesArrowSizeAndTextHeight()
+    public void DimensionPanel_WritesArrowSizeTextHeightAndText()
     {
       EtoApp.Ensure();
       var doc = RhinoDoc.Create(null);
@@ -97,6 +108,11 @@ namespace Rhino.Tests.Controls
       Assert.Equal(0.4, after.ArrowSize, 6);
       Assert.Equal(2.5, after.TextHeight, 6);
       Assert.True(after.IsPropertyOverridden(DimensionStyle.Field.TextHeight));
+
+      var editor = (Eto.ExtendedRichTextArea.ExtendedRichTextArea)typeof(AnnotationV9Panel).GetField("m_textarea", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+      editor.InsertText("Hello");
+      panel.SetDataContext(new LinearDimensionV9ViewModel(1, doc, new AnnotationObjectBase[] { obj }, Cep.Properties));
+      Assert.Equal("Hello", editor.Document.Text);
     }
 
   }

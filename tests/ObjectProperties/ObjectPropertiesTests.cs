@@ -46,9 +46,7 @@ namespace Rhino.Tests.ObjectProperties
     static RhinoDoc NewDoc()
     {
       EtoApp.Ensure();
-      var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Top");
-      return doc;
+      return RhinoDoc.Create(null);
     }
 
     // O1: name, layer, colour, linetype and print width set on the Object page land on both

@@ -143,7 +143,7 @@ namespace Rhino.Tests.Options
     {
       EtoApp.Ensure();
       var doc = RhinoDoc.Create(null);
-      var view = doc.Views.Add("Top");
+      var view = doc.Views.ActiveView;
       var page = OptionsHook.Page(doc, 1, "Grid");
       page.OnActivate(true);
       var vm = (GridSettingsViewModel)((Control)page.PageControl).DataContext;

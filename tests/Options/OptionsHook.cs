@@ -14,13 +14,15 @@ namespace Rhino.Tests.Options
   {
     static long s_collection = 5000;
 
-    public static OptionsPageHost Page(RhinoDoc doc, int isDocPropPage, string englishTitle)
+    public static OptionsPageHost Page(RhinoDoc doc, int isDocPropPage, string englishTitle) => Page<OptionsPageHost>(doc, isDocPropPage, englishTitle);
+
+    public static T Page<T>(RhinoDoc doc, int isDocPropPage, string englishTitle) where T : OptionsDialogPage
     {
       var hook = typeof(OptionsPageHost).Assembly.GetType("Rhino.UI.Runtime.RhinoUiSystemPages", true)
         .GetMethod("AddSystemOptionsPages", BindingFlags.NonPublic | BindingFlags.Static);
       var collection = new IntPtr(++s_collection);
       hook.Invoke(null, new object[] { collection, isDocPropPage, doc.RuntimeSerialNumber });
-      return RhinoPageHooks.PagesInCollection(collection).OfType<OptionsPageHost>().Single(p => p.EnglishPageTitle == englishTitle);
+      return RhinoPageHooks.PagesInCollection(collection).OfType<T>().Single(p => p.EnglishPageTitle == englishTitle);
     }
   }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Eto.Forms;
+using Rhino.PlugIns;
 using Rhino.Runtime;
+using Rhino.UI.Internal.OptionsPages;
 using Xunit;
 
 namespace Rhino.Tests.Options
@@ -68,6 +71,25 @@ namespace Rhino.Tests.Options
       Assert.Equal(2, rows);
       Assert.True(args.TryGetGuids("neverLoadIds", out var neverLoad));
       Assert.Empty(neverLoad);
+    }
+
+    // O32: the Plug-ins page lists an installed plug-in that is not load protected as enabled,
+    // each time it is listed.
+    [Fact]
+    public void PlugInsPage_ListsAnInstalledPlugInAsEnabled()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      PlugIn.AddInstalledPlugIn(new PlugInInfo { Name = "Shapes", FileName = "/plug-ins/Shapes.rhp" });
+
+      var listed = Enumerable.Range(0, 2).Select(_ =>
+      {
+        var panel = (PluginManagerPanel)OptionsHook.Page<PluginManagerPage>(doc, 0, "Plug-ins").PageControl;
+        var grid = (GridView)typeof(PluginManagerPanel).GetField("m_grid", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+        return grid.DataStore.Cast<PluginInformation>().Single(p => p.Name == "Shapes").Enabled;
+      }).ToArray();
+
+      Assert.Equal(new[] { true, true }, listed);
     }
   }
 }

@@ -199,9 +199,12 @@ namespace Eto.Headless.Handlers
   {
     internal bool Ticking { get; private set; }
 
-    public void Start() => ApplicationHandler.Current?.AddTimer(this);
+    private ApplicationHandler application;
 
-    public void Stop() => ApplicationHandler.Current?.RemoveTimer(this);
+    public void Start() => (application = ApplicationHandler.Current)?.AddTimer(this);
+
+    // the application the timer was started on: stopping it once that application has ended does nothing
+    public void Stop() => application?.RemoveTimer(this);
 
     internal void Tick()
     {

@@ -38,7 +38,7 @@ namespace Rhino.Geometry
     public string RichText { get; set; }
     /// <summary>One text run holding the text of the rich text, in the style's font and text height.</summary>
     public static System.Collections.Generic.IList<Rhino.Geometry.TextRun> RtfToTextRuns(string a0, Rhino.DocObjects.DimensionStyle a1)
-      => new[] { new TextRun { Text = RtfToPlainText(a0), IsText = true, Font = a1?.Font, TextHeight = a1?.TextHeight ?? 1.0 } };
+      => new[] { new TextRun { Text = RtfToPlainText(a0), RunType = TextRunType.Text, Font = a1?.Font, TextHeight = a1?.TextHeight ?? 1.0 } };
     public void SetBold(bool bold) { if (Font != null) Font.Bold = bold; }
     /// <summary>With a0, the text and its runs take the font face named a1 (bold, italic and underline kept).</summary>
     public void SetFacename(bool a0, string a1)

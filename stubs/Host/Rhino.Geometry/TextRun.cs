@@ -10,7 +10,7 @@ namespace Rhino.Geometry
     public bool IsSubscript() => m_script == 1;
     int m_script;
     public bool IsSuperscript() => m_script == 2;
-    public bool IsText { get; set; }
+    public bool IsText => RunType == Rhino.Geometry.TextRunType.Text;
     public int ListDepth { get; set; }
     public int ListItemNumber { get; set; }
     public Rhino.Geometry.TextRunType RunType { get; set; }
@@ -21,7 +21,7 @@ namespace Rhino.Geometry
     public bool TryGetFont(out Rhino.DocObjects.Font font) { font = Font; return font != null; }
     public Rhino.DocObjects.Font Font { get; set; }
     public TextRun() { }
-    public TextRun(Rhino.DocObjects.Font font, double textHeight, double stackScale, System.Drawing.Color color, bool bold, bool italic, bool underline, bool strikethrough, string text) { Font = font; TextHeight = textHeight; StackScale = stackScale; Color = color; Bold = bold; Italic = italic; Underline = underline; Strikethrough = strikethrough; Text = text; }
+    public TextRun(Rhino.DocObjects.Font font, double textHeight, double stackScale, System.Drawing.Color color, bool bold, bool italic, bool underline, bool strikethrough, string text) { Font = font; TextHeight = textHeight; StackScale = stackScale; Color = color; Bold = bold; Italic = italic; Underline = underline; Strikethrough = strikethrough; Text = text; RunType = Rhino.Geometry.TextRunType.Text; }
     public double TextHeight { get; set; }
     public double StackScale { get; set; }
     public System.Drawing.Color Color { get; set; }

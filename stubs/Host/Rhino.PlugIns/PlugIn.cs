@@ -11,6 +11,8 @@ namespace Rhino.PlugIns
     public PersistentSettings WindowPositionSettings { get; } = new PersistentSettings();
     // ---- installed plug-ins, kept in memory ----
     static readonly System.Collections.Generic.List<PlugInInfo> g_installed = new System.Collections.Generic.List<PlugInInfo>();
+    /// <summary>Registers an installed plug-in (what the host's plug-in manager would know of).</summary>
+    public static void AddInstalledPlugIn(PlugInInfo info) => g_installed.Add(info);
     public static bool AskOnLoadProtection { get; set; }
     /// <summary>The settings folder of a plug-in (or of the application when plugIn is null): under the data folder.</summary>
     public static string SettingsDirectoryHelper(bool localUser, PlugIn plugIn, System.Guid rhinoId)
@@ -39,13 +41,13 @@ namespace Rhino.PlugIns
     }
     public static bool GetLoadProtection(System.Guid pluginId, out bool loadSilently)
     {
-      loadSilently = false;
+      loadSilently = GetPlugInInfo(pluginId)?.LoadSilently ?? false;
       return GetPlugInInfo(pluginId)?.LoadProtected ?? false;
     }
     public static void SetLoadProtection(System.Guid pluginId, bool loadSilently)
     {
       var info = GetPlugInInfo(pluginId);
-      if (info != null) info.LoadProtected = loadSilently;
+      if (info != null) info.LoadSilently = loadSilently;
     }
     public static bool LoadPlugIn(System.Guid pluginId) => LoadPlugIn(pluginId, true, false);
     public static bool LoadPlugIn(System.Guid pluginId, bool loadQuietly, bool forceLoad)

@@ -26,7 +26,8 @@ namespace Rhino.PlugIns
     public bool ShipsWithRhino { get; set; }
     public bool IsDotNet { get; set; } = true;
     public bool LoadProtected { get; set; }
-    public bool IsLoadProtected(out bool loadSilently) { loadSilently = false; return LoadProtected; }
+    public bool LoadSilently { get; set; }
+    public bool IsLoadProtected(out bool loadSilently) { loadSilently = LoadSilently; return LoadProtected; }
     public System.Drawing.Bitmap Icon(System.Drawing.Size size) => null;
   }
 }

@@ -24,11 +24,13 @@ namespace Rhino
       Strings = new Rhino.DocObjects.Tables.StringTable(this);
       Views = new Rhino.Display.ViewTable(this);
     }
-    /// <summary>Creates a document with the layer "Default" current, as a new model has.</summary>
+    /// <summary>Creates a document with the layer "Default" current and the standard views, as a new model has.</summary>
     public static RhinoDoc Create(string modelTemplateFileName)
     {
       var doc = new RhinoDoc();
       doc.Layers.Add(new Rhino.DocObjects.Layer { Name = "Default" });
+      foreach (var view in new[] { "Top", "Front", "Right", "Perspective" })
+        doc.Views.Add(view);
       return doc;
     }
     public uint RuntimeSerialNumber { get; }
