@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
+using Rhino.ApplicationSettings;
 using Rhino.Runtime;
 using Rhino.UI.Controls;
 using Rhino.UI.Forms;
@@ -12,30 +14,45 @@ namespace Rhino.Tests.Options
   public class RemainingOptionsTests
   {
     // O24: off Windows and Mac the Appearance page from the options hook shows the colour schemes.
-    // Shown in the host's window, picking "Dark" turns dark mode on and shows the scheme's list;
-    // picking "Custom" again shows the custom colours.
+    // Shown in the host's window, picking "Dark" (then "Light") from custom colours switches the
+    // mode, writes the scheme's colours and shows the scheme's list; the page opened again shows
+    // that scheme, and picking "Custom" there shows the custom colours.
     [Fact]
     public void Colors_PickDarkThenCustom()
     {
       EtoApp.Ensure();
       bool before = AdvancedSettings.DarkMode;
-      var page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Appearance");
-      var control = (Container)page.PageControl;
-      using (var window = new Form { Content = control })
+      Rhino.UI.DefaultColors.RestoreDefaultColors(); // theme colours another page's Cancel stored
+      AppearanceSettings.CommandPromptBackgroundColor = System.Drawing.Color.Teal;
+      foreach (var (mode, dark) in new[] { ("Dark", true), ("Light", false) })
       {
-        window.Show();
-        page.OnActivate(true);
-        var radios = control.Children.OfType<RadioButtonList>().Single().Children.OfType<RadioButton>().ToList();
-        var lists = control.Children.OfType<ColorsPanel>().Single().Children.OfType<OptionsList>().ToList();
-
-        radios.Single(r => r.Text == "Dark").Checked = true;
-        Assert.True(AdvancedSettings.DarkMode);
-        Assert.Equal(new[] { false, true }, lists.Select(l => l.Visible));
-
-        radios.Single(r => r.Text == "Custom").Checked = true;
-        Assert.Equal(new[] { true, false }, lists.Select(l => l.Visible));
+        using (ShowColors(out var radios, out var lists))
+        {
+          radios.Single(r => r.Text == mode).Checked = true;
+          Assert.Equal(dark, AdvancedSettings.DarkMode);
+          Assert.Equal(AppearanceSettings.GetDefaultState(dark).CommandPromptBackgroundColor.ToArgb(), AppearanceSettings.CommandPromptBackgroundColor.ToArgb());
+          Assert.Equal(new[] { false, true }, lists.Select(l => l.Visible));
+        }
+        using (ShowColors(out var radios, out var lists))
+        {
+          Assert.Equal(mode, radios.Single(r => r.Checked).Text);
+          radios.Single(r => r.Text == "Custom").Checked = true;
+          Assert.Equal(new[] { true, false }, lists.Select(l => l.Visible));
+        }
       }
       AdvancedSettings.DarkMode = before;
+    }
+
+    static Form ShowColors(out List<RadioButton> radios, out List<OptionsList> lists)
+    {
+      var page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Appearance");
+      var control = (Container)page.PageControl;
+      var window = new Form { Content = control };
+      window.Show();
+      page.OnActivate(true);
+      radios = control.Children.OfType<RadioButtonList>().Single().Children.OfType<RadioButton>().ToList();
+      lists = control.Children.OfType<ColorsPanel>().Single().Children.OfType<OptionsList>().ToList();
+      return window;
     }
 
     // O52: Export PDF with "Layouts" chosen hands the host one (page name, capture settings) pair

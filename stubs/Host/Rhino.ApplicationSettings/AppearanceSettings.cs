@@ -48,8 +48,10 @@ namespace Rhino.ApplicationSettings
       return state;
     }
     public static AppearanceSettingsState GetDefaultState() => new AppearanceSettingsState();
-    /// <summary>The default colours of the light or dark scheme; the stand-in has one set of defaults.</summary>
-    public static AppearanceSettingsState GetDefaultState(bool darkMode) => GetDefaultState();
+    /// <summary>The default colours of the light or dark scheme; the stand-in's dark scheme differs in the command prompt's colours.</summary>
+    public static AppearanceSettingsState GetDefaultState(bool darkMode) => darkMode
+      ? new AppearanceSettingsState { CommandPromptBackgroundColor = System.Drawing.Color.FromArgb(50, 50, 50), CommandPromptTextColor = System.Drawing.Color.White }
+      : GetDefaultState();
     public static void UpdateFromState(AppearanceSettingsState state)
     {
       foreach (var p in typeof(AppearanceSettingsState).GetProperties())

@@ -27,5 +27,17 @@ namespace Rhino.ApplicationSettings
     public System.Drawing.Color GridXAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(150, 75, 75);
     public System.Drawing.Color GridYAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 150, 75);
     public System.Drawing.Color GridZAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 75, 150);
+    public System.Drawing.Color PageviewPaperColor { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color ViewportBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(190, 190, 190);
+    public System.Drawing.Color CrosshairColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color DefaultLayerColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color FrameBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(210, 210, 210);
+    public System.Drawing.Color SelectedObjectColor { get; set; } = System.Drawing.Color.Yellow;
+    public System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color SelectionWindowStrokeColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color SelectionWindowCrossingStrokeColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color SelectionWindowFillColor { get; set; } = System.Drawing.Color.FromArgb(20, 0, 0, 255);
+    public System.Drawing.Color SelectionWindowCrossingFillColor { get; set; } = System.Drawing.Color.FromArgb(20, 0, 255, 0);
   }
 }

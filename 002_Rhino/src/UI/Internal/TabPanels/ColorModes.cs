@@ -210,8 +210,9 @@ namespace Rhino.UI.Internal.TabPanels
       {
         try
         {
-          // Only the mode flag is switched; individual colours are not written here. Failures are
-          // logged and swallowed.
+          // The dark colour set is written, then the mode flag is switched. Failures are logged
+          // and swallowed.
+          ApplyColorDictionary(CalculateDarkColors(baseColor, accentColor));
           AdvancedSettings.DarkMode = true;
         }
         catch (Exception ex)
@@ -284,6 +285,7 @@ namespace Rhino.UI.Internal.TabPanels
       {
         try
         {
+          ApplyColorDictionary(CalculateLightColors(baseColor, accentColor));
           AdvancedSettings.DarkMode = false;
         }
         catch (Exception ex)
