@@ -50,24 +50,27 @@ namespace Rhino.Tests.Options
       }
     }
 
-    // O26: lights set with "Customize..." are kept by the display mode, so the page opened again
-    // on that mode shows them.
+    // O26: lights set with "Customize..." and OK are kept by the display mode, so the page opened
+    // again on that mode shows them; lights edited and then cancelled are not.
     [Fact]
     public void CustomLights_KeptByTheMode()
     {
       EtoApp.Ensure();
       var mode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.CopyDisplayMode(DisplayModeDescription.ShadedId, "Shaded Kept Lights"));
       var section = new LightingSchemeSection(null, new DisplayAttributesOptionsViewModel { SelectedDisplayModeId = mode.Id, DisplayModeDescription = mode });
-      Application.Instance.AsyncInvoke(() =>
+      foreach (var (x, button) in new[] { (5, "Apply"), (7, "Cancel") }) // OK reads "Apply" off Windows
       {
-        var dialog = Application.Instance.Windows.OfType<CustomLightsDialog>().Last(w => !w.IsDisposed && w.Visible);
-        dialog.Children.OfType<NumericUpDownWithUnitParsing>().ElementAt(3).Value = 5;
-        dialog.Close(true);
-      });
-      section.Children.OfType<Button>().Single(b => b.Text == "Customize...").PerformClick();
+        Application.Instance.AsyncInvoke(() =>
+        {
+          var dialog = Application.Instance.Windows.OfType<CustomLightsDialog>().Last(w => !w.IsDisposed && w.Visible);
+          dialog.Children.OfType<NumericUpDownWithUnitParsing>().ElementAt(3).Value = x;
+          dialog.Children.OfType<Button>().Single(b => b.Text == button).PerformClick();
+        });
+        section.Children.OfType<Button>().Single(b => b.Text == "Customize...").PerformClick();
 
-      var reopened = new DisplayAttributesOptionsViewModel { DisplayModeDescription = mode }.GetCustomLights();
-      Assert.Equal(5, reopened.ElementAt(1).Direction.X);
+        var reopened = new DisplayAttributesOptionsViewModel { DisplayModeDescription = mode }.GetCustomLights();
+        Assert.Equal(5, reopened.ElementAt(1).Direction.X);
+      }
     }
 
     // D14: in the Text Field dialog the "Document text" section lists the document's user text,

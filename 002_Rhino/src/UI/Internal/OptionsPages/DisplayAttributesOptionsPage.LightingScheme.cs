@@ -102,12 +102,10 @@ namespace Rhino.UI.Internal.OptionsPages
       // The dialog starts from the view model's current lights; the result is read back only after
       // ShowModal returns.
       var dialog = new CustomLightsDialog(m_view_model.GetCustomLights(), m_view_model);
-      dialog.ShowModal(ParentWindow);
-      var new_lights = dialog.UpdateLights();
-      dialog.Lights = new_lights;
-      // The lights are written back whatever way the dialog was closed, then the rows and flags
-      // are refreshed.
-      m_view_model.SetCustomLights(dialog.Lights);
+      // OK writes back the lights of the dialog's rows; any other close writes back the lights it
+      // opened with, which undoes what the rows pushed to the mode while it was open. Then the
+      // rows and flags are refreshed.
+      m_view_model.SetCustomLights(dialog.ShowModal(ParentWindow) ? dialog.UpdateLights() : dialog.LightsCopy);
       EnableDisableControls();
       CheckModified();
     }
