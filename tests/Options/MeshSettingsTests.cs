@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Eto.Forms;
 using Rhino.Geometry;
@@ -12,7 +13,8 @@ namespace Rhino.Tests.Options
   {
     // O35: a custom value set on the document's Mesh page comes back, on OK, as the document's
     // custom render-mesh parameters; with nothing changed the document keeps its style. The simple/
-    // detailed state saved by the first OK wins over the mode the second page is opened with.
+    // detailed state saved by the first OK wins over the mode the second page is opened with. The
+    // page the options hook makes applies "Smooth and slower" picked in its presets to the document.
     [Fact]
     public void Set_StoresCustomValuesInDocument()
     {
@@ -29,6 +31,14 @@ namespace Rhino.Tests.Options
       Assert.Equal(15.0, doc.GetCurrentMeshingParameters().RefineAngleInDegrees, 9);
       Assert.False(page.Detailed);
       Assert.Equal("False", doc.Strings.GetValue(".Custom Mesh Parameters", ".DetailedSimpleButton"));
+
+      EtoApp.Ensure();
+      doc = RhinoDoc.Create(null);
+      var host = OptionsHook.Page(doc, 1, "Mesh");
+      var presets = ((Container)host.PageControl).Children.OfType<DropDown>().First(d => d.DataStore is IEnumerable<MeshParametersStyle>);
+      presets.SelectedIndex = ((IEnumerable<MeshParametersStyle>)presets.DataStore).ToList().FindIndex(p => p.Name == "Smooth and slower");
+      host.OnApply();
+      Assert.Equal(MeshingParameters.QualityRenderMesh, doc.GetCurrentMeshingParameters());
     }
 
     // Text that is no number, typed in the angle box of the detailed Mesh page (Document

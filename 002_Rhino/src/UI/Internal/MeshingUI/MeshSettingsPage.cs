@@ -809,12 +809,13 @@ namespace Rhino.UI.Internal.MeshingUI
 
     #region IOptionsPage
     /// <summary>
-    /// Page styles other than Mesh are reset before the edited values are committed by Set. The
-    /// preview is always turned off afterwards, and the method always returns true.
+    /// Page styles other than Mesh and Properties (the document's page) are reset before the edited
+    /// values are committed by Set. The preview is always turned off afterwards, and the method
+    /// always returns true.
     /// </summary>
     public bool OnApply()
     {
-      if (ViewModel.PageStyle != PageStyle.Mesh)
+      if (ViewModel.PageStyle != PageStyle.Mesh && ViewModel.PageStyle != PageStyle.Properties)
         ViewModel.Reset();
 
       ViewModel.Set();

@@ -1213,7 +1213,7 @@ namespace Rhino.UI.Internal.MeshingUI
     // Restore the document's starting meshing parameters
     public void Reset()
     {
-      if (PageStyle != PageStyle.Mesh)
+      if (PageStyle != PageStyle.Mesh && PageStyle != PageStyle.Properties)
         return;
 
       // Compares the parameter objects with the MeshingParameters equality operator.
@@ -1259,7 +1259,7 @@ namespace Rhino.UI.Internal.MeshingUI
       if (Document == null)
         return;
 
-      if (PageStyle != PageStyle.Mesh)
+      if (PageStyle != PageStyle.Mesh && PageStyle != PageStyle.Properties)
         return;
 
       //save the detailed/simple button
