@@ -206,7 +206,8 @@ namespace Rhino.Tests.Options
     }
 
     // O40: unticking "Import unreferenced layers" in the DWG/DXF import options comes back in the
-    // callback's args with Success; the dialog shows Cancel beside OK.
+    // callback's args with Success; on the command line (UiType 1) picking LinkedBlocks, then
+    // Enter, comes back the same way; the dialog shows Cancel beside OK.
     [Fact]
     public void ImportAcad_UntickedOptionComesBack()
     {
@@ -228,6 +229,14 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetBool("Success", out var ok) && ok);
       Assert.True(args.TryGetBool("ImportUnreferencedLayers", out var layers));
       Assert.False(layers);
+
+      using var scripted = new NamedParametersEventArgs();
+      scripted.Set("UiType", 1);
+      Rhino.Input.Custom.GetBaseClass.ScriptedOptions.Enqueue("LinkedBlocks");
+      Rhino.Input.Custom.GetBaseClass.ScriptedOptions.Enqueue("");
+      Assert.True(HostUtils.ExecuteNamedCallback("ShowImportAcadUI", scripted));
+      Assert.True(scripted.TryGetBool("Success", out ok) && ok);
+      Assert.True(scripted.TryGetBool("ReadXrefs", out var xrefs) && xrefs);
     }
 
     // O41: in the SLC export options, slicing from meshes turns the angle box off; the choices go

@@ -341,10 +341,10 @@ namespace Rhino.UI.Internal
       var no = Localization.LocalizeCommandOptionValue("No", 3687);
       var yes = Localization.LocalizeCommandOptionValue("Yes", 3688);
 
-      GetResult res = GetResult.Number;
-      // The prompt repeats only while Get returns Number. Any other result leaves the loop, and
-      // the check after the loop decides whether to commit.
-      while (GetResult.Number == res)
+      GetResult res = GetResult.Option;
+      // The prompt repeats while Get returns an option, which is read before the next pass. Any
+      // other result leaves the loop, and the check after the loop decides whether to commit.
+      while (GetResult.Option == res)
       {
         // The GetOption and its toggles are rebuilt on every pass, so each prompt starts from the
         // latest local values.
@@ -398,7 +398,7 @@ namespace Rhino.UI.Internal
         var idx_opt_VerboseOutput = go.AddOptionToggle(Localization.LocalizeCommandOptionName("VerboseOutput", 3686), ref opt_VerboseOutput);
 
         res = go.Get();
-        if (GetResult.Number != res)
+        if (GetResult.Option != res)
           break;
 
         // Option indices are compared against the values returned when each option was added on
