@@ -7,6 +7,8 @@ using MockRhinoInterface;
 using Rhino.UI.Controls;
 using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
 using Rhino.UI.Internal.TabPanels.IO;
+using Rhino.UI.Internal.TabPanels.IO.Structures;
+using Rhino.UI.Internal.TabPanels.SvgEditor;
 using Xunit;
 using Headless = Eto.Headless.Platform;
 
@@ -24,14 +26,18 @@ namespace Rhino.Tests.SvgEditor
     }
 
     // R30/R32/R33: Window > RUI Explorer, the button editor of the Shapes toolbar's button, and the
-    // light icon's Edit menu opens the icon in the SVG editor.
+    // light icon's Edit menu opens the icon in the SVG editor; an svg imported there and File > Close
+    // give the button the edited icon.
     [Fact]
     public void ExplorerButtonEditor_LightIconEdit_OpensSvgEditor()
     {
       EtoApp.Ensure();
       var window = new MockRhino { SettingsFolder = Folder() };
+      var imported = Path.Combine(window.SettingsFolder, "imported.svg");
+      File.WriteAllText(imported, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"24\" height=\"24\" viewBox=\"0 0 24 24\"><circle cx=\"12\" cy=\"12\" r=\"7\" fill=\"#00ff00\" /></svg>");
       var printed = new StringWriter();
       Headless.Output = printed;
+      ToolbarItem item = null;
       try
       {
         Application.Instance.AsyncInvoke(() =>
@@ -39,10 +45,19 @@ namespace Rhino.Tests.SvgEditor
           // runs while the explorer is up: the explorer goes to the button's editor page
           Application.Instance.AsyncInvoke(() =>
           {
-            var item = RuiCache.GlobalInstance.Files.SelectMany(f => f.Toolbars).SelectMany(t => t.Items)
+            item = RuiCache.GlobalInstance.Files.SelectMany(f => f.Toolbars).SelectMany(t => t.Items)
               .Single(i => i.Id == new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000c1"));
             var dialog = RuiExplorerDialog.OpenAt(window.Instance, item);
             var light = dialog.Children.OfType<ImageButton>().Single(b => b.ID == "light");
+            // runs while the svg editor is up: File > Import the svg, then Close (the menu bar's quit item)
+            Application.Instance.AsyncInvoke(() =>
+            {
+              var editor = Application.Instance.Windows.OfType<SvgView>().Single();
+              var file = editor.Menu.Items.OfType<SubMenuItem>().Single(m => m.Text == "File");
+              Headless.FileDialogAnswers.Enqueue(imported);
+              file.Items.Single(i => i.Text == "Import").PerformClick();
+              editor.Menu.QuitItem.PerformClick();
+            });
             light.ContextMenu.Items.Single(i => i.Text == "Edit").PerformClick();
           });
           var menu = window.Menu.Items.OfType<SubMenuItem>().Single(m => m.Text == "Window");
@@ -56,6 +71,7 @@ namespace Rhino.Tests.SvgEditor
       }
 
       Assert.Contains("SvgView : ", printed.ToString());
+      Assert.Contains("<circle fill=\"#FF00FF00\"", Assert.IsType<SvgIcon>(item.Icon.Light).Svg);
     }
 
     /// <summary>A fresh copy of the two-workspace folder with the Shapes file (one toolbar, one button).</summary>

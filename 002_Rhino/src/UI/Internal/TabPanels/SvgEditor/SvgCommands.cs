@@ -62,9 +62,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 ComMod | Keys.Shift | Keys.S,
                 "Rhino.UI.Resources.svg.SaveACopy.svg")
             { };
-            // Closes the view only when it is a Window; for any other view the command does
-            // nothing.
-            Quit = new SvgCommand(Localization.LocalizeString("Close", 3293), () => { (view as Window)?.Close(); },
+            // Closes the view with Success, so the editor hands its edit back to the caller.
+            Quit = new SvgCommand(Localization.LocalizeString("Close", 3293), () => { view?.Close(Rhino.Commands.Result.Success); },
                 ComMod | Keys.Q, SvgCommand.EnabledSwitch.Always)
             { MacCommandName = "performClose" };
 
