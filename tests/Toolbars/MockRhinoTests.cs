@@ -162,6 +162,23 @@ namespace Rhino.Tests.Toolbars
       }
     }
 
+    // T25 (the live copy): a workspace with two floating bars opens each bar in its own window,
+    // holding the bar's toolbar.
+    [Fact]
+    public void Shown_FloatingBars_OpenInTheirOwnWindows()
+    {
+      var window = Open("FloatingBars");
+
+      Show(window);
+
+      var floating = window.Instance.Floating.Select(f => f.ParentWindow).ToList();
+      var toolbars = window.Instance.CurrentWorkspace.Floating.Values.Select(s => s.Children.Single().Children.Single().Name.GetText());
+      Assert.Equal(new[] { "Lines bar", "Curves bar" }, floating.Select(w => w.Title));
+      Assert.All(floating, w => Assert.True(w.Visible));
+      Assert.Equal(new[] { "Lines", "Curves" }, toolbars);
+      floating.ForEach(w => w.Close());
+    }
+
     #endregion
 
     #region Window menu (T5-T9)

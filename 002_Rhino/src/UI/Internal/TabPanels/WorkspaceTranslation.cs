@@ -49,18 +49,23 @@ internal class WorkspaceTranslation : Translation<LegacyWorkspaceFile, Workspace
         foreach (var floatingDockBar in LegacyFile.DockBarRegister
                      .Where(x => x.Placement.DockLocation == LegacyDockLocation.Floating)) {
             // Each floating bar becomes its own floating site, placed by its legacy float point
-            // and size.
-            var floatingSiteNew = new FloatingDockSite(file.Id) {
+            // and size, holding one container with the bar's toolbars and panels.
+            var floatingSiteNew = new FloatingDockSite(Guid.NewGuid()) {
                 Name = floatingDockBar.Tabs.Name.FromLegacy(),
                 Placement = new Eto.Drawing.Rectangle(floatingDockBar.Placement.FloatPoint,
                     floatingDockBar.Placement.FloatSize)
             };
+            var container = new ContainerData(Guid.NewGuid()) {
+                Name = floatingDockBar.Tabs.Name.FromLegacy(),
+                SelectedId = floatingDockBar.Tabs.SelectedItem
+            };
 
             // Nodes that TryAdd rejects are dropped here without a log entry.
             foreach (var nodeInfoContainer in Translate(floatingDockBar)) {
-                floatingSiteNew.TryAdd((IToolbarNode)nodeInfoContainer);
+                container.TryAdd((IToolbarNode)nodeInfoContainer);
             }
 
+            floatingSiteNew.TryAdd(container);
             NewFile.TryAddFloatingContainer(floatingSiteNew);
         }
 
