@@ -243,7 +243,8 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(new[] { "default.Modeling" }, Workspaces());
     }
 
-    // R38: Duplicate lists a copy of the selected workspace under a new name.
+    // R38: Duplicate lists a copy of the selected workspace under a new name and adds the copy to
+    // the workspace's file.
     [Fact]
     public void WorkspaceManager_Duplicate_ListsCopy()
     {
@@ -257,9 +258,11 @@ namespace Rhino.Tests.Toolbars
       });
 
       Assert.Contains(grid.DataStore.Cast<WorkspaceManagerViewModel.DummyWorkspace>(), w => w.Name == "Drafting - copy");
+      Assert.Equal(new[] { "default.Drafting", "default.Drafting - copy", "default.Modeling" }, Workspaces());
     }
 
-    // R38: Import reads the picked .rhw into the default RUI file.
+    // R38: Import reads the picked .rhw into the default RUI file; a manager opened with one
+    // workspace then enables Delete.
     [Fact]
     public void WorkspaceManager_Import_AddsWorkspaceToDefaultRui()
     {
@@ -267,14 +270,23 @@ namespace Rhino.Tests.Toolbars
       var path = Path.Combine(root, "Sketching.rhw");
       File.WriteAllText(path, File.ReadAllText(Path.Combine(window.SettingsFolder, "Drafting.rhw"))
         .Replace("Drafting", "Sketching").Replace("-0000000000a", "-0000000000b"));
+      File.Delete(Path.Combine(window.SettingsFolder, "Modeling.rhw"));
       Headless.FileDialogAnswers.Enqueue(path);
+      bool? before = null, after = null;
 
-      InManager(window, manager => ClickButton(manager, "Import"));
+      InManager(window, manager =>
+      {
+        var delete = manager.Children.OfType<Button>().Single(b => b.Text == "Delete");
+        before = delete.Enabled;
+        ClickButton(manager, "Import");
+        after = delete.Enabled;
+      });
 
       Assert.Contains("default.Sketching", Workspaces());
+      Assert.Equal((false, true), (before, after));
     }
 
-    // R38: Export writes the selected workspace to the file the save dialog answers.
+    // R38: Export writes the selected workspace's file to the file the save dialog answers.
     [Fact]
     public void WorkspaceManager_Export_WritesPickedFile()
     {
@@ -284,7 +296,8 @@ namespace Rhino.Tests.Toolbars
 
       InManager(window, manager => ClickButton(manager, "Export"));
 
-      Assert.True(File.Exists(path));
+      Assert.True(AssembledSerialization.TryDeserialize(path, out WorkspaceData exported).IsSuccess);
+      Assert.Equal("Drafting", exported.Name.GetText());
     }
 
     // R34: with the new window layouts, a right click on the contents of a docked toolbar opens the

@@ -153,13 +153,13 @@ internal sealed class WorkspaceManager : ToolbarDialog
 
 		string name = workspace.Name;
 		// Appends " - copy" until the name is unique; "Main" becomes "Main - copy", then "Main -
-		// copy - copy" if that exists too. The copy keeps the source UniqueName.
+		// copy - copy" if that exists too.
 		while (Model.Spaces.Any(s => s is WorkspaceManagerViewModel.DummyWorkspace other && string.Equals(other.Name, name)))
 		{
 			name += " - copy";
 		}
 		
-		Model.Spaces.Add(new WorkspaceManagerViewModel.DummyWorkspace(workspace.Image, name, workspace.UniqueName));
+		Model.DuplicateNewWorkspace(name);
 	}
 
 	internal void Import(object sender, EventArgs args)

@@ -93,16 +93,16 @@ internal sealed class WorkspaceManagerViewModel : SimpleViewModel
     }
   }
 
-  internal void DuplicateNewWorkspace()
+  internal void DuplicateNewWorkspace(string name)
   {
-    WorkspaceData? copy = (WorkspaceData?)Instance.CurrentWorkspace?.ReturnCopy(true, true);
+    WorkspaceData? copy = (WorkspaceData?)Instance.CurrentWorkspace?.ReturnCopy(true, false);
     if (copy == null)
     {
       return;
     }
 
-    // A GUID gives the copy a display name that cannot collide with any existing one.
-    copy.Name = new LocaleText(Guid.NewGuid().ToString(), Locale.English_US);
+    // The copy gets new ids and the name the dialog picked.
+    copy.Name = new LocaleText(name, Locale.English_US);
     // The copy joins the current workspace's file; without a parent it is still listed here but
     // belongs to no file.
     if (Instance.CurrentWorkspace!.TryGetParent(out RuiFile? tempParent))
@@ -113,9 +113,9 @@ internal sealed class WorkspaceManagerViewModel : SimpleViewModel
     RaisePropertyChanged(nameof(Spaces));
   }
 
-  internal void SaveSelectedToDisk(string uniqueName)
+  internal void SaveSelectedToDisk(string fileName)
   {
-    File.WriteAllText(uniqueName, "test file");
+    File.Copy(Instance.CurrentWorkspace!.FilePath, fileName, true);
   }
 
   internal void ImportFromDisk(string fileName)
@@ -142,6 +142,7 @@ internal sealed class WorkspaceManagerViewModel : SimpleViewModel
       }
 
       Spaces.Add(new DummyWorkspace(Image: null!, Name: workspace.Name.GetText(), UniqueName: workspace.UniqueName));
+      RaisePropertyChanged(nameof(Spaces));
       return;
     }
   }
