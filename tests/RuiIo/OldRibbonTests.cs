@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Eto.Forms;
 using Rhino.Runtime;
+using Rhino.UI.RuiIo;
 using Rhino.UI.RuiIo.Controls;
 using Rhino.UI.TabPanels;
 using Xunit;
@@ -82,7 +83,8 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R49: shift + right click on a ribbon button opens the button editor on that button's command.
+    // R49: shift + right click on a ribbon button opens the button editor on that button's command;
+    // the text, display style and left script and tooltip set there reach the button's item on OK.
     [Fact]
     public void ShiftRightClick_OpensButtonEditorOnTheButton()
     {
@@ -94,11 +96,18 @@ namespace Rhino.Tests.RuiIo
         {
           var editor = Application.Instance.Windows.OfType<RuiToolBarControlItemEditor>().Single(w => w.Visible);
           shown = string.Join("|", editor.Children.OfType<RichTextArea>().Select(t => t.Text));
-          editor.Close();
+          var text = editor.Children.OfType<TextBox>().Single(t => !t.ReadOnly);
+          text.Text = "Fresh page";
+          editor.Children.OfType<EnumRadioButtonList<ItemDisplayStyle>>().Single().SelectedKey = "1"; // Text
+          var left = ((RuiToolBarControlItemEditorModel)text.DataContext).LeftMacro; // the command panels are read-only
+          (left.Script, left.ToolTip) = ("_New _Enter", "A fresh page");
+          editor.DefaultButton.PerformClick();
         });
         var callback = (Control.ICallback)((Eto.ICallbackSource)button).Callback;
         callback.OnMouseDown(button, new MouseEventArgs(MouseButtons.Alternate, Keys.Shift, new Eto.Drawing.PointF(1, 1)));
         Assert.Equal("_New|", shown);
+        Assert.Equal(("Fresh page", ItemDisplayStyle.Text, false, "_New _Enter", "A fresh page"),
+          (button.ToolBarItem.Text.Text, button.ToolBarItem.DisplayStyle, button.ToolBarItem.DisplayModeFromParent, button.LeftMacro.Script, button.LeftMacro.ToolTipString));
       }
     }
   }

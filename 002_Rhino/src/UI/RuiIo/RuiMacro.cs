@@ -14,7 +14,7 @@ namespace Rhino.UI.RuiIo
     public Guid BitmapId { get; private set; } = Guid.Empty;
     public String Icon { get; private set; } = "";
     public bool PrivateMacro { get; private set; }
-    public RuiText ToolTip { get; private set; }
+    public RuiText ToolTip { get; internal set; }
     public RuiText HelpText { get; private set; }
     public RuiText ButtonText { get; private set; }
     public RuiText MenuText { get; private set; }

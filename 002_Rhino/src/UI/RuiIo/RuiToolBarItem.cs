@@ -35,7 +35,7 @@ namespace Rhino.UI.RuiIo
     public Guid RightLibMacroId { get; internal set; } = Guid.Empty;
     public Guid LinkedToolBarId { get; private set; } = Guid.Empty;
     public Guid BitmapId { get; private set; } = Guid.Empty;
-    public bool DisplayModeFromParent { get; private set; } = true;
+    public bool DisplayModeFromParent { get; internal set; } = true;
     public ToolbarItemLinkStyle ItemLinkStyle { get; private set; } = ToolbarItemLinkStyle.Unlinked;
     public bool Enabled { get; set; } = true;
 
@@ -124,7 +124,7 @@ namespace Rhino.UI.RuiIo
       get { return (ButtonType == ToolbarItemButtonType.Separator); }
     }
     public RuiText ButtonText { get; private set; } = null;
-    public ItemDisplayStyle DisplayStyle { get; private set; } = ItemDisplayStyle.None;
+    public ItemDisplayStyle DisplayStyle { get; internal set; } = ItemDisplayStyle.None;
 
 
     #region Write

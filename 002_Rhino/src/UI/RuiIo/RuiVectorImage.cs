@@ -39,8 +39,8 @@ namespace Rhino.UI.RuiIo
     public RuiVectorImageCollection Parent { get; }
     public string Resource { get; private set; }
     public string Name { get; private set; }
-    public string LightSvg { get; private set; }
-    public string DarkSvg { get; private set; }
+    public string LightSvg { get; internal set; }
+    public string DarkSvg { get; internal set; }
 
     #endregion
     /// <summary>

@@ -77,6 +77,30 @@ namespace Rhino.UI.RuiIo.Controls
     public void Apply(RuiToolBarItem item)
     {
       if (null == item) { throw new ArgumentNullException(nameof(item)); }
+
+      item.Text.Text = Text;
+      item.DisplayStyle = DisplayStyle;
+      item.DisplayModeFromParent = DisplayModeFromParent;
+
+      // Each side's script and tooltip go to that side's macro; a side without a macro has none to
+      // take them. The tooltip is written only when it differs from the one the macro shows.
+      void ApplyMacro(MacroPanelModel model, RuiMacro macro)
+      {
+        if (null == macro) { return; }
+        macro.Script = model.Script;
+        if (model.ToolTip != (macro.ToolTipString ?? "")) { (macro.ToolTip ??= new RuiText()).Text = model.ToolTip; }
+      }
+      ApplyMacro(LeftMacro, item.LeftMacro);
+      ApplyMacro(Rightacro, item.RightMacro);
+
+      // The icons go back where the constructor read them: the file's vector image for the bitmap
+      // id of the left (else right) macro.
+      RuiMacro iconMacro = item.LeftMacro ?? item.RightMacro;
+      if (null != iconMacro && File?.Icons.Collection.TryGetValue(iconMacro.BitmapId, out RuiVectorImage image) == true)
+      {
+        image.LightSvg = Svg;
+        image.DarkSvg = DarkMode switch { RuiPreviewImage.DarkModeOption.UseSame => Svg, RuiPreviewImage.DarkModeOption.AutoConvert => null, _ => SvgDark };
+      }
     }
 
     /// <summary>
