@@ -174,6 +174,25 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Draw a round circle", Toolbar().Items.Single().Left.GetTooltip());
     }
 
+    // T17: a left click on a docked button runs its macro, %RUIFILE% given as the quoted path of
+    // the button's RUI file.
+    [Fact]
+    public void ButtonClick_RunsMacroWithRuiFile()
+    {
+      var window = Open();
+
+      Show(window, () =>
+      {
+        DockShapes(window);
+        Toolbar().Items.Single().Left.Script = "_-Open %RUIFILE%";
+        Application.Instance.AsyncInvoke(() =>
+          Button(window).OnClick(new MouseEventArgs(MouseButtons.Primary, Keys.None, Eto.Drawing.PointF.Empty)));
+      });
+
+      var path = Path.Combine(window.SettingsFolder, "Shapes.rui");
+      Assert.Equal(Tuple.Create($"_-Open \"{path}\"", "Draw a circle"), UnsafeNativeMethods.ToolBarButtonClicks.Last());
+    }
+
     // R36: a right click on a docked button that links to another toolbar (and has no right
     // macro) opens the linked toolbar as a fly-out.
     [Fact]

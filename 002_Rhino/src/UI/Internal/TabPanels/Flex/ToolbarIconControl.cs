@@ -612,6 +612,9 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 
       if (macro == null) return false;
       string script = macro.Script;
+      // The placeholder is replaced with the quoted path of the macro's RUI file.
+      if (!string.IsNullOrEmpty(script) && macro.TryGetParent(out RuiFile rui))
+        script = script.Replace("%RUIFILE%", "\"" + rui.FilePath + "\"");
       string description = macro.GetTooltip();
 
       // Commands run from the MRU toolbar are not added to it again; adding is deferred so the
