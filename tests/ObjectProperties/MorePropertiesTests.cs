@@ -51,9 +51,7 @@ namespace Rhino.Tests.ObjectProperties
     static RhinoDoc NewDoc()
     {
       EtoApp.Ensure();
-      var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Perspective");
-      return doc;
+      return RhinoDoc.Create(null);
     }
 
     // O2: the Object page's Hyperlink row opens the hyperlink dialog; the address typed there and
@@ -63,7 +61,7 @@ namespace Rhino.Tests.ObjectProperties
     public void ObjectPageDialogs_SetTheObjectUrlAndTopDisplayMode()
     {
       var doc = NewDoc();
-      var top = doc.Views.Add("Top");
+      var top = doc.Views.ActiveView;
       var curve = AddSelected(doc, new RhinoObject { ObjectType = ObjectType.Curve });
       var page = ShownPage(doc, 1, "Object");
       var vm = ((ObjectPropertiesPanel)page.PageControl).ViewModel;
