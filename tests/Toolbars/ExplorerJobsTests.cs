@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -175,22 +176,36 @@ namespace Rhino.Tests.Toolbars
     }
 
     // T17: a left click on a docked button runs its macro, %RUIFILE% given as the quoted path of
-    // the button's RUI file.
+    // the button's RUI file; so does a pick in a linked toolbar's fly-out shown as a menu.
     [Fact]
     public void ButtonClick_RunsMacroWithRuiFile()
     {
       var window = Open();
+      var cascade = ToolbarSettings.Instance.Buttons.Cascade;
+      var clicks = new List<Tuple<string, string>>();
 
       Show(window, () =>
       {
-        DockShapes(window);
+        var second = DockShapes(window);
         Toolbar().Items.Single().Left.Script = "_-Open %RUIFILE%";
         Application.Instance.AsyncInvoke(() =>
-          Button(window).OnClick(new MouseEventArgs(MouseButtons.Primary, Keys.None, Eto.Drawing.PointF.Empty)));
+        {
+          Button(window).OnClick(new MouseEventArgs(MouseButtons.Primary, Keys.None, Eto.Drawing.PointF.Empty));
+          clicks.Add(UnsafeNativeMethods.ToolBarButtonClicks.Last());
+          Toolbar().Items.Single().Link.Id = second.Id;
+          Toolbar().Items.Single().Link.LinkFileId = second.Parent.Id;
+          ToolbarSettings.Instance.Buttons.Cascade = CascadeStyle.AsMenu;
+          second.Items.Single().Left = new ToolbarMacro(Guid.NewGuid()) { Script = "_-Circle %RUIFILE%", MenuText = new LocaleText("Circle", Locale.English_US) };
+          Headless.ContextMenuAnswers.Enqueue("Circle");
+          Button(window).OnClick(new MouseEventArgs(MouseButtons.Alternate, Keys.None, Eto.Drawing.PointF.Empty));
+          ToolbarSettings.Instance.Buttons.Cascade = cascade;
+        });
       });
+      clicks.Add(UnsafeNativeMethods.ToolBarButtonClicks.Last());
 
       var path = Path.Combine(window.SettingsFolder, "Shapes.rui");
-      Assert.Equal(Tuple.Create($"_-Open \"{path}\"", "Draw a circle"), UnsafeNativeMethods.ToolBarButtonClicks.Last());
+      Assert.Equal(Tuple.Create($"_-Open \"{path}\"", "Draw a circle"), clicks[0]);
+      Assert.Equal($"_-Circle \"{path}\"", clicks[1].Item1);
     }
 
     // R36: a right click on a docked button that links to another toolbar (and has no right

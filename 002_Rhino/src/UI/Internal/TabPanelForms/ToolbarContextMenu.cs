@@ -159,6 +159,10 @@ internal class ToolbarContextMenu : ContextMenu
 		// Focus moves to the main window before the script runs so the script acts on the
 		// document.
 		RhinoApp.SetFocusToMainWindow(Host.Instance.Doc);
-		Menu.RunToolbarScript(toolbarMacro.Script, toolbarMacro.GetTooltip());
+		// The placeholder is replaced with the quoted path of the macro's RUI file.
+		string script = toolbarMacro.Script;
+		if (toolbarMacro.TryGetParent(out RuiFile rui))
+			script = script.Replace("%RUIFILE%", "\"" + rui.FilePath + "\"");
+		Menu.RunToolbarScript(script, toolbarMacro.GetTooltip());
 	}
 }
