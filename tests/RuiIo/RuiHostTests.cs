@@ -15,7 +15,7 @@ namespace Rhino.Tests.RuiIo
 {
   /// <summary>
   /// The RUI jobs as the host reaches them: its named callbacks, and the toolbar file hooks that the
-  /// native core calls back. Data/UI holds default.rui and Shapes.rui (one macro, toolbar and group).
+  /// native core calls back. Data/UI holds default.rui and Shapes.rui (one macro, toolbar, group and menu).
   /// </summary>
   public class RuiHostTests
   {
@@ -47,8 +47,9 @@ namespace Rhino.Tests.RuiIo
       return folder;
     }
 
-    // R1: at startup the host asks for the toolbars; both .rui files of <data>/UI are loaded, and
-    // a later call loads nothing more.
+    // R1, R25: at startup the host asks for the toolbars; both .rui files of <data>/UI are loaded,
+    // the native core's menu hooks give the help text of a menu item of one of them, and a later
+    // call loads nothing more. (The load runs once per process, so the startup case of R25 is here.)
     [Fact]
     public void LoadInitialToolbars_LoadsDataFolderOnce()
     {
@@ -57,12 +58,18 @@ namespace Rhino.Tests.RuiIo
       ApplicationSettings.FileSettings.DataFolder = CopyOfData();
       RuiCache.PushNewCache(new RuiCache());
       NewCallbacks.SetNamedCallbacks();
+      CRhNewToolbarHooks.SetHooks();
       try
       {
         using (var args = new NamedParametersEventArgs())
           Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.Internal.NamedCallbacks.LoadInitialToolbars", args));
         Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(RuiFile.DefaultRuiId, out _));
         Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(ShapesRuiId, out _));
+        using (var help = new StringWrapper())
+        {
+          MenuHook("getMenuItemMessageString", typeof(CRhNewToolbarHooks.GetMenuItemMessageCallback)).DynamicInvoke(ShapesRuiId, new Guid("5a1e0f3c-2d4b-4c6e-8f90-000000000101"), new Guid("5a1e0f3c-2d4b-4c6e-8f90-000000000102"), 0UL, help.NonConstPointer);
+          Assert.Equal("Draws a circle", help.ToString());
+        }
 
         RuiCache.PushNewCache(new RuiCache());
         using (var args = new NamedParametersEventArgs())

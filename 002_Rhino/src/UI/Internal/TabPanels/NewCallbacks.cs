@@ -367,6 +367,10 @@ namespace Rhino.UI.Internal.TabPanels
                 "UI");
             AssembledSerialization.LoadFromFolder(folder);
             LoadCustomToolbars();
+            // Each file loaded gets its old-model copy, as a file the core opens does, so the
+            // menu hooks and the macro SVG find its items.
+            foreach (RuiFile file in RuiCache.GlobalInstance.Files)
+                OldCodeExtensions.AddRuiFile(file);
 
             if (!TryGetInstance(args, out UIInstance instance)) return;
             RuiFile currentRui = RuiCache.GlobalInstance.Files.FirstOrDefault(f => f.DefaultRui);
