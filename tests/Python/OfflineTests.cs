@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Rhino.Runtime.Code;
 using Rhino.Runtime.Code.Languages.PythonNet;
 using Xunit;
@@ -67,6 +68,12 @@ namespace Rhino.Tests.Python
       Assert.Contains("class CPythonRuntime(", stubs);
       Assert.Contains("    def QueryPackages(self) -> ", stubs);
       Assert.Contains("    def CurrentCulture(self, value: Globalization.CultureInfo): ...", stubs);
+
+      // The host's: a static settable property is written once, from its getter; a static event as the event only.
+      var host = Path.Combine(Root, "p22host");
+      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(Activator.CreateInstance(treeType, typeof(RhinoApp).Assembly), new object[] { host });
+      Assert.Equal(new[] { "    CommandPrompt: str", "    Idle: System.EventHandler" },
+        File.ReadAllLines(Path.Combine(host, "Rhino", "__init__.pyi")).Where(l => l.Contains("CommandPrompt:") || l.Contains("Idle:")));
     }
   }
 }

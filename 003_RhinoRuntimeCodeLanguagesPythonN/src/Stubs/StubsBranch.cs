@@ -245,7 +245,7 @@ internal class StubsBranch
         var returnId = BuildTypeId(methodInfo.ReturnType, type.Namespace, stubsfile);
         if (methodInfo.IsStatic)
         {
-          stubsfile.Source.AppendLine($"    {name}: {returnId}");
+          if (methodInfo.Name.StartsWith("get_")) stubsfile.Source.AppendLine($"    {name}: {returnId}");
           continue;
         }
 
