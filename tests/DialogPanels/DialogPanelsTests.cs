@@ -25,7 +25,6 @@ namespace Rhino.Tests.DialogPanels
     {
       EtoApp.Ensure();
       var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Top");
       doc.Layers.Add(new Layer { Name = "A" });
       return doc;
     }

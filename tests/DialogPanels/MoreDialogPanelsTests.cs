@@ -25,9 +25,7 @@ namespace Rhino.Tests.DialogPanels
     static RhinoDoc NewDoc()
     {
       EtoApp.Ensure();
-      var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Top");
-      return doc;
+      return RhinoDoc.Create(null);
     }
 
     /// <summary>The panel the host creates for the document from Core.Register's registration.</summary>

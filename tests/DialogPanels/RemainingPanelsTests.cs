@@ -22,9 +22,7 @@ namespace Rhino.Tests.DialogPanels
     static RhinoDoc NewDoc()
     {
       EtoApp.Ensure();
-      var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Top");
-      return doc;
+      return RhinoDoc.Create(null);
     }
 
     static T OpenPanel<T>(RhinoDoc doc)

@@ -72,9 +72,7 @@ namespace Rhino.Tests.ObjectProperties
     static RhinoDoc NewDoc()
     {
       EtoApp.Ensure();
-      var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Perspective");
-      return doc;
+      return RhinoDoc.Create(null);
     }
 
     // O8 / D17: the Light page's panel lays itself out only on Windows or Mac (HostUtils.RunningOn*),

@@ -62,7 +62,6 @@ namespace Rhino.Tests.Options
     {
       EtoApp.Ensure();
       var doc = RhinoDoc.Create(null);
-      doc.Views.Add("Top");
       var pages = new[] { doc.Views.AddPageView("Page 1"), doc.Views.AddPageView("Page 2") };
       Application.Instance.AsyncInvoke(() =>
       {
