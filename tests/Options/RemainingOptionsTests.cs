@@ -14,26 +14,33 @@ namespace Rhino.Tests.Options
   public class RemainingOptionsTests
   {
     // O24: off Windows and Mac the Appearance page from the options hook shows the colour schemes.
-    // Shown in the host's window, picking "Dark" (then "Light") from custom colours switches the
-    // mode, writes the scheme's colours and shows the scheme's list; the page opened again shows
-    // that scheme, and picking "Custom" there shows the custom colours.
+    // At the host's default colours it shows "Light"; after a Cancel there, picking "Dark" (then
+    // "Light" from custom colours) switches the mode, writes the scheme's colours and shows the
+    // scheme's list; the page opened again shows that scheme, and picking "Custom" there shows
+    // the custom colours.
     [Fact]
     public void Colors_PickDarkThenCustom()
     {
       EtoApp.Ensure();
       bool before = AdvancedSettings.DarkMode;
       Rhino.UI.DefaultColors.RestoreDefaultColors(); // theme colours another page's Cancel stored
-      AppearanceSettings.CommandPromptBackgroundColor = System.Drawing.Color.Teal;
+      AppearanceSettings.UpdateFromState(AppearanceSettings.GetDefaultState());
+      AdvancedSettings.DarkMode = false;
+      using (ShowColors(out var radios, out _, out var page))
+      {
+        Assert.Equal("Light", radios.Single(r => r.Checked).Text);
+        page.OnCancel();
+      }
       foreach (var (mode, dark) in new[] { ("Dark", true), ("Light", false) })
       {
-        using (ShowColors(out var radios, out var lists))
+        using (ShowColors(out var radios, out var lists, out _))
         {
           radios.Single(r => r.Text == mode).Checked = true;
           Assert.Equal(dark, AdvancedSettings.DarkMode);
           Assert.Equal(AppearanceSettings.GetDefaultState(dark).CommandPromptBackgroundColor.ToArgb(), AppearanceSettings.CommandPromptBackgroundColor.ToArgb());
           Assert.Equal(new[] { false, true }, lists.Select(l => l.Visible));
         }
-        using (ShowColors(out var radios, out var lists))
+        using (ShowColors(out var radios, out var lists, out _))
         {
           Assert.Equal(mode, radios.Single(r => r.Checked).Text);
           radios.Single(r => r.Text == "Custom").Checked = true;
@@ -43,9 +50,9 @@ namespace Rhino.Tests.Options
       AdvancedSettings.DarkMode = before;
     }
 
-    static Form ShowColors(out List<RadioButton> radios, out List<OptionsList> lists)
+    static Form ShowColors(out List<RadioButton> radios, out List<OptionsList> lists, out OptionsPageHost page)
     {
-      var page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Appearance");
+      page = OptionsHook.Page(RhinoDoc.Create(null), 0, "Appearance");
       var control = (Container)page.PageControl;
       var window = new Form { Content = control };
       window.Show();

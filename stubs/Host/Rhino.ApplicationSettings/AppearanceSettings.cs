@@ -3,8 +3,8 @@ namespace Rhino.ApplicationSettings
 {
   public static class AppearanceSettings
   {
-    public static System.Drawing.Color SelectionWindowStrokeColor { get; set; } = System.Drawing.Color.Black;
-    public static System.Drawing.Color SelectionWindowCrossingStrokeColor { get; set; } = System.Drawing.Color.Black;
+    public static System.Drawing.Color SelectionWindowStrokeColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
+    public static System.Drawing.Color SelectionWindowCrossingStrokeColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
     public static System.Drawing.Color SelectionWindowFillColor { get; set; } = System.Drawing.Color.FromArgb(20, 0, 0, 255);
     public static System.Drawing.Color SelectionWindowCrossingFillColor { get; set; } = System.Drawing.Color.FromArgb(20, 0, 255, 0);
     public static string DefaultFontFaceName { get; set; } = "Segoe UI";
@@ -18,17 +18,17 @@ namespace Rhino.ApplicationSettings
     public static int DirectionArrowIconHeadSize { get; set; } = 8;
     public static int DirectionArrowIconShaftSize { get; set; } = 20;
     public static System.Drawing.Color GridZAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 75, 150);
-    public static System.Drawing.Color WorldCoordIconXAxisColor { get; set; } = System.Drawing.Color.Red;
-    public static System.Drawing.Color WorldCoordIconYAxisColor { get; set; } = System.Drawing.Color.Green;
-    public static System.Drawing.Color WorldCoordIconZAxisColor { get; set; } = System.Drawing.Color.Blue;
-    public static System.Drawing.Color PageviewPaperColor { get; set; } = System.Drawing.Color.White;
+    public static System.Drawing.Color WorldCoordIconXAxisColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 0);
+    public static System.Drawing.Color WorldCoordIconYAxisColor { get; set; } = System.Drawing.Color.FromArgb(0, 128, 0);
+    public static System.Drawing.Color WorldCoordIconZAxisColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 255);
+    public static System.Drawing.Color PageviewPaperColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
     public static System.Drawing.Color FrameBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(210, 210, 210);
-    public static System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.Black;
-    public static System.Drawing.Color CurrentLayerBackgroundColor { get; set; } = System.Drawing.Color.White;
+    public static System.Drawing.Color FeedbackColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
+    public static System.Drawing.Color CurrentLayerBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
     public static bool BlackWhiteSwitching { get; set; } = false;
     public static int HelpLanguageIdentifier { get; set; } = 1033;
     static readonly System.Collections.Generic.Dictionary<WidgetColor, System.Drawing.Color> g_widget_colors = new System.Collections.Generic.Dictionary<WidgetColor, System.Drawing.Color>();
-    public static System.Drawing.Color DefaultWidgetColor(WidgetColor whichColor) => whichColor == WidgetColor.UAxisColor ? System.Drawing.Color.Red : whichColor == WidgetColor.VAxisColor ? System.Drawing.Color.Green : System.Drawing.Color.Blue;
+    public static System.Drawing.Color DefaultWidgetColor(WidgetColor whichColor) => whichColor == WidgetColor.UAxisColor ? System.Drawing.Color.FromArgb(255, 0, 0) : whichColor == WidgetColor.VAxisColor ? System.Drawing.Color.FromArgb(0, 128, 0) : System.Drawing.Color.FromArgb(0, 0, 255);
     public static System.Drawing.Color GetWidgetColor(WidgetColor whichColor) => g_widget_colors.TryGetValue(whichColor, out var c) ? c : DefaultWidgetColor(whichColor);
     public static void SetWidgetColor(WidgetColor whichColor, System.Drawing.Color c) => g_widget_colors[whichColor] = c;
     public static CommandPromptPosition CommandPromptPosition { get; set; } = CommandPromptPosition.Top;
@@ -50,7 +50,7 @@ namespace Rhino.ApplicationSettings
     public static AppearanceSettingsState GetDefaultState() => new AppearanceSettingsState();
     /// <summary>The default colours of the light or dark scheme; the stand-in's dark scheme differs in the command prompt's colours.</summary>
     public static AppearanceSettingsState GetDefaultState(bool darkMode) => darkMode
-      ? new AppearanceSettingsState { CommandPromptBackgroundColor = System.Drawing.Color.FromArgb(50, 50, 50), CommandPromptTextColor = System.Drawing.Color.White }
+      ? new AppearanceSettingsState { CommandPromptBackgroundColor = System.Drawing.Color.FromArgb(50, 50, 50), CommandPromptTextColor = System.Drawing.Color.FromArgb(255, 255, 255) }
       : GetDefaultState();
     public static void UpdateFromState(AppearanceSettingsState state)
     {
@@ -61,25 +61,25 @@ namespace Rhino.ApplicationSettings
       }
     }
     static readonly System.Collections.Generic.Dictionary<PaintColor, System.Drawing.Color> g_paint_colors = new System.Collections.Generic.Dictionary<PaintColor, System.Drawing.Color>();
-    public static System.Drawing.Color GetPaintColor(PaintColor whichColor) => GetPaintColorHook?.Invoke(whichColor) ?? (g_paint_colors.TryGetValue(whichColor, out var c) ? c : System.Drawing.Color.Gray);
+    public static System.Drawing.Color GetPaintColor(PaintColor whichColor) => GetPaintColorHook?.Invoke(whichColor) ?? (g_paint_colors.TryGetValue(whichColor, out var c) ? c : System.Drawing.Color.FromArgb(128, 128, 128));
     public static System.Drawing.Color GetPaintColor(PaintColor whichColor, bool compute) => GetPaintColor(whichColor);
     public static void SetPaintColor(PaintColor whichColor, System.Drawing.Color c) => g_paint_colors[whichColor] = c;
     public static System.Drawing.Color DefaultPaintColor(PaintColor whichColor) => GetPaintColor(whichColor);
     public static System.Drawing.Color DefaultPaintColor(PaintColor whichColor, bool darkMode) => GetPaintColor(whichColor);
-    public static System.Drawing.Color DefaultLayerColor { get; set; } = System.Drawing.Color.Black;
-    public static System.Drawing.Color SelectedObjectColor { get; set; } = System.Drawing.Color.Yellow;
+    public static System.Drawing.Color DefaultLayerColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
+    public static System.Drawing.Color SelectedObjectColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 0);
     public static System.Drawing.Color ViewportBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(190, 190, 190);
     public static System.Drawing.Color GridThickLineColor { get; set; } = System.Drawing.Color.FromArgb(130, 130, 130);
     public static System.Drawing.Color GridThinLineColor { get; set; } = System.Drawing.Color.FromArgb(150, 150, 150);
     public static int LanguageIdentifier { get; set; } = 1033;
     public static int EffectiveHelpLanguageIdentifier => LanguageIdentifier;
     public static int CommandPromptFontSize { get; set; } = 10;
-    public static System.Drawing.Color CommandPromptBackgroundColor { get; set; } = System.Drawing.Color.White;
-    public static System.Drawing.Color CommandPromptTextColor { get; set; } = System.Drawing.Color.Black;
-    public static System.Drawing.Color CommandPromptHypertextColor { get; set; } = System.Drawing.Color.Blue;
-    public static System.Drawing.Color CrosshairColor { get; set; } = System.Drawing.Color.Black;
+    public static System.Drawing.Color CommandPromptBackgroundColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
+    public static System.Drawing.Color CommandPromptTextColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
+    public static System.Drawing.Color CommandPromptHypertextColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 255);
+    public static System.Drawing.Color CrosshairColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
     public static System.Drawing.Color LockedObjectColor { get; set; } = System.Drawing.Color.FromArgb(100, 100, 100);
-    public static System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.White;
+    public static System.Drawing.Color TrackingColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
     public static System.Drawing.Color GridXAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(150, 75, 75);
     public static System.Drawing.Color GridYAxisLineColor { get; set; } = System.Drawing.Color.FromArgb(75, 150, 75);
     /// <summary>Consulted first by GetPaintColor when set; a null answer falls back to the stored colour.</summary>

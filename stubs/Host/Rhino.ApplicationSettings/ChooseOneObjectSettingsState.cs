@@ -12,7 +12,7 @@ namespace Rhino.ApplicationSettings
     public bool ShowAllOption { get; set; } = true;
     public bool DynamicHighlight { get; set; } = true;
     public bool UseCustomColor { get; set; }
-    public System.Drawing.Color HighlightColor { get; set; } = System.Drawing.Color.Yellow;
+    public System.Drawing.Color HighlightColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 0);
     public bool ShowObjectName { get; set; } = true;
     public bool ShowObjectType { get; set; } = true;
     public bool ShowObjectTypeDetails { get; set; }

@@ -11,8 +11,8 @@ namespace Rhino.ApplicationSettings
     public bool OsnapPane { get; set; } = true;
     public bool PointPane { get; set; }
     public bool RelativePointPane { get; set; }
-    public System.Drawing.Color BackgroundColor { get; set; } = System.Drawing.Color.White;
-    public System.Drawing.Color TextColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color BackgroundColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
+    public System.Drawing.Color TextColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
     internal CursorTooltipSettingsState Duplicate() => (CursorTooltipSettingsState)MemberwiseClone();
   }
 }

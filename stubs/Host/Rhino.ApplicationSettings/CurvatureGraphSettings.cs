@@ -3,9 +3,9 @@ namespace Rhino.ApplicationSettings
 {
   public static class CurvatureGraphSettings
   {
-    public static System.Drawing.Color CurveHairColor { get; set; } = System.Drawing.Color.Magenta;
-    public static System.Drawing.Color SurfaceUHairColor { get; set; } = System.Drawing.Color.Red;
-    public static System.Drawing.Color SurfaceVHairColor { get; set; } = System.Drawing.Color.Green;
+    public static System.Drawing.Color CurveHairColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 255);
+    public static System.Drawing.Color SurfaceUHairColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 0);
+    public static System.Drawing.Color SurfaceVHairColor { get; set; } = System.Drawing.Color.FromArgb(0, 128, 0);
     public static CurvatureGraphSettingsState GetDefaultState() => new CurvatureGraphSettingsState();
   }
 }

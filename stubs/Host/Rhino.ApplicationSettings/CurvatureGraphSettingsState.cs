@@ -3,8 +3,8 @@ namespace Rhino.ApplicationSettings
 {
   public class CurvatureGraphSettingsState
   {
-    public System.Drawing.Color CurveHairColor { get; set; } = System.Drawing.Color.Magenta;
-    public System.Drawing.Color SurfaceUHairColor { get; set; } = System.Drawing.Color.Red;
-    public System.Drawing.Color SurfaceVHairColor { get; set; } = System.Drawing.Color.Green;
+    public System.Drawing.Color CurveHairColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 255);
+    public System.Drawing.Color SurfaceUHairColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 0);
+    public System.Drawing.Color SurfaceVHairColor { get; set; } = System.Drawing.Color.FromArgb(0, 128, 0);
   }
 }

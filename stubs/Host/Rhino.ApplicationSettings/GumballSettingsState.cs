@@ -3,10 +3,10 @@ namespace Rhino.ApplicationSettings
 {
   public class GumballSettingsState
   {
-    public System.Drawing.Color XAxisColor { get; set; } = System.Drawing.Color.Red;
-    public System.Drawing.Color YAxisColor { get; set; } = System.Drawing.Color.Green;
-    public System.Drawing.Color ZAxisColor { get; set; } = System.Drawing.Color.Blue;
-    public System.Drawing.Color MenuBallColor { get; set; } = System.Drawing.Color.Gray;
+    public System.Drawing.Color XAxisColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 0);
+    public System.Drawing.Color YAxisColor { get; set; } = System.Drawing.Color.FromArgb(0, 128, 0);
+    public System.Drawing.Color ZAxisColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 255);
+    public System.Drawing.Color MenuBallColor { get; set; } = System.Drawing.Color.FromArgb(128, 128, 128);
     public int GumballRadius { get; set; } = 50;
     public int TipLength { get; set; } = 10;
     public int TipWidth { get; set; } = 3;

@@ -13,11 +13,11 @@ namespace Rhino.ApplicationSettings
     public bool SmartPointAtCPlaneOrigin { get; set; }
     public int ActivationDelayMilliseconds { get; set; } = 500;
     public int MaxSmartPoints { get; set; } = 12;
-    public System.Drawing.Color LineColor { get; set; } = System.Drawing.Color.White;
-    public System.Drawing.Color TanPerpLineColor { get; set; } = System.Drawing.Color.Black;
-    public System.Drawing.Color PointColor { get; set; } = System.Drawing.Color.White;
-    public System.Drawing.Color ActivePointColor { get; set; } = System.Drawing.Color.Red;
-    public System.Drawing.Color GuideColor { get; set; } = System.Drawing.Color.LightBlue;
+    public System.Drawing.Color LineColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
+    public System.Drawing.Color TanPerpLineColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
+    public System.Drawing.Color PointColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
+    public System.Drawing.Color ActivePointColor { get; set; } = System.Drawing.Color.FromArgb(255, 0, 0);
+    public System.Drawing.Color GuideColor { get; set; } = System.Drawing.Color.FromArgb(173, 216, 230);
     internal SmartTrackSettingsState Duplicate() => (SmartTrackSettingsState)MemberwiseClone();
   }
 }

@@ -5,6 +5,6 @@ namespace Rhino.Display
   {
     public DisplayMaterial() { }
     public DisplayMaterial(System.Drawing.Color diffuse) { Diffuse = diffuse; }
-    public System.Drawing.Color Diffuse { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color Diffuse { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
   }
 }

@@ -30,7 +30,7 @@ namespace Rhino.DocObjects
     }
     public double TextHeight { get; set; } = 1.0;
     public int LengthResolution { get; set; } = 2;
-    public System.Drawing.Color MaskColor { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color MaskColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
     public double DimensionScale { get; set; } = 1.0;
     public Font Font { get; set; } = new Font("Arial");
     public enum Field

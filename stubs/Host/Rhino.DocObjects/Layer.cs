@@ -36,8 +36,8 @@ namespace Rhino.DocObjects
     IEnumerable<PerViewport> Matching(System.Guid viewportId) => viewportId == System.Guid.Empty ? (IEnumerable<PerViewport>)m_per_viewport.Values : Find(viewportId) is PerViewport v ? new[] { v } : new PerViewport[0];
     SectionStyle m_custom_section_style;
     public Layer Duplicate() { var l = new Layer(); l.CopyFrom(this); return l; }
-    public System.Drawing.Color Color { get; set; } = System.Drawing.Color.Black;
-    public System.Drawing.Color PlotColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color Color { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
+    public System.Drawing.Color PlotColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
     public double PlotWeight { get; set; }
     public int LinetypeIndex { get; set; } = -1;
     public int RenderMaterialIndex { get; set; } = -1;

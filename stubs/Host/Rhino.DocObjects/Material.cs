@@ -5,6 +5,6 @@ namespace Rhino.DocObjects
   {
     public static Material DefaultMaterial { get; } = new Material { IsDefaultMaterial = true };
     public bool IsDefaultMaterial { get; set; }
-    public System.Drawing.Color PreviewColor { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color PreviewColor { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
   }
 }

@@ -30,9 +30,9 @@ namespace Rhino.DocObjects
     public int LayerIndex { get; set; }
     public string Name { get; set; } = string.Empty;
     public ObjectColorSource ColorSource { get; set; } = ObjectColorSource.ColorFromLayer;
-    public System.Drawing.Color ObjectColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color ObjectColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
     public ObjectPlotColorSource PlotColorSource { get; set; } = ObjectPlotColorSource.PlotColorFromLayer;
-    public System.Drawing.Color PlotColor { get; set; } = System.Drawing.Color.Black;
+    public System.Drawing.Color PlotColor { get; set; } = System.Drawing.Color.FromArgb(0, 0, 0);
     public ObjectLinetypeSource LinetypeSource { get; set; } = ObjectLinetypeSource.LinetypeFromLayer;
     public int LinetypeIndex { get; set; } = -1;
     public double LinetypePatternScale { get; set; } = 1.0;

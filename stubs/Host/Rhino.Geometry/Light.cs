@@ -13,8 +13,8 @@ namespace Rhino.Geometry
     public bool IsLinearLight => Kind == LightKind.Linear;
     public bool IsRectangularLight => Kind == LightKind.Rectangular;
     public bool IsEnabled { get; set; } = true;
-    public System.Drawing.Color Diffuse { get; set; } = System.Drawing.Color.White;
-    public System.Drawing.Color Specular { get; set; } = System.Drawing.Color.White;
+    public System.Drawing.Color Diffuse { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
+    public System.Drawing.Color Specular { get; set; } = System.Drawing.Color.FromArgb(255, 255, 255);
     public System.Guid Id { get; set; } = System.Guid.NewGuid();
     public double Intensity { get; set; } = 1.0;
     public double ShadowIntensity { get; set; } = 1.0;
