@@ -13,7 +13,7 @@ namespace AnnotationsUI
 {
   /// <summary>
   /// Modal editor that writes the edited RTF back to the TextEntity only when it is closed through
-  /// OK or Cancel.
+  /// OK.
   /// </summary>
   class AnnotationTextCommandDialog : Dialog<Result>
   {
@@ -116,14 +116,14 @@ namespace AnnotationsUI
       {
         ToolBarText = "Ok"
       };
-      // Cancel also goes through close, so the RTF is written back to the entity in both cases.
+      // Only OK goes through close, so the RTF is written back to the entity only on OK.
       btOKCommand.Executed += (s, e) => { close(Result.Success); };
 
       Eto.Forms.Command btCancelCommand = new Eto.Forms.Command
       {
         ToolBarText = "Cancel"
       };
-      btCancelCommand.Executed += (s, e) => { close(Result.Cancel); };
+      btCancelCommand.Executed += (s, e) => { Close(Result.Cancel); };
 
 
       var toolbar = new ToolBar();
