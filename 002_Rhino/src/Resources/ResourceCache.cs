@@ -103,7 +103,9 @@ namespace Rhino.Resources
       var osKey = resourceFile?.GetOsKey(darkMode ?? Runtime.HostUtils.RunningInDarkMode);
       // Light and dark variants get separate cache keys, so switching mode does not return the
       // stale image.
-      var cacheKey = osKey ?? fullPathToResource;
+      var resourcePath = osKey ?? fullPathToResource;
+      // Images auto-converted on Windows are keyed by the host mode they were converted for.
+      var cacheKey = osKey ?? (Runtime.HostUtils.RunningOnWindows && Runtime.HostUtils.RunningInDarkMode ? fullPathToResource + "|dark" : fullPathToResource);
 
       CachedImage cachedImage;
       // Loading and resizing happen inside the lock, so concurrent callers never load the same
@@ -141,9 +143,9 @@ namespace Rhino.Resources
         }
 
         ParseSize(size, out var widthInDoubles, out var heightInDoubles);
-        // The cache key, not the requested name, is passed as the path, so resizing works from the
+        // The variant path, not the requested name, is passed as the path, so resizing works from the
         // same variant that was loaded.
-        return cachedImage.GetImage(cacheKey, size, widthInDoubles, heightInDoubles, ResizeImage);
+        return cachedImage.GetImage(resourcePath, size, widthInDoubles, heightInDoubles, ResizeImage);
       }
     }
   }
