@@ -164,7 +164,7 @@ namespace Rhino.Resources
           }
           else if (fullPathToResource.EndsWith(".svg", StringComparison.OrdinalIgnoreCase))
           {
-            bmp = BitmapFromSvgResource(fullPathToResource, size, Assembly);
+            bmp = BitmapFromSvgResource(fullPathToResource, original ? Panels.IconSizeInPixels : size, Assembly);
           }
           else
           {
