@@ -22,11 +22,11 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 	private static string DoublePattern                                                                                                            = @"[\-\d\.]+";
 	private static string CommandKeyPattern                                                                                                         = "[a-zA-Z]";
 	/// <summary>
-	/// Builds named groups from the tag plus "x" and "y", with an optional comma between them. The
+	/// Builds named groups from the tag plus "x" and "y", with optional whitespace and an optional comma between them. The
 	/// tag "sc" gives "scx" and "scy"; an empty tag gives "x" and "y", which the TryParse methods
 	/// read by those names.
 	/// </summary>
-	private static string PointCapture(string                                                                                                 tag) => $"(?<{tag}x>{DoublePattern}),?(?<{tag}y>{DoublePattern})";
+	private static string PointCapture(string                                                                                                 tag) => $"(?<{tag}x>{DoublePattern})\\s*,?\\s*(?<{tag}y>{DoublePattern})";
 	private static string PointPattern                                                                                                             = PointCapture(string.Empty);
 	/// <summary>
 	/// The key, an optional space, then three points separated by exactly one space each. The end
@@ -650,7 +650,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 		// Shared element properties are compared first, and the commands are compared only when
 		// those are equal.
 		if (!ISvgHelpers.Equals(this, other)) return false;
-		if (!Equals(Commands, other.Commands)) return false;
+		if (!ReferenceEquals(Commands, other.Commands) && (Commands is null || other.Commands is null || !Commands.SequenceEqual(other.Commands))) return false;
 		return true;
 	}
 
@@ -658,7 +658,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 
 	public override int GetHashCode() {
 		// The hash combines the element hash with the sequence of per-command hashes.
-		var commandsHashCode = Commands.Select(p => p.GetHashCode());
+		var commandsHashCode = Commands.Aggregate(0, (h, p) => HashCode.Combine(h, p));
 		return (ISvgHelpers.GetHashCode(this), commandsHashCode).GetHashCode();
 	}
 }
