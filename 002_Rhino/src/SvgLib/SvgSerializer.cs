@@ -161,7 +161,7 @@ namespace SvgLib
             var setter = ISvgAttribues<SvgDocument>(reader, options);
             // These keys map to identity setters so that the values already consumed above are not
             // copied into UnknownAttributes as well.
-            setter.Add("name", s => s);
+            setter.Add("width", s => s);
             setter.Add("height", s => s);
             setter.Add("version", s => s);
             doc = DeserializeAttributes(reader, doc, setter);
@@ -208,13 +208,13 @@ namespace SvgLib
         { "g", DeserializeGroup },
         { "image", DeserializeImage },
       };
-      // Elements are read as one flat stream of nodes. Only the group setter recurses into
-      // DeserializeElements.
+      // Elements are read as one flat stream of nodes. Only DeserializeGroup recurses into
+      // DeserializeElements, over the group's subtree.
       while (reader.ReadState != ReadState.EndOfFile)
       {
         reader.Read();
-        // Skips a single closing tag so that the next branch looks at a start element.
-        if (reader.NodeType == XmlNodeType.EndElement)
+        // Skips closing tags so that the next branch looks at a start element.
+        while (reader.NodeType == XmlNodeType.EndElement)
           reader.Read();
 
 
@@ -474,7 +474,7 @@ namespace SvgLib
 
         // Size, version, namespace and viewBox attributes of the embedded root are not copied.
         // Every other attribute is copied onto the parent element.
-        HashSet<string> properties = new HashSet<string>() { "width", "height", "version", "xmlns", "viewBox" };
+        HashSet<string> properties = new HashSet<string>() { "width", "height", "version", "xmlns", "viewbox" };
 
         foreach (var attr in nodeToImport.Attributes.Cast<XmlAttribute>())
         {
@@ -548,8 +548,8 @@ namespace SvgLib
       // Opacity only changes alpha on a fill that is already a ColorFill. DeserializeIFill keeps
       // an alpha that has already been set, so opacity is applied whether it comes before or after
       // the colour attribute.
-      setter.Add(key: "fill-opacity", e => { e.Fill = DeserializeOpacity(reader, e.Fill, options); return e; });
-      setter.Add(key: "stroke-opacity", e => { e.Stroke = DeserializeOpacity(reader, e.Stroke, options); return e; });
+      setter.Add(key: "fill-opacity", e => { if (options.InvertDarkMode) e.FillDark = DeserializeOpacity(reader, e.FillDark, options); else e.Fill = DeserializeOpacity(reader, e.Fill, options); return e; });
+      setter.Add(key: "stroke-opacity", e => { if (options.InvertDarkMode) e.StrokeDark = DeserializeOpacity(reader, e.StrokeDark, options); else e.Stroke = DeserializeOpacity(reader, e.Stroke, options); return e; });
       setter.Add(key: "stroke-width", e => { e.StrokeWidth = reader.ReadContentAsDouble(); return e; });
 
       setter.Add(key: "stroke-linecap", e =>
@@ -874,14 +874,17 @@ namespace SvgLib
     private static ISvgElement DeserializeGroup(XmlReader reader, SvgSerializerOptions options)
     {
       var setter = ISvgAttribues<SGroup>(reader, options);
-      setter.Add("g", e =>
-      {
-        DeserializeElements(reader, options, out List<ISvgElement> svgElements);
-        e.Elements = svgElements;
-        return e;
-      });
 
-      return DeserializeAttributes(reader, new SGroup(), setter);
+      var group = DeserializeAttributes(reader, new SGroup(), setter);
+      reader.MoveToElement();
+      using (XmlReader subtree = reader.ReadSubtree())
+      {
+        subtree.Read();
+        DeserializeElements(subtree, options, out List<ISvgElement> children);
+        group.Elements = children;
+      }
+
+      return group;
     }
     #endregion
   }
