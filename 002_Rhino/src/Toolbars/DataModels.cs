@@ -60,7 +60,9 @@ namespace Rhino.Toolbars
             InternalChildren = new List<DataNodeViewModel>();
             foreach (IToolbarNode child in data.Children)
             {
-                InternalChildren.Add(NodeToModel(child));
+                DataNodeViewModel childModel = NodeToModel(child);
+                childModel.Parent = this;
+                InternalChildren.Add(childModel);
             }
         }
 
@@ -103,6 +105,7 @@ namespace Rhino.Toolbars
             if (index == -1) return false;
 
             self.Parent.InternalChildren[index] = newModel;
+            newModel.Parent = self.Parent;
 
             // The old model is detached and disabled last, so later TryGetData and
             // RaiseDataChanged calls on stale references do nothing.
