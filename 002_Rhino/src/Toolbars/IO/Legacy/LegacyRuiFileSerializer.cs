@@ -27,6 +27,7 @@ namespace Rhino.Toolbars.IO.Legacy
       // Raw strips from a previously parsed file must not be cut into this file's icons, so they
       // are dropped before parsing starts.
       BitmapBits.Clear();
+      Textures.Clear();
       if (doc == null)
         return false;
       FilePath = filePath;
