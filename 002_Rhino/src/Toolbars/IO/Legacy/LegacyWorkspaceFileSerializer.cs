@@ -97,19 +97,22 @@ class LegacyWorkspaceFileSerializer : LegacyRhinoXmlFileSerializer<LegacyWorkspa
     }
 
     /// <summary>
-    /// One referenced file object is created for each referenced_rui_files element. Every rui_file
-    /// child writes into that same object, so a later child overwrites the Id and Source of an
-    /// earlier one.
+    /// One referenced file object is created for each rui_file child of a referenced_rui_files
+    /// element, and each is added to the workspace.
     /// </summary>
     private void DiffsRegister(LegacyWorkspaceFile workspace, XmlNode node)
     {
-        var referencedRui = new LegacyReferencedRuiFile();
         var tagFunctions = new Dictionary<string, Action<XmlNode>>()
         {
-            {"rui_file", n => LoadReferenced(referencedRui, n)},
+            {"rui_file", n =>
+                {
+                    var referencedRui = new LegacyReferencedRuiFile();
+                    LoadReferenced(referencedRui, n);
+                    workspace.ReferencedFiles.Add(referencedRui);
+                }
+            },
         };
         DeserializeWithInstructions(node, new Dictionary<string, Action<XmlAttribute>>(), tagFunctions);
-        workspace.ReferencedFiles.Add(referencedRui);
     }
 
     private void LoadReferenced(LegacyReferencedRuiFile referencedRui, XmlNode node)
@@ -178,7 +181,7 @@ class LegacyWorkspaceFileSerializer : LegacyRhinoXmlFileSerializer<LegacyWorkspa
             {
                 // The new reference wraps a LegacyRuiFile that holds only the path taken from the
                 // files list. Nothing else is loaded from that file here.
-                dockBar.SourceGroupFile = new LegacyRefResource<LegacyRuiFile>(new LegacyRuiFile { OriginalPath = value });
+                dockBar.SourceGroupFile = new LegacyRefResource<LegacyRuiFile>(new LegacyRuiFile { OriginalPath = value }, dockBar.SourceGroupFile.Id);
                 continue;
             }
 
@@ -195,7 +198,7 @@ class LegacyWorkspaceFileSerializer : LegacyRhinoXmlFileSerializer<LegacyWorkspa
         {
             if (fileDict.TryGetValue(dockBar.SourceGroupFile.Id, out var value))
             {
-                dockBar.SourceGroupFile = new LegacyRefResource<LegacyRuiFile>(new LegacyRuiFile { OriginalPath = value });
+                dockBar.SourceGroupFile = new LegacyRefResource<LegacyRuiFile>(new LegacyRuiFile { OriginalPath = value }, dockBar.SourceGroupFile.Id);
                 continue;
             }
 
