@@ -92,7 +92,7 @@ namespace Rhino.Toolbars.IO
 
             if (RuiSerialization.TryDeserialize(this, filePath, out WorkspaceData workspaceData))
             {
-                return true;
+                return TryAddWorkspaceFile(workspaceData);
             }
             return false;
         }
