@@ -48,7 +48,7 @@ namespace Rhino.Toolbars.IO.Structures
         if (!Copier.TryReturnCopy(band.Value, recursive, out ContainerData containerData))
           continue;
 
-        cpy.TryAdd(containerData, i, BandFillOption.DivideEvenly);
+        cpy.TryAdd(containerData, cpy.Bands.Count, BandFillOption.DivideEvenly);
       }
 
       return cpy;
