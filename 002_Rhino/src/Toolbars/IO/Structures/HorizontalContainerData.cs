@@ -67,12 +67,11 @@ namespace Rhino.Toolbars.IO.Structures
     }
 
     /// <summary>
-    /// Position and id are kept, but AutoHide, Height and Name are not copied and reset to
-    /// defaults.
+    /// Position, id, AutoHide, Height and Name are kept.
     /// </summary>
     public IToolbarNode ReturnCopy(bool recursive)
     {
-      var cpy = new HorizontalContainerData(Id, Position);
+      var cpy = new HorizontalContainerData(Id, Position) { Name = Name, Height = Height, AutoHide = AutoHide };
 
       Item<BandRow>[] cpBands = Bands.ToArray();
 
@@ -85,7 +84,7 @@ namespace Rhino.Toolbars.IO.Structures
         if (!Copier.TryReturnCopy(band.Value, recursive, out BandRow bandRow))
           continue;
 
-        cpy.TryAdd(bandRow, i, BandFillOption.DivideEvenly);
+        cpy.TryAdd(bandRow, cpy.Bands.Count, BandFillOption.DivideEvenly);
       }
 
       return cpy;
