@@ -39,10 +39,11 @@ namespace Rhino.Toolbars.IO.Structures
 
 
     /// <summary>
-    /// This constructor leaves Id as Guid.Empty, so panels built through it share one id.
+    /// This constructor gives each panel a new id.
     /// </summary>
     public PanelItem(Guid plugInId, Guid factoryId, string englishCaption, string localCaption, nint iconHandle, string iconResourceId, PanelType panelType)
     {
+      Id = Guid.NewGuid();
       PlugInId = plugInId;
       FactoryId = factoryId;
       EnglishCaption = englishCaption;
@@ -54,15 +55,20 @@ namespace Rhino.Toolbars.IO.Structures
       Children = new ReadOnlyCollection<IToolbarNode>(new List<IToolbarNode>());
     }
 
+    private PanelItem(Guid id, PanelItem source)
+      : this(source.PlugInId, source.FactoryId, source.EnglishCaption, source.LocalCaption, source.IconHandle, source.IconResourceId, source.PanelType)
+    {
+      Id = id;
+    }
+
     #endregion
     #region Methods
     /// <summary>
-    /// Only the id is carried over; captions, plug-in ids, icon and panel type come back at
-    /// defaults.
+    /// The id, captions, plug-in ids, icon and panel type are carried over.
     /// </summary>
     public IToolbarNode ReturnCopy(bool recursive)
     { 
-      return new PanelItem(this.Id);
+      return new PanelItem(this.Id, this);
     }
     public override string ToString() => $"Panel {Id}";
     #endregion
