@@ -70,21 +70,21 @@ internal sealed class VerticalContainerData : IOrientatedContainerData
 
 	public IToolbarNode ReturnCopy(bool recursive)
 	{
-		var container = new VerticalContainerData(Id, Position);
+		var container = new VerticalContainerData(Id, Position)
+		{
+			Name = Name,
+			Width = Width,
+			AutoHide = AutoHide
+		};
 
-		var index = 0;
 		var bands = Bands.ToArray();
 
 		foreach (var band in bands)
 		{
-			// The index moves on even when a band cannot be copied, so the copied bands keep their
-			// original slots.
-			var bandIndex = index++;
-
 			if (!Copier.TryReturnCopy<BandRow>(band.Value, recursive, out var row))
 				continue;
 
-			container.TryAdd(row!, bandIndex, BandFillOption.DivideEvenly);
+			container.TryAdd(row!, container.Bands.Count, BandFillOption.DivideEvenly);
 		}
 
 		return container;
