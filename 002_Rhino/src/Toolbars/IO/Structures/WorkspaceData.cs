@@ -104,27 +104,25 @@ internal sealed class WorkspaceData : IToolbarNode
 	/// </summary>
 	public IToolbarNode ReturnCopy(bool recursive)
 	{
-		var ws = new WorkspaceData
-		{
-			Left = recursive
+		var ws = new WorkspaceData();
+		ws.Left = recursive
 				? (VerticalContainerData?) Left!.ReturnCopy(recursive)
-				: new VerticalContainerData(this, RhinoWorkspacePosition.Left),
+				: new VerticalContainerData(ws, RhinoWorkspacePosition.Left) { Name = "Left" };
 
 			
-			Top = recursive
+		ws.Top = recursive
 				? (HorizontalContainerData?) Top!.ReturnCopy(recursive)
-				: new HorizontalContainerData(this, RhinoWorkspacePosition.Top),
+				: new HorizontalContainerData(ws, RhinoWorkspacePosition.Top) { Name = "Top" };
 
 			
-			Right = recursive
+		ws.Right = recursive
 				? (VerticalContainerData?) Right!.ReturnCopy(recursive)
-				: new VerticalContainerData(this, RhinoWorkspacePosition.Right),
+				: new VerticalContainerData(ws, RhinoWorkspacePosition.Right) { Name = "Right" };
 
 			
-			Bottom = recursive
+		ws.Bottom = recursive
 				? (HorizontalContainerData?) Bottom!.ReturnCopy(recursive)
-				: new HorizontalContainerData(this, RhinoWorkspacePosition.Bottom),
-		};
+				: new HorizontalContainerData(ws, RhinoWorkspacePosition.Bottom) { Name = "Bottom" };
 
 
 		if (recursive)
@@ -137,6 +135,8 @@ internal sealed class WorkspaceData : IToolbarNode
 			}
 		}
 
+		foreach (var child in ws.Children)
+			child.Parent = ws;
 
 		return ws;
 	}
