@@ -286,8 +286,8 @@ internal class WorkspaceTranslation : Translation<LegacyWorkspaceFile, Workspace
 
     foreach (LegacyDockBar dockBar in LegacyFile.DockBarRegister)
     {
-      // Floating containers take the workspace Id rather than the dock bar's own Id.
-      var unordered = new UnOrientatedContainerData(file.Id)
+      // Floating containers take the dock bar's own Id.
+      var unordered = new UnOrientatedContainerData(dockBar.Id)
       {
         Name = dockBar.Name.FromLegacy(),
         Placement = new(dockBar.Placement.FloatPoint, dockBar.Placement.FloatSize)
