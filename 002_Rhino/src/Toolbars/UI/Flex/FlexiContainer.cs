@@ -213,6 +213,7 @@ namespace Rhino.Toolbars.UI.Flex
                     if (c == MouseOver)
                     {
                         Instance.Push(this, c.OnMouseLeave(e));
+                        MouseOver = null;
                     }
            
                     return false;
@@ -220,6 +221,7 @@ namespace Rhino.Toolbars.UI.Flex
                 else
                 {
                     Instance.Push(this, c.OnMouseEnter(e));
+                    MouseOver = c;
                     return false;
                 }
             
