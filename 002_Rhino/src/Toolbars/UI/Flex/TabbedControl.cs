@@ -133,7 +133,7 @@ namespace Rhino.Toolbars.UI.Flex
             var drawOffset = TabSide switch
             {
                 FlexExtensions.TabRenderSide.Top => new PointF(0, TS.TabHeight),
-                FlexExtensions.TabRenderSide.Bottom => new PointF(0, -TS.TabHeight),
+                FlexExtensions.TabRenderSide.Bottom => new PointF(0, -(e.ClipRectangle.Height - TS.TabHeight)),
                 FlexExtensions.TabRenderSide.Left => new PointF(0, TS.TabHeight),
                 FlexExtensions.TabRenderSide.Right => new PointF(0, TS.TabHeight),
                 _ => new PointF(0, 0)
@@ -145,9 +145,9 @@ namespace Rhino.Toolbars.UI.Flex
             var clipRect = TabSide switch
             {
                 FlexExtensions.TabRenderSide.Top => new RectangleF(0, 0, e.ClipRectangle.Width, e.ClipRectangle.Height - drawOffset.Y),
-                FlexExtensions.TabRenderSide.Bottom => new RectangleF(0, 0, e.ClipRectangle.Width, e.ClipRectangle.Height - drawOffset.Y),
-                FlexExtensions.TabRenderSide.Left => new RectangleF(0, 0, e.ClipRectangle.Height, e.ClipRectangle.Width - drawOffset.X),
-                FlexExtensions.TabRenderSide.Right => new RectangleF(0, 0, e.ClipRectangle.Height, e.ClipRectangle.Width - drawOffset.X),
+                FlexExtensions.TabRenderSide.Bottom => new RectangleF(0, 0, e.ClipRectangle.Width, e.ClipRectangle.Height - TS.TabHeight),
+                FlexExtensions.TabRenderSide.Left => new RectangleF(0, 0, e.ClipRectangle.Height, e.ClipRectangle.Width - drawOffset.Y),
+                FlexExtensions.TabRenderSide.Right => new RectangleF(0, 0, e.ClipRectangle.Height, e.ClipRectangle.Width - drawOffset.Y),
                 FlexExtensions.TabRenderSide.None => e.ClipRectangle,
                 _ => new RectangleF(0, 0, 0, 0)
             };
@@ -169,13 +169,19 @@ namespace Rhino.Toolbars.UI.Flex
             }
 
 
-            // Undoes the Left rotation so content draws upright; the rectangle's sides are swapped
+            // Undoes the Left or Right rotation so content draws upright; the rectangle's sides are swapped
             // to match.
             if (TabSide == FlexExtensions.TabRenderSide.Left)
             {
                 e.Graphics.TranslateTransform(0, 0);
                 e.Graphics.RotateTransform(90);
                 e.Graphics.TranslateTransform(0, -e.ClipRectangle.Height);
+                clipRect = new RectangleF(0, 0, clipRect.Height, clipRect.Width);
+            }
+            else if (TabSide == FlexExtensions.TabRenderSide.Right)
+            {
+                e.Graphics.RotateTransform(-90);
+                e.Graphics.TranslateTransform(-(e.ClipRectangle.Width - TS.TabHeight), 0);
                 clipRect = new RectangleF(0, 0, clipRect.Height, clipRect.Width);
             }
 
@@ -188,6 +194,7 @@ namespace Rhino.Toolbars.UI.Flex
 
                 var tabIcon = Tabs[i];
                 if (tabIcon == null) continue;
+                if (!tabIcon.Selected) continue;
                 // Tabs and contents were added in pairs, so the same index links a tab to its
                 // content.
                 var child = ToolbarAndPanels[i];
@@ -202,10 +209,11 @@ namespace Rhino.Toolbars.UI.Flex
 
                 var paintArgs = new PaintEventArgs(e.Graphics, clipRect);
                 child.OnPaint(paintArgs);
-                // Returns after the first paintable content, so only one child is drawn; tab
-                // selection is not consulted here.
+                // Returns after the selected paintable content, so only one child is drawn.
+                e.Graphics.RestoreTransform();
                 return;
             }
+            e.Graphics.RestoreTransform();
         }
     }
 
