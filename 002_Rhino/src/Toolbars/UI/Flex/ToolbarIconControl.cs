@@ -106,6 +106,7 @@ internal class ToolbarIconControl : FlexControl
         {
             ShowToolTips.Cancel = true;
         }
+        ToolTip.Visible = false;
         return UINoAction.None;
     }
 
