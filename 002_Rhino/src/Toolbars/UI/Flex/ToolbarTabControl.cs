@@ -56,9 +56,9 @@ internal class ToolbarTabControl : FlexControl
             {
                 break;
             }
-            // Past the first row, a row is drawn only if more than a full cell of height remains
+            // Past the first row, a row is drawn only if at least a full cell of height remains
             // below it, so the first row always shows.
-            if (y > 0 && e.ClipRectangle.Height - y <= size)
+            if (y > 0 && e.ClipRectangle.Height - y < size)
             {
                 break;
             }
