@@ -32,7 +32,8 @@ internal record UIDelayDrawAction : IUIDrawAction
             // fire once per instance.
             Timer.Elapsed += (s, e) =>
             {
-                closure(c);
+                if (!Cancel)
+                    closure(c);
                 Timer.Stop();
                 Timer.Dispose();
             };
