@@ -263,8 +263,8 @@ internal sealed class ToolbarViewModel : SimpleViewModel
 
                     // The key is the toolbar name followed by the file name, each with a trailing
                     // "+". A toolbar with neither name gets no key and is never listed.
-                    // Dictionary.Add throws on a duplicate key, so two toolbars with the same name
-                    // in the same file fail here.
+                    // A duplicate key gets further "+" characters appended until it is unique, so
+                    // two toolbars with the same name in the same file are both listed.
                     var str = "";
                     var containerName = toolbar.Name.GetText(Locale.English_US);
 
@@ -284,7 +284,10 @@ internal sealed class ToolbarViewModel : SimpleViewModel
 
                     if (!string.IsNullOrEmpty(str))
                     {
-                        ToolbarsByTag.Add(str.ToLowerInvariant(), toolbar);
+                        var key = str.ToLowerInvariant();
+                        while (ToolbarsByTag.ContainsKey(key))
+                            key += "+";
+                        ToolbarsByTag.Add(key, toolbar);
                     }
                 }
             }
