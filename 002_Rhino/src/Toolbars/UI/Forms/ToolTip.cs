@@ -51,16 +51,23 @@ internal sealed class ToolTip : MenuForm
 
         if (n is ToolbarIcon icon)
         {
-            // A side whose macro is Empty is left untouched, so it keeps the text from the
-            // previous data context.
+            // A side whose macro is Empty shows no text.
             if (icon.Left != ToolbarMacro.Empty)
             {
                 TopLabel.Text = icon.Left.TooltipText.GetText(Locale.English_US);
+            }
+            else
+            {
+                TopLabel.Text = string.Empty;
             }
 
             if (icon.Right != ToolbarMacro.Empty)
             {
                 BottomLabel.Text = icon.Right.TooltipText.GetText(Locale.English_US);
+            }
+            else
+            {
+                BottomLabel.Text = string.Empty;
             }
 
             return;
