@@ -304,7 +304,7 @@ namespace Rhino.UI.Annotations
           }
         }
       }
-      if (ElementHasTextRunEquivalent(element))
+      if (!(element is TextElement) && ElementHasTextRunEquivalent(element))
       {
         yield return CreateTextRunFromContainerElement(element, "end");
       }
@@ -341,6 +341,7 @@ namespace Rhino.UI.Annotations
       }
       var l = new ListElement();
       IBlockElement container = l;
+      int start = i;
       // Pre-increment reads past the array if no ListEnd follows. The index guard below only stops
       // the loop after roughly 200 runs.
       while (trs[++i].RunType != TextRunType.ListEnd)
@@ -390,9 +391,9 @@ namespace Rhino.UI.Annotations
           }
           container = l;
         }
-        // Stops scanning after the index passes 200 and returns the list built so far. Remaining
-        // runs up to ListEnd are then read by the caller as ordinary runs.
-        if (i > 200)
+        // Stops scanning after more than 200 runs of the list and returns the list built so far.
+        // Remaining runs up to ListEnd are then read by the caller as ordinary runs.
+        if (i - start > 200)
         {
           break;
         }
