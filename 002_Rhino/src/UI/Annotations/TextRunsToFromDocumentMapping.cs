@@ -446,6 +446,7 @@ namespace Rhino.UI.Annotations
 
             IBlockElement currentBlock = null;
             ListElement currentList = null;
+            int listNesting = 0;
 
             for (int i = 0; i < textRuns.Count; i++)
             {
@@ -458,16 +459,24 @@ namespace Rhino.UI.Annotations
                     case TextRunType.ListBeginning:
                         // Only the ordered or unordered choice survives the round trip. The
                         // specific numbering style is not stored in the run.
-                        currentList = new ListElement();
-                        currentList.Type = run.IsListOrdered ? ListType.Ordered : ListType.Unordered;
-                        doc.Add(currentList);
+                        // A nested list keeps adding to the open list; its items carry their own level.
+                        if (currentList == null)
+                        {
+                            currentList = new ListElement();
+                            currentList.Type = run.IsListOrdered ? ListType.Ordered : ListType.Unordered;
+                            doc.Add(currentList);
+                        }
+                        listNesting++;
                         // Text in a list only attaches to a list item, so the current block is
                         // cleared until the next ListItemBeginning.
                         currentBlock = null;
                         break;
 
                     case TextRunType.ListEnding:
-                        currentList = null;
+                        if (listNesting > 0)
+                            listNesting--;
+                        if (listNesting == 0)
+                            currentList = null;
                         currentBlock = null;
                         break;
 
