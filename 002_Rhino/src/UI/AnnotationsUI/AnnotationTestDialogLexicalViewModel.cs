@@ -24,7 +24,15 @@ namespace Rhino.UI.AnnotationsUI
     public Document Document
     {
       // Created lazily so the getter never returns null.
-      get => document ??= new Document();
+      get
+      {
+        if (document == null)
+        {
+          document = new Document();
+          document.Changed += OnDocumentChanged;
+        }
+        return document;
+      }
       set
       {
         if (document == value) return;
