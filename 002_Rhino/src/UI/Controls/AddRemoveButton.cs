@@ -141,7 +141,7 @@ namespace Rhino.UI.Controls
     }
 
     /// <summary>
-    /// Holds one click handler per inserted button, newest first in Items but last in this list.
+    /// Holds one click handler per inserted button, newest first, in the same order as Items.
     /// </summary>
     List<Action<object, EventArgs>> InsertedItems { get; } = new List<Action<object, EventArgs>>();
 
@@ -195,9 +195,8 @@ namespace Rhino.UI.Controls
       // Each new button goes to the far left, so the Add and Remove indices move up by one with
       // every insert.
       Items.Insert(0, addCladdingButton);
-      // Handlers are appended while buttons are prepended, so with two inserted buttons the
-      // leftmost item at index 0 calls the second handler added, not the first.
-      InsertedItems.Add(click);
+      // Handlers are prepended like the buttons, so each item index calls its own handler.
+      InsertedItems.Insert(0, click);
       return addCladdingButton;
     }
 
