@@ -453,7 +453,7 @@ namespace Rhino.UI.Controls
         {
           viewModel.DidTextAreaHaveFocus = false;
           // Focus goes back to the text area only when a different font was chosen.
-          if (ControlFontFaceName != selected.QuartetName)
+          if (null != selected && ControlFontFaceName != selected.QuartetName)
             m_textarea.RichTextArea.Focus();
         }
 
@@ -837,7 +837,7 @@ namespace Rhino.UI.Controls
       m_superscript_button.Width = m_superscript_button.Height;
       // Surrounding whitespace is kept and only the trimmed text is wrapped. Example: " x "
       // becomes " [[x/_]] ".
-      Func<string, string> addSuperscript = s => s.Replace(s.Trim(), "[[" + s.Trim() + "/_]]");
+      Func<string, string> addSuperscript = s => s.Trim().Length == 0 ? s : s.Replace(s.Trim(), "[[" + s.Trim() + "/_]]");
 
       m_superscript_button.Click += (sender, args) =>
       {
@@ -860,7 +860,7 @@ namespace Rhino.UI.Controls
       m_subscript_button.Width = m_subscript_button.Height;
       // Example: "x" becomes "[[_/x]]". The toggle at removal takes out every "[[_/" and "]]" in
       // the selection.
-      Func<string, string> addSubscript = s => s.Replace(s.Trim(), "[[_/" + s.Trim() + "]]");
+      Func<string, string> addSubscript = s => s.Trim().Length == 0 ? s : s.Replace(s.Trim(), "[[_/" + s.Trim() + "]]");
 
       m_subscript_button.Click += (sender, args) =>
       {
