@@ -740,7 +740,7 @@ namespace Rhino.UI.Controls
         {
           vm.DidTextAreaHaveFocus = false;
           // Only refocus if the selection actually changed.
-          if (ControlFontFaceName != selectedQuartet.QuartetName)
+          if (selectedQuartet != null && ControlFontFaceName != selectedQuartet.QuartetName)
           {
             m_emptiedTextDiscardDeferred = false;
             m_textarea.Focus();
