@@ -50,7 +50,7 @@ namespace Rhino.UI.Controls.BreadCrumb
 
     public virtual bool Created { get { return true; } }
 
-    public virtual bool Hidden { get { return Visible; } set { Visible = value; } }
+    public virtual bool Hidden { get { return !Visible; } set { Visible = !value; } }
 
     /// <summary>
     /// Both accessors dereference m_impl, so they throw after Dispose has cleared it.
