@@ -148,14 +148,14 @@ namespace Rhino.UI.Controls
             if (GridWrapMode == GridWrapMode.Horizontal)
             {
                 // Whole cells that fit; e.g. width 300 with 80-wide padded cells gives 3 per row.
-                m_items_per_row_x = Size.Width / item_width_with_padding;
+                m_items_per_row_x = Math.Max(1, Size.Width / item_width_with_padding);
 
                 // Capped at the item count so a short list is centered as one row instead of
                 // spread over unused cells.
                 if (m_items_per_row_x > Items.Count)
                     m_items_per_row_x = Items.Count;
 
-                Rows = (int)Math.Ceiling((double)Items.Count / (double)m_items_per_row_x);
+                Rows = m_items_per_row_x == 0 ? 0 : (int)Math.Ceiling((double)Items.Count / (double)m_items_per_row_x);
                 Columns = m_items_per_row_x;
 
                 // Centers the full row: width 300, 3 cells of 80 gives 150 - 40*3 = 30.
