@@ -173,9 +173,9 @@ namespace Rhino.UI.Controls
         // Nothing is drawn when the client area is narrower than ThumbSize.
         if (diffWidth >= 0)
         {
-          // Inflate widens the rectangle by diffWidth on each side while keeping it centered. For
-          // example, client 120 and thumb 100 give diff 20, so the rectangle spans -20 to 140.
-          rec.Inflate(diffWidth, 0);
+          // Inflate shrinks the rectangle by half of diffWidth on each side while keeping it centered. For
+          // example, client 120 and thumb 100 give diff 20, so the rectangle spans 10 to 110.
+          rec.Inflate(-diffWidth / 2, 0);
 
           var fnt = m_font;
           var brush = new SolidBrush(m_draw_text_color);
