@@ -51,7 +51,7 @@ namespace Rhino.UI.Controls
     {
       set
       {
-        if (!value.Equals(m_text_box.Value))
+        if (!((double)value).Equals(m_text_box.Value))
         {
           m_text_box.Value = value;
           m_text_box.IsAlternateTextVisible = false;
