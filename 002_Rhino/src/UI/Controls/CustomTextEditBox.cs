@@ -543,8 +543,7 @@ namespace Rhino.UI.Controls
           GetTextBoxText();
           return;
         }
-        catch { }
-        finally { m_text_box.Value = 0.0f; }
+        catch { m_text_box.Value = 0.0f; }
       }
     }
 
