@@ -166,6 +166,7 @@ namespace Rhino.UI.Controls
         if (m_picker_mode == value) return;
         m_picker_mode = value;
         RebuildLayout();
+        UpdateLockState();
         RaisePropertyChanged(nameof(PickerMode));
       }
     }
@@ -177,12 +178,19 @@ namespace Rhino.UI.Controls
       {
         if (m_display_source_mode == value) return;
         m_display_source_mode = value;
-        // Only the source mode is mirrored here; colours are already equal while linked, so
-        // ColorsMatch keeps holding.
+        if (value == DisplayAndPrintColorSourceMode.Color)
+          m_display_resolved_color = m_display_color;
+        // The source mode and resolved colour are mirrored here; colours are already equal while
+        // linked, so ColorsMatch keeps holding.
         if (m_link_print_to_display)
+        {
           m_print_source_mode = value;
+          m_print_resolved_color = m_display_resolved_color;
+        }
         UpdateButtons();
         RaisePropertyChanged(nameof(DisplaySourceMode));
+        if (value == DisplayAndPrintColorSourceMode.Color)
+          RaisePropertyChanged(nameof(DisplayResolvedColor));
         if (m_link_print_to_display)
           RaisePropertyChanged(nameof(PrintSourceMode));
         // Auto-linking: once display and print agree again (same mode, and same colour in Color
@@ -245,6 +253,8 @@ namespace Rhino.UI.Controls
       {
         if (m_print_source_mode == value) return;
         m_print_source_mode = value;
+        if (value == DisplayAndPrintColorSourceMode.Color)
+          m_print_resolved_color = m_print_color;
         UpdateButtons();
         RaisePropertyChanged(nameof(PrintSourceMode));
         // Print setters both break and restore the link: a mismatch unlinks, a match relinks.
