@@ -78,11 +78,10 @@ namespace Rhino.UI.Controls
           return;
         m_selected_color = value;
 
-        // In a list without By Display and (varies) rows, index 10 is the Other entry. It is
-        // replaced so the list shows the new swatch colour.
-        if (SelectedIndex == 10)
+        // The last item is the Other entry. It is replaced so the list shows the new swatch colour.
+        if (SelectedIndex != -1 && SelectedIndex == Items.Count - 1)
         {
-          Items.RemoveAt(10);
+          Items.RemoveAt(Items.Count - 1);
           Items.Add(new ObjectPropertySourceItem {Text = m_other, Color = value});
         }
 
@@ -161,7 +160,7 @@ namespace Rhino.UI.Controls
         {
           // The first item with an equal swatch wins. With no match, the colour goes onto the last
           // item, Other.
-          var item = Items.OfType<ObjectPropertySourceItem>().FirstOrDefault(c => c.Color == SelectedColor);
+          var item = Items.OfType<ObjectPropertySourceItem>().FirstOrDefault(c => IsSwatch(c) && c.Color == SelectedColor);
           if (item != null)
           {
             var index = Items.IndexOf(item);
@@ -207,12 +206,16 @@ namespace Rhino.UI.Controls
       if (SelectedIndex == -1)
         return;
 
+      var item = items[SelectedIndex];
+
       // Once the user has chosen an entry and colours no longer vary, the (varies) row is dropped.
       var varies = Items.OfType<ObjectPropertySourceItem>().FirstOrDefault();
       if (varies?.Text == m_varies && ColorVaries == false)
+      {
         Items.RemoveAt(0);
+        items = Items.OfType<ObjectPropertySourceItem>().ToList();
+      }
 
-      var item = items[SelectedIndex];
       if (item == null)
         return;
       // Only the Other entry opens the colour dialog.
@@ -226,7 +229,7 @@ namespace Rhino.UI.Controls
         return;
       var color = colorDialog.Color;
       // A picked colour equal to an existing swatch selects that entry instead of changing Other.
-      var last = items.FirstOrDefault(c => c.Color == color);
+      var last = items.FirstOrDefault(c => IsSwatch(c) && c.Color == color);
       if (last != null)
       {
         SelectedIndex = items.IndexOf(last);
@@ -306,6 +309,10 @@ namespace Rhino.UI.Controls
         UseDiamondSwatch = DrawDiamonds, Text = m_other, Color = SelectedColor
       });
       return items;
+    }
+    private bool IsSwatch(ObjectPropertySourceItem item)
+    {
+      return item.Text != m_varies && item.Text != m_by_display && item.Text != m_by_layer && item.Text != m_by_parent;
     }
   }
 }
