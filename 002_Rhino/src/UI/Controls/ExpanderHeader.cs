@@ -163,7 +163,7 @@ namespace Rhino.UI.Controls
       {
         Rows =
                 {
-                    new TableRow(Header, Divider)
+                    new TableRow(Divider)
                 }
       };
 
