@@ -2264,6 +2264,7 @@ namespace Rhino.UI.Controls
                 }
                 else
                 {
+                    m_on_mouse_down = false;
                     return;
                 }
             }
@@ -2565,6 +2566,7 @@ namespace Rhino.UI.Controls
                     {
                         xloc = (float)PointToPixelX(NextCurvePoint()) - textbox_width / 2;
                         SwapTopAndNextCurvePoint();
+                        point = TopCurvePoint();
                     }
                 }
 
@@ -2609,7 +2611,7 @@ namespace Rhino.UI.Controls
 
         /// <summary>
         /// Enter or Escape commits; GetTextBoxText ignores the commit when Esc was pressed. The box
-        /// value is then reset to 0, so a later Closing commit does not apply it again.
+        /// value is then reset to 0 and the Closing commit is detached, so closing does not apply it again.
         /// </summary>
         void OnTextChanged(object sender, KeyEventArgs e)
         {
@@ -2624,6 +2626,7 @@ namespace Rhino.UI.Controls
                 }
                 finally
                 {
+                    m_text_box.Closing -= OnTextBoxClosing;
                     m_text_box.Value = 0;
                 }
             }
