@@ -108,7 +108,7 @@ namespace Rhino.UI.Controls
     ThumbView m_thumb_view = new ThumbView();
     public event EventHandler<List<HatchPattern>> OnPatternsSelected;
     public static event EventHandler<HatchPattern> OnPatternsHovered;
-    readonly object m_lock = new object(); // Lock for thread safety
+    static readonly object m_lock = new object(); // Lock for thread safety
     private static readonly Bitmap GridLayout = Rhino.Resources.Assets.Rhino.Eto.Bitmaps.TryGet(Rhino.Resources.ResourceIds.Svg_LibrariesGridSvg, new Size(13, 13));
     private static readonly Bitmap ListLayout = Rhino.Resources.Assets.Rhino.Eto.Bitmaps.TryGet(Rhino.Resources.ResourceIds.Svg_LibrariesListSvg, new Size(13, 13));
     StackLayout m_sl = new StackLayout();
@@ -489,6 +489,7 @@ namespace Rhino.UI.Controls
       m_thumb_view = new ThumbView
       {
         ThumbSize = new Size(ThumbWidth, ThumbHeight),
+        Items = m_thumb_view.Items,
       };
       m_thumb_view.DisplayImage = true;
       m_thumb_view.TitleRowAmount = 1;
@@ -1741,8 +1742,7 @@ namespace Rhino.UI.Controls
         // Reuse cached Thumb if available
         if (!SThumbCache.TryGetValue(name, out var thumb))
         {
-          // Unlike PopulateThumbs there is no fallback for HatchItem data without a mapper, so
-          // such items yield a null thumb that is cached and added.
+          // Same fallbacks as PopulateThumbs for HatchPattern and HatchItem data without a mapper.
           if (ThumbMapper != null)
           {
             thumb = ThumbMapper(item);
@@ -1754,6 +1754,15 @@ namespace Rhino.UI.Controls
               Title = hatchPattern.Name,
               Data = hatchPattern,
               Selected = m_selected_pattern != null && hatchPattern.Name.Equals(m_selected_pattern.Name, StringComparison.OrdinalIgnoreCase)
+            };
+          }
+          else if (item is Rhino.UI.ViewModels.HatchItem hi)
+          {
+            thumb = new Thumb
+            {
+              Title = hi.Name,
+              Data = hi,
+              Selected = m_selected_pattern != null && hi.Name.Equals(m_selected_pattern.Name, StringComparison.OrdinalIgnoreCase)
             };
           }
           SThumbCache[name] = thumb;
