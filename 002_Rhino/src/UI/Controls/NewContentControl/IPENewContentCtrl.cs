@@ -352,11 +352,11 @@ namespace Rhino.UI.Controls.NewContentControl
 		{
 			get
 			{
-				return Visible;
+				return !Visible;
 			}
 			set
 			{
-				Visible = value;
+				Visible = !value;
 			}
 		}
 		public NewContentControlUI.RdkNewContentCtrlViewModel ViewModel
