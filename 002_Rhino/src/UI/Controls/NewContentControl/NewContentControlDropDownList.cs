@@ -171,7 +171,7 @@ namespace Rhino.UI.Controls.NewContentControl
       var point_height = m_point.Y;
       Screen b = Screen.FromPoint(m_point);
 
-      RectangleF rect = Screen.Bounds;
+      RectangleF rect = b.Bounds;
       float screen_height = rect.Bottom;
       int calcuated_height = m_thumbview.CalculatedHeigth() + 5;
       if (calcuated_height > screen_height - point_height)
