@@ -431,10 +431,10 @@ namespace Rhino.UI.Controls.NewContentControl
 
       public void SelectItem(int index)
       {
-         if (index > -1 && index < m_collection.Count)
+         if (index > -1 && index < m_collection.Count && index < m_collection_items.Count)
          {
             // Assumes items line up one-to-one with the collection; after CreateUI there is at
-            // most one item, so an index above 0 throws.
+            // most one item, so indices without an item are ignored.
             Item item = (Item)m_collection_items[index];
             InternalThumbData data = m_collection[index];
 
@@ -446,7 +446,7 @@ namespace Rhino.UI.Controls.NewContentControl
       public void UpdatePreview(InternalThumbData data)
       {
          int index = m_collection.IndexOf(data);
-         if (index > -1)
+         if (index > -1 && index < m_collection_items.Count)
          {
             // Same one-to-one assumption as SelectItem; only a SingleContent item has a preview
             // image to replace.
@@ -903,7 +903,7 @@ namespace Rhino.UI.Controls.NewContentControl
             int counter = 0;
             foreach (Item item in m_collection_items)
             {
-               if (item.InternalThumbData.Content.TopLevel)
+               if (item.InternalThumbData != null && item.InternalThumbData.Content.TopLevel)
                {
                   if (counter == index)
                      return item;
