@@ -26,7 +26,7 @@ namespace Rhino.UI.Controls.NewContentControl
     ObservableCollection<InternalThumbData> m_dropdown_content_collection = new ObservableCollection<InternalThumbData>();
     List<RenderContent> m_dropdown_render_content_collection = new List<RenderContent>();
     /// <summary>
-    /// One entry per top-level drop-down thumb, matched by Id.
+    /// One entry per drop-down thumb that has had a preview made, matched by Id.
     /// </summary>
     List<ContentHash> m_dropdown_content_hash_collection = new List<ContentHash>();
     List<Guid> m_selected;
@@ -1285,11 +1285,12 @@ namespace Rhino.UI.Controls.NewContentControl
     void AddDropDownContent(RenderContent content)
     {
       InternalThumbData data = AddDropdDownContentData(content);
-      RenderContent child;
-      for (child = content.FirstChild; child != null; child = content.NextSibling)
+      if (data.Children != null)
       {
-        AddChild(data, child);
+        data.Children.Clear();
       }
+      RenderContent child = content.FirstChild;
+      AddChild(data, child);
     }
 
     /// <summary>
@@ -1638,12 +1639,18 @@ namespace Rhino.UI.Controls.NewContentControl
     }
 
     /// <summary>
-    /// Precondition: a hash entry exists for thumb_data.Id, otherwise ch.PJS throws. When the thumb
+    /// A hash entry is added for thumb_data.Id when none exists yet. When the thumb
     /// is also the one shown in the main collection, the main preview is regenerated too.
     /// </summary>
     public void CreateDropDownPreviewImage(InternalThumbData thumb_data)
     {
       ContentHash ch = GetDropDownContentHashFromCollection(thumb_data.Id);
+      if (ch == null)
+      {
+        ch = new ContentHash();
+        ch.Id = thumb_data.Id;
+        m_dropdown_content_hash_collection.Add(ch);
+      }
       RenderContent rc = thumb_data.Content;
       PreviewJobSignature pjs = null;
       MetaData md = PreviewSettingsReader.MetaDataForContent(rc);
@@ -1804,11 +1811,8 @@ namespace Rhino.UI.Controls.NewContentControl
     void AddContent(RenderContent content)
     {
       InternalThumbData parent = AddContentData(content);
-      RenderContent child;
-      for (child = content.FirstChild; child != null; child = content.NextSibling)
-      {
-        AddChild(parent, child);
-      }
+      RenderContent child = content.FirstChild;
+      AddChild(parent, child);
     }
 
     /// <summary>
