@@ -89,9 +89,10 @@ namespace Rhino.UI.Controls
             }
           });
         }
-        else if (index > 0)
+        else
         {
-          tableLayout.Rows.Add(NewDivider());
+          if (index > 0)
+            tableLayout.Rows.Add(NewDivider());
           tableLayout.Rows.Add(new Eto.Forms.TableRow(new Eto.Forms.TableCell(label, true)));
         }
       }
