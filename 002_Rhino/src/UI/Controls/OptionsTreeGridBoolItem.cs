@@ -23,13 +23,13 @@ namespace Rhino.UI.Controls
       }
 
       /// <summary>
-      /// The check box follows Value one-way, so clicking it does not change Value. The cast
+      /// The check box is bound two-way to Value, so clicking it changes Value. The conversion
       /// matches the nullable Checked binding.
       /// </summary>
       public override Control OnCreate(CellEventArgs args)
       {
         var chkBox = new CheckBox();
-        chkBox.CheckedBinding.BindDataContext((OptionsTreeGridBoolItem m) => (bool?)m.Value, DualBindingMode.OneWay);
+        chkBox.CheckedBinding.BindDataContext(Binding.Property((OptionsTreeGridBoolItem m) => m.Value).Convert(v => (bool?)v, v => v ?? false), DualBindingMode.TwoWay);
         var panel = new Panel
         {
           Content = chkBox
