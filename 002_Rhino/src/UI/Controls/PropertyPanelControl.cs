@@ -824,7 +824,7 @@ namespace Rhino.UI.Controls
       // Same usable-width rule as ApplyColumnLayout so the cap can't overprune the control column.
       var panelWidth = Math.Max(viewport - gripWidth, m_min_label_column_width + m_min_control_column_width);
       var extent = (int)Math.Ceiling(MaxLabelExtent) + DefaultLabelRightPadding;
-      var controlReserve = Math.Max(m_min_control_column_width, extent);
+      var controlReserve = m_min_control_column_width;
       var cap = Math.Min(extent, panelWidth - controlReserve);
 
       // When the cap falls under MinUsefulLabelWidth, drop the label column rather than
