@@ -26,7 +26,9 @@ namespace Rhino.UI.Controls
     protected override void OnLoad(EventArgs e)
     {
       base.OnLoad(e);
-      ApplyChangedColors();
+      UpdateColors();
+      BackgroundColor = GetPaintColor(PaintColor.Background);
+      OnStyleChanged(EventArgs.Empty);
       RhinoApp.AppSettingsChanged += OnAppSettingsChanged;
     }
 
