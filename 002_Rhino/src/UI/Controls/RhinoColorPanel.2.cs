@@ -565,9 +565,11 @@ namespace Rhino.UI.Controls
 						if (hyp > diameter) {
 							dest++;
 						} else {
-							// Atan2 gives -180 to 180 degrees; hue is passed as is, with
+							// Atan2 gives -180 to 180 degrees; hue is wrapped into 0 to 360, with
 							// saturation rising from the center to the rim.
 							var angle = Math.Atan2(yy, xx) * RadiansToDegrees;
+							if (angle < 0)
+								angle += 360.0;
 							var saturation = hyp / diameter;
 							var value = 1.0;
 
