@@ -631,6 +631,8 @@ namespace Rhino.UI.Controls
         PointF? mouseLocation = null;
 
         colorListGrid.MouseDown += (sender, e) => {
+          if (e.Buttons == MouseButtons.Primary)
+            mouseLocation = e.Location;
         };
 
         colorListGrid.MouseMove += (sender, e) =>
