@@ -711,7 +711,7 @@ namespace Rhino.UI.Controls
         return Panes.FirstOrDefault();
       }
 
-      static List<PaneInfo> _panes;
+      List<PaneInfo> _panes;
     }
 
     class Spectrum : CachedColorDrawable
