@@ -371,7 +371,7 @@ namespace Rhino.UI.Controls
         var size = this.Size;
         size.Height -= BlackSliderHeight;
         var t = Math.Min(size.Width, size.Height);
-        return new Rectangle(Point.Round(new PointF(size) - (float)(t / 2)), new Size(t, t));
+        return new Rectangle(Point.Round(new PointF(size) / 2 - (float)t / 2), new Size(t, t));
 
       }
 
