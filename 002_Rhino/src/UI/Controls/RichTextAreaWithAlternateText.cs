@@ -101,7 +101,8 @@ namespace Rhino.UI.Controls
           target = ctrl;
         if (null != prev && null != target)
           break;
-        lastResort = ctrl;
+        if (ctrl != this)
+          lastResort = ctrl;
       }
       if (null == target)
         target = lastResort;
