@@ -606,6 +606,7 @@ namespace Rhino.UI.Controls
         catch { }
         finally
         {
+          m_text_box.Closing -= OnTextBoxClosing;
           m_text_box.Value = 0;
         }
       }
