@@ -82,14 +82,27 @@ namespace Rhino.UI.Controls
 
             chkbox_allow_openobj.BindDataContext((chkbox) => chkbox.Checked, (TextFieldViewModel m) => m.AllowOpenObjects, DualBindingMode.TwoWay, default(bool?), default(bool?));
 
-            // Unlike the unit handler, this runs without pushing a context and without the
-            // empty-id check, so it evaluates with whatever context is current.
+            // Like the unit handler, this pushes the document context and checks for an empty
+            // id before evaluating.
             chkbox_allow_openobj.CheckedChanged += (sneder, args) =>
             {
-                var res_val = Convert.ToDouble(
-                    TextFields.Volume(vm.SelectedObjectId.ToString(), dd_units.SelectedValue.ToString(), vm.AllowOpenObjects.ToString()));
-                vm.SelectedObjectFunctionResultInDocUnits = res_val;
-                lbl_result_value.Text = Math.Round(res_val, 6).ToString(CultureInfo.InvariantCulture);
+                try
+                {
+                    TextFields.PushContext(vm.Doc, vm.SelectedObject, null, null);
+                    if (vm.SelectedObjectId == Guid.Empty)
+                    {
+                        vm.SelectedObjectFunctionResultInDocUnits = 0;
+                        return;
+                    }
+                    var res_val = Convert.ToDouble(
+                        TextFields.Volume(vm.SelectedObjectId.ToString(), dd_units.SelectedValue.ToString(), vm.AllowOpenObjects.ToString()));
+                    vm.SelectedObjectFunctionResultInDocUnits = res_val;
+                    lbl_result_value.Text = Math.Round(res_val, 6).ToString(CultureInfo.InvariantCulture);
+                }
+                finally
+                {
+                    TextFields.PopContext();
+                }
             };
 
             var tablayout_inner = new TableLayout {Spacing = new Size(8, 8) };
