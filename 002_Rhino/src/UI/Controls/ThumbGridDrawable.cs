@@ -325,6 +325,7 @@ namespace Rhino.UI.Controls
       {
         DisposeTimer();
       }
+      base.Dispose(disposing);
     }
     #endregion
 
