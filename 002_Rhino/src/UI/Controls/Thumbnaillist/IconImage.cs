@@ -268,13 +268,13 @@ namespace Rhino.UI.Controls.Thumbnaillist
         {
           e.Handled = true;
         }
-        // The hit test uses the image size, not the client size where the badge is painted, so the
-        // two match only when the image fills the control.
-        if (DrawNote)
+        // The hit test uses the client size, where the badge is painted, and applies only when the
+        // badge is drawn.
+        if (DrawNote && m_mode == IRhRdkThumbnailList_Modes.IconList && m_image != null)
         {
-          if (e.Location.X > m_image.Width - m_note_image.Width)
+          if (e.Location.X > ClientSize.Width - m_note_image.Width)
           {
-            if (e.Location.Y > m_image.Height - m_note_image.Height)
+            if (e.Location.Y > ClientSize.Height - m_note_image.Height)
             {
               OnNoteImageCliked("NoteImageClick");
             }
