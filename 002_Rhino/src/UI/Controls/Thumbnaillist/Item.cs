@@ -254,10 +254,9 @@ namespace Rhino.UI.Controls.Thumbnaillist
           SuspendLayout();
           if (ThumbnailUI.IRhRdkThumbnailList_Modes.THUMBNAIL_LIST == m_mode)
           {
-            // These early returns skip ResumeLayout, which leaves layout suspended when a part is
-            // missing.
-            if (m_name_layout == null) return;
-            if (m_table == null) return;
+            // These early returns resume layout before leaving when a part is missing.
+            if (m_name_layout == null) { ResumeLayout(); return; }
+            if (m_table == null) { ResumeLayout(); return; }
             if (m_hover_background)
             {
               m_name_layout.BackgroundColor = Eto.Drawing.Colors.AliceBlue;
@@ -272,7 +271,7 @@ namespace Rhino.UI.Controls.Thumbnaillist
 
           if (ThumbnailUI.IRhRdkThumbnailList_Modes.THUMBNAIL_GRID == m_mode)
           {
-            if (m_name_text == null) return;
+            if (m_name_text == null) { ResumeLayout(); return; }
             if (m_hover_background)
             {
               m_name_text.BackgroundColor = Eto.Drawing.Colors.AliceBlue;
