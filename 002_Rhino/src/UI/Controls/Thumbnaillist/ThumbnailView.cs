@@ -1146,7 +1146,7 @@ namespace Rhino.UI.Controls.Thumbnaillist
           item.InitializeLayout();
           m_collection_items.Add(item);
 
-          if (m_collection[i].Content.TopLevel)
+          if (m_collection[i * free_columns + j].Content.TopLevel)
           {
             row.Cells.Add(new Eto.Forms.TableCell((Item)m_collection_items[i * free_columns + j], item.ScalableGridItem));
           }
@@ -1227,6 +1227,7 @@ namespace Rhino.UI.Controls.Thumbnaillist
           gl.Rows.Add(real);
           real = new TableRow();
           real.Cells.Add(m_add_button);
+          gl.Rows.Add(real);
         }
       }
       // A null row takes up the remaining height, so the rows above keep their natural size.
@@ -1616,7 +1617,6 @@ namespace Rhino.UI.Controls.Thumbnaillist
     }
     void OnKeyDown(object sender, KeyEventArgs e)
     {
-      base.OnKeyDown(e);
       if (!(Rhino.Runtime.HostUtils.RunningOnWindows))
       {
         if (e.Key == Keys.Application)
