@@ -34,8 +34,8 @@ namespace Rhino.UI.Controls
                     if (null != image)
                     {
                         float? pixelSize = ParentWindow?.LogicalPixelSize;
-                        int xpos = (int) ((cellBounds.Width - iconSize) / 2.0);
-                        int ypos = (int) ((cellBounds.Height - iconSize) / 2.0);
+                        int xpos = (int) (cellBounds.X + (cellBounds.Width - iconSize) / 2.0);
+                        int ypos = (int) (cellBounds.Y + (cellBounds.Height - iconSize) / 2.0);
                         var bounds = new RectangleF(xpos, ypos, iconSize, iconSize);
                         e.Graphics.DrawPixelPerfectImage(pixelSize, image, bounds);
                     }
