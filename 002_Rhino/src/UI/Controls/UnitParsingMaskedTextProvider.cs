@@ -139,7 +139,7 @@ namespace Rhino.UI.Controls
 
         // Backward delete only happens when the caret sits at least length characters in;
         // otherwise the text is left as is but the text-changed path still runs.
-        if (position >= length)
+        if (p >= length)
         {
           Builder.Remove(p - length, length);
           position = Math.Max(0, p - length) + PrefixOfset;
