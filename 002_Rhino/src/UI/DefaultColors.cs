@@ -367,6 +367,8 @@ namespace Rhino.UI
                 DisabledText = AppearanceSettings.GetPaintColor(PaintColor.TextDisabled).ToEto(),
                 DisabledBorder = AppearanceSettings.GetPaintColor(PaintColor.NormalBorder).ToEto(),
                 DisabledBackground = AppearanceSettings.GetPaintColor(PaintColor.NormalEnd).ToEto(),
+                CheckBoxBorder = darkMode ? Color.FromArgb(170, 170, 170) : Color.FromArgb(98, 98, 98), // '#aaaaaa' : '#626262'
+                AccentBackground = darkMode ? Color.FromArgb(96, 205, 255) : Color.FromArgb(0, 95, 184), // '#60cdff' : '#005fb8'
             };
 
             return new DefaultColors(darkMode, settings);
