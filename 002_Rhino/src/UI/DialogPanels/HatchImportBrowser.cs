@@ -25,6 +25,7 @@ namespace Rhino.UI.DialogPanels
             // The view model asks for a folder while it is being constructed, so the folder prompt
             // appears before this dialog is shown.
             DataContext = ViewModel = new HatchImportBrowserViewModel();
+            CreateUi();
         }
 
         void OnPatternSelected(HatchPattern pattern)
