@@ -283,6 +283,7 @@ namespace Rhino.UI.DialogPanels
                 // The right-clicked option becomes checked even if it was unchecked, making it the
                 // only active filter.
                 button.Checked = true;
+                m_checkAll.Checked = false;
 
                 if (m_checkOn.ID != sClicked)
                     m_checkOn.Checked = false;
