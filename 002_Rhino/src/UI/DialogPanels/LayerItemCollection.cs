@@ -281,13 +281,13 @@ namespace Rhino.UI.DialogPanels
 					// Rows count only what is visible: a root always counts, and children count
 					// only while their parent is expanded.
 					++row;
-					if (layerIndex == rootItem.Index) break;
+					if (layerIndex == rootItem.Index) return row;
 
-					if (FindItemRowHelper(rootItem, layerIndex, ref row)) break;
+					if (FindItemRowHelper(rootItem, layerIndex, ref row)) return row;
 				}
 			}
 
-			return row;
+			return -1;
 		}
 	
 		/// <summary>
