@@ -2322,14 +2322,14 @@ namespace Rhino.UI.DialogPanels
 
                 string layer_viewport_print_color_str = is_layout ? Localization.LocalizeString("Layout Print Color...", 2920) : Localization.LocalizeString("Detail Print Color...", 2921);
                 var layer_viewport_print_color = new ButtonMenuItem { Text = layer_viewport_print_color_str };
-                // The viewport print items call the same plot color and weight methods as the
-                // layer-wide items.
-                layer_viewport_print_color.Click += (s, e) => Eto.Forms.Application.Instance.AsyncInvoke(() => vm.ChangeLayerPlotColor(this, layer));
+                // The viewport print items call the per-viewport print color and width methods,
+                // like the viewport columns.
+                layer_viewport_print_color.Click += (s, e) => Eto.Forms.Application.Instance.AsyncInvoke(() => vm.ChangeLayerViewportPrintColor(this, layer));
                 properties_menu.Items.Add(layer_viewport_print_color);
 
                 string layer_viewport_print_width_str = is_layout ? Localization.LocalizeString("Layout Print Width...", 2078) : Localization.LocalizeString("Detail Print Width...", 2922); ;
                 var layer_viewport_print_width = new ButtonMenuItem { Text = layer_viewport_print_width_str };
-                layer_viewport_print_width.Click += (s, e) => Eto.Forms.Application.Instance.AsyncInvoke(() => vm.ChangeLayerPlotWeight(layer));
+                layer_viewport_print_width.Click += (s, e) => Eto.Forms.Application.Instance.AsyncInvoke(() => vm.ChangeLayerViewportPrintWidth(layer));
                 properties_menu.Items.Add(layer_viewport_print_width);
             }
 
