@@ -596,7 +596,8 @@ namespace Rhino.UI.DialogPanels
     {
       base.OnSizeChanged(e);
       // The button row is rearranged on each resize so the toolbar buttons fit the new width.
-      m_buttons.ArrangeControls = true;
+      if (m_buttons != null)
+        m_buttons.ArrangeControls = true;
     }
 
     #region IHelp
@@ -631,8 +632,7 @@ namespace Rhino.UI.DialogPanels
 
     public void PanelShown(uint documentSerialNumber, ShowPanelReason reason)
     {
-      // A panel built without a document gets its view model when first shown. Content is not
-      // created here, so that panel stays empty even after DataContext is set.
+      // A panel built without a document gets its view model and its content when first shown.
       if (ViewModel == null)
       {
         var doc = RhinoDoc.FromRuntimeSerialNumber(documentSerialNumber);
@@ -642,6 +642,9 @@ namespace Rhino.UI.DialogPanels
 
         if (ViewModel == null)
           return;
+
+        DataContext = ViewModel;
+        Content = CreatePanelLayout();
       }
       
       DataContext = ViewModel;
