@@ -1824,11 +1824,12 @@ namespace Rhino.UI.DialogPanels
         {
           // The error is shown once per call. A parent of the current layer is skipped on every
           // pass, because only the else branch modifies it.
-          if (!setVisible && !showed_alert && document.Layers.CurrentLayer.IsChildOf(layer.Index))
+          if (!setVisible && document.Layers.CurrentLayer.IsChildOf(layer.Index))
           {
             string message = Localization.LocalizeString("Cannot turn off parent of current layer.", 959);
             string title = Localization.LocalizeString("Change Layer Visibility", 960);
-            MessageBox.Show(RhinoEtoApp.MainWindow, message, title, MessageBoxType.Error);
+            if (!showed_alert)
+              MessageBox.Show(RhinoEtoApp.MainWindow, message, title, MessageBoxType.Error);
             showed_alert = true;
           }
           else
@@ -1910,11 +1911,12 @@ namespace Rhino.UI.DialogPanels
         var layers = SelectedLayers();
         foreach (var layer in layers)
         {
-          if (!setVisible && !showed_alert && document.Layers.CurrentLayer.IsChildOf(layer.Index))
+          if (!setVisible && document.Layers.CurrentLayer.IsChildOf(layer.Index))
           {
             string message = Localization.LocalizeString("Cannot turn off parent of current layer.", 2480);
             string title = Localization.LocalizeString("Change Layer Model Visibility", 2481);
-            MessageBox.Show(RhinoEtoApp.MainWindow, message, title, MessageBoxType.Error);
+            if (!showed_alert)
+              MessageBox.Show(RhinoEtoApp.MainWindow, message, title, MessageBoxType.Error);
             showed_alert = true;
           }
           else if (!layer.IsVisible)
@@ -2009,9 +2011,8 @@ namespace Rhino.UI.DialogPanels
       if (document == null || null == src)
         return;
       var setLocked = !src.GetPersistentLocking();
-      // The current layer can only be locked through the parent check below. Unlocking the current
-      // layer is refused.
-      if (src.IsCurrent && !setLocked)
+      // The current layer cannot be locked, so locking it is refused.
+      if (src.IsCurrent && setLocked)
         return;
 
       ProcessRhinoEvents = false;
@@ -2021,11 +2022,12 @@ namespace Rhino.UI.DialogPanels
         var layers = SelectedLayers();
         foreach (var layer in layers)
         {
-          if (setLocked && !showed_alert && document.Layers.CurrentLayer.IsChildOf(layer.Index))
+          if (setLocked && document.Layers.CurrentLayer.IsChildOf(layer.Index))
           {
             string message = Localization.LocalizeString("Cannot lock parent of current layer.", 965);
             string title = Localization.LocalizeString("Change Layer Lock", 966);
-            MessageBox.Show(RhinoEtoApp.MainWindow, message, title, MessageBoxType.Error);
+            if (!showed_alert)
+              MessageBox.Show(RhinoEtoApp.MainWindow, message, title, MessageBoxType.Error);
             showed_alert = true;
           }
           else
