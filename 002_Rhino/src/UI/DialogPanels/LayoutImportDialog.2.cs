@@ -103,6 +103,10 @@ namespace Rhino.UI.DialogPanels
 
       m_view_model.SortNameAscending = !m_view_model.SortNameAscending;
 
+      // The search filter is lifted while sorting so that hidden layouts are kept, then restored.
+      var filter = collection.Filter;
+      collection.Filter = null;
+
       // Flipping the flag before sorting means the first header click sorts A to Z, since the flag
       // starts false. Null names sort as empty strings, so they come first when ascending.
       var sorted = m_view_model.SortNameAscending
@@ -115,6 +119,7 @@ namespace Rhino.UI.DialogPanels
       for (int i = 0; i < sorted.Count; i++)
         collection.Add(sorted[i]);
 
+      collection.Filter = filter;
       collection.Refresh();
     }
 
