@@ -657,12 +657,19 @@ namespace Rhino.UI.DialogPanels
                   var rows = new List<int>();
                   // Shift fills every row from the lowest to the highest selected row index, e.g.
                   // selected rows 2 and 5 become 2, 3, 4 and 5.
-                  for (var i = selectedPageViewRows.Min(); i <= selectedPageViewRows.Max(); i++)
+                  if (!selectedPageViewRows.Any())
                   {
-                    rows.Add(i);
+                    SelectedItem = pageItem;
                   }
+                  else
+                  {
+                    for (var i = selectedPageViewRows.Min(); i <= selectedPageViewRows.Max(); i++)
+                    {
+                      rows.Add(i);
+                    }
 
-                  SelectedRows = rows;
+                    SelectedRows = rows;
+                  }
                 }
                 else
                 {
