@@ -384,6 +384,20 @@ namespace Rhino.UI.DialogPanels
         ViewModel = rhinoDoc?.RuntimeData.GetValue(typeof(LayoutsPanelViewModel), rhinoDoc => new LayoutsPanelViewModel(rhinoDoc.RuntimeSerialNumber)) as LayoutsPanelViewModel;
         if (ViewModel == null)
           return;
+
+        DataContext = ViewModel;
+        Content = CreatePanelLayout();
+        if (Loaded)
+        {
+          Grid?.SetHooks(true);
+          ViewModel.PropertyChanged -= OnViewModelPropertyChanged;
+          ViewModel.PropertyChanged += OnViewModelPropertyChanged;
+          ViewModel.ReloadDataRequired -= OnViewModelReloadData;
+          ViewModel.ReloadDataRequired += OnViewModelReloadData;
+          ViewModel.ReloadItemRequired -= OnViewModelReloadItem;
+          ViewModel.ReloadItemRequired += OnViewModelReloadItem;
+          UpdateLowerBody();
+        }
       }
 
       DataContext = ViewModel;
