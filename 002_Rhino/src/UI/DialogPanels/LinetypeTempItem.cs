@@ -627,13 +627,14 @@ namespace Rhino.UI.DialogPanels
       {
         var ls_pattern = Pattern.Split(',');
         var convert_pattern = string.Empty;
+        var prev_is_mm = IsMillimeter;
         foreach (var seg in ls_pattern)
         {
           if (double.TryParse(seg, NumberStyles.Number, CultureInfo.InvariantCulture, out var num))
           {
             if (SelectedPatternUnitIndex == 0) /* mm */
             {
-              if (!IsMillimeter) // prev is inch → convert to mm
+              if (!prev_is_mm) // prev is inch → convert to mm
               {
                 var convert_value = RhinoMath.UnitScale(UnitSystem.Inches, UnitSystem.Millimeters);
                 var display = Localization.FormatNumber(num * convert_value, UnitSystem.Inches, DistanceDisplayMode.Decimal, 2);
