@@ -777,7 +777,6 @@ namespace Rhino.UI.DialogPanels
 
                 // If the linetype name isn't anonymous then make sure it's set as the proxy name
                 lvm.RefreshProxyName();
-                doc.Dispose();
             };
             m_gv.CellDoubleClick += (_, args) =>
             {
