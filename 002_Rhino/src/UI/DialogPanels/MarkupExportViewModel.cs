@@ -122,7 +122,10 @@ namespace Rhino.UI.DialogPanels
       set
       {
         if (SetProperty(value, ref m_margin_unit_index))
+        {
           SetInt("MarginUnitIndex", value);
+          RaisePropertyChanged(nameof(MarginValue));
+        }
       }
     }
 
