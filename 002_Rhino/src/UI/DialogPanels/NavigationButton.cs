@@ -56,7 +56,7 @@ namespace Rhino.UI.DialogPanels
     public void ChangeIcon(NavigationIcon icon)
     {
       // check if normal or selected image
-      bool isnormal = Image == _navigationIcon.NormalIcon(NavigationIcon.ItemSize);
+      bool isnormal = _navigationIcon == null ? !_selected : Image == _navigationIcon.NormalIcon(NavigationIcon.ItemSize);
       _navigationIcon = icon;
       if (isnormal)
         Image = _navigationIcon.NormalIcon(NavigationIcon.ItemSize);
