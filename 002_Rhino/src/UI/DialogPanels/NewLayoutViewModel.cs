@@ -331,6 +331,7 @@ namespace Rhino.UI.DialogPanels
             // to the dialog's units.
             Width = _portrait ? page.Width * s : page.Height * s;
             Height = _portrait ? page.Height * s : page.Width * s;
+            UpdateMaxDetailScaling();
           }
         }
         finally
