@@ -26,6 +26,7 @@ namespace Rhino.UI.DialogPanels
     private int m_cur_index = -1, m_next_index = -1, m_prev_index = -1, m_currentcaret;
     private string m_notes, m_searchstring = "", m_searchresultsmessage = "";
     private bool m_notes_locked;
+    private RhinoDoc m_opening_doc;
 
     public NotesViewModel(RhinoDoc doc)
     {
@@ -337,7 +338,7 @@ namespace Rhino.UI.DialogPanels
     {
       if (Rhino.Runtime.HostUtils.RunningOnOSX)
       {
-        if (args.Document != m_doc)
+        if (args.Document != (m_doc ?? m_opening_doc))
           return;
       }
 
@@ -364,6 +365,7 @@ namespace Rhino.UI.DialogPanels
 
       // The view model is detached while opening, so writes during the load go nowhere, and
       // OnEndOpenDocument attaches the new document.
+      m_opening_doc = m_doc;
       m_doc = null;
       Notes = "";
     }
