@@ -187,6 +187,8 @@ namespace Rhino.UI.DialogPanels
     /// Null until the first GetCurrentControlLayout, so that first pass always rebuilds.
     /// </summary>
     private LayoutSignature? m_current_signature;
+    // Whether the last built Content was the chevron alone (panel below 30 by 30).
+    private bool m_current_chevron_only;
     private bool m_watching;
     /// <summary>
     /// The metrics are cached on mode, toggle style, display and icon size; any change forces a new
@@ -582,12 +584,14 @@ namespace Rhino.UI.DialogPanels
                           (int)m_current_display,
                           CurrentIconSize( ),
                           m_current_stretch);
+      bool chevron_only = Size.Width < 30 && Size.Height < 30;
       // When every input the controls depend on is unchanged, the existing Content is kept and
       // bindings update the states. Rebuilding only on a new signature avoids recreating every
       // control on each key or mouse event.
       if (Content != null
         && m_current_signature.HasValue
-        && m_current_signature.Value.Equals(signature))
+        && m_current_signature.Value.Equals(signature)
+        && m_current_chevron_only == chevron_only)
       {
         ViewModel.UiLayoutIsDirty = false;
         return; // Nothing to change. We display nicely already.
@@ -603,6 +607,7 @@ namespace Rhino.UI.DialogPanels
       // grid. ResolveOverflow subtracts the same values.
       Padding = GeometryPadding(geometry);
       m_current_signature = signature;
+      m_current_chevron_only = chevron_only;
       ViewModel.UiLayoutIsDirty = false;
     }
 
