@@ -22,9 +22,6 @@ namespace Rhino.UI.DialogPanels
     {
       Doc = doc;
 
-      // Adds 35 sample styles to the active document before loading. Each new panel adds another
-      // batch, and it goes to RhinoDoc.ActiveDoc, which may differ from doc.
-      GenerateRandomStyles(35, true);
       LoadSectionStyles();
     }
 
