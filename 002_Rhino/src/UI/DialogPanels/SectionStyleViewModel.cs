@@ -334,7 +334,7 @@ namespace Rhino.UI.DialogPanels
       }
       else if (DialogMode != SectionStyleDialogMode.Layer)
       {
-        if (m_original_layer_data.Any())
+        if (m_original_settings.Any())
         {
           documentStyleIndex = m_original_settings.FirstOrDefault().Value.SectionStyleIndex;
         }
@@ -959,7 +959,7 @@ namespace Rhino.UI.DialogPanels
       {
         for (int i = 0; i < m_selected_objects.Count(); i++)
         {
-          using (RhinoObject rhino_object = m_selected_objects.ElementAtOrDefault(i))
+          RhinoObject rhino_object = m_selected_objects.ElementAtOrDefault(i);
           {
             if (rhino_object == null) continue;
               var value = m_original_settings.FirstOrDefault(c => c.Key == rhino_object.Id).Value;
@@ -2730,7 +2730,8 @@ namespace Rhino.UI.DialogPanels
     {
       var activePattern = PatternColorItems.FirstOrDefault(c => c.Color == SectionStyle.HatchPatternColor.ToEto());
       m_pattern_display_source_mode = (activePattern?.Tag?.ToString() == "ByObject")
-        ? DisplayAndPrintColorSourceMode.ByObject : DisplayAndPrintColorSourceMode.ByLayer;
+        ? DisplayAndPrintColorSourceMode.ByObject
+        : SectionStyle.HatchPatternColor.A == 0 ? DisplayAndPrintColorSourceMode.ByLayer : DisplayAndPrintColorSourceMode.Color;
       m_pattern_display_color = m_pattern_display_source_mode == DisplayAndPrintColorSourceMode.Color
         ? SectionStyle.HatchPatternColor.ToEto() : Colors.Black;
       RaisePropertyChanged(nameof(PatternDisplaySourceMode));
@@ -2738,7 +2739,8 @@ namespace Rhino.UI.DialogPanels
 
       var activePrintPattern = PatternPrintColorItems.FirstOrDefault(c => c.Color == SectionStyle.HatchPatternPrintColor.ToEto());
       m_pattern_print_source_mode = (activePrintPattern?.Tag?.ToString() == "ByObject")
-        ? DisplayAndPrintColorSourceMode.ByObject : DisplayAndPrintColorSourceMode.ByLayer;
+        ? DisplayAndPrintColorSourceMode.ByObject
+        : SectionStyle.HatchPatternPrintColor.A == 0 ? DisplayAndPrintColorSourceMode.ByLayer : DisplayAndPrintColorSourceMode.Color;
       m_pattern_print_color_value = m_pattern_print_source_mode == DisplayAndPrintColorSourceMode.Color
         ? SectionStyle.HatchPatternPrintColor.ToEto() : Colors.Black;
       RaisePropertyChanged(nameof(PatternPrintSourceMode));
@@ -2765,7 +2767,8 @@ namespace Rhino.UI.DialogPanels
 
       var activeBoundary = BoundaryColorItems.FirstOrDefault(c => c.Color == SectionStyle.BoundaryColor.ToEto());
       m_boundary_display_source_mode = (activeBoundary?.Tag?.ToString() == "ByObject")
-        ? DisplayAndPrintColorSourceMode.ByObject : DisplayAndPrintColorSourceMode.ByLayer;
+        ? DisplayAndPrintColorSourceMode.ByObject
+        : SectionStyle.BoundaryColor.A == 0 ? DisplayAndPrintColorSourceMode.ByLayer : DisplayAndPrintColorSourceMode.Color;
       m_boundary_display_color_value = m_boundary_display_source_mode == DisplayAndPrintColorSourceMode.Color
         ? SectionStyle.BoundaryColor.ToEto() : Colors.Black;
       RaisePropertyChanged(nameof(BoundaryDisplaySourceMode));
@@ -2773,7 +2776,8 @@ namespace Rhino.UI.DialogPanels
 
       var activeBoundaryPrint = BoundaryPrintColorItems.FirstOrDefault(c => c.Color == SectionStyle.BoundaryPrintColor.ToEto());
       m_boundary_print_source_mode = (activeBoundaryPrint?.Tag?.ToString() == "ByObject")
-        ? DisplayAndPrintColorSourceMode.ByObject : DisplayAndPrintColorSourceMode.ByLayer;
+        ? DisplayAndPrintColorSourceMode.ByObject
+        : SectionStyle.BoundaryPrintColor.A == 0 ? DisplayAndPrintColorSourceMode.ByLayer : DisplayAndPrintColorSourceMode.Color;
       m_boundary_print_color_value = m_boundary_print_source_mode == DisplayAndPrintColorSourceMode.Color
         ? SectionStyle.BoundaryPrintColor.ToEto() : Colors.Black;
       RaisePropertyChanged(nameof(BoundaryPrintSourceMode));
@@ -2926,7 +2930,7 @@ namespace Rhino.UI.DialogPanels
         var selected_section_style = go.Object(0).Object().Attributes.GetCustomSectionStyle();
         int hatch_index = selected_section_style?.HatchIndex ?? RhinoMath.UnsetIntIndex;
 
-        var hatch = HatchCollection.FirstOrDefault(c => c.HatchPattern.Index == hatch_index);
+        var hatch = HatchCollection.FirstOrDefault(c => c.HatchPattern?.Index == hatch_index);
         if (hatch == null)
         {
           HatchPatternSelectedIndex = 0;
