@@ -141,6 +141,13 @@ namespace Rhino.UI.DialogPanels
       };
       more_controls_layout.Rows.Add(new TableRow(new TableCell(new Label { Text = Localization.LocalizeString("Section open objects: ", 1121) }, false), new TableCell(section_open_fills_control, false)));
 
+      // The option controls edit the style chosen in the dropdown, so they take a style view model of it as their data context.
+      sectionStyleDropdown.SelectedValueChanged += (_, _) =>
+      {
+        var style = (sectionStyleDropdown.SelectedValue as SectionStyleGridItem)?.SectionStyle;
+        options_list.DataContext = more_controls_layout.DataContext = new SectionStyleViewModel(Doc.RuntimeSerialNumber, style, null, null, null, SectionStyleDialogMode.Objects);
+      };
+
       //actual layout
       layout.Rows.Add(new TableRow(new TableCell(searchTextbox, false)));
       layout.Rows.Add(new TableRow(new TableCell(sectionStyleDropdown, false)));
