@@ -469,8 +469,8 @@ namespace Rhino.UI
         if (window.Properties.TryGetValue(RhinoDocPropertyKey, out object rtn) && rtn is uint)
         {
           uint document_sn = (uint)rtn;
-          // Only visible windows are closed. Hidden windows tied to the document stay open.
-          if (document_sn == doc_id && window.Visible)
+          // Every window tied to the document is closed, whether visible or hidden.
+          if (document_sn == doc_id)
             assoc_windows.Add(window);
         }
       }
