@@ -196,36 +196,25 @@ namespace Rhino.UI
                 return null;
 
             DisplayBitmap created;
-            using (EtoDisplayPipelineProfiler.Stage(
-                EtoProfileStage.Image_DisplayBitmapCreate))
-            {
-                created = new DisplayBitmap(source);
-            }
             lock (_lock)
             {
-                // The entry may have been evicted or cleared since GetSource returned. In that
-                // case a new entry is created that owns both the source and the new display
-                // bitmap.
-                if (_entries.TryGetValue(key, out var existing))
+                // The entry may have been evicted or cleared since GetSource returned, which
+                // disposes its source. In that case the lookup starts again.
+                if (!_entries.TryGetValue(key, out var existing)
+                    || !ReferenceEquals(existing.Source, source))
+                    return GetDisplay(image, bitmap, mirrorX, mirrorY, convert);
+                if (existing.Display != null)
                 {
-                    if (existing.Display != null)
-                    {
-                        try { created.Dispose(); } catch (Exception) { }
-                        existing.LastUsed = ++_clock;
-                        return existing.Display;
-                    }
-                    existing.Display = created;
                     existing.LastUsed = ++_clock;
-                    return created;
+                    return existing.Display;
                 }
-
-                Evict();
-                _entries[key] = new Entry
+                using (EtoDisplayPipelineProfiler.Stage(
+                    EtoProfileStage.Image_DisplayBitmapCreate))
                 {
-                    Source = source,
-                    Display = created,
-                    LastUsed = ++_clock,
-                };
+                    created = new DisplayBitmap(source);
+                }
+                existing.Display = created;
+                existing.LastUsed = ++_clock;
                 return created;
             }
         }
