@@ -469,6 +469,9 @@ namespace Rhino.UI
       // and a rectangular clip.
       if (pen == null || !(pen.Brush is Eto.Drawing.SolidBrush) || !ClipIsRectangular)
         return false;
+      // The pen must also translate to a solid display pen, or the polyline route draws nothing.
+      if (!TryBuildNativePen(pen, out var nativePen) || nativePen.IsGradient)
+        return false;
       return true;
     }
 
