@@ -53,6 +53,7 @@ namespace Rhino.UI.Forms
     /// Static, so opening the grid from one instance sees a popup another instance left open.
     /// </summary>
     private static HatchPopup? m_popup = null;
+    private static HatchPatternSelectionDialog? m_active_dialog = null;
     private HatchDrawable? m_selected_item = null;
     private const int MaxRows = 4;
     const int ScrollbarWidth = 18;
@@ -135,9 +136,12 @@ namespace Rhino.UI.Forms
         var hatches_to_ensure = new[]{ HatchPattern.Defaults.Solid, HatchPattern.Defaults.Hatch1, HatchPattern.Defaults.Hatch2, HatchPattern.Defaults.Hatch3,
           HatchPattern.Defaults.Dash, HatchPattern.Defaults.Grid, HatchPattern.Defaults.Grid60, HatchPattern.Defaults.Plus, HatchPattern.Defaults.Squares};
 
-        foreach (var hatch in hatches_to_ensure)
-          if (doc.HatchPatterns.FindName(hatch.Name) is null)
-            doc.HatchPatterns.Add(hatch);
+        Eto.Forms.Application.Instance.Invoke(() =>
+        {
+          foreach (var hatch in hatches_to_ensure)
+            if (doc.HatchPatterns.FindName(hatch.Name) is null)
+              doc.HatchPatterns.Add(hatch);
+        });
 
         foreach (var hatch in doc.HatchPatterns)
         {
@@ -282,7 +286,7 @@ namespace Rhino.UI.Forms
           {
             if (ThumbnailCache.TryGetValue(hatch.Name, out var cachedImage))
             {
-              var canvas = new HatchDrawable(hatch, ItemSize, OnHatchSelected)
+              var canvas = new HatchDrawable(hatch, ItemSize, (item, close) => m_active_dialog?.OnHatchSelected(item, close))
               {
                 CachedImage = cachedImage
               };
@@ -309,7 +313,7 @@ namespace Rhino.UI.Forms
             }
             else
             {
-              m_visible_items.Add(i);
+              m_visible_items.Add(DrawableCache.IndexOf(canvas));
             }
           }
         });
@@ -405,6 +409,7 @@ namespace Rhino.UI.Forms
 
         // The popup must be shown first because the populate and scroll helpers do nothing while
         // it is hidden.
+        m_active_dialog = this;
         m_popup.Show();
 
         PopulateGridPlaceholders(itemCount);
@@ -446,7 +451,7 @@ namespace Rhino.UI.Forms
     {
       if (m_popup?.Visible != true) return;
 
-      var drawableBounds = drawable.Bounds;
+      var drawableBounds = drawable.Parent?.Bounds ?? drawable.Bounds;
       var layoutOffset = m_pixel_layout.Location;
       drawableBounds.Offset(layoutOffset);
       m_scrollable.ScrollPosition = drawableBounds.Location;
