@@ -217,7 +217,7 @@ namespace Rhino.UI.Forms
       var color = m_is_hovered ? ThemeSettings.Content.List.EnabledHover.Text : ThemeSettings.Content.Text.Enabled;
       var textRect = new RectangleF(0, m_item_size, m_item_size, m_text_height);
       var font = Fonts.NormalFont.ToEto();
-      var truncatedText = TruncateText(gfx, font, HatchPattern.Name, m_item_size);
+      var truncatedText = TruncateText(gfx, font, HatchPattern?.Name ?? string.Empty, m_item_size);
       var textSize = gfx.MeasureString(font, truncatedText);
 
       var textPosition = new PointF(
