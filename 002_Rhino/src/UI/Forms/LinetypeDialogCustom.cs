@@ -238,7 +238,7 @@ namespace Rhino.UI.Forms
         var color = Rhino.ApplicationSettings.AppearanceSettings.GetPaintColor(Rhino.ApplicationSettings.PaintColor.TextEnabled).ToEto();
         var bounds = preview.Bounds;
 
-        DrawLinetypePreview(m_doc, lt, bounds.Width, bounds.Height, graphics, color);
+        DrawLinetypePreviewCore(lt, bounds.Width, bounds.Height, graphics, color);
       };
 
       var copyCommand = new Button { Text = Localization.LocalizeString("Copy from existing", 2321) };
