@@ -108,13 +108,13 @@ namespace Rhino.UI.Forms
       if (linetypePicker1.ShowModal(owner))
       {
         RhinoApp.WriteLine($"{linetypePicker1.SelectedLineTypeId}");
-      }
 
-      var lt_index = m_doc.Linetypes.Find(linetypePicker1.SelectedLineTypeId, true);
-      var lt_item = LineTypeCollection.FirstOrDefault(c => c.Linetype.Index == lt_index);
-      var lt_Linetype = LineTypeCollection.IndexOf(lt_item);
-      if (lt_Linetype >= 0) 
-        SelectedLinetypeIndex = lt_Linetype;
+        var lt_index = m_doc.Linetypes.Find(linetypePicker1.SelectedLineTypeId, true);
+        var lt_item = LineTypeCollection.FirstOrDefault(c => c.Linetype.Index == lt_index);
+        var lt_Linetype = LineTypeCollection.IndexOf(lt_item);
+        if (lt_Linetype >= 0) 
+          SelectedLinetypeIndex = lt_Linetype;
+      }
     }
 
     public RhinoObject[] SelectedObjects { get; set; }
@@ -464,7 +464,7 @@ namespace Rhino.UI.Forms
           var first_lt = m_doc.Linetypes.FindIndex(first_index);
           var first_lt_item = LineTypeCollection.FirstOrDefault(c => c.Linetype.Index == first_index);
           var first_lt_index = LineTypeCollection.IndexOf(first_lt_item);
-          SelectedLinetypeIndex = first_lt_index;
+          SelectedLinetypeIndex = first_lt_index >= 0 ? first_lt_index : 0;
         }
         else
         {
