@@ -55,16 +55,30 @@ namespace Rhino.UI.Forms
       AllowOverrides = true;
     }
 
+    private int m_units;
     public int Units
     {
-      get;
-      set;
+      get => m_units;
+      set
+      {
+        if (m_units == value)
+          return;
+        m_units = value;
+        RaisePropertyChanged(nameof(Units));
+      }
     }
 
+    private bool m_allow_overrides;
     public bool AllowOverrides
     {
-      get;
-      set;
+      get => m_allow_overrides;
+      set
+      {
+        if (m_allow_overrides == value)
+          return;
+        m_allow_overrides = value;
+        RaisePropertyChanged(nameof(AllowOverrides));
+      }
     }
   }
 }
