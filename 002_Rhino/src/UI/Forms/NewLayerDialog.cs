@@ -8,7 +8,7 @@ using System.ComponentModel;
 namespace Rhino.UI.Forms
 {
   /// <summary>
-  /// Asks for a layer name and stays open until the name passes the checks in OnClosing.
+  /// Asks for a layer name and, when accepted with OK, stays open until the name passes the checks in OnClosing.
   /// </summary>
   class NewLayerDialog : CommandDialog
   {
@@ -66,6 +66,11 @@ namespace Rhino.UI.Forms
     /// </summary>
     protected override void OnClosing(CancelEventArgs e)
     {
+      if (Result != Rhino.Commands.Result.Success)
+      {
+        base.OnClosing(e);
+        return;
+      }
       string name = Value?.Trim();
       if (string.IsNullOrEmpty(name))
       {
@@ -97,6 +102,9 @@ namespace Rhino.UI.Forms
           base.OnClosing(e);
         }
       }
+      // A refused OK must not leave Success behind for a later dismiss.
+      if (e.Cancel)
+        Result = Rhino.Commands.Result.Cancel;
     }
   }
 }
