@@ -358,8 +358,9 @@ namespace Rhino.UI.Forms
       {
         var vcsList = PrintInterfaceTable.ViewModel.GetVcsPages();
 
-        var fileName = Path.GetFileNameWithoutExtension(path);
-        var directoryPath = Path.GetDirectoryName(path);
+        var isFolder = Directory.Exists(path);
+        var fileName = isFolder ? documentName : Path.GetFileNameWithoutExtension(path);
+        var directoryPath = isFolder ? path : Path.GetDirectoryName(path);
         var i = 1;
 
         foreach (var vcs in vcsList)
@@ -401,7 +402,7 @@ namespace Rhino.UI.Forms
             }
           }
           else
-            pdf.Write(path);
+            pdf.Write(isFolder ? Path.Combine(path, fileName + ".pdf") : path);
         }
       }
       // Save a single PDF for all pages
