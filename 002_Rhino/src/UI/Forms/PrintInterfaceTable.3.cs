@@ -70,9 +70,9 @@ namespace Rhino.UI.Forms
       {
         foreach (var pv in page_views)
         {
-          // Existing items are matched by page number, not by viewport id, so an item keeps its
-          // Checked state when a page is renamed or resized.
-          var pos = ViewModel.PageViewItems.FirstOrDefault(pvi => pvi.PageNumber == (pv.PageNumber + 1));
+          // Existing items are matched by viewport id, so an item keeps its Checked state when a
+          // page is renamed, resized or renumbered.
+          var pos = ViewModel.PageViewItems.FirstOrDefault(pvi => pvi.ViewGuid == pv.MainViewport.Id);
           if (pos == null)
           {
             var pvi = new PageViewItem
