@@ -208,6 +208,14 @@ namespace Rhino.UI.Forms
         new TableCell(nud_scale)
         ));
       fillLayout.Rows.Add(new TableRow(
+        new TableCell(new Label { Text = "Backfill color:" }),
+        new TableCell(ddl_backfill_color)
+        ));
+      fillLayout.Rows.Add(new TableRow(
+        new TableCell(new Label { Text = "Show boundary:" }),
+        new TableCell(chk_showBorder)
+        ));
+      fillLayout.Rows.Add(new TableRow(
         new TableCell(new Label { Text = Localization.LocalizeString("Section open objects: ", 1122) }),
         new TableCell(chk_openFill)));
       // The empty row takes the extra height, which keeps the fields pinned to the top when the
@@ -222,6 +230,7 @@ namespace Rhino.UI.Forms
         Content = fillLayout
       };
 
+      mainLayout.Rows.Add(new TableRow(new TableCell(m_btn_match)));
       mainLayout.Rows.Add(new TableRow(new TableCell(m_expander)));
 
       Content = new HatchUiTable
@@ -245,6 +254,8 @@ namespace Rhino.UI.Forms
       // Set ViewModel to result
       Scale = ViewModel.HatchScale;
       RotationDegrees = ViewModel.HatchRotation;
+      BackfillColor = ViewModel.BackFillColorItem?.Color ?? ViewModel.BackFillColor;
+      ShowBoundary = ViewModel.ShowBoundary;
       // The row index is turned back into a hatch index. Row 0 gives ByClippingPlaneHatchIndex, so
       // SectionSource reports ByClippingPlane.
       HatchIndex = ViewModel.HatchCollection[ViewModel.SelectedRow].HatchIndex;
@@ -274,7 +285,7 @@ namespace Rhino.UI.Forms
         
         // The lookup compares HatchPattern.Index, while ConfigureDialog compares HatchIndex. When
         // nothing matches, the dialog resets to row 0 with default rotation and scale.
-        var item = ViewModel.HatchCollection.FirstOrDefault(c=>c.HatchPattern.Index==theseHatches);
+        var item = ViewModel.HatchCollection.FirstOrDefault(c=>c.HatchPattern?.Index==theseHatches);
 
         if (item == null)
         {
