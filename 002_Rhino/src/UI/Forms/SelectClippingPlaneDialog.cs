@@ -287,7 +287,7 @@ namespace Rhino.UI.Forms
             dialog.DefaultButton.Enabled = model.Any(c => c.Checked);
           }
         }
-        doc.Views.Redraw();
+        doc?.Views.Redraw();
 
       };
     }
