@@ -244,9 +244,9 @@ namespace Rhino.UI.Forms
           try
           {
             var selectedRow = Grid.SelectedRow;
-            // The range's upper bound is selectedRow - 1, so this can only move up. The equality
+            // The range's upper bound is selectedRow, so this can only move up. The equality
             // check skips reselecting when the row would not change.
-            var clampedSelectedRow = RhinoMath.Clamp(selectedRow - 1, 0, selectedRow - 1);
+            var clampedSelectedRow = RhinoMath.Clamp(selectedRow - 1, 0, selectedRow);
             if (clampedSelectedRow != selectedRow)
             {
               Grid.SelectedRows = Array.Empty<int>();
@@ -269,9 +269,9 @@ namespace Rhino.UI.Forms
             {
               var max = maxRow - 1;
               var selectedRow = Grid.SelectedRow;
-              // The lower bound is selectedRow + 1 and the upper bound is the last row. On the
+              // The lower bound is the first row and the upper bound is the last row. On the
               // last row the result equals selectedRow, so the selection is left as it is.
-              var clampedSelectedRow = RhinoMath.Clamp(selectedRow + 1, selectedRow + 1, max);
+              var clampedSelectedRow = RhinoMath.Clamp(selectedRow + 1, 0, max);
               if (clampedSelectedRow != selectedRow)
               {
                 Grid.SelectedRows = Array.Empty<int>();
