@@ -111,6 +111,7 @@ namespace Rhino.UI.Forms.ViewModels
         {
           UpdateActivePrinter();
           RaisePropertyChanged(nameof(SelectedPageSize));
+          UpdatePrinterDetails();
           RaisePropertyChanged(nameof(SelectedPageDescription));
         }
       }
