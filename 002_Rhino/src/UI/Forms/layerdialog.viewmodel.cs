@@ -308,14 +308,14 @@ namespace Rhino.UI.Forms
         {
           rowIndex++;
           if (layerIndex == layerItem.Index)
-            break;
+            return rowIndex;
 
           if (FindLayerTreeGridItemRowHelper(layerItem, layerIndex, ref rowIndex))
-            break;
+            return rowIndex;
         }
       }
 
-      return rowIndex;
+      return -1;
     }
 
     /// <summary>
@@ -373,7 +373,7 @@ namespace Rhino.UI.Forms
             rowIndex++;
             if ((layerItem.Text.StartsWith(currentSearch, System.StringComparison.OrdinalIgnoreCase) && rowIndex > startRow))
               return rowIndex;
-            else if (SearchLayerTreeGridItemRowHelper(layerItem, currentSearch, ref rowIndex) && rowIndex > startRow)
+            else if (SearchLayerTreeGridItemRowHelper(layerItem, currentSearch, ref rowIndex, startRow))
               return rowIndex;
           }
         }
@@ -403,7 +403,7 @@ namespace Rhino.UI.Forms
     }
 
 
-    private bool SearchLayerTreeGridItemRowHelper(LayerTreeGridItem item, string str, ref int rowIndex)
+    private bool SearchLayerTreeGridItemRowHelper(LayerTreeGridItem item, string str, ref int rowIndex, int startRow = -1)
     {
       bool rc = false;
       if (null == item || item.Count == 0 || false == item.Expanded)
@@ -416,13 +416,13 @@ namespace Rhino.UI.Forms
 #pragma warning restore IDISP004 // Don't ignore created IDisposable.
         {
           rowIndex++;
-          if (layerItem.Text.StartsWith(str, System.StringComparison.OrdinalIgnoreCase))
+          if (layerItem.Text.StartsWith(str, System.StringComparison.OrdinalIgnoreCase) && rowIndex > startRow)
           {
             rc = true;
             break;
           }
 
-          if (SearchLayerTreeGridItemRowHelper(layerItem, str, ref rowIndex))
+          if (SearchLayerTreeGridItemRowHelper(layerItem, str, ref rowIndex, startRow))
           {
             rc = true;
             break;
