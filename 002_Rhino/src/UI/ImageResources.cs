@@ -788,8 +788,14 @@ namespace Rhino.UI
         if (pixels == null)
           return null;
 
-        // The pixel buffer is copied raw. This assumes the stride is width*4 and that the byte
-        // order matches Format32bppArgb.
+        // The RGBA buffer has red and blue swapped to the BGRA byte order of Format32bppArgb, then
+        // is copied. This assumes the stride is width*4.
+        for (var i = 0; i + 3 < pixels.Length; i += 4)
+        {
+          var t = pixels[i];
+          pixels[i] = pixels[i + 2];
+          pixels[i + 2] = t;
+        }
         var bmp = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
         var rect = new System.Drawing.Rectangle(0, 0, width, height);
         var bitmapData = bmp.LockBits(rect, ImageLockMode.WriteOnly, bmp.PixelFormat);
