@@ -523,7 +523,7 @@ namespace Rhino.UI.Internal
             var color = bitmapDataBefore.GetPixel(x, y);
             // The weighted grey is never below 128, so desaturated images are always light grey;
             // alpha is kept.
-            var luminosity = (float)Math.Max(color.R * .3 + color.G * .59 + color.B * .11, 128) / 255;
+            var luminosity = (float)Math.Max((color.R * .3 + color.G * .59 + color.B * .11) * 255, 128) / 255;
             var newColor = new Color(luminosity, luminosity, luminosity, color.A);
             bitmapDataAfter.SetPixel(x, y, newColor);
           }
