@@ -186,11 +186,8 @@ class CollectionLayout : Panel
         if (DataStore is null)
             return;
 
-        if (DataStore.Count == 0)
-            return;
-
-        // Controls are built lazily the first time a layout is needed.
-        if (CreatedControls.Count == 0)
+        // Controls are rebuilt whenever they no longer match the items in the datastore.
+        if (!CreatedControls.Select(c => c.DataContext).SequenceEqual(DataStore.Where(d => d is not null && (Filter?.Invoke(d) ?? true))))
             RecalculateControls();
 
         Layout.RemoveAll();
