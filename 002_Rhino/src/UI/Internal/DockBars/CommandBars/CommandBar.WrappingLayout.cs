@@ -100,6 +100,8 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
 		/// </summary>
 		public void NewRow()
 		{
+			if (!_canExpand)
+				_row?.Cells.Add(new TableCell { ScaleWidth = true });
 			_table = null;
 			_row = null;
 		}
