@@ -109,12 +109,12 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     }
 
     /// <summary>
-    /// Hiding or showing the floating form cancels the command. The flag keeps DoCancel from
+    /// Hiding the floating form cancels the command. The flag keeps DoCancel from
     /// re-entering if it changes visibility again.
     /// </summary>
     private void form_VisibleChanged(object? sender, EventArgs e)
     {
-      if (_isCanceling)
+      if (_isCanceling || (sender is Eto.Forms.Control visibleControl && visibleControl.Visible))
         return;
       _isCanceling = true;
       DoCancel();
