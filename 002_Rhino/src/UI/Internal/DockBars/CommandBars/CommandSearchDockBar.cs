@@ -102,15 +102,19 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
         // Rhino changes the sizes of child windows and resets focus
         // and so we save it and give it back for now
         var controlHasFocus = CommandLineInput.HasFocus;
+        var searchText = CommandLineInput.Text;
 
-        // The text is cleared before the prompt is rebuilt, so an old search string never remains
-        // after a resize.
+        // The text is cleared before the prompt is rebuilt, and is given back only while the box
+        // keeps focus.
         CommandLineInput.Text = string.Empty;
         BuildPromptUI();
 
-        // Give back our focus
+        // Give back our focus and the text being typed
         if (controlHasFocus)
+        {
+          RecallCommandLineText(searchText);
           CommandLineInput.Focus();
+        }
       }
     }
 
