@@ -115,6 +115,8 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     public void BuildUI(CommandInfo command)
     {
       CommandDockBar?.BuildUI(command);
+      if (_impl == null)
+        return;
       // An active command gives the whole panel to the prompt; otherwise the prompt sits in a top
       // row above the side-bar content, which takes the remaining height.
       if (command?.IsActiveCommand == true)
