@@ -122,13 +122,13 @@ namespace Rhino.UI.Internal.DockBars
         var token = _commandLineInput.Text;
         // The current text is posted even when it is empty.
         UnsafeNativeMethods.CRhCommandPromptWatcher_PostTokenEvent(token, false, false);
-        _commandLineInput.Text = _commandLineInput.Text ?? "";
+        _commandLineInput.Text = "";
       }
 
       if (e.Key == Keys.Escape)
       {
         UnsafeNativeMethods.CRhCommandPromptWatcher_PostEnterEscapeEvent(false);
-        _commandLineInput.Text = _commandLineInput.Text ?? "";
+        _commandLineInput.Text = "";
       }
     }
 
@@ -271,12 +271,10 @@ namespace Rhino.UI.Internal.DockBars
         var optionRow = horizontalRow == null ? null : new TableRow();
         if (optionRow == null)
         {
-          commandOptionTableLayout.Rows.Add(NewFullRow(_commandPrompt));
           rootLayout.Rows.Add(NewFullRow(commandOptionTableLayout));
         }
         else
         {
-          optionRow.Cells.Add(_commandPrompt);
           horizontalRow.Cells.Add(commandOptionTableLayout);
         }
 
