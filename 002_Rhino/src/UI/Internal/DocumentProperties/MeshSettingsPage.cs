@@ -45,7 +45,7 @@ namespace Rhino.UI.Internal.DocumentProperties
           // leaves the caller's values as they were.
           if (dialog_result == Rhino.Commands.Result.Success)
           {
-            args.Set("params", mp);
+            args.Set("params", page.ViewModel.Parameters);
             // "mode" goes back as the Detailed flag, which matches the 0 = simple, 1 = detailed
             // convention read by MakeMeshSettingsPage.
             args.Set("mode", page.ViewModel.Detailed);
@@ -71,6 +71,11 @@ namespace Rhino.UI.Internal.DocumentProperties
       public MeshSettingsViewModel(MeshingParameters meshingParameters)
       {
         m_meshingParameters = meshingParameters;
+      }
+
+      internal MeshingParameters Parameters
+      {
+        get { return m_meshingParameters; }
       }
 
       /// <summary>
@@ -343,7 +348,7 @@ namespace Rhino.UI.Internal.DocumentProperties
         }
         set
         {
-          if (m_packtextures != value)
+          if (PackTextures != value)
           {
             m_packtextures = value;
             var nvalue = m_packtextures;
