@@ -11,6 +11,8 @@ namespace Rhino.UI.Internal.DocumentProperties
     class NotesPage : Panel, IOptionsPage
     {
         private string _originalNotes;
+        private bool _originalNotesLocked;
+        private bool _baselineHeld;
         private CheckBox m_notesLocked = new CheckBox();
 
         public static OptionsPageHost NewHost()
@@ -43,9 +45,10 @@ namespace Rhino.UI.Internal.DocumentProperties
           layout.Rows.Add(new TableRow(new TableCell(TextArea, true)) { ScaleHeight  =true});
           this.Content = layout;
 
-          // This baseline is read again on every page show, so Cancel restores the notes as they
-          // were when the page was last shown.
+          // This baseline is read again on the first page show, so Cancel restores the notes as they
+          // were before the page was first shown.
           _originalNotes = this.Document.Notes;
+          _originalNotesLocked = this.Document.NotesLocked;
           m_notesLocked.Checked = this.Document.NotesLocked;
         }
 
@@ -111,6 +114,9 @@ namespace Rhino.UI.Internal.DocumentProperties
             {
                 Document.Notes = _originalNotes;
             }
+            if (this.Document.NotesLocked != _originalNotesLocked)
+                this.Document.NotesLocked = _originalNotesLocked;
+            _baselineHeld = false;
         }
 
         public void OnDefaults() { }
@@ -126,7 +132,12 @@ namespace Rhino.UI.Internal.DocumentProperties
         public bool OnShowPage()
         {
           // save original notes incase the user presses cancel
-          _originalNotes = this.Document.Notes;
+          if (!_baselineHeld)
+          {
+            _originalNotes = this.Document.Notes;
+            _originalNotesLocked = this.Document.NotesLocked;
+            _baselineHeld = true;
+          }
           TextArea.Text = this.Document.Notes;
           // Reloads the lock state and sets read-only to match, because the document may have
           // changed while the page was hidden.
