@@ -29,6 +29,7 @@ namespace Rhino.UI.Internal
       // The scheme selection is two-way bound to UIOptionIndex. Changing it changes CurrentOption,
       // which drives the bindings on the General and Curves tabs.
       m_dropdown.SelectedIndexBinding.BindDataContext((ExportAcadUIViewModel m) => m.UIOptionIndex);
+      m_dropdown.SelectedIndexChanged += (sender, e) => RefreshCurveTabDropDowns();
 
       Title = Localization.LocalizeString("AutoCAD Export Schemes", 1352);
 
@@ -77,6 +78,7 @@ namespace Rhino.UI.Internal
       }
 
       dd.SelectedIndexBinding.BindDataContext((ExportAcadUIViewModel m) => m.AcadVersionDropdownIndex);
+      dd.SelectedIndexChanged += (sender, e) => RefreshCurveTabDropDowns();
       return dd;
     }
 
@@ -318,8 +320,8 @@ namespace Rhino.UI.Internal
 
     /// <summary>
     /// The curve dropdowns are built once, when the Curves tab is created, and their item lists
-    /// depend on CurrentOption.Version at that moment. Switching version or scheme afterwards does
-    /// not rebuild them, so their items can stop matching the bound index.
+    /// depend on CurrentOption.Version at that moment. Switching version or scheme afterwards
+    /// refills their items through RefreshCurveTabDropDowns, so they keep matching the bound index.
     /// </summary>
     void ResetCurveTabDropDowns()
     {
@@ -328,6 +330,31 @@ namespace Rhino.UI.Internal
       m_polylinesDropDown = PolylinesDropDown();
       m_curvesDropDown = CurvesDropDown();
       m_polycurvesDropDown = PolyCurvesDropDown();
+    }
+
+    void RefreshCurveTabDropDowns()
+    {
+      if (m_polycurvesDropDown == null)
+        return;
+      var version = AcadViewModel.CurrentOption.Version;
+      RefillDropDown(m_linesDropDown, ExportAcadUIViewModel.ExportLineModeAsList(version), ExportAcadUIViewModel.ExportLineModeUIName, AcadViewModel.ExportLineModeDropdownIndex);
+      RefillDropDown(m_arcsDropDown, ExportAcadUIViewModel.ExportArcModeAsList(version), ExportAcadUIViewModel.ExportArcModeUIName, AcadViewModel.ExportArcModeDropdownIndex);
+      RefillDropDown(m_polylinesDropDown, ExportAcadUIViewModel.ExportPolylineModeAsList(version), ExportAcadUIViewModel.ExportPolylineModeUIName, AcadViewModel.ExportPolylineModeDropdownIndex);
+      RefillDropDown(m_curvesDropDown, ExportAcadUIViewModel.ExportSplineModeAsList(version), ExportAcadUIViewModel.ExportSplineModeUIName, AcadViewModel.ExportSplineModeDropdownIndex);
+      RefillDropDown(m_polycurvesDropDown, ExportAcadUIViewModel.ExportPolycurveModeAsList(version), ExportAcadUIViewModel.ExportPolycurveModeUIName, AcadViewModel.ExportPolycurveModeDropdownIndex);
+    }
+
+    /// <summary>
+    /// The lists of all versions share their leading items, so items are only added or removed at
+    /// the end, around a selection that stays valid. Clearing would pass index -1 to the view model.
+    /// </summary>
+    void RefillDropDown<T>(DropDown dd, System.Collections.Generic.IList<T> modes, Func<T, string> uiName, int index)
+    {
+      for (var i = dd.Items.Count; i < modes.Count; i++)
+        dd.Items.Add(uiName(modes[i]), modes[i].ToString());
+      dd.SelectedIndex = index;
+      while (dd.Items.Count > modes.Count)
+        dd.Items.RemoveAt(modes.Count);
     }
 
     TabPage CurveTab()
