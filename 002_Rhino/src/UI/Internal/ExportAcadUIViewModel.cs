@@ -652,13 +652,13 @@ namespace Rhino.UI.Internal
                 int valAsInt = Int32.Parse(s.Substring(index, s.Length - index));
                 owo.UseColor = (FileDwgWriteOptions.UseColorType)valAsInt;
               }
-              else if (s.StartsWith("ColorUseMethod", StringComparison.OrdinalIgnoreCase))
+              else if (s.StartsWith("ColorMethod", StringComparison.OrdinalIgnoreCase))
               {
                 int index = s.LastIndexOf('=') + 1;
                 if (0 > index || s.Length <= index) { break; }
 
                 int valAsInt = Int32.Parse(s.Substring(index, s.Length - index));
-                owo.UseColor = (FileDwgWriteOptions.UseColorType)valAsInt;
+                owo.ColorMethod = (FileDwgWriteOptions.ColorMethodType)valAsInt;
               }
               break;
             case 'E':
@@ -861,6 +861,14 @@ namespace Rhino.UI.Internal
                 int index = s.LastIndexOf('=') + 1;
                 if (0 > index || s.Length <= index) { break; }
                 owo.UseLWPolylines = s.Substring(index, s.Length - index).Equals("y", StringComparison.OrdinalIgnoreCase);
+              }
+              else if (s.StartsWith("UseColor", StringComparison.OrdinalIgnoreCase))
+              {
+                int index = s.LastIndexOf('=') + 1;
+                if (0 > index || s.Length <= index) { break; }
+
+                int valAsInt = Int32.Parse(s.Substring(index, s.Length - index));
+                owo.UseColor = (FileDwgWriteOptions.UseColorType)valAsInt;
               }
               break;
             case 'W':
@@ -1416,7 +1424,7 @@ namespace Rhino.UI.Internal
               }
               else
               {
-                FileDwgWriteOptionsEx option = OptionAt(offset);
+                FileDwgWriteOptionsEx option = new FileDwgWriteOptionsEx(OptionAt(offset));
                 option.Name = newname;
                 if (ModifyOption(option, offset))
                 {
@@ -1558,14 +1566,14 @@ namespace Rhino.UI.Internal
         _ => 7,
       };
 
-      LocalizeStringPair[] list_export_surfaces_as = (acadVersion == 0) ? new[] { optCurves, optMeshes, optSolids } : new[] { optCurves, optMeshes };
+      LocalizeStringPair[] list_export_surfaces_as = (acadVersion != 0) ? new[] { optCurves, optMeshes, optSolids } : new[] { optCurves, optMeshes };
       LocalizeStringPair[] list_export_meshes_as = new[] { optMeshes, optThreeDFaces };
       LocalizeStringPair[] list_project = new[] { optNone, optCPlane, optView };
-      LocalizeStringPair[] list_export_lines_as = (acadVersion == 0) ? new[] { optLines, optPolylines, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optThreeDPolylines };
-      LocalizeStringPair[] list_export_arcs_as = (acadVersion == 0) ? new[] { optLines, optArcs, optPolylines, optPolybulges, optThreeDPolylines, optSplines } : new[] { optLines, optArcs, optPolylines, optPolybulges, optThreeDPolylines };
-      LocalizeStringPair[] list_export_splines_as = (acadVersion == 0) ? new[] { optLines, optPolylines, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optThreeDPolylines };
-      LocalizeStringPair[] list_export_polylines_as = (acadVersion == 0) ? new[] { optLines, optPolylines, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optThreeDPolylines };
-      LocalizeStringPair[] list_export_polycurves_as = (acadVersion == 0) ? new[] { optLines, optPolylines, optPolybulges, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optPolybulges, optThreeDPolylines };
+      LocalizeStringPair[] list_export_lines_as = (acadVersion != 0) ? new[] { optLines, optPolylines, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optThreeDPolylines };
+      LocalizeStringPair[] list_export_arcs_as = (acadVersion != 0) ? new[] { optLines, optArcs, optPolylines, optPolybulges, optThreeDPolylines, optSplines } : new[] { optLines, optArcs, optPolylines, optPolybulges, optThreeDPolylines };
+      LocalizeStringPair[] list_export_splines_as = (acadVersion != 0) ? new[] { optLines, optPolylines, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optThreeDPolylines };
+      LocalizeStringPair[] list_export_polylines_as = (acadVersion != 0) ? new[] { optLines, optPolylines, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optThreeDPolylines };
+      LocalizeStringPair[] list_export_polycurves_as = (acadVersion != 0) ? new[] { optLines, optPolylines, optPolybulges, optThreeDPolylines, optSplines } : new[] { optLines, optPolylines, optPolybulges, optThreeDPolylines };
 
       int indexSurfaces = input.ExportSurfacesAs switch
       {
@@ -2074,7 +2082,7 @@ namespace Rhino.UI.Internal
 
     public void NewOption(ExportAcadEditSchemesDialog parent)
     {
-      string name = GetShemeName(parent, false);
+      string name = GetShemeName(parent, true);
       if (false == string.IsNullOrEmpty(name))
       {
         FileDwgWriteOptionsEx option = new FileDwgWriteOptionsEx(CurrentOption);
@@ -2175,7 +2183,8 @@ namespace Rhino.UI.Internal
       }
       m_DwgOptionsTable[index] = new FileDwgWriteOptionsEx(option);
 
-      CurrentOption = m_DwgOptionsTable[index];
+      if (index == OptionIndex)
+        CurrentOption = m_DwgOptionsTable[index];
       return true;
     }
 
