@@ -136,6 +136,7 @@ namespace Rhino.UI.Internal
       if (SelectedItem is null)
         return;
 
+      MouseDownLocation = null;
       var dragData = new DataObject();
       DoDragDrop(dragData, DragEffects.Move, DragPreview?.Invoke(), PointF.Empty);
     }
