@@ -33,7 +33,7 @@ namespace Rhino.UI.Internal
       {
         // Get the screen position of the mouse cursor
         // Convert it to Eto.Drawing.Point
-        var mousePosition = new Eto.Drawing.Point(point.X, point.Y);
+        var mousePosition = new Eto.Drawing.Point(Rhino.Runtime.HostUtils.RunningOnWindows ? point.ToEtoScreen() : new PointF(point.X, point.Y));
 
         // Center the dialog on the cursor position
         Size dialogSize = Size;
