@@ -118,7 +118,7 @@ namespace Rhino.UI.Internal.MeshingUI
 
           if (rc == Commands.Result.Success)
           {
-            args.Set("params", panel.ViewModel.MeshParameters);
+            args.Set("params", meshing_parameters);
             args.Set("mode", panel.ViewModel.Detailed ? 1 : 0);
             args.Set("outputlayer", panel.ViewModel.OutputLayer ? 1 : 0);
           }
@@ -441,6 +441,7 @@ namespace Rhino.UI.Internal.MeshingUI
 
       var preview_button = new Button { Text = Localization.LocalizeString("Preview", 1460) };
       preview_button.Click += (_, _) => PreviewClicked();
+      m_preview_button = preview_button;
 
       var layout_presets = new TableLayout { Spacing = new Size(4, 8), Padding = new Padding(12, 8, 8, 2) };
       layout_presets.Rows.Add(new TableRow(
