@@ -40,9 +40,9 @@ namespace Rhino.UI.Internal.MeshingUI
       m_outputlayer = outputlayer;
       ShowOutputLayer = PageStyle.Mesh == PageStyle;
 
-      // Copied before the null check, so the copy constructor receives null when the document's
-      // parameters are used.
-      OriginalMeshParameters = new MeshingParameters(inputMp);
+      // Copied before the null check; the document's current parameters are copied when no input
+      // parameters are given.
+      OriginalMeshParameters = new MeshingParameters(inputMp ?? Document.GetCurrentMeshingParameters());
 
       if (null != inputMp)
       {
