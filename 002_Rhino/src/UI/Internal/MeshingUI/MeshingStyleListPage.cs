@@ -274,18 +274,6 @@ class MeshingStyleListPage : Panel
             {
                 name = GetUnusedPresetName();
             }
-            var styleFound = null as MeshParametersStyle;
-            // If the chosen name matches an existing preset, that preset becomes the target, so
-            // saving under an existing name overwrites it instead of adding a duplicate.
-            var guidExisting = this.ViewModel.FindStyleGuidByName(name);
-            if (Guid.Empty != guidExisting)
-            {
-                styleFound = this.ViewModel.FindStyle(guidExisting);
-            }
-            if (styleFound != null)
-            {
-                selectedStyle = styleFound;
-            }
             // When the prompt is skipped (update), the name stays the current one and the replace
             // confirmation is treated as Yes.
             if (bPromptForNameAndOverwrite)
@@ -304,6 +292,19 @@ class MeshingStyleListPage : Panel
             if (result != Result.Success)
             {
                 break;
+            }
+            var styleFound = null as MeshParametersStyle;
+            // If the chosen name matches an existing preset, that preset becomes the target, so
+            // saving under an existing name overwrites it instead of adding a duplicate.
+            selectedStyle = this.ViewModel.SelectedStyle;
+            var guidExisting = this.ViewModel.FindStyleGuidByName(newname);
+            if (Guid.Empty != guidExisting)
+            {
+                styleFound = this.ViewModel.FindStyle(guidExisting);
+            }
+            if (styleFound != null)
+            {
+                selectedStyle = styleFound;
             }
             // A name matching an editable preset asks for confirmation to overwrite; a No answer
             // loops back to the prompt. A name matching a read-only preset always loops back,
