@@ -476,9 +476,9 @@ namespace Rhino.UI.Internal.MeshingUI
         return false;
       }
 
-      // This only reassigns the local variable, so Styles is not changed. The method returns true
+      // The stored style with the matching id is replaced in Styles. The method returns true
       // whenever a matching editable id exists.
-      findMp = style;
+      Styles[Styles.IndexOf(findMp)] = style;
       return true;
     }
 
