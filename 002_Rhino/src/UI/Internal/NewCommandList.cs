@@ -107,11 +107,11 @@ class NewCommandList : Dialog
             Binding.Property((NewCommandListViewModel vm) => vm.IncludeHiddenCommands).ToBool(true, false, false),
             DualBindingMode.OneWay);
 
-        // This checkbox is bound to IncludeNonRhinoCommands without inversion, so it shows checked
-        // when non-Rhino commands are included.
+        // This checkbox is bound to IncludeNonRhinoCommands with inversion, so it shows checked
+        // when non-Rhino commands are excluded.
         OnlyRhinoCommands.BindDataContext(
             c => c.Checked,
-            Binding.Property((NewCommandListViewModel vm) => vm.IncludeNonRhinoCommands).ToBool(true, false, false),
+            Binding.Property((NewCommandListViewModel vm) => vm.IncludeNonRhinoCommands).ToBool(false, true, true),
             DualBindingMode.OneWay);
     }
 
@@ -145,8 +145,8 @@ class NewCommandList : Dialog
     class NewCommandListViewModel : ViewModel
     {
         /// <summary>
-        /// Keys are lowercased command names and values are the display items. A duplicate key
-        /// throws in LoadCommands.
+        /// Keys are lowercased command names and values are the display items. For a plug-in
+        /// command name that repeats, the first item is kept.
         /// </summary>
         public Dictionary<string, CommandItem> IndexedItems { get; } = new();
 
@@ -352,7 +352,8 @@ class NewCommandList : Dialog
                         item.LazyIcon = icons.FirstOrDefault();
 
                     // Finally, adds the item to the list. Note that the key, which is the command name, is lowercased.
-                    IndexedItems.Add(commandNameString.ToLowerInvariant(), item);
+                    if (!IndexedItems.ContainsKey(commandNameString.ToLowerInvariant()))
+                        IndexedItems.Add(commandNameString.ToLowerInvariant(), item);
                 }
             }
 
