@@ -154,8 +154,8 @@ namespace Rhino.UI.Internal.OptionsPages
 
     /// <summary>
     /// The pattern is a regular expression matched against the macro, not the alias name; "*" or an
-    /// empty entry is mapped to ".*" to list everything. An invalid pattern makes Regex.Match
-    /// throw.
+    /// empty entry is mapped to ".*" to list everything. An invalid pattern is matched as literal
+    /// text.
     /// </summary>
     public bool ScriptList()
     {
@@ -182,6 +182,14 @@ namespace Rhino.UI.Internal.OptionsPages
       aliasExpression = aliasExpression.Trim();
       if (String.IsNullOrWhiteSpace(aliasExpression) || aliasExpression == "*")
         aliasExpression = ".*";
+      try
+      {
+        new Regex(aliasExpression);
+      }
+      catch (ArgumentException)
+      {
+        aliasExpression = Regex.Escape(aliasExpression);
+      }
 
       RhinoApp.WriteLine("=====================================================");
       RhinoApp.WriteLine(Localization.LocalizeString("Alias\t\t Macro", 3759));
