@@ -638,9 +638,8 @@ public class AppearanceViewModel : ViewModel
               return rc;
           }
 
-          // Reached after any handled option, so even a nested Success ends this prompt with
-          // Failure.
-          return Result.Failure;
+          // Reached after any handled option; res is still Option, so the prompt repeats.
+          continue;
 
         default:
           return Result.Failure;
