@@ -819,7 +819,6 @@ namespace Rhino.UI.Internal.OptionsPages
       m_light_7_x.DecimalPlaces = 0;
       m_light_7_x.Width = 50;
       m_light_7_x.ShowStepper = false;
-      m_light_7_x.ValueChanged += (sender, e) => OnUpdateNow();
 
       m_light_7_y = new NumericUpDownWithUnitParsing(true);
       m_light_7_y.DecimalPlaces = 0;
