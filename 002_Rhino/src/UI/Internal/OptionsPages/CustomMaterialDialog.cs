@@ -406,7 +406,6 @@ namespace Rhino.UI.Internal.OptionsPages
           new TableRow(m_use_objects_display_color_chk, m_color_btn),
           new TableRow(m_retain_objects_transparency_chk, null),
           new TableRow(m_retain_objects_reflectivity_chk, null), 
-          new TableRow(ButtonOK, ButtonCancel),
           null
         }
       };
@@ -491,8 +490,8 @@ namespace Rhino.UI.Internal.OptionsPages
       this.UseObjectsDisplayColor = !m_view_model.FrontMaterial.OverrideObjectColor;
       this.ObjectColor = m_view_model.FrontMaterial.Diffuse.ToEto();
       this.FlatShading = m_view_model.FrontMaterial.FlatShading;
-      this.RetainObjectsTransparency = !m_view_model.FrontMaterial.RetainObjectsTransparency;
-      this.RetainsObjectsReflectivity = !m_view_model.FrontMaterial.RetainObjectsReflectivity;
+      this.RetainObjectsTransparency = m_view_model.FrontMaterial.RetainObjectsTransparency;
+      this.RetainsObjectsReflectivity = m_view_model.FrontMaterial.RetainObjectsReflectivity;
       
       m_texture_chk.Checked = m_view_model.FrontMaterial.GetChildSlotOn(RenderTextureSlots.Texture);
       m_texture_lb.Text = m_view_model.FrontMaterial.GetChildSlotDisplayName(RenderTextureSlots.Texture);
@@ -653,12 +652,13 @@ namespace Rhino.UI.Internal.OptionsPages
       // Only a drag with the alternate button rotates the preview.
       if( e.Buttons == MouseButtons.Alternate )
       {
-        // The offset is measured from the press point, at 0.002 radians per pixel: a 100 px
-        // horizontal offset adds 0.2 rad to the X rotation.
+        // The offset is measured from the previous mouse point, at 0.002 radians per pixel: a
+        // 100 px horizontal move adds 0.2 rad to the X rotation.
         double angle = m_appearance.RotationX() + (e.Location.X - m_ptMouse.X) * 0.002;
         m_appearance.SetRotationX(ClampAngle(angle));
         angle = m_appearance.RotationY() + (e.Location.Y - m_ptMouse.Y) * 0.002;
         m_appearance.SetRotationY(ClampAngle(angle));
+        m_ptMouse = e.Location;
         // The preview is rebuilt synchronously on every move event while dragging.
         Rhino.Render.SceneServerData sceneServerData = new Rhino.Render.SceneServerData(m_appearance);
 
