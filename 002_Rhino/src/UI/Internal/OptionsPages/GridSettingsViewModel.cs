@@ -30,6 +30,7 @@ namespace Rhino.UI.Internal.OptionsPages
     private List<RhinoViewport> m_original_views;
     private Dictionary<Guid, RhinoViewport> m_original_details;
     private RhinoViewport m_original_page;
+    private ConstructionPlaneGridDefaults m_original_grid_defaults;
     /// <summary>
     /// Set once any preview has been pushed to a viewport. Cancel does nothing until this is set.
     /// </summary>
@@ -116,6 +117,7 @@ namespace Rhino.UI.Internal.OptionsPages
       m_original_views = new List<RhinoViewport>(count);
       for (int i = 0; i < count; i++)
         m_original_views.Add(new RhinoViewport(m_view_list[i].ActiveViewport));
+      m_original_grid_defaults = Document.GetGridDefaults();
 
       m_original_details = new Dictionary<Guid, RhinoViewport>();
       m_original_page = null;
@@ -159,8 +161,10 @@ namespace Rhino.UI.Internal.OptionsPages
     {
       get
       {
-        // ActiveView() can return null here, so this getter must only be read when a view exists.
-        return string.Format(Localization.LocalizeString("Active viewport only ({0})", 1525), ActiveView().ActiveViewport.Name);
+        // ActiveView() can return null here, in which case the viewport name is left empty.
+        var view = ActiveView();
+        string name = view != null ? view.ActiveViewport.Name : string.Empty;
+        return string.Format(Localization.LocalizeString("Active viewport only ({0})", 1525), name);
       }
     }
 
@@ -458,6 +462,12 @@ namespace Rhino.UI.Internal.OptionsPages
         if (!IsInActiveSpace(i))
           continue;
         RestoreGrid(m_view_list[i].ActiveViewport, m_original_views[i]);
+        redraw_needed = true;
+      }
+
+      if (bCurrent && m_original_grid_defaults != null)
+      {
+        Document.SetGridDefaults(m_original_grid_defaults);
         redraw_needed = true;
       }
 
