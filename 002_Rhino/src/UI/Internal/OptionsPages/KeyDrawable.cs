@@ -124,7 +124,7 @@ namespace Rhino.UI.Internal.OptionsPages
                 if (releasedKey == Keys.None)
                 {
                     Invalidate();
-                    base.OnKeyDown(e);
+                    base.OnKeyUp(e);
                     return;
                 }
 
@@ -136,19 +136,19 @@ namespace Rhino.UI.Internal.OptionsPages
                 if (Macro.KeyState.Any(ks => ks.Pressed))
                 {
                     Invalidate();
-                    base.OnKeyDown(e);
+                    base.OnKeyUp(e);
                     return;
                 }
                 
                 if (!Macro.MacroIsEmpty())
                 {
                     Invalidate();
-                    base.OnKeyDown(e);
+                    base.OnKeyUp(e);
                     return;
                 }
 
                 Invalidate();
-                base.OnKeyDown(e);
+                base.OnKeyUp(e);
             }
 
             protected override void OnPaint(PaintEventArgs e)
