@@ -189,7 +189,7 @@ class KeyboardShortcut : TreeGridItem, INotifyPropertyChanged
     Key = key;
     SetModified = setModified;
     Text = ShortcutKeySettings.GetLabel(key);
-    Macro = ShortcutKeySettings.GetMacro(key);
+    _macro = ShortcutKeySettings.GetMacro(key);
   }
 
   public ShortcutKey Key { get; }
