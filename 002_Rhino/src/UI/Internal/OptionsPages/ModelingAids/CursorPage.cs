@@ -48,7 +48,7 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
       // Settings are reread each time the page is shown, then the controls are refreshed from the
       // view model, so values applied or changed elsewhere show up.
       ViewModel.ReadSettings(ModelingAidsViewModel.DialogIndex.Cursor);
-      UpdateBindings(BindingUpdateMode.Source);
+      UpdateBindings(BindingUpdateMode.Destination);
       return true;
     }
 
@@ -73,7 +73,7 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
       // Defaults go into the view model and need a control refresh too, because the bindings below
       // never push model changes to the controls on their own.
       ViewModel.RestoreDefaults(ModelingAidsViewModel.DialogIndex.Cursor);
-      UpdateBindings(BindingUpdateMode.Source);
+      UpdateBindings(BindingUpdateMode.Destination);
     }
 
     #endregion
