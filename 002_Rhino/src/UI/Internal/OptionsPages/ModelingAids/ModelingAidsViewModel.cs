@@ -237,7 +237,8 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
           break;
         case DialogIndex.Gumball:
           m_modelAidSettingsState = ApplicationSettings.ModelAidSettings.GetDefaultState();
-          m_viewSettingsState = ApplicationSettings.ViewSettings.GetDefaultState();
+          m_viewSettingsState = ApplicationSettings.ViewSettings.GetCurrentState();
+          m_viewSettingsState.RotateViewAroundAutogumball = ApplicationSettings.ViewSettings.GetDefaultState().RotateViewAroundAutogumball;
           m_gumballSettingsState = ApplicationSettings.GumballSettings.GetDefaultState();
           break;
         case DialogIndex.All:
@@ -1025,6 +1026,7 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
           // Both the option and the state are updated, so the displayed option value matches the
           // new angle.
           orthoDegrees.CurrentValue = OrthoDegrees = getOption.Number();
+          result = GetResult.Option;
         }
         else if (GetResult.Option == result)
         {
