@@ -933,9 +933,10 @@ namespace Rhino.UI.Internal.OptionsPages
             }
             else
             {
-                // UseShellExecute is not set on this path, so the mailto launch depends on the
-                // runtime's default, which is true on .NET Framework.
+                // UseShellExecute hands the mailto address to the default mail handler, because
+                // it is not an executable that can be started directly.
                 sInfo.FileName = "mailto:" + address;
+                sInfo.UseShellExecute = true;
             }
 
             System.Diagnostics.Process.Start(sInfo);
