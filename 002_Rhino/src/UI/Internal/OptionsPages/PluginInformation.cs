@@ -179,13 +179,13 @@ namespace Rhino.UI.Internal.OptionsPages
     }
 
     /// <summary>
-    /// Copies fields from another instance but reads loaded and disabled state live for Id before
-    /// Id itself is replaced, so the queries use the current Id.
+    /// Copies fields from another instance but reads loaded and disabled state live for the
+    /// incoming Id, so the queries match the plugin this row will show.
     /// </summary>
     public void Update(PluginInformation update)
     {
-      PlugIn.PlugInExists(Id, out var loaded, out var plugin_disabled);
-      PlugIn.GetLoadProtection(Id, out var load_protected);
+      PlugIn.PlugInExists(update.Id, out var loaded, out var plugin_disabled);
+      PlugIn.GetLoadProtection(update.Id, out var load_protected);
 
       Name = update.Name;
       Type = update.Type;
