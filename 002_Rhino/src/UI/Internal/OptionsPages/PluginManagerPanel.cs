@@ -671,6 +671,7 @@ namespace Rhino.UI.Internal.OptionsPages
       m_plugins.Filter = filter
         => filter.Commands.FindAll(x => x.IndexOf(g_search_txt.Text, StringComparison.OrdinalIgnoreCase) >= 0).Count > 0
            || filter.Name.ToLowerInvariant().Contains(g_search_txt.Text.ToLowerInvariant());
+      m_current_filter = m_plugins.Filter;
 
       if (m_plugins.Any() && !m_grid.SelectedRows.Contains(0))
         m_grid.SelectRow(0);
