@@ -7,7 +7,7 @@ namespace Rhino.UI.Internal.OptionsPages
   /// Wraps the shared ToolbarSettings.Instance, so every property reads and writes global toolbar
   /// settings rather than per-document values; only the sidebar uses the document.
   /// </summary>
-  class SettingsViewModel
+  class SettingsViewModel : INotifyPropertyChanged
   {
     public Rhino.RhinoDoc Document { get; }
 
