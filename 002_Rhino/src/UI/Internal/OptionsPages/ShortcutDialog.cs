@@ -98,9 +98,9 @@ namespace Rhino.UI.Internal.OptionsPages
           if (ParentControl.DataStore is not ObservableCollection<MacroPair> currentMacros)
             return;
 
-          // Removes the selected row first. Then every other row with the same key flags is
+          // In edit mode, removes the selected row first. Then every other row with the same key flags is
           // dropped, so the edited shortcut ends up unique in the list.
-          int index = ParentControl.SelectedRow;
+          int index = Mode == EditMode.EditExisting ? ParentControl.SelectedRow : -1;
           if (index >= 0 && index < currentMacros.Count)
             currentMacros.RemoveAt(index);
 
