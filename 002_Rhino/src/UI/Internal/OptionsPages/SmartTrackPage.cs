@@ -44,6 +44,7 @@ namespace Rhino.UI.Internal.OptionsPages
       SmartTrackSettings.SmartTangents = m_smartTangents;
       SmartTrackSettings.Parallels = m_parallels;
       SmartTrackSettings.SemiPermanentPoints = m_semiPermanentPoints;
+      SmartTrackSettings.SmartPointAtCPlaneOrigin = m_smartPointAtCPlaneOrigin;
       AppearanceSettings.ShowCrosshairs = m_showCrosshairs;
       AppearanceSettings.CrosshairScreenLength = m_crosshairScreenLength;
     }
@@ -69,6 +70,7 @@ namespace Rhino.UI.Internal.OptionsPages
       m_smartTangents = SmartTrackSettings.SmartTangents;
       m_parallels = SmartTrackSettings.Parallels;
       m_semiPermanentPoints = SmartTrackSettings.SemiPermanentPoints;
+      m_smartPointAtCPlaneOrigin = SmartTrackSettings.SmartPointAtCPlaneOrigin;
       m_showCrosshairs = AppearanceSettings.ShowCrosshairs;
       m_crosshairScreenLength = AppearanceSettings.CrosshairScreenLength;
     }
@@ -428,6 +430,8 @@ namespace Rhino.UI.Internal.OptionsPages
       // Reloading on every show makes the page reflect changes made elsewhere since it was built,
       // and discards edits left from an earlier visit that were never applied.
       ViewModel.ReadSettings();
+      DataContext = null;
+      DataContext = ViewModel;
       return true;
     }
 
