@@ -204,7 +204,7 @@ namespace Rhino.UI.Internal.OptionsPages
             naked_edge_width_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.NakedEdgeThickness);
 
             naked_edge_width_scale_stepper = new NumericUpDownWithUnitParsing(true);
-            naked_edge_width_scale_stepper.DecimalPlaces = 0;
+            naked_edge_width_scale_stepper.DecimalPlaces = 2;
             naked_edge_width_scale_stepper.ShowStepper = false;
             naked_edge_width_scale_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.NakedEdgeThicknessScale);
 
