@@ -176,6 +176,13 @@ namespace Rhino.UI.Internal.OptionsPages
 			cascadeDelayStepper.BindDataContext(
 				c => c.Value,
 				(TabPanelsViewModel m) => (double)m.CascadeDelay);
+			cascadeDelayStepper.ValueChanged += (s, e) =>
+			{
+				if (ViewModel != null)
+				{
+					ViewModel.CascadeDelay = (int)cascadeDelayStepper.Value;
+				}
+			};
 
 			return new RhinoIndentedTableLayout(RhinoLayout.SpacingType.Dialog)
 			{
