@@ -205,7 +205,7 @@ namespace Rhino.UI.Internal.OptionsPages
       dropDown.BindDataContext(
         c => c.SelectedValue,
         (Toolbars8PageViewModel m) => m.SelectedToolbarSet,
-        DualBindingMode.OneWay
+        DualBindingMode.TwoWay
       );
       return dropDown;
     }
