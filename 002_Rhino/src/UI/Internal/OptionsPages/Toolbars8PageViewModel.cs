@@ -393,8 +393,8 @@ namespace Rhino.UI.Internal.OptionsPages
         if (toolbarLibrary != null)
         {
           ToolBarFileController controller = toolbarLibrary.File;
-          // The current default library is kept open; every other library is unlinked.
-          if (controller != null && controller.File != null && controller.FileId != DefaultLibraryId && controller.FileId != DefaultLibraryId)
+          // The current default library and the built-in library are kept open; every other library is unlinked.
+          if (controller != null && controller.File != null && controller.FileId != DefaultLibraryId && controller.FileId != RuiDefaultRui.Id)
             ToolBarFileController.UnlinkFile(toolbarLibrary.File.FileId);
         }
       }
