@@ -628,8 +628,7 @@ namespace Rhino.UI.Internal.OptionsPages
       }
       set
       {
-        // The previous ratio is kept so the scale prompt can work from it. Note that a second edit
-        // before applying overwrites it.
+        // The previous ratio is kept. Note that a second edit before applying overwrites it.
         double tmp = _customMetersPerCustomUnit;
         if (SetProperty(value, ref _customMetersPerCustomUnit))
           _lastMetersPerCustomUnit = tmp;
@@ -677,10 +676,10 @@ namespace Rhino.UI.Internal.OptionsPages
       string sFrom = (UnitSystem.CustomUnits == ut_from) ? str_from : Localization.UnitSystemName(ut_from, true, false, false);
       string sTo = (UnitSystem.CustomUnits == ut_to) ? str_to : Localization.UnitSystemName(ut_to, true, false, false);
 
-      // Ratio of the two unit lengths, using _lastMetersPerCustomUnit for a custom source and the
-      // current meters-per-unit for a custom target. For example, millimeters to meters gives
+      // Ratio of the two unit lengths, using _originalMetersPerCustomUnit for a custom source and
+      // the current meters-per-unit for a custom target. For example, millimeters to meters gives
       // 0.001. A zero or 1.0 result means there is nothing to scale, so no prompt is shown.
-      double scale = Rhino.RhinoMath.UnitScale(ut_from, _lastMetersPerCustomUnit, ut_to, _customMetersPerCustomUnit);
+      double scale = Rhino.RhinoMath.UnitScale(ut_from, _originalMetersPerCustomUnit, ut_to, _customMetersPerCustomUnit);
 
       // Exact comparison is intended: 1.0 means the same length, and 0.0 is treated as an unusable
       // ratio. Either way the change goes ahead without scaling.
