@@ -73,8 +73,9 @@ namespace Rhino.UI.Internal
 
       KeyDown += (sender, args) =>
       {
-        // Enter or Space closes with success only while the default button is enabled.
-        if ((args.IsKeyDown(Keys.Enter) || args.IsKeyDown(Keys.Space)) && DefaultButton.Enabled)
+        // Enter, or Space while no checkbox has focus, closes with success only while the default
+        // button is enabled.
+        if ((args.IsKeyDown(Keys.Enter) || (args.IsKeyDown(Keys.Space) && !m_checkboxes.Any(c => c.HasFocus))) && DefaultButton.Enabled)
         {
           Close(Result.Success);
         }
