@@ -86,6 +86,22 @@ namespace Rhino.UI.Internal
       // the edges.
       rect.Inset(2);
 
+      var pathKey = KeyOf(this.TopLeftRadius, this.TopRightRadius, this.BottomRightRadius, this.BottomLeftRadius, rect);
+      PathKey? handleKey = this.TopHandle
+        ? KeyOf(this.TopLeftRadius, this.TopRightRadius, 0, 0, new Rectangle(rect.X, rect.Y, rect.Width, this.Padding.Top - this.Padding.Bottom))
+        : (PathKey?)null;
+      if (this.LastPathKey != pathKey)
+      {
+        Release(this.LastPathKey);
+        this.LastPathKey = pathKey;
+      }
+
+      if (this.LastHandleKey != handleKey)
+      {
+        Release(this.LastHandleKey);
+        this.LastHandleKey = handleKey;
+      }
+
       var path = Get(this.TopLeftRadius, this.TopRightRadius, this.BottomRightRadius, this.BottomLeftRadius, rect);
 
       if (this.FillColor.Ab > 0)
@@ -109,10 +125,35 @@ namespace Rhino.UI.Internal
     }
 
     /// <summary>
-    /// Paths are cached per radii and bounds and are never evicted, so every distinct panel size
-    /// adds an entry.
+    /// Paths are cached per radii and bounds; a panel releases its previous entries when its size
+    /// or radii change, and when it is disposed.
     /// </summary>
     private static Dictionary<PathKey, GraphicsPath> Paths { get; } = new Dictionary<PathKey, GraphicsPath>();
+
+    private PathKey? LastPathKey { get; set; }
+
+    private PathKey? LastHandleKey { get; set; }
+
+    private static PathKey KeyOf(float topLeft, float topRight, float bottomRight, float bottomLeft, Rectangle bounds) =>
+      new((int)topLeft, (int)topRight, (int)bottomRight, (int)bottomLeft, bounds);
+
+    private static void Release(PathKey? key)
+    {
+      if (key is PathKey k && Paths.TryGetValue(k, out GraphicsPath old))
+      {
+        Paths.Remove(k);
+        old.Dispose();
+      }
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      Release(this.LastPathKey);
+      Release(this.LastHandleKey);
+      this.LastPathKey = null;
+      this.LastHandleKey = null;
+      base.Dispose(disposing);
+    }
 
     private static GraphicsPath Get(float topLeft, float topRight, float bottomRight, float bottomLeft, Rectangle bounds)
     {
