@@ -182,7 +182,14 @@ namespace Rhino.UI.Internal.RuiCompare
                 return unresolved;
             }
 
-            // When the macro is null this returns null, whatever the value of macroId.
+            // A macro id that cannot be resolved gets a placeholder node carrying its id.
+            if (macro == null)
+            {
+                var missing = new CompareNode(macroId, CompareNodeKind.Macro, "(unresolved macro)");
+                missing.AddProperty("Slot", slot);
+                missing.AddProperty("MacroId", macroId.ToString());
+                return missing;
+            }
             return ProjectMacro(macro, macroId, slot);
         }
 
