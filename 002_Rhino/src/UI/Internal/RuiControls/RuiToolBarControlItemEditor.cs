@@ -189,9 +189,9 @@ namespace Rhino.UI.Internal.RuiControls
       private ContextMenu CreateDarkContextMenu()
       {
         var exportCommand = new Command();
-        // The export here passes false, so a PNG export renders in light mode even though it
-        // exports the dark image when one exists.
-        exportCommand.Executed += (s, e) => OnExportSvgClick(false);
+        // The export here passes true, so it exports the dark image when one exists; a PNG export
+        // still renders in light mode.
+        exportCommand.Executed += (s, e) => OnExportSvgClick(true);
         var itemExport = new ButtonMenuItem { Text = LOC.STR("Export..."), Command = exportCommand };
 
         var useSameCommand = new Command();
@@ -324,9 +324,9 @@ namespace Rhino.UI.Internal.RuiControls
 
       private void OnExportSvgClick(bool darkMode)
       {
-        // The dark image is exported whenever one is present, otherwise the light one; with
-        // neither there is nothing to write, so no dialog opens.
-        var svg = string.IsNullOrEmpty(Model.SvgDark) ? Model.Svg : Model.SvgDark;
+        // The dark image is exported for dark mode when one is present, otherwise the light one;
+        // with neither there is nothing to write, so no dialog opens.
+        var svg = !darkMode || string.IsNullOrEmpty(Model.SvgDark) ? Model.Svg : Model.SvgDark;
         if (string.IsNullOrEmpty(svg))
           return;
         var saveDialog = new Eto.Forms.SaveFileDialog
@@ -350,7 +350,7 @@ namespace Rhino.UI.Internal.RuiControls
               File.WriteAllText(fileName, svg);
               break;
             default:
-              var bitmap = DrawingUtilities.BitmapFromSvg(svg, Model.ImageSize, Model.ImageSize, darkMode);
+              var bitmap = DrawingUtilities.BitmapFromSvg(svg, Model.ImageSize, Model.ImageSize, false);
               // When rendering yields no bitmap, nothing is written and no message is shown.
               if (bitmap == null)
                 break;
