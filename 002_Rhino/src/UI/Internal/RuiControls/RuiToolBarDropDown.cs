@@ -15,9 +15,9 @@ namespace Rhino.UI.Internal.RuiControls
     {
       if (null != file) 
       {
-        // SortedList keeps labels ordered but throws on a duplicate key, so two toolbars with the
-        // same label make Add fail.
-        var tbs = new SortedList<string, string>();
+        // Labels are collected in a list and ordered when the items are added, so two toolbars
+        // with the same label are both kept.
+        var tbs = new List<KeyValuePair<string, string>>();
         file.IterateToolBars(true, (key, tb) =>
         {
           if (null == tb || Guid.Empty == tb.Id || tb.Id == cullToolBarId)
@@ -27,14 +27,14 @@ namespace Rhino.UI.Internal.RuiControls
           if (string.IsNullOrWhiteSpace(label))
             label = $"{tb.Id}".ToLower();
 
-          tbs.Add(label, $"{tb.Id}".ToLower());
+          tbs.Add(new KeyValuePair<string, string>(label, $"{tb.Id}".ToLower()));
         });
 
         // The no-link entry is added first so it always heads the list, with the same lower-case
         // Guid format as LinkedToolBarIdString. Items are appended, never cleared, so calling this
         // twice duplicates the entries.
         this.Items.Add(LOC.STR("(No link)", this), $"{Guid.Empty}".ToLower());
-        foreach (var i in tbs)
+        foreach (var i in tbs.OrderBy(i => i.Key))
           this.Items.Add(i.Key, i.Value);
       }
     }
