@@ -142,13 +142,13 @@ namespace Rhino.UI.Internal.RuiIo
             var ruiDir = Path.Combine(FileSettings.GetDataFolder(true), "UI");
             RuiFileSerializer.EnsureDefaults(Assembly, ruiDir);
 
-            // Paths are lowercased into a set so the removal below matches regardless of case, and
+            // Paths are kept in a case-insensitive set so the removal below matches regardless of case, and
             // duplicates collapse.
             var files =
               new HashSet<string>(
                 Directory.GetFiles(ruiDir, "*.rui")
-                  .Where(f => f.EndsWith(".rui", StringComparison.OrdinalIgnoreCase))
-                  .Select(f => f.ToLowerInvariant())
+                  .Where(f => f.EndsWith(".rui", StringComparison.OrdinalIgnoreCase)),
+                StringComparer.OrdinalIgnoreCase
               );
 
             // Use the old one to keep the toolbars in sync
