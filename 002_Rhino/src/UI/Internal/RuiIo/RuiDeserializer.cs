@@ -271,7 +271,10 @@ namespace Rhino.UI.Internal.RuiIo
     private RuiMacro ParseMacroElement(XmlReader reader)
     {
       if (!string.Equals(reader.Name, "macro_item"))
+      {
+        reader.Read();
         return null;
+      }
       var macro = new RuiMacro(File);
       Parse(reader, macro, ParseRuiMacroElement, ParseRuiMacroAttribute);
       return macro;
@@ -415,7 +418,10 @@ namespace Rhino.UI.Internal.RuiIo
     private RuiToolBar ParseToolBarElement(XmlReader reader)
     {
       if (!string.Equals(reader.Name, "tool_bar"))
+      {
+        reader.Read();
         return null;
+      }
 
       var toolBar = new RuiToolBar(File);
       Parse(reader, toolBar, ParseToolBarItemElement, ParseToolBarAttribute);
@@ -539,7 +545,10 @@ namespace Rhino.UI.Internal.RuiIo
     private RuiToolBarGroup ParseToolBarGroupsElement(XmlReader reader)
     {
       if (!string.Equals(reader.Name, "tool_bar_group"))
+      {
+        reader.Read();
         return null;
+      }
       var group = new RuiToolBarGroup(File);
       Parse(reader, group, ParseRuiToolBarGroupElement, ParseRuiToolBarGroupAttribute);
       return group;
@@ -729,7 +738,10 @@ namespace Rhino.UI.Internal.RuiIo
     private RuiMenu ParseMenusElement(XmlReader reader)
     {
       if (!string.Equals(reader.Name, "menu"))
+      {
+        reader.Read();
         return null;
+      }
       // Top-level menus get an empty parent id.
       var menu = new RuiMenu(File, Guid.Empty);
       Parse(reader, menu, ParseRuiMenuElement, ParseRuiMenuAttribute);
@@ -977,7 +989,10 @@ namespace Rhino.UI.Internal.RuiIo
     private RuiVectorImage ParseIconsElement(XmlReader reader)
     {
       if (!reader.NameEquals("icon"))
+      {
+        reader.Read();
         return null;
+      }
       var image = new RuiVectorImage(File);
       Parse(reader, image, ParseVectorImageElement, ParseVectorImageAttribute);
       // Icons with no content are dropped.
