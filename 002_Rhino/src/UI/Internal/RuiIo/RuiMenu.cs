@@ -12,7 +12,7 @@ namespace Rhino.UI.Internal.RuiIo
       public const string ExtendRhinoMenu = "ExtendRhinoMenu";
     }
 
-    internal RuiMenu(RuiMenu parentMenu) : base(parentMenu) { }
+    internal RuiMenu(RuiMenu parentMenu) : base(parentMenu) { File = parentMenu?.File; }
 
     public RuiFile File { get; }
     public RuiMenu Menu { get; }
