@@ -44,7 +44,17 @@ namespace Rhino.UI.Internal.RuiIo
         {
             // FileMode.Create truncates an existing file. The stream is disposed when the write
             // returns.
-            using (FileStream outputStream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+            FileStream outputStream;
+            try
+            {
+                outputStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return WriteResult.UnableToOpenFileForWriting;
+            }
+
+            using (outputStream)
             {
                 return Write(outputStream);
             }
