@@ -35,6 +35,7 @@ namespace Rhino.UI.Internal.RuiIo
       CloneSimpleObject(toolBar);
 
       toolBar.BitmapId = BitmapId;
+      toolBar.SideBarId = SideBarId;
       toolBar.Icon = Icon;
       toolBar.ItemDisplayStyle = ItemDisplayStyle;
       foreach (var item in Collection)
