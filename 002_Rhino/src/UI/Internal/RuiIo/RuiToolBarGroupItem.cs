@@ -42,6 +42,10 @@ namespace Rhino.UI.Internal.RuiIo
     {
       var clone = new RuiToolBarGroupItem(group, Id, Text.Text, ToolBarId, SideBarId);
       CloneSimpleObject(clone);
+      clone.MajorVersion = MajorVersion;
+      clone.MinorVersion = MinorVersion;
+      clone.AsMenu = AsMenu;
+      clone.ItemDisplayStyle = ItemDisplayStyle;
       return clone;
     }
   }
