@@ -206,7 +206,7 @@ internal sealed class AllToolbarsContainer : Panel, IExplorerPage
         // Validate sets Enabled as a side effect each time the menu is checked, so the state
         // follows the current selection.
         editCommand.Validate = (_, __) => editCommand.Enabled = Collection?.SelectedItem is not null;
-        deleteCommand.Validate = (_, __) => deleteCommand.Enabled = Collection?.SelectedItem is not null;
+        deleteCommand.Validate = (_, __) => deleteCommand.Enabled = DeleteToolbarEnabled();
 
         return [newCommand, editCommand, deleteCommand];
     }
