@@ -388,7 +388,7 @@ internal sealed class BreadcrumbStrip : Drawable
             {
                 // The page switches to the crumb's first child, or to the crumb itself, with the
                 // chosen node as context.
-                var theItem = new ButtonMenuItem((_, _) => SetPageAndContext(crumb.Item.Children.First() ?? crumb.Item, item)) { Text = item.Name.GetText() };
+                var theItem = new ButtonMenuItem((_, _) => SetPageAndContext(crumb.Item.Children.FirstOrDefault() ?? crumb.Item, item)) { Text = item.Name.GetText() };
                 yield return theItem;
             }
         }
@@ -401,7 +401,7 @@ internal sealed class BreadcrumbStrip : Drawable
 
         foreach (var toolbar in file.Toolbars.OrderBy(i => i.Name.GetText()))
         {
-            var item = new ButtonMenuItem((_, _) => SetPageAndContext(crumb.Item.Children.First() ?? crumb.Item, toolbar)) { Text = toolbar.Name.GetText() };
+            var item = new ButtonMenuItem((_, _) => SetPageAndContext(crumb.Item.Children.FirstOrDefault() ?? crumb.Item, toolbar)) { Text = toolbar.Name.GetText() };
             yield return item;
         }
     }
@@ -410,7 +410,7 @@ internal sealed class BreadcrumbStrip : Drawable
     {
         foreach (var file in RuiCache.GlobalInstance.Files)
         {
-            var item = new ButtonMenuItem((_, _) => SetPageAndContext(crumb.Item.Children.First() ?? crumb.Item, file)) { Text = file.Alias + ".rui" };
+            var item = new ButtonMenuItem((_, _) => SetPageAndContext(crumb.Item.Children.FirstOrDefault() ?? crumb.Item, file)) { Text = file.Alias + ".rui" };
             yield return item;
         }
     }
