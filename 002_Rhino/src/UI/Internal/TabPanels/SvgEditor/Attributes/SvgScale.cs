@@ -25,6 +25,6 @@ internal struct SvgScale : ISvgTransform
     if (line.Length >= 2)
       double.TryParse(line[1], NumberStyles.Number, CultureInfo.InvariantCulture, out y);
 
-    return new SvgScale { X = x, Y = y };
+    return new SvgScale { X = x, Y = line.Length >= 2 ? y : x };
   }
 }
