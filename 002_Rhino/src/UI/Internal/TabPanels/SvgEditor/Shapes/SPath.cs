@@ -17,7 +17,7 @@ internal partial struct SPath : ISvgElement, IEquatable<SPath>
     /// plus sign. Because the separator is optional, "-1-2" reads as x=-1, y=-2, "1.5.5" as x=1.5,
     /// y=.5, and "12" backtracks to x=1, y=2.
     /// </summary>
-    private static string PointCapture(string tag) => $"(?<{tag}x>-?[\\d]*\\.?[\\d]+)[, ]?(?<{tag}y>-?[\\d]*\\.?[\\d]+)";
+    private static string PointCapture(string tag) => $"(?<{tag}x>-?[\\d]*\\.?[\\d]+)\\s*,?\\s*(?<{tag}y>-?[\\d]*\\.?[\\d]+)";
     private static string PointPattern { get; } = PointCapture(string.Empty);
     private const string DoublePattern = @"-?[\d]*\.?[\d]+";
     private const string CommandKeyPattern = "[a-zA-Z]";
