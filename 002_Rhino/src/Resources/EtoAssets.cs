@@ -68,8 +68,8 @@ namespace Rhino.Resources
         }
 
         // SVG icons need the target size because they are rasterized rather than decoded at a
-        // fixed size.
-        return FromSvg(fullPathToResource, size);
+        // fixed size; without one they get the default icon size.
+        return FromSvg(fullPathToResource, size.Width < 1 || size.Height < 1 ? new Size(Panels.IconSizeInPixels.Width, Panels.IconSizeInPixels.Height) : size);
       }
 
       /// <summary>
@@ -171,7 +171,7 @@ namespace Rhino.Resources
         {
           // For SVGs, BitmapFromResource already renders at the requested size, so the later size
           // check usually returns it without further scaling.
-          var instance = BitmapFromResource(fullPathToResource, size, Assembly);
+          var instance = BitmapFromResource(fullPathToResource, size.Width < 1 || size.Height < 1 ? new Size(Panels.IconSizeInPixels.Width, Panels.IconSizeInPixels.Height) : size, Assembly);
 
           width = instance?.Width ?? 0;
           height = instance?.Height ?? 0;
