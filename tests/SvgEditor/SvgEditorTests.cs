@@ -82,5 +82,25 @@ namespace Rhino.Tests.SvgEditor
       Assert.False(SvgSerializer.Deserialize(svg, new SvgSerializerOptions(), out var doc));
       Assert.Empty(doc.GetAllElements());
     }
+
+    // Path data may put a space after the comma between x and y; the numbers stay whole.
+    [Fact]
+    public void PathWithSpaceAfterComma_KeepsItsCoordinates()
+    {
+      var svg = "<svg viewBox=\"0 0 48 48\"><path d=\"M10, 20 L30, 40\" /></svg>";
+      Assert.True(SvgSerializer.Deserialize(svg, new SvgSerializerOptions(), out var doc));
+      var path = doc.GetAllElements().OfType<SPath>().Single();
+      Assert.Equal(new[] { "M 10.00,20.00", "L 30.00,40.00" }, path.Commands.Select(c => c.ToSvgString()));
+    }
+
+    // scale(2) scales both axes by 2, as scale(2 2) does.
+    [Fact]
+    public void SingleValueScale_ScalesBothAxes()
+    {
+      var svg = "<svg viewBox=\"0 0 48 48\"><path d=\"M1 2 L3 4\" transform=\"scale(2)\" /></svg>";
+      Assert.True(SvgSerializer.Deserialize(svg, new SvgSerializerOptions(Features: SvgEditorFeatures.Transforms), out var doc));
+      var path = doc.GetAllElements().OfType<SPath>().Single();
+      Assert.Equal("scale(2 2)", path.Transforms.Single().ToSvgString());
+    }
   }
 }
