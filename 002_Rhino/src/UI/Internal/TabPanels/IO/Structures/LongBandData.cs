@@ -39,9 +39,8 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
         if (Copier.TryReturnCopy(bands[i].Value, recursive: recursive, out ContainerData copyOfBand, maintainIds: maintainIds))
         {
           // BandFillOption.Same appends each band with its existing fill, so the shares are kept.
-          // A band that fails to copy is skipped, and the index i can then be past the end, which
-          // makes every later add fail.
-          copy.TryAdd(data: copyOfBand, index: i, fill: BandFillOption.Same);
+          // A band that fails to copy is skipped, and later bands take the next free index.
+          copy.TryAdd(data: copyOfBand, index: copy.Bands.Count, fill: BandFillOption.Same);
         }
       }
       return copy;
