@@ -108,7 +108,7 @@ internal sealed class OrientatedDockSite : IOrientatedDockSite, IEquatable<Orien
     {
         // The cast requires the parent to be a WorkspaceData, and every factory method sets one.
         // The copy keeps the same parent, but the parent does not list the copy as a child.
-        var copy = new OrientatedDockSite((WorkspaceData)Parent, Position, maintainIds ? Id : Guid.NewGuid());
+        var copy = new OrientatedDockSite((WorkspaceData)Parent, Position, maintainIds ? Id : Guid.NewGuid()) { Name = Name, AutoHide = AutoHide };
 
         if (recursive)
         {
