@@ -126,6 +126,9 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
                     clone.FloatingData.Add(copy.Id, copy);
             }
 
+            foreach (var child in clone.Children)
+                child.Parent = clone;
+
             return clone;
         }
 
