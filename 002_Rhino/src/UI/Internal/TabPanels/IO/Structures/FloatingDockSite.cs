@@ -104,9 +104,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
 
       if (this.Child is Some<ContainerData> toolbar)
       {
-        // The child is assigned directly rather than through TryAdd, so the copied child's Parent
-        // is not set to the copy.
-        copy.Child = (ContainerData) toolbar.Value.ReturnCopy(recursive, maintainIds);
+        copy.TryAdd((ContainerData) toolbar.Value.ReturnCopy(recursive, maintainIds));
       }
 
       return copy;
