@@ -66,6 +66,31 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(2, Container().Children.Count);
     }
 
+    // R30: after that undo, New Toolbar... (kept with OK) on the container of the restored layout
+    // adds the toolbar to the file now open, not to the one the undo replaced.
+    [Fact]
+    public void GearMenu_NewToolbarAfterUndo_AddsToolbarToOpenFile()
+    {
+      var window = Open();
+      var added = Guid.Empty;
+
+      Show(window, () =>
+      {
+        DockShapes(window);
+        Application.Instance.AsyncInvoke(() =>
+        {
+          NewToolbar(window, "C&ancel");
+          window.Instance.Left.ResetChild();
+          window.Instance.Left.SetChild(Container().Parent.Parent); // the restored layout
+          window.Instance.Left.MeasureContent(200, 800);
+          NewToolbar(window, "O&K");
+          added = Container().Toolbars.Last().Id;
+        });
+      });
+
+      Assert.Contains(RuiCache.GlobalInstance.Files, f => f.TryGetChild(added, out NewToolBar _));
+    }
+
     // R31: explorer File > New RUI File... writes the starter file where the save dialog answers
     // (with .rui added) and adds it to the open files.
     [Fact]
@@ -375,6 +400,15 @@ namespace Rhino.Tests.Toolbars
           window.Instance.Left.Child.GetDescendants().OfType<GearSettingsButton>().Single().OnClick(null);
         });
       });
+
+    /// <summary>Picks the docked container's gear menu New Toolbar... and closes the explorer it
+    /// opens with <paramref name="button"/>.</summary>
+    private static void NewToolbar(MockRhino window, string button)
+    {
+      Application.Instance.AsyncInvoke(() => ClickButton(RuiExplorerDialog.OpenAt(window.Instance), button));
+      Headless.ContextMenuAnswers.Enqueue("New Toolbar...");
+      window.Instance.Left.Child.GetDescendants().OfType<GearSettingsButton>().Single().OnClick(null);
+    }
 
     /// <summary>Docks the Shapes toolbar and a second, new one in one container; returns the second.</summary>
     private static NewToolBar DockShapes(MockRhino window)
