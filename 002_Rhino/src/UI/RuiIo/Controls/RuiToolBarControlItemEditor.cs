@@ -189,7 +189,7 @@ namespace Rhino.UI.RuiIo.Controls
         importCommand.Command = new Command((s, e) => OnImportSvgClick(true, false));
 
         var exportCommand = new ButtonMenuItem { Text = LOC.STR("Export...", this) };
-        exportCommand.Command = new Command((s, e) => OnExportSvgClick(false));
+        exportCommand.Command = new Command((s, e) => OnExportSvgClick(true));
 
         // The three radio items share one DarkMode value. Each Checked state is bound to a model
         // flag rather than toggled here.
@@ -307,9 +307,9 @@ namespace Rhino.UI.RuiIo.Controls
 
       void OnExportSvgClick(bool darkMode)
       {
-        // The dark SVG is exported when one is present, and the light SVG otherwise. If neither
-        // exists, nothing is offered.
-        var svg = string.IsNullOrEmpty(Model.SvgDark) ? Model.Svg : Model.SvgDark;
+        // The dark SVG is exported for dark mode when one is present, and the light SVG otherwise.
+        // If neither exists, nothing is offered.
+        var svg = !darkMode || string.IsNullOrEmpty(Model.SvgDark) ? Model.Svg : Model.SvgDark;
         if (string.IsNullOrEmpty(svg))
           return;
         var saveDialog = new SaveFileDialog
@@ -339,7 +339,7 @@ namespace Rhino.UI.RuiIo.Controls
 
             case ".pgn":
             default:
-              preview = DrawingUtilities.BitmapFromSvg(svg, Model.ImageSize, Model.ImageSize, darkMode);
+              preview = DrawingUtilities.BitmapFromSvg(svg, Model.ImageSize, Model.ImageSize, false);
               // When rendering yields no bitmap, no file is written and no message is shown.
               if (preview == null)
                 break;
