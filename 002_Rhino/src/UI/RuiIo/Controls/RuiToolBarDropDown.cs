@@ -14,7 +14,7 @@ namespace Rhino.UI.RuiIo.Controls
     {
       if (null != file)
       {
-        SortedList<string, string> sortedToolBarTitles = new SortedList<string, string>();
+        var sortedToolBarTitles = new List<KeyValuePair<string, string>>();
 
         foreach (KeyValuePair<Guid, RuiToolBar> itemKvp in file.ToolBars.Collection)
         {
@@ -25,16 +25,16 @@ namespace Rhino.UI.RuiIo.Controls
           {
             string title = item.Text?.Text;
             if (string.IsNullOrWhiteSpace(title)) { title = $"{item.Id}".ToLower(); }
-            // SortedList.Add throws on a duplicate key, so two toolbars with the same title stop
-            // the list being loaded.
-            sortedToolBarTitles.Add(title, $"{item.Id}".ToLower());
+            // Titles are sorted when the items are added, so two toolbars with the same title are
+            // both listed.
+            sortedToolBarTitles.Add(new KeyValuePair<string, string>(title, $"{item.Id}".ToLower()));
           }
         }
 
         // The "(No link)" entry always comes first, ahead of the sorted titles, and maps to the
         // empty Guid.
         Items.Add(LOC.STR("(No link)", this), $"{Guid.Empty}".ToLower());
-        foreach (KeyValuePair<string, string> titlePair in sortedToolBarTitles)
+        foreach (KeyValuePair<string, string> titlePair in sortedToolBarTitles.OrderBy(t => t.Key))
         {
           Items.Add(titlePair.Key, titlePair.Value);
         }
