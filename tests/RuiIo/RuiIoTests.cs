@@ -109,5 +109,18 @@ namespace Rhino.Tests.RuiIo
       Assert.Null(Rhino.UI.Internal.RuiIo.RuiFile.FromFileName(Guid.Empty, Guid.Empty, malformed));
       Assert.False(Rhino.UI.Internal.RuiIo.RuiFile.IsFileOpen(malformed));
     }
+
+    // Old reader: an element it does not know inside a section (as a later version may write) is
+    // passed over; the load ends and the macro after it is read.
+    [Fact]
+    public void OldReader_UnknownElementInSection_IsSkipped()
+    {
+      var macroId = Guid.NewGuid();
+      var path = WriteTemp("Later.rui", "<RhinoUI major_ver=\"3\" minor_ver=\"0\" guid=\"" + Guid.NewGuid() + "\"><macros>" +
+        "<macro_folder/><macro_item guid=\"" + macroId + "\"><script>_Line</script></macro_item></macros></RhinoUI>");
+      var load = System.Threading.Tasks.Task.Run(() => Rhino.UI.Internal.RuiIo.RuiFile.FromFileName(Guid.Empty, Guid.Empty, path));
+      Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the load does not end");
+      Assert.Equal("_Line", load.Result.Macros.GetItem(macroId).Script);
+    }
   }
 }
