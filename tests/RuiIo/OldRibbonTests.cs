@@ -110,5 +110,19 @@ namespace Rhino.Tests.RuiIo
           (button.ToolBarItem.Text.Text, button.ToolBarItem.DisplayStyle, button.ToolBarItem.DisplayModeFromParent, button.LeftMacro.Script, button.LeftMacro.ToolTipString));
       }
     }
+
+    // The button editor's link list: two toolbars with the same title are both listed, after "(No link)".
+    [Fact]
+    public void ButtonEditorLinkList_ListsToolbarsWithTheSameTitle()
+    {
+      EtoApp.Ensure();
+      string ToolBar() => "<tool_bar guid=\"" + Guid.NewGuid() + "\"><text><locale_1033>Draw</locale_1033></text></tool_bar>";
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rui");
+      System.IO.File.WriteAllText(path, "<RhinoUI major_ver=\"3\" minor_ver=\"0\" guid=\"" + Guid.NewGuid() + "\"><tool_bars>" +
+        ToolBar() + ToolBar() + "</tool_bars></RhinoUI>");
+      var list = new RuiToolBarDropDown();
+      list.LoadToolBars(RuiFile.FromFileName(path), Guid.Empty);
+      Assert.Equal(new[] { "Draw", "Draw" }, list.Items.Skip(1).Select(i => i.Text));
+    }
   }
 }
