@@ -263,6 +263,33 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(new[] { 1 }, UnsafeNativeMethods.BridgeCloses);
     }
 
+    // D31: a straightness typed in the Bridge slider's box (double-click on the marker) and
+    // confirmed with Enter, which closes the box, is the one sent to the command.
+    [Fact]
+    public void BridgeStraightnessTypedInTheSliderBoxIsKept()
+    {
+      var doc = NewDoc();
+      Rhino.UI.Runtime.Initialization.Initialize();
+      var args = DocArgs(doc.RuntimeSerialNumber);
+      args.Set("segments_value", 2);
+      args.Set("straightness_value", 1.0);
+      Assert.True(HostUtils.ExecuteNamedCallback("ShowBridgeForm", args));
+      var dialog = Application.Instance.Windows.OfType<BridgeCommandDialog>().Last();
+      var slider = typeof(BridgeCommandDialog).GetField("m_straightness_slider", Any).GetValue(dialog);
+      var draw = (Rhino.UI.Controls.GenericSliderDraw)typeof(Rhino.UI.Controls.Slider).GetField("m_slider", Any).GetValue(slider);
+      typeof(Rhino.UI.Controls.GenericSliderDraw).GetMethod("OnMouseDoubleClick", Any).Invoke(draw, new object[] { new MouseEventArgs(MouseButtons.Primary, Keys.None, Eto.Drawing.PointF.Empty) });
+      var box = (Rhino.UI.Controls.TextEditBox)typeof(Rhino.UI.Controls.GenericSliderDraw).GetField("m_text_box", Any).GetValue(draw);
+      UnsafeNativeMethods.BridgeUpdates.Clear();
+
+      box.Value = 50;
+      ((Control.ICallback)((Eto.ICallbackSource)box).Callback).OnKeyDown(box, new KeyEventArgs(Keys.Enter, KeyEventType.KeyDown));
+      box.Close();
+      HostUtils.ExecuteNamedCallback("CloseBridgeForm", args);
+
+      Assert.Equal(0.5, UnsafeNativeMethods.BridgeUpdates.Last().Item4);
+      Assert.True(args.TryGetDouble("straightness_value", out double sent) && sent == 0.5);
+    }
+
     delegate int ThemeColorHook(string key, bool darkMode);
     delegate int PaintColorHook(bool dark, int paintColor);
 
