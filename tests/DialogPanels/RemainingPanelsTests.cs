@@ -283,6 +283,26 @@ namespace Rhino.Tests.DialogPanels
       Assert.Single(live, h => h.Name == "Wave");
     }
 
+    // D10: the hatch pattern popup the hatch drop-down opens lists the document's patterns.
+    [Fact]
+    public void HatchPopupListsTheDocumentPatterns()
+    {
+      var doc = NewDoc();
+      foreach (var pattern in HatchPattern.GetDefaultHatchPatterns())
+        doc.HatchPatterns.Add(pattern);
+      var popup = new HatchGridPopupBorderless(null, doc, false);
+      popup.Show();
+      try
+      {
+        var view = popup.Children.OfType<Rhino.UI.Controls.ThumbView>().Single();
+        Assert.Equal(doc.HatchPatterns.Count(h => !h.IsDeleted), view.Items?.Count ?? 0);
+      }
+      finally
+      {
+        popup.Close();
+      }
+    }
+
     // D10: Export in the hatch pattern popup writes the two selected patterns to the .pat file
     // the user names.
     [Fact]
