@@ -173,5 +173,19 @@ namespace Rhino.Tests.DialogPanels
       Assert.True(args.TryGetInts("layers", out var layers));
       Assert.Equal(new[] { Live(doc, "A").Index }, layers);
     }
+
+    // D1: clicking the lock of the current layer leaves it unlocked.
+    [Fact]
+    public void LayersPanelDoesNotLockTheCurrentLayer()
+    {
+      var doc = NewDoc();
+      OpenPanel<LayersPanel>(doc);
+      var vm = LayersPanelViewModel.TryGetFromDocument(doc);
+      vm.FillCollection();
+      var current = doc.Layers.CurrentLayer;
+      vm.SelectedItems = new object[] { vm.LayerItemCollection.FindLayerItem(current.Index) };
+      vm.ChangeLayerLock(current);
+      Assert.False(doc.Layers[current.Index].IsLocked);
+    }
   }
 }
