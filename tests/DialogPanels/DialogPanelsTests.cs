@@ -187,5 +187,24 @@ namespace Rhino.Tests.DialogPanels
       vm.ChangeLayerLock(current);
       Assert.False(doc.Layers[current.Index].IsLocked);
     }
+
+    // CallsFromCpp: a layer under a collapsed parent has no row, so asking to select it selects nothing.
+    [Fact]
+    public void NamedCallbackSelectsNoRowForACollapsedLayer()
+    {
+      var doc = NewDoc();
+      doc.Layers.Add(new Layer { Name = "B", ParentLayerId = Live(doc, "A").Id });
+      OpenPanel<LayersPanel>(doc);
+      var vm = LayersPanelViewModel.TryGetFromDocument(doc);
+      vm.FillCollection();
+      var args = new NamedParametersEventArgs();
+      args.Set("docSerialNumber", doc.RuntimeSerialNumber);
+      args.Set("layers", new[] { Live(doc, "B").Index });
+      args.Set("deselect", true);
+      CallsFromCpp.RhLayerPanelSelectLayers(null, args);
+      Assert.True(args.TryGetInt("result", out var found));
+      Assert.Equal(0, found);
+      Assert.Empty(vm.SelectedLayerIndices());
+    }
   }
 }
