@@ -724,7 +724,7 @@ namespace Rhino.UI.ObjectProperties
             try
             {
               var selectedRow = m_grid.SelectedRow;
-              var row = RhinoMath.Clamp(selectedRow - 1, 0, selectedRow - 1);
+              var row = RhinoMath.Clamp(selectedRow - 1, 0, selectedRow);
               if (row != selectedRow)
               {
                 m_manualSelecting = true;
@@ -749,7 +749,7 @@ namespace Rhino.UI.ObjectProperties
               {
                 var maxIndex = lastIndex - 1;
                 var selectedRow = m_grid.SelectedRow;
-                var row = RhinoMath.Clamp(selectedRow + 1, selectedRow + 1, maxIndex);
+                var row = RhinoMath.Clamp(selectedRow + 1, 0, maxIndex);
                 if (row != selectedRow)
                 {
                   m_manualSelecting = true;
