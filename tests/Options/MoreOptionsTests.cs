@@ -446,6 +446,21 @@ namespace Rhino.Tests.Options
       Assert.Equal(new[] { "Beam" }, names);
     }
 
+    // O47: the Select Layer dialog's New Layer dialog closes on Cancel even with its name cleared.
+    [Fact]
+    public void NewLayer_CancelClosesWithABlankName()
+    {
+      EtoApp.Ensure();
+      var dialog = new Rhino.UI.Forms.NewLayerDialog(RhinoDoc.Create(null), Guid.Empty, -1);
+      WhenDialogShown(d =>
+      {
+        dialog.Value = "";
+        d.AbortButton.PerformClick();
+      });
+      Assert.Equal(Commands.Result.Cancel, dialog.ShowModal());
+      Assert.False(dialog.Visible);
+    }
+
     // O48: the linetype units picked (inches, no overrides) come back in the callback's args.
     [Fact]
     public void LinetypeUnits_ReturnsChoice()
