@@ -76,6 +76,20 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(s1, doc.Layers.First(l => l.Name == "A").SectionStyleIndex);
     }
 
+    // D2: cancelling the Section Style dialog of a selected object leaves the document's object
+    // alive.
+    [Fact]
+    public void SectionStyleDialogKeepsTheSelectedObject()
+    {
+      var doc = NewDoc();
+      var obj = new RhinoObject { ObjectType = ObjectType.Curve };
+      doc.Objects.AddRhinoObject(obj);
+      var dialog = new SectionStyleCommandDialog(doc.RuntimeSerialNumber, new SectionStyle(), new System.Collections.Generic.List<RhinoObject> { obj }, SectionStyleDialogMode.Objects);
+      WhenShown<SectionStyleCommandDialog>(d => d.AbortButton.PerformClick());
+      dialog.ShowModal();
+      Assert.False(obj.Disposed);
+    }
+
     // D4: New in the Linetypes panel adds "Linetype 01" to the document's linetype table.
     [Fact]
     public void LinetypesPanelAddsANewLinetype()
