@@ -46,7 +46,7 @@ namespace Rhino.UI.Internal
       // division.
       LoadComplete += (sender, e) =>
       {
-        var p = new Point(point.X, point.Y);
+        var p = new Point(Rhino.Runtime.HostUtils.RunningOnWindows ? point.ToEtoScreen() : new PointF(point.X, point.Y));
         var size = Size;
         var offsetX = p.X - (size.Width / 2);
         var offsetY = p.Y - (size.Height / 2);
