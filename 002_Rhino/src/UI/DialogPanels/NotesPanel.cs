@@ -223,11 +223,14 @@ namespace Rhino.UI.DialogPanels
 
     public void OnCancel()
     {
-      // Restores the text captured by OnShowPage; the lock state is not rolled back.
+      // Restores the text and the lock state captured by the first OnShowPage.
       if (!(Document.Notes ?? "").Equals(_originalNotes, StringComparison.Ordinal))
       {
         Document.Notes = _originalNotes;
       }
+      if (Document.NotesLocked != _originalNotesLocked)
+        Document.NotesLocked = _originalNotesLocked;
+      _baselineHeld = false;
     }
 
     public void OnDefaults()
@@ -246,15 +249,22 @@ namespace Rhino.UI.DialogPanels
     }
 
     private string _originalNotes;
+    private bool _originalNotesLocked;
+    private bool _baselineHeld;
 
     /// <summary>
     /// Retrieves data from the RhinoDoc
     /// </summary>
     public bool OnShowPage()
     {
-      // Snapshot taken before the controls are filled, so OnCancel has the value the page opened
-      // with.
-      _originalNotes = Document.Notes;
+      // Snapshot taken on the first show only, before the controls are filled, so OnCancel has the
+      // value the page opened with even after OnHidePage applied edits.
+      if (!_baselineHeld)
+      {
+        _originalNotes = Document.Notes;
+        _originalNotesLocked = Document.NotesLocked;
+        _baselineHeld = true;
+      }
       m_textArea.Text = Document.Notes;
       m_notesLocked.Checked = Document.NotesLocked;
       if (Host != null) Host.Modified = false;
