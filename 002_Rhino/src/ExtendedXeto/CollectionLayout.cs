@@ -147,15 +147,9 @@ class CollectionLayout : Eto.Forms.Panel
 		{
 			return;
 		}
-
-		if (DataStore.Count == 0)
-		{
-			return;
-		}
 		
-		// Controls are built lazily on the first layout pass; after that the cached list is reused
-		// until the data context changes.
-		if (this.CreatedControls.Count == 0) this.RecalculateControls();
+		// Controls are rebuilt whenever they no longer match the items in the datastore.
+		if (!this.CreatedControls.Select(c => c.DataContext).SequenceEqual(DataStore.Where(d => d != null && (this.Filter?.Invoke(d) ?? true)))) this.RecalculateControls();
 		
 		// Both calls are made so the previous pass leaves no rows behind before the rebuild.
 		this.Layout.RemoveAll();
