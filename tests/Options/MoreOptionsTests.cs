@@ -205,6 +205,35 @@ namespace Rhino.Tests.Options
       Assert.Equal("2018 Lines", scheme);
     }
 
+    // An export scheme saved to a file and imported again keeps its colour method (AutoCAD index)
+    // and its print colours.
+    [Fact]
+    public void ExportAcad_ImportedSchemeKeepsColorSettings()
+    {
+      EtoApp.Ensure();
+      var option = new Rhino.UI.Internal.FileDwgWriteOptionsEx(Guid.NewGuid())
+      {
+        Name = "Print colors",
+        ColorMethod = Rhino.FileIO.FileDwgWriteOptions.ColorMethodType.ACI,
+        UseColor = Rhino.FileIO.FileDwgWriteOptions.UseColorType.Print,
+      };
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".ini");
+      var vm = new Rhino.UI.Internal.ExportAcadUIViewModel(new NamedParametersEventArgs());
+      try
+      {
+        Assert.True(vm.WriteToFile(path, option));
+        Assert.True(vm.ReadFlavorFromFile(null, path));
+      }
+      finally
+      {
+        System.IO.File.Delete(path);
+      }
+
+      Assert.Equal("Print colors", vm.CurrentOption.Name);
+      Assert.Equal(Rhino.FileIO.FileDwgWriteOptions.ColorMethodType.ACI, vm.CurrentOption.ColorMethod);
+      Assert.Equal(Rhino.FileIO.FileDwgWriteOptions.UseColorType.Print, vm.CurrentOption.UseColor);
+    }
+
     // O40: unticking "Import unreferenced layers" in the DWG/DXF import options comes back in the
     // callback's args with Success; on the command line (UiType 1) picking LinkedBlocks, then
     // Enter, comes back the same way; the dialog shows Cancel beside OK.
