@@ -99,6 +99,25 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal("hello", doc.Notes);
     }
 
+    // Notes typed on the Document Properties page, kept while another page is visited, are undone
+    // by Cancel.
+    [Fact]
+    public void NotesPageCancelUndoesNotesKeptOnPageSwitch()
+    {
+      var doc = NewDoc();
+      doc.Notes = "before";
+      var page = Rhino.Tests.Options.OptionsHook.Page(doc, 1, "Notes");
+      var panel = (NotesPanel)page.PageControl;
+      page.OnActivate(true);
+      ((Eto.Forms.TextArea)typeof(NotesPanel).GetField("m_textArea", Any).GetValue(panel)).Text = "after";
+      page.OnActivate(false);
+      page.OnActivate(true);
+
+      page.OnCancel();
+
+      Assert.Equal("before", doc.Notes);
+    }
+
     /// <summary>A left click on the control, as the user makes it.</summary>
     static void Click(Eto.Forms.Control control)
     {
