@@ -112,7 +112,7 @@ namespace Rhino.UI.Internal.OptionsPages
 
       // The scale field has no min or max set here and shows no stepper, unlike the width stepper,
       // which is held to whole values from 1 to 100.
-      this.curve_width_scale_stepper = new NumericUpDownWithUnitParsing(true) { DecimalPlaces = 0, ShowStepper = false };
+      this.curve_width_scale_stepper = new NumericUpDownWithUnitParsing(true) { DecimalPlaces = 2, ShowStepper = false };
       curve_width_scale_stepper.BindDataContext(c => c.Value, (DisplayAttributesOptionsViewModel m) => m.CurveThicknessScale, DualBindingMode.TwoWay);
     }
     void InitializeLayout()
