@@ -977,7 +977,7 @@ internal class KeyboardShorcutsOptionsPage
         }
       }
       Invalidate();
-      base.OnKeyDown(e);
+      base.OnKeyUp(e);
     }
 
     private string FormatShortcutString(Keys keys) =>
