@@ -154,6 +154,24 @@ namespace Rhino.Tests.Options
       Assert.Equal(5, view.ActiveViewport.GetConstructionPlane().SnapSpacing);
     }
 
+    // O34: "Show world axes" ticked on Document Properties > Grid and then cancelled leaves the
+    // document's grid defaults as they were.
+    [Fact]
+    public void Grid_CancelRestoresWorldAxes()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      var page = OptionsHook.Page(doc, 1, "Grid");
+      page.OnActivate(true);
+      var vm = (GridSettingsViewModel)((Control)page.PageControl).DataContext;
+      bool before = doc.GetGridDefaults().ShowWorldAxes;
+
+      vm.ShowWorldAxes = !before;
+      page.OnCancel();
+
+      Assert.Equal(before, doc.GetGridDefaults().ShowWorldAxes);
+    }
+
     // O36: the mesh settings dialog commands open through the named callback: OK hands back the
     // edited parameters and success.
     [Fact]
