@@ -45,6 +45,31 @@ namespace Rhino.Tests.Options
       Assert.Equal(0.0001, doc.ModelAbsoluteTolerance, 12);
     }
 
+    // Custom units of 1 m typed as 2 m and then 4 m: the scale prompt offers 0.25, the ratio from
+    // the units the document has to the ones typed last.
+    [Fact]
+    public void CustomUnitsEditedTwice_PromptScalesFromTheDocumentsUnits()
+    {
+      var doc = NewDoc();
+      doc.SetCustomUnitSystem(true, "Widgets", 1.0, false);
+      doc.Objects.AddRhinoObject(new RhinoObject { ObjectType = ObjectType.Curve });
+      var page = OptionsHook.Page(doc, 1, "Units");
+      var vm = ModelUnits(page);
+      string offered = null;
+
+      vm.MetersPerCustomUnit = 2;
+      vm.MetersPerCustomUnit = 4;
+      Application.Instance.AsyncInvoke(() =>
+      {
+        var dialog = Application.Instance.Windows.OfType<Dialog>().Last(w => w.Visible);
+        offered = string.Join("\n", dialog.Children.OfType<Label>().Select(l => l.Text));
+        dialog.DefaultButton.PerformClick();
+      });
+      page.OnApply();
+
+      Assert.Contains($"becomes a {0.25} Widgets box", offered);
+    }
+
     // A zero tolerance reaching the page's view model (the command-line form accepts 0) is
     // ignored: Apply keeps the document's tolerance.
     [Fact]
