@@ -47,7 +47,7 @@ namespace Rhino.UI.Controls
 
             dd_units.BindDataContext((dd) => dd.SelectedIndex, (TextFieldViewModel m) => m.SelectedUnitListIndex, DualBindingMode.TwoWay, default(int), default(int));
 
-            dd_units.SelectedIndexChanged += (sender, args) =>
+            EventHandler<EventArgs> updateResult = (sender, args) =>
             {
                 try
                 {
@@ -74,6 +74,8 @@ namespace Rhino.UI.Controls
                 }
             };
 
+            dd_units.SelectedIndexChanged += updateResult;
+
             var chkbox_allow_openobj = new CheckBox() 
             { 
                 Text = Localization.LocalizeString("Allow open objects", 800),
@@ -82,28 +84,8 @@ namespace Rhino.UI.Controls
 
             chkbox_allow_openobj.BindDataContext((chkbox) => chkbox.Checked, (TextFieldViewModel m) => m.AllowOpenObjects, DualBindingMode.TwoWay, default(bool?), default(bool?));
 
-            // Like the unit handler, this pushes the document context and checks for an empty
-            // id before evaluating.
-            chkbox_allow_openobj.CheckedChanged += (sneder, args) =>
-            {
-                try
-                {
-                    TextFields.PushContext(vm.Doc, vm.SelectedObject, null, null);
-                    if (vm.SelectedObjectId == Guid.Empty)
-                    {
-                        vm.SelectedObjectFunctionResultInDocUnits = 0;
-                        return;
-                    }
-                    var res_val = Convert.ToDouble(
-                        TextFields.Volume(vm.SelectedObjectId.ToString(), dd_units.SelectedValue.ToString(), vm.AllowOpenObjects.ToString()));
-                    vm.SelectedObjectFunctionResultInDocUnits = res_val;
-                    lbl_result_value.Text = Math.Round(res_val, 6).ToString(CultureInfo.InvariantCulture);
-                }
-                finally
-                {
-                    TextFields.PopContext();
-                }
-            };
+            // The checkbox re-evaluates through the same handler as the units.
+            chkbox_allow_openobj.CheckedChanged += updateResult;
 
             var tablayout_inner = new TableLayout {Spacing = new Size(8, 8) };
             tablayout_inner.Rows.Add(new TableRow(new TableCell(chkbox_allow_openobj, false)));

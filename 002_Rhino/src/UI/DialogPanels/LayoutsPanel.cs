@@ -310,7 +310,15 @@ namespace Rhino.UI.DialogPanels
     protected override void OnLoad(EventArgs e)
     {
       base.OnLoad(e);
+      HookUp();
+    }
 
+    /// <summary>
+    /// Sets the grid hooks and the view model's handlers, then lays out the lower body: on load, and
+    /// when PanelShown creates the view model of a panel that is already loaded.
+    /// </summary>
+    void HookUp()
+    {
       if (Grid != null)
       {
         Grid.SetHooks(true);
@@ -388,16 +396,7 @@ namespace Rhino.UI.DialogPanels
         DataContext = ViewModel;
         Content = CreatePanelLayout();
         if (Loaded)
-        {
-          Grid?.SetHooks(true);
-          ViewModel.PropertyChanged -= OnViewModelPropertyChanged;
-          ViewModel.PropertyChanged += OnViewModelPropertyChanged;
-          ViewModel.ReloadDataRequired -= OnViewModelReloadData;
-          ViewModel.ReloadDataRequired += OnViewModelReloadData;
-          ViewModel.ReloadItemRequired -= OnViewModelReloadItem;
-          ViewModel.ReloadItemRequired += OnViewModelReloadItem;
-          UpdateLowerBody();
-        }
+          HookUp();
       }
 
       DataContext = ViewModel;

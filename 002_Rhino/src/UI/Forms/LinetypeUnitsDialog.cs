@@ -59,26 +59,14 @@ namespace Rhino.UI.Forms
     public int Units
     {
       get => m_units;
-      set
-      {
-        if (m_units == value)
-          return;
-        m_units = value;
-        RaisePropertyChanged(nameof(Units));
-      }
+      set => SetProperty(value, ref m_units);
     }
 
     private bool m_allow_overrides;
     public bool AllowOverrides
     {
       get => m_allow_overrides;
-      set
-      {
-        if (m_allow_overrides == value)
-          return;
-        m_allow_overrides = value;
-        RaisePropertyChanged(nameof(AllowOverrides));
-      }
+      set => SetProperty(value, ref m_allow_overrides);
     }
   }
 }
