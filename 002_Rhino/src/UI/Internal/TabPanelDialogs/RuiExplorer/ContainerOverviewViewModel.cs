@@ -10,7 +10,7 @@ sealed class ContainerOverviewViewModel : ExplorerViewModel<ContainerData>
 
   }
 
-  public override bool IncludeInSearch(IToolbarNode node)
+  public override bool IncludeInSearch(object node)
   {
     // Only toolbars take part in the search; every other node type is excluded.
     if (node is not NewToolBar container)
