@@ -64,8 +64,8 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 		}
 
 		/// <summary>
-		/// Always returns false, even after the dialog closes and the command runs, so callers
-		/// cannot use the result to tell success.
+		/// Returns true when the dialog closes and the command runs; false on cancellation or
+		/// failure.
 		/// </summary>
 		public bool TryEditScriptIn(string script, string pattern, string commandAndArgs)
 		{
@@ -80,7 +80,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 				// The explorer is closed before the command runs, after the user has agreed to
 				// save and close.
 				RuiExplorerDialog.OpenAt(Parent.Instance).Close(Rhino.Commands.Result.Success);
-				Rhino.RhinoApp.RunScript($"_-{commandAndArgs} \"{filepath}\"", false);
+				return Rhino.RhinoApp.RunScript($"_-{commandAndArgs} \"{filepath}\"", false);
 			}
 			catch {}
 			return false;
