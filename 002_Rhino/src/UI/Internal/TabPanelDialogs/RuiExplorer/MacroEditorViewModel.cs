@@ -58,8 +58,8 @@ internal sealed class MacroEditorViewModel : SimpleViewModel
 	{
 		set
 		{
-			// For example, C:\a.gh becomes "-GrasshopperOpen C:\a.gh".
-			MacroScript = "-GrasshopperOpen " + value;
+			// For example, C:\a.gh becomes -GrasshopperOpen "C:\a.gh".
+			MacroScript = "-GrasshopperOpen \"" + value + "\"";
 		}
 	}
 
