@@ -153,7 +153,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
             // Despite the name, this is the first sibling still holding real data, which is moved
             // into the chosen item and replaced with a NonExistantNode placeholder, so only one
             // sibling holds real data.
-            var missing = item.Parent.Children.FirstOrDefault(c => !(c.Data is NonExistantNode));
+            var missing = item.Parent.Children.FirstOrDefault(c => c != item && !(c.Data is NonExistantNode));
 
             if (missing == null)
                 return;
@@ -312,7 +312,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 
             // Same data hand-over as SetCurrent, but here the parent may be null and a single
             // child is allowed.
-            var missing = item.Parent?.Children.FirstOrDefault(c => !(c.Data is NonExistantNode));
+            var missing = item.Parent?.Children.FirstOrDefault(c => c != item && !(c.Data is NonExistantNode));
 
             if (missing != null)
             {
