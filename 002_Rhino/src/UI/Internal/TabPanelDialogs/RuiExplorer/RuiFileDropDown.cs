@@ -84,9 +84,9 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
         private RuiFile NoFile { get; }
 
         /// <summary>
-        /// The node argument is ignored; the list always holds every file in the global cache,
-        /// rebuilt each time Current changes.
+        /// The node argument is ignored; the list always holds NoFile followed by every file in the
+        /// global cache, rebuilt each time Current changes.
         /// </summary>
-        private List<RuiFile> GetFiles(IToolbarNode node) =>RuiCache.GlobalInstance.Files.ToList();
+        private List<RuiFile> GetFiles(IToolbarNode node) =>new[] { NoFile }.Concat(RuiCache.GlobalInstance.Files).ToList();
     }
 }
