@@ -143,7 +143,12 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
 
         if(!ObtainUserPermissionToEdit(this, file)) return;
 
-        UIInstance.State.PerformUndoableAction(() => group.TryRemove(some.Value));
+        UIInstance.State.PerformUndoableAction(() =>
+        {
+          var removed = group.TryRemove(some.Value);
+          group.EnsureValidSelectedItem();
+          return removed;
+        });
 
         Model.RaisePropertyChanged(nameof(ToolbarGroupViewModel.Current));
         Collection.UpdateBindings();
@@ -294,7 +299,7 @@ namespace Rhino.UI.Internal.TabPanelDialogs.RuiExplorer
       {
         // Toolbars already in this group are left out, so the grid shows only candidates to add.
         if(group.Contains(tb.Id)) continue;
-        if(!tb.Name.GetText().ToLowerInvariant().Contains(searchText)) continue;
+        if(!(tb.Name.GetText()?.ToLowerInvariant() ?? string.Empty).Contains(searchText)) continue;
         inFile.Add(tb);
       }
       if(inFile.Count == 0) return new List<object>() { new NonExistantNode() };
