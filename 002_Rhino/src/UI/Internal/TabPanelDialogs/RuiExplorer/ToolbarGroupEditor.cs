@@ -28,9 +28,8 @@ class ToolbarItemComparer : IEqualityComparer<ToolBarMacroCellItem> {
     if (y == null)
       return false;
 
-    // Only the case where x is a link and y is not is rejected here; the reverse pair falls
-    // through to the name and content checks.
-    if (!x.Item.Link.IsEmpty() && y.Item.Link.IsEmpty())
+    // A pair where exactly one item is a link is rejected here, in either order.
+    if (x.Item.Link.IsEmpty() != y.Item.Link.IsEmpty())
       return false; // One is a link, other is not.
 
     // Check if links are the same.
@@ -131,9 +130,10 @@ sealed class ToolbarGroupEditor : Panel, IExplorerPage {
     groupBox.Group.Height = settings.Buttons.TotalButtonSize + settings.Tabs.TabHeight + groupBox.Padding.Vertical + 6;
 
     // Update the nav if the text changes.
-    new LocaleTextBox(
+    GroupName = new LocaleTextBox(
       Binding.Property<IExplorerModel, IToolbarNode>(vm => vm.Current)
-    , nameof(IToolbarNode.Name)).LostFocus += UpdateNavBar;
+    , nameof(IToolbarNode.Name));
+    GroupName.LostFocus += UpdateNavBar;
 
     Collection = new GroupToolbarGrid(Model, GetContextMenuItems, InteractivityOptions.Nothing) {
       RowHeight = HostUtils.RunningOnWindows ? 88 : 68,
