@@ -105,8 +105,8 @@ namespace Rhino.UI.Internal.TabPanelDialogs
                             boolSetting.Settings.SetBool(boolSetting.SettingKey, oldValue);
                             break;
 
-                        case ToolbarColorSetting colorSetting when BackedupSettings.TryGetValue(colorSetting.SettingKey, out var val) && val is System.Drawing.Color oldValue:
-                            colorSetting.Settings.SetColor(colorSetting.SettingKey, oldValue);
+                        case ToolbarColorSetting colorSetting when BackedupSettings.TryGetValue(colorSetting.SettingKey, out var val) && val is Color oldValue:
+                            colorSetting.Settings.SetColor(colorSetting.SettingKey, System.Drawing.Color.FromArgb(oldValue.ToArgb()));
                             break;
 
                         // The enum backup is matched as a string against each member name of
