@@ -269,6 +269,7 @@ namespace Rhino.UI.Internal.TabPanelForms
         private void EnsureDefaultSelectionAfterEmpty(object? sender, KeyEventArgs e)
         {
             if (List == null) return;
+            if (!List.DataStore.Any()) return;
             if (List.SelectedRow >= 0) return;
             List.SelectedRow = 0;
         }
@@ -290,6 +291,7 @@ namespace Rhino.UI.Internal.TabPanelForms
             e.Handled = true;
             // With no selection, an arrow key starts from the first row and then moves from there,
             // so Down from nothing lands on row 1.
+            if (!List.DataStore.Any()) return;
             if (List.SelectedRow < 0) List.SelectedRow = 0;
             // Movement stops at both ends of the list instead of wrapping around.
             List.SelectedRow = e.KeyData switch
