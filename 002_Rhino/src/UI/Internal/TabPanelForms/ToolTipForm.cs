@@ -634,7 +634,7 @@ namespace Rhino.UI.Internal.TabPanelForms
         tooltips.Add(new(Localization.LocalizeString("Edit", 4882),
                          null, Keys.None, Keys.Shift));
         tooltips.Add(new(Localization.LocalizeString("Copy", 4883),
-                         null, Keys.None, Keys.Application));
+                         null, Keys.None, Current.OS == OS.Windows ? Keys.Control : Keys.Application));
       }
 
       return tooltips;
