@@ -29,9 +29,10 @@ internal class ToolbarContextMenu : ContextMenu
 		IncludeSystemItems = ContextMenuSystemItems.None;
 		// When the requested click side yields no entries, the other side is tried so the menu is
 		// not empty; RightClick stays flipped, so RunScript uses that same side.
-		if (base.Items.Count == 0)
+		if (!base.Items.Any(i => i is not SeparatorMenuItem))
 		{
 			RightClick = !RightClick;
+			base.Items.Clear();
 			InitLayout(items);
 		}
 		this.SetShortcuts();
