@@ -72,7 +72,7 @@ internal class UIHistoryForm : ToolbarForm
       return;
     if (Model.SelectedRow == UndoRedoGrid.SelectedRow)
       return;
-    if (UndoRedoGrid.SelectedItem is not UIHistoryViewModel.UndoRedoElement element)
+    if (UndoRedoGrid.SelectedItem is not UIHistoryViewModel.UndoRedoElement element || element.IsCurrent)
       return;
 
     // The "Current" element has serial number zero; it is the row whose selection already matches
