@@ -13,6 +13,11 @@ internal sealed class UIStateForm : ToolbarForm
   {
     DataContext = new UIViewModel(instance);
     InitLayout();
+    Closed += (_, __) =>
+    {
+      Model.Timer.Stop();
+      Model.Timer.Dispose();
+    };
   }
 
   private void InitLayout()
