@@ -31,8 +31,8 @@ internal sealed class UISystemDialog : ToolbarDialog
         // Each row is an object array whose positions match the TextBoxCell indexes 0, 1 and 2 set
         // up in AddPage.
         AddPage(tabs, "Ruis", RuiCache.GlobalInstance.Files.Select(w => new object[] { w.Name.GetText(), w.Id.ToString(), w.FilePath }));
-        AddPage(tabs, "Toolbars", RuiCache.GlobalInstance.Files.SelectMany(f => f.Children.Select(t => new object[] { f.Name.GetText(), f.Id.ToString(), f.FilePath })));
-        AddPage(tabs, "Containers", RuiCache.GlobalInstance.Files.SelectMany(f => f.Children.Select(t => new object[] { f.Name.GetText(), f.Id.ToString(), f.FilePath })));
+        AddPage(tabs, "Toolbars", RuiCache.GlobalInstance.Files.SelectMany(f => f.Children.Select(t => new object[] { t.Name.GetText(), t.Id.ToString(), f.FilePath })));
+        AddPage(tabs, "Containers", RuiCache.GlobalInstance.Files.SelectMany(f => f.Children.Select(t => new object[] { t.Name.GetText(), t.Id.ToString(), f.FilePath })));
         // Rows here come from the grandchildren of each file, and the third column holds the
         // plug-in id rather than a file path.
         AddPage(tabs, "Toolbars", RuiCache.GlobalInstance.Files.SelectMany(f => f.Children
