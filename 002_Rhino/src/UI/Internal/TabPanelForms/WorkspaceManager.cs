@@ -114,9 +114,9 @@ internal sealed class WorkspaceManager : ToolbarDialog
 	protected override void OnKeyDown(KeyEventArgs e)
 	{
 		base.OnKeyDown(e);
-		// Backspace and Delete remove the selection directly, without the Enabled check the Delete
-		// button has.
-		if (e.KeyData is Keys.Backspace or Keys.Delete)
+		// Backspace and Delete remove the selection directly, but like the Delete button they keep the
+		// last workspace.
+		if ((e.KeyData is Keys.Backspace or Keys.Delete) && Model.Spaces.Count > 1)
 		{
 			Model.DeleteSelected(SpacesGrid?.SelectedItem);
 		}
