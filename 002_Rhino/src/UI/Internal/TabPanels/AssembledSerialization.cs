@@ -206,7 +206,8 @@ internal static class AssembledSerialization
             instance.Commands.SaveAllRuis(false, false, null);
           
           // Load the RUI files in the document RUI file list
-          ResolveContainerFiles(filePath, out var containers);
+          var resolved = ResolveContainerFiles(filePath, out var containers);
+          if (resolved.IsFailureWithTolerance(Severity.Crit)) return false;
           // Syncs the toolbars after the cache is updated, so the containers about to be torn off
           // can resolve their files.
           OldCodeExtensions.SyncToolbars(documentRuntimeSerialNumber);
