@@ -45,6 +45,7 @@ namespace Rhino.UI.Internal.TabPanels
     private static SizeCallback _sizeCallback;
     private static BitmapSizesCallback _bitmapSizesCallback;
     private static Point2d[] _bitmapSizes;
+    private static GCHandle _bitmapSizesHandle;
     private static RhinoUiPopUpToolBarCallback _popUpToolBar;
     private static LoadRuiFilesCallback _loadRuiFilesCallback;
     private static OnLoadPlugInCallback _onLoadPlugInCallback;
@@ -518,11 +519,9 @@ namespace Rhino.UI.Internal.TabPanels
         };
 
       count = _bitmapSizes.Length;
-      unsafe
-      {
-        fixed (Point2d* ptr = &_bitmapSizes[0])
-          return new IntPtr(ptr);
-      }
+      if (!_bitmapSizesHandle.IsAllocated)
+        _bitmapSizesHandle = GCHandle.Alloc(_bitmapSizes, GCHandleType.Pinned);
+      return _bitmapSizesHandle.AddrOfPinnedObject();
     }
 
     /// <summary>
