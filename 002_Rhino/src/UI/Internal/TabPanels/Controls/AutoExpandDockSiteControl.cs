@@ -503,8 +503,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                     }
                 }
 
-                // The menu opens beside the chevron, offset by the strip width.
-                _chevronMenu.Show(this, new PointF(ctrl.Location.X + Width,
+                // The menu opens beside the chevron, offset by the strip width when docked on a side.
+                _chevronMenu.Show(this, new PointF(ctrl.Location.X + (DockSite.IsDockedOnSide ? Width : 0),
                   DockSite.IsDockedOnSide ? ctrl.Location.Y : 0));
             }
         }
