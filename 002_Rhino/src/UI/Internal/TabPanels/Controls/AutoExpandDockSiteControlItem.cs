@@ -81,7 +81,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 Image = DockBar?.GetImage();
             // Reached with a collection present, since the no-collection case set Image above or
             // falls through only when GetImage returned null.
-            if (Image == null && dockBar != null)
+            if (Image == null && DockBar?.Collection != null)
             {
                 if (DockBar.Collection.ItemFromId(itemId) is NewToolBarTabPanelCollectionItem newToolBarItem)
                 {
