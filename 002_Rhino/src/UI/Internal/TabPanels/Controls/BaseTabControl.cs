@@ -1102,7 +1102,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
                 var addPanelSize = 0f;
                 var tabWidthWithoutTabsAndButtons = chevronPosition;
-                var chevronRectLeft = _chevronRect.IsEmpty ? tabWidthWithoutTabsAndButtons : (IsDockedOnSide ? _chevronRect.Top : _chevronRect.Left);
+                var chevronRectLeft = _chevronRect.IsEmpty ? tabWidthWithoutTabsAndButtons : (isDockedOnSide ? _chevronRect.Top : _chevronRect.Left);
                 var useBitmap = new bool[Items.Count];
                 // Collapses tabs to icon-only size, starting from the last tab and working back,
                 // until the running width fits before the chevron. The selected tab is skipped
