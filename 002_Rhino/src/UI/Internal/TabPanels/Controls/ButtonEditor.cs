@@ -59,7 +59,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     /// <summary>
     /// Writes one side's macro back to the file. Returns false when there is nothing to save, or
-    /// when a new macro would have an empty script but both light and dark images set.
+    /// when a new macro would have an empty script and neither a light nor a dark image.
     /// </summary>
     bool ApplyChanges(MacroViewModel macro, bool multipleReferences, bool left)
     {
@@ -70,8 +70,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       // No stored macro yet, so this is a new one that needs a unique name before it is added.
       if (macro.GetMacro() == null)
       {
-        if (macro.Script == string.Empty && !string.IsNullOrEmpty(macro.LightSvg) &&
-            !string.IsNullOrEmpty(macro.DarkSvg))
+        if (macro.Script == string.Empty && string.IsNullOrEmpty(macro.LightSvg) &&
+            string.IsNullOrEmpty(macro.DarkSvg))
           return false;
         macro.Text = file.MakeMacroNameUnique(null, true);
         file.File.Macros.AddNewMacro(macro);
