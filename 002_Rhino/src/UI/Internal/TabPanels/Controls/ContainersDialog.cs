@@ -221,10 +221,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           ItemContextMenu.Items.Add(del);
           // The removed tab is disabled when it is the last one, so a container cannot be emptied
           // from this menu.
-          ItemContextMenu.Opening += (s,e) =>
-          {
-            del.Enabled = selected.ContainerItem.Collection.Count > 1; 
-          };
+          del.Enabled = selected.ContainerItem.Collection.Count > 1; 
           return;
         }
 
@@ -632,6 +629,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             MessageBox.Show(Owner, Localization.LocalizeString("Name is already in use", this, 1774), MessageBoxType.Information);
             // make sure value is unique
             _text = TabPanelCollections.MakeCollectionNameUnique(Container?.Collection, value);
+            if(c != null)
+              c.Name = _text;
             Application.Instance.AsyncInvoke(() =>
             {
               RaisePropertyChanged(nameof(Text));
