@@ -109,8 +109,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     protected override void OnMouseDown(MouseEventArgs e)
     {
       base.OnMouseDown(e);
-      // A press only arms a drag inside the drag area, and only while floating. Docked drags start
-      // in OnMouseMove.
+      // A press only arms a drag inside the drag area. Docked bars are floated in OnMouseMove once
+      // the mouse has moved far enough.
       if (!this._mouseDoubleClick && e.Buttons == MouseButtons.Primary && this.InDragArea(e.Location))
       {
         e.Handled = true;
@@ -143,7 +143,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     private bool InDragArea(PointF point)
     {
-      return this.IsFloating && RectangleF.Inset((RectangleF) this.Bounds, (PaddingF) this.DragPadding).Contains(point);
+      return RectangleF.Inset((RectangleF) this.Bounds, (PaddingF) this.DragPadding).Contains(point);
     }
 
     protected override void OnMouseMove(MouseEventArgs e)
