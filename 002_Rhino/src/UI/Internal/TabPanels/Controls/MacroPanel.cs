@@ -6,8 +6,8 @@ using Rhino.UI.Controls;
 namespace Rhino.UI.Internal.TabPanels.Controls
 {
   /// <summary>
-  /// Shows one toolbar command's name, images, script and texts; every field is bound one-way to a
-  /// MacroViewModel through DataContext, so nothing typed here flows back.
+  /// Shows one toolbar command's name, images, script and texts; every field is bound to a
+  /// MacroViewModel through DataContext, and text typed into editable fields flows back.
   /// </summary>
   class MacroPanel : Panel
   {
@@ -136,7 +136,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         TextColor = SystemColors.DisabledText
       };
 
-      textbox.BindDataContext(c => c.Text, textBinding, DualBindingMode.OneWay);
+      textbox.BindDataContext(c => c.Text, textBinding, DualBindingMode.TwoWay);
       textbox.BindDataContext(c => c.ReadOnly, (MacroViewModel m) => m.IsReadOnly, DualBindingMode.OneWay);
       textbox.BindDataContext(c => c.TextColor, (MacroViewModel m) => m.TextColor, DualBindingMode.OneWay);
 
@@ -223,7 +223,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       if (scriptOnly)
         macroScript.Height = 32;
 
-      macroScript.TextBinding.BindDataContext((MacroViewModel m) => m.Script, DualBindingMode.OneWay);
+      macroScript.TextBinding.BindDataContext((MacroViewModel m) => m.Script, DualBindingMode.TwoWay);
       macroScript.BindDataContext(c => c.ReadOnly, (MacroViewModel m) => m.IsReadOnly, DualBindingMode.OneWay);
       macroScript.BindDataContext(c => c.TextColor, (MacroViewModel m) => m.TextColor, DualBindingMode.OneWay);
 
