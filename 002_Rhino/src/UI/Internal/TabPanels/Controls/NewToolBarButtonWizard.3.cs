@@ -7,7 +7,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 	/// <summary>
 	/// A step by step wizard to configure a new <see cref="ToolBarButton"/> in a <see cref="ToolBarController"/>.
 	/// </summary>
-	sealed class NewToolBarButtonWizard : WizardDialog
+	sealed partial class NewToolBarButtonWizard : WizardDialog
 	{
 		/// <summary>
 		/// Shows the configuration dialog.
