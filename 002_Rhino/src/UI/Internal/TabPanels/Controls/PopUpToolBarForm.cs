@@ -335,7 +335,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             // width of 96.
             double rows = Math.Ceiling(Math.Sqrt(width / buttonSize.Width));
 
-            this.Width = (int)(rows * buttonSize.Width);
+            this.Width = Math.Max((int)(rows * buttonSize.Width), widest);
 
             if (tallest < buttonSize.Height)
                 tallest = buttonSize.Height;
