@@ -59,7 +59,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     protected override void Toggle()
     {
       // A click toggles recording for the next command only, while UpdateUI later shows the
-      // always-record setting.
+      // always-record setting or the pending next-command recording.
       var val = !HistorySettings.RecordNextCommand;
       HistorySettings.RecordNextCommand = val;
       Pushed = val;
@@ -67,7 +67,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     public override void UpdateUI()
     {
-      Pushed = HistorySettings.RecordingEnabled;
+      Pushed = HistorySettings.RecordingEnabled || HistorySettings.RecordNextCommand;
     }
   }
 }
