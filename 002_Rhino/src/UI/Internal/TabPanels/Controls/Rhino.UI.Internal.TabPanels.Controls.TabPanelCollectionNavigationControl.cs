@@ -562,7 +562,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           if (IsDocked)
             DockBarInstance.Float(ControllerState.DocumentRuntimeSerialNumber, PointToScreen(e.Location));
 
-          _floatingForm = state.HasFloatingForm;
+          state = DockBarState;
+          _floatingForm = state?.HasFloatingForm;
           if (_floatingForm != null)
           {
             // The offset keeps the grabbed point under the cursor. Pressed at screen 510,305 on a
