@@ -35,6 +35,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     // Progress meter
     ProgressPane _progressBar;
+    Eto.Forms.Control _contentBeforeProgress;
 
     public StatusBarInfoPane(StatusBar statusBar)
       : base(statusBar, " ", FitAvailableSpace, null)
@@ -623,6 +624,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       layout.Spacing = Size.Empty;
       layout.Rows.Add(new TableRow(new TableCell(_progressBar, true)) { ScaleHeight = true });
 
+      _contentBeforeProgress = base.Content;
       base.Content = layout;
       return 1;
     }
@@ -645,6 +647,9 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       {
         // Cycling resumes when the meter goes away.
         StartTimer();
+
+        base.Content = _contentBeforeProgress;
+        _contentBeforeProgress = null;
 
         _progressBar.Dispose();
         _progressBar = null;
