@@ -43,11 +43,11 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         }
 
         /// <summary>
-        /// Detaches only the three document events; the selection handlers stay attached unless
-        /// Enabled is set to false first.
+        /// Detaches the document events and the selection and object handlers.
         /// </summary>
         public void Dispose()
         {
+            Enabled = false;
             Rhino.RhinoDoc.CloseDocument               -= OnCloseDocument;
             Rhino.RhinoDoc.NewDocument                 -= OnNewDocument;
             Rhino.RhinoDoc.EndOpenDocument             -= OnEndOpenDocument;
@@ -166,8 +166,11 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             if (!IsValidDoc(e.Document))
                 return;
 
-            // on Mac, this is a no-op
-            ResetAsNecessary(e.Document);
+            // on Mac, ResetAsNecessary is a no-op
+            if (!ResetAsNecessary(e.Document))
+            {
+                InvalidateCachedData();
+            }
 
             // Adopts the event's document only after the reset check has compared against the
             // previous one; a null document stores 0.
