@@ -61,7 +61,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       PushDirection direction;
 
       // Create rect around control client area to avoid
-      var doNotOverlap = isFlexi ? new RectangleF(mouseLocation, SizeF.Empty) : control!.RectangleToScreen(control.Bounds);
+      var doNotOverlap = isFlexi ? new RectangleF(mouseLocation, SizeF.Empty) : control!.RectangleToScreen(new RectangleF(0, 0, control.Width, control.Height));
 
       // Get the screen's working area to determine available space
       var workingArea = (Screen.FromPoint(doNotOverlap.Location) ?? Screen.PrimaryScreen).WorkingArea;
