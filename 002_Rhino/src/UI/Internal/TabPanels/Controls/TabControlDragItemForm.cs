@@ -398,15 +398,15 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
                 RuiFile ruiFile = null;
 
+                // The parent file is read only for the new toolbar kind; elsewhere ruiFile stays
+                // null.
+                if (Item is NewToolBarTabPanelCollectionItem toolBarItem)
+                    toolBarItem.ToolBar.TryGetParent(out ruiFile);
+
                 // No dock bar under the drop point: the item floats in a new collection at the
                 // form's last location.
                 if (_overDockBar == null)
                 {
-                    // The parent file is read only for the new toolbar kind, and only in the
-                    // floating path; elsewhere ruiFile stays null.
-                    if (Item is NewToolBarTabPanelCollectionItem toolBarItem)
-                        toolBarItem.ToolBar.TryGetParent(out ruiFile);
-
                     FloatItem(Location);
                 }
 
@@ -425,7 +425,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                     {
                         TabPanelCollections.Remove(OriginalCollection);
 
-                        if (ruiFile.TryGetChild(OriginalCollection.NewId, out NewToolbarGroup newTBGroup))
+                        if (ruiFile != null && ruiFile.TryGetChild(OriginalCollection.NewId, out NewToolbarGroup newTBGroup))
                             ruiFile.TryRemove(newTBGroup);
                     }
                 }
