@@ -92,10 +92,10 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     private Control NewSeparator(string text)
     {
-      return new TableRow(new []
+      return new TableLayout(new TableRow(new []
       {
         new TableCell(new LabelSeparator { Text = text}, true)
-      });
+      }));
     }
 
     private Control CreatePanelPropertiesControls()
