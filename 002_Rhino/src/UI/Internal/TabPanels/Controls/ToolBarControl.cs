@@ -113,9 +113,14 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     {
       // The redraw only happens when the dark-mode setting actually changed and at least one item
       // had a cached icon to drop.
-      if (_cachedDarkModeValue != HostUtils.RunningInDarkMode && ClearBitmapCache())
+      bool darkMode = HostUtils.RunningInDarkMode;
+      if (_cachedDarkModeValue != darkMode)
       {
-        Invalidate();
+        _cachedDarkModeValue = darkMode;
+        if (ClearBitmapCache())
+        {
+          Invalidate();
+        }
       }
     }
 
@@ -919,8 +924,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         if (positions.Count > 0)
         {
           var prevRect = positions.Last();
-          // If the chevron fits after the last placed item, it goes there. Otherwise the last item
-          // in the list is emptied and added to the hidden items.
+          // If the chevron fits after the last placed item, it goes there. Otherwise the last placed
+          // item is emptied and added to the hidden items.
           if (prevRect.Right + buttonSize.Width <= Width)
           {
             Chevron.Height = prevRect.Height;
@@ -928,7 +933,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           }
           else
           {
-            var item = itemSizes.Last().Item1;
+            var item = itemSizes[positions.Count - 1].Item1;
             if(item != null)
             {
               Chevron.Height = item.Rectangle.Height;
