@@ -710,6 +710,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       {
         return;
       }
+      ClearIconCache();
+      Controller.ToolBar?.RaiseChangedEvent(); // To update modified flag
 
       if (IsDisposed)
       {
@@ -1250,7 +1252,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       }
 
       // Check for prevented cyclic usage where a toolbar is not allowed to link to itself 
-      if (toolBar.Id == (Controller?.Id ?? Guid.Empty))
+      if (toolBar.Id == (Controller?.ToolBar?.Id ?? Guid.Empty))
       {
         // One can't have a button in a toolbar link to that same toolbar! It crashes Rhino without a hobkey if you did
         MessageBox.Show(this, Localization.LocalizeString("Can not link toolbar item to the toolbar it is located in", this, 2033), MessageBoxCaption, MessageBoxButtons.OK, MessageBoxType.Warning);
