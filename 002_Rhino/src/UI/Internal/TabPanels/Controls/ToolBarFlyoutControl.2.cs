@@ -132,7 +132,7 @@ internal sealed partial class ToolBarFlyoutControl : BorderlessPopUpForm
 		// one.
 		if (currentItem is null || !UIInstance.OwnedControlWindows.OfType<ToolBarFlyoutControl>().Any())
 		{
-			if (!itemScreenRectangle.Contains(e.Location))
+			if (!itemScreenRectangle.Contains(PointToScreen(e.Location)))
 			{
 				Close();
 			}
