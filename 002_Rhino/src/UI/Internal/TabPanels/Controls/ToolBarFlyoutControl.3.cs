@@ -44,7 +44,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 AdjustSizeAndPosition();
             // Because && binds tighter than ||, the hover target is cleared when it has no frame,
             // or when its frame is not this pop-up's collection.
-            if (IsAllowedControl(MouseOverControl) && MouseOverControl.ParentControlBarFrame == null || MouseOverControl.ParentControlBarFrame != ContentCollectionControl)
+            if (IsAllowedControl(MouseOverControl) && MouseOverControl.ParentControlBarFrame == null || MouseOverControl?.ParentControlBarFrame != ContentCollectionControl)
                 MouseOverControl = null;
             base.OnLoadComplete(e);
             // A flyout whose location no longer matches the recorded collection location is closed
@@ -80,8 +80,9 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             CustomizeClickDown(e);
             if (!MouseDownInPalette && !e.Handled)
             {
-                foreach (var t in MouseOverControl.FindAllParentTabPanels())
-                    t.InfoClicked();
+                if (MouseOverControl is not null)
+                    foreach (var t in MouseOverControl.FindAllParentTabPanels())
+                        t.InfoClicked();
 
                 HoverButton = MouseOverButton;
                 if (IsAllowedControl(MouseOverControl) && MouseOverControl.ParentControlBarFrame != null)
@@ -217,7 +218,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             }
 
             // button over to item over changing
-            if (MouseOverButton != MouseOverControl.OverItemButton && MouseOverControl.OverItemButton is not null)
+            if (MouseOverControl?.OverItemButton is not null && MouseOverButton != MouseOverControl.OverItemButton)
             {
                 FlyoutClosed(this, System.EventArgs.Empty);
             }
