@@ -57,6 +57,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 			// Placement follows the given screen rectangle; with centered set, the rectangle is
 			// read as the middle of the item rather than as its corner.
 			flyout.PositionFromControl = new FollowControl(itemScreenRectangle) { Centered = centered, TriggeringControl = fromControl };
+			flyout.Show();
 		}
 
 		/// <inheritdoc/>
