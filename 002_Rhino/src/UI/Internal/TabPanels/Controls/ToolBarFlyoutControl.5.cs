@@ -121,7 +121,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 					ItemDockLocation = ControlBarDockLocation.Top;
 					return;
 				}
-				else if (Screen.FromPoint(midTop).Bounds.Height + Screen.FromPoint(midTop).Bounds.Y < midTop.Y)
+				else if (midTop.Y < Screen.FromPoint(midTop).Bounds.Y)
 				{
 					ItemDockLocation = ControlBarDockLocation.Bottom;
 					return;
