@@ -52,14 +52,12 @@ namespace Rhino.UI.Internal.TabPanels.Controls
           screenLocationActual = new PointF(screenLocationActual.X, screenLocationActual.Y - toolBarFlyout.UserMaximumSize.Height);
       }
 
-      // Unsubscribing first keeps the same handler from being added twice, so one click runs the
-      // script once.
-      toolBarControl.RunScriptEvent -= onRunScript;
-      toolBarControl.RunScriptEvent += onRunScript;
+      // The toolbar control is new, so each handler is added once and one click runs the script
+      // once.
+      toolBarControl.RunScriptEvent += (s, e) => onRunScript(s, e, false);
       // The same handler serves both events; the third argument tells it whether the window should
       // close.
-      toolBarControl.RunScriptClosesWindow -= onRunScript;
-      toolBarControl.RunScriptClosesWindow += onRunScript;
+      toolBarControl.RunScriptClosesWindow += (s, e) => onRunScript(s, e, true);
 
       toolBarFlyout.Title = "ToolbarFlyout";
 
@@ -126,6 +124,14 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       base.OnLoadComplete(e);
     }
 
+    private bool _isClosed;
+
+    protected override void OnClosed(EventArgs e)
+    {
+      _isClosed = true;
+      base.OnClosed(e);
+    }
+
     protected override void OnShown(EventArgs e)
     {
       base.OnShown(e);
@@ -138,7 +144,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     protected override void OnKeyDown(KeyEventArgs e)
     {
       // A key press can reach the window after it has closed; nothing is passed on then.
-      if (Closed)
+      if (_isClosed)
         return;
 
       // Command shortcuts are handed back to the main window instead of the tool buttons.
@@ -164,7 +170,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       }
 
       // The tool button may have closed the flyout while handling the key.
-      if (Closed)
+      if (_isClosed)
         return;
 
       base.OnKeyDown(e);
