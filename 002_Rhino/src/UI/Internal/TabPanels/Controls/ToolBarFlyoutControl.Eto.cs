@@ -11,6 +11,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls;
 
 partial class ToolBarFlyoutControl : BorderlessPopUpForm
 {
+    private Action<Object, ToolBarControl.RunScriptEventArgs, bool> collectionOnRunScript;
 
     /// <summary>
     /// Flys out a tool bar control to the target flyout.
@@ -49,9 +50,11 @@ partial class ToolBarFlyoutControl : BorderlessPopUpForm
         else
         {
             Debug.Assert( controlInstance.controlSetId == toolBar.Instance().RuntimeSerialNumber, "Need to handle the case where this becomes out of sync." );
-            // On reuse only the content is replaced, so the close-and-forward handler attached
-            // when the content was first built is not attached to the new toolbar control.
-            controlInstance.Content = new ToolBarControl( toolBar, false );
+            // On reuse only the content is replaced; the new toolbar control gets its own
+            // close-and-forward handler.
+            var toolbarControl = new ToolBarControl( toolBar, false );
+            toolbarControl.OnRunScript += ( e, s ) => { controlInstance.Close( FormCloseReasons.RunCommand, id: id ); onRunScript?.Invoke( e, s, true ); };
+            controlInstance.Content = toolbarControl;
         }
 
         controlInstance.Id = id;
@@ -94,12 +97,12 @@ partial class ToolBarFlyoutControl : BorderlessPopUpForm
 
         var id = Guid.NewGuid();
 
-        if( controlInstance.Content == null )
+        if( controlInstance.ContentCollectionControl == null )
         {
             var controlTemplate = new TabPanelCollectionControl( doc, collection );
 
-            if( onRunScript != null )
-                controlTemplate.OnRunScriptEvent += ( e, s ) => onRunScript?.Invoke( e, s, true );
+            controlInstance.collectionOnRunScript = onRunScript;
+            controlTemplate.OnRunScriptEvent += ( e, s ) => controlInstance.collectionOnRunScript?.Invoke( e, s, true );
 
             controlInstance.Content = controlTemplate;
         }
@@ -112,13 +115,11 @@ partial class ToolBarFlyoutControl : BorderlessPopUpForm
                 Debug.Assert( controlInstance.controlSetId == doc.RuntimeSerialNumber, "Concating controls to popup ui creation, need to handle this case." );
             }
 
-            // On reuse the existing collection control is reconfigured instead of replaced, so
-            // handlers attached on earlier fly-outs stay attached and another one is added on each
-            // call.
+            // On reuse the existing collection control is reconfigured instead of replaced, and
+            // its single handler forwards to the callback of the latest fly-out.
             controlInstance.ContentCollectionControl.ConfigureForCollection( collection );
 
-            if( onRunScript != null )
-                controlInstance.ContentCollectionControl.OnRunScriptEvent += ( e, s ) => onRunScript?.Invoke( e, s, true );
+            controlInstance.collectionOnRunScript = onRunScript;
         }
 
         controlInstance.Id = id;
