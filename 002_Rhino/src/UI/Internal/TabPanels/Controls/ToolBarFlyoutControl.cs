@@ -838,7 +838,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       get
       {
         if (Owner is ToolBarFlyoutControl flyout)
-          return flyout.ParentIsTracking;
+          return flyout._isTracking || flyout.ParentIsTracking;
 
         return false;
       }
