@@ -300,7 +300,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       var item = SelectedItem as WindowLayoutTreeGridItem;
       if (item == null) { return; }
 
-      if (item.WindowLayout.IsReadOnly) { return; }
+      if (item.WindowLayout?.IsReadOnly != false) { return; }
 
       DeleteSelectedWindowLayout();
     }
