@@ -135,9 +135,12 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             LOC.STR("Name is already in use", this),
             Eto.Forms.MessageBoxType.Information);
 
-          // For example, entering a name already in use stores a unique variant in _text, but
-          // self.Name is left unchanged.
+          // For example, entering a name already in use stores a unique variant in _text and
+          // in self.Name.
           _text = Workspaces.GetUniqueName(self, value);
+
+          if (self != null)
+            self.Name = _text;
 
           Eto.Forms.Application.Instance.AsyncInvoke(() => { RaisePropertyChanged(nameof(Text)); });
 
