@@ -88,6 +88,8 @@ namespace Rhino.UI.Internal.TabPanels
               reader.Read();
           }
         }
+        else if (reader.NodeType == XmlNodeType.EndElement && reader.Depth < currentDepth)
+          finished = true;
         else
           reader.Read();
       } while (!finished && !reader.EOF);
