@@ -220,14 +220,14 @@ namespace Rhino.UI.Internal.TabPanels
           RectangleF.FromSides(
             dockSiteRectangle.Right - lastControlRect.Width * 0.5f, BandRectangle.Top,
             dockSiteRectangle.Right, BandRectangle.Bottom)));
-        // The Top drop areas in this case start at Top minus (Height - 0.25), not Height * 0.25.
-        // The drop area therefore reaches almost a full band height above the band.
+        // The Top drop areas in this case start at Top minus Height * 0.25.
+        // The drop area therefore reaches a quarter of a band height above the band.
         if (bandIndex == 0)
         {
           Nodes.Add(new DockSiteTrackingNodeControl(DockSiteTrackingNodeLocation.Top, BandIndex, -13,
             RectangleF.FromSides(dockSiteCenter.X - 20, dockSiteRectangle.Top, dockSiteCenter.X + 20, dockSiteRectangle.Top + 10 + 10),
             RectangleF.FromSides(
-              dockSiteRectangle.Left, BandRectangle.Top - (BandRectangle.Height - 0.25f),
+              dockSiteRectangle.Left, BandRectangle.Top - BandRectangle.Height * 0.25f,
               dockSiteRectangle.Right, BandRectangle.Top + BandRectangle.Height * 0.25f)));
         }
         else
@@ -235,7 +235,7 @@ namespace Rhino.UI.Internal.TabPanels
           Nodes.Add(new DockSiteTrackingNodeControl(DockSiteTrackingNodeLocation.Top, BandIndex, -14,
             RectangleF.FromSides(dockSiteCenter.X - 20, BandRectangle.Top - 10, dockSiteCenter.X + 20, BandRectangle.Top + 10),
             RectangleF.FromSides(
-              dockSiteRectangle.Left, BandRectangle.Top - (BandRectangle.Height - 0.25f),
+              dockSiteRectangle.Left, BandRectangle.Top - BandRectangle.Height * 0.25f,
               dockSiteRectangle.Right, BandRectangle.Top + BandRectangle.Height * 0.25f)));
         }
         if (bandIndex == bandCount-1)
