@@ -152,7 +152,7 @@ namespace Rhino.UI.Internal.TabPanels
     /// <summary>
     /// Moves space from the item to the next one after it, so the total stays the same. Pixel
     /// growth is turned into a fraction of the control length. If the item cannot give up that
-    /// much, it drops to 0 and only the remainder goes to the neighbour. The last item has no next
+    /// much, it drops to 0 and the neighbour gains only what it gave up. The last item has no next
     /// neighbour and is never a source.
     /// </summary>
     public void ResizeBandItem(DockSiteBandItem item, float growAmount)
@@ -170,7 +170,7 @@ namespace Rhino.UI.Internal.TabPanels
               var growth = growAmount / controlSize;
               if (growth > 0 && item.Size < growth)
               {
-                growth -= item.Size;
+                growth = item.Size;
                 item.Size = 0;
               }
               else
@@ -215,7 +215,7 @@ namespace Rhino.UI.Internal.TabPanels
           {
             if (i > 0)
               before = TabPanelUtilities.ControlRectangleToScreen(Items[i - 1].DockBar.Content(sn));
-            if (i < Items.Count - 2)
+            if (i < Items.Count - 1)
               after = TabPanelUtilities.ControlRectangleToScreen(Items[i + 1].DockBar.Content(sn));
             break;
           }
