@@ -63,6 +63,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 				State.InMouseLongHold = false;
 				return;
 			}
+			Timer.Stop();
 			State.InMouseLongHold = true;
 			var localPoint = State.CurrentMouseLocation.ToLocal(some.Value);
 			// Whether a control handled the hold decides whether the later MouseUp is treated as a
