@@ -73,6 +73,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
                 var width = bounds.Width;
                 var height = bounds.Height;
 
+                e.Graphics.SaveTransform();
                 e.Graphics.TranslateTransform(width / 2, height / 2);
                 e.Graphics.RotateTransform(i);
                 e.Graphics.TranslateTransform(-width / 2, -height / 2);
@@ -131,6 +132,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
                         _ => Keys.None.ToString(),
                     }, TS.Style.Text, 12f);
 
+                e.Graphics.RestoreTransform();
                 e.Graphics.RestoreTransform();
             }
 
