@@ -30,7 +30,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             ShowInTaskbar = false;
             // The overlay is shown without taking activation from the main window.
             ShowActivated = false;
-            Topmost = false;
+            Topmost = true;
 
             Opacity = 0.60;
             Content = new DropZoneDrawable(instance);
@@ -49,8 +49,8 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         {
             base.OnKeyDown(e);
 
-            // D8 closes the overlay; the key is marked handled so it goes no further.
-            if (e.KeyData == Keys.D8)
+            // Escape closes the overlay; the key is marked handled so it goes no further.
+            if (e.KeyData == Keys.Escape)
             {
                 e.Handled = true;
                 Close();
