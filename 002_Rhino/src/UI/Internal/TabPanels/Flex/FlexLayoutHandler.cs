@@ -177,17 +177,17 @@ namespace Rhino.UI.Internal.TabPanels.Flex
             if (parent.Children.Count <= 0)
                 return;
 
-            // absolute tracks the logical origin of the content area, so child positions can be
-            // snapped in absolute terms rather than relative to the parent.
-            absolute += PerformTranslation(parent, args, 
-                parent.Padding.Left,
-                parent.Sizing.WidthValue - parent.Padding.Right,
-                parent.Padding.Top,
-                parent.Sizing.HeightValue - parent.Padding.Bottom
-                );
-
             using (args.Graphics.SaveTransformState())
             {
+                // absolute tracks the logical origin of the content area, so child positions can be
+                // snapped in absolute terms rather than relative to the parent.
+                absolute += PerformTranslation(parent, args, 
+                    parent.Padding.Left,
+                    parent.Sizing.WidthValue - parent.Padding.Right,
+                    parent.Padding.Top,
+                    parent.Sizing.HeightValue - parent.Padding.Bottom
+                    );
+
                 // used is the offset from the content origin that has already been applied to the
                 // transform for earlier siblings. The transform is moved by the difference each
                 // time rather than saved and restored per child.
@@ -636,8 +636,8 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         }
 
         /// <summary>
-        /// This runs bottom-up. A fitting element adds its padding and the sibling spacing. A
-        /// fitting parent accumulates each child's width.
+        /// This runs bottom-up. A fitting element adds its padding and the spacing between its own
+        /// children. A fitting parent accumulates each child's width.
         /// </summary>
         private static void FitSizingWidth(FlexControl element)
         {
@@ -656,7 +656,7 @@ namespace Rhino.UI.Internal.TabPanels.Flex
 
             if (bFit)
             {
-                int spacing = (parent.Children.Count - 1) * parent.Spacing.Width;
+                int spacing = Math.Max(0, element.Children.Count - 1) * element.Spacing.Width;
                 element.GrowWidthBy(spacing);
             }
 
