@@ -180,8 +180,8 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         return false;
       }
 
-      // The index may reach Children.Count, one past the last child.
-      if (newIndex > Children.Count)
+      // The index must stay below Children.Count, at or before the last child.
+      if (newIndex >= Children.Count)
       {
         return false;
       }
