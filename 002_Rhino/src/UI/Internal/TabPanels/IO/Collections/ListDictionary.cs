@@ -73,10 +73,12 @@ namespace Rhino.UI.Internal.TabPanels.IO.Collections
 			set
 			{
 				// When the id changes the old key is dropped and the new one mapped to this slot;
-				// no check is made that the new id is not already elsewhere.
+				// the new id must not already be elsewhere.
 				var oldValue = OrderedItems[index];
 				if (!oldValue.Id.Equals(value.Id))
 				{
+					if (Indicies.ContainsKey(value.Id))
+						throw new ArgumentException("An item with the same Id already exists", nameof(value));
 					Indicies.Remove(oldValue.Id);
 					Indicies[value.Id] = index;
 				}
