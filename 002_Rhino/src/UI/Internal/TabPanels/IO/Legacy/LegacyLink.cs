@@ -52,6 +52,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
 			Modified = Modified,
 			Id = Id,
 			SourceGuid = SourceGuid,
+			SourceFileGuid = SourceFileGuid,
 			Style = Style,
 			Name = Name.ReturnCopy(),
 		};
