@@ -299,7 +299,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
       }
 
       // Remaining items. Unmodified placeholders which serve a purpose during merging.
-      if (originalCount == originalTableCount)
+      if (itemTable.Count == 0)
         return;
 
       // Items the file did not list are kept and appended after the ordered ones.
