@@ -1067,8 +1067,8 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
         void LoadBitmapItem(LegacyRuiFile file, XmlNode bitmapItemNode, int size)
         {
             LegacyToolbarBitmap icon = new();
-            // Each bitmap item gives one size entry; the same guid in another size group fails
-            // TryAdd here and is only logged, so that size is not added to the registered icon.
+            // Each bitmap item gives one size entry; for the same guid in another size group,
+            // TryAdd adds that size entry to the icon already registered with that id.
             LegacyToolbarBitmapSize bitmapSize = new() { Size = size };
 
             DeserializeWithInstructions(bitmapItemNode,
