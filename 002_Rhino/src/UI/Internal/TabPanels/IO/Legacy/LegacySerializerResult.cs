@@ -63,6 +63,6 @@ record LegacySerializerResult {
      };
   public static implicit operator LegacySerializerResult(bool value) =>
     new LegacySerializerResult() {
-      Result = LegacyResult.Failure
+      Result = value ? LegacyResult.Success : LegacyResult.Failure
     };
 }
