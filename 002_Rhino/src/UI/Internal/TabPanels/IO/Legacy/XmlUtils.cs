@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -135,7 +136,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
 
         public static double GetDouble(this XmlNode node, double defaultValue = default)
         {
-            if (!double.TryParse(node?.InnerText ?? string.Empty, out double value))
+            if (!double.TryParse(node?.InnerText ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value))
                 return defaultValue;
             return value;
         }
@@ -254,9 +255,9 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
             var values = text.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (values == null || values.Length != 2) return defaultValue;
 
-            if (!double.TryParse(values[0] ?? string.Empty, out var _a))
+            if (!double.TryParse(values[0] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _a))
                 return defaultValue;
-            if (!double.TryParse(values[1] ?? string.Empty, out var _b))
+            if (!double.TryParse(values[1] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _b))
                 return defaultValue;
 
             // Fractions are truncated toward zero, so "10.9,5.5" becomes 10x5.
@@ -272,9 +273,9 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
             var values = text.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (values == null || values.Length != 2) return defaultValue;
 
-            if (!float.TryParse(values[0] ?? string.Empty, out var _a))
+            if (!float.TryParse(values[0] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _a))
                 return defaultValue;
-            if (!float.TryParse(values[1] ?? string.Empty, out var _b))
+            if (!float.TryParse(values[1] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _b))
                 return defaultValue;
 
             return new Eto.Drawing.PointF(_a, _b);
@@ -306,13 +307,13 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
             var values = text.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (values == null || values.Length != 4) return defaultValue;
 
-            if (!float.TryParse(values[0] ?? string.Empty, out var _a))
+            if (!float.TryParse(values[0] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _a))
                 return defaultValue;
-            if (!float.TryParse(values[1] ?? string.Empty, out var _b))
+            if (!float.TryParse(values[1] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _b))
                 return defaultValue;
-            if (!float.TryParse(values[2] ?? string.Empty, out var _c))
+            if (!float.TryParse(values[2] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _c))
                 return defaultValue;
-            if (!float.TryParse(values[3] ?? string.Empty, out var _d))
+            if (!float.TryParse(values[3] ?? string.Empty, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var _d))
                 return defaultValue;
 
             return new Eto.Drawing.RectangleF(_a, _b, _c, _d);
