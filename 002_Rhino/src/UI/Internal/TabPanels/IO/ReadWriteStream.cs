@@ -336,8 +336,8 @@ namespace Rhino.UI.Internal.TabPanels.IO
             NetnameDeleted = 64,
             SemTimeout = 121,
             NetworkUnreachable = 1231,
-            CloudFileNetworkUnavailable = 395,
-            CloudFileRequestTimeout = 396,
+            CloudFileNetworkUnavailable = 388,
+            CloudFileRequestTimeout = 426,
         }
 
         /// <summary>
