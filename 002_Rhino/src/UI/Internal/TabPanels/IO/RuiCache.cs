@@ -22,7 +22,7 @@ namespace Rhino.UI.Internal.TabPanels.IO
             /// <summary>
             /// Lower-casing the path makes keys match regardless of path case.
             /// </summary>
-            public string Path { get; } = Path.ToLowerInvariant();
+            public string Path { get; } = Path?.ToLowerInvariant();
         }
         private readonly record struct RuiFileName(string Path) : IRuiId
         {
