@@ -785,7 +785,14 @@ namespace Rhino.UI.Internal.TabPanels.IO
         return;
       }
 
-      // icons are either Rhino, Custom SVG or Custom Bitmaps
+      // bitmaps keep their images; the icon takes the id of a kept bitmap.
+      if (icon.Light is BitmapIcon || icon.Dark is BitmapIcon)
+      {
+        icon.Id = icon.Light is BitmapIcon ? icon.Light.Id : icon.Dark.Id;
+        return;
+      }
+
+      // icons are either Rhino or Custom SVG
       icon.Id = Guid.NewGuid();
       icon.Light = ToSvg(icon.Light, icon.Id);
       icon.Dark = ToSvg(icon.Dark, icon.Id);
