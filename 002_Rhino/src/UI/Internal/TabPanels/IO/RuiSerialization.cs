@@ -13,9 +13,9 @@ namespace Rhino.UI.Internal.TabPanels.IO {
     public static SerializerResult TrySerialize(string filePath, RuiFile ruiFile)
     {
       try {
-        // OpenOrCreate creates the file when it is missing; errors from opening the file become a
-        // failed result below.
-        using (var stream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.Write)) {
+        // Create makes the file when it is missing and truncates it otherwise; errors from opening
+        // the file become a failed result below.
+        using (var stream = new FileStream(filePath, FileMode.Create, FileAccess.Write)) {
           return TrySerialize(stream, ruiFile);
         }
       }
