@@ -36,12 +36,13 @@ internal sealed class BandRow : IToolbarNode, IEquatable<BandRow>
 	public IToolbarNode ReturnCopy(bool recursive, bool maintainIds = true)
 	{
 		var copy = new BandRow(Id);
+		copy.Name = Name;
 		var bands = Bands.ToArray();
 		for (var index = 0; index < bands.Length; index++)
 		{
 			var band = bands[index];
 			if (!Copier.TryReturnCopy(band.Value, recursive, out var copiedContainerData, maintainIds)) continue;
-			copy.TryAdd(copiedContainerData, index, BandFillOption.DivideEvenly);
+			copy.TryAdd(copiedContainerData, copy.Bands.Count, BandFillOption.DivideEvenly);
 		}
 		return copy;
 	}
