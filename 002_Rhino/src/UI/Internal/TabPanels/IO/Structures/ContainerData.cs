@@ -68,7 +68,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
     /// </summary>
     public Option<IToolbarOrPanel> SelectedItem => Option.Maybe(InternalChildren.TryGetValue(this.SelectedId, out var item) ? item : null);
     public LocaleText Name { get; set; } = LocaleText.Default;
-    public DockingInfo Placement { get; } = new DockingInfo();
+    public DockingInfo Placement { get; private set; } = new DockingInfo();
 
     private ListDictionary<IToolbarOrPanel> InternalChildren { get; } = new ListDictionary<IToolbarOrPanel>();
 
@@ -198,7 +198,8 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
       var copy = new ContainerData(id: maintainIds ? this.Id : Guid.NewGuid())
       {
         Name = this.Name?.ReturnCopy() ?? LocaleText.Empty,
-        SelectedId = this.SelectedId
+        SelectedId = this.SelectedId,
+        Placement = this.Placement.ReturnCopy()
       };
 
       // Adding each copy through TryAdd points the copy's Parent at the new container, not at this
