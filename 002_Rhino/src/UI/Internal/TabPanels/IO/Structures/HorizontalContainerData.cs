@@ -104,7 +104,7 @@ internal sealed class HorizontalContainerData
             }
             // Rows are re-added with an even split, so the source's space shares are not carried
             // over to the copy.
-            copy.TryAdd(result, i, BandFillOption.DivideEvenly);
+            copy.TryAdd(result, copy.Bands.Count, BandFillOption.DivideEvenly);
         }
         return copy;
     }
