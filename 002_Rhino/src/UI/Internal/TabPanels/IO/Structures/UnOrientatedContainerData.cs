@@ -143,6 +143,7 @@ internal sealed class UnOrientatedContainerData
             return false;
         }
         this.InternalChildren.Insert(index, node);
+        node.Parent = this;
         return true;
     }
     /// <summary>
@@ -197,6 +198,9 @@ internal sealed class UnOrientatedContainerData
     {
         // Same Id as the source, so the copy and the original are equal and hash alike.
         UnOrientatedContainerData copy = new UnOrientatedContainerData(this.Id);
+        copy.Name = this.Name;
+        copy.Selected = this.Selected;
+        copy.Placement = this.Placement;
         List<IToolbarOrPanel> children = Copier.CopyMany(this.InternalChildren, recursive);
         copy.InternalChildren.AddRange(children);
         return copy;
