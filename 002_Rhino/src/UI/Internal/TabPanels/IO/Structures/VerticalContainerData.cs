@@ -103,7 +103,7 @@ internal sealed class VerticalContainerData
             }
             // Rows are re-added with an even split, so the source's space shares are not carried
             // over.
-            copy.TryAdd(result, i, BandFillOption.DivideEvenly);
+            copy.TryAdd(result, copy.Bands.Count, BandFillOption.DivideEvenly);
         }
         return copy;
     }
