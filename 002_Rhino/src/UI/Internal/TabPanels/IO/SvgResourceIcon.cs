@@ -37,5 +37,7 @@ internal sealed record SvgResourceIcon : IIcon
 	/// </summary>
 	public bool Equals(SvgIcon? icon) => icon?.Id == Id;
 
+	public bool Equals(SvgResourceIcon? icon) => icon?.Id == Id;
+
 	public override int GetHashCode() => Id.GetHashCode();
 }
