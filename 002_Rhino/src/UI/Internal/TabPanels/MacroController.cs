@@ -480,9 +480,9 @@ namespace Rhino.UI.Internal.TabPanels
 					using (var memory = new System.IO.MemoryStream())
 					{
 						bitmap.Save(memory, System.Drawing.Imaging.ImageFormat.Png);
-						// GetBuffer can return more bytes than were written, up to the stream's
-						// capacity, and the whole buffer is encoded here.
-						var buffer = memory.GetBuffer();
+						// ToArray returns only the bytes that were written, so just the PNG data
+						// is encoded here.
+						var buffer = memory.ToArray();
 						if (null != buffer && buffer.Length > 0)
 						{
 							writer.WriteString(Convert.ToBase64String(buffer, Base64FormattingOptions.InsertLineBreaks));
