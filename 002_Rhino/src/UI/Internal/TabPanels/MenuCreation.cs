@@ -96,8 +96,9 @@ namespace Rhino.UI.Internal.TabPanels
       masterList.Add(menu);
       UnsafeNativeMethods.CRuiCreateMenu_SetString(dest, 0, menu.MenuString);
       UnsafeNativeMethods.CRuiCreateMenu_SetString(dest, 1, menu.ExtendRhinoMenuString);
-      if (!menu.BitmapHandle.IsNull())
-        UnsafeNativeMethods.CRuiCreateMenu_Bitmap(dest, true, menu.BitmapHandle);
+      nint bitmapHandle = menu.BitmapHandle;
+      if (!bitmapHandle.IsNull())
+        UnsafeNativeMethods.CRuiCreateMenu_Bitmap(dest, true, bitmapHandle);
       UnsafeNativeMethods.CRuiCreateMenu_SetGuid(dest, 0, menu.IdFile);
       UnsafeNativeMethods.CRuiCreateMenu_SetGuid(dest, 1, menu.IdMenu);
       UnsafeNativeMethods.CRuiCreateMenu_SetGuid(dest, 2, menu.IdMenuItem);
@@ -260,9 +261,8 @@ namespace Rhino.UI.Internal.TabPanels
               while (nMenuStart >= 0)
               {
                 nMenuStart = localeStrings.IndexOf("<MENU", nMenuStart, StringComparison.Ordinal);
-                // A match at position 0 also ends the loop, because only positive positions are
-                // processed.
-                if (nMenuStart > 0)
+                // A match at any position, including 0, is processed; no match ends the loop.
+                if (nMenuStart >= 0)
                 {
                   int nMenuEnd = localeStrings.IndexOf(">", nMenuStart, StringComparison.Ordinal);
                   if (nMenuEnd > nMenuStart)
