@@ -173,6 +173,7 @@ namespace Rhino.UI.Internal.TabPanels.MenuEditor
               // the typed text is thrown away.
               _itemToEdit = null;
               EditItemText(null);
+              textBox.Visible = false;
             }
           };
         return textBox;
