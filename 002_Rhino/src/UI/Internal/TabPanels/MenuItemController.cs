@@ -111,9 +111,9 @@ namespace Rhino.UI.Internal.TabPanels
       {
         SourceMenuObject = sourceObject;
 
-        // Text kept from XML wins; the source menu's text fills in only when none was read.
+        // Text kept from XML wins; the source item's text fills in only when none was read.
         if (Text.IsEmpty)
-          Text.CopyFrom(menu.Text);
+          Text.CopyFrom(sourceObject.Text);
 
         if (sourceObject is RuiMenuItem menuItem)
         {
