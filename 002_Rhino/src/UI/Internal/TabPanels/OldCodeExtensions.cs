@@ -1021,9 +1021,10 @@ namespace Rhino.UI.Internal.TabPanels
           : new RectangleF(saved, Size.Empty);
         TearOff(docSerialNumber, file, group, ResolveToolbarGroupBounds(docSerialNumber, group, ref bounds));
 
-        // Each group is placed below the one before. With no start point the bounds stay empty, so
-        // each group is centered on its own.
-        saved.Y += bounds.Height;
+        // Each group is placed below the one before. With no start point none is set, so each
+        // group is centered on its own.
+        if (!saved.IsZero)
+          saved.Y += bounds.Height;
       }
     }
 
