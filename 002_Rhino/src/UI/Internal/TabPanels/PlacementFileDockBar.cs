@@ -52,11 +52,17 @@ namespace Rhino.UI.Internal.TabPanels
         if(item.IsToolBar)
         {
           if(!forceToAdd && collection.ToolBarItemFromId(item.ToolBarFile, item.ToolBarId) != null)
+          {
+            ++tabindex;
             continue;
+          }
 
           var toolBar = ToolBarFileController.FromFileId(item.ToolBarFile)?.ToolBars.GetItem(item.ToolBarId);
           if(toolBar == null)
+          {
+            ++tabindex;
             continue;
+          }
 
           ++added;
           collection.AddToolBar(toolBar, item.SideBarFileId, item.SideBarId, item.SideBarCollectionId, tabindex);
