@@ -151,7 +151,9 @@ namespace Rhino.UI.Internal.TabPanels
         if (string.IsNullOrWhiteSpace(LightSvg))
         {
           var useDarkMode = !dummy;
-          _previewImage?.CreateImage(FileController, Drawing.PreviewImageSize.Width, Drawing.PreviewImageSize.Height, useDarkMode);
+          var newDarkIcon = _previewImage?.CreateImage(FileController, Drawing.PreviewImageSize.Width, Drawing.PreviewImageSize.Height, useDarkMode);
+          if (newDarkIcon is not null)
+            DarkPreviewImage = newDarkIcon;
           return;
         }
 
