@@ -52,8 +52,8 @@ namespace Rhino.UI.Internal.TabPanels
       if (ExtensionMethods.IsNull(pNew))
         return false;
 
-      // The file and menu ids passed in are not forwarded; empty Guids go to the native call.
-      var rc = UnsafeNativeMethods.CRuiCreateMenu_ModifyMenuBar(Guid.Empty, Guid.Empty, pNew);
+      // The file and menu ids passed in are forwarded to the native call.
+      var rc = UnsafeNativeMethods.CRuiCreateMenu_ModifyMenuBar(idRuiFile, idRuiMenu, pNew);
       if (rc)
         MenuCreation.UpdateMasterList(pNew, ref allMenus);
 
