@@ -24,7 +24,8 @@ namespace Rhino.UI.Internal.TabPanels
   internal class RuiTranslation : Translation<LegacyRuiFile, RuiFile>
   {
     public RuiTranslation(LegacyRuiFile legacyFile)
-      : base(legacyFile, new RuiFile(legacyFile.OriginalPath, legacyFile.Id))
+      : base(legacyFile, new RuiFile(legacyFile.OriginalPath,
+        RuiFile.IsDefaultRui(legacyFile.OriginalPath) ? RuiFile.DefaultRuiId : legacyFile.Id))
     {
       NewFile.DefaultLocale = (IO.Locale)legacyFile.DefaultLanguage;
       NewFile.Localize = legacyFile.Localize;
