@@ -181,8 +181,10 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Attributes
             var value = getValue(element);
             if (value == null)
             {
-                // A null value ends the walk at once without consulting parents.
-                return defaultValue;
+                // A null value counts as unset and is looked up on the parent.
+                return doc.TryGetParent<ISvgElement>(element, out var nullParent)
+                    ? GetTrueValue(doc, nullParent, getValue, defaultValue)
+                    : defaultValue;
             }
             if (!value.Equals(defaultValue))
             {
