@@ -24,10 +24,10 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Attributes
         public double E { get => Matrix[2, 0]; set => Matrix[2, 0] = value; }
         public double F { get => Matrix[2, 1]; set => Matrix[2, 1] = value; }
         /// <summary>
-        /// For a matrix from CreateClockwiseRotation, C = sin θ and D = cos θ, so this returns θ.
-        /// Example: 30° gives C = 0.5, D ≈ 0.866, atan2 = 30.
+        /// For a matrix from CreateClockwiseRotation, C = -sin θ and D = cos θ, so this returns θ.
+        /// Example: 30° gives C = -0.5, D ≈ 0.866, atan2(-C, D) = 30.
         /// </summary>
-        public double ClockwiseRotation => RadiansToDegrees(Math.Atan2(C, D));
+        public double ClockwiseRotation => RadiansToDegrees(Math.Atan2(-C, D));
         public double XTranslation => E;
         public double YTranslation => F;
         public string Key { get => "matrix"; }
@@ -81,8 +81,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Attributes
                 CreateTranslation(x, y) * new SvgMatrix
                 {
                     A = Math.Cos(DegreesToRadians(angleInDegrees)),
-                    B = -Math.Sin(DegreesToRadians(angleInDegrees)),
-                    C = Math.Sin(DegreesToRadians(angleInDegrees)),
+                    B = Math.Sin(DegreesToRadians(angleInDegrees)),
+                    C = -Math.Sin(DegreesToRadians(angleInDegrees)),
                     D = Math.Cos(DegreesToRadians(angleInDegrees))
                 }
                 * CreateTranslation(-x, -y);
