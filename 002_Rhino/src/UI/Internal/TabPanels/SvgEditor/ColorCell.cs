@@ -100,7 +100,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 if (Element == null) { return; }
                 // The copy is what gets modified and sent as Modification.Modify.
                 var element = InteractivityHandler.Copy(Element, false);
-                Binding.SetValue(element, fill);
+                GetBinding().SetValue(element, fill);
                 Model.OnDocumentUpdate(Modification.Modify, element);
             }
             private bool UpdateFill()
