@@ -30,8 +30,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       if (widget?.Properties == null)
         return false;
 
-      // Uses Add, not the indexer.
-      widget.Properties.Add(key, value);
+      // Uses the indexer, so an existing key is overwritten.
+      widget.Properties[key] = value;
       return true;
     }
   }
