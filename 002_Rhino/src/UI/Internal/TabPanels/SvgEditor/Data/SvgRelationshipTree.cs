@@ -542,11 +542,11 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Data
                 // we are at last item, so shouldn't move. shift parent back instead and merge.
                 if (parentNode.Id == Root.Id) return; // don't shift root around.
 
-                var parentIndex = parentNode.Children.IndexOf(foundNode);
+                var parentIndex = parentNode.Parent.Children.IndexOf(parentNode);
                 if (parentIndex < 0) return; // unneeded but paranoid check
 
                 if (!parentNode.Children.Remove(foundNode)) return; // found parent object didn't have the node in its siblings
-                parentNode.Parent.Add(foundNode, parentIndex - 1);
+                parentNode.Parent.Add(foundNode, parentIndex + 1);
             }
         }
         /// <summary>
