@@ -86,6 +86,11 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             var brush = ElementDisplay.GetGradientBrush(Gradient, false, InnerBounds);
             e.Graphics.FillRectangle(brush, InnerBounds);
             e.Graphics.DrawRectangle(Border, InnerBounds);
+            foreach (var stop in Stops)
+            {
+                e.Graphics.FillRectangle(stop.Fill, stop.Bounds);
+                e.Graphics.DrawRectangle(stop.Border, stop.Bounds);
+            }
         }
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
@@ -100,7 +105,6 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                     AllowAlpha = true,
                     Color = stop.Source.Color
                 };
-                dialog.ShowDialog(ParentWindow);
                 dialog.ColorChanged += (s, args) =>
                 {
                     if (Gradient == null) { return; }
@@ -112,6 +116,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                     SvgWorkspace ws = ParentWindow?.FindChild<SvgWorkspace>();
                     if (ws != null)  ws?.Invalidate(true);
                 };
+                dialog.ShowDialog(ParentWindow);
                 return;
             }
             return;
