@@ -79,7 +79,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             // The figure is never closed, so the attached side stays open when stroked.
             if (start)
             {
-                path.MoveTo(0, 0);
+                path.MoveTo(bounds.Left, bounds.Top);
             }
             else
             {
