@@ -470,7 +470,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         var commands = new List<IPathCommand>(Path.Commands.Count);
         foreach (var command in Path.Commands)
         {
-            var scaled = command.Scale(scale);
+            var scaled = command.Translate(-origin.X, -origin.Y).Scale(scale).Translate(origin.X, origin.Y);
             commands.Add(scaled);
         }
         var control = Path.ControlPoints;
@@ -479,7 +479,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             var scaled = new List<SPoint>(control.Count);
             foreach (var point in control)
             {
-                scaled.Add(new SPoint(point.X * scale, point.Y * scale));
+                scaled.Add(new SPoint((point.X - origin.X) * scale + origin.X, (point.Y - origin.Y) * scale + origin.Y));
             }
             path.ControlPoints = scaled;
         }
