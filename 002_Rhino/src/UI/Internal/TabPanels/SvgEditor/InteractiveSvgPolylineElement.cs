@@ -99,10 +99,9 @@ internal class InteractiveSvgPolylineElement : InteractiveSvgElement, ISvgIsVali
 		for (var i = 0; i < points.Count; i++)
 		{
 			var point = points[i];
-			// Points are multiplied about the coordinate origin, not about the origin parameter,
-			// unlike the rectangle's Scale.
-			point.X *= scale;
-			point.Y *= scale;
+			// Points are scaled about the origin parameter, like the rectangle's Scale.
+			point.X = origin.X + (point.X - origin.X) * scale;
+			point.Y = origin.Y + (point.Y - origin.Y) * scale;
 			points[i] = point;
 		}
 		polyline.Points = points;
