@@ -346,9 +346,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         if (bitmap != null)
         {
           e.Handled = true;
-          var pt = e.Location.ToEtoPoint();
-          // Mouse coordinates are used directly as bitmap coordinates, so only points inside the
-          // bitmap are sampled.
+          var pt = (e.Location - new PointF((Width - bitmap.Width) * 0.5f, (Height - bitmap.Height) * 0.5f)).ToEtoPoint();
+          // Mouse coordinates are offset by the centering used when painting, so only points inside
+          // the bitmap are sampled.
           if (pt.X >= 0 && pt.X < bitmap.Width && pt.Y >= 0 && pt.Y < bitmap.Height)
           {
             colorPicked = true;
