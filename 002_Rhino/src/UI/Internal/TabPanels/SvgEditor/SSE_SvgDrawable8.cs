@@ -19,6 +19,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
+            _gridBrush?.Image?.Dispose();
             _gridBrush?.Dispose();
             _gridBrush = null;
         }
@@ -34,6 +35,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 vm.DrawableViewportRect = ViewportRectangle();
                 // Tile size depends on the viewport scale, so the cached brush is dropped on
                 // resize and rebuilt on next paint.
+                _gridBrush?.Image?.Dispose();
                 _gridBrush?.Dispose();
                 _gridBrush = null;
             }
@@ -48,6 +50,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 // model's mode changes.
                 if (_gridBrush is not null && _darkModeBrush != vm.DarkMode)
                 {
+                    _gridBrush.Image?.Dispose();
                     _gridBrush.Dispose();
                     _gridBrush = null;
                 }
@@ -59,7 +62,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                     // viewport still shows a readable grid; e.g. a 320 pixel viewport over a 32
                     // unit world gives 10 pixel tiles.
                     int tileSize = (int)Math.Floor(Math.Max(tileScale, 8f));
-                    using (var image = new Bitmap(tileSize, tileSize, PixelFormat.Format32bppRgba))
+                    var image = new Bitmap(tileSize, tileSize, PixelFormat.Format32bppRgba);
                     {
                         using (var tileGraphics = new Graphics(image))
                         {
@@ -87,11 +90,11 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
                 // ratio of world size into viewport size
                 var ratio = ((float)worldSize.Width) / worldSize.Height;
-                var viewportWidth = viewportSize.Width * ratio;
+                var viewportWidth = viewportSize.Height * ratio;
                 // Fits the world inside the control keeping its aspect ratio. Integer division
                 // makes the scale a whole number of pixels per unit; e.g. a 400x300 control and a
                 // 32x32 world give scale 300/32 = 9, a 288x288 viewport.
-                var worldScale = viewportWidth > viewportSize.Height ? (viewportSize.Height / worldSize.Height) : (viewportSize.Width / worldSize.Width);
+                var worldScale = viewportWidth > viewportSize.Width ? (viewportSize.Width / worldSize.Width) : (viewportSize.Height / worldSize.Height);
                 viewportSize.Width = worldScale * worldSize.Width;
                 viewportSize.Height = worldScale * worldSize.Height;
 
