@@ -276,6 +276,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             var clear = new SvgClearDrawObjects();
             AppendElement(clear, true);
             DrawObjectStack.Push(clear);
+            RaisePropertyChanged("EnableUndo");
+            RaisePropertyChanged("EnableClear");
             return true;
         }
         #endregion
