@@ -285,9 +285,12 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
           else
           {
             var bmp = new Bitmap(fileName);
-            // Imported bitmaps go to the bottom of the drawing order without an undo record. SVG
-            // files go through AddElement, which is undoable.
-            _elementList.Insert(0, new SvgImageElement(bmp));
+            // Imported bitmaps go to the bottom of the drawing order with an add record at index 0.
+            // SVG files go through AddElement, which is undoable.
+            var imageElement = new SvgImageElement(bmp);
+            _elementList.Insert(0, imageElement);
+            _undoStack.Push(UndoRedoRecord.CreateAddElementRecord(imageElement, 0));
+            _redoStack.Clear();
           }
           InvalidateDrawable();
         }
@@ -888,6 +891,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       // moved element is swapped for a copy with its transform applied. Every element's dynamic
       // transform is then reset, the replaced originals included.
       var copyOfElements = _elementList.ToArray();
+      var movedIndices = new List<int>();
+      var movedOriginals = new List<SvgElement>();
+      var movedReplacements = new List<SvgElement>();
       for(int i=0; i<copyOfElements.Length; i++)
       {
         var element = copyOfElements[i];
@@ -895,9 +901,18 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         {
           var replacement = element.CloneWithAppliedTransform();
           _elementList[i] = replacement;
+          movedIndices.Add(i);
+          movedOriginals.Add(element);
+          movedReplacements.Add(replacement);
           needToUpdateView = true;
         }
         element.SetDynamicTransform(identityXform);
+      }
+
+      if (movedIndices.Count > 0)
+      {
+        _undoStack.Push(UndoRedoRecord.CreateReplaceElementsRecord(movedIndices, movedOriginals, movedReplacements));
+        _redoStack.Clear();
       }
 
       if (needToUpdateView)
