@@ -31,7 +31,7 @@ internal partial struct SPath : ISvgElement, IEquatable<SPath>
     /// The first pair is captured under "sc", but the smooth cubic parser stores it as EndControl.
     /// </summary>
     private static string CubicSmoothPattern { get; } = $"[ ]?{PointCapture("sc")}[, ]?{PointCapture("")}";
-    private static string QuadraticPattern { get; } = $@"[ ]?{PointCapture("c")}[ ]?{PointCapture("")}";
+    private static string QuadraticPattern { get; } = $@"[ ]?{PointCapture("c")}[, ]*{PointCapture("")}";
     private static string QuadraticSmoothPattern { get; } = $"[ ]?{PointCapture("")}";
     /// <summary>
     /// Groups "rx" and "ry" hold the radii, "r" holds the x-axis rotation, and "laf" and "sf" hold
