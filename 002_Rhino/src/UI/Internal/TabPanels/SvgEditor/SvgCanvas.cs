@@ -44,9 +44,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
           _svgSize = value;
           if (value.Width > 1 && value.Height > 1)
           {
-            // _svgSize was already assigned above, so this comparison is false and ResizeCanvas is
-            // not reached from here; resizing happens through OnSizeChanged.
-            if (value != _svgSize)
+            // Resize now when the panel already has a usable size; otherwise OnSizeChanged does it.
+            if (Width > 1 && Height > 1 && ViewModel != null)
               ResizeCanvas();
           }
         }
@@ -73,7 +72,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       var drawingSize = ViewModel.Size;
       var ratio = drawingSize.Width / (float)drawingSize.Height;
-      var maxWidth = roundedRect.Width * ratio;
+      var maxWidth = roundedRect.Width / ratio;
       // Picks the limiting axis and truncates to a whole multiple; e.g. a 32x32 drawing in a
       // 300x200 area after the margin gives 200/32 = 6, a 192x192 canvas. The multiple can be 0
       // when the area is smaller than the drawing.
