@@ -119,9 +119,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             JoinCurves = new SvgCommand("Join Curves", () => { viewModel?.JoinSelectedCurves(); },
                 ComMod | Keys.J, SvgCommand.EnabledSwitch.Always);
             NudgeLeft = new SvgCommand(Localization.LocalizeString("Nudge Left", 3302), () => { viewModel?.NudgeLeft(); },
-                Keys.Right, SvgCommand.EnabledSwitch.ItemSelected | SvgCommand.EnabledSwitch.WorkspaceFocused);
+                Keys.Left, SvgCommand.EnabledSwitch.ItemSelected | SvgCommand.EnabledSwitch.WorkspaceFocused);
             NudgeRight = new SvgCommand(Localization.LocalizeString("Nudge Right", 3303), () => { viewModel?.NudgeRight(); },
-                Keys.Tab, SvgCommand.EnabledSwitch.ItemSelected | SvgCommand.EnabledSwitch.WorkspaceFocused);
+                Keys.Right, SvgCommand.EnabledSwitch.ItemSelected | SvgCommand.EnabledSwitch.WorkspaceFocused);
             NudgeUp = new SvgCommand(Localization.LocalizeString("Nudge Up", 3304), () => { viewModel?.NudgeUp(); },
                 Keys.Up, SvgCommand.EnabledSwitch.ItemSelected | SvgCommand.EnabledSwitch.WorkspaceFocused);
             NudgeDown = new SvgCommand(Localization.LocalizeString("Nudge Down", 3305), () => { viewModel?.NudgeDown(); },
