@@ -30,8 +30,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       {
         case "fill": return (FillsAreEqual(Fill, fill));
         case "stroke": return (FillsAreEqual(Stroke, fill));
-        case "opacity": return (Fill is ColorFill cf && cf.Color.A == Opacity);
-        case "stroke-opacity": return (Stroke is ColorFill scf && scf.Color.A == Opacity);
+        case "opacity": return (fill is ColorFill cf && cf.Color.A == Opacity);
+        case "stroke-opacity": return (fill is ColorFill scf && scf.Color.A == Opacity);
         // The dark variants use Equals rather than FillsAreEqual, so the transparent-colour
         // equivalence does not apply to them.
         case "dark-fill": return (FillDark.Equals(fill));
