@@ -117,9 +117,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         public static string FormatAttibuteString(string key, int value) => $" {key}=\"{value}\"";
         public static string FormatAttibuteString(string key, Color value) => $" {key}=\"{value.ToHex(ColorStyles.OpacityLowerWithAlpha)}\"";
         /// <summary>
-        /// Float values use the current culture's default formatting.
+        /// Float values use invariant culture formatting.
         /// </summary>
-        public static string FormatAttibuteString(string key, float value) => $" {key}=\"{value}\"";
+        public static string FormatAttibuteString(string key, float value) => FormattableString.Invariant($" {key}=\"{value}\"");
     }
 
     /// <summary>
@@ -204,8 +204,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             string thisPoints = null;
             foreach (var point in Points)
             {
-                if (thisPoints == null) thisPoints = $"{point.X},{point.Y}";
-                else thisPoints += $" {point.X},{point.Y}";
+                if (thisPoints == null) thisPoints = FormattableString.Invariant($"{point.X},{point.Y}");
+                else thisPoints += FormattableString.Invariant($" {point.X},{point.Y}");
             }
             // Hack! For some reason webview is rendering polylines as paths and setting their "d" attribute
             // rather than the "points" attribute. The "d" attribute is only for paths, not polylines and
@@ -216,7 +216,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             {
                 // A lone point gets a second point one unit to the right so the element has two
                 // points.
-                thisPoints += $" {Points[0].X+1.0f},{Points[0].Y}";
+                thisPoints += FormattableString.Invariant($" {Points[0].X+1.0f},{Points[0].Y}");
             }
             string newElementString = CreateNewElementStart() + LinecapAttributeFromStrokeWidth() + FormatAttibuteString("points", thisPoints) + "/>";
             return newElementString;
