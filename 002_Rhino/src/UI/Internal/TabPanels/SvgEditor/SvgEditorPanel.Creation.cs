@@ -25,7 +25,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             // The view model is handed this panel and becomes the DataContext below, so every
             // BindDataContext call in the child controls resolves against it.
             var mvvm = new SSE_SvgViewModel(svg, this);
-            RowTableLayout leftPanel = new RhinoTableLayout(RhinoLayout.PaddingType.None, RhinoLayout.SpacingType.Dialog)
+            RhinoTableLayout leftPanel = new RhinoTableLayout(RhinoLayout.PaddingType.None, RhinoLayout.SpacingType.Dialog)
             {
                 Rows =
                 {
