@@ -2,6 +2,7 @@ using Eto.Drawing;
 using Eto.Forms;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Rhino.UI.Controls;
 
 namespace Rhino.UI.Internal.TabPanels.SvgEditor
@@ -86,9 +87,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 				var worldratio = (float)viewmodelsize.Width / (float)viewmodelsize.Height;
 				// Picks the largest whole-pixel cell size that fits both axes; the division is
 				// integer, so it rounds down. For example, a 20x10 world in a 300x100 control
-				// gives a ratio of 2, and 600 > 100, so gridsize = 100/10 = 10 and the canvas
+				// gives a ratio of 2, and 200 > 300 fails, so gridsize = 100/10 = 10 and the canvas
 				// becomes 200x100.
-				var gridsize = controlsize.Width * worldratio > controlsize.Height ? controlsize.Height / viewmodelsize.Height : controlsize.Width / viewmodelsize.Width;
+				var gridsize = controlsize.Height * worldratio > controlsize.Width ? controlsize.Width / viewmodelsize.Width : controlsize.Height / viewmodelsize.Height;
 				controlsize.Width = gridsize * viewmodelsize.Width;
 				controlsize.Height = gridsize * viewmodelsize.Height;
 				Canvas.GridSize = gridsize;
@@ -200,14 +201,14 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 			foreach (var point in Points)
 			{
 				if (pointsString == null)
-					pointsString = string.Format("{0},{1}", point.X, point.Y);
+					pointsString = string.Format(CultureInfo.InvariantCulture, "{0},{1}", point.X, point.Y);
 				else
-					pointsString += string.Format(" {0},{1}", point.X, point.Y);
+					pointsString += string.Format(CultureInfo.InvariantCulture, " {0},{1}", point.X, point.Y);
 			}
 			// A single-point polyline gets a second point 1 unit to the right so the output has a
 			// visible segment. For example, (5,7) becomes "5,7 6,7".
 			if (Points.Count == 1)
-				pointsString += string.Format(" {0},{1}", Points[0].X + 1, Points[0].Y);
+				pointsString += string.Format(CultureInfo.InvariantCulture, " {0},{1}", Points[0].X + 1, Points[0].Y);
 			return CreateNewElementStart() + FormatAttibuteString("points", pointsString) + "/>";
 		}
 
