@@ -123,11 +123,13 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
     public override void Draw(Graphics g, SSE_SvgViewModel8 vm)
     {
-      Point2d p0 = vm.WorldToScreen(_point1);
-      Point2d p1 = vm.WorldToScreen(_point2);
+      Point2d s0 = vm.WorldToScreen(_point1);
+      Point2d s1 = vm.WorldToScreen(_point2);
+      Point2d p0 = new Point2d(Math.Min(s0.X, s1.X), Math.Min(s0.Y, s1.Y));
+      Point2d p1 = new Point2d(Math.Max(s0.X, s1.X), Math.Max(s0.Y, s1.Y));
 
-      // Width and height keep their sign here; only the ghost path below takes absolute values
-      // after normalising corners.
+      // Corners are ordered on screen here, so width and height are never negative; the ghost
+      // path below also takes absolute values after normalising corners.
       float width = (float)(p1.X - p0.X);
       float height = (float)(p1.Y - p0.Y);
 
