@@ -216,8 +216,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
     }
     /// <summary>
     /// Row indexes are counted in the store's recursive visiting order, so this only lines up if
-    /// that order matches the displayed row order. Rows are only added to the selection here; none
-    /// are deselected.
+    /// that order matches the displayed row order. Rows not selected in the model are deselected
+    /// here.
     /// </summary>
     private void HandleSelection(InteractiveTreeStore treeStore)
     {
@@ -231,6 +231,10 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         if (selectedIds.Contains(item.Item.UniqueId))
         {
           SelectRow(i);
+        }
+        else
+        {
+          UnselectRow(i);
         }
 
         // The index advances only for items that have an Item, so entries without one are not
