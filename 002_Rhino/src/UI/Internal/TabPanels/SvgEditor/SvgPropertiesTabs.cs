@@ -241,7 +241,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         // Tabs.Count includes hidden tabs, so this test does not reflect how many are visible.
         if (Tabs.Count == 1) { return; }
 
-        if (e.Buttons == MouseButtons.Primary)
+        if (e.Buttons == MouseButtons.Primary && VisibleTabs.Any(t => t.HitBox.Contains(e.Location)))
         {
           foreach (var tab in VisibleTabs)
           {
@@ -263,10 +263,10 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       {
         if (Tabs.Count < 1) { return; }
 
-        if (e.Buttons == MouseButtons.Primary)
+        if (e.Buttons == MouseButtons.Primary && VisibleTabs.Any(t => t.HitBox.Contains(e.Location)))
         {
-          // Every visible tab is deactivated and disabled first, so a click that misses every hit
-          // box leaves no tab active while TabPanel keeps its previous content.
+          // Every visible tab is deactivated and disabled first; a click that misses every hit
+          // box is ignored, so the current tab stays active.
           foreach (var tab in VisibleTabs)
           {
             tab.Active = false;
