@@ -144,7 +144,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             }
             // Anything before the first "<svg", such as an XML declaration or a doctype, is
             // dropped before parsing.
-            xmlData = xmlData.Substring(xmlData.IndexOf("<svg"));
+            xmlData = xmlData.Substring(Math.Max(0, xmlData.IndexOf("<svg")));
             try
             {
                 // create our xml document
@@ -424,7 +424,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 case ISvgGradient gFill:
                     {
                         // Gradient fill is a reference to a Gradient Element
-                        element.SetAttribute(gFill.Name, $"url(#{gFill.Id})");
+                        element.SetAttribute(name, $"url(#{gFill.Id})");
                         break;
                     }
                 case UnknownFill uFill:
@@ -1184,7 +1184,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                 if (split?.Length == 2)
                 {
 
-                    var name = split[0];
+                    var name = split[0].Trim();
 
                     var styleValue = split[1];
                     // Style names without a setter are dropped. They are not kept as unknown
@@ -1465,7 +1465,16 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                     e.Bitmap = new Bitmap(new MemoryStream(bytes));
                     return e;
                 }
-                catch { return e; }
+                catch
+                {
+                    // Links that are not decodable bitmaps are kept as raw attributes.
+                    if (e is ISvgElement se)
+                    {
+                        se.UnknownAttributes ??= new List<UnknownAttribute>();
+                        se.UnknownAttributes.Add(new UnknownAttribute(a.Name, a.Value));
+                    }
+                    return e;
+                }
             });
             return DeserializeAttributes(xmlElement.Attributes, new SvgImage(), setters);
         }
