@@ -21,6 +21,10 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       }
 
       char sep = Path.DirectorySeparatorChar;
+      if (path.IndexOf(sep, 2) < 0)
+      {
+        return path;
+      }
 
       string shorter = path.Substring(path.Length - maxLength + 1);
       int last = path.Length - path.LastIndexOf(sep);
