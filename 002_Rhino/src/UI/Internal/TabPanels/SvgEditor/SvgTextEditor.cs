@@ -105,7 +105,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       ZoomOutButton.Click += (s, e) =>
       {
-        // The size is not clamped, so repeated clicks can reach zero or a negative font size.
+        // The size is kept positive, so repeated clicks stop before reaching zero.
+        if (TextEditor.Font.Size - 1 <= 0)
+          return;
         TextEditor.Font = new Font(TextEditor.Font.Typeface, TextEditor.Font.Size - 1, TextEditor.Font.FontDecoration);
       };
 
