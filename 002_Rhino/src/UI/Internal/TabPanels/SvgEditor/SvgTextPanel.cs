@@ -179,6 +179,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       };
       ZoomOutButton.Click += (s, e) =>
       {
+        if (LightTextEditor.Font.Size <= 1 || DarkTextEditor.Font.Size <= 1) { return; }
         LightTextEditor.Font = new Font(LightTextEditor.Font.Typeface, LightTextEditor.Font.Size - 1, LightTextEditor.Font.FontDecoration);
         DarkTextEditor.Font = new Font(DarkTextEditor.Font.Typeface, DarkTextEditor.Font.Size - 1, DarkTextEditor.Font.FontDecoration);
       };
