@@ -447,7 +447,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
       var loadResult = Model.TryLoadData(this, svgData, Model.CanvasSize, Model.Options, out var doc);
       // The merge is wrapped in a document update so it is recorded as one undoable step.
-      Model.WrapDocumentUpdate(() => Model.MergeDocuments(doc));
+      if (loadResult == SvgLoadResult.Success)
+        Model.WrapDocumentUpdate(() => Model.MergeDocuments(doc));
 
       return loadResult == SvgLoadResult.Success;
     }
