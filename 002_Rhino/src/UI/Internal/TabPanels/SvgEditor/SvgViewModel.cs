@@ -53,7 +53,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             return 24;
           }
         case SvgPixelEquivalent.px48:
-          if ((int)highestPreviewExceptSvgPixelEquivalent < 24)
+          if ((int)highestPreviewExceptSvgPixelEquivalent < 48)
           {
             return highestPreviewExceptSvgSize;
           }
@@ -965,7 +965,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       }
       foreach (var element in GetAllElements<InteractiveSvgObject>())
       {
-        element.Selected = !element.Selected;
+        element.Selected = !element.Selected && element.UniqueId != CurrentDocument.UniqueId;
         element.IsTransformActive = false;
         if (element is InteractiveSvgElement seditable)
         {
@@ -1091,7 +1091,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       // single Undo restores the separate curves.
       WrapDocumentUpdate(() =>
       {
-        foreach (var element in combinees)
+        foreach (var element in connectables.Select(c => c.Element))
         {
           CurrentDocument.RemoveElement(element);
         }
@@ -1801,10 +1801,22 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
     }
     public void FlipStrokeAndFill()
     {
-      // Requires at least one selected element. Only the first value of each list is swapped:
-      // light stroke with light fill, and dark stroke with dark fill.
+      // Requires at least one selected element. Each selected element swaps its own stroke and
+      // fill; the lists keep only their first values, swapped: light stroke with light fill, and
+      // dark stroke with dark fill.
       if (!(GetAllElements<InteractiveSvgObject>()?.Any(e => e.Selected) ?? false))
         return;
+
+      SetValues(0, (s, v) =>
+      {
+        var oldStroke = s.Stroke;
+        var oldStrokeDark = s.StrokeDark;
+        s.Stroke = s.Fill;
+        s.StrokeDark = s.FillDark;
+        s.Fill = oldStroke;
+        s.FillDark = oldStrokeDark;
+        return s;
+      });
 
       var strokeLight = SelectedStrokeColors.FirstOrDefault() ?? new NoFill();
       var strokeDark = SelectedDarkStrokeColors.FirstOrDefault() ?? new NoFill();
