@@ -459,6 +459,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
           {
             var record = UndoRedoRecord.CreateDeleteElementsRecord(deleted);
             _undoStack.Push(record);
+            _redoStack.Clear();
             _elementList = newList;
           }
           InvalidateDrawable();
@@ -600,6 +601,8 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             var bmp = new Bitmap(filename);
             // insert raster at the bottom
             _elementList.Insert(0, new SvgImageElement(bmp));
+            _undoStack.Push(UndoRedoRecord.CreateAddElementRecord(_elementList[0], 0));
+            _redoStack.Clear();
           }
           InvalidateDrawable();
         }
