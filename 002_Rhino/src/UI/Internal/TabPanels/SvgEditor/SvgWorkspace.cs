@@ -1054,7 +1054,18 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
           return;
 
         if (!CanHandle(e))
+        {
+          // A release back near the press point ends a started move without changes.
+          if (SelectedElements != null && SelectedElements.Any(el => el.IsTransformActive))
+          {
+            foreach (InteractiveSvgElement element in SelectedElements)
+              element.IsTransformActive = false;
+
+            Model.HandleSelection(SelectedElements.ToList(), e.Modifiers);
+            Model.TemporaryElements.Clear();
+          }
           return;
+        }
 
         foreach (InteractiveSvgElement temp in Model.TemporaryElements)
         {
@@ -1604,7 +1615,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         return;
 
       if (ParentWindow is SvgView view)
-        view.ImportFiles(e.Data.Uris.Select(u => u.AbsolutePath), true);
+        view.ImportFiles(e.Data.Uris.Select(u => u.LocalPath), true);
 
       Invalidate(true);
     }
@@ -2058,7 +2069,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         var controlHeight = (float)Height / Scale;
 
         float workspaceRelativeX = (controlWidth - selectDrawingArea.Width) / 2;
-        float workspaceRelativeY = (controlHeight - selectDrawingArea.Height) / 2;
+        float workspaceRelativeY = (Math.Min(controlWidth, controlHeight) - selectDrawingArea.Height) / 2;
 
         selectGraphics.TranslateTransform(workspaceRelativeX, workspaceRelativeY);
 
