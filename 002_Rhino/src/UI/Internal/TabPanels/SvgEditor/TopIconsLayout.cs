@@ -113,15 +113,15 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         .Convert(c => string.Join(", ", c.ToHashSet().Where(a => a > 0.01)),
         val =>
         {
-          // Typed text is applied only if it parses and is above 0.01; anything else returns an
-          // empty collection and the model width is left untouched.
+          // Typed text is applied only if it parses and is above 0.01; anything else returns the
+          // current selection's widths and the model width is left untouched.
           if (double.TryParse(val, out double result) && result > 0.01)
           {
             view.Model.UpateStrokeWidth(result);
             return new System.Collections.ObjectModel.ObservableCollection<double>() { result };
           }
           else
-            return new System.Collections.ObjectModel.ObservableCollection<double>();
+            return view.Model.SelectedStrokes;
         }));
 
       // Editing is enabled only when the selection shares exactly one stroke width above 0.01; no
