@@ -856,11 +856,10 @@ namespace Rhino.UI.Internal.TabPanels
 
     public void SetDisplayStyle(TabControlDisplayStyle displayStyle)
     {
-      // Setting a style also turns following the parent back on, so the event fires even when the
-      // value is unchanged but the mode changes.
-      if (_displayStyle != displayStyle || !_displayStyleFromParent)
+      // Setting a style leaves following the parent as it is; the layout readers set that mode
+      // before the style.
+      if (_displayStyle != displayStyle)
       {
-        _displayStyleFromParent = true;
         _displayStyle = displayStyle;
         DisplayStyleChanged?.Invoke(this, EventArgs.Empty);
       }
@@ -1159,10 +1158,12 @@ namespace Rhino.UI.Internal.TabPanels
         else if (Items.Contains(beforeThisItem))
         {
           // Index is read before itemToMove is removed; if itemToMove came earlier in the list,
-          // the insert lands one place after beforeThisItem instead of before it.
+          // the index is moved back one place so the insert lands before beforeThisItem.
           var index = Items.IndexOf(beforeThisItem);
           if (index >= 0)
           {
+            if (Items.IndexOf(itemToMove) < index)
+              index--;
             Items.Remove(itemToMove);
             Items.Insert(index, itemToMove);
             OnItemMoved(itemToMove, beforeThisItem);
