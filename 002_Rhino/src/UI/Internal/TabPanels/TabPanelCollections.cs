@@ -788,7 +788,7 @@ namespace Rhino.UI.Internal.TabPanels
                         // tabs; a lone tab is simply shown where it is.
                         if (forceSingleTab && curCollection.Items.Count > 1)
                         {
-                            var collection = ExtractCollectionItem(item, dockBarId);
+                            var collection = ExtractCollectionItem(item, Guid.NewGuid());
                             if (collection != null)
                             {
                                 args.SetDockBarId(collection.DockBarId);
