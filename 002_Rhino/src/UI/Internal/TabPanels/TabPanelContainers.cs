@@ -33,14 +33,14 @@ internal class TabPanelContainers
     if (instance != null)
       return instance;
 
-    // Another thread may add the same id first; the losing instance is disposed and null is
-    // returned instead of the existing one.
+    // Another thread may add the same id first; the losing instance is disposed and the
+    // existing one is returned.
     instance = new TabPanelInstance(definition, documentSerailNumber);
 
     if (Instances.TryAdd(containerId, instance))
       return instance;
 
     instance.Dispose();
-    return default;
+    return Instances.TryGetValue(containerId, out var existing) ? existing : default;
   }
 }
