@@ -29,9 +29,9 @@ internal sealed class UISystemDialog : ToolbarDialog
     // order is the only key.
     AddPage(tabs, "Ruis", Model.Files.Select(w => new object[] { w.Name.GetText(), w.Id.ToString(), w.FilePath }));
 
-    AddPage(tabs, "Toolbars", Model.Files.SelectMany(f => f.Children.Select(t => new object[] { f.Name.GetText(), f.Id.ToString(), f.FilePath })));
+    AddPage(tabs, "Toolbars", Model.Files.SelectMany(f => f.Children.Select(t => new object[] { t.Name.GetText(), t.Id.ToString(), f.FilePath })));
 
-    AddPage(tabs, "Containers", Model.Files.SelectMany(f => f.Children.Select(t => new object[] { f.Name.GetText(), f.Id.ToString(), f.FilePath })));
+    AddPage(tabs, "Containers", Model.Files.SelectMany(f => f.Children.Select(t => new object[] { t.Name.GetText(), t.Id.ToString(), f.FilePath })));
     
     // Walks file, then its children, then their NewToolBar children; the third column is the
     // plug-in id, not a path.
