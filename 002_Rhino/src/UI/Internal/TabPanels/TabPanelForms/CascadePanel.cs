@@ -62,12 +62,12 @@ internal class CascadePanel : MenuForm
                                     .Where(c => c.Style == ButtonStyle.Normal)
                                     .Count();
         // Caps the count at 48 so the grid never exceeds 7 columns; e.g. 10 buttons gives width
-        // ceil(sqrt(10)) = 4 and height 10 / 4 = 2.
+        // ceil(sqrt(10)) = 4 and height ceil(10 / 4) = 3.
         notSpacerCount = Math.Min(notSpacerCount, 7 * 7 - 1);
         // Both dimensions are kept at least 1 so a toolbar with no normal buttons still gets a
         // one-button-sized panel.
         var width = Math.Max((int)Math.Ceiling(Math.Sqrt(notSpacerCount)), 1);
-        var height = Math.Max(notSpacerCount / width, 1);
+        var height = Math.Max((notSpacerCount + width - 1) / width, 1);
         var panel = new Panel
         {
             Content = new CascadeContainer(toolbar, Instance),
