@@ -111,6 +111,7 @@ internal sealed class ToolTipForm : MenuForm
         if (tooltips.Count == 0)
         {
             ResumeLayout();
+            Visible = false;
             return;
         }
 
@@ -194,6 +195,7 @@ internal sealed class ToolTipForm : MenuForm
 
         var results = new List<ToolTipPairing>();
         results.AddRange(left);
+        if (left.Count == 0 && right.Count > 0) results.Add(new ToolTipPairing(string.Empty, Keys.None));
         results.AddRange(right);
         
         return results;
