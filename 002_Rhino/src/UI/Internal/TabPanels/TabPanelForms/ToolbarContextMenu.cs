@@ -16,6 +16,8 @@ internal class ToolbarContextMenu : ContextMenu
 
   private bool RightClick { get; set; }
 
+  private HashSet<Guid> OpenLinks { get; } = new();
+
   private ToolbarContextMenu(UIInstance instance, NewToolBar toolbar, bool rightClick)
   {
     Instance = instance;
@@ -88,18 +90,20 @@ internal class ToolbarContextMenu : ContextMenu
             // found our toolbar
             var currentMenu = new List<MenuItem>();
 
+            if (!OpenLinks.Add(toolbarChild.Id)) return false;
+
             foreach (var child in toolbarChild.Items)
             {
               if (child == null) continue;
 
-              // Recurses into the linked toolbar; a toolbar that links back to itself would
-              // recurse without end.
+              // Recurses into the linked toolbar; a toolbar already being expanded is skipped.
               if (!TryConvert(child, out var item2))
               {
                 continue;
               }
               currentMenu.Add(item2);
             }
+            OpenLinks.Remove(toolbarChild.Id);
             // The first toolbar whose Id matches wins; later matches are ignored.
             menuItem = new SubMenuItem(currentMenu.ToArray()) { Text = text };
             return true;
