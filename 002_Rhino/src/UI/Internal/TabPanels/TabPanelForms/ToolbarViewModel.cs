@@ -75,10 +75,15 @@ internal sealed class ToolbarViewModel : SimpleViewModel
 
                     if (!string.IsNullOrEmpty(key))
                     {
-                        // Add throws when two toolbars produce the same key, for example when the
-                        // same toolbar name appears twice in one file. Toolbars with both names
-                        // empty are left out entirely.
-                        ToolbarsByTag.Add(key.ToLowerInvariant(), toolbar);
+                        // When two toolbars produce the same key, for example when the same
+                        // toolbar name appears twice in one file, a "+" is appended until the key
+                        // is unique. Toolbars with both names empty are left out entirely.
+                        var lowered = key.ToLowerInvariant();
+                        while (ToolbarsByTag.ContainsKey(lowered))
+                        {
+                            lowered += "+";
+                        }
+                        ToolbarsByTag.Add(lowered, toolbar);
                     }
                 }
             }
