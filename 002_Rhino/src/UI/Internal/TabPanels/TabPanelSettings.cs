@@ -55,6 +55,7 @@ namespace Rhino.UI.Internal.TabPanels
       LockDockedWindows = DefaultLockDockedWindows;
       HideSingleToolBarTab = DefaultHideSingleToolBarTab;
       CascadeDelay = DefaultCascadeDelay;
+      CascadeAsMenu = DefaultCascadeAsMenu;
       ToolBarImageSize = DefaultToolBarImageSize;
       PopUpToolBarImageSize = DefaultPopUpToolBarImageSize;
       PopUpToolBarImagePadding = DefaultPopUpToolBarImagePadding;
