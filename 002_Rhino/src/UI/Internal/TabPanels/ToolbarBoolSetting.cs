@@ -56,8 +56,9 @@ namespace Rhino.UI.Internal.TabPanels
 
 
       if (this.OverridenSetter is not null) { this.OverridenSetter(value); NotifyOnSettingChanged(this, this.Name); return; }
-      // This write does not update Value, so a later Get reads the stored value again.
+      // This write also updates Value; a later Get still reads the stored value again.
       this.Settings.SetBool(this.SettingKey, value);
+      this.Value = value;
       NotifyOnSettingChanged(this, this.Name);
 
     }
