@@ -758,9 +758,9 @@ partial class ToolbarCommandsInstance
         return true;
     }
 
-    private bool TryCopySelected()
+    private bool TryCopySelected(bool ignoreReadOnly = true)
     {
-        var selectedFound = TryGetSelectedItem(out var selected);
+        var selectedFound = TryGetSelectedItem(out var selected, ignoreReadOnly);
 
         if (!selectedFound)
             return false;
@@ -781,7 +781,7 @@ partial class ToolbarCommandsInstance
 
     public ToolbarCommand Copy() => new(
         LocalizeString("Copy", 4510)
-      , () => TryCopySelected() ? Result.Success : Result.Failure
+      , () => TryCopySelected(false) ? Result.Success : Result.Failure
       , OSShortcut(Keys.C)
     )
       {
