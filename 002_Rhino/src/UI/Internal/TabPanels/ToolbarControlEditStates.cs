@@ -170,7 +170,7 @@ namespace Rhino.UI.Internal.TabPanels
         // so slots 5 to 7 are chosen.
         int minus = firstSelected > -1 ? mySlot - firstSelected : -1;
         int plus = lastSelected > -1 ? lastSelected - mySlot : -1;
-        int rangeA = firstSelected;
+        int rangeA = firstSelected > -1 ? firstSelected : mySlot;
         int rangeZ = mySlot;
         if (plus > -1)
         {
