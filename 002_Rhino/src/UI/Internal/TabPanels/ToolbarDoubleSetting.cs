@@ -99,9 +99,10 @@ namespace Rhino.UI.Internal.TabPanels
         return;
       }
 
-      // Editable settings write to storage but do not update Value. Get then refreshes the cached
-      // Value on its next read.
+      // Editable settings write to storage and update the cached Value. Get still refreshes the
+      // cached Value on its next read.
       Settings.SetDouble(SettingKey, clamped);
+      Value = clamped;
       NotifyOnSettingChanged(this, Name);
     }
 
