@@ -80,6 +80,15 @@ internal sealed record ToolbarEnumSetting : IToolbarSetting<string>
         if (OverridenGetter is not null)
             return OverridenGetter();
 
+        // Writable settings always reread the stored preference; read-only copies read it only
+        // once, then keep the cached value.
+        if ((_value is null || !_readOnly) && !string.IsNullOrEmpty(_settingKey)
+            && Settings.TryGetString(_settingKey, out string stored) && !string.IsNullOrEmpty(stored))
+        {
+            _value = stored;
+            return stored;
+        }
+
         // Falls back to the default, then to an empty string, so callers never receive null.
         return _value ?? _defaultValue ?? string.Empty;
     }
@@ -134,6 +143,7 @@ internal sealed record ToolbarEnumSetting : IToolbarSetting<string>
         // The dynamic cast makes the call bind to the generic SetEnumValue with the runtime enum
         // type, since enumValue is statically only Enum.
         Settings.SetEnumValue(_settingKey, (dynamic)enumValue);
+        _value = value;
 
         SettingChanged?.Invoke(this, Name);
     }
