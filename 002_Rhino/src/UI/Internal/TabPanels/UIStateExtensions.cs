@@ -205,7 +205,7 @@ namespace Rhino.UI.Internal.TabPanels
         target,
         args.Data,
         args.AllowedEffects,
-        currentLocation.ToLocal(target),
+        currentLocation.ToLocal(flexi),
         args.Modifiers,
         args.Buttons,
         args.ControlObject)
@@ -235,7 +235,7 @@ namespace Rhino.UI.Internal.TabPanels
         {
           // Key events carry no location, so the panel is chosen by the current screen pointer
           // position; with no panel under the pointer the key event is dropped.
-          var bounds = child.RectangleToScreen(child.Bounds);
+          var bounds = child.RectangleToScreen(new Eto.Drawing.RectangleF(child.Size));
           if (bounds.Contains(Mouse.Position))
           {
             flexi = child;
