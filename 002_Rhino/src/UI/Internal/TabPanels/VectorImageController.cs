@@ -111,7 +111,12 @@ namespace Rhino.UI.Internal.TabPanels
         {
           CopyString(ref _darkSvg, string.Empty);
         }
-        _bitmaps = previewViewModel.GetBitmapStrings();
+        string[] bitmaps = previewViewModel.GetBitmapStrings();
+        if (!(bitmaps ?? Array.Empty<string>()).SequenceEqual(_bitmaps ?? Array.Empty<string>(), StringComparer.Ordinal))
+        {
+          Modified = true;
+        }
+        _bitmaps = bitmaps;
       }
     }
 
