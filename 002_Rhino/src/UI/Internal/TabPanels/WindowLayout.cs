@@ -163,7 +163,7 @@ namespace Rhino.UI.Internal.TabPanels
           if (tabPanelSettings != null && (tabPanelSettings.IsReadOnly || !string.IsNullOrWhiteSpace(newName)))
           {
             // With no new name, a read-only layout is saved as "Copy of <name>".
-            var tempName = newName ?? string.Format(Localization.LocalizeString("Copy of {0}", this, 2565 /*"Copy of {0}"*/), tabPanelSettings.Name);
+            var tempName = string.IsNullOrWhiteSpace(newName) ? string.Format(Localization.LocalizeString("Copy of {0}", this, 2565 /*"Copy of {0}"*/), tabPanelSettings.Name) : newName;
             WindowLayouts.Create(doc, tempName);
             break;
           }
