@@ -461,7 +461,6 @@ namespace Rhino.UI.Internal.TabPanels
                             // with a null sourceFile, so the controller falls back to the guid
                             // attribute. The order of the two children therefore matters.
                             case "modifications":
-                                reader.Read();
                                 AddReadSourceFiles(null, ReadController(reader, sourceFile, fileId, plugInId, source));
                                 continue;
                             case "source_rui_file":
