@@ -32,7 +32,6 @@ namespace Rhino.UI.Internal.TabPanels
             Hidden = reader.ValueToBool(Hidden);
             break;
           default:
-            reader.Read();
             break;
         }
       }
