@@ -31,7 +31,6 @@ namespace Rhino.UI.ObjectManager
         if (copy != null)
           m_nodes.Add(copy);
       }
-      m_nodes = nodes.ToList();
     }
 
     public ObjectManagerNode[] SelectedNodes => m_nodes.ToArray();
