@@ -357,6 +357,7 @@ namespace Rhino.UI.ObjectManager
                 // Differing descriptions show empty text, with no placeholder.
                 m_desc_edit.Text = "";
             }
+            m_desc_edit.Changed = false;
 
             // Cleared first, so a missing preview never leaves the previous selection's image.
             m_preview.Image = null;
