@@ -91,7 +91,7 @@ namespace Rhino.UI.ObjectManager
           show_section = false;
         }
 
-        return show_section;
+        return !show_section;
       }
     }
 
