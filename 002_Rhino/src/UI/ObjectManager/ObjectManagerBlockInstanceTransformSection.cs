@@ -431,8 +431,11 @@ namespace Rhino.UI.ObjectManager
 
       var inverse_xform_transpose = Transform.Identity;
       // The inversion result is ignored; for a diagonal with positive entries it succeeds.
-      // Multiplying by the inverse squared scales only divides each column by its scale once more,
-      // so the later arctangents use ratios and are not affected.
+      // The diagonal is set to the scale factors, so multiplying by its inverse divides each
+      // column by its scale once and leaves a pure rotation.
+      xform_transpose[0, 0] = scaling_x;
+      xform_transpose[1, 1] = scaling_y;
+      xform_transpose[2, 2] = scaling_z;
       var inverse_result = xform_transpose.TryGetInverse(out inverse_xform_transpose);
 
       // unscale the xform to produce one that contains pure rotation
