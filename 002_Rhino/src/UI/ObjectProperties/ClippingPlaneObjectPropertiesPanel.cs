@@ -31,11 +31,9 @@ namespace Rhino.UI.ObjectProperties
 
     private static bool ShouldIncludePage(IObjectPropertiesPage sender, ObjectPropertiesPageEventArgs e)
     {
-      // One view model per document is cached in RuntimeData and built on first use, so this
-      // static check can see picking state without a panel instance.
-      var vm = e.Document?.RuntimeData.GetValue(
-          typeof(ClippingPlaneObjectPropertiesViewModel),
-          _ => new ClippingPlaneObjectPropertiesViewModel(NewHost()));
+      // The panel's own view model holds the picking state; before the panel exists nothing is
+      // being picked.
+      var vm = (sender as ClippingPlaneObjectPropertiesPanel)?.ViewModel;
       // The page stays listed during object picking even when no clipping plane is selected, so
       // the page is not dropped while the user picks objects.
       return (vm?.IsObjectPickingActive ?? false) || e.IncludesObjectsType(Rhino.DocObjects.ObjectType.ClipPlane);
