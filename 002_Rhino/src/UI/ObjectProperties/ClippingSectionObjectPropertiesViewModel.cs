@@ -187,9 +187,11 @@ namespace Rhino.UI.ObjectProperties
       {
         if (!SetProperty(value, ref m_layout_background))
           return;
-        // A null state, meaning mixed, is sent as Yes. Only an explicit false sends No. Unlike the
-        // grip, projection and angle setters, this one does not check m_setup, so the assignment
-        // in VariesCheck also runs the command.
+        if (m_setup)
+          return;
+        // A null state, meaning mixed, is sent as Yes. Only an explicit false sends No. Like the
+        // grip, projection and angle setters, this one checks m_setup, so the assignment in
+        // VariesCheck does not run the command.
         var val = "Yes";
         if (m_layout_background == false)
           val = "No";
@@ -314,8 +316,10 @@ namespace Rhino.UI.ObjectProperties
       {
         if (!SetProperty(value, ref m_layout_show_label))
           return;
-        // A null state is sent as Yes, the same as LayoutBackground. This setter also runs the
-        // command even during the VariesCheck refresh.
+        if (m_setup)
+          return;
+        // A null state is sent as Yes, the same as LayoutBackground. This setter does not run the
+        // command during the VariesCheck refresh.
         var val = "Yes";
         if (m_layout_show_label == false)
           val = "No";
@@ -554,12 +558,15 @@ namespace Rhino.UI.ObjectProperties
             layoutExistsVaries = true;
         }
       }
+      var setup = m_setup;
+      m_setup = true;
       LayoutAngle = angle;
       LayoutAngleVaries = angleVaries;
       LayoutBackground = layoutBackground;
       LayoutBackgroundVaries = layoutBackgroundVaries;
       LayoutShowLabel = showLabel;
       LayoutShowLabelVaries = layoutLabelVaries;
+      m_setup = setup;
       // Layout controls are enabled when the first object has a layout or when the selection is
       // mixed.
       LayoutControlsEnabled = layoutExists | layoutExistsVaries;
