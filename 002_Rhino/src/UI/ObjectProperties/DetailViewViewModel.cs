@@ -68,7 +68,10 @@ namespace Rhino.UI.ObjectProperties
         SelectedDisplayModeIndex = index;
 
       if (ViewportType.DetailViewport != rhino_vp.ViewportType)
+      {
+        m_setup = false;
         return;
+      }
 
       SetProperty(rhino_vp?.Name, ref m_title, nameof(UpdateCore));
       if (rhino_vp.IsParallelProjection)
