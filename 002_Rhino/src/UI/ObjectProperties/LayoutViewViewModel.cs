@@ -55,13 +55,8 @@ namespace Rhino.UI.ObjectProperties
             Host.ModifyPage(obj =>
             {
               var new_name = _name?.Trim();
-              if (string.IsNullOrWhiteSpace(new_name))
+              if (!string.IsNullOrWhiteSpace(new_name))
                 vp.Name = new_name;
-            });
-
-            Host.ModifyPage(obj =>
-            {
-              vp.Name = _name;
             });
           }
           else
