@@ -1011,8 +1011,10 @@ namespace Rhino.UI.ObjectProperties
 
         this.ViewModel.FallOff = fall_off_vec;
 
-        // The stepper's intensity is written back together with the new falloff.
-        this.ViewModel.Intensity = m_intensity_stepper.Value;
+        // The stepper's intensity is written back together with the new falloff when the selected
+        // lights share one intensity.
+        if (!m_intensity_stepper.IsAlternateTextVisible)
+          this.ViewModel.Intensity = m_intensity_stepper.Value;
       }
     }
 
