@@ -604,9 +604,16 @@ namespace Rhino.UI.ObjectProperties
     bool ScriptSize(RhinoDoc doc, Light light, SizeOption kind, string prompt)
     {
       double current;
-      // If the template light lacks this size, nothing is prompted and the main loop continues.
+      // If the template light lacks this size, the first selected light that has it gives the
+      // default; if none has it, nothing is prompted and the main loop continues.
       if (!TryGetSize(light, kind, out current))
-        return true;
+      {
+        bool found = false;
+        for (int i = 0; i < m_light_indexes.Count && !found; i++)
+          found = TryGetSize(doc.Lights[m_light_indexes[i]].LightGeometry, kind, out current);
+        if (!found)
+          return true;
+      }
 
       var go = new GetOption();
       go.SetCommandPrompt(prompt);
