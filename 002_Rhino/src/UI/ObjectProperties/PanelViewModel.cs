@@ -364,10 +364,12 @@ namespace Rhino.UI.ObjectProperties
     public IntPtr Pointer { get; private set; }
 
     /// <summary>
-    /// Clearing only resets Pointer; the GCHandle allocated in the constructor is left as it is.
+    /// Clearing frees the GCHandle allocated in the constructor once and resets Pointer.
     /// </summary>
     private void ClearHook()
     {
+      if (Pointer != IntPtr.Zero && Handle.IsAllocated)
+        Handle.Free();
       Pointer = IntPtr.Zero;
     }
   }
