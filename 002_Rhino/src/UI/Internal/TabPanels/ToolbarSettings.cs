@@ -317,6 +317,7 @@ internal record ToolbarIntSetting : ToolbarSetting<int>
         }
 
         Settings.SetInteger(SettingKey, newValue);
+        Value = newValue;
 
         NotifyOnSettingChanged(this, Name);
     }
