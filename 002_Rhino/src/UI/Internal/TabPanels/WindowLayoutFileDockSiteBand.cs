@@ -20,8 +20,6 @@ namespace Rhino.UI.Internal.TabPanels
       {
         if (reader.Name == "size")
           Size = reader.ValueToInt(Size);
-        else
-          reader.Read();
       }
 
       reader.Read();
@@ -52,7 +50,6 @@ namespace Rhino.UI.Internal.TabPanels
                   id = WindowLayoutFile.ReplaceDockBar(reader.ValueToGuid());
                   break;
                 default:
-                  reader.Read();
                   break;
               }
             }
