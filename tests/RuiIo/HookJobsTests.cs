@@ -184,5 +184,61 @@ namespace Rhino.Tests.RuiIo
         RhinoApp.IsRunningUnattended = false;
       }
     }
+
+    // A docked-layout lock the user turns on and off again is saved off.
+    [Fact]
+    public void LockLayoutTurnedOnAndOff_SavesOff()
+    {
+      EtoApp.Ensure();
+      var tabs = new ToolbarSettings(false).Tabs;
+      try
+      {
+        tabs.LockLayout = false;
+        Assert.False(tabs.LockLayout);
+        tabs.LockLayout = true;
+        tabs.LockLayout = false;
+        Assert.False(new ToolbarSettings(false).Tabs.LockLayout);
+      }
+      finally
+      {
+        PersistentSettings.RhinoAppSettings.AddChild("Options").AddChild("Advanced").DeleteItem("LockDockedWindows");
+      }
+    }
+
+    // A maximum tab width set back to its earlier value is saved.
+    [Fact]
+    public void MaxTabWidthSetBack_SavesEarlierWidth()
+    {
+      EtoApp.Ensure();
+      var tabs = new ToolbarSettings(false).Tabs;
+      try
+      {
+        tabs.MaxTabWidth = 150;
+        Assert.Equal(150, tabs.MaxTabWidth);
+        tabs.MaxTabWidth = 200;
+        tabs.MaxTabWidth = 150;
+        Assert.Equal(150, new ToolbarSettings(false).Tabs.MaxTabWidth);
+      }
+      finally
+      {
+        PersistentSettings.RhinoAppSettings.AddChild("Options").AddChild("TabPanels").DeleteItem("MaxTabWidth");
+      }
+    }
+
+    // A window layout that carries toolbar modifications for a referenced .rui reads them back.
+    [Fact]
+    public void WindowLayoutRead_KeepsReferencedFileModifications()
+    {
+      EtoApp.Ensure();
+      var xml = "<RhinoUI major_ver=\"3\" minor_ver=\"0\"><referenced_rui_files>" +
+                "<rui_file guid=\"5a1e0f3c-2d4b-4c6e-8f90-0000000000e7\"><modifications><RhinoUI /></modifications></rui_file>" +
+                "</referenced_rui_files></RhinoUI>";
+      using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)))
+      {
+        var layout = WindowLayoutFile.FromStream(stream, false);
+        Assert.NotNull(layout.FileControllersRead);
+        Assert.Single(layout.FileControllersRead);
+      }
+    }
   }
 }
