@@ -421,8 +421,8 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         return false;
       }
 
-      // The upper limit is Children.Count itself, so the index can go one past the last child.
-      if (index > this.Children.Count)
+      // The index must stay below Children.Count, at or before the last child.
+      if (index >= this.Children.Count)
       {
         return false;
       }
