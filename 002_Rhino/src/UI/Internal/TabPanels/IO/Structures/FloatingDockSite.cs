@@ -98,9 +98,8 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
 
     public IToolbarNode ReturnCopy(Boolean recursive, Boolean maintainIds = true)
     {
-      // Name and Placement are not copied; the copy starts with the default name and an empty
-      // rectangle.
-      var copy = new FloatingDockSite(maintainIds ? this.Id : Guid.NewGuid());
+      // The copy keeps the name and the placement.
+      var copy = new FloatingDockSite(maintainIds ? this.Id : Guid.NewGuid()) { Name = this.Name.ReturnCopy(), Placement = this.Placement };
 
       if (this.Child is Some<ContainerData> toolbar)
       {
