@@ -49,9 +49,8 @@ internal sealed class PanelItem : IToolbarOrPanel, IPluginDerivedNode, IEquatabl
 
     public IToolbarNode ReturnCopy(bool recursive, bool maintainIds = true)
     {
-        // The copy keeps the plug-in id and definition. Name and loaded flag fall back to their
-        // defaults.
-        return new PanelItem(Definition!, PlugInId, maintainIds ? Id : Guid.NewGuid());
+        // The copy keeps the plug-in id, definition, name and loaded flag.
+        return new PanelItem(Definition!, PlugInId, maintainIds ? Id : Guid.NewGuid()) { Name = Name.ReturnCopy(), PlugInLoaded = PlugInLoaded };
     }
 
     public bool TryRemove(IToolbarNode node) => false;
