@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using Rhino.Commands;
 using Rhino.Runtime;
 using Rhino.UI;
 using Xunit;
+using Io = Rhino.UI.Internal.TabPanels.IO;
 
 namespace Rhino.Tests.RuiIo
 {
@@ -121,6 +123,35 @@ namespace Rhino.Tests.RuiIo
       var load = System.Threading.Tasks.Task.Run(() => Rhino.UI.Internal.RuiIo.RuiFile.FromFileName(Guid.Empty, Guid.Empty, path));
       Assert.True(load.Wait(TimeSpan.FromSeconds(10)), "the load does not end");
       Assert.Equal("_Line", load.Result.Macros.GetItem(macroId).Script);
+    }
+
+    // Undo: the snapshot an undoable change takes keeps a floating group where it was: the
+    // floating site's rectangle and the container's float point, size and dock side come back.
+    [Fact]
+    public void Undo_KeepsFloatingGroupPlacement()
+    {
+      EtoApp.Ensure();
+      Io.RuiCache.PushNewCache(new Io.RuiCache());
+      var rui = new Io.RuiFile(WriteTemp("Floating.rui", EmptyRui), Guid.NewGuid());
+      var workspace = new Io.Structures.WorkspaceData(Guid.NewGuid());
+      var site = new Io.Structures.FloatingDockSite(workspace) { Placement = new Eto.Drawing.Rectangle(100, 120, 240, 60) };
+      var container = new Io.Structures.ContainerData(Guid.NewGuid()) { Bounds = new Eto.Drawing.RectangleF(100, 120, 240, 60) };
+      container.Placement.DockLocation = Io.Structures.ContainerDockLocation.Floating;
+      site.TryAdd(container);
+      workspace.TryAddFloatingContainer(site);
+      rui.TryAdd(workspace);
+      Assert.True(Io.RuiCache.GlobalInstance.TryAddRuiFile(rui));
+
+      var state = new Rhino.UI.Internal.TabPanels.DataState();
+      Assert.True(state.PerformUndoableAction(() => true));
+      Assert.True(state.PerformUndo());
+
+      Assert.True(Io.RuiCache.GlobalInstance.TryGetRuiFile(rui.Id, out var restored));
+      var restoredSite = restored.Workspaces.Single().Floating.Values.Single();
+      Assert.Equal(new Eto.Drawing.Rectangle(100, 120, 240, 60), restoredSite.Placement);
+      var restoredContainer = restoredSite.Children.OfType<Io.Structures.ContainerData>().Single();
+      Assert.Equal(new Eto.Drawing.RectangleF(100, 120, 240, 60), restoredContainer.Bounds);
+      Assert.Equal(Io.Structures.ContainerDockLocation.Floating, restoredContainer.Placement.DockLocation);
     }
   }
 }
