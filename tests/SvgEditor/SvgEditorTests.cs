@@ -102,5 +102,16 @@ namespace Rhino.Tests.SvgEditor
       var path = doc.GetAllElements().OfType<SPath>().Single();
       Assert.Equal("scale(2 2)", path.Transforms.Single().ToSvgString());
     }
+
+    // Q's control and end points may be separated by a comma, as M, L and C allow.
+    [Fact]
+    public void QuadraticWithCommas_KeepsItsPoints()
+    {
+      var svg = "<svg viewBox=\"0 0 48 48\"><path d=\"M0 0 Q10,20,30,40\" /></svg>";
+      Assert.True(SvgSerializer.Deserialize(svg, new SvgSerializerOptions(), out var doc));
+      var path = doc.GetAllElements().OfType<SPath>().Single();
+      Assert.Equal(new[] { "M 0.00,0.00", "Q 10.00,20.00 30.00,40.00" }, path.Commands.Select(c => c.ToSvgString()));
+    }
+
   }
 }
