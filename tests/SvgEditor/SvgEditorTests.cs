@@ -113,5 +113,25 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal(new[] { "M 0.00,0.00", "Q 10.00,20.00 30.00,40.00" }, path.Commands.Select(c => c.ToSvgString()));
     }
 
+    // Bring Forward on the last shape of a group takes it out of the group, just in front of it.
+    [Fact]
+    public void BringForward_LastOfGroup_LeavesTheGroupInFront()
+    {
+      EtoApp.Ensure();
+      var model = OpenIcon(Icon, new SvgViewOptions(SvgSwitcher.Regular));
+      var a = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 1, 1));
+      var b = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 5, 5));
+      model.OnDocumentUpdate(Modification.Add, a);
+      model.OnDocumentUpdate(Modification.Add, b);
+      model.HandleSelection(new InteractiveSvgObject[] { a, b }, Eto.Forms.Keys.None);
+      model.GroupSelected();
+      model.HandleSelection(model.CurrentDocument.Select(o => o.UniqueId == b.UniqueId), Eto.Forms.Keys.None);
+
+      model.MoveForward();
+      Assert.True(model.TryGetSvg(out var saved));
+      Assert.Equal(new[] { "circle", "line", "g", "rect" }, ShapeNames(saved));
+      Assert.Equal("5", XElement.Parse(saved).Elements().Last().Attribute("x").Value);
+      Assert.Single(XElement.Parse(saved).Elements().Single(e => e.Name.LocalName == "g").Elements());
+    }
   }
 }
