@@ -823,10 +823,10 @@ namespace Rhino.UI.Internal.TabPanels
                 doc.RuntimeSerialNumber);
             args.Set("dockBarId", containerId);
             args.SetWindowHandle("hwnd", panel.NativeHandle);
-            // Properties.Add throws if the key is already present, so a repeat request for the
-            // same panel fails here.
-            panel.Properties.Add("DocumentRuntimeSerialNumber", serialNumber);
-            panel.Properties.Add("InUse", true);
+            // The indexer overwrites a key already present, so a repeat request for the same
+            // panel succeeds.
+            panel.Properties["DocumentRuntimeSerialNumber"] = serialNumber;
+            panel.Properties["InUse"] = true;
 
             args.Handled(true);
         }
