@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Rhino.Runtime;
 using Rhino.UI.Internal.TabPanels;
@@ -149,6 +150,43 @@ namespace Rhino.Tests.RuiIo
         Assert.Empty(ids);
       }
     }
+
+    // The host imports a layout with a floating container that keeps its own tab style (Text) and
+    // one that follows its place; each comes back as it was saved.
+    [Fact]
+    public void ImportLayout_KeepsEachContainersTabStyle()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      Guid own = Guid.NewGuid(), follows = Guid.NewGuid();
+      var xml = $@"<RhinoUI major_ver=""1"" minor_ver=""0""><dock_bars>
+  <dock_bar guid=""{own}""><placement dock_location=""Floating""></placement><tabs can_be_empty=""true"" display_style_from_parent=""false"" display_style=""Text""></tabs></dock_bar>
+  <dock_bar guid=""{follows}""><placement dock_location=""Floating""></placement><tabs can_be_empty=""true"" display_style=""Text""></tabs></dock_bar>
+</dock_bars></RhinoUI>";
+      using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)))
+        Assert.True(TabPanelCollections.Import(doc, true, stream));
+      Assert.Equal(TabControlDisplayStyle.Text, TabPanelDockBars.FromDockBarId(own).Collection.GetDisplayStyle(doc.RuntimeSerialNumber));
+      Assert.Equal(TabPanelSettings.FloatingDisplayStyle, TabPanelDockBars.FromDockBarId(follows).Collection.GetDisplayStyle(doc.RuntimeSerialNumber));
+    }
+
+    // A tab dragged onto a later tab of its container lands just before that tab.
+    [Fact]
+    public void MoveTab_LandsBeforeTargetTab()
+    {
+      EtoApp.Ensure();
+      var ids = new[] { typeof(PageA), typeof(PageB), typeof(PageC) }.Select(t => t.GUID).ToArray();
+      foreach (var t in new[] { typeof(PageA), typeof(PageB), typeof(PageC) })
+        Rhino.UI.PanelSystem.Register(Guid.NewGuid(), t, t.Name, null, null, Rhino.UI.PanelType.System);
+      var collection = new TabPanelCollection(RhinoDoc.Create(null).RuntimeSerialNumber);
+      foreach (var id in ids)
+        Assert.True(collection.AddTabPanel(id));
+      collection.MoveItem(collection.Items[0], collection.Items[2]);
+      Assert.Equal(new[] { ids[1], ids[0], ids[2] }, collection.Items.Select(i => i.Id));
+    }
+
+    [System.Runtime.InteropServices.Guid("0e1f2a3b-4c5d-4e6f-8a9b-00000000ab01")] public class PageA : Eto.Forms.Panel { }
+    [System.Runtime.InteropServices.Guid("0e1f2a3b-4c5d-4e6f-8a9b-00000000ab02")] public class PageB : Eto.Forms.Panel { }
+    [System.Runtime.InteropServices.Guid("0e1f2a3b-4c5d-4e6f-8a9b-00000000ab03")] public class PageC : Eto.Forms.Panel { }
 
     // R21: the native core closes a RUI file; it leaves the cache (one file fewer) and stays on disk.
     [Fact]
