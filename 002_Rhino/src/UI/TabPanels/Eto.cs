@@ -410,9 +410,8 @@ namespace Rhino.UI.TabPanels
       }
       set
       {
-        if (_displayStyle != value || !_displayStyleFromParent)
+        if (_displayStyle != value)
         {
-          _displayStyleFromParent = true;
           _displayStyle = value;
           DisplayStyleChanged?.Invoke(this, EventArgs.Empty);
         }
