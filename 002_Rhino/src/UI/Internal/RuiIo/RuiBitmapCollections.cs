@@ -74,9 +74,8 @@ namespace Rhino.UI.Internal.RuiIo
             using (var memory = new MemoryStream())
             {
               image.Save(memory, ImageFormat.Png);
-              // GetBuffer returns the whole internal buffer, which can be longer than the bytes
-              // written.
-              var buffer = memory.GetBuffer();
+              // ToArray returns only the bytes written, so just the PNG data is encoded.
+              var buffer = memory.ToArray();
               if (buffer != null && buffer.Length != 0)
               {
                 var base64 = Convert.ToBase64String(buffer, Base64FormattingOptions.InsertLineBreaks);
