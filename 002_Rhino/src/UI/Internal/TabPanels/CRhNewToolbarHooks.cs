@@ -60,6 +60,7 @@ namespace Rhino.UI.Internal.TabPanels
         static SizeCallback _sizeCallback;
         static BitmapSizesCallback _bitmapSizesCallback;
         static Point2d[] _bitmapSizes;
+        static GCHandle _bitmapSizesHandle;
         static RhinoUiPopUpToolBarCallback _popUpToolBar;
         static LoadRuiFilesCallback _loadRuiFilesCallback;
         static OnLoadPlugInCallback _onLoadPlugInCallback;
@@ -813,7 +814,7 @@ namespace Rhino.UI.Internal.TabPanels
                     return 0;
             }
         }
-        static unsafe IntPtr BitmapSizesHook(ref int count)
+        static IntPtr BitmapSizesHook(ref int count)
         {
             if (_bitmapSizes == null)
             {
@@ -824,10 +825,9 @@ namespace Rhino.UI.Internal.TabPanels
 
             count = _bitmapSizes.Length;
 
-            fixed (Point2d* pointer = &_bitmapSizes[0])
-            {
-                return new IntPtr(pointer);
-            }
+            if (!_bitmapSizesHandle.IsAllocated)
+                _bitmapSizesHandle = GCHandle.Alloc(_bitmapSizes, GCHandleType.Pinned);
+            return _bitmapSizesHandle.AddrOfPinnedObject();
         }
 
         static void PopUpToolBar(IntPtr stringPointer)
