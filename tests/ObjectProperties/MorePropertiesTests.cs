@@ -238,6 +238,30 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("Cut A", doc.Objects.FindId(plane.Id).Attributes.Name);
     }
 
+    // While the Clipping Plane page picks the objects it clips, the selection is cleared; the page
+    // stays listed then, though no clipping plane is selected.
+    [Fact]
+    public void ClippingPlanePage_StaysListedWhileItPicksObjects()
+    {
+      var doc = NewDoc();
+      AddSelected(doc, new ClippingPlaneObject { ObjectType = ObjectType.ClipPlane, Geometry = new ClippingPlaneSurface() });
+      var page = ShownPage(doc, 0, "Clipping Plane Properties");
+      var vm = (Rhino.UI.ViewModels.ClippingPlaneObjectPropertiesViewModel)((Control)page.PageControl).DataContext;
+      var listed = new List<bool>();
+      EventHandler<RhinoDeselectAllObjectsEventArgs> deselected = (s, a) => listed.Add(page.ShouldDisplay(new ObjectPropertiesPageEventArgs(page, doc)));
+      RhinoDoc.DeselectAllObjects += deselected;
+      try
+      {
+        vm.AddObjects();
+      }
+      finally
+      {
+        RhinoDoc.DeselectAllObjects -= deselected;
+      }
+
+      Assert.Equal(new[] { true }, listed);
+    }
+
     // O18: "Used By" from the Object Manager callback lists each definition (by name, descending)
     // with the definitions that contain it, one row per container.
     [Fact]
