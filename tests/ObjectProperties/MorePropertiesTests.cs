@@ -262,6 +262,24 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(new[] { true }, listed);
     }
 
+    // The Object Manager's Transform section of an instance scaled by 2 and turned 30 degrees
+    // about Y shows a Y rotation of 30.
+    [Fact]
+    public void ObjectManagerTransformSection_ShowsTheTurnOfAScaledInstance()
+    {
+      EtoApp.Ensure();
+      var node = new Rhino.ObjectManager.ObjectManagerNode(UnsafeNativeMethods.RhinoObjectManager_GetNodeId(UnsafeNativeMethods.ObjectManager_NodeIds.BlockInstanceNode), null);
+      node.SetParameter("block-ref-supports-ui", true);
+      node.SetParameter("block-ref-transform", Transform.Rotation(Math.PI / 6, Vector3d.YAxis, Point3d.Origin) * Transform.Scale(Point3d.Origin, 2));
+      var section = new Rhino.UI.ObjectManager.ObjectManagerBlockInstanceTransformSection();
+      section.NodeAccess = new Rhino.UI.ObjectManager.ModalBlockDefinititionPropertiesNodeAccess(0, new[] { node });
+
+      section.DisplayData();
+
+      var rotationY = (Rhino.UI.Controls.NumericUpDownWithUnitParsing)typeof(Rhino.UI.ObjectManager.ObjectManagerBlockInstanceTransformSection).GetField("m_rotation_y", Any).GetValue(section);
+      Assert.Equal(30, rotationY.Value, 6);
+    }
+
     // O18: "Used By" from the Object Manager callback lists each definition (by name, descending)
     // with the definitions that contain it, one row per container.
     [Fact]
