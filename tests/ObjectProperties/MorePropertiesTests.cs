@@ -280,6 +280,30 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(30, rotationY.Value, 6);
     }
 
+    // The Object Manager's block definition section, shown for "Door" and then for "Door" with
+    // "Window" (differing: empty box), keeps both descriptions when focus leaves the untouched box.
+    [Fact]
+    public void BlockDefinitionSection_LeavingTheDescriptionKeepsDifferingDescriptions()
+    {
+      var doc = NewDoc();
+      var nodes = new[] { "Door", "Window" }.Select(d =>
+      {
+        var node = new Rhino.ObjectManager.ObjectManagerNode(UnsafeNativeMethods.RhinoObjectManager_GetNodeId(UnsafeNativeMethods.ObjectManager_NodeIds.DefinitionNodeType), null);
+        node.SetParameter("block-def-name", "B");
+        node.SetParameter("block-def-description", d);
+        return node;
+      }).ToArray();
+      var section = new Rhino.UI.ObjectManager.ObjectManagerBlockDefinitionPropertiesSection();
+      section.NodeAccess = new Rhino.UI.ObjectManager.ModalBlockDefinititionPropertiesNodeAccess(doc.RuntimeSerialNumber, nodes.Take(1).ToArray());
+      section.DisplayData();
+      section.NodeAccess = new Rhino.UI.ObjectManager.ModalBlockDefinititionPropertiesNodeAccess(doc.RuntimeSerialNumber, nodes);
+      section.DisplayData();
+
+      typeof(Control).GetMethod("OnLostFocus", Any).Invoke(section.Children.OfType<TextArea>().Single(), new object[] { EventArgs.Empty });
+
+      Assert.Equal(new object[] { "Door", "Window" }, nodes.Select(n => n.GetParameter("block-def-description")));
+    }
+
     // O18: "Used By" from the Object Manager callback lists each definition (by name, descending)
     // with the definitions that contain it, one row per container.
     [Fact]
