@@ -598,7 +598,10 @@ namespace Rhino.UI.Internal.TabPanelForms
         var shortcuts = ShortcutKeySettings.GetShortcuts();
         Dictionary<string, CommandAlias> aliases = GetAliases();
         tooltips.AddRange(GetFromMacro(item.Left, shortcuts, aliases));
-        tooltips.AddRange(GetFromMacro(item.Right, shortcuts, aliases));
+        var right = GetFromMacro(item.Right, shortcuts, aliases);
+        // An empty left entry keeps the right tooltip on the right-click row.
+        if (tooltips.Count == 0 && right.Count > 0) tooltips.Add(new(string.Empty, null, Keys.None, Keys.None));
+        tooltips.AddRange(right);
       }
 
       return tooltips;
