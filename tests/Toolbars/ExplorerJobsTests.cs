@@ -25,6 +25,7 @@ namespace Rhino.Tests.Toolbars
   {
     private static readonly Guid ShapesToolbar = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000b1");
     private static readonly Guid ShapesButton = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000c1");
+    private static readonly Guid ShapesGroup = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
     private readonly string root = Path.Combine(Path.GetTempPath(), "ExplorerJobsTests", Guid.NewGuid().ToString("N"));
 
     public void Dispose()
@@ -252,6 +253,35 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains(Application.Instance.Windows, w => w is CascadePanel && w.Visible);
     }
 
+    // R36: a right click on a linked button shown as a menu, whose linked toolbar has a separator
+    // and only left macros, offers the left macros, and picking one runs it.
+    [Fact]
+    public void LinkedButtonMenu_OnlySeparatorOnRightSide_OffersLeftMacros()
+    {
+      var window = Open();
+      var cascade = ToolbarSettings.Instance.Buttons.Cascade;
+      try
+      {
+        Show(window, () =>
+        {
+          var second = DockShapes(window);
+          Toolbar().Items.Single().Link.Id = second.Id;
+          Toolbar().Items.Single().Link.LinkFileId = second.Parent.Id;
+          ToolbarSettings.Instance.Buttons.Cascade = CascadeStyle.AsMenu;
+          second.Items.Single().Left = new ToolbarMacro(Guid.NewGuid()) { Script = "_-Circle", MenuText = new LocaleText("Circle", Locale.English_US) };
+          second.TryAdd(ToolbarItem.CreateSeparator());
+          Application.Instance.AsyncInvoke(() =>
+          {
+            Headless.ContextMenuAnswers.Enqueue("Circle");
+            Button(window).OnClick(new MouseEventArgs(MouseButtons.Alternate, Keys.None, Eto.Drawing.PointF.Empty));
+          });
+        });
+      }
+      finally { ToolbarSettings.Instance.Buttons.Cascade = cascade; }
+
+      Assert.Equal("_-Circle", UnsafeNativeMethods.ToolBarButtonClicks.Last().Item1);
+    }
+
     // R34/R37: on the explorer's toolbar page Edit > Delete removes the selected button, and
     // Edit > Undo brings it back.
     [Fact]
@@ -359,6 +389,39 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Drafting", exported.Name.GetText());
     }
 
+    // R38: with one workspace left, the Delete key keeps it, as the disabled Delete button does.
+    [Fact]
+    public void WorkspaceManager_DeleteKey_KeepsLastWorkspace()
+    {
+      var window = Open();
+      File.Delete(Path.Combine(window.SettingsFolder, "Modeling.rhw"));
+
+      InManager(window, manager => ((Control.ICallback)((Eto.ICallbackSource)manager).Callback)
+        .OnKeyDown(manager, new KeyEventArgs(Keys.Delete, KeyEventType.KeyDown)));
+
+      Assert.Equal(new[] { "default.Drafting" }, Workspaces());
+    }
+
+    // The explorer's group page shows the group's name, and text typed there renames the group.
+    [Fact]
+    public void ExplorerGroupPage_NameBox_RenamesGroup()
+    {
+      var window = Open();
+      string shown = null;
+
+      InExplorer(window, _ =>
+      {
+        var explorer = RuiExplorerDialog.OpenAt(window.Instance, Group());
+        var name = explorer.Children.OfType<ToolbarGroupEditor>().Single().Children.OfType<LocaleTextBox>().Single();
+        shown = name.Text;
+        name.Text = "Figures";
+        ClickButton(explorer, "O&K");
+      });
+
+      Assert.Equal("Shapes", shown);
+      Assert.Equal("Figures", Group().Name.GetText());
+    }
+
     // R34: with the new window layouts, a right click on the contents of a docked toolbar opens the
     // container's gear menu, whose New Button adds a button to the referenced toolbar.
     [Fact]
@@ -442,6 +505,12 @@ namespace Rhino.Tests.Toolbars
     {
       Shapes().TryGetChild(ShapesToolbar, out NewToolBar toolbar);
       return toolbar;
+    }
+
+    private static NewToolbarGroup Group()
+    {
+      Shapes().TryGetChild(ShapesGroup, out NewToolbarGroup group);
+      return group;
     }
 
     private static string InManager(MockRhino window, Action<WorkspaceManager> inManager)
