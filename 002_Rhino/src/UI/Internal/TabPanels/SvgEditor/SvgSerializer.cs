@@ -427,6 +427,11 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
                         element.SetAttribute(name, $"url(#{gFill.Id})");
                         break;
                     }
+                case GradientFill gRef:
+                    {
+                        element.SetAttribute(name, $"url(#{gRef.Id})");
+                        break;
+                    }
                 case UnknownFill uFill:
                     {
                         // retain the raw string. Usefull for extensions such as vendor extensions.
