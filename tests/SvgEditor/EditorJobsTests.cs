@@ -9,6 +9,7 @@ using Rhino.UI.Internal.TabPanelDialogs.RuiExplorer;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Rhino.UI.Internal.TabPanels.SvgEditor;
+using Rhino.UI.Internal.TabPanels.SvgEditor.Attributes;
 using Xunit;
 using Headless = Eto.Headless.Platform;
 
@@ -72,6 +73,35 @@ namespace Rhino.Tests.SvgEditor
 
       Assert.Contains("SvgView : ", printed.ToString());
       Assert.Contains("<circle fill=\"#FF00FF00\"", Assert.IsType<SvgIcon>(item.Icon.Light).Svg);
+    }
+
+    static SvgViewModel Open(string shapes)
+    {
+      var options = new SvgViewOptions(SvgSwitcher.Regular);
+      var model = new SvgViewModel(options);
+      var svg = "<svg width=\"24\" height=\"24\" viewBox=\"0 0 24 24\">" + shapes + "</svg>";
+      Assert.Equal(SvgLoadResult.Success, model.TryLoadData(null, new SvgStringData(svg), options.GetCanvasSize(), options, out var doc));
+      model.MergeDocuments(doc);
+      return model;
+    }
+
+    static string Saved(SvgViewModel model)
+    {
+      Assert.True(model.TryGetSvg(out var svg));
+      return svg;
+    }
+
+    // Edit > Flip Stroke and Fill gives the selected shape the stroke colour as fill and the fill as stroke.
+    [Fact]
+    public void FlipStrokeAndFill_SwapsTheShapesColours()
+    {
+      EtoApp.Ensure();
+      var model = Open("<circle cx=\"12\" cy=\"12\" r=\"5\" fill=\"#ff0000\" stroke=\"#0000ff\" />");
+      var commands = new SvgCommands(null, model);
+      commands.SelectAll.Execute();
+      commands.FlipStrokeAndFill.Execute();
+      Assert.Contains("<circle fill=\"#FF0000FF\"", Saved(model));
+      Assert.Contains("stroke=\"#FFFF0000\"", Saved(model));
     }
 
     /// <summary>A fresh copy of the two-workspace folder with the Shapes file (one toolbar, one button).</summary>
