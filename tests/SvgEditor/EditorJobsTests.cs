@@ -104,6 +104,15 @@ namespace Rhino.Tests.SvgEditor
       Assert.Contains("stroke=\"#FFFF0000\"", Saved(model));
     }
 
+    // An image whose link is a file name, not inline picture data, keeps its link when saved.
+    [Fact]
+    public void LinkedImage_KeepsItsLinkOnSave()
+    {
+      EtoApp.Ensure();
+      var model = Open("<image href=\"icon.png\" width=\"10\" height=\"10\" />");
+      Assert.Contains("href=\"icon.png\"", Saved(model));
+    }
+
     /// <summary>A fresh copy of the two-workspace folder with the Shapes file (one toolbar, one button).</summary>
     private string Folder([CallerFilePath] string here = "")
     {
