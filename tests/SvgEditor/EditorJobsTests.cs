@@ -113,6 +113,15 @@ namespace Rhino.Tests.SvgEditor
       Assert.Contains("href=\"icon.png\"", Saved(model));
     }
 
+    // A style attribute with a space after ';' still gives the shape its stroke.
+    [Fact]
+    public void StyleWithSpaces_KeepsEveryDeclaration()
+    {
+      EtoApp.Ensure();
+      var model = Open("<rect x=\"1\" y=\"1\" width=\"5\" height=\"5\" style=\"fill:#ff0000; stroke:#0000ff\" />");
+      Assert.Contains("stroke=\"#FF0000FF\"", Saved(model));
+    }
+
     /// <summary>A fresh copy of the two-workspace folder with the Shapes file (one toolbar, one button).</summary>
     private string Folder([CallerFilePath] string here = "")
     {
