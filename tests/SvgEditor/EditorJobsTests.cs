@@ -122,6 +122,17 @@ namespace Rhino.Tests.SvgEditor
       Assert.Contains("stroke=\"#FF0000FF\"", Saved(model));
     }
 
+    // A gradient chosen for the selected shape by its id is saved as the shape's fill.
+    [Fact]
+    public void GradientPickedById_IsSavedAsFill()
+    {
+      EtoApp.Ensure();
+      var model = Open("<circle cx=\"12\" cy=\"12\" r=\"5\" fill=\"#ff0000\" />");
+      new SvgCommands(null, model).SelectAll.Execute();
+      model.UpdateFillColor(new GradientFill("g1"));
+      Assert.Contains("<circle fill=\"url(#g1)\"", Saved(model));
+    }
+
     /// <summary>A fresh copy of the two-workspace folder with the Shapes file (one toolbar, one button).</summary>
     private string Folder([CallerFilePath] string here = "")
     {
