@@ -104,6 +104,18 @@ namespace Rhino.Tests.SvgEditor
       Assert.Contains("stroke=\"#FFFF0000\"", Saved(model));
     }
 
+    // Joining a line with a path joins the line alone (a path has no known start): the path stays.
+    [Fact]
+    public void JoinCurves_KeepsAPathItCannotJoin()
+    {
+      EtoApp.Ensure();
+      var model = Open("<line x1=\"1\" y1=\"1\" x2=\"9\" y2=\"9\" stroke=\"#0000ff\" /><path d=\"M 2 2 L 20 2\" stroke=\"#ff0000\" />");
+      var commands = new SvgCommands(null, model);
+      commands.SelectAll.Execute();
+      commands.JoinCurves.Execute();
+      Assert.Contains("#FFFF0000", Saved(model));
+    }
+
     // An image whose link is a file name, not inline picture data, keeps its link when saved.
     [Fact]
     public void LinkedImage_KeepsItsLinkOnSave()
