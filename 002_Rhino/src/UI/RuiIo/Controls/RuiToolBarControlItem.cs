@@ -640,8 +640,8 @@ namespace Rhino.UI.RuiIo.Controls
       if (toolBar == null)
         return;
 
-      // A toolbar linked to its own item is refused with an error message.
-      if(toolBar.Id == (ToolBarItem?.Id ?? Guid.Empty))
+      // An item linking to the toolbar it is located in is refused with an error message.
+      if(toolBar.Id == (ToolBarItem?.ToolBar?.Id ?? Guid.Empty))
       {
       	var message = LOC.STR("Can not link toolbar item to the toolbar it is located in", this);
         MessageBox.Show(this, message, MessageBoxCaption, MessageBoxButtons.OK, MessageBoxType.Error);
