@@ -42,6 +42,7 @@ namespace Rhino.UI.RuiIo.Controls
       // Act only when the dark-mode state differs from the value captured in OnLoadComplete.
       if (_cachedDarkModeValue != HostUtils.RunningInDarkMode)
       {
+        _cachedDarkModeValue = HostUtils.RunningInDarkMode;
         if (ClearBitmapCache())
           Invalidate();
       }
