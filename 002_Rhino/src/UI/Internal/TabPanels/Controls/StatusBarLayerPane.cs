@@ -173,11 +173,11 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     }
 
     /// <summary>
-    /// Removes only the document open and close handlers; the selection handlers are removed by
-    /// setting Enabled to false.
+    /// Removes the document open and close handlers and the selection and object handlers.
     /// </summary>
     public void Dispose()
     {
+      Enabled = false;
       RhinoDoc.CloseDocument -= OnCloseDocument;
       RhinoDoc.NewDocument -= OnNewDocument;
       RhinoDoc.EndOpenDocument -= OnEndOpenDocument;
