@@ -8,6 +8,8 @@ using MockRhinoInterface;
 using Result = Rhino.Commands.Result;
 using Rhino.UI.Internal.TabPanelForms;
 using Rhino.UI.Internal.TabPanels;
+using Rhino.UI.Internal.TabPanels.Controls;
+using Rhino.UI.Internal.RuiIo;
 using Rhino.UI.Internal.TabPanels.IO;
 using Xunit;
 using Headless = Eto.Headless.Platform;
@@ -246,6 +248,37 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(new Point(100, 100), history.Location);
       history.Close();
     }
+
+    #region toolbar controls
+
+    // A toolbar one button wide and tall: the first button gives its place to the chevron, and the
+    // chevron covers no button that stays shown.
+    [Fact]
+    public void ToolBarTooNarrow_ChevronTakesLastShownButtonsPlace()
+    {
+      EtoApp.Ensure();
+      var rui = Path.Combine(EmptyFolder(), "default.rui");
+      using (var stream = typeof(ToolBarControl).Assembly.GetManifestResourceStream("Rhino.UI.Resources.default.rui"))
+      using (var file = File.Create(rui))
+        stream.CopyTo(file);
+      var controller = ToolBarFileController.LinkToFile(Guid.NewGuid(), rui);
+      try
+      {
+        var bar = new ToolBarControl(controller.ToolBars.GetItem(RuiDefaultRui.StandardToolBarId), false);
+
+        bar.RecalcLayout();
+
+        var chevron = bar.Children.OfType<ChevronDrawable>().Single();
+        Assert.True(chevron.Visible);
+        Assert.DoesNotContain(bar.Children.OfType<ToolBarControlItem>(), b => b.Visible && b.Rectangle.Contains(chevron.Location));
+      }
+      finally
+      {
+        ToolBarFileController.UnlinkFile(controller);
+      }
+    }
+
+    #endregion
 
     #endregion
 
