@@ -280,6 +280,19 @@ namespace Rhino.Tests.Toolbars
 
     #endregion
 
+    // The status bar's info pane shows its info text again once a progress meter is hidden.
+    [Fact]
+    public void InfoPane_ProgressMeterHidden_ShowsInfoTextAgain()
+    {
+      EtoApp.Ensure();
+      var pane = new StatusBarInfoPane(TabPanelDockSites.FindOrCreate(0, RhinoDoc.Create(null)).StatusBar);
+
+      pane.ShowProgressMeter(0, 10, "Meshing", true, false);
+      pane.HideProgressMeter();
+
+      Assert.Null(pane.Content);
+    }
+
     #endregion
 
     /// <summary>A window on a fresh copy of a test folder (the explorer may write back its files).</summary>
