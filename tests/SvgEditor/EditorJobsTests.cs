@@ -75,15 +75,8 @@ namespace Rhino.Tests.SvgEditor
       Assert.Contains("<circle fill=\"#FF00FF00\"", Assert.IsType<SvgIcon>(item.Icon.Light).Svg);
     }
 
-    static SvgViewModel Open(string shapes)
-    {
-      var options = new SvgViewOptions(SvgSwitcher.Regular);
-      var model = new SvgViewModel(options);
-      var svg = "<svg width=\"24\" height=\"24\" viewBox=\"0 0 24 24\">" + shapes + "</svg>";
-      Assert.Equal(SvgLoadResult.Success, model.TryLoadData(null, new SvgStringData(svg), options.GetCanvasSize(), options, out var doc));
-      model.MergeDocuments(doc);
-      return model;
-    }
+    static SvgViewModel Open(string shapes) =>
+      SvgEditorTests.OpenIcon("<svg width=\"24\" height=\"24\" viewBox=\"0 0 24 24\">" + shapes + "</svg>", new SvgViewOptions(SvgSwitcher.Regular));
 
     static string Saved(SvgViewModel model)
     {

@@ -14,7 +14,7 @@ namespace Rhino.Tests.SvgEditor
       "<line x1=\"0\" y1=\"0\" x2=\"24\" y2=\"24\" stroke=\"#000000\" />" +
       "</svg>";
 
-    static SvgViewModel OpenIcon(string svg, SvgViewOptions options)
+    internal static SvgViewModel OpenIcon(string svg, SvgViewOptions options)
     {
       var model = new SvgViewModel(options);
       Assert.Equal(SvgLoadResult.Success, model.TryLoadData(null, new SvgStringData(svg), options.GetCanvasSize(), options, out var doc));
