@@ -25,7 +25,8 @@ namespace Rhino.UI.ObjectProperties
             Keys.D0, Keys.D1, Keys.D2, Keys.D3, Keys.D4, Keys.D5, Keys.D6, Keys.D7, Keys.D8, Keys.D9,
             Keys.Keypad0, Keys.Keypad1, Keys.Keypad2, Keys.Keypad3, Keys.Keypad4,
             Keys.Keypad5, Keys.Keypad6, Keys.Keypad7, Keys.Keypad8, Keys.Keypad9,
-            Keys.Backspace, Keys.None, Keys.Up, Keys.End, Keys.Multiply, Keys.Escape, Keys.ContextMenu, Keys.Right, Keys.Tab, Keys.PageDown, Keys.Divide
+            Keys.Backspace, Keys.None, Keys.Up, Keys.End, Keys.Multiply, Keys.Escape, Keys.ContextMenu, Keys.Right, Keys.Tab, Keys.PageDown, Keys.Divide,
+            Keys.Period, Keys.Decimal
         };
 
         public event PropertyChangedEventHandler PropertyChanged;
