@@ -723,7 +723,8 @@ namespace Rhino.UI.ObjectProperties
 
       m_tip.LabelText = labeltext;
       m_tip.SetCustomColors();
-      m_tip.Visible = show_hyperlink;
+      m_tip.HyperlinkText = show_hyperlink ? Localization.LocalizeString("Click here to fix this automatically.", 1541) : "";
+      m_tip.Visible = num_true != 0;
       m_tip.AlwaysUseHoverColor = true;
       m_tip_layout.Visible = num_true != 0;
 
