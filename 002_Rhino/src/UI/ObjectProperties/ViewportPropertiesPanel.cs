@@ -261,8 +261,11 @@ namespace Rhino.UI.ObjectProperties
       txt_wallpaper_filename.BindDataContext((c) => c.Text, (ViewportPropertiesViewModel m) => m.WallpaperFilename);
       txt_wallpaper_filename.KeyDown += (_, args) =>
       {
-        if (args.Key != Keys.Escape || args.Key != Keys.Backspace)
+        if (args.Key != Keys.Escape && args.Key != Keys.Backspace)
+        {
           args.Handled = true;
+          return;
+        }
         if (ViewModel == null)
           return;
         ViewModel.WallpaperFilename = string.Empty;
