@@ -819,6 +819,8 @@ namespace Rhino.UI.ObjectProperties
             m_lens_dirty = false;
             m_display_mode_dirty = false;
             m_locked_dirty = false;
+            m_rotation_dirty = false;
+            m_title_dirty = false;
         }
         #endregion
     }
