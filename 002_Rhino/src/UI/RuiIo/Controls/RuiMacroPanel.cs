@@ -23,11 +23,11 @@ namespace Rhino.UI.RuiIo.Controls
     private void InitializeControls(bool readOnly)
     {
       _toolTip = new Eto.Forms.TextBox() { ReadOnly = readOnly, Enabled = Enabled };
-      // Bindings are one way: edits in these boxes are not written back to the model.
-      _toolTip.TextBinding.BindDataContext((IRuiMacroPanelModel m) => m.ToolTip, Eto.Forms.DualBindingMode.OneWay);
+      // Bindings are two way: edits in these boxes are written back to the model.
+      _toolTip.TextBinding.BindDataContext((IRuiMacroPanelModel m) => m.ToolTip, Eto.Forms.DualBindingMode.TwoWay);
 
       _script = new Eto.Forms.RichTextArea() { ReadOnly = readOnly, Wrap = false, AcceptsReturn = true, AcceptsTab = true, Enabled = Enabled };
-      _script.TextBinding.BindDataContext((IRuiMacroPanelModel m) => m.Script, Eto.Forms.DualBindingMode.OneWay);
+      _script.TextBinding.BindDataContext((IRuiMacroPanelModel m) => m.Script, Eto.Forms.DualBindingMode.TwoWay);
 
       if (readOnly)
         _toolTip.TextColor = _script.TextColor = Eto.Drawing.SystemColors.DisabledText;
