@@ -436,7 +436,7 @@ namespace Rhino.UI.RuiIo.Controls
       RuiToolBarControl owningControl = fromControl.Parent as RuiToolBarControl;
       // The loop has an empty body; all the work is in the header, which walks up the parent chain
       // while it keeps meeting toolbar controls.
-      for (var parent = fromControl.Parent; owningControl != null && parent!=null; owningControl = parent as RuiToolBarControl, parent = parent.Parent)
+      for (var parent = fromControl.Parent?.Parent; owningControl != null && parent is RuiToolBarControl; owningControl = (RuiToolBarControl)parent, parent = parent.Parent)
       {
       }
 
@@ -599,12 +599,11 @@ namespace Rhino.UI.RuiIo.Controls
       if(_flyOutDelayTimer == null)
       {
         _flyOutDelayTimer = new UITimer();
+        // The handler is added once, when the timer is created; later starts reuse the timer.
+        _flyOutDelayTimer.Elapsed += OnFlyOutTimerElapsed;
       }
       _flownOut = false;
       _flyOutDelayTimer.Interval = 0.75;
-      // The handler is added on every start and never removed, so each start adds another
-      // subscription to the reused timer.
-      _flyOutDelayTimer.Elapsed += OnFlyOutTimerElapsed;
       _flyOutDelayTimer.Start();
     }
 
