@@ -54,8 +54,8 @@ namespace Rhino.UI.RuiIo
         internal static Guid StandardToolBarGroupId { get; } = new Guid("ac3566f9-fe75-4258-9210-b1e9c05a5881");
 
         /// <summary>
-        /// Builds a toolbar under StandardMainToolBarId holding every Main button plus the listed
-        /// Standard buttons, and adds it to the file's toolbars; any failure, including a missing
+        /// Builds a toolbar under StandardMainToolBarId holding every Main button plus the unlisted
+        /// Standard buttons not in Main, and adds it to the file's toolbars; any failure, including a missing
         /// Main or Standard toolbar, leaves the file without it.
         /// </summary>
         internal static void MakeMacAdjustments(RuiFile file)
@@ -96,13 +96,11 @@ namespace Rhino.UI.RuiIo
                     new Guid("d6ccee4c-d63b-4c44-aef8-5af31415e63f"), // _+RhinoHelpContentsNoWebAssist
                     new Guid("6bcfb831-0e68-462b-8ff6-36c913850f2f") // _+RunScript
                 };
-                // Despite the name, these ids are the ones taken from Standard; Standard buttons
-                // not in the list are left out, and a listed id already in Main is replaced by the
-                // Standard copy.
-                foreach (var id in macIdsToSkip)
+                // Standard buttons in the list, or already in Main, are left out.
+                foreach (var i in mac2.Collection)
                 {
-                    if (mac2.Collection.TryGetValue(id, out var item))
-                        macStandardMainToolBar.Collection[id] = new RuiToolBarItem(macStandardMainToolBar, item);
+                    if (!macIdsToSkip.Contains(i.Key) && !mac1.Collection.TryGetValue(i.Key, out _))
+                        macStandardMainToolBar.Collection[i.Key] = new RuiToolBarItem(macStandardMainToolBar, i.Value);
                 }
                 // Replaces any toolbar already stored under this id, so a second call overwrites
                 // rather than duplicates.
