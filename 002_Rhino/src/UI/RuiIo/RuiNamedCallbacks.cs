@@ -351,7 +351,7 @@ namespace Rhino.UI.RuiIo
         {
           args.Set("script", macro.Script);
           args.Set("help_text", macro.HelpText);
-          args.Set(" button_text", macro.ButtonText);
+          args.Set("button_text", macro.ButtonText);
           args.Set("text", macro.Text);
           args.Set("tooltip", macro.ToolTip);
           args.SetGuid(macro.Id);
