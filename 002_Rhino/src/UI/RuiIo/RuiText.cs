@@ -82,6 +82,11 @@ namespace Rhino.UI.RuiIo
     internal bool Read(XmlReader reader)
     {
       int depth = reader.Depth;
+      if (reader.IsEmptyElement)
+      {
+        reader.Read();
+        return true;
+      }
       // Steps past the opening element before scanning its locale children.
       reader.Read();
       do
