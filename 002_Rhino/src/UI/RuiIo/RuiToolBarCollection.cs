@@ -40,6 +40,10 @@ namespace Rhino.UI.RuiIo
                     Collection[toolBar.Id] = toolBar;
                 }
             }
+            else
+            {
+                reader.Skip();
+            }
             return true;
         }
 
