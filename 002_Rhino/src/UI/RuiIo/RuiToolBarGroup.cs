@@ -61,9 +61,9 @@ namespace Rhino.UI.RuiIo
       {
         kvp.Value.Write(writer);
       }
-      // DockBarInfo is only set when parsing found a valid dock_bar_info, so writing a group
-      // without one throws here.
-      this.DockBarInfo.Write(writer);
+      // DockBarInfo is only set when parsing found a valid dock_bar_info, so a group
+      // without one writes no dock_bar_info element.
+      this.DockBarInfo?.Write(writer);
 
       writer.WriteEndElement();
     }
