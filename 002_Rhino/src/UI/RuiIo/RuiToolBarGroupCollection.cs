@@ -42,6 +42,10 @@ namespace Rhino.UI.RuiIo
         if (group.Parse(reader))
           Collection[group.Id] = group;
       }
+      else
+      {
+        reader.Skip();
+      }
       return true;
     }
 
