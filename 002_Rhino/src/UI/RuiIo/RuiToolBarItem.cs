@@ -61,12 +61,14 @@ namespace Rhino.UI.RuiIo
       RightLibMacroId = copyFrom.RightLibMacroId;
       LinkedToolBarId = copyFrom.LinkedToolBarId;
       ButtonType = copyFrom.ButtonType;
-      // ButtonText starts null, so the CopyFrom branch dereferences null unless ButtonText was set
-      // beforehand.
+      // ButtonText starts null, so the copy gets a new RuiText filled by CopyFrom.
       if (copyFrom.ButtonText == null)
         ButtonText = null;
       else
+      {
+        ButtonText = new RuiText();
         ButtonText.CopyFrom(copyFrom.ButtonText);
+      }
       DisplayStyle = copyFrom.DisplayStyle;
       DisplayModeFromParent = copyFrom.DisplayModeFromParent;
       ItemLinkStyle = copyFrom.ItemLinkStyle;
