@@ -105,6 +105,7 @@ namespace Rhino.UI.RuiIo
           Name = reader.Value;
           break;
         case Key.Resource:
+          Resource = reader.Value;
           break;
         default:
           return base.ParseAttribute(reader);
