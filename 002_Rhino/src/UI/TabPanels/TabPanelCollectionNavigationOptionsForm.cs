@@ -189,9 +189,9 @@ namespace Rhino.UI.TabPanels
                     var removeIds = new List<Guid>();
                     foreach (var item in Controller.Items)
                     {
-                        // Every toolbar tab not ticked is removed, including toolbars from files
-                        // other than the one shown.
-                        if (item is ToolBarTabPanel && !selected.Contains(item.Id))
+                        // Toolbar tabs of the shown file that are not ticked are removed; toolbars
+                        // from other files stay.
+                        if (item is ToolBarTabPanel && File.ToolBars.Collection.ContainsKey(item.Id) && !selected.Contains(item.Id))
                             removeIds.Add(item.Id);
                     }
 
