@@ -353,6 +353,7 @@ namespace Rhino.UI.Tether
             // temporary vectors for world and screen vector
             Vector2d screenVector;
             Vector3d worldVector;
+            bool worldVectorUpdated = false;
 
             // Placement options are tried in order: a fixed form location, then a screen vector,
             // then a world vector. The first override that returns true wins.
@@ -389,9 +390,10 @@ namespace Rhino.UI.Tether
                 m_worldTargetPoint = Point3d.Unset;
                 m_worldVector = Vector3d.Unset;
             }
-            else if(UpdateWorldVector(vp, out worldVector) || m_worldVector != Vector3d.Unset) {
+            else if((worldVectorUpdated = UpdateWorldVector(vp, out worldVector)) || m_worldVector != Vector3d.Unset) {
                 ///OPTION #3: Update tether using world vector
-                WorldVector = worldVector;
+                if(worldVectorUpdated)
+                    WorldVector = worldVector;
                 m_worldTargetPoint = BasePoint + (WorldVector * TetherVectorScale * LongestVisibleWorldDistance(vp));
 
                 // When the target had to be pulled inside the view, the world point no longer
