@@ -51,12 +51,13 @@ namespace Rhino.UI.Theme
     public Eto.Drawing.Color Thumb => _thumb;
 
     /// <summary>
-    /// Yields background, border and glyph in that order.
+    /// Yields background, border, glyph and thumb in that order.
     /// </summary>
     public override IEnumerable<IThemeEntry> Enumerate() {
       yield return _background;
       yield return _border;
       yield return _glyph;
+      yield return _thumb;
     }
 
 
