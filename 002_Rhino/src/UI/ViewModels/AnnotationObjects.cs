@@ -78,7 +78,7 @@ namespace Rhino.UI.ViewModels
         /// Gets ids of managed annotation objects.
         /// </summary>
         /// <value>The ids.</value>
-        public List<Guid> Ids => m_annotation_text_objects.Select(aob => aob.Id).ToList();
+        public List<Guid> Ids => m_annotation_text_objects.Where(aob => aob != null).Select(aob => aob.Id).ToList();
         /// <summary>
         /// Gets the annotation object bases.
         /// </summary>
@@ -748,10 +748,9 @@ namespace Rhino.UI.ViewModels
         /// </summary>
         public void CommitTextString()
         {
-            // This filters on Disposed only and not on deleted state, so deleted objects can still
-            // be committed.
+            // Only valid objects (not null, not disposed and not deleted) are considered.
             var valid_manageds_to_change = m_annotation_text_objects
-                                        .Where(x => !x.Disposed)
+                                        .Where(BaseObjectIsValid)
                                         .Select(x => new { annotation = x.AnnotationGeometry, rhinoObject = x })
                                         .Where(ao => CompareTextString(ao.annotation, ao.rhinoObject.Id)).ToList();
             if (valid_manageds_to_change.Count == 0)
