@@ -110,7 +110,7 @@ namespace Rhino.UI.ViewModels
         {
           int index = get.Option().CurrentListOptionIndex;
           // Picking the varies entry changes nothing and prompts again. Otherwise the index is
-          // shifted back by one to address DimStyles. For example, list position 3 maps to style
+          // shifted back by one to skip the varies entry. For example, list position 3 maps to
           // index 2.
           if (multiple_values)
           {
@@ -118,16 +118,16 @@ namespace Rhino.UI.ViewModels
               continue;
             index--;
           }
-          // Option indices are used as DimStyles indices directly. This assumes the option names
-          // line up with table order, even though AnnotationStyleNames sorts the names and skips
-          // child and deleted styles.
+          // The option is mapped back to its style name, because AnnotationStyleNames sorts the
+          // names and skips child and deleted styles, so it does not follow table order.
           current_index = index;
+          var chosen_style = doc.DimStyles.FindName(AnnotationStyleNames.ElementAt(get.Option().CurrentListOptionIndex));
           // Retrieve annotations and update their dimension style.
           foreach (T obj in objectList)
           {
             if (obj is RhinoObject ro && ro.Geometry is AnnotationBase annotation)
             {
-              var style_id = doc.DimStyles[index].Id;
+              var style_id = chosen_style.Id;
               annotation.DimensionStyleId = style_id;
               ro.CommitChanges();
             }
@@ -137,7 +137,7 @@ namespace Rhino.UI.ViewModels
               var geometry = (obj as RhinoObject).Geometry;
               if (geometry is AnnotationBase is_annotation)
               {
-                var style_name = doc.DimStyles[index].Name;
+                var style_name = chosen_style.Name;
                 RhinoApp.WriteLine("New style: " + style_name);
               }
             }
