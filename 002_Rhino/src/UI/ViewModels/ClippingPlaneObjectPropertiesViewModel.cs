@@ -1429,9 +1429,10 @@ namespace Rhino.UI.ViewModels
       if (dimMissing)
       {
         var updateDim = Document.DimStyles.FindIndex(Document.DimStyles.CurrentIndex);
-        if (updateDim != null)
+        var updateDimPosition = updateDim != null ? dimensionStyleList.IndexOf(updateDim.Name) : -1;
+        if (updateDimPosition >= 0)
         {
-          DimStyleSelectedIndex = updateDim.Index;
+          DimStyleSelectedIndex = updateDimPosition;
         }
       }
     }
