@@ -538,7 +538,10 @@ namespace Rhino.UI.ViewModels
       {
         // Only details whose viewport actually zoomed are recorded for the ratio read-back.
         if (d.Viewport?.ZoomExtents() == true)
+        {
+          d.CommitViewportChanges();
           pending.Add(d.Id);
+        }
       }
 
       // No detail was zoomed; keep the current values.
