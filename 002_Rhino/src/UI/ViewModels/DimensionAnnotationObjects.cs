@@ -58,7 +58,7 @@ namespace Rhino.UI.ViewModels
     /// matched ordinally and case-sensitively. Objects that are not Dimensions, or have a null
     /// formula, count as false.
     /// </summary>
-    public bool AnyContainsTextFormulaMarker => DimensionObjects.Any(dimobj => (dimobj.AnnotationGeometry as Dimension)?.TextFormula?.Contains("<>") == true);
+    public bool AnyContainsTextFormulaMarker => DimensionObjects.Any(dimobj => (dimobj?.AnnotationGeometry as Dimension)?.TextFormula?.Contains("<>") == true);
 
     /// <summary>
     /// the full combined rendered text
