@@ -1149,9 +1149,9 @@ namespace Rhino.UI.ViewModels
         if (DimensionAnnotation.ToleranceResolution != null)
           if (value == ToleranceLinearResolutions[DimensionAnnotation.ToleranceResolution.Value])
             return;
-        // The stored value is the position in the current resolution list, or -1 when the text is
-        // not found.
-        DimensionAnnotation.ToleranceResolution = ToleranceLinearResolutions.FindIndex(s => s == value);
+        // The stored value is the position in the resolution list without the varies entry, or -1
+        // when the text is not found.
+        DimensionAnnotation.ToleranceResolution = ToleranceResolutions(0).FindIndex(s => s == value);
         RaisePropertyChanged(() => ToleranceResolution);
         RaiseAllOverriddenAndInvalid();
       }
@@ -1170,8 +1170,8 @@ namespace Rhino.UI.ViewModels
         if (DimensionAnnotation.AltToleranceResolution != null)
           if (value == AltToleranceLinearResolutions[DimensionAnnotation.AltToleranceResolution.Value])
             return;
-        // Same as the primary tolerance: the position in the list, or -1 for unknown text.
-        DimensionAnnotation.AltToleranceResolution = AltToleranceLinearResolutions.FindIndex(s => s == value);
+        // Same as the primary tolerance: the position in the list without varies, or -1 for unknown text.
+        DimensionAnnotation.AltToleranceResolution = ToleranceResolutions(0).FindIndex(s => s == value);
         RaisePropertyChanged(() => AltToleranceResolution);
         RaiseAllOverriddenAndInvalid();
       }
