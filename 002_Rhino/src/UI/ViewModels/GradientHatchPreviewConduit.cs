@@ -138,7 +138,7 @@ namespace Rhino.UI.ViewModels
           var gradient = hatch.HatchGeometry.GetGradientFill();
           // None and the non-repeating types get a plain selection highlight; every other type is
           // drawn as a gradient.
-          if (gradient.GradientType == GradientType.None || gradient.GradientType == GradientType.LinearDisableRepeat || gradient.GradientType == GradientType.RadialDisableRepeat)
+          if (gradient == null || gradient.GradientType == GradientType.None || gradient.GradientType == GradientType.LinearDisableRepeat || gradient.GradientType == GradientType.RadialDisableRepeat)
           {
             if (hatch != null)
             {
