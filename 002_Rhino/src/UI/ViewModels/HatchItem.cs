@@ -69,9 +69,12 @@ namespace Rhino.UI.ViewModels
             set
             {
                 if (!SetProperty(value, ref m_hatch_pattern)) return;
-                // Assumes a non-null pattern; setting null would throw here.
-                Name = HatchPattern.Name;
-                HatchIndex = HatchPattern.Index;
+                // A null pattern leaves Name and HatchIndex as they are.
+                if (HatchPattern != null)
+                {
+                    Name = HatchPattern.Name;
+                    HatchIndex = HatchPattern.Index;
+                }
                 RaisePropertyChanged(nameof(Text));
                 RaisePropertyChanged(nameof(Image));
                 RaisePropertyChanged(nameof(CanDelete));
@@ -90,8 +93,8 @@ namespace Rhino.UI.ViewModels
             {
                 if (IsDefaultHatchPattern(HatchPattern))
                     return false;
-                // Throws when HatchPattern is null and its name is not Solid.
-                if (HatchPattern.IsReference)
+                // A missing or reference pattern cannot be deleted.
+                if (HatchPattern == null || HatchPattern.IsReference)
                     return false;
                 return true;
             }
