@@ -703,7 +703,7 @@ namespace Rhino.UI.ViewModels
 
         // Rotation and scale stay enabled when at least one selected hatch uses a pattern that is
         // not solid.
-        return SelectedObjects.Select(c => c.HatchGeometry.PatternIndex).ToList().Select(pat => HatchCollection.FirstOrDefault(c => c.HatchPattern.Index == pat)).Any(item => item.IsSolidHatch == false);
+        return SelectedObjects.Select(c => c.HatchGeometry.PatternIndex).ToList().Select(pat => HatchCollection.FirstOrDefault(c => c.HatchPattern.Index == pat)).Any(item => item?.IsSolidHatch == false);
       }
     }
 
@@ -880,9 +880,12 @@ namespace Rhino.UI.ViewModels
       RhinoApp.SetCommandPrompt(string.Empty);
 
       // Any result other than a point, number, option or nothing (such as a cancel) returns early,
-      // which leaves the preview conduit in editing mode.
+      // after the preview conduit leaves editing mode.
       if (gp.Result() != GetResult.Point && gp.Result() != GetResult.Number && gp.Result() != GetResult.Option && gp.Result() != GetResult.Nothing)
+      {
+        m_preview_conduit.Editing = false;
         return;
+      }
 
       if (gp.Result() == GetResult.Number)
       {
@@ -917,7 +920,10 @@ namespace Rhino.UI.ViewModels
 
         // Anything but a second point abandons the edit without changing Repeat.
         if (gpq.Result() != GetResult.Point)
+        {
+          m_preview_conduit.Editing = false;
           return;
+        }
 
         var CustomDistance = first_point.DistanceTo(gpq.Point());
 
