@@ -123,11 +123,14 @@ namespace Rhino.UI.ViewModels
               var gradient = srchatch.GetGradientFill();
               // The gradient taken from the source is written back with fresh Point3d copies of
               // its start and end before it is applied to each target.
-              var start = new Point3d(gradient.StartPoint);
-              var end = new Point3d(gradient.EndPoint);
-              gradient.StartPoint = start;
-              gradient.EndPoint = end;
-              geometry.SetGradientFill(gradient);
+              if (gradient != null)
+              {
+                var start = new Point3d(gradient.StartPoint);
+                var end = new Point3d(gradient.EndPoint);
+                gradient.StartPoint = start;
+                gradient.EndPoint = end;
+                geometry.SetGradientFill(gradient);
+              }
             }
 
             var attr = objRef.Attributes.Duplicate();
