@@ -63,6 +63,7 @@ namespace Rhino.UI.ViewModels
                 // the same for every colour setter in this region.
                 if (!SetProperty(value, ref m_pattern_display_source_mode)) return;
                 if (m_setup) return;
+                if (!SystemSet) PatternDisplayVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -74,6 +75,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_pattern_display_color)) return;
                 if (m_setup) return;
+                if (!SystemSet) PatternDisplayVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -85,6 +87,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_pattern_print_source_mode)) return;
                 if (m_setup) return;
+                if (!SystemSet) PatternPrintVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -96,6 +99,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_pattern_print_color)) return;
                 if (m_setup) return;
+                if (!SystemSet) PatternPrintVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -123,6 +127,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_backfill_display_source_mode)) return;
                 if (m_setup) return;
+                if (!SystemSet) BackFillDisplayVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -134,6 +139,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_backfill_display_color)) return;
                 if (m_setup) return;
+                if (!SystemSet) BackFillDisplayVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -145,6 +151,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_backfill_print_source_mode)) return;
                 if (m_setup) return;
+                if (!SystemSet) BackFillPrintVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -156,6 +163,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_backfill_print_color)) return;
                 if (m_setup) return;
+                if (!SystemSet) BackFillPrintVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -183,6 +191,7 @@ namespace Rhino.UI.ViewModels
 
                 if (!SetProperty(value, ref m_boundary_display_source_mode)) return;
                 if (m_setup) return;
+                if (!SystemSet) BoundaryDisplayVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -194,6 +203,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_boundary_display_color)) return;
                 if (m_setup) return;
+                if (!SystemSet) BoundaryDisplayVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -209,6 +219,7 @@ namespace Rhino.UI.ViewModels
 
                 if (!SetProperty(value, ref m_boundary_print_source_mode)) return;
                 if (m_setup) return;
+                if (!SystemSet) BoundaryPrintVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -220,6 +231,7 @@ namespace Rhino.UI.ViewModels
             {
                 if (!SetProperty(value, ref m_boundary_print_color)) return;
                 if (m_setup) return;
+                if (!SystemSet) BoundaryPrintVaries = false;
                 ApplyColorsToAttributes();
             }
         }
@@ -270,7 +282,7 @@ namespace Rhino.UI.ViewModels
 
                             // The pattern display colour has no ByObject entry. Any unmapped mode,
                             // including None and ByObject, is written as ColorFromLayer.
-                            attr.ColorSource = PatternDisplaySourceMode switch
+                            if (!PatternDisplayVaries) attr.ColorSource = PatternDisplaySourceMode switch
                             {
                                 DisplayAndPrintColorSourceMode.ByLayer => ObjectColorSource.ColorFromLayer,
                                 DisplayAndPrintColorSourceMode.ByParent => ObjectColorSource.ColorFromParent,
@@ -280,28 +292,28 @@ namespace Rhino.UI.ViewModels
                             // The object colour is written in every mode, not only Color.
                             // Switching away from Color therefore still stores the last picked
                             // colour.
-                            attr.ObjectColor = PatternDisplayColor.ToSystemDrawing();
+                            if (!PatternDisplayVaries) attr.ObjectColor = PatternDisplayColor.ToSystemDrawing();
 
                             // Unmapped print modes are written as PlotColorFromLayer, matching the
                             // display mapping above.
-                            attr.PlotColorSource = PatternPrintSourceMode switch
+                            if (!PatternPrintVaries) attr.PlotColorSource = PatternPrintSourceMode switch
                             {
                                 DisplayAndPrintColorSourceMode.ByLayer => ObjectPlotColorSource.PlotColorFromLayer,
                                 DisplayAndPrintColorSourceMode.ByParent => ObjectPlotColorSource.PlotColorFromParent,
                                 DisplayAndPrintColorSourceMode.Color => ObjectPlotColorSource.PlotColorFromObject,
                                 _ => ObjectPlotColorSource.PlotColorFromLayer,
                             };
-                            attr.PlotColor = PatternPrintColor.ToSystemDrawing();
+                            if (!PatternPrintVaries) attr.PlotColor = PatternPrintColor.ToSystemDrawing();
 
                             // Only None and Color change the fill colour. Any other mode keeps the
                             // value already on the duplicated attributes. Display and print share
                             // this one attribute, so the print fill settings are not written here.
-                            if (BackFillDisplaySourceMode == DisplayAndPrintColorSourceMode.None)
+                            if (!BackFillDisplayVaries && BackFillDisplaySourceMode == DisplayAndPrintColorSourceMode.None)
                                 attr.HatchBackgroundFillColor = System.Drawing.Color.Empty;
-                            else if (BackFillDisplaySourceMode == DisplayAndPrintColorSourceMode.Color)
+                            else if (!BackFillDisplayVaries && BackFillDisplaySourceMode == DisplayAndPrintColorSourceMode.Color)
                                 attr.HatchBackgroundFillColor = BackFillDisplayColor.ToSystemDrawing();
 
-                            switch (BoundaryDisplaySourceMode)
+                            switch (BoundaryDisplayVaries ? DisplayAndPrintColorSourceMode.None : BoundaryDisplaySourceMode)
                             {
                                 case DisplayAndPrintColorSourceMode.ByLayer:
                                     attr.HatchBoundaryColorSource = ItemColorSource.ColorFromLayer;
@@ -329,7 +341,7 @@ namespace Rhino.UI.ViewModels
                                     break;
                             }
 
-                            switch (BoundaryPrintSourceMode)
+                            switch (BoundaryPrintVaries ? DisplayAndPrintColorSourceMode.None : BoundaryPrintSourceMode)
                             {
                                 case DisplayAndPrintColorSourceMode.ByLayer:
                                     attr.HatchBoundaryPlotColorSource = ItemColorSource.ColorFromLayer;
@@ -349,9 +361,9 @@ namespace Rhino.UI.ViewModels
                                     break;
                             }
 
-                            // Every colour attribute is rewritten from the panel state, not just
-                            // the field that changed. Any field still marked as varying gets the
-                            // value the panel currently holds.
+                            // Every colour group not marked as varying is rewritten from the
+                            // panel state. Groups still marked as varying keep each object's
+                            // own values.
                             Document.Objects.ModifyAttributes(obj.Id, attr, true);
                         }
                     }
