@@ -209,6 +209,15 @@ namespace Rhino.UI.ViewModels
             }
             else
             {
+                if (saved_attributes is not null)
+                {
+                    foreach ((Guid id, var saved_attrs) in saved_attributes)
+                    {
+                        if (!(Document.Objects.Find(id)?.IsReference ?? false))
+                            Document.Objects.ModifyAttributes(id, saved_attrs, true);
+                    }
+                }
+
                 m_boundary_custom_linetype = dialog.ViewModel.Linetype;
 
                 if (dialog.ViewModel.AddToDocument)
