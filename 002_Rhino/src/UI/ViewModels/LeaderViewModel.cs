@@ -130,7 +130,7 @@ namespace Rhino.UI.ViewModels
                         selected_index = ArrowBlockList.Count-1;
                     }
                 }
-                ArrowBlockListSelectedIndex = selected_index;
+                ArrowBlockListSelectedIndex = (selected_index >= 0 && m_field_varies.FieldVaries(() => ArrowheadType)) ? selected_index + 1 : selected_index;
             }
         }
 
@@ -303,10 +303,9 @@ namespace Rhino.UI.ViewModels
             if (LeaderStyle.Content_Type.TextContent == this.ContentType)
             {
                 ha = RichText.TextHorizontalAlignment.Left;
-                // Text shorter than two characters is replaced with an empty string. For example,
-                // "A" becomes "". The replacement is written back to m_text, so it also affects
-                // the Text property.
-                if (m_text == null || m_text.Length < 2)
+                // A null text is replaced with an empty string. The replacement is written back
+                // to m_text, so it also affects the Text property.
+                if (m_text == null)
                     m_text = "";
                 // The rich text is built on Plane.WorldXY. The plane argument is used only for the
                 // leader itself.
