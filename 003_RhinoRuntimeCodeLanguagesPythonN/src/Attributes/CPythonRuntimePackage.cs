@@ -31,7 +31,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet.Attributes
     /// form, where it defaults to false.
     /// </summary>
     public CPythonRuntimePackage(RuntimePackage package)
-      : base(package.Assembly, package.ResourceKey, package.Id, package.Architecture)
+      : base(package.Assembly, package.Id, package.ResourceKey, package.Architecture)
     { AddToSysPath = true; }
 
     /// <summary>
