@@ -89,10 +89,10 @@ namespace Rhino.Runtime.Code.Languages.PythonNet.Attributes
                     {
                         RhinoCode.Logger.Info("Installing pip (get-pip)");
                         pipArgs.Append(" pip setuptools wheel");
-                        // This token source is never passed to RunPython, which receives
-                        // CancellationToken.None.
+                        // This token source is passed to RunPython and cancels it after
+                        // TIMEOUT_SECS.
                         using var source = new CancellationTokenSource(TIMEOUT_SECS * 1000);
-                        var pipResult = runtime.RunPython(pipArgs.ToString(), CancellationToken.None, startInfo =>
+                        var pipResult = runtime.RunPython(pipArgs.ToString(), source.Token, startInfo =>
                         {
                             CPythonEnviron.SetupPIPEnvironmentVariables(runtime, startInfo);
                         });
