@@ -33,7 +33,9 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
     // Must lock around any access to any stream variables
     protected static readonly object s_iolock = new object();
 
-    protected bool s_hasStreams = false;
+    protected static bool s_hasStreams = false;
+
+    protected bool m_ownsStreams = false;
 
     public override bool CanMarsh { get; } = true;
 
@@ -132,6 +134,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         // The flag stays false when the context has no streams, so EndStreams then has nothing to
         // undo.
         s_hasStreams = context.HasOutputStream || context.HasErrorStream;
+        m_ownsStreams = s_hasStreams;
       }
     }
 
@@ -139,7 +142,8 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
     {
       lock (s_iolock)
       {
-        if (!s_hasStreams) return;
+        // Only the code that redirected the streams puts them back.
+        if (!m_ownsStreams) return;
 
         var engine = this.GetEngine();
         using (engine.GIL())
@@ -200,6 +204,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         }
 
         s_hasStreams = false;
+        m_ownsStreams = false;
       }
     }
 
@@ -666,7 +671,7 @@ __pynet_libpaths__ = [
         scopePrep.Append("  __pynet_pathlib__.Path('");
         // Backslashes are doubled because the path goes inside a single-quoted Python string
         // literal.
-        scopePrep.Append(IO.Path.GetDirectoryName(reference.Path).Replace("\\", "\\\\"));
+        scopePrep.Append(IO.Path.GetDirectoryName(reference.Path).Replace("\\", "\\\\").Replace("'", "\\'"));
         scopePrep.AppendLine("'),");
       }
       scopePrep.AppendLine
