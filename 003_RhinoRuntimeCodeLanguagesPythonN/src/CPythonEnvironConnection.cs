@@ -132,9 +132,9 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         if (token.IsCancellationRequested)
           return false;
 
-        // A failed fetch still writes its empty list to the cache file. Reads of that file then
-        // yield zero projects for the rest of the day.
-        TryCachePipData(projects);
+        // Only a non-empty list is written to the cache file, so a failed fetch is retried later.
+        if (projects.Packages.Count > 0)
+          TryCachePipData(projects);
         if (token.IsCancellationRequested)
           return false;
       }
