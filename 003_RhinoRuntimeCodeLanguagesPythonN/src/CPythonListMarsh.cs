@@ -62,7 +62,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
         // Non-null data that is not a generic List throws rather than returning false; a null
         // input takes the same path.
-        throw new ParamConvertException(data.GetType(), this);
+        throw new ParamConvertException(data?.GetType() ?? typeof(object), this);
       }
     }
 
