@@ -26,10 +26,10 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 		//https://peps.python.org/pep-0723/
 		static protected readonly Regex s_pep723Parser = new Regex(@"^#\s*\/\/\/\s*(?<type>[A-Za-z0-9-]+)\r?$\s(?<content>(?:^#(?:[^\r]*)\r?$\s)+)^#\s*\/\/\/\r?$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
 		/// <summary>
-		/// Singleline lets the list span several comment lines, and the greedy capture runs to the
-		/// last closing bracket in the block.
+		/// The list may span several comment lines, and the capture stops at the first closing
+		/// bracket that is outside a quoted item.
 		/// </summary>
-		static protected readonly Regex s_pep723DepsParser = new Regex(@"dependencies\s*=\s*\[(?<refs>.+)\]", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Singleline);
+		static protected readonly Regex s_pep723DepsParser = new Regex(@"dependencies\s*=\s*\[(?<refs>(?:""[^""]*""|[^\]""])*)\]", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Singleline);
 		static protected readonly Regex s_pep723RefParser = new Regex(@"\""(?<ref>[^\""]+)\""", RegexOptions.IgnoreCase);
 
 		protected readonly CPythonEnvirons m_environs;
