@@ -144,22 +144,22 @@ $
 			}
 
 			Epoch = epoch;
-			Release = release;
+			Release = release ?? Array.Empty<int>();
 			PreLabel = prelabel;
 			PreNumber = prenumber;
 			PostNumber = postnumber;
 			DevNumber = devnumber;
 			Local = local;
 
-			// Release always has at least one part here, so index 0 is valid; a missing minor,
+			// Release is empty for the "*" form; a missing major, minor,
 			// patch or build keeps the base value.
-			Major = Release[0];
+			Major = Release.Length > 0 ? Release[0] : Major;
 			Minor = Release.Length > 1 ? Release[1] : Minor;
 			Patch = Release.Length > 2 ? Release[2] : Patch;
 			Build = Release.Length > 3 ? Release[3] : Build;
 
 			// The stored spec holds the normalized text, not the text that was passed in.
-			m_spec = ToCPyVersionString(Release, Epoch, PreLabel, PreNumber, PostNumber, DevNumber, Local);
+			m_spec = Release.Length > 0 ? ToCPyVersionString(Release, Epoch, PreLabel, PreNumber, PostNumber, DevNumber, Local) : version;
 		}
 
 		public override string ToVersionString()
