@@ -488,9 +488,9 @@ public class CPythonRuntime : Runtime
     private void LoadEngine(CPythonStartupSteps startup)
     {
         const string longPath = @"\\?\";
-        // The "\\?\" prefix marks PythonHome as an extended-length Windows path so long runtime
-        // directories are not cut off at the legacy path limit.
-        var pythonHome = longPath + PythonHome;
+        // On Windows, the "\\?\" prefix marks PythonHome as an extended-length path so long
+        // runtime directories are not cut off at the legacy path limit.
+        var pythonHome = RhinoCode.TargetOS is TargetOS.Windows ? longPath + PythonHome : PythonHome;
         Environment.SetEnvironmentVariable("PYTHONHOME", pythonHome);
         RhinoCode.Logger.Info("PYTHONHOME: " + Environment.GetEnvironmentVariable("PYTHONHOME"));
 
