@@ -251,8 +251,8 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       var fields = type.GetFields();
       foreach (var field in fields)
       {
-        // Falls back to the short name for generic parameters, whose FullName is null.
-        var ret = field.FieldType.FullName ?? field.FieldType.Name;
+        // Resolves the Python type name, adding any import it needs.
+        var ret = BuildTypeId(field.FieldType, type.Namespace, stubsfile);
         stubsfile.Source.AppendLine($"    @property");
         stubsfile.Source.AppendLine($"    def {ToPythonSafeName(field.Name)}(self) -> {ret}: ...");
       }
@@ -276,18 +276,18 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
           // Drops the four-character "get_" or "set_" prefix; other special names such as "op_"
           // are cut the same way and then ignored.
           var proname = ToPythonSafeName(method.Name.Substring(4));
-          var retname = method.ReturnType.FullName ?? method.ReturnType.Name;
+          var rettype = method.Name.StartsWith("set_") ? method.GetParameters().Last().ParameterType : method.ReturnType;
           if (method.Name.StartsWith("get_"))
           {
             stubsfile.Source.AppendLine("    @property");
-            stubsfile.Source.AppendLine($"    def {proname}(self) -> {retname}: ...");
+            stubsfile.Source.AppendLine($"    def {proname}(self) -> {BuildTypeId(rettype, type.Namespace, stubsfile)}: ...");
           }
           else if (method.Name.StartsWith("set_"))
           {
             // The setter decorator refers to a getter defined above it; the sort order keeps get_
             // before set_.
             stubsfile.Source.AppendLine($"    @{proname}.setter");
-            stubsfile.Source.AppendLine($"    def {proname}(self, value: {retname}): ...");
+            stubsfile.Source.AppendLine($"    def {proname}(self, value: {BuildTypeId(rettype, type.Namespace, stubsfile)}): ...");
           }
 
           continue;
@@ -545,7 +545,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
     /// <summary>
     /// Captures each "# region: name" block up to the following "# endregion", newline included.
     /// </summary>
-    private static readonly Regex s_regionFinder = new Regex(@"#\s?region:\s(?<name>.+)\r?\n(?<contents>(.|\n|\r\n)+?)#\s?endregion\r?\n");
+    private static readonly Regex s_regionFinder = new Regex(@"#\s?region:\s(?<name>[^\r\n]+)\r?\n(?<contents>(.|\n|\r\n)+?)#\s?endregion\r?\n");
     private static readonly Regex s_exportFinder = new Regex("\"(?<name>.+?)\"");
     private static readonly Regex s_assemblyFinder = new Regex(@"(?<name>.+), Version=(?<version>.+)");
 
