@@ -350,10 +350,10 @@ namespace Rhino.Runtime.Code.Languages.PythonNet.Stubs
     public Version Version { get; private set; }
 
     /// <summary>
-    /// Returns a snapshot copy, so callers can iterate while the set is changed under the write
-    /// lock.
+    /// Returns a snapshot copy, taken under the set's lock, so callers can iterate while the set is
+    /// changed.
     /// </summary>
-    public IEnumerable<PlatformAssemblyStubs> Stubs => _stubs.ToArray();
+    public IEnumerable<PlatformAssemblyStubs> Stubs { get { lock (_stubs) return _stubs.ToArray(); } }
 
     private HashSet<PlatformAssemblyStubs> _stubs = new HashSet<PlatformAssemblyStubs>();
 
@@ -373,12 +373,14 @@ namespace Rhino.Runtime.Code.Languages.PythonNet.Stubs
 
     public bool Add(PlatformAssemblyStubs stubs)
     {
-      return _stubs.Add(stubs);
+      lock (_stubs)
+        return _stubs.Add(stubs);
     }
 
     public bool Remove(PlatformAssemblyStubs stubs)
     {
-      return _stubs.Remove(stubs);
+      lock (_stubs)
+        return _stubs.Remove(stubs);
     }
 
     public bool Equals(PlatformIdentity pid)
