@@ -402,7 +402,7 @@ internal class StubsBranch
     {
       var type = BuildTypeId(t.BaseType, thisNS, stubsfile);
       var element = BuildTypeId(t.GetElementType(), thisNS, stubsfile);
-      name = $"{type}[{element}]";
+      return $"{type}[{element}]";
     }
 
     if (t.IsPointer)
