@@ -17,7 +17,7 @@ internal sealed class StubsFile
   static readonly string s_pyiName = "__init__.pyi";
 
   static readonly Regex s_regionFinder =
-    new(@"#\s?region:\s(?<name>.+)\r?\n(?<contents>(.|\n|\r\n)+?)#\s?endregion\r?\n");
+    new(@"#\s?region:\s(?<name>[^\r\n]+)\r?\n(?<contents>(.|\n|\r\n)+?)#\s?endregion\r?\n");
 
   static readonly Regex s_exportFinder = new("\"(?<name>.+?)\"");
   static readonly Regex s_assemblyFinder = new(@"(?<name>.+), Version=(?<version>.+)");
