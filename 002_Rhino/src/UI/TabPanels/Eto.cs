@@ -791,7 +791,7 @@ namespace Rhino.UI.TabPanels
         // The replacement selection is made only after _settingSideBar is cleared, so this
         // assignment also pushes the new tool bar's side bar group through
         // TabPanels.SetSideBarGroup.
-        SelectedItemId = Items[0].Id;
+        SelectedItemId = Items.Count > 0 ? Items[0].Id : Guid.Empty;
 
         SideBarGroupSet?.Invoke(this, EventArgs.Empty);
       }
