@@ -30,5 +30,15 @@ namespace Rhino.Tests.Options
         settings.DeleteItem(Key);
       }
     }
+
+    // The entries a zone lists include each scrollbar state's thumb colour, with its value.
+    [Fact]
+    public void ContentZone_ListsTheScrollbarThumbColour()
+    {
+      var zone = NewContentZone();
+
+      var thumb = Assert.Single(zone.Enumerate(), e => e.Id.EndsWith("Scrollbar.Enabled.Thumb"));
+      Assert.Equal(zone.Scrollbar.Enabled.Thumb, thumb.Value);
+    }
   }
 }
