@@ -49,9 +49,9 @@ namespace Rhino.Tests.ObjectProperties
       return collection;
     }
 
-    static ObjectPropertiesPage ShownPage(RhinoDoc doc, string title)
+    static ObjectPropertiesPage ShownPage(RhinoDoc doc, string title, int defaultPage = 0)
     {
-      var page = RhinoPageHooks.PagesInCollection(Collection(doc, 0)).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == title);
+      var page = RhinoPageHooks.PagesInCollection(Collection(doc, defaultPage)).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == title);
       var args = new ObjectPropertiesPageEventArgs(page, doc);
       Assert.True(page.ShouldDisplay(args));
       _ = page.PageControl;
@@ -106,6 +106,23 @@ namespace Rhino.Tests.ObjectProperties
 
       var channel = Assert.Single(section.ViewModel.ChannelList);
       Assert.Equal(("1", "Box", true), (channel.Number, channel.Type, channel.WidgetShown));
+    }
+
+    // With nothing selected, a letter typed in the Viewport page's wallpaper filename box is
+    // ignored: the active viewport keeps its wallpaper.
+    [Fact]
+    public void ViewportPage_LetterInWallpaperFilename_KeepsTheWallpaper()
+    {
+      var doc = NewDoc();
+      var viewport = doc.Views.ActiveView.ActiveViewport;
+      viewport.SetWallpaper("sky.png", false, true);
+      var page = ShownPage(doc, "Viewport", 2);
+      var filename = ((Container)page.PageControl).Children.OfType<TextBox>().Single(t => t.PlaceholderText == "(none)");
+
+      typeof(Control).GetMethod("OnKeyDown", Any).Invoke(filename, new object[] { new KeyEventArgs(Keys.A, KeyEventType.KeyDown, 'a') });
+      Application.Instance.RunIteration();
+
+      Assert.Equal("sky.png", viewport.WallpaperFilename);
     }
 
     // O15: a scale X of 2 typed in the Block Instance page's Transform section scales the
