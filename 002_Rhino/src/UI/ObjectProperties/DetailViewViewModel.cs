@@ -284,6 +284,7 @@ namespace Rhino.UI.ObjectProperties
 
       var zoomed = detail.Viewport?.ZoomExtents();
       if (!(zoomed ?? false)) return;
+      detail.CommitViewportChanges();
 
       // The new scale is read back on idle, after the zoom has redrawn. Unsubscribing first keeps
       // at most one pending handler when Fit is picked repeatedly.
