@@ -238,6 +238,23 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("Cut A", doc.Objects.FindId(plane.Id).Attributes.Name);
     }
 
+    // A clipping plane whose annotation style is gone takes the current style ("Main") when its
+    // page is shown, though a deleted style sits before it in the table.
+    [Fact]
+    public void ClippingPlanePage_GivesAPlaneWithAMissingStyleTheCurrentStyle()
+    {
+      var doc = NewDoc();
+      doc.DimStyles[doc.DimStyles.Add(new DimensionStyle { Name = "Old" }, false)].IsDeleted = true;
+      var main = doc.DimStyles.Add(new DimensionStyle { Name = "Main" }, false);
+      doc.DimStyles.Add(new DimensionStyle { Name = "Other" }, false);
+      doc.DimStyles.SetCurrent(main, true);
+      var plane = AddSelected(doc, new ClippingPlaneObject { ObjectType = ObjectType.ClipPlane, Geometry = new ClippingPlaneSurface { DimensionStyleId = Guid.NewGuid() } });
+
+      ShownPage(doc, 0, "Clipping Plane Properties");
+
+      Assert.Equal(doc.DimStyles[main].Id, ((ClippingPlaneObject)doc.Objects.FindId(plane.Id)).ClippingPlaneGeometry.DimensionStyleId);
+    }
+
     // While the Clipping Plane page picks the objects it clips, the selection is cleared; the page
     // stays listed then, though no clipping plane is selected.
     [Fact]
