@@ -329,6 +329,34 @@ namespace Rhino.Tests.DialogPanels
       }
     }
 
+    // The Hatch Properties page with two hatches of different pattern colours selected: the
+    // background fill the user sets lands on both, and each keeps its own pattern colour.
+    [Fact]
+    public void HatchPageFillKeepsVaryingPatternColours()
+    {
+      var doc = NewDoc();
+      foreach (var pattern in HatchPattern.GetDefaultHatchPatterns())
+        doc.HatchPatterns.Add(pattern);
+      var grid = doc.HatchPatterns.FindName("Grid").Index;
+      var red = AddSelected(doc, new HatchObject { ObjectType = ObjectType.Hatch, Geometry = new Rhino.Geometry.Hatch { PatternIndex = grid } });
+      red.Attributes.ColorSource = ObjectColorSource.ColorFromObject;
+      red.Attributes.ObjectColor = System.Drawing.Color.Red;
+      var blue = AddSelected(doc, new HatchObject { ObjectType = ObjectType.Hatch, Geometry = new Rhino.Geometry.Hatch { PatternIndex = grid } });
+      blue.Attributes.ColorSource = ObjectColorSource.ColorFromObject;
+      blue.Attributes.ObjectColor = System.Drawing.Color.Blue;
+      var vm = PageViewModel<Rhino.UI.ViewModels.HatchObjectPropertiesViewModel>(doc, "Hatch Properties");
+
+      vm.BackFillDisplayColor = Eto.Drawing.Colors.Green;
+      vm.BackFillDisplaySourceMode = Rhino.UI.Controls.DisplayAndPrintColorSourceMode.Color;
+
+      var red_now = doc.Objects.FindId(red.Id).Attributes;
+      var blue_now = doc.Objects.FindId(blue.Id).Attributes;
+      Assert.Equal(System.Drawing.Color.Green.ToArgb(), red_now.HatchBackgroundFillColor.ToArgb());
+      Assert.Equal(System.Drawing.Color.Green.ToArgb(), blue_now.HatchBackgroundFillColor.ToArgb());
+      Assert.Equal(System.Drawing.Color.Red.ToArgb(), red_now.ObjectColor.ToArgb());
+      Assert.Equal(System.Drawing.Color.Blue.ToArgb(), blue_now.ObjectColor.ToArgb());
+    }
+
     // D37: the host asks for an icon's SVG through the SVGFromResourceIdHook callback; an id the
     // user's IconSwitch settings map to a resource without a dark variant gives the light SVG in
     // dark mode too, and an unknown id gives "".
