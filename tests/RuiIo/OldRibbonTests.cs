@@ -111,6 +111,53 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
+    /// <summary>A file whose Main toolbar has one button, running mainScript, linked to the Lines toolbar,
+    /// whose one button runs macro (_Line).</summary>
+    static RuiFile LinkedFile(string mainScript, Guid lines, Guid macro)
+    {
+      var main = Guid.NewGuid();
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".rui");
+      System.IO.File.WriteAllText(path, "<RhinoUI major_ver=\"3\" minor_ver=\"0\" guid=\"" + Guid.NewGuid() + "\"><macros>" +
+        "<macro_item guid=\"" + main + "\"><text><locale_1033>Lines</locale_1033></text><script>" + mainScript + "</script></macro_item>" +
+        "<macro_item guid=\"" + macro + "\"><text><locale_1033>Line</locale_1033></text><script>_Line</script></macro_item></macros><tool_bars>" +
+        "<tool_bar guid=\"" + Guid.NewGuid() + "\"><text><locale_1033>Main</locale_1033></text><tool_bar_item guid=\"" + Guid.NewGuid() + "\">" +
+        "<left_macro_id>" + main + "</left_macro_id><link>" + lines + "</link></tool_bar_item></tool_bar>" +
+        "<tool_bar guid=\"" + lines + "\"><text><locale_1033>Lines</locale_1033></text><tool_bar_item guid=\"" + Guid.NewGuid() + "\">" +
+        "<left_macro_id>" + macro + "</left_macro_id></tool_bar_item></tool_bar></tool_bars></RhinoUI>");
+      return RuiFile.FromFileName(path);
+    }
+
+    static void Press(Control control, bool release)
+    {
+      var callback = (Control.ICallback)((Eto.ICallbackSource)control).Callback;
+      var e = new MouseEventArgs(MouseButtons.Primary, Keys.None, new Eto.Drawing.PointF(1, 1));
+      callback.OnMouseDown(control, e);
+      if (release) { callback.OnMouseUp(control, e); }
+    }
+
+    // A button linked to another toolbar, with no command of its own, opens that toolbar as a
+    // fly-out at a click; a click on the fly-out's button runs its command and the linked button
+    // takes that command.
+    [Fact]
+    public void FlyoutButtonClick_LinkedButtonTakesItsCommand()
+    {
+      EtoApp.Ensure();
+      Guid lines = Guid.NewGuid(), macro = Guid.NewGuid();
+      var file = LinkedFile("", lines, macro);
+      var main = new RuiToolBarControl(file.ToolBars.Collection.Values.Single(t => t.Id != lines));
+      var button = main.Children.OfType<RuiToolBarControlItem>().Single();
+      Press(button, true);
+      Application.Instance.RunIteration();
+      var flyout = Application.Instance.Windows.OfType<RuiToolBarFlyoutControl>().Single(w => w.Visible);
+      try
+      {
+        Press(flyout.ContentToolBarControl.Children.OfType<RuiToolBarControlItem>().Single(), true);
+        Assert.Equal("_Line", UnsafeNativeMethods.ToolBarButtonClicks.Last().Item1);
+        Assert.Equal(macro, button.ToolBarItem.LeftMacroId);
+      }
+      finally { flyout.Close(); }
+    }
+
     // The button editor's link list: two toolbars with the same title are both listed, after "(No link)".
     [Fact]
     public void ButtonEditorLinkList_ListsToolbarsWithTheSameTitle()
