@@ -158,6 +158,23 @@ namespace Rhino.Tests.RuiIo
       finally { flyout.Close(); }
     }
 
+    // A linked button with a command of its own opens its fly-out when held; pressed and released
+    // once before being held, it still opens one fly-out, not two.
+    [Fact]
+    public void HoldLinkedButtonAfterAClick_OpensOneFlyout()
+    {
+      EtoApp.Ensure();
+      var lines = Guid.NewGuid();
+      var file = LinkedFile("_Polyline", lines, Guid.NewGuid());
+      var button = new RuiToolBarControl(file.ToolBars.Collection.Values.Single(t => t.Id != lines)).Children.OfType<RuiToolBarControlItem>().Single();
+      Press(button, true);
+      Press(button, false);
+      Application.Instance.RunIteration();
+      var flyouts = Application.Instance.Windows.OfType<RuiToolBarFlyoutControl>().Where(w => w.Visible).ToList();
+      flyouts.ForEach(f => f.Close());
+      Assert.Single(flyouts);
+    }
+
     // The button editor's link list: two toolbars with the same title are both listed, after "(No link)".
     [Fact]
     public void ButtonEditorLinkList_ListsToolbarsWithTheSameTitle()
