@@ -339,7 +339,9 @@ namespace Rhino.UI.RuiIo.Controls
 
             case ".pgn":
             default:
-              preview = DrawingUtilities.BitmapFromSvg(svg, Model.ImageSize, Model.ImageSize, false);
+              // A dark export without a separate dark SVG recolors the light one, as the dark preview
+              // does, unless the light image is used for dark modes.
+              preview = DrawingUtilities.BitmapFromSvg(svg, Model.ImageSize, Model.ImageSize, darkMode && string.IsNullOrEmpty(Model.SvgDark) && !Model.UseSameImageOption);
               // When rendering yields no bitmap, no file is written and no message is shown.
               if (preview == null)
                 break;
