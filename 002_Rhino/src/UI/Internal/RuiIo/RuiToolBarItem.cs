@@ -55,12 +55,11 @@ namespace Rhino.UI.Internal.RuiIo
       LinkedToolBarId = copyFrom.LinkedToolBarId;
       LinkedToolBarFileId = copyFrom.LinkedToolBarFileId;
       ButtonType = copyFrom.ButtonType;
-      // A null ButtonText stays null; otherwise the existing ButtonText is filled in place by
-      // CopyFrom.
+      // A null ButtonText stays null; otherwise the copy gets its own copy of the source's text.
       if (copyFrom.ButtonText == null)
         ButtonText = null;
       else
-        ButtonText.CopyFrom(copyFrom.ButtonText);
+        ButtonText = copyFrom.ButtonText.Copy();
       DisplayStyle = copyFrom.DisplayStyle;
       DisplayModeFromParent = copyFrom.DisplayModeFromParent;
       ItemLinkStyle = copyFrom.ItemLinkStyle;
