@@ -184,6 +184,29 @@ namespace Rhino.Tests.RuiIo
       RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.RuiClose, fileId, Guid.Empty, IntPtr.Zero, 0);
     }
 
+    // Old toolbars: the native core writes a linked .rui to a new path; an unchanged toolbar whose
+    // button has its own button text is written with that text.
+    [Fact]
+    public void WriteRuiFile_KeepsButtonTextOfUnchangedToolBar()
+    {
+      EtoApp.Ensure();
+      var folder = Path.Combine(Path.GetTempPath(), "rui-host-tests-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var path = Path.Combine(folder, "Buttons.rui");
+      File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<RhinoUI major_ver=\"3\" minor_ver=\"0\" guid=\"" + Guid.NewGuid() + "\">\n" +
+        "  <tool_bars>\n    <tool_bar guid=\"" + Guid.NewGuid() + "\">\n      <text><locale_1033>Buttons</locale_1033></text>\n" +
+        "      <tool_bar_item guid=\"" + Guid.NewGuid() + "\">\n        <button_text><locale_1033>Go</locale_1033></button_text>\n      </tool_bar_item>\n" +
+        "    </tool_bar>\n  </tool_bars>\n</RhinoUI>\n");
+      CRhToolbarHooks.SetHooks();
+      Guid fileId;
+      using (var wrapper = new StringWrapper(path))
+        fileId = RhcStandIn_CallRuiGuidHook((int)ToolBarCommandIdType.LinkToFile, wrapper.ConstPointer, Guid.Empty, Guid.Empty, Guid.Empty, 0);
+      var copy = Path.Combine(folder, "Copy.rui");
+      using (var wrapper = new StringWrapper(copy))
+        Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)ToolBarCommandIdType.WriteRuiFile, fileId, Guid.Empty, wrapper.ConstPointer, 0));
+      Assert.Contains("<locale_1033>Go</locale_1033>", File.ReadAllText(copy));
+    }
+
     /// <summary>A menu hook the native core keeps (Mono hands back the library's own delegate for it).</summary>
     static Delegate MenuHook(string name, Type type) => System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(RhcStandIn_GetHook("CRhCmnToolBarsCallbacks_SetMenuHooks." + name), type);
   }
