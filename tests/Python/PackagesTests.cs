@@ -173,5 +173,14 @@ namespace Rhino.Tests.Python
       Assert.Equal(new[] { "requests", "rich" }, pep723.Directive.Specs.Specs.Select(s => s.Id).ToArray());
     }
 
+    // P16: a PEP 723 block's table after the dependencies adds no requirements.
+    [PythonFact]
+    public void ScriptBlockTableIsNoRequirement()
+    {
+      var block = "# /// script\n# dependencies = [\"rich\"]\n# [tool.uv]\n# constraint-dependencies = [\"urllib3<2\"]\n# ///\nimport rich\n";
+      var pep723 = Assert.Single(_py.Language.CreateCode(block).Text.GetPackageSpecs().Entries);
+      Assert.Equal(new[] { "rich" }, pep723.Directive.Specs.Specs.Select(s => s.Id).ToArray());
+    }
+
   }
 }
