@@ -85,5 +85,15 @@ namespace Rhino.Tests.Python
       library.NotifyChanged();
       Assert.Equal("xx", File.ReadAllText(marker));
     }
+
+    // P6/P7: a script that runs another code keeps its printed text going to its own stream after it.
+    [PythonFact]
+    public void NestedRunKeepsTheOuterStream()
+    {
+      var inner = _py.Language.CreateCode("print('inner')");
+      Action runInner = () => inner.Run(new RunContext { OutputStream = new MemoryStream() });
+      var ctx = _py.Run("print('before')\nrun()\nprint('after')", new Dictionary<string, object> { ["run"] = runInner });
+      Assert.Equal("before\ninner\nafter\n", ctx.Written);
+    }
   }
 }
