@@ -95,5 +95,20 @@ namespace Rhino.Tests.Python
       var ctx = _py.Run("print('before')\nrun()\nprint('after')", new Dictionary<string, object> { ["run"] = runInner });
       Assert.Equal("before\ninner\nafter\n", ctx.Written);
     }
+
+    // P6: a code that refers to a folder with a quote in its name runs.
+    [PythonFact]
+    public void FolderReferenceWithQuoteRuns()
+    {
+      var dir = Path.Combine(_py.Root, "o'neil");
+      Directory.CreateDirectory(dir);
+      var code = _py.Language.CreateCode("b = 1");
+      code.References.Add(new CompileReference("lib", Path.Combine(dir, "lib.py"), false));
+      code.Outputs.Add("b");
+      var ctx = new RunContext();
+      code.Run(ctx);
+      Assert.True(ctx.Outputs.TryGet("b", out var b));
+      Assert.Equal(1, b);
+    }
   }
 }
