@@ -148,5 +148,17 @@ namespace Rhino.Tests.Python
       var failed = (CPythonRuntime)_py.FirstStart.Runtime;
       Assert.Throws<LanguageException>(() => failed.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture);
     }
+
+    // P22: the stubs name an array type as System.Array of its element, qualified once.
+    [PythonFact]
+    public void StubsQualifyArrayTypesOnce()
+    {
+      var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
+      var dir = Path.Combine(_py.Root, "p22arrays");
+      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(Activator.CreateInstance(treeType, typeof(CPythonRuntime).Assembly), new object[] { dir });
+      var stubs = File.ReadAllText(Path.Combine(dir, "Rhino", "Runtime", "Code", "Languages", "PythonNet", "__init__.pyi"));
+      Assert.Contains("    def Release(self) -> System.Array[int]: ...", stubs);
+    }
+
   }
 }
