@@ -39,7 +39,7 @@ namespace Rhino.UI.RuiIo.Controls
     private bool _cachedDarkModeValue = false;
     private void OnRhinoAppSettingsChanged(object sender, EventArgs e)
     {
-      // Act only when the dark-mode state differs from the value captured in OnLoadComplete.
+      // Act only when the dark-mode state differs from the last value seen.
       if (_cachedDarkModeValue != HostUtils.RunningInDarkMode)
       {
         _cachedDarkModeValue = HostUtils.RunningInDarkMode;
