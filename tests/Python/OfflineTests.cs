@@ -52,15 +52,20 @@ namespace Rhino.Tests.Python
       Assert.Equal(7, CPythonRuntimeConfigs.LoadConfigs(file).RuntimeInfo.Patch);
     }
 
+    static void BuildStubs(System.Reflection.Assembly assembly, string dir)
+    {
+      var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
+      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(Activator.CreateInstance(treeType, assembly), new object[] { dir });
+    }
+
     // P22: stubs are generated for an assembly (the language's own: namespace
-    // Rhino.Runtime.Code.Languages.PythonNet); instance methods take self, setters the value's type.
+    // Rhino.Runtime.Code.Languages.PythonNet); instance methods take self, setters the value's type,
+    // an array is System.Array of its element, qualified once.
     [Fact]
     public void StubsAreGeneratedForAnAssembly()
     {
-      var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
-      var tree = Activator.CreateInstance(treeType, typeof(CPythonRuntime).Assembly);
       var dir = Path.Combine(Root, "p22");
-      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(tree, new object[] { dir });
+      BuildStubs(typeof(CPythonRuntime).Assembly, dir);
 
       Assert.Contains("__all__ = [\"Runtime\"]", File.ReadAllText(Path.Combine(dir, "Rhino", "__init__.pyi")));
       var stubs = File.ReadAllText(Path.Combine(dir, "Rhino", "Runtime", "Code", "Languages", "PythonNet", "__init__.pyi"));
@@ -68,12 +73,28 @@ namespace Rhino.Tests.Python
       Assert.Contains("class CPythonRuntime(", stubs);
       Assert.Contains("    def QueryPackages(self) -> ", stubs);
       Assert.Contains("    def CurrentCulture(self, value: Globalization.CultureInfo): ...", stubs);
+      Assert.Contains("    def Release(self) -> System.Array[int]: ...", stubs);
 
       // The host's: a static settable property is written once, from its getter; a static event as the event only.
       var host = Path.Combine(Root, "p22host");
-      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(Activator.CreateInstance(treeType, typeof(RhinoApp).Assembly), new object[] { host });
+      BuildStubs(typeof(RhinoApp).Assembly, host);
       Assert.Equal(new[] { "    CommandPrompt: str", "    Idle: System.EventHandler" },
         File.ReadAllLines(Path.Combine(host, "Rhino", "__init__.pyi")).Where(l => l.Contains("CommandPrompt:") || l.Contains("Idle:")));
+    }
+
+    // P22: a stubs file left with Windows line ends keeps one Exports region when another
+    // assembly's stubs are written into its folder.
+    [Fact]
+    public void StubsFileWithWindowsLineEndsKeepsOneExportsRegion()
+    {
+      var dir = Path.Combine(Root, "p22crlf");
+      BuildStubs(typeof(CPythonRuntime).Assembly, dir);
+      var file = Path.Combine(dir, "Rhino", "__init__.pyi");
+      File.WriteAllText(file, File.ReadAllText(file).Replace("\n", "\r\n"));
+      BuildStubs(typeof(RhinoApp).Assembly, dir);
+      var text = File.ReadAllText(file);
+      Assert.Single(System.Text.RegularExpressions.Regex.Matches(text, "# region: Exports").Cast<System.Text.RegularExpressions.Match>());
+      Assert.Contains("\"Runtime\"", text.Substring(0, text.IndexOf("# endregion")));
     }
   }
 }

@@ -148,33 +148,5 @@ namespace Rhino.Tests.Python
       var failed = (CPythonRuntime)_py.FirstStart.Runtime;
       Assert.Throws<LanguageException>(() => failed.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture);
     }
-
-    // P22: the stubs name an array type as System.Array of its element, qualified once.
-    [PythonFact]
-    public void StubsQualifyArrayTypesOnce()
-    {
-      var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
-      var dir = Path.Combine(_py.Root, "p22arrays");
-      treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(Activator.CreateInstance(treeType, typeof(CPythonRuntime).Assembly), new object[] { dir });
-      var stubs = File.ReadAllText(Path.Combine(dir, "Rhino", "Runtime", "Code", "Languages", "PythonNet", "__init__.pyi"));
-      Assert.Contains("    def Release(self) -> System.Array[int]: ...", stubs);
-    }
-
-    // P22: a stubs file left with Windows line ends keeps one Exports region when another
-    // assembly's stubs are written into its folder.
-    [PythonFact]
-    public void StubsFileWithWindowsLineEndsKeepsOneExportsRegion()
-    {
-      var treeType = typeof(CPythonRuntime).Assembly.GetType("Rhino.Runtime.Code.Languages.PythonNet.Stubs.StubsTree");
-      var build = treeType.GetMethod("BuildStubs", new[] { typeof(string) });
-      var dir = Path.Combine(_py.Root, "p22crlf");
-      build.Invoke(Activator.CreateInstance(treeType, typeof(CPythonRuntime).Assembly), new object[] { dir });
-      var file = Path.Combine(dir, "Rhino", "__init__.pyi");
-      File.WriteAllText(file, File.ReadAllText(file).Replace("\n", "\r\n"));
-      build.Invoke(Activator.CreateInstance(treeType, typeof(RhinoApp).Assembly), new object[] { dir });
-      var text = File.ReadAllText(file);
-      Assert.Single(System.Text.RegularExpressions.Regex.Matches(text, "# region: Exports").Cast<System.Text.RegularExpressions.Match>());
-      Assert.Contains("\"Runtime\"", text.Substring(0, text.IndexOf("# endregion")));
-    }
   }
 }
