@@ -99,7 +99,7 @@ namespace Rhino.UI.RuiIo
                 // Standard buttons in the list, or already in Main, are left out.
                 foreach (var i in mac2.Collection)
                 {
-                    if (!macIdsToSkip.Contains(i.Key) && !mac1.Collection.TryGetValue(i.Key, out _))
+                    if (!macIdsToSkip.Contains(i.Key) && !mac1.Collection.ContainsKey(i.Key))
                         macStandardMainToolBar.Collection[i.Key] = new RuiToolBarItem(macStandardMainToolBar, i.Value);
                 }
                 // Replaces any toolbar already stored under this id, so a second call overwrites
