@@ -110,7 +110,7 @@ namespace Rhino.Resources
               iconWriter.Write((short)0);
               iconWriter.Write((short)32);
               iconWriter.Write((int)ms.Length);
-              iconWriter.Write((int)22);
+              iconWriter.Write(22);
               iconWriter.Write(ms.ToArray());
               iconWriter.Flush();
               icon.Position = 0;
