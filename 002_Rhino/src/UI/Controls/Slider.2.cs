@@ -781,7 +781,7 @@ namespace Rhino.UI.Controls
             unitInc *= Math.Min(MaxExponentialIncrement, 1 + (unitInc / DragStepExponentialIncrementDistance));
           }
 
-          unitInc = (int)Math.Min(MaxIncrement, unitInc);
+          unitInc = Math.Min(MaxIncrement, unitInc);
 
           var stepCount = new StepperEventArgs(direction);
           _step?.Invoke(stepCount, unitInc);
