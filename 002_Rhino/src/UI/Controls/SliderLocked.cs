@@ -26,7 +26,7 @@ namespace Rhino.UI.Controls
           m_bIsLocked = bLock;
           if (bLock)
           {
-            m_dLockedValue = (double)base.Value1.Value;
+            m_dLockedValue = base.Value1.Value;
           }
         }
         return bIsLocked;
