@@ -1594,7 +1594,7 @@ namespace Rhino.UI.DialogPanels
                     // On OSX, when drag not dropped, we have to default panel viewmodel layer index.
                     vm.ForeignDropLayerIndex = -2147483647;
 
-                    var drag_info = (TreeGridViewDragInfo)GetDragInfo(args);
+                    var drag_info = GetDragInfo(args);
                     if (drag_info != null)
                     {
                         drag_info.RestrictToOver();
@@ -1637,7 +1637,7 @@ namespace Rhino.UI.DialogPanels
                     vm.ForeignDropLayerIndex = -2147483647;
 
                     // Dragging from outside LayersPanel.
-                    var drag_info = (TreeGridViewDragInfo)GetDragInfo(args);
+                    var drag_info = GetDragInfo(args);
                     if (drag_info != null)
                     {
                         // Foreign data can only be dropped onto a row, never between rows, so the
@@ -1690,7 +1690,7 @@ namespace Rhino.UI.DialogPanels
                 }
 
                 LastDragOverLocation = args.Location;
-                var layers_drag_info = (TreeGridViewDragInfo)GetDragInfo(args);
+                var layers_drag_info = GetDragInfo(args);
                 // If the drag info matches the last one evaluated, the earlier verdict stands and
                 // CanDropSelectedLayers is not queried again. This also covers a null drag info.
                 if (layers_drag_info == null || LastDragInfo.CompareTo(layers_drag_info))
@@ -1743,7 +1743,7 @@ namespace Rhino.UI.DialogPanels
             try
             {
                 var vm = ViewModel;
-                var drag_info = (TreeGridViewDragInfo)GetDragInfo(args);
+                var drag_info = GetDragInfo(args);
                 if (vm != null && drag_info != null)
                 {
                     // The order of these checks matters: an internal layer drag is tested first,
