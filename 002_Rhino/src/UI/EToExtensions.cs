@@ -526,7 +526,7 @@ namespace Rhino.UI
         {
           uint sn = (uint)rtn;
           if (sn == macControllerRuntimeSerialNumber)
-            form.Properties[RhinoDocPropertyKey] = (uint)docRuntimeSerialNumber;
+            form.Properties[RhinoDocPropertyKey] = docRuntimeSerialNumber;
         }
       }
     }
