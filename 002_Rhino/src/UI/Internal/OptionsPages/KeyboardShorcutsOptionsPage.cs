@@ -408,7 +408,7 @@ internal class KeyboardShorcutsOptionsPage
        {
          // In Edit mode the update is sent only if some row has different keys. If no row differs,
          // the click leaves the dialog open.
-         if (((IEnumerable<object>)ParentControl.DataStore!).Cast<MacroPair>().Any(x => x.GetKeys() != macro!.GetKeys()))
+         if (ParentControl.DataStore!.Cast<MacroPair>().Any(x => x.GetKeys() != macro!.GetKeys()))
          {
            Close(new MacroResult(macro, RequestedAction.Update));
          }
@@ -417,7 +417,7 @@ internal class KeyboardShorcutsOptionsPage
        {
          // If the captured keys already match a row, Add becomes Update, which replaces the
          // selected row rather than adding a second row with the same keys.
-         if (((IEnumerable<object>)ParentControl.DataStore!).Cast<MacroPair>().Any(x => x.GetKeys() == macro!.GetKeys()))
+         if (ParentControl.DataStore!.Cast<MacroPair>().Any(x => x.GetKeys() == macro!.GetKeys()))
          {
            Close(new MacroResult(macro, RequestedAction.Update));
            return;
