@@ -666,16 +666,16 @@ namespace Rhino.UI.Internal.OptionsPages
         {
           // This divides by 1024 rather than definition_mb, so this branch reports kilobytes for
           // anything under one megabyte.
-          add_text = ((uint)(memory_usage / 1024)).ToString() + "KB";
+          add_text = (memory_usage / 1024).ToString() + "KB";
         }
         else
         {
-          add_text = ((uint)(memory_usage / definition_mb)).ToString() + "MB";
+          add_text = (memory_usage / definition_mb).ToString() + "MB";
         }
       }
       else
       {
-        add_text = ((uint)(memory_usage / definition_gb)).ToString() + "GB";
+        add_text = (memory_usage / definition_gb).ToString() + "GB";
       }
       memory_usage_lb.Text = memory_usage_text + add_text;
     }
