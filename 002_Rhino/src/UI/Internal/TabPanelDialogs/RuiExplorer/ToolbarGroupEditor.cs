@@ -103,7 +103,7 @@ sealed class ToolbarGroupEditor : Panel, IExplorerPage {
       !ToolbarSettings.UseNewWindowLayouts
         ? (IToolbarSettings)new OldToolbarSettings(readOnly: false)
         : new ToolbarSettings(readOnly: false)
-    ) as IToolbarSettings;
+    );
     settings.Tabs.HideSingleTabWhenDocked = false;
     settings.Buttons.ButtonSize = 24;
     settings.Buttons.ButtonPadding = 3;
