@@ -287,16 +287,16 @@ namespace Rhino.UI.Internal.TabPanels.Controls
     {
         Band.Iterate( ( int index, int count, DockSiteBandItem item ) =>
         {
-            TabPanelDockBar bar = item.DockBar as TabPanelDockBar;
+            TabPanelDockBar bar = item.DockBar;
             if( bar != null )
             {
                 if( bar.Id == PanelIds.MacCommandPrompt ) _snapInterval = Drawing.ToolBarButtonSize.Height;
-                fudge = (int)7 + 1;
+                fudge = 7 + 1;
                 if( bar.Id == PanelIds.MacHistoryPanel || ( CommandPanels.UseEtoCommandUI && bar.Id == PanelIds.CommandHistory && CommandPanels.PromptLocation != CommandPromptLocation.Docked ) )
                 {
                     _snapInterval = 1;
                     fudge = HostUtils.RunningOnOSX ? 8 : 16;
-                    ctrl.MinimumSize = new Size( (int)(7 * 4), 16 );
+                    ctrl.MinimumSize = new Size( 7 * 4, 16 );
                 }
             }
             
