@@ -24,7 +24,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
             if (!args.TryGetPoint2i("location", out var point))
                 point = Mouse.Position.ToSystemDrawing();
 
-            Rhino.RhinoDoc doc = args.TryGetUnsignedInt("docSN", out uint docSN) ? Rhino.RhinoDoc.FromRuntimeSerialNumber( (uint) docSN) : null;
+            Rhino.RhinoDoc doc = args.TryGetUnsignedInt("docSN", out uint docSN) ? Rhino.RhinoDoc.FromRuntimeSerialNumber( docSN) : null;
             PopUp(doc, toolBarName, point.ToEto());
         }
 
