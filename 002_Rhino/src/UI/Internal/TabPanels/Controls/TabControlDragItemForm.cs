@@ -621,20 +621,20 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                             // padding width 6, image height 16 and no text, the height is 6 + 16 +
                             // 2 + 6 = 30.
                             _imageOrigin = new PointF(padding.Height, size.Height);
-                            size.Height = (int)(size.Height + imageSize.Height + TextGap);
+                            size.Height = size.Height + imageSize.Height + TextGap;
 
                             if (!showText)
-                                size.Height = (int)(size.Height + padding.Width);
+                                size.Height = size.Height + padding.Width;
 
                             break;
                         case ControlBarDockLocation.Top:
                         case ControlBarDockLocation.Bottom:
                         case ControlBarDockLocation.BottomFlipped:
                             _imageOrigin = new PointF(size.Width, padding.Height);
-                            size.Width = (int)(size.Width + imageSize.Width + TextGap);
+                            size.Width = size.Width + imageSize.Width + TextGap;
 
                             if (!showText)
-                                size.Width = (int)(size.Width + padding.Width);
+                                size.Width = size.Width + padding.Width;
 
                             break;
                         default:
@@ -642,7 +642,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                             // Over a floating dock bar the width grows with the content; a free
                             // floater keeps FloatSize.
                             if (dockBar != null)
-                                size.Width = (int)(size.Width + imageSize.Width + TextGap);
+                                size.Width = size.Width + imageSize.Width + TextGap;
                             break;
                     }
                 }
