@@ -314,7 +314,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
               if (result == Rhino.Commands.Result.Success)
               {
-                (tbp?.HasControl as ToolBarControl)?.RecalcLayout();
+                tbp?.HasControl?.RecalcLayout();
               }
             }
           }
