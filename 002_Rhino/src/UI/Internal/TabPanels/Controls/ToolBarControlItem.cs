@@ -934,7 +934,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         for (var parent = fromControl.Parent; potential != null && parent != null; parent = parent.Parent)
         {
           if (parent is ToolBarControl control)
-            potential = control as ToolBarControl;
+            potential = control;
         }
         var args = new ToolBarControl.RunScriptEventArgs(item, macroItem);
         // Will-run is raised before the script and did-run after it, so listeners see the pair
