@@ -38,7 +38,7 @@ namespace Rhino.UI.Internal.TabPanels.IO
         /// </summary>
         private static uint NextUndoSerialNumber()
         {
-            var value = (uint)(CurrentSerialNumber + 1);
+            var value = CurrentSerialNumber + 1;
             CurrentSerialNumber = value;
             return value;
         }
