@@ -300,7 +300,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             // While a transform is in progress, alpha above 120 drops by 120 so moving shapes look
             // translucent. For example, 255 becomes 135 and 100 stays 100.
             if ( element.IsTransformActive && fillColor.Ab > 120 )
-              fillColor.Ab = (int)Math.Abs((fillColor.Ab - 120));
+              fillColor.Ab = Math.Abs((fillColor.Ab - 120));
             return SvgStyles.Instance.GetBrush(fillColor);
           }
         case GradientFill gradientFill:
@@ -374,7 +374,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       }
 
       if (element.IsTransformActive && strokeColor.Ab > 120)
-        strokeColor.Ab = (int)Math.Abs((strokeColor.Ab - 120));
+        strokeColor.Ab = Math.Abs((strokeColor.Ab - 120));
 
       return SvgStyles.Instance.GetPen(strokeColor, strokeWidthPts, element.StrokeLineCap.GetCap(), element.StrokeLineJoin.GetJoin());
     }
