@@ -1396,10 +1396,10 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         {
 
             var setters = ISvgAttributes<SRectangle>(options);
-            setters.Add("width", (rect, a) => { rect.Width = (NumericValue)a.ReadContentAsNumeric(); return rect; });
-            setters.Add("height", (rect, a) => { rect.Height = (NumericValue)a.ReadContentAsNumeric(); return rect; });
-            setters.Add("x", (rect, a) => { rect.X = (NumericValue)a.ReadContentAsNumeric(); return rect; });
-            setters.Add("y", (rect, a) => { rect.Y = (NumericValue)a.ReadContentAsNumeric(); return rect; });
+            setters.Add("width", (rect, a) => { rect.Width = a.ReadContentAsNumeric(); return rect; });
+            setters.Add("height", (rect, a) => { rect.Height = a.ReadContentAsNumeric(); return rect; });
+            setters.Add("x", (rect, a) => { rect.X = a.ReadContentAsNumeric(); return rect; });
+            setters.Add("y", (rect, a) => { rect.Y = a.ReadContentAsNumeric(); return rect; });
             // Optional Attributes
             setters.Add("rx", (rect, a) => { rect.RX = a.ReadContentAsNumeric(); return rect; });
             setters.Add("ry", (rect, a) => { rect.RY = a.ReadContentAsNumeric(); return rect; });
