@@ -386,7 +386,7 @@ namespace Rhino.UI.Runtime
             }
             else if (!string.IsNullOrEmpty(label))
             {
-                RhinoAnalytics.Instance.Add(command, (string)label);
+                RhinoAnalytics.Instance.Add(command, label);
             }
             return true;
         }
