@@ -7,7 +7,7 @@ namespace Rhino.Tests.Controls
 {
   public class LooseUiTests
   {
-    // D42: nested dictionaries of the allowed primitives become compact JSON; any other type (a
+    // Nested dictionaries of the allowed primitives become compact JSON; any other type (a
     // bool here) is refused.
     [Fact]
     public void SerializeToJson_WritesCompactJsonAndRefusesOtherTypes()
