@@ -23,7 +23,7 @@ namespace Rhino.Tests.Controls
     static void WhenShown<T>(System.Action<T> user) where T : Window
       => Application.Instance.AsyncInvoke(() => user(Application.Instance.Windows.OfType<T>().Last()));
 
-    // D32: the host's "RhColorDialog" callback shows the picker with the colour it passes and
+    // The host's "RhColorDialog" callback shows the picker with the colour it passes and
     // gets back the colour the user picked; an Eto colour dialog the library opens answers through
     // the host's colour dialog and raises ColorChanged.
     [Fact]
@@ -57,7 +57,7 @@ namespace Rhino.Tests.Controls
       Assert.True(changed > 0);
     }
 
-    // D14: picking "Layer name" and layer A in the Text Field dialog builds the layer field
+    // Picking "Layer name" and layer A in the Text Field dialog builds the layer field
     // expression with A's id.
     [Fact]
     public void TextFieldDialog_BuildsTheLayerNameField()
@@ -87,7 +87,7 @@ namespace Rhino.Tests.Controls
       typeof(NumericUpDownWithUnitParsing).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { System.EventArgs.Empty });
     }
 
-    // D12: arrow size and text height typed into the dimension panel land on the selected
+    // Arrow size and text height typed into the dimension panel land on the selected
     // dimension as overrides of its style; text typed in its editor comes back on the next pass.
     [Fact]
     public void DimensionPanel_WritesArrowSizeTextHeightAndText()
