@@ -18,7 +18,7 @@ namespace Rhino.Tests.Controls
   public class SuspectedSlipsTests
   {
 
-    // D32: in the picker's RGB sliders (0-255 mode) red shows as 255, and 255 typed for green
+    // In the picker's RGB sliders (0-255 mode) red shows as 255, and 255 typed for green
     // gives back yellow.
     [Fact]
     public void ColorDialog_RgbBoxes_Show0To255()
@@ -48,7 +48,7 @@ namespace Rhino.Tests.Controls
       Assert.Equal(System.Drawing.Color.FromArgb(255, 255, 0).ToArgb(), picked.ToArgb());
     }
 
-    // R23: a .rui linked by path (with capitals) through the toolbar file hook is listed once, and
+    // A .rui linked by path (with capitals) through the toolbar file hook is listed once, and
     // unlinking it through the hook drops it from the files loaded from disk.
     [Fact]
     public void ToolbarHook_LinkThenUnlink_CapitalisedPath()
