@@ -38,7 +38,7 @@ namespace Rhino.Tests.DialogPanels
 
     static Layer Live(RhinoDoc doc, string name) => doc.Layers.FirstOrDefault(l => !l.IsDeleted && l.Name == name);
 
-    // D1: the Layers panel lists the two layers, adds a third, renames it, makes it current and
+    // The Layers panel lists the two layers, adds a third, renames it, makes it current and
     // deletes A; the document's layer table shows each change.
     [Fact]
     public void LayersPanelEditsTheDocumentLayerTable()
@@ -67,7 +67,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(2, doc.Layers.ActiveCount);
     }
 
-    // D1: the current layer is not deleted, and an empty name leaves the layer's name as it was.
+    // The current layer is not deleted, and an empty name leaves the layer's name as it was.
     [Fact]
     public void LayersPanelKeepsTheCurrentLayerAndRefusesAnEmptyName()
     {
@@ -87,7 +87,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.NotNull(Live(doc, "A"));
     }
 
-    // D19: text typed in the Notes panel lands in the document when the pointer leaves the text.
+    // Text typed in the Notes panel lands in the document when the pointer leaves the text.
     [Fact]
     public void NotesPanelWritesTheDocumentNotes()
     {
@@ -127,7 +127,7 @@ namespace Rhino.Tests.DialogPanels
       callback.OnMouseUp(control, e);
     }
 
-    // D20: a left click on End in the Osnap panel turns the host's End snap on.
+    // A left click on End in the Osnap panel turns the host's End snap on.
     [Fact]
     public void OsnapPanelTogglesTheHostSnapModes()
     {
@@ -141,7 +141,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(OsnapModes.End, ModelAidSettings.OsnapModes);
     }
 
-    // D21: a left click on Curves in the selection filter drops curves from the global filter.
+    // A left click on Curves in the selection filter drops curves from the global filter.
     [Fact]
     public void SelectionFilterNarrowsObjectTypes()
     {
@@ -156,7 +156,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.NotEqual(ObjectType.None, SelectionFilterSettings.GlobalGeometryFilter & ObjectType.Surface);
     }
 
-    // D9: the Hatch dialog hands the pattern, scale and rotation (radians) back in its arguments.
+    // The Hatch dialog hands the pattern, scale and rotation (radians) back in its arguments.
     [Fact(Skip = "the hatch dialog's gradient control loads the host's node-editor plug-in assembly by its file name from the plug-in's folder and its gradient type by full name: a stand-in would have to carry the plug-in's name")]
     public void HatchDialogReturnsPatternScaleAndRotation()
     {
@@ -193,7 +193,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(new[] { Live(doc, "A").Index }, layers);
     }
 
-    // D1: clicking the lock of the current layer leaves it unlocked.
+    // Clicking the lock of the current layer leaves it unlocked.
     [Fact]
     public void LayersPanelDoesNotLockTheCurrentLayer()
     {
