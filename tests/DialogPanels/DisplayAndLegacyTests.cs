@@ -24,7 +24,7 @@ namespace Rhino.Tests.DialogPanels
 
     static DisplayPipeline NewPipeline() => new DisplayPipeline { FrameSize = new System.Drawing.Size(200, 100) };
 
-    // D13: on the registered Center-mark page (the legacy dimension panel), a centermark size
+    // On the registered Center-mark page (the legacy dimension panel), a centermark size
     // typed into the panel lands on the centermark. UpdatePage builds the page's view model only
     // on Windows and Mac; here the test hands the page's own model to its panel as UpdatePage
     // does there.
@@ -48,7 +48,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(0.75, ((Dimension)doc.Objects.FindId(mark.Id).Geometry).CentermarkSize, 6);
     }
 
-    // D36: a line, a rectangle and a text drawn with Eto reach the pipeline's 2-D calls at the
+    // A line, a rectangle and a text drawn with Eto reach the pipeline's 2-D calls at the
     // coordinates given, with the pen's colour and the text's string.
     [Fact]
     public void EtoGraphics_DrawsLineRectangleAndTextIntoThePipeline()
@@ -74,7 +74,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(5, ((Point2d)text[2]).X, 3);
     }
 
-    // D36: an image keeps one display bitmap across frames (the bitmap cache), drawn at its place.
+    // An image keeps one display bitmap across frames (the bitmap cache), drawn at its place.
     [Fact]
     public void EtoGraphics_ReusesTheDisplayBitmapOfAnImage()
     {
