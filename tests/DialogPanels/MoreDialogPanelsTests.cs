@@ -46,7 +46,7 @@ namespace Rhino.Tests.DialogPanels
       return args;
     }
 
-    // D2: from the Layers panel's section-style cell, picking the document style S1 in the
+    // From the Layers panel's section-style cell, picking the document style S1 in the
     // Section Style dialog and pressing OK gives layer A that style.
     [Fact]
     public void SectionStyleDialogSetsTheLayerStyle()
@@ -76,7 +76,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(s1, doc.Layers.First(l => l.Name == "A").SectionStyleIndex);
     }
 
-    // D2: cancelling the Section Style dialog of a selected object leaves the document's object
+    // Cancelling the Section Style dialog of a selected object leaves the document's object
     // alive.
     [Fact]
     public void SectionStyleDialogKeepsTheSelectedObject()
@@ -90,7 +90,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.False(obj.Disposed);
     }
 
-    // D4: New in the Linetypes panel adds "Linetype 01" to the document's linetype table.
+    // New in the Linetypes panel adds "Linetype 01" to the document's linetype table.
     [Fact]
     public void LinetypesPanelAddsANewLinetype()
     {
@@ -100,7 +100,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.NotNull(doc.Linetypes.FindName("Linetype 01"));
     }
 
-    // D6: the Layouts panel lists the document's two layouts; renaming a row renames the layout.
+    // The Layouts panel lists the document's two layouts; renaming a row renames the layout.
     [Fact]
     public void LayoutsPanelListsAndRenamesLayouts()
     {
@@ -119,7 +119,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal("A", page.PageName);
     }
 
-    // D23: with Dynamic Help on, a command that begins loads its page from the web help address.
+    // With Dynamic Help on, a command that begins loads its page from the web help address.
     [Fact]
     public void HelpPanelFollowsTheRunningCommand()
     {
@@ -143,7 +143,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Contains("path=commands/circle.htm", Uri.UnescapeDataString(web.Url.ToString()));
     }
 
-    // D24: with internet access off, the Tutorials panel lists only the notice and downloads nothing.
+    // With internet access off, the Tutorials panel lists only the notice and downloads nothing.
     [Fact]
     public void TutorialsPanelShowsTheNoticeWithoutInternet()
     {
@@ -162,7 +162,7 @@ namespace Rhino.Tests.DialogPanels
       }
     }
 
-    // D25: an address typed into the Web Browser panel opens with http:// added; Home goes to the
+    // An address typed into the Web Browser panel opens with http:// added; Home goes to the
     // vendor's page.
     [Fact]
     public void WebBrowserPanelNavigatesToTheTypedAddress()
@@ -180,7 +180,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal("https://www.vendor.example/", web.Url.AbsoluteUri);
     }
 
-    // D26: the Markups panel lists the document's two markups; Delete removes the selected one.
+    // The Markups panel lists the document's two markups; Delete removes the selected one.
     [Fact]
     public void MarkupsPanelListsAndDeletesMarkups()
     {
@@ -204,7 +204,7 @@ namespace Rhino.Tests.DialogPanels
     static Delegate NavigationHook<T>(string parameter) where T : Delegate
       => Marshal.GetDelegateForFunctionPointer(RhcStandIn_GetHook("RhinoPanelsIInterop_SetNavigationPanelHooks." + parameter), typeof(T));
 
-    // D27: the native panel host creates a navigation strip through the hook Core.Register hands
+    // The native panel host creates a navigation strip through the hook Core.Register hands
     // it; a second create for the same host disposes the first strip, and an update with three
     // registered panels shows three buttons.
     [Fact]
@@ -228,7 +228,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(3, strips[host].GridLayout.Items.Count);
     }
 
-    // D28-D30: the SubD sweep and loft callbacks answer Failure for an unknown document and show
+    // The SubD sweep and loft callbacks answer Failure for an unknown document and show
     // no dialog; for a document, OK in the dialog answers Success.
     [Theory]
     [InlineData("ShowSweep1SubDCommandDialog")]
@@ -251,7 +251,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal((int)Rhino.Commands.Result.Success, ok);
     }
 
-    // D31: the Bridge dialog sends all four values to the native command when the segments
+    // The Bridge dialog sends all four values to the native command when the segments
     // change, and closing it from the host's callback tells the command it was cancelled.
     [Fact]
     public void BridgeDialogSendsItsValuesToTheCommand()
@@ -277,7 +277,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(new[] { 1 }, UnsafeNativeMethods.BridgeCloses);
     }
 
-    // D31: a straightness typed in the Bridge slider's box (double-click on the marker) and
+    // A straightness typed in the Bridge slider's box (double-click on the marker) and
     // confirmed with Enter, which closes the box, is the one sent to the command.
     [Fact]
     public void BridgeStraightnessTypedInTheSliderBoxIsKept()
@@ -307,7 +307,7 @@ namespace Rhino.Tests.DialogPanels
     delegate int ThemeColorHook(string key, bool darkMode);
     delegate int PaintColorHook(bool dark, int paintColor);
 
-    // D35: the colour hooks Initialize() hands to the native core answer ErrorARGB (123456789)
+    // The colour hooks Initialize() hands to the native core answer ErrorARGB (123456789)
     // for an unknown theme key and an unknown paint colour.
     [Fact]
     public void ColourHooksAnswerErrorForUnknownKeys()
@@ -324,7 +324,7 @@ namespace Rhino.Tests.DialogPanels
     [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
     static extern int RhcStandIn_CallEventLoggingCallback(IntPtr category, IntPtr action, IntPtr label, uint value);
 
-    // D39: a usage event from the native core is refused while internet access is off; with it on
+    // A usage event from the native core is refused while internet access is off; with it on
     // and usage statistics enabled, ("View","Zoom","Extents",3) is recorded as "View.Zoom.Extents" = 3.
     [Fact]
     public void UsageEventsFromTheCoreAreRecorded()
@@ -354,7 +354,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(3, data["View.Zoom.Extents"]);
     }
 
-    // D39: the core's "AnalyticsAddListValue" callback appends each value to the key's list.
+    // The core's "AnalyticsAddListValue" callback appends each value to the key's list.
     [Fact]
     public void AnalyticsListValuesFromTheCoreAreAppended()
     {
