@@ -56,7 +56,7 @@ namespace Rhino.Tests.DialogPanels
       return obj;
     }
 
-    // D43: picking Shaded in the Display panel sets the active viewport's display mode.
+    // Picking Shaded in the Display panel sets the active viewport's display mode.
     [Fact]
     public void DisplayPanelSetsTheViewportDisplayMode()
     {
@@ -67,7 +67,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(Rhino.Display.DisplayModeDescription.ShadedId, doc.Views.ActiveView.ActiveViewport.DisplayMode.Id);
     }
 
-    // D43: the Worksession panel lists the document's attached models (reference parent layers).
+    // The Worksession panel lists the document's attached models (reference parent layers).
     [Fact]
     public void WorksessionPanelListsAttachedModels()
     {
@@ -78,7 +78,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(new[] { "site.3dm" }, models.Items.Select(i => i.Text));
     }
 
-    // D22: with the Eto command UI on, Core.Register's CommandUI.Register adds the history
+    // With the Eto command UI on, Core.Register's CommandUI.Register adds the history
     // callbacks (called here: Core.Register runs once per process, with the setting off). The
     // history the host's command window feeds in comes back from GetHistoryText without its
     // trailing line break; ClearHistoryText empties it.
@@ -107,7 +107,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(string.Empty, CommandHistoryViewModel.Get(doc).CommandText);
     }
 
-    // D15: choosing "Exclude Selected" on the Clipping Plane page keeps the plane's object list
+    // Choosing "Exclude Selected" on the Clipping Plane page keeps the plane's object list
     // and makes it an exclusion list.
     [Fact]
     public void ClippingPlanePageExcludesTheListedObjects()
@@ -128,7 +128,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.True(exclude);
     }
 
-    // D16: the standard scale 1:50 picked on the Detail View page sets the selected detail's
+    // The standard scale 1:50 picked on the Detail View page sets the selected detail's
     // page-to-model ratio.
     [Fact]
     public void DetailPageAppliesAStandardScale()
@@ -146,7 +146,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(1.0 / 50, ((DetailViewObject)doc.Objects.FindId(detail.Id)).DetailGeometry.PageToModelRatio, 9);
     }
 
-    // D7: importing layouts from a model file that holds none says so and shows no dialog.
+    // Importing layouts from a model file that holds none says so and shows no dialog.
     [Fact]
     public void LayoutImportFromAFileWithoutLayoutsSaysSo()
     {
@@ -165,7 +165,7 @@ namespace Rhino.Tests.DialogPanels
       }
     }
 
-    // D8: from the new-layout options, Manage Custom Sheet Sizes opens seeded with the typed
+    // From the new-layout options, Manage Custom Sheet Sizes opens seeded with the typed
     // custom size; OK stores it as the custom sheet "Untitled 100 x 200".
     [Fact]
     public void CustomSheetSizeFromTheNewLayoutOptionsIsStored()
@@ -184,7 +184,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(UnitSystem.Millimeters, pages.Last().Units);
     }
 
-    // D33: a maximum angle of 15 degrees typed into the detailed mesh settings reaches the
+    // A maximum angle of 15 degrees typed into the detailed mesh settings reaches the
     // dialog's meshing parameters in radians.
     [Fact]
     public void DetailedMeshSettingsHoldTheMaximumAngle()
@@ -196,7 +196,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(RhinoMath.ToRadians(15), vm.MeshingParameters.GridAngle, 9);
     }
 
-    // D40: an editor configuration saved in the application settings reads back the same.
+    // An editor configuration saved in the application settings reads back the same.
     [Fact]
     public void ScriptEditorConfigurationRoundTrips()
     {
@@ -218,7 +218,7 @@ namespace Rhino.Tests.DialogPanels
       }
     }
 
-    // D34: a scripted USD export runs its view model on the command line: picking the
+    // A scripted USD export runs its view model on the command line: picking the
     // IncludeUserStrings toggle flips it and Enter accepts, so the callback answers success with
     // the flipped value.
     [Fact]
@@ -247,7 +247,7 @@ namespace Rhino.Tests.DialogPanels
         else if (tries > 0) WhenTitled(title, user, tries - 1);
       });
 
-    // D10: Import in the hatch pattern popup reads a .pat file; the user keeps both patterns, and
+    // Import in the hatch pattern popup reads a .pat file; the user keeps both patterns, and
     // for "Grid", which the document already has, the conflict prompt's Yes replaces it.
     [Fact]
     public void HatchImportReplacesAConflictingPattern()
@@ -283,7 +283,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Single(live, h => h.Name == "Wave");
     }
 
-    // D10: the hatch pattern popup the hatch drop-down opens lists the document's patterns.
+    // The hatch pattern popup the hatch drop-down opens lists the document's patterns.
     [Fact]
     public void HatchPopupListsTheDocumentPatterns()
     {
@@ -303,7 +303,7 @@ namespace Rhino.Tests.DialogPanels
       }
     }
 
-    // D10: Export in the hatch pattern popup writes the two selected patterns to the .pat file
+    // Export in the hatch pattern popup writes the two selected patterns to the .pat file
     // the user names.
     [Fact]
     public void HatchExportWritesTheSelectedPatterns()
@@ -357,7 +357,7 @@ namespace Rhino.Tests.DialogPanels
       Assert.Equal(System.Drawing.Color.Blue.ToArgb(), blue_now.ObjectColor.ToArgb());
     }
 
-    // D37: the host asks for an icon's SVG through the SVGFromResourceIdHook callback; an id the
+    // The host asks for an icon's SVG through the SVGFromResourceIdHook callback; an id the
     // user's IconSwitch settings map to a resource without a dark variant gives the light SVG in
     // dark mode too, and an unknown id gives "".
     [Fact]
