@@ -54,7 +54,7 @@ namespace Rhino.Tests.ObjectProperties
       return RhinoDoc.Create(null);
     }
 
-    // O2: the Object page's Hyperlink row opens the hyperlink dialog; the address typed there and
+    // The Object page's Hyperlink row opens the hyperlink dialog; the address typed there and
     // accepted with OK becomes the selected object's URL. "Multiple Viewports..." opens the
     // per-viewport display mode dialog; "Shaded" picked in the Top row becomes the Top override.
     [Fact]
@@ -93,7 +93,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(Rhino.Display.DisplayModeDescription.ShadedId, curve.Attributes.GetDisplayModeOverride(top.ActiveViewportID));
     }
 
-    // O3: the Object page's layer picker opens its tree with the child under its parent; picking
+    // The Object page's layer picker opens its tree with the child under its parent; picking
     // the child moves the selected object to that layer.
     [Fact]
     public void ObjectPageLayerPicker_ShowsNestedLayersAndMovesTheObject()
@@ -114,7 +114,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(child, curve.Attributes.LayerIndex);
     }
 
-    // O4: with nothing selected, the lens length typed on the Viewport page reaches the active
+    // With nothing selected, the lens length typed on the Viewport page reaches the active
     // viewport once the page's queued change runs.
     [Fact]
     public void ViewportPage_SetsTheActiveViewportLens()
@@ -131,7 +131,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(35, viewport.Camera35mmLensLength);
     }
 
-    // O5: with a detail active on a layout, a 1:50 scale typed on its Viewport page sets the
+    // With a detail active on a layout, a 1:50 scale typed on its Viewport page sets the
     // detail's page-to-model ratio.
     [Fact]
     public void DetailViewportPage_SetsTheActiveDetailScale()
@@ -150,7 +150,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(1.0 / 50, ((DetailViewObject)doc.Objects.FindId(detail.Id)).DetailGeometry.PageToModelRatio, 9);
     }
 
-    // O6: with a layout active, the Layout page renames the layout's main viewport (its tab).
+    // With a layout active, the Layout page renames the layout's main viewport (its tab).
     [Fact]
     public void LayoutPage_RenamesTheActiveLayout()
     {
@@ -165,7 +165,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("Sheet 2", layout.MainViewport.Name);
     }
 
-    // O7: locking the selected detail on the Detail View page locks its projection.
+    // Locking the selected detail on the Detail View page locks its projection.
     [Fact]
     public void DetailPage_LocksTheSelectedDetail()
     {
@@ -181,7 +181,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.True(((DetailViewObject)doc.Objects.FindId(detail.Id)).DetailGeometry.IsProjectionLocked);
     }
 
-    // O11: a selected linear dimension brings up the Linear Dimension page alone among the
+    // A selected linear dimension brings up the Linear Dimension page alone among the
     // annotation pages, and the page fills from it.
     [Fact]
     public void LinearDimensionSelected_ShowsOnlyTheLinearDimensionPage()
@@ -198,7 +198,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.NotNull(ShownPage(doc, 0, "Linear Dimension").PageControl);
     }
 
-    // O12: a selected centermark brings up the Center-mark page (the older annotation base).
+    // A selected centermark brings up the Center-mark page (the older annotation base).
     [Fact]
     public void CentermarkSelected_ShowsTheCentermarkPage()
     {
@@ -208,7 +208,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.NotNull(ShownPage(doc, 0, "Center-mark").PageControl);
     }
 
-    // O13: a rotation typed on the Hatch page replaces the selected hatch with one turned by
+    // A rotation typed on the Hatch page replaces the selected hatch with one turned by
     // that angle (degrees on the page, radians on the hatch).
     [Fact]
     public void HatchPage_RotatesTheSelectedHatch()
@@ -224,7 +224,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(Math.PI / 4, rotated.HatchGeometry.PatternRotation, 9);
     }
 
-    // O14: the name typed on the Clipping Plane page lands on the selected clipping plane.
+    // The name typed on the Clipping Plane page lands on the selected clipping plane.
     [Fact]
     public void ClippingPlanePage_NamesTheSelectedPlane()
     {
@@ -321,7 +321,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(new object[] { "Door", "Window" }, nodes.Select(n => n.GetParameter("block-def-description")));
     }
 
-    // O18: "Used By" from the Object Manager callback lists each definition (by name, descending)
+    // "Used By" from the Object Manager callback lists each definition (by name, descending)
     // with the definitions that contain it, one row per container.
     [Fact]
     public void UsedByCallback_ListsTheContainersOfEachDefinition()
