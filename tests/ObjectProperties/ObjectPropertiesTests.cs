@@ -49,7 +49,7 @@ namespace Rhino.Tests.ObjectProperties
       return RhinoDoc.Create(null);
     }
 
-    // O1: name, layer, colour, linetype and print width set on the Object page land on both
+    // Name, layer, colour, linetype and print width set on the Object page land on both
     // selected objects' attributes.
     [Fact]
     public void ObjectPage_WritesTheAttributesOfTheSelection()
@@ -88,7 +88,7 @@ namespace Rhino.Tests.ObjectProperties
       }
     }
 
-    // O1, empty selection: the Object page clears its selection instead of updating from it.
+    // Empty selection: the Object page clears its selection instead of updating from it.
     [Fact]
     public void ObjectPage_EmptySelection_ClearsThePageSelection()
     {
@@ -105,7 +105,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Empty(vm.SelectedObjects);
     }
 
-    // O10: the Dot page, from the classic page list, writes new text onto the selected dot; with a
+    // The Dot page, from the classic page list, writes new text onto the selected dot; with a
     // second dot of other text selected as well, the page's text reads "(varies)".
     [Fact]
     public void DotPage_ChangesTheDotText()
@@ -169,7 +169,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Contains("Object", shown);
     }
 
-    // O18: "Count Blocks" from the Object Manager callback lists each definition with its
+    // "Count Blocks" from the Object Manager callback lists each definition with its
     // top-level, nested and total use.
     [Fact]
     public void CountBlocksCallback_ListsUseCountsPerDefinition()
