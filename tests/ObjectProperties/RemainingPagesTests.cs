@@ -75,7 +75,7 @@ namespace Rhino.Tests.ObjectProperties
       return RhinoDoc.Create(null);
     }
 
-    // O8 / D17: the Light page's panel lays itself out only on Windows or Mac (HostUtils.RunningOn*),
+    // The Light page's panel lays itself out only on Windows or Mac (HostUtils.RunningOn*),
     // so this drives the view model the page hands its panel, as the panel does: select, then set.
     [Fact]
     public void LightViewModel_SetsTheSelectedLightIntensity()
@@ -90,7 +90,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(1, doc.Lights[index].LightGeometry.Intensity);
     }
 
-    // O9 / D18: on the Texture Mapping page of a selected polysurface, Box picked as the type of
+    // On the Texture Mapping page of a selected polysurface, Box picked as the type of
     // channel 1 makes its row report Box; the row's widget toggle shows that channel's widget.
     [Fact]
     public void TextureMappingPage_BoxOnChannelOne_RowReportsBoxAndShowsItsWidget()
@@ -125,7 +125,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("sky.png", viewport.WallpaperFilename);
     }
 
-    // O15: a scale X of 2 typed in the Block Instance page's Transform section scales the
+    // A scale X of 2 typed in the Block Instance page's Transform section scales the
     // selected instance's transform by 2 along X.
     [Fact]
     public void BlockInstancePage_ScalesTheInstanceAlongX()
@@ -146,7 +146,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(2, ((InstanceObject)doc.Objects.FindId(instance.Id)).InstanceXform.M00, 9);
     }
 
-    // O16: the host opens the per-document Properties panel, loads the library's pages through
+    // The host opens the per-document Properties panel, loads the library's pages through
     // the panel's load-pages hook and shows the ones the selection wants: a selected dot gives
     // buttons for Object and Dot; a click on Dot asks the host to activate it, and once the host
     // does (active-page hook) the panel shows the Dot page.
@@ -177,7 +177,7 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Same(dot.Instance.PageInstance.ObjectPropertiesPage.PageControl, ((Panel)panel.ViewModel.Current.Control).Content);
     }
 
-    // O17: the host asks a holder for its sections through the add-sections hook; the Units
+    // The host asks a holder for its sections through the add-sections hook; the Units
     // section is added once however often it is asked for, beside the Type section.
     [Fact]
     public void AddSectionsHook_AddsEachBlockSectionOnce()
@@ -195,7 +195,7 @@ namespace Rhino.Tests.ObjectProperties
         s => Assert.IsType<ObjectManagerBlockDefinitionTypeSection>(s));
     }
 
-    // O19: in the block definition properties dialog, millimetres -> inches with "maintain object
+    // In the block definition properties dialog, millimetres -> inches with "maintain object
     // sizes" chosen in the rescale prompt hands the node the new units and the scale-geometry mode.
     [Fact]
     public void BlockUnitsSection_MillimetresToInchesWithScaling_WritesUnitsAndScaleMode()
