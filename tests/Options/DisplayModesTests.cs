@@ -8,7 +8,7 @@ namespace Rhino.Tests.Options
 {
   public class DisplayModesTests
   {
-    // O25: copy "Shaded" to "Shaded 2" and give it a solid red background through the page's view
+    // Copy "Shaded" to "Shaded 2" and give it a solid red background through the page's view
     // model: the copy is listed and its attributes hold the red solid fill.
     [Fact]
     public void CopiedMode_GetsSolidRedBackground()
