@@ -8,7 +8,7 @@ namespace Rhino.Tests.Options
   {
     sealed class Listener { public int Calls; }
 
-    // O58: a subscribed handler runs once per Invoke (priority 100 and up runs at once); the key is
+    // A subscribed handler runs once per Invoke (priority 100 and up runs at once); the key is
     // case-insensitive and a second live registration under the same key is refused.
     [Fact]
     public void Invoke_RunsSubscribedHandlerOnce()
