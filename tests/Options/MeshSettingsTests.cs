@@ -11,7 +11,7 @@ namespace Rhino.Tests.Options
 {
   public class MeshSettingsTests
   {
-    // O35: a custom value set on the document's Mesh page comes back, on OK, as the document's
+    // A custom value set on the document's Mesh page comes back, on OK, as the document's
     // custom render-mesh parameters; with nothing changed the document keeps its style. The simple/
     // detailed state saved by the first OK wins over the mode the second page is opened with. The
     // page the options hook makes applies "Smooth and slower" picked in its presets to the document.
