@@ -28,7 +28,7 @@ namespace Rhino.Tests.Options
       callback.OnMouseUp(control, e);
     }
 
-    // O20: with font substitution on, the Font Substitutions page adds a mapping through its
+    // With font substitution on, the Font Substitutions page adds a mapping through its
     // "add" dialog, and Apply keeps it in the application settings.
     [Fact]
     public void FontSubstitution_AddedMappingPersists()
@@ -63,7 +63,7 @@ namespace Rhino.Tests.Options
       }
     }
 
-    // O21: the instant-alias delay typed on the Aliases page is stored on Apply.
+    // The instant-alias delay typed on the Aliases page is stored on Apply.
     [Fact]
     public void Aliases_DelayStoredOnApply()
     {
@@ -80,7 +80,7 @@ namespace Rhino.Tests.Options
       CommandAliasList.InstantAliasDelayMilliseconds = 200;
     }
 
-    // O22: a new shortcut captured as Ctrl+Shift+L in the shortcut editor and given the macro
+    // A new shortcut captured as Ctrl+Shift+L in the shortcut editor and given the macro
     // "_Line" in its grid row is kept in the shortcut settings on Apply.
     [Fact]
     public void Keyboard_NewShortcutKeptOnApply()
@@ -118,7 +118,7 @@ namespace Rhino.Tests.Options
       }
     }
 
-    // O28: turning the gumball off on the Modeling Aids page (its tabs, off Windows) and applying
+    // Turning the gumball off on the Modeling Aids page (its tabs, off Windows) and applying
     // stores it in the modeling-aid settings.
     [Fact]
     public void ModelingAids_GumballOffLandsInSettings()
@@ -136,7 +136,7 @@ namespace Rhino.Tests.Options
       ModelAidSettings.AutoGumballEnabled = true;
     }
 
-    // O34: a snap spacing set on Document Properties > Grid lands on the active viewport's
+    // A snap spacing set on Document Properties > Grid lands on the active viewport's
     // construction plane.
     [Fact]
     public void Grid_SnapSpacingLandsOnActiveViewport()
@@ -154,7 +154,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(5, view.ActiveViewport.GetConstructionPlane().SnapSpacing);
     }
 
-    // O34: "Show world axes" ticked on Document Properties > Grid and then cancelled leaves the
+    // "Show world axes" ticked on Document Properties > Grid and then cancelled leaves the
     // document's grid defaults as they were.
     [Fact]
     public void Grid_CancelRestoresWorldAxes()
@@ -172,7 +172,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(before, doc.GetGridDefaults().ShowWorldAxes);
     }
 
-    // O36: the mesh settings dialog commands open through the named callback: OK hands back the
+    // The mesh settings dialog commands open through the named callback: OK hands back the
     // edited parameters and success.
     [Fact]
     public void MeshSettingsDialog_ReturnsEditedParameters()
@@ -200,7 +200,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(15.0, mp.RefineAngleInDegrees, 9);
     }
 
-    // O39: choosing the "2018 Lines" scheme in the DWG/DXF export options hands that scheme's
+    // Choosing the "2018 Lines" scheme in the DWG/DXF export options hands that scheme's
     // write options back with success.
     [Fact]
     public void ExportAcad_ChosenSchemeOptionsComeBack()
@@ -252,7 +252,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(Rhino.FileIO.FileDwgWriteOptions.UseColorType.Print, vm.CurrentOption.UseColor);
     }
 
-    // O40: unticking "Import unreferenced layers" in the DWG/DXF import options comes back in the
+    // Unticking "Import unreferenced layers" in the DWG/DXF import options comes back in the
     // callback's args with Success; on the command line (UiType 1) picking LinkedBlocks, then
     // Enter, comes back the same way; the dialog shows Cancel beside OK.
     [Fact]
@@ -286,7 +286,7 @@ namespace Rhino.Tests.Options
       Assert.True(scripted.TryGetBool("ReadXrefs", out var xrefs) && xrefs);
     }
 
-    // O41: in the SLC export options, slicing from meshes turns the angle box off; the choices go
+    // In the SLC export options, slicing from meshes turns the angle box off; the choices go
     // back in the args and success comes back as an int. The USD export options dialog (not
     // scripted) answers OK with success as a bool.
     [Fact]
@@ -319,7 +319,7 @@ namespace Rhino.Tests.Options
       Assert.True(usd.TryGetBool("success", out var usdSuccess) && usdSuccess);
     }
 
-    // O42: an export-block file conflict skipped "for all conflicts" comes back as Skip (4) and
+    // An export-block file conflict skipped "for all conflicts" comes back as Skip (4) and
     // doForAll.
     [Fact]
     public void ExportBlockOverwrite_SkipForAll()
@@ -345,7 +345,7 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetBool("doForAll", out var all) && all);
     }
 
-    // O43: the STEP units-and-tolerance notice shows the values it is given and closes with
+    // The STEP units-and-tolerance notice shows the values it is given and closes with
     // success.
     [Fact]
     public void StepUnitsAndTolerance_ShowsValues()
@@ -369,7 +369,7 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetInt("success", out var success));
       Assert.Equal((int)Rhino.Commands.Result.Success, success);
     }
-    // O44: a missing font given a substitute in the prompt comes back in "values" and is kept in
+    // A missing font given a substitute in the prompt comes back in "values" and is kept in
     // the font substitution settings.
     [Fact]
     public void MissingFonts_ChosenSubstituteIsReturnedAndKept()
@@ -402,7 +402,7 @@ namespace Rhino.Tests.Options
       }
     }
 
-    // O45: the UnrollSrf area warning shows both areas; the tolerance typed and "don't show" go
+    // The UnrollSrf area warning shows both areas; the tolerance typed and "don't show" go
     // back in the callback's args.
     [Fact]
     public void UnrollSrfWarning_ShowsAreasAndReturnsChoices()
@@ -430,7 +430,7 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetDouble("Tolerance", out var tolerance));
       Assert.Equal(0.05, tolerance);
     }
-    // O46: Purge shows one box per kind of unused item; the boxes left ticked come back as
+    // Purge shows one box per kind of unused item; the boxes left ticked come back as
     // "fields".
     [Fact]
     public void Purge_ReturnsTickedSubset()
@@ -452,7 +452,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(new uint[] { 1, 0, 1 }, fields);
     }
 
-    // O47: the layer picked in the Select Layer dialog comes back as its index; the name picked in
+    // The layer picked in the Select Layer dialog comes back as its index; the name picked in
     // the Select names dialog comes back under "names".
     [Fact]
     public void SelectLayerAndSelName_ReturnThePicks()
@@ -493,7 +493,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(new[] { "Beam" }, names);
     }
 
-    // O47: the Select Layer dialog's New Layer dialog closes on Cancel even with its name cleared.
+    // The Select Layer dialog's New Layer dialog closes on Cancel even with its name cleared.
     [Fact]
     public void NewLayer_CancelClosesWithABlankName()
     {
@@ -508,7 +508,7 @@ namespace Rhino.Tests.Options
       Assert.False(dialog.Visible);
     }
 
-    // O48: the linetype units picked (inches, no overrides) come back in the callback's args.
+    // The linetype units picked (inches, no overrides) come back in the callback's args.
     [Fact]
     public void LinetypeUnits_ReturnsChoice()
     {
@@ -530,7 +530,7 @@ namespace Rhino.Tests.Options
       Assert.False(allow);
     }
 
-    // O49: "Fix with AI" on a markup hands the host's AI prompt a request naming the markup and
+    // "Fix with AI" on a markup hands the host's AI prompt a request naming the markup and
     // returns its answer; a deleted markup asks nothing and returns false.
     [Fact]
     public void MarkupFixWithAI_PromptsForTheMarkup()
@@ -561,7 +561,7 @@ namespace Rhino.Tests.Options
       Assert.Null(prompt);
     }
 
-    // O50: the value set in the screen-UI slider box and confirmed with Enter comes back as
+    // The value set in the screen-UI slider box and confirmed with Enter comes back as
     // "value".
     [Fact]
     public void SliderValue_ConfirmedWithEnterIsReturned()
@@ -586,7 +586,7 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetDouble("value", out var value));
       Assert.Equal(7.5, value);
     }
-    // O51: the standard number box the host asks the library's dialog service for: the number
+    // The standard number box the host asks the library's dialog service for: the number
     // set in the box comes back on OK.
     [Fact]
     public void DialogService_NumberBoxReturnsNumber()
@@ -608,7 +608,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(7.0, number);
     }
 
-    // O53: a geometry error logged outside a command is offered for sending on the next idle;
+    // A geometry error logged outside a command is offered for sending on the next idle;
     // "Don't Send" drops it, so the idle after that shows nothing.
     [Fact]
     public void GeometryError_OfferedOnNextIdleOnce()
@@ -633,7 +633,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(new[] { "Send Geometry Calculation Error" }, titles);
     }
 
-    // O56: the gumball drag tooltip opens as a borderless window holding one label/value row at
+    // The gumball drag tooltip opens as a borderless window holding one label/value row at
     // the cursor, and the hide callback closes it.
     [Fact]
     public void GumballTooltip_ShowsRowThenHides()
@@ -654,7 +654,7 @@ namespace Rhino.Tests.Options
       Assert.True(HostUtils.ExecuteNamedCallback("Rhino.UI.HideGumballTooltip", new NamedParametersEventArgs()));
       Assert.False(tooltip.Visible);
     }
-    // O57: the host's out-of-date video driver notice opens as a modal dialog with its message.
+    // The host's out-of-date video driver notice opens as a modal dialog with its message.
     [Fact]
     public void UpdateVideoDrivers_ShowsNotice()
     {
