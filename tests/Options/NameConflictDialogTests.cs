@@ -11,7 +11,7 @@ namespace Rhino.Tests.Options
 {
   public class NameConflictDialogTests
   {
-    // O54: the user keeps both components under a new name. A name the native side refuses keeps
+    // The user keeps both components under a new name. A name the native side refuses keeps
     // the dialog open; the accepted name, the resolution and "apply to all" go back to the object.
     [Fact]
     public void UseBoth_WritesNameResolutionAndApplyToAll()
