@@ -18,7 +18,7 @@ namespace Rhino.Tests.Options
     static void WhenDialogShown(Action<Dialog> user) =>
       Application.Instance.AsyncInvoke(() => user(Application.Instance.Windows.OfType<Dialog>().Last(w => w.Visible)));
 
-    // O38: the load-error callback shows the failure and hands back the "never load" choice.
+    // The load-error callback shows the failure and hands back the "never load" choice.
     [Fact]
     public void ShowLoadPlugInError_ReturnsNeverLoadChoice()
     {
@@ -42,7 +42,7 @@ namespace Rhino.Tests.Options
       Assert.True(args.TryGetBool("neverLoad", out var neverLoad) && neverLoad);
     }
 
-    // O37: one row a plug-in named; the host loads each in turn, and the failures whose error asks
+    // One row a plug-in named; the host loads each in turn, and the failures whose error asks
     // for it come back as the ids never to load again.
     [Fact]
     public void InstallPlugIns_ListsEachPlugInAndReportsNeverLoadIds()
@@ -73,7 +73,7 @@ namespace Rhino.Tests.Options
       Assert.Empty(neverLoad);
     }
 
-    // O32: the Plug-ins page lists an installed plug-in that is not load protected as enabled,
+    // The Plug-ins page lists an installed plug-in that is not load protected as enabled,
     // each time it is listed.
     [Fact]
     public void PlugInsPage_ListsAnInstalledPlugInAsEnabled()
