@@ -13,7 +13,7 @@ namespace Rhino.Tests.Options
 {
   public class RemainingOptionsTests
   {
-    // O24: off Windows and Mac the Appearance page from the options hook shows the colour schemes.
+    // Off Windows and Mac the Appearance page from the options hook shows the colour schemes.
     // At the host's default colours it shows "Light"; after a Cancel there, picking "Dark" (then
     // "Light" from custom colours) switches the mode, writes the scheme's colours and shows the
     // scheme's list; the page opened again shows that scheme, and picking "Custom" there shows
@@ -62,7 +62,7 @@ namespace Rhino.Tests.Options
       return window;
     }
 
-    // O52: Export PDF with "Layouts" chosen hands the host one (page name, capture settings) pair
+    // Export PDF with "Layouts" chosen hands the host one (page name, capture settings) pair
     // per layout of the document.
     [Fact]
     public void ExportPdf_LayoutsChosen_OneCapturePerLayout()
@@ -83,7 +83,7 @@ namespace Rhino.Tests.Options
       Assert.Equal(pages.Select(p => p.MainViewport.Id), captures.Select(c => c.Value.ViewportId));
     }
 
-    // O24: off Windows, Cancel on the Appearance page puts back the colour scheme picked on it.
+    // Off Windows, Cancel on the Appearance page puts back the colour scheme picked on it.
     [Fact]
     public void Appearance_CancelRevertsDarkMode()
     {
