@@ -9,7 +9,7 @@ namespace Rhino.Tests.Options
 {
   public class SelectionMenuTests
   {
-    // O27: a value set on the Selection Menu page lands in the persistent settings and a new page
+    // A value set on the Selection Menu page lands in the persistent settings and a new page
     // reads it back; Restore Defaults puts the stock value back.
     [Fact]
     public void XOffset_LandsInSettingsAndIsReadBack()
