@@ -11,7 +11,7 @@ namespace Rhino.Tests.Options
     // A fresh content zone reads the settings now (the shared one is built once per run).
     static ContentThemeZone NewContentZone() => new ContentThemeZone("Content");
 
-    // O55: a theme colour is looked up by its name: the user's setting when there is one, else the
+    // A theme colour is looked up by its name: the user's setting when there is one, else the
     // default colour of that name.
     [Fact]
     public void ContentButtonBackground_ComesFromSettingElseDefault()
