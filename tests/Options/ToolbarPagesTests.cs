@@ -9,7 +9,7 @@ namespace Rhino.Tests.Options
 {
   public class ToolbarPagesTests
   {
-    // O29: the Toolbars page from the options hook shows the toolbar settings content; a box
+    // The Toolbars page from the options hook shows the toolbar settings content; a box
     // ticked there lands in the settings, and Cancel puts the value from when the page opened back.
     [Fact]
     public void ToolbarsPage_CancelRevertsTickedSetting()
