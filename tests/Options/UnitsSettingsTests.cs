@@ -18,7 +18,7 @@ namespace Rhino.Tests.Options
     static UnitsSettingsViewModel ModelUnits(OptionsPageHost page) =>
       ((UnitsSettingsTabPage)((TabControl)((Panel)page.PageControl).Content).Pages[0]).ViewModel;
 
-    // O33: mm -> m on Document Properties > Units with "scale" chosen in the prompt: on Apply the
+    // mm -> m on Document Properties > Units with "scale" chosen in the prompt: on Apply the
     // document takes the new units, the scale 0.001 and the tolerance typed on the page.
     [Fact]
     public void Apply_ChangesUnitsAndToleranceAndScalesGeometry()
