@@ -27,7 +27,7 @@ namespace Rhino.Tests.Options
       return true;
     }
 
-    // O25: picking "2 color gradient" as a built-in mode's background in its viewport settings
+    // Picking "2 color gradient" as a built-in mode's background in its viewport settings
     // section shows the gradient colour rows at once (the rows follow the mode, written first).
     // The section stands alone: on this platform the General page has no child pages to check.
     [Fact]
@@ -50,7 +50,7 @@ namespace Rhino.Tests.Options
       }
     }
 
-    // O26: lights set with "Customize..." and OK are kept by the display mode, so the page opened
+    // Lights set with "Customize..." and OK are kept by the display mode, so the page opened
     // again on that mode shows them; lights edited and then cancelled are not.
     [Fact]
     public void CustomLights_KeptByTheMode()
@@ -73,7 +73,7 @@ namespace Rhino.Tests.Options
       }
     }
 
-    // D14: in the Text Field dialog the "Document text" section lists the document's user text,
+    // In the Text Field dialog the "Document text" section lists the document's user text,
     // and the "Dim value" section's evaluated result follows the chosen style.
     [Fact]
     public void TextFieldDialog_ListsDocumentTextAndDimValueResult()
@@ -104,7 +104,7 @@ namespace Rhino.Tests.Options
       Assert.Contains(doc.DimStyles[0].Name, dim_result);
     }
 
-    // D12: the dimension panel's user arrowhead list offers the document's blocks but not the
+    // The dimension panel's user arrowhead list offers the document's blocks but not the
     // hidden ones (names starting with "*").
     [Fact]
     public void DimensionPanel_UserArrowListSkipsHiddenBlocks()
@@ -131,7 +131,7 @@ namespace Rhino.Tests.Options
       dialog.Close();
     });
 
-    // O52: the print dialog opened on a saved image resolution of 300 shows the "300 dpi" preset.
+    // The print dialog opened on a saved image resolution of 300 shows the "300 dpi" preset.
     [Fact]
     public void PrintDialog_SavedImageResolutionShowsItsPreset()
     {
@@ -144,7 +144,7 @@ namespace Rhino.Tests.Options
       Assert.Equal("300 dpi", preset);
     }
 
-    // O48/O51: the host's "RhSelectLinetypeDialog" callback lists each linetype with its pattern.
+    // The host's "RhSelectLinetypeDialog" callback lists each linetype with its pattern.
     [Fact]
     public void SelectLinetypeDialog_ShowsPatterns()
     {
@@ -161,7 +161,7 @@ namespace Rhino.Tests.Options
       Assert.Contains("5 2", patterns);
     }
 
-    // D14: "Select Object" in the Curve Length section picks only a curve, not the dot also selected.
+    // "Select Object" in the Curve Length section picks only a curve, not the dot also selected.
     [Fact]
     public void TextFieldDialog_CurveLengthPicksACurve()
     {
