@@ -29,7 +29,7 @@ namespace Rhino.Tests.Python
 
     CPythonCode Code(string text) => (CPythonCode)_py.Language.CreateCode(text);
 
-    // P19: a script with a syntax error is linted by the helper process.
+    // A script with a syntax error is linted by the helper process.
     [PythonFact]
     public void ScriptWithErrorIsLinted()
     {
@@ -38,7 +38,7 @@ namespace Rhino.Tests.Python
       Assert.Equal(2, diagnostic.Reference.LineNumber);
     }
 
-    // P20: completion gives names; formatting returns the staged text when nothing changed.
+    // Completion gives names; formatting returns the staged text when nothing changed.
     [PythonFact]
     public void CompletionAndFormatting()
     {
@@ -48,7 +48,7 @@ namespace Rhino.Tests.Python
       Assert.Equal(text, server.Format(Code(text), new EditContextFormatOptions(), CancellationToken.None));
     }
 
-    // P21: ending a server that never began does nothing; ending a begun one cancels its process.
+    // Ending a server that never began does nothing; ending a begun one cancels its process.
     [PythonFact]
     public void ServerEndsItsProcess()
     {
