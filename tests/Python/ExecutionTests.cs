@@ -16,7 +16,7 @@ namespace Rhino.Tests.Python
     readonly PythonRuntimeFixture _py;
     public ExecutionTests(PythonRuntimeFixture py) { _py = py; }
 
-    // P6/P7: a script with an input and an output runs; what it prints reaches the run's stream.
+    // A script with an input and an output runs; what it prints reaches the run's stream.
     [PythonFact]
     public void ScriptRunsWithInputsOutputsAndPrintedText()
     {
@@ -26,7 +26,7 @@ namespace Rhino.Tests.Python
       Assert.Equal("b is 3\n", ctx.Written);
     }
 
-    // P6: a syntax error is a compile error at its line.
+    // A syntax error is a compile error at its line.
     [PythonFact]
     public void SyntaxErrorIsCompileErrorAtItsLine()
     {
@@ -36,7 +36,7 @@ namespace Rhino.Tests.Python
       Assert.Equal(2, error.Diagnostic.Reference.LineNumber);
     }
 
-    // P8: lists go to Python as lists; other values and the other direction are declined.
+    // Lists go to Python as lists; other values and the other direction are declined.
     [PythonFact]
     public void ListMarshallerConvertsListsOnly()
     {
@@ -57,7 +57,7 @@ namespace Rhino.Tests.Python
       public void Trace(ExecFrame frame) => Frames.Add(frame);
     }
 
-    // P9: a debug run reports the script's lines to the tracer.
+    // A debug run reports the script's lines to the tracer.
     [PythonFact]
     public void DebugRunReportsLinesToTracer()
     {
@@ -69,7 +69,7 @@ namespace Rhino.Tests.Python
       Assert.Contains(tracer.Frames.Last(f => f.Event == ExecEvent.Line).Scope.GetSlots(), s => s.Id.Id == "a");
     }
 
-    // P24: a change of a library module reloads it in the engine.
+    // A change of a library module reloads it in the engine.
     [PythonFact]
     public void LibraryChangeReloadsModule()
     {
@@ -86,7 +86,7 @@ namespace Rhino.Tests.Python
       Assert.Equal("xx", File.ReadAllText(marker));
     }
 
-    // P6/P7: a script that runs another code keeps its printed text going to its own stream after it.
+    // A script that runs another code keeps its printed text going to its own stream after it.
     [PythonFact]
     public void NestedRunKeepsTheOuterStream()
     {
@@ -96,7 +96,7 @@ namespace Rhino.Tests.Python
       Assert.Equal("before\ninner\nafter\n", ctx.Written);
     }
 
-    // P6: a code that refers to a folder with a quote in its name runs.
+    // A code that refers to a folder with a quote in its name runs.
     [PythonFact]
     public void FolderReferenceWithQuoteRuns()
     {
