@@ -15,7 +15,7 @@ namespace Rhino.Tests.Python
     public OfflineTests() { Directory.CreateDirectory(Root); }
     public void Dispose() { Directory.Delete(Root, true); }
 
-    // P13: installed packages are read from their dist-info folders.
+    // Installed packages are read from their dist-info folders.
     [Fact]
     public void PackagesAreReadFromDistInfo()
     {
@@ -28,7 +28,7 @@ namespace Rhino.Tests.Python
       Assert.Empty(CPythonPackage.Parse(new[] { site }, "other==1.0"));
     }
 
-    // P17: PEP 440 versions are normalised; malformed ones are refused.
+    // PEP 440 versions are normalised; malformed ones are refused.
     [Fact]
     public void VersionsAreNormalised()
     {
@@ -40,7 +40,7 @@ namespace Rhino.Tests.Python
       Assert.Throws<ArgumentException>(() => new CPythonPackageVersion("1.x"));
     }
 
-    // P23: configs: a missing or bad file gives null; store then load keeps the runtime info.
+    // Configs: a missing or bad file gives null; store then load keeps the runtime info.
     [Fact]
     public void ConfigsStoreAndLoad()
     {
@@ -58,7 +58,7 @@ namespace Rhino.Tests.Python
       treeType.GetMethod("BuildStubs", new[] { typeof(string) }).Invoke(Activator.CreateInstance(treeType, assembly), new object[] { dir });
     }
 
-    // P22: stubs are generated for an assembly (the language's own: namespace
+    // Stubs are generated for an assembly (the language's own: namespace
     // Rhino.Runtime.Code.Languages.PythonNet); instance methods take self, setters the value's type,
     // an array is System.Array of its element, qualified once.
     [Fact]
@@ -82,7 +82,7 @@ namespace Rhino.Tests.Python
         File.ReadAllLines(Path.Combine(host, "Rhino", "__init__.pyi")).Where(l => l.Contains("CommandPrompt:") || l.Contains("Idle:")));
     }
 
-    // P22: a stubs file left with Windows line ends keeps one Exports region when another
+    // A stubs file left with Windows line ends keeps one Exports region when another
     // assembly's stubs are written into its folder.
     [Fact]
     public void StubsFileWithWindowsLineEndsKeepsOneExportsRegion()
