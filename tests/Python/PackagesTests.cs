@@ -42,7 +42,7 @@ namespace Rhino.Tests.Python
 
     CPythonEnviron NewEnviron(string id) => Environs.CreateEnviron(id + "-" + Guid.NewGuid().ToString("N").Substring(0, 6));
 
-    // P10: a named environment is created as a venv, listed, found; the same name twice is refused.
+    // A named environment is created as a venv, listed, found; the same name twice is refused.
     [PythonFact]
     public void EnvironIsCreatedListedAndUnique()
     {
@@ -57,7 +57,7 @@ namespace Rhino.Tests.Python
       Assert.Equal("my-env", CPythonEnviron.ParseId("my-env-x9"));
     }
 
-    // P10: an environment marked corrupt is deleted when the environments are loaded.
+    // An environment marked corrupt is deleted when the environments are loaded.
     [PythonFact]
     public void CorruptEnvironIsDeletedAtLoad()
     {
@@ -69,7 +69,7 @@ namespace Rhino.Tests.Python
       Assert.DoesNotContain(environs.QueryEnvirons(), e => e.Id == "broken");
     }
 
-    // P11/P13/P18: a local wheel is installed with pip; the environment then lists and finds it.
+    // A local wheel is installed with pip; the environment then lists and finds it.
     [PythonFact]
     public void LocalWheelInstallsAndIsListed()
     {
@@ -88,7 +88,7 @@ namespace Rhino.Tests.Python
         Assert.Equal(new[] { "demo-pkg" }, connection.QueryLocal(new[] { new PackageSpec("demo") }, CancellationToken.None).Select(p => p.Id).ToArray());
     }
 
-    // P12: an installed package is uninstalled with pip; it is returned and PackagesRemoved tells of it.
+    // An installed package is uninstalled with pip; it is returned and PackagesRemoved tells of it.
     [PythonFact]
     public void InstalledPackageIsUninstalled()
     {
@@ -103,7 +103,7 @@ namespace Rhino.Tests.Python
       Assert.False(env.Contains(new PackageSpec("demo-pkg")));
     }
 
-    // P11: a failed pip install offline leaves the environment usable; online it marks it corrupt.
+    // A failed pip install offline leaves the environment usable; online it marks it corrupt.
     [PythonFact]
     public void FailedInstallTakesOfflineAndOnlinePaths()
     {
@@ -123,7 +123,7 @@ namespace Rhino.Tests.Python
       finally { RhinoCode.WebAccess = null; }
     }
 
-    // P14: python runs isolated in the runtime folder with its home; pip gets only its own settings.
+    // Python runs isolated in the runtime folder with its home; pip gets only its own settings.
     [PythonFact]
     public void PythonAndPipProcessesAreConfigured()
     {
@@ -140,7 +140,7 @@ namespace Rhino.Tests.Python
       Assert.Equal("1", info.EnvironmentVariables["PYTHONNOUSERSITE"]);
     }
 
-    // P15: package specifiers and pip arguments are parsed by the runtime's parser.
+    // Package specifiers and pip arguments are parsed by the runtime's parser.
     [PythonFact]
     public void PackageSpecsAreParsed()
     {
@@ -158,7 +158,7 @@ namespace Rhino.Tests.Python
       Assert.Throws<ArgumentException>(() => Environs.Parse("==1.0"));
     }
 
-    // P16: a script's "# r:" line and its PEP 723 block are its package requirements.
+    // A script's "# r:" line and its PEP 723 block are its package requirements.
     [PythonFact]
     public void ScriptDeclaresItsPackages()
     {
@@ -173,7 +173,7 @@ namespace Rhino.Tests.Python
       Assert.Equal(new[] { "requests", "rich" }, pep723.Directive.Specs.Specs.Select(s => s.Id).ToArray());
     }
 
-    // P16: a PEP 723 block's table after the dependencies adds no requirements.
+    // A PEP 723 block's table after the dependencies adds no requirements.
     [PythonFact]
     public void ScriptBlockTableIsNoRequirement()
     {
