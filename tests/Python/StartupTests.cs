@@ -15,7 +15,7 @@ namespace Rhino.Tests.Python
     readonly PythonRuntimeFixture _py;
     public StartupTests(PythonRuntimeFixture py) { _py = py; }
 
-    // P1: an unconfigured runtime asks first; "No" ends the start as cancelled.
+    // An unconfigured runtime asks first; "No" ends the start as cancelled.
     [PythonFact]
     public void UnconfiguredRuntimeAsksAndNoCancelsWithCPY002()
     {
@@ -29,7 +29,7 @@ namespace Rhino.Tests.Python
       });
     }
 
-    // P1/P2: the first start deploys the runtime; on Linux it ends with CPY001 at the support
+    // The first start deploys the runtime; on Linux it ends with CPY001 at the support
     // wheels (Windows wheels and index wheels are not in the tree), after config.json is written.
     [PythonFact]
     public void FirstStartDeploysRuntimeAndEndsAtTheSupportWheels()
@@ -46,7 +46,7 @@ namespace Rhino.Tests.Python
       Assert.True(_py.Runtime.IsReady);
     }
 
-    // P2: a process that is not the first finds no deployment and refuses to load.
+    // A process that is not the first finds no deployment and refuses to load.
     [PythonFact]
     public void NonFirstProcessWithoutConfigFails()
     {
@@ -67,7 +67,7 @@ namespace Rhino.Tests.Python
       }
     }
 
-    // P3: the engine is loaded by reflection from the runtime folder and runs Python.
+    // The engine is loaded by reflection from the runtime folder and runs Python.
     [PythonFact]
     public void EngineIsLoadedFromTheRuntimeFolder()
     {
@@ -84,7 +84,7 @@ namespace Rhino.Tests.Python
       }
     }
 
-    // P4/P6: reload, generated assemblies, reset (on another access to the same runtime); a code
+    // Reload, generated assemblies, reset (on another access to the same runtime); a code
     // built before the reset does not run on the reset runtime.
     [PythonFact]
     public void ResetRemovesConfigAndLaterCallsNeedReadiness()
@@ -110,7 +110,7 @@ namespace Rhino.Tests.Python
       finally { CPythonRuntimeConfigs.TryStoreConfigs(_py.Runtime.Configs); }
     }
 
-    // P5: a zip runtime package is extracted, recorded and put on the search paths.
+    // A zip runtime package is extracted, recorded and put on the search paths.
     [PythonFact]
     public void RuntimePackageZipJoinsSearchPaths()
     {
@@ -122,7 +122,7 @@ namespace Rhino.Tests.Python
       Assert.Contains(path, _py.Runtime.SearchPaths);
     }
 
-    // P23: purging configs that hold stubs of cad 6.0, 7.1, 8.2 and 8.10 keeps 8.2 and 8.10 on disk.
+    // Purging configs that hold stubs of cad 6.0, 7.1, 8.2 and 8.10 keeps 8.2 and 8.10 on disk.
     [PythonFact]
     public void PurgeDeletesStubsOfDroppedVersions()
     {
@@ -136,7 +136,7 @@ namespace Rhino.Tests.Python
       Assert.Equal(new[] { "cad-8.10", "cad-8.2" }, Directory.GetDirectories(stubsDir).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray());
     }
 
-    // P25: the interpreter locale follows the runtime's culture.
+    // The interpreter locale follows the runtime's culture.
     [PythonFact]
     public void CultureSetsInterpreterLocale()
     {
