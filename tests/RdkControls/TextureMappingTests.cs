@@ -11,7 +11,7 @@ namespace Rhino.Tests.RdkControls
   /// </summary>
   public class TextureMappingTests
   {
-    // D18: with multiple channels off, the first listed channel describes the mapping; with them
+    // With multiple channels off, the first listed channel describes the mapping; with them
     // on, no single channel does.
     [Fact]
     public void WithMultipleChannelsOffTheFirstListedChannelDescribesTheMapping()
