@@ -29,7 +29,7 @@ namespace Rhino.Tests.RuiIo
 
     static int IntHook(Consts command, Guid uuid1 = default, Guid uuid2 = default) => RhcStandIn_CallRuiIntHook((int)command, uuid1, uuid2, IntPtr.Zero, 0);
 
-    // R24: the native core shows a floating toolbar group of a .rui it opened, then asks whether it
+    // The native core shows a floating toolbar group of a .rui it opened, then asks whether it
     // is visible and where it sits: floating, not docked.
     [Fact]
     public void ShownFloatingGroup_IsFloatingNotDocked()
@@ -59,7 +59,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R24: with the Eto command prompt's dock bars registered, the native core shows the side bar
+    // With the Eto command prompt's dock bars registered, the native core shows the side bar
     // and asks whether it is visible, then hides it again.
     [Fact]
     public void ShowSidebar_ThenSidebarIsVisible()
