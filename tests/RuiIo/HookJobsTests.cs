@@ -65,7 +65,7 @@ namespace Rhino.Tests.RuiIo
       group.Info.Floating = true;
     }
 
-    // R21, R24: a .rui the native core closed and opens again from the same path shows its group again.
+    // A .rui the native core closed and opens again from the same path shows its group again.
     [Fact]
     public void RuiReopenedFromSamePath_ShowsGroupAgain()
     {
@@ -80,7 +80,7 @@ namespace Rhino.Tests.RuiIo
       IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
     }
 
-    // R24: the native core shows a toolbar by its name: it gets a floating container of its own.
+    // The native core shows a toolbar by its name: it gets a floating container of its own.
     [Fact]
     public void ShowToolbarByName_FloatsToolbar()
     {
@@ -94,7 +94,7 @@ namespace Rhino.Tests.RuiIo
       IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
     }
 
-    // R14: the native core pops up a toolbar by name at the mouse (new pop-ups on): the toolbar's
+    // The native core pops up a toolbar by name at the mouse (new pop-ups on): the toolbar's
     // pop-up form opens; an unknown name gives the "No toolbar named" message. With new pop-ups
     // off, the new window layouts' named callback opens the toolbar's cascade panel.
     [Fact]
@@ -131,7 +131,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R27: the native core registers its "RUI file changed" callback; closing a .rui calls it, with
+    // The native core registers its "RUI file changed" callback; closing a .rui calls it, with
     // empty ids.
     [Fact]
     public void RuiFileChange_CallsNativeModifiedCallback()
@@ -145,7 +145,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(Guid.Empty, RhcStandIn_LastRuiModifiedFileId());
     }
 
-    // R45: the native core opens a .rui and asks for the SVG of a macro's image: the file's own
+    // The native core opens a .rui and asks for the SVG of a macro's image: the file's own
     // icon comes back, its dark variant when asked for dark mode.
     [Fact]
     public void SvgFromMacroHook_AnswersFileIcon()
@@ -166,7 +166,7 @@ namespace Rhino.Tests.RuiIo
       IntHook(Consts.RuiClose, fileId, Guid.Empty);
     }
 
-    // R46: running unattended, the standard dialogs the host asks the library's dialog service
+    // Running unattended, the standard dialogs the host asks the library's dialog service
     // for open nothing and answer their cancel value.
     [Fact]
     public void DialogService_Unattended_AnswersCancelValues()
