@@ -63,7 +63,7 @@ namespace Rhino.Tests.RuiIo
       return args;
     }
 
-    // R2: with no saved layout for the document the host's restore creates the default "Render"
+    // With no saved layout for the document the host's restore creates the default "Render"
     // group, and tells the host the panels are initialized.
     [Fact]
     public void RestoreTabPanelCollections_CreatesDefaultGroups()
@@ -75,7 +75,7 @@ namespace Rhino.Tests.RuiIo
       Assert.NotNull(TabPanelDockBars.FromDockBarId(new Guid("5B89A097-0F5A-0D83-C95F-6035C2E907E1")));
     }
 
-    // R3, R42 (.rhw): after loading, the host has the UI assembled from <data>/UI: the .rhw
+    // After loading, the host has the UI assembled from <data>/UI: the .rhw
     // workspace merges into the default RUI and becomes the document's current workspace.
     [Fact]
     public void PostLoad_MakesWorkspaceFromFolderCurrent()
@@ -88,7 +88,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal("default.Left Panels", instance.CurrentWorkspace.UniqueName);
     }
 
-    // R4: a plug-in loads; its .rui two folders below the .rhp is added to the cache for it.
+    // A plug-in loads; its .rui two folders below the .rhp is added to the cache for it.
     [Fact]
     public void LoadRuiForPlugin_FindsRuiBelowPlugIn()
     {
@@ -105,7 +105,7 @@ namespace Rhino.Tests.RuiIo
       Assert.EndsWith(Path.Combine("ui", "Shapes.rui"), rui.FilePath);
     }
 
-    // R6: the host asks for the left dock site's client window, then for its fixed layout size
+    // The host asks for the left dock site's client window, then for its fixed layout size
     // (0x0 while nothing is docked there), and tells a dock-site control it is deallocated.
     [Fact]
     public void DockSiteClient_LayoutSizeAndDealloc()
@@ -143,7 +143,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(0, site.BandCount);
     }
 
-    // R7: with the Left Panels workspace current, the host asks which tabs are open (the docked
+    // With the Left Panels workspace current, the host asks which tabs are open (the docked
     // Shapes toolbar and Zebra panel) and whether the registered Zebra panel is visible.
     [Fact]
     public void OpenTabIdsAndTabVisible()
@@ -173,7 +173,7 @@ namespace Rhino.Tests.RuiIo
       public void PanelClosing(uint documentSerialNumber, bool onCloseDocument) { }
     }
 
-    // R12: the host asks for the page of an analysis display mode registered as a panel, gets its
+    // The host asks for the page of an analysis display mode registered as a panel, gets its
     // window and serial, then tells the page it is shown.
     [Fact]
     public void AnalysisDisplayPage_CreatedAndShown()
@@ -196,7 +196,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R13: the native core opens Curves.rui by path; the Window > Toolbars menu lists its toolbar,
+    // The native core opens Curves.rui by path; the Window > Toolbars menu lists its toolbar,
     // hidden, and picking it shows the toolbar, which the menu then reports visible.
     [Fact]
     public void WindowToolBarsMenu_ListsAndShowsToolBar()
@@ -225,7 +225,7 @@ namespace Rhino.Tests.RuiIo
       Run(TP + "WindowToolBarsMenuOnCommand", doc, a => a.Set("runtimeId", runtimeId)).Dispose(); // hidden again for the other tests
     }
 
-    // R43: the host asks for the default render content, then reports it has started up: the
+    // The host asks for the default render content, then reports it has started up: the
     // studio content, then materials, environments and lights are restored.
     [Fact]
     public void RestoreDefaultContent_OnCallbackAndStartup()
