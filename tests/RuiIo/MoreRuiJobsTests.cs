@@ -29,7 +29,7 @@ namespace Rhino.Tests.RuiIo
       return folder;
     }
 
-    // R9: the host toggles the lock of the docked containers; the new state comes back and the
+    // The host toggles the lock of the docked containers; the new state comes back and the
     // host's later query reports the same state.
     [Fact]
     public void ToggleLockDockedWindows_FlipsAndReportsLock()
@@ -58,7 +58,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R10: the host creates a window's status bar (a handle and a height come back; both are 0 on
+    // The host creates a window's status bar (a handle and a height come back; both are 0 on
     // the headless platform), fills its panes and then shows the progress meter on it.
     [Fact]
     public void CreateStatusBar_ThenShowProgressMeter()
@@ -92,7 +92,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R11: the host opens the gumball pop-up menu; it asks the host for the checked states while
+    // The host opens the gumball pop-up menu; it asks the host for the checked states while
     // it fills the menu, and with nothing picked it answers gb_menu_nothing (0).
     [Fact]
     public void GumballShowHook_FillsMenuAndAnswersNothingPicked()
@@ -112,7 +112,7 @@ namespace Rhino.Tests.RuiIo
       Assert.True(asked > 0);
     }
 
-    // R15: the host reports a dark-mode switch; the theme restores its colours and tells the
+    // The host reports a dark-mode switch; the theme restores its colours and tells the
     // library's listeners.
     [Fact]
     public void OnDarkModeChanged_TellsThemeListeners()
@@ -134,7 +134,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(1, told);
     }
 
-    // R16: asked for the container list, the new layouts answer with empty lists.
+    // Asked for the container list, the new layouts answer with empty lists.
     [Fact]
     public void GetToolBarOrContainerList_AnswersEmptyLists()
     {
@@ -188,7 +188,7 @@ namespace Rhino.Tests.RuiIo
     [System.Runtime.InteropServices.Guid("0e1f2a3b-4c5d-4e6f-8a9b-00000000ab02")] public class PageB : Eto.Forms.Panel { }
     [System.Runtime.InteropServices.Guid("0e1f2a3b-4c5d-4e6f-8a9b-00000000ab03")] public class PageC : Eto.Forms.Panel { }
 
-    // R21: the native core closes a RUI file; it leaves the cache (one file fewer) and stays on disk.
+    // The native core closes a RUI file; it leaves the cache (one file fewer) and stays on disk.
     [Fact]
     public void RuiClose_RemovesFileFromCacheOnly()
     {
@@ -202,7 +202,7 @@ namespace Rhino.Tests.RuiIo
       Assert.True(File.Exists(Path.Combine(folder, "Shapes.rui")));
     }
 
-    // R23: the native core counts the macros and groups of a RUI file (Shapes.rui: one of each).
+    // The native core counts the macros and groups of a RUI file (Shapes.rui: one of each).
     [Fact]
     public void MacroAndGroupCount_FromRuiFile()
     {
