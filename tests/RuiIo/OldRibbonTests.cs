@@ -39,7 +39,7 @@ namespace Rhino.Tests.RuiIo
       return (TabPanelCollectionControl)UI.StackedDialogPage.Service.Pages[view];
     }
 
-    // R17: the host asks for the Standard ribbon; it gets the group's dock bar, a serial number and a
+    // The host asks for the Standard ribbon; it gets the group's dock bar, a serial number and a
     // window whose selected tab shows the Standard toolbar's buttons.
     [Fact]
     public void GetRhinoUITabPanel_ShowsStandardButtons()
@@ -55,7 +55,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R18: the core hides, shows and finally deallocates the ribbon by dock bar and serial number.
+    // The core hides, shows and finally deallocates the ribbon by dock bar and serial number.
     [Fact]
     public void MessageFromCore_HidesShowsAndDeallocates()
     {
@@ -83,7 +83,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R49: shift + right click on a ribbon button opens the button editor on that button's command;
+    // Shift + right click on a ribbon button opens the button editor on that button's command;
     // the text, display style and left script and tooltip set there reach the button's item on OK.
     [Fact]
     public void ShiftRightClick_OpensButtonEditorOnTheButton()
