@@ -47,9 +47,9 @@ namespace Rhino.Tests.RuiIo
       return folder;
     }
 
-    // R1, R25: at startup the host asks for the toolbars; both .rui files of <data>/UI are loaded,
+    // At startup the host asks for the toolbars; both .rui files of <data>/UI are loaded,
     // the native core's menu hooks give the help text of a menu item of one of them, and a later
-    // call loads nothing more. (The load runs once per process, so the startup case of R25 is here.)
+    // call loads nothing more. (The load runs once per process, so the startup case of the menu hooks is here.)
     [Fact]
     public void LoadInitialToolbars_LoadsDataFolderOnce()
     {
@@ -82,7 +82,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R5: the host imports a .rhw into the default RUI, then switches the document's UI to it by its
+    // The host imports a .rhw into the default RUI, then switches the document's UI to it by its
     // unique name (the RUI's alias, a dot and the layout's name).
     [Fact]
     public void ImportWindowLayout_ThenRestoreByName()
@@ -108,7 +108,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal("default.Drafting", instance.CurrentWorkspace.UniqueName);
     }
 
-    // R22: the native core saves a modified .rui; the file on disk is rewritten and the content
+    // The native core saves a modified .rui; the file on disk is rewritten and the content
     // from before the save is kept beside it as <file>.bak.
     [Fact]
     public void SaveModifiedRui_WritesFileAndBackup()
@@ -126,7 +126,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Contains("_Circle _Pause", File.ReadAllText(path));
     }
 
-    // R20: the host looks up a group (with its item's toolbar id, item id and minor version) and a
+    // The host looks up a group (with its item's toolbar id, item id and minor version) and a
     // macro by id through the RUI named callbacks.
     [Fact]
     public void GroupAndMacroLookups_AnswerFromCache()
@@ -157,7 +157,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R25: the native core runs a macro; its script and tooltip go to the host's toolbar button
+    // The native core runs a macro; its script and tooltip go to the host's toolbar button
     // manager. For a .rui the core opened, a menu item's help text comes back and picking the item
     // runs its macro as a menu script.
     [Fact]
