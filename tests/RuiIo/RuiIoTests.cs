@@ -22,7 +22,7 @@ namespace Rhino.Tests.RuiIo
       return path;
     }
 
-    // R8, old window layouts: the host registers a native panel type through the named callback;
+    // Old window layouts: the host registers a native panel type through the named callback;
     // the definition is kept under its factory id (per document when hasDocContext is missing,
     // the local caption falling back to the English one), and an empty id is refused. New window
     // layouts: the definition is kept as well.
@@ -58,7 +58,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(PanelType.System, newDefinition.PanelType);
     }
 
-    // R28: the native command line sets and reads the prompt's place through the named callbacks
+    // The native command line sets and reads the prompt's place through the named callbacks
     // CommandUI registers when the Eto command prompt is on.
     [Fact]
     public void CommandLinePresentationStyle_SetThenGet()
@@ -80,7 +80,7 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
-    // R39: both readers load the .rui and the compare window opens.
+    // Both readers load the .rui and the compare window opens.
     [Fact]
     public void CompareRui_OpensWindow()
     {
@@ -89,7 +89,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(Result.Success, Rhino.UI.Internal.RuiCompare.RuiCompareDialog.ShowFor(path, null));
     }
 
-    // R39: a missing file opens no window and says which file was not found.
+    // A missing file opens no window and says which file was not found.
     [Fact]
     public void CompareRui_MissingFile_ShowsMessage()
     {
@@ -99,7 +99,7 @@ namespace Rhino.Tests.RuiIo
       Assert.Contains(path, Dialogs.Messages[Dialogs.Messages.Count - 1]);
     }
 
-    // R41, old reader: a missing file gives null, and so does a file that is not RUI XML; neither
+    // Old reader: a missing file gives null, and so does a file that is not RUI XML; neither
     // is registered as open.
     [Fact]
     public void OldReader_MissingAndMalformedFiles_GiveNull()
