@@ -23,7 +23,7 @@ namespace Rhino.Tests.RuiIo
 
     static string DataFile(string name, [CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), "Data", name);
 
-    // R23 (old toolbars: CRhToolbarHooks): Platforms.rui holds a Mac-only toolbar and one for all
+    // Old toolbars (CRhToolbarHooks): Platforms.rui holds a Mac-only toolbar and one for all
     // platforms; the native core counts the toolbars here (1), then asks for ids 0..count-1 and
     // gets the supported one, not the Mac-only one.
     [Fact]
@@ -42,7 +42,7 @@ namespace Rhino.Tests.RuiIo
         RhcStandIn_CallRuiGuidHook((int)ToolBarCommandIdType.FileToolBarIdByToolBarIndex, IntPtr.Zero, fileId, Guid.Empty, Guid.Empty, 0));
     }
 
-    // R26: the native core sets the toolbar image size, then gets it back; it opens a .rui and
+    // The native core sets the toolbar image size, then gets it back; it opens a .rui and
     // asks for a button's dark SVG by the icon's id.
     [Fact]
     public void ImageSizeKept_DarkSvgById()
@@ -78,7 +78,7 @@ namespace Rhino.Tests.RuiIo
       RhcStandIn_CallRuiIntHook((int)RuiConsts.RuiClose, fileId, Guid.Empty, IntPtr.Zero, 0);
     }
 
-    // R2, R6: the default group restored for a document is docked on the top site, which auto-hides;
+    // The default group restored for a document is docked on the top site, which auto-hides;
     // showing it pops the site out one band deep: the band's height (the width is the depth on a
     // side site).
     [Fact]
