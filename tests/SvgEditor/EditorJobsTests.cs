@@ -26,7 +26,7 @@ namespace Rhino.Tests.SvgEditor
         Directory.Delete(root, true);
     }
 
-    // R30/R32/R33: Window > RUI Explorer, the button editor of the Shapes toolbar's button, and the
+    // Window > RUI Explorer, the button editor of the Shapes toolbar's button, and the
     // light icon's Edit menu opens the icon in the SVG editor; an svg imported there and File > Close
     // give the button the edited icon.
     [Fact]
