@@ -28,7 +28,7 @@ namespace Rhino.Tests.SvgEditor
     static string[] ShapeNames(string svg) =>
       XElement.Parse(svg).Elements().Select(e => e.Name.LocalName).ToArray();
 
-    // R33: an icon opens in the editor; a rectangle is drawn, moved with the editor's nudge
+    // An icon opens in the editor; a rectangle is drawn, moved with the editor's nudge
     // command, undone and redone; the icon is saved as svg and reads back with the same shapes.
     [Fact]
     public void EditIcon_DrawMoveUndoRedoSave()
