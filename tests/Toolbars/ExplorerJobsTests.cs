@@ -37,7 +37,7 @@ namespace Rhino.Tests.Toolbars
         Directory.Delete(root, true);
     }
 
-    // R30: the gear menu's Edit Toolbar... opens the explorer on that toolbar's page.
+    // The gear menu's Edit Toolbar... opens the explorer on that toolbar's page.
     [Fact]
     public void GearMenu_EditToolbar_OpensExplorerOnToolbarPage()
     {
@@ -49,7 +49,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains("ToolBarEditor : Panel", printed);
     }
 
-    // R30: New Toolbar... adds a toolbar to the container and opens the explorer on it; the
+    // New Toolbar... adds a toolbar to the container and opens the explorer on it; the
     // explorer's Cancel undoes the new toolbar.
     [Fact]
     public void GearMenu_NewToolbar_CancelledInExplorer_IsUndone()
@@ -67,7 +67,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(2, Container().Children.Count);
     }
 
-    // R30: after that undo, New Toolbar... (kept with OK) on the container of the restored layout
+    // After that undo, New Toolbar... (kept with OK) on the container of the restored layout
     // adds the toolbar to the file now open, not to the one the undo replaced.
     [Fact]
     public void GearMenu_NewToolbarAfterUndo_AddsToolbarToOpenFile()
@@ -92,7 +92,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains(RuiCache.GlobalInstance.Files, f => f.TryGetChild(added, out NewToolBar _));
     }
 
-    // R31: explorer File > New RUI File... writes the starter file where the save dialog answers
+    // Explorer File > New RUI File... writes the starter file where the save dialog answers
     // (with .rui added) and adds it to the open files.
     [Fact]
     public void ExplorerFileMenu_NewRui_WritesAndOpensFile()
@@ -107,7 +107,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains(RuiCache.GlobalInstance.Files, f => f.FilePath == path);
     }
 
-    // R31: with the Shapes file selected on the overview page, File > Save RUI As... writes a copy
+    // With the Shapes file selected on the overview page, File > Save RUI As... writes a copy
     // where the save dialog answers, and File > Close RUI File closes the file.
     [Fact]
     public void ExplorerFileMenu_SaveAsThenClose_WritesCopyAndClosesFile()
@@ -127,7 +127,7 @@ namespace Rhino.Tests.Toolbars
       Assert.DoesNotContain(RuiCache.GlobalInstance.Files, f => f.TryGetChild(ShapesToolbar, out NewToolBar _));
     }
 
-    // R31/R35: File > Open RUI File... opens the picked file and floats its toolbar group; the gear
+    // File > Open RUI File... opens the picked file and floats its toolbar group; the gear
     // of the group's tab strip (an old-style container) pops up its menu, where New Separator adds a
     // separator. Closing the file again takes its group down when the explorer closes.
     [Fact]
@@ -164,7 +164,7 @@ namespace Rhino.Tests.Toolbars
       Assert.DoesNotContain(Application.Instance.Windows, w => w is Rhino.UI.Internal.TabPanels.Controls.TabPanelDockBarFloatingForm && w.Visible);
     }
 
-    // R34: the gear button of a docked container holding the Shapes toolbar: New Button adds a
+    // The gear button of a docked container holding the Shapes toolbar: New Button adds a
     // button to the referenced toolbar.
     [Fact]
     public void GearMenu_NewButton_AddsButtonToToolbar()
@@ -176,7 +176,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(2, Toolbar().Items.Count);
     }
 
-    // R32: Shift+right-click on a docked toolbar button opens the explorer's button editor; the
+    // Shift+right-click on a docked toolbar button opens the explorer's button editor; the
     // left tooltip typed there is the button's new tooltip.
     [Fact]
     public void ButtonShiftRightClick_EditTooltip_ChangesButton()
@@ -201,7 +201,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Draw a round circle", Toolbar().Items.Single().Left.GetTooltip());
     }
 
-    // T17: a left click on a docked button runs its macro, %RUIFILE% given as the quoted path of
+    // A left click on a docked button runs its macro, %RUIFILE% given as the quoted path of
     // the button's RUI file; so does a pick in a linked toolbar's fly-out shown as a menu.
     [Fact]
     public void ButtonClick_RunsMacroWithRuiFile()
@@ -234,7 +234,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal($"_-Circle \"{path}\"", clicks[1].Item1);
     }
 
-    // R36: a right click on a docked button that links to another toolbar (and has no right
+    // A right click on a docked button that links to another toolbar (and has no right
     // macro) opens the linked toolbar as a fly-out.
     [Fact]
     public void LinkedButtonRightClick_OpensFlyout()
@@ -253,7 +253,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains(Application.Instance.Windows, w => w is CascadePanel && w.Visible);
     }
 
-    // R36: a right click on a linked button shown as a menu, whose linked toolbar has a separator
+    // A right click on a linked button shown as a menu, whose linked toolbar has a separator
     // and only left macros, offers the left macros, and picking one runs it.
     [Fact]
     public void LinkedButtonMenu_OnlySeparatorOnRightSide_OffersLeftMacros()
@@ -282,7 +282,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("_-Circle", UnsafeNativeMethods.ToolBarButtonClicks.Last().Item1);
     }
 
-    // R34/R37: on the explorer's toolbar page Edit > Delete removes the selected button, and
+    // On the explorer's toolbar page Edit > Delete removes the selected button, and
     // Edit > Undo brings it back.
     [Fact]
     public void ExplorerEditMenu_DeleteThenUndo_RestoresButton()
@@ -303,7 +303,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(ShapesButton, Toolbar().Items.Single().Id);
     }
 
-    // R37: after the gear menu's New Button, picking the undo record before it in Window > Show UI
+    // After the gear menu's New Button, picking the undo record before it in Window > Show UI
     // History restores the toolbar.
     [Fact]
     public void HistoryWindow_PickUndoRecord_RestoresToolbar()
@@ -321,7 +321,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Single(Toolbar().Items);
     }
 
-    // R38: Window > Workspace Manager, Delete removes the selected (current) workspace from its file.
+    // Window > Workspace Manager, Delete removes the selected (current) workspace from its file.
     [Fact]
     public void WorkspaceManager_Delete_RemovesWorkspace()
     {
@@ -332,7 +332,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(new[] { "default.Modeling" }, Workspaces());
     }
 
-    // R38: Duplicate lists a copy of the selected workspace under a new name and adds the copy to
+    // Duplicate lists a copy of the selected workspace under a new name and adds the copy to
     // the workspace's file.
     [Fact]
     public void WorkspaceManager_Duplicate_ListsCopy()
@@ -350,7 +350,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(new[] { "default.Drafting", "default.Drafting - copy", "default.Modeling" }, Workspaces());
     }
 
-    // R38: Import reads the picked .rhw into the default RUI file; a manager opened with one
+    // Import reads the picked .rhw into the default RUI file; a manager opened with one
     // workspace then enables Delete.
     [Fact]
     public void WorkspaceManager_Import_AddsWorkspaceToDefaultRui()
@@ -375,7 +375,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal((false, true), (before, after));
     }
 
-    // R38: Export writes the selected workspace's file to the file the save dialog answers.
+    // Export writes the selected workspace's file to the file the save dialog answers.
     [Fact]
     public void WorkspaceManager_Export_WritesPickedFile()
     {
@@ -389,7 +389,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Drafting", exported.Name.GetText());
     }
 
-    // R38: with one workspace left, the Delete key keeps it, as the disabled Delete button does.
+    // With one workspace left, the Delete key keeps it, as the disabled Delete button does.
     [Fact]
     public void WorkspaceManager_DeleteKey_KeepsLastWorkspace()
     {
@@ -422,7 +422,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Figures", Group().Name.GetText());
     }
 
-    // R34: with the new window layouts, a right click on the contents of a docked toolbar opens the
+    // With the new window layouts, a right click on the contents of a docked toolbar opens the
     // container's gear menu, whose New Button adds a button to the referenced toolbar.
     [Fact]
     public void DockedToolbarRightClick_GearMenuNewButton_AddsButton()
