@@ -30,9 +30,9 @@ namespace Rhino.Tests.Toolbars
         Directory.Delete(root, true);
     }
 
-    #region window and folder (T1, T2)
+    #region window and folder
 
-    // T1: the window is built with its title, size, the four drop zones and a Window menu of 5 items.
+    // The window is built with its title, size, the four drop zones and a Window menu of 5 items.
     [Fact]
     public void Window_IsBuiltWithDropZonesAndWindowMenu()
     {
@@ -47,7 +47,7 @@ namespace Rhino.Tests.Toolbars
         Assert.Contains("FlexiContainer : Drawable " + zone, tree);
     }
 
-    // T2: showing the window loads the folder, makes its first workspace current and lists both
+    // Showing the window loads the folder, makes its first workspace current and lists both
     // workspaces under Workspaces.
     [Fact]
     public void Shown_LoadsFolderAndMakesFirstWorkspaceCurrent()
@@ -62,7 +62,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(2, Menu(window, "Workspaces").Items.Count);
     }
 
-    // T2: with no folder set the folder picker opens; the headless platform cancels it, and
+    // With no folder set the folder picker opens; the headless platform cancels it, and
     // cancelling ends the launcher.
     [Fact]
     public void Shown_NoFolderAndPickerCancelled_Throws()
@@ -75,7 +75,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Crash the Launcher", error.Message);
     }
 
-    // T2: an unreadable workspace file is skipped; the default file still loads.
+    // An unreadable workspace file is skipped; the default file still loads.
     [Fact]
     public void Shown_UnreadableWorkspaceFile_IsSkipped()
     {
@@ -89,9 +89,9 @@ namespace Rhino.Tests.Toolbars
 
     #endregion
 
-    #region workspaces and timer (T3, T4)
+    #region workspaces and timer
 
-    // T3: picking a workspace in the Workspaces menu makes it current and rebinds the drop zones.
+    // Picking a workspace in the Workspaces menu makes it current and rebinds the drop zones.
     [Fact]
     public void WorkspacesMenu_SwitchesWorkspace()
     {
@@ -106,7 +106,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Same(modeling.Left, window.Instance.Left.Data);
     }
 
-    // T3: a workspace name that no loaded file holds fails and leaves the current one.
+    // A workspace name that no loaded file holds fails and leaves the current one.
     [Fact]
     public void ShowWorkspace_UnknownName_Fails()
     {
@@ -121,7 +121,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Same(current, window.Instance.CurrentWorkspace);
     }
 
-    // T4: with HotReloadEverything the timer tick reloads the folder (an edited workspace file
+    // With HotReloadEverything the timer tick reloads the folder (an edited workspace file
     // shows) and keeps the workspace that was current.
     [Fact]
     public void TimerTick_HotReload_ReloadsFolderAndKeepsWorkspace()
@@ -148,7 +148,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains(window.Instance.CurrentWorkspace, RuiCache.GlobalInstance.Files.Single().Workspaces);
     }
 
-    // T4: a hot reload of a folder without workspaces throws inside the tick.
+    // A hot reload of a folder without workspaces throws inside the tick.
     [Fact]
     public void TimerTick_HotReloadWithoutWorkspaces_Throws()
     {
@@ -164,7 +164,7 @@ namespace Rhino.Tests.Toolbars
       }
     }
 
-    // T25 (the live copy): a workspace with two floating bars opens each bar in its own window,
+    // A workspace with two floating bars opens each bar in its own window,
     // holding the bar's toolbar.
     [Fact]
     public void Shown_FloatingBars_OpenInTheirOwnWindows()
@@ -183,9 +183,9 @@ namespace Rhino.Tests.Toolbars
 
     #endregion
 
-    #region Window menu (T5-T9)
+    #region Window menu
 
-    // T5: Window > Workspace Manager opens the modal workspace list.
+    // Window > Workspace Manager opens the modal workspace list.
     [Fact]
     public void WindowMenu_WorkspaceManager_Opens()
     {
@@ -196,7 +196,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains("WorkspaceManager : Dialog", printed);
     }
 
-    // T6: Window > Show Settings opens the toolbar settings dialog.
+    // Window > Show Settings opens the toolbar settings dialog.
     [Fact]
     public void WindowMenu_ShowSettings_Opens()
     {
@@ -209,7 +209,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains("ToolbarSettingsDialog : Dialog", printed);
     }
 
-    // T7: Window > Show Drop Zones shows the overlay over the window, at its place and size.
+    // Window > Show Drop Zones shows the overlay over the window, at its place and size.
     [Fact]
     public void WindowMenu_ShowDropZones_ShowsOverlayOnWindow()
     {
@@ -224,7 +224,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(window.Size, overlay.Size);
     }
 
-    // T8: Window > RUI Explorer opens the explorer modally.
+    // Window > RUI Explorer opens the explorer modally.
     [Fact]
     public void WindowMenu_RuiExplorer_Opens()
     {
@@ -235,7 +235,7 @@ namespace Rhino.Tests.Toolbars
       Assert.Contains("RuiExplorerDialog : Dialog", printed);
     }
 
-    // T9: Window > Show UI History opens the history form at (100,100).
+    // Window > Show UI History opens the history form at (100,100).
     [Fact]
     public void WindowMenu_ShowUIHistory_OpensAt100x100()
     {
