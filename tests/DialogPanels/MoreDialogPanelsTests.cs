@@ -14,7 +14,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.DialogPanels
 {
   /// <summary>
-  /// More dialog-panel jobs as the host reaches them: panels from Core.Register's registration,
+  /// More dialog panels as the host reaches them: panels from Core.Register's registration,
   /// command dialogs from the named callbacks Initialization.Initialize() registers, and the colour
   /// hooks it hands to the native core.
   /// </summary>
