@@ -11,7 +11,7 @@ using Xunit;
 namespace Rhino.Tests.DialogPanels
 {
   /// <summary>
-  /// The remaining dialog-panel jobs: panels from Core.Register's registration, the host's named
+  /// The remaining dialog panels: panels from Core.Register's registration, the host's named
   /// callbacks, the properties pages the host's properties hook adds, and the dialogs nothing in
   /// the tree opens (built as their own view model would be).
   /// </summary>
