@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Rhino.Tests.Python
 {
-  /// <summary>Jobs that need no running interpreter.</summary>
+  /// <summary>Tests that need no running interpreter.</summary>
   public class OfflineTests : IDisposable
   {
     readonly string Root = Path.Combine(Path.GetTempPath(), "rhino-tests-python-offline-" + Guid.NewGuid().ToString("N"));
