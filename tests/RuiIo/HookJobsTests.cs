@@ -16,7 +16,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.RuiIo
 {
   /// <summary>
-  /// Toolbar jobs the native core reaches through the hooks CRhNewToolbarHooks hands it (called back
+  /// The toolbars as the native core reaches them through the hooks CRhNewToolbarHooks hands it (called back
   /// through stubs/Native), and the host's named callbacks for icons and dialogs.
   /// </summary>
   public class HookJobsTests
