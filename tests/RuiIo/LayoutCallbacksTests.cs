@@ -14,7 +14,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.RuiIo
 {
   /// <summary>
-  /// The window-layout jobs as the host reaches them through the named callbacks of the new window
+  /// The window layouts as the host reaches them through the named callbacks of the new window
   /// layouts (what Initialize() registers when UseNewWindowLayouts is set), on a host data folder
   /// made from Data: UI/default.rui, UI/Shapes.rui and Layouts/LeftPanels.rhw (the Shapes toolbar
   /// and the Zebra panel docked on the left).
