@@ -10,7 +10,7 @@ using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
-  /// <summary>More RUI jobs as the host reaches them through its named callbacks.</summary>
+  /// <summary>More of the RUI as the host reaches it through its named callbacks.</summary>
   public class MoreRuiJobsTests
   {
     const string TP = "Rhino.UI.Internal.TabPanels.NamedCallbacks.";
