@@ -14,7 +14,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.RuiIo
 {
   /// <summary>
-  /// The RUI jobs as the host reaches them: its named callbacks, and the toolbar file hooks that the
+  /// The RUI as the host reaches it: its named callbacks, and the toolbar file hooks that the
   /// native core calls back. Data/UI holds default.rui and Shapes.rui (one macro, toolbar, group and menu).
   /// </summary>
   public class RuiHostTests
