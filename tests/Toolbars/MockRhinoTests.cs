@@ -17,7 +17,7 @@ using Headless = Eto.Headless.Platform;
 namespace Rhino.Tests.Toolbars
 {
   /// <summary>
-  /// The toolbar host window (MockRhino) on the headless platform: each job runs from the window,
+  /// The toolbar host window (MockRhino) on the headless platform: each test runs from the window,
   /// by its menu commands or its timer, on the test folders in Data.
   /// </summary>
   public class MockRhinoTests : IDisposable
