@@ -15,7 +15,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.Controls
 {
   /// <summary>Slips the reviewers suspected in the first commit, reproduced where the program reaches them.</summary>
-  public class SuspectedSlipsTests
+  public class ColorDialogAndToolbarLinkTests
   {
 
     // In the picker's RGB sliders (0-255 mode) red shows as 255, and 255 typed for green
