@@ -16,7 +16,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.RuiIo
 {
   /// <summary>Slips reviewers suspected in the toolbar hooks, as the native core reaches them.</summary>
-  public class SuspectedSlipsTests
+  public class ToolbarHooksAndAutoHideTests
   {
     [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
     static extern int RhcStandIn_CallRuiSizeHook(int commandId, int mode, double[] point);
