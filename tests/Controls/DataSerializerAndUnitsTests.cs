@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Rhino.Tests.Controls
 {
-  public class LooseUiTests
+  public class DataSerializerAndUnitsTests
   {
     // Nested dictionaries of the allowed primitives become compact JSON; any other type (a
     // bool here) is refused.
