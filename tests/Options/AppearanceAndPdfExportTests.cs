@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Rhino.Tests.Options
 {
-  public class RemainingOptionsTests
+  public class AppearanceAndPdfExportTests
   {
     // Off Windows and Mac the Appearance page from the options hook shows the colour schemes.
     // At the host's default colours it shows "Light"; after a Cancel there, picking "Dark" (then
