@@ -14,7 +14,7 @@ using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.Controls
 {
-  /// <summary>Slips the reviewers suspected in the first commit, reproduced where the program reaches them.</summary>
+  /// <summary>The colour picker's RGB boxes and a .rui linked by path, as the program reaches them.</summary>
   public class ColorDialogAndToolbarLinkTests
   {
 
