@@ -15,7 +15,7 @@ using static Rhino.Tests.NativeCore;
 
 namespace Rhino.Tests.RuiIo
 {
-  /// <summary>Slips reviewers suspected in the toolbar hooks, as the native core reaches them.</summary>
+  /// <summary>The toolbar hooks as the native core reaches them, and an auto-hiding dock site.</summary>
   public class ToolbarHooksAndAutoHideTests
   {
     [DllImport("rhcommon_c", CallingConvention = CallingConvention.Cdecl)]
