@@ -220,8 +220,7 @@ namespace Python.Runtime
         var items = Items(o).Select(i => ToManaged(i)).ToArray();
         return items.All(i => i is string) ? items.Cast<string>().ToArray() : items;
       }
-      var managed = o.AsManagedObject(typeof(object));
-      return managed;
+      return o.AsManagedObject(typeof(object));
     }
   }
 
