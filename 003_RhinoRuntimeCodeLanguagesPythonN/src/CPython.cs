@@ -55,15 +55,15 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       RuntimeId = CreateRuntimeId(3, 13, 13);
 
       // BeginInit must come before either branch below. Each path closes it with EndInit, either
-      // in Start or in co when the user declines.
+      // in Start or in OnQueryAnswered when the user declines.
       m_status.BeginInit(string.Format("Initializing Python {0}", Id.Version));
       m_runtime = new CPythonRuntime(this);
-      // An unconfigured runtime is not started until the user answers. co is the callback that
-      // handles the reply.
+      // An unconfigured runtime is not started until the user answers. OnQueryAnswered is the
+      // callback that handles the reply.
       if (m_runtime.IsConfigured)
         Start();
       else
-        m_status.BeginQuery(new QueryYesNo("Initialize Python Runtime?", co));
+        m_status.BeginQuery(new QueryYesNo("Initialize Python Runtime?", OnQueryAnswered));
     }
 
     #endregion
@@ -141,7 +141,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
     #region Signals
 
-    private void co(QueryChoiceYesNo choice)
+    private void OnQueryAnswered(QueryChoiceYesNo choice)
     {
       if (choice.IsYes)
       {
