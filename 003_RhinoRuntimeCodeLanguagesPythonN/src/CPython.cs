@@ -114,9 +114,9 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         if (RhinoCode.TargetOS != TargetOS.Mac)
         {
           if (isNewEnviron)
-            _ = Task.Run(cp);
+            _ = Task.Run(CreateStubs);
           else
-            _ = Task.Run(cq);
+            _ = Task.Run(AddStubs);
 
           steps.BeginOptionalStep(CPythonStartupSteps.StartingPythonLanguageServer);
           m_pythonnetCPyServer = new CPythonLanguageServer(m_runtime, configs.Server);
@@ -153,9 +153,9 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       m_status.EndInit("Cancelled Initializing Python", new RuntimeInitCancelledError(Id));
     }
 
-    private void cp() => CPythonStubbler.CreateStubs(m_runtime);
+    private void CreateStubs() => CPythonStubbler.CreateStubs(m_runtime);
 
-    private void cq() => CPythonStubbler.AddStubs(m_runtime);
+    private void AddStubs() => CPythonStubbler.AddStubs(m_runtime);
     #endregion 
   }
 }
