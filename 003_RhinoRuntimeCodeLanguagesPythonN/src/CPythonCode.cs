@@ -625,20 +625,20 @@ __pynet_clr__.AddReference('Rhino.Runtime.Code.Languages.PythonNet')
 ");
 
       // Appends one AddReference line to the scope preparation script for the named assembly.
-      void cr(string n) => scopePrep.AppendLine(@"__pynet_clr__.AddReference('" + n + "')");
+      void AddClrReference(string n) => scopePrep.AppendLine(@"__pynet_clr__.AddReference('" + n + "')");
 
       // Load sdk references
       var sdk_references = this.m_runtime.GetReferences(context.TargetFramework).Where(r => r.IsLibrary);
       foreach (var reference in sdk_references)
       {
-        cr(reference.Name);
+        AddClrReference(reference.Name);
       }
 
       // Load platform references
       var plt_references = RhinoCode.Platforms.GetReferences(context.TargetFramework);
       foreach (var reference in plt_references)
       {
-        cr(reference.Name);
+        AddClrReference(reference.Name);
       }
 
       // Load package references
@@ -646,7 +646,7 @@ __pynet_clr__.AddReference('Rhino.Runtime.Code.Languages.PythonNet')
       {
         foreach (var reference in pkg_references)
         {
-          cr(reference.Name);
+          AddClrReference(reference.Name);
         }
       }
 
@@ -657,7 +657,7 @@ __pynet_clr__.AddReference('Rhino.Runtime.Code.Languages.PythonNet')
         // Code references that fail to load are left out, so a bad reference does not break the
         // whole preparation script.
         if (reference.TryLoad())
-          cr(reference.Name);
+          AddClrReference(reference.Name);
       }
 
       // Reload libraries
