@@ -155,16 +155,14 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
               {
                 DisposeStream(m_stdout_prev);
                 m_stdout_prev = null;
-                var stdout_ = CPythonStream.CreateOutput(PlatformStream.CreateOutput());
-                engine.SetStdOut(stdout_);
+                engine.SetStdOut(CPythonStream.CreateOutput(PlatformStream.CreateOutput()));
               }
 
               if (context.HasErrorStream)
               {
                 DisposeStream(m_stderr_prev);
                 m_stderr_prev = null;
-                var stderr_ = CPythonStream.CreateError(PlatformStream.CreateError());
-                engine.SetStdErr(stderr_);
+                engine.SetStdErr(CPythonStream.CreateError(PlatformStream.CreateError()));
               }
 
               break;
@@ -760,8 +758,7 @@ __transformers__ = None
         var pathReferences = this.References.GetPathReferences();
         foreach (var r in pathReferences)
         {
-          var rpath = IO.Path.GetDirectoryName(r.Path);
-          searchPaths.Add(rpath);
+          searchPaths.Add(IO.Path.GetDirectoryName(r.Path));
         }
 
         var libs = m_cache?.LibraryReferences ?? Array.Empty<CompileReference>();
@@ -775,8 +772,7 @@ __transformers__ = None
             continue;
           }
 
-          var rpath = IO.Path.GetDirectoryName(l.Path);
-          searchPaths.Add(rpath);
+          searchPaths.Add(IO.Path.GetDirectoryName(l.Path));
         }
 
         searchPaths.AddRange(m_runtime.Environs.SearchPaths);
