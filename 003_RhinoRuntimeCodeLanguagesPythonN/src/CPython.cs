@@ -51,8 +51,8 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       // Support must be non-null before Start runs, because Start may throw or skip the server (on
       // Mac). None stays in place in either case.
       m_pythonnetCPyServer = CPythonLanguageServer.None;
-      Id                   = new LanguageIdentity(name, taxonomy, new Version(3, 13, 13));
-      RuntimeId = CreateRuntimeId(3, 13, 13);
+      Id                   = new LanguageIdentity(name, taxonomy, new Version(CPythonRuntime.PythonMajorVersion, CPythonRuntime.PythonMinorVersion, CPythonRuntime.PythonPatchVersion));
+      RuntimeId = CreateRuntimeId(CPythonRuntime.PythonMajorVersion, CPythonRuntime.PythonMinorVersion, CPythonRuntime.PythonPatchVersion);
 
       // BeginInit must come before either branch below. Each path closes it with EndInit, either
       // in Start or in OnQueryAnswered when the user declines.
