@@ -332,8 +332,8 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       // app's Frameworks folder. The signature chosen by Activator must accept these exact
       // argument types, or creation throws MissingMethodException.
       return RhinoCode.TargetOS == TargetOS.macOS
-        ? Activator.CreateInstance(engineType, pythonHome, Path.Combine(AppContext.BaseDirectory, "Frameworks", "Python.framework", "Python"), 3, 13)
-        : Activator.CreateInstance(engineType, pythonHome, 3, 13);
+        ? Activator.CreateInstance(engineType, pythonHome, Path.Combine(AppContext.BaseDirectory, "Frameworks", "Python.framework", "Python"), CPythonRuntime.PythonMajorVersion, CPythonRuntime.PythonMinorVersion)
+        : Activator.CreateInstance(engineType, pythonHome, CPythonRuntime.PythonMajorVersion, CPythonRuntime.PythonMinorVersion);
     }
 
     /// <summary>
