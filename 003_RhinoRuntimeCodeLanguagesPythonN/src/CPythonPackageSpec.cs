@@ -119,8 +119,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       var dirMeta = new CPythonPackageDirMeta(editable);
       var vcsMeta = new CPythonPackageVCSMeta(vcs, commit ?? string.Empty);
       var meta = new CPythonPackageUrlMeta(url, dirMeta, vcsMeta);
-      var spec = new CPythonPackageSpec(id, meta);
-      return spec;
+      return new CPythonPackageSpec(id, meta);
     }
 
     protected static CPythonPackageSpec ParseRequirementSpec(CPythonRuntime runtime, string specText, out string args)
@@ -158,8 +157,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
       // Embedded quotes are escaped so the spec survives as one quoted pip argument.
       args = $"\"{specText.Replace("\"", "\\\"")}\"";
-      var spec = new CPythonPackageSpec(idVerExtSpec);
-      return spec;
+      return new CPythonPackageSpec(idVerExtSpec);
     }
 
     protected static bool TrySplitSpecifier(
@@ -197,14 +195,13 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
     {
       var dirMeta = new CPythonPackageDirMeta(true);
       var urlMeta = new CPythonPackageUrlMeta(link, dirMeta, CPythonPackageVCSMeta.Empty);
-      var spec = new CPythonPackageSpec(id, urlMeta);
-      return spec;
+      return new CPythonPackageSpec(id, urlMeta);
     }
 
     protected static CPythonPackageSpec FromPathSpec(string path)
     {
       // A path spec uses the path itself as Id and accepts any version.
-      var spec = new CPythonPackageSpec()
+      return new CPythonPackageSpec()
       {
         m_isPathSpec = true,
         m_urlMeta = CPythonPackageUrlMeta.Empty,
@@ -213,7 +210,6 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         Version = PackageVersionSpec.Any,
         HasUrlMeta = false
       };
-      return spec;
     }
 
     public bool HasUrlMeta { get; protected set; }
