@@ -80,9 +80,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 							&& text.TryGetPosition(pep723Match.Index + pep723Text.Length, out var end)
 							&& TryCreateDirective(pep723Text, refText.Trim(),  out var pep723Directive, out _))
 						{
-							var range = new TextRange(start, end);
-							var directive = pep723Directive;
-							entry = new PackageSpecEntry(range, directive);
+							entry = new PackageSpecEntry(new TextRange(start, end), pep723Directive);
 						}
 					}
 				}
