@@ -26,11 +26,11 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
     {
       var sb = new StringBuilder();
       sb.Append("CPython ");
-      sb.Append(3);
+      sb.Append(CPythonRuntime.PythonMajorVersion);
       sb.Append('.');
-      sb.Append(13);
+      sb.Append(CPythonRuntime.PythonMinorVersion);
       sb.Append('.');
-      sb.Append(13);
+      sb.Append(CPythonRuntime.PythonPatchVersion);
       sb.Append('/');
       sb.Append(Patch);
       sb.Append(" (");
