@@ -54,8 +54,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
       Read(buffer, 0, 1024);
       Read(buffer, 0, 1024);
 
-      var s = OutputEncoding.GetString(buffer);
-      return s;
+      return OutputEncoding.GetString(buffer);
     }
 
     public void write(string content)
