@@ -1052,7 +1052,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
       }
     }
 
-    private void csb()
+    private void SetContentBackground()
     {
       Content.BackgroundColor = ThemeSettings.Content.Background;
     }
