@@ -106,13 +106,13 @@ class WorkspaceCache
 #if !DEBUG
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
 #endif
-    private readonly string hnx;
+    private readonly string _lowerCaseName;
 
-    public string Name => hnx;
+    public string Name => _lowerCaseName;
 
     public UniqueName(string name)
     {
-      hnx = name?.ToLowerInvariant() ?? string.Empty;
+      _lowerCaseName = name?.ToLowerInvariant() ?? string.Empty;
     }
   }
 }
