@@ -1196,12 +1196,12 @@ namespace Rhino.UI.Internal.TabPanels
       // Removed entries are keyed as (file id, toolbar id) for toolbars and (id, id) for panels;
       // when this collection came from a toolbar group, the group's file id is used instead of the
       // item's own.
-      Guid crud = SourceToolBarGroupFile.IsEmpty()
+      Guid fileId = SourceToolBarGroupFile.IsEmpty()
         ? item is IToolBarTabPanelCollectionItem tb ? tb.FileId : item.Id
         : SourceToolBarGroupFile;
       
-      Guid bob = item is IToolBarTabPanelCollectionItem item1 ? item1.ToolBarId : item.Id;
-      var tuple = new Tuple<Guid, Guid>(crud, bob);
+      Guid toolBarId = item is IToolBarTabPanelCollectionItem item1 ? item1.ToolBarId : item.Id;
+      var tuple = new Tuple<Guid, Guid>(fileId, toolBarId);
 
       // Re-adding an item must take it off the removed list, otherwise a saved layout would still
       // record it as removed.
