@@ -79,8 +79,7 @@ internal class InteractiveItem : TreeGridItem, INotifyPropertyChanged
       return fill;
     }
 
-    ISFill f = new NoFill();
-    return f;
+    return new NoFill();
   }
 
   private Image? DarkImage { get; set; }
