@@ -246,8 +246,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Data
         /// </summary>
         public bool TryGetNodeFromId(int id, out SvgNode found)
         {
-            var result = TryGetNodeFromId(Root, id, out found);
-            return result;
+            return TryGetNodeFromId(Root, id, out found);
         }
         /// <summary>
         /// Attempts to get the found note given an id, with <paramref name="found"/> being null if not found.
