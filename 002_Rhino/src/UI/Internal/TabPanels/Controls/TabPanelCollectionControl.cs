@@ -812,11 +812,11 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         // Toolbars must keep at least one button wide, and the tab strip height plus one button
         // high. Other collections use the strip's minimum width and 32 high, and a non-positive
         // width falls back to 32.
-        var vanJazz = Controller.IsToolbarCollection ? ToolbarSettings.Instance.Buttons.TotalButtonSize : 0;
-        var minWidth = Controller.IsToolbarCollection ? vanJazz : NavigationPanel.TabControl.MinimumStripWidth;
+        var buttonSize = Controller.IsToolbarCollection ? ToolbarSettings.Instance.Buttons.TotalButtonSize : 0;
+        var minWidth = Controller.IsToolbarCollection ? buttonSize : NavigationPanel.TabControl.MinimumStripWidth;
         if (minWidth <= 0)
           minWidth = 32;
-        var minHeight = Controller.IsToolbarCollection ? NavigationPanel.Height + vanJazz : 32;
+        var minHeight = Controller.IsToolbarCollection ? NavigationPanel.Height + buttonSize : 32;
         var desired = new SizeF(
           Math.Max(minWidth, _sizeStartTracking.Width + offset.Width),
           Math.Max(minHeight, _sizeStartTracking.Height + offset.Height));
