@@ -159,7 +159,7 @@ namespace Rhino.UI.Internal.TabPanels
 
       // The default spacer size of 4 equals SpacerSizesMinimum, so a smaller spacer cannot be
       // stored.
-      _spacerSize = new ToolbarIntSetting(4, 4, SpacerSizesMaximum,
+      _spacerSize = new ToolbarIntSetting(4, SpacerSizesMinimum, SpacerSizesMaximum,
         "SpacerSize",
         Localization.LocalizeString("Spacer size", 4542),
         Localization.LocalizeString("Sets the Spacer Size", 4543),
