@@ -110,8 +110,8 @@ namespace Rhino.UI.TabPanels
           }
           // Centres the text height across the strip width; the right dock measures from the right
           // edge instead.
-          var cheat = (rect.Width - textSize.Height) / 2;
-          this.TextLocation = new PointF(isLeft ? rect.Left + cheat : rect.Right - cheat, rect.Bottom);
+          var inset = (rect.Width - textSize.Height) / 2;
+          this.TextLocation = new PointF(isLeft ? rect.Left + inset : rect.Right - inset, rect.Bottom);
           rect.Height += textSize.Width;
         }
 
