@@ -248,9 +248,9 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
     {
       if (radius <= 0)
       {
-        var rect2 = new GraphicsPath();
-        rect2.AddRectangle(rect);
-        return rect2;
+        var path = new GraphicsPath();
+        path.AddRectangle(rect);
+        return path;
       }
 
       return GraphicsPath.GetRoundRect(rect, radius);
