@@ -189,9 +189,9 @@ namespace Rhino.UI.Internal.TabPanels.Controls
         placement.DockBandSize = new Size(horizontal ? placement.DockBandSize.Width : this.Width, horizontal ? this.Height : placement.DockBandSize.Height);
         if (count <= 1 || index >= count - 1)
           return;
-        float num1 = band_size * item.Size;
+        float itemLength = band_size * item.Size;
         Eto.Forms.Control control = item.DockBar.Content(doc);
-        Size size = new Size(horizontal ? (int) num1 : this.Size.Width, horizontal ? this.Size.Height : (int) num1);
+        Size size = new Size(horizontal ? (int) itemLength : this.Size.Width, horizontal ? this.Size.Height : (int) itemLength);
         // Clamps negative sizes to zero.
         size = Size.Max(size, Size.Empty);
         if (control == null || !(control.Size != size))
