@@ -139,8 +139,7 @@ namespace Rhino.UI.Internal.TabPanels
       if (file == null)
         return null;
       RuiFile.LinkFile(file);
-      var controller = FromFileId(file.Id);
-      return controller;
+      return FromFileId(file.Id);
     }
 
     /// <summary>
