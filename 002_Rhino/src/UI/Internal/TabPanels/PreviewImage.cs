@@ -210,8 +210,7 @@ namespace Rhino.UI.Internal.TabPanels
 
           if (list.Count > 0)
           {
-            var icon = new Eto.Drawing.Icon(list.ToArray());
-            return icon;
+            return new Eto.Drawing.Icon(list.ToArray());
           }
         }
 
