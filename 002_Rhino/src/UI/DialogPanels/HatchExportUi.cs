@@ -64,7 +64,7 @@ namespace Rhino.UI.DialogPanels
       m_gv.DataStore = HatchCollection;
       m_gv.GridLines = GridLines.Both;
 
-      m_gv.MouseUp += dms;
+      m_gv.MouseUp += M_gv_MouseUp;
 
 
       var label = new Label
@@ -152,7 +152,7 @@ namespace Rhino.UI.DialogPanels
       g.DrawRectangle(pen, rectangle);
     }
 
-    void dms(object a, MouseEventArgs args)
+    void M_gv_MouseUp(object a, MouseEventArgs args)
     {
       if (!args.Buttons.HasFlag(MouseButtons.Primary))
         return;
