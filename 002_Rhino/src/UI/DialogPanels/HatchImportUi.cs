@@ -79,7 +79,7 @@ public class HatchImportUi : CommandDialog
         // clicking a column header toggles the check state of all rows
         m_gv.ColumnHeaderClick += M_gv_ColumnHeaderClick;
 
-        m_gv.MouseUp += dnd;
+        m_gv.MouseUp += M_gv_MouseUp;
 
         var label = new Label { Text = Localization.LocalizeString("Select hatch patterns to import", 1812) };
 
@@ -165,7 +165,7 @@ public class HatchImportUi : CommandDialog
     /// Handles clicks in the first column only. Clicking a row that is not selected selects that
     /// row alone, then every selected row takes the inverse of the clicked row's state.
     /// </summary>
-    void dnd(object a, MouseEventArgs args)
+    void M_gv_MouseUp(object a, MouseEventArgs args)
     {
         if (!(((int)args.Buttons & (int)MouseButtons.Primary) > 0))
             return;
