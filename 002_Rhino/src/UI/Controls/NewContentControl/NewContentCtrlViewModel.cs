@@ -1156,8 +1156,7 @@ namespace Rhino.UI.Controls.NewContentControl
       {
         ss.ApplyRotation(pa.RotationX(), pa.RotationY(), pa.RotationType());
       }
-      Bitmap dib = InternalUtilities.GenerateQuickContentPreview(c, width, heigth, ss, bSuppressLocalMapping, reason, ref rValue);
-      return dib;
+      return InternalUtilities.GenerateQuickContentPreview(c, width, heigth, ss, bSuppressLocalMapping, reason, ref rValue);
     }
 
     /// <summary>
