@@ -129,8 +129,7 @@ namespace Rhino.UI.DialogPanels
 
     double PivotRgb(double n)
     {
-      var n2 = (n > 0.04045 ? System.Math.Pow((n+0.055) / 1.055, 2.4) : n/12.92) * 100.0;
-      return n2;
+      return (n > 0.04045 ? System.Math.Pow((n+0.055) / 1.055, 2.4) : n/12.92) * 100.0;
     }
 
     double[] XyzToLab(double[] xyz)
