@@ -103,8 +103,7 @@ namespace Rhino.UI.DialogPanels
     /// </summary>
     static public int ColumnCount()
     {
-      int count = Enum.GetValues(typeof(ColumnType)).Length;
-      return count;
+      return Enum.GetValues(typeof(ColumnType)).Length;
     }
 
     /// <summary>
@@ -178,8 +177,7 @@ namespace Rhino.UI.DialogPanels
     /// </summary>
     static public int MinWidth()
     {
-      int minWidth = (int)Width.SmallMac;
-      return minWidth;
+      return (int)Width.SmallMac;
     }
 
     /// <summary>
