@@ -2319,7 +2319,7 @@ namespace Rhino.UI.Controls
     {
       // Run sizes are clamped to 1..1000, so a zoom-out followed by the same zoom-in may not
       // restore sizes that hit a limit.
-      float Scale(float size) => (float)Math.Max(1.0, Math.Min(1000.0, size * factor));
+      float Scale(float size) => (float)Math.Max(MinEditorTextSize, Math.Min(MaxEditorTextSize, size * factor));
 
       var document = m_textarea?.Document;
       if (document is null)
