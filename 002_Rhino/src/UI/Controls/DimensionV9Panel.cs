@@ -968,7 +968,7 @@ namespace Rhino.UI.Controls
       // numeric columns line up.
       controlsToAlign.Add(input);
       if (!m_in_panel)
-        input.Width = 100;
+        input.Width = DialogNumericWidth;
 
       return input;
     }
