@@ -84,7 +84,7 @@ namespace Rhino.UI.Controls
 
       // The width is fixed only outside a panel. Inside a panel, the layout decides the width.
       if (!m_in_panel)
-        arrow_size.Width = 100;
+        arrow_size.Width = DialogNumericWidth;
 
       arrow_size.DecimalPlaces = 3;
       arrow_size.Increment = 0.1;
