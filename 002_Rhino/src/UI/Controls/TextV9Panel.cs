@@ -220,7 +220,7 @@ namespace Rhino.UI.Controls
             line_space_scale.BindDataContext(c => c.IsAlternateTextVisible, (RTextViewModel m) => m.LineSpaceScaleIsInvalid, DualBindingMode.TwoWay); ;
             line_space_scale.ValueBinding.BindDataContext((RTextViewModel m) => m.LineSpaceScale, DualBindingMode.TwoWay);
             if (!m_in_panel)
-                line_space_scale.Width = 100;
+                line_space_scale.Width = DialogNumericWidth;
 
             if (m_in_panel)
             {
