@@ -542,12 +542,12 @@ namespace Rhino.UI.Controls
 
       bold_italic_underline_buttons.Style = "nofocusnoborder";
 
-      EmphasizedBorderControl<SegmentedButton> kk = new EmphasizedBorderControl<SegmentedButton>(bold_italic_underline_buttons);
-      kk.BindDataContext(r => r.Emphasize, (AnnotationViewModel m) => m.IsBoldItalicOrUnderlineOverridden, DualBindingMode.OneWay);
+      EmphasizedBorderControl<SegmentedButton> bold_italic_underline_container = new EmphasizedBorderControl<SegmentedButton>(bold_italic_underline_buttons);
+      bold_italic_underline_container.BindDataContext(r => r.Emphasize, (AnnotationViewModel m) => m.IsBoldItalicOrUnderlineOverridden, DualBindingMode.OneWay);
 
       // The item index follows the order of Items.Add: 0 is bold, 1 is italic, and anything else
       // is underline. Each Set*Action flag is raised before its value changes.
-      kk.Control.ItemClick += (s, e) =>
+      bold_italic_underline_container.Control.ItemClick += (s, e) =>
       {
         var viewModel = DataContext as AnnotationViewModel;
         if (viewModel != null)
@@ -953,7 +953,7 @@ namespace Rhino.UI.Controls
       // Begin FontBoldItalicUnderlineButtonsRow row
 
       var FontBoldItalicUnderlineButtonsRow = new TableRow();
-      FontBoldItalicUnderlineButtonsRow.Cells.Add(kk);
+      FontBoldItalicUnderlineButtonsRow.Cells.Add(bold_italic_underline_container);
       FontBoldItalicUnderlineButtonsRow.Cells.Add(new Divider());
 
       FontBoldItalicUnderlineButtonsRow.Cells.Add(m_show_text_field_button);
