@@ -1511,7 +1511,7 @@ internal sealed class HatchGridPopupBody : Panel
                 // ok we are importing, let's do it!
                 if (import.Checked)
                 {
-                    var foo = CreateHatchItem(import.HatchPattern);
+                    var import_item = CreateHatchItem(import.HatchPattern);
                     int imp_btn_selection = 0;
                     // Name matching here ignores case under the invariant culture, so a pattern
                     // imported as "brick" counts as a clash with an existing "Brick".
@@ -1525,7 +1525,7 @@ internal sealed class HatchGridPopupBody : Panel
                         // The dialog's return codes are 0 Cancel, 1 Yes, 2 Yes to All, 3 No and 4
                         // No to All. Cancel aborts the whole import, and nothing collected so far
                         // is written to the document.
-                        imp_btn_selection = ImportHatchNameConflictDialog(foo, hatch);
+                        imp_btn_selection = ImportHatchNameConflictDialog(import_item, hatch);
                         if (imp_btn_selection == 0)
                             return;
                         if (imp_btn_selection == 2)
@@ -1546,7 +1546,7 @@ internal sealed class HatchGridPopupBody : Panel
                         // numbered name.
                         if (hatch != null && !hatch.HatchPattern.IsSystemComponent)
                         {
-                            hatch_items_to_add.Add(foo);
+                            hatch_items_to_add.Add(import_item);
                             hatch_items_to_remove.Add(hatch);
                         }
                         else
@@ -1560,12 +1560,12 @@ internal sealed class HatchGridPopupBody : Panel
                                 // keeps at least two digits.
                                 int duplicate_name_counter = m_hatch_collection.Count(c => c.Name.Contains(str_name)) + 1;
                                 string str_new_name = str_name + " " + duplicate_name_counter.ToString().PadLeft(2, '0');
-                                foo.Name = str_new_name;
+                                import_item.Name = str_new_name;
                                 // The pattern itself is renamed as well as the item, because
                                 // FindName below looks up the document by the pattern's name.
-                                foo.HatchPattern.Name = str_new_name;
+                                import_item.HatchPattern.Name = str_new_name;
                             }
-                            hatch_items_to_add.Add(foo);
+                            hatch_items_to_add.Add(import_item);
                         }
                     }
                 }
