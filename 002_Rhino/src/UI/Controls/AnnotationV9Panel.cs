@@ -1949,18 +1949,18 @@ namespace Rhino.UI.Controls
                 vm.IsCursorAtEndOfBuffer = false;
             if (vm?.QuartetNameFontIsNotInstalled == true)
               return;
-            var aa = Functions.FontToEto(Functions.RhinoFont(
+            var etoFont = Functions.FontToEto(Functions.RhinoFont(
               Functions.RhinoFont(c.SelectionFont.FamilyName, c.SelectionTypeface.Name).QuartetName,
               v,
               c.SelectionItalic
               ), FontDecoration.None);
             // Italic and the style come from the new font, size and underline from the control; if
             // the control has no font, the size is 20.
-            aa = new Font(aa.Typeface, c.Font?.Size ?? 20f,
+            etoFont = new Font(etoFont.Typeface, c.Font?.Size ?? 20f,
               c.SelectionUnderline ? FontDecoration.Underline : FontDecoration.None);
-            if (c.SelectionBold != aa.Bold)
+            if (c.SelectionBold != etoFont.Bold)
             {
-              c.SelectionBold = aa.Bold;
+              c.SelectionBold = etoFont.Bold;
             }
           },
           (c, eh) => c.SelectionChanged += eh,
@@ -1981,16 +1981,16 @@ namespace Rhino.UI.Controls
                 vm.IsCursorAtEndOfBuffer = false;
             if (vm?.QuartetNameFontIsNotInstalled == true)
               return;
-            var aa = Functions.FontToEto(Functions.RhinoFont(
+            var etoFont = Functions.FontToEto(Functions.RhinoFont(
                 Functions.RhinoFont(c.SelectionFont.FamilyName, c.SelectionTypeface.Name).QuartetName,
                 c.SelectionBold,
                 v
                 ), FontDecoration.None);
-            aa = new Font(aa.Typeface, c.Font?.Size ?? 20f,
+            etoFont = new Font(etoFont.Typeface, c.Font?.Size ?? 20f,
               c.SelectionUnderline ? FontDecoration.Underline : FontDecoration.None);
-            if (c.SelectionItalic != aa.Italic)
+            if (c.SelectionItalic != etoFont.Italic)
             {
-              c.SelectionItalic = aa.Italic;
+              c.SelectionItalic = etoFont.Italic;
             }
           },
           (c, eh) => c.SelectionChanged += eh,
