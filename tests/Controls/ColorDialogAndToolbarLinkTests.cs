@@ -55,7 +55,7 @@ namespace Rhino.Tests.Controls
     {
       EtoApp.Ensure();
       RhinoDoc.Create(null);
-      var folder = Path.Combine(Path.GetTempPath(), "Slips-" + Guid.NewGuid().ToString("N"));
+      var folder = Path.Combine(Path.GetTempPath(), "toolbar-link-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       var path = Path.Combine(folder, "MyTools.rui");
       File.Copy(Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "RuiIo", "Data", "Icons.rui"), path);

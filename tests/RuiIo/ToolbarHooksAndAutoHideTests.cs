@@ -30,9 +30,9 @@ namespace Rhino.Tests.RuiIo
     public void ToolBarIdByIndex_SkipsToolBarsOfOtherPlatform()
     {
       EtoApp.Ensure();
-      var path = Path.Combine(Path.GetTempPath(), "slips-" + Guid.NewGuid().ToString("N"), "Platforms.rui");
+      var path = Path.Combine(Path.GetTempPath(), "toolbar-hooks-" + Guid.NewGuid().ToString("N"), "Platforms.rui");
       Directory.CreateDirectory(Path.GetDirectoryName(path));
-      File.Copy(DataFile("Slips/Platforms.rui"), path);
+      File.Copy(DataFile("Platforms.rui"), path);
       CRhToolbarHooks.SetHooks();
       Guid fileId;
       using (var wrapper = new StringWrapper(path))
@@ -64,7 +64,7 @@ namespace Rhino.Tests.RuiIo
 
       EtoApp.Ensure();
       RuiCache.PushNewCache(new RuiCache());
-      var path = Path.Combine(Path.GetTempPath(), "slips-" + Guid.NewGuid().ToString("N"), "Icons.rui");
+      var path = Path.Combine(Path.GetTempPath(), "toolbar-hooks-" + Guid.NewGuid().ToString("N"), "Icons.rui");
       Directory.CreateDirectory(Path.GetDirectoryName(path));
       File.Copy(DataFile("Icons.rui"), path);
       Guid fileId;

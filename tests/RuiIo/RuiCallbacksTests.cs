@@ -11,7 +11,7 @@ using static Rhino.Tests.NativeCore;
 namespace Rhino.Tests.RuiIo
 {
   /// <summary>More of the RUI as the host reaches it through its named callbacks.</summary>
-  public class MoreRuiJobsTests
+  public class RuiCallbacksTests
   {
     const string TP = "Rhino.UI.Internal.TabPanels.NamedCallbacks.";
     static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
@@ -20,7 +20,7 @@ namespace Rhino.Tests.RuiIo
     static string LoadCopyOfUi([CallerFilePath] string source = "")
     {
       var data = Path.Combine(Path.GetDirectoryName(source), "Data", "UI");
-      var folder = Path.Combine(Path.GetTempPath(), "more-rui-jobs-" + Guid.NewGuid().ToString("N"));
+      var folder = Path.Combine(Path.GetTempPath(), "rui-callbacks-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       foreach (var file in Directory.GetFiles(data))
         File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));

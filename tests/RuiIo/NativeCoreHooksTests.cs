@@ -19,7 +19,7 @@ namespace Rhino.Tests.RuiIo
   /// The toolbars as the native core reaches them through the hooks CRhNewToolbarHooks hands it (called back
   /// through stubs/Native), and the host's named callbacks for icons and dialogs.
   /// </summary>
-  public class HookJobsTests
+  public class NativeCoreHooksTests
   {
     static readonly Guid ShapesRuiId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000f1");
     static readonly Guid ShapesGroupId = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
@@ -38,7 +38,7 @@ namespace Rhino.Tests.RuiIo
     /// <summary>A temp copy of a data file, so that nothing touches the repository.</summary>
     static string CopyOf(string name)
     {
-      var folder = Path.Combine(Path.GetTempPath(), "hook-jobs-" + Guid.NewGuid().ToString("N"));
+      var folder = Path.Combine(Path.GetTempPath(), "native-core-hooks-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(folder);
       var path = Path.Combine(folder, Path.GetFileName(name));
       File.Copy(DataFile(name), path);

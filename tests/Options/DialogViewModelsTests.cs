@@ -14,10 +14,10 @@ using Xunit;
 namespace Rhino.Tests.Options
 {
   /// <summary>
-  /// The view models and controls written for the tree (the display modes view model, the text
+  /// The view models and controls of the pages and dialogs (the display modes view model, the text
   /// field view model, the user strings grid), driven through the pages and dialogs that use them.
   /// </summary>
-  public class WrittenViewModelsTests
+  public class DialogViewModelsTests
   {
     static bool Shown(Control c)
     {

@@ -16,9 +16,9 @@ using Headless = Eto.Headless.Platform;
 namespace Rhino.Tests.SvgEditor
 {
   /// <summary>The SVG editor as the program opens it: from the RUI Explorer of the toolbar host window.</summary>
-  public class EditorJobsTests : IDisposable
+  public class SvgEditorFromExplorerTests : IDisposable
   {
-    private readonly string root = Path.Combine(Path.GetTempPath(), "EditorJobsTests", Guid.NewGuid().ToString("N"));
+    private readonly string root = Path.Combine(Path.GetTempPath(), "SvgEditorFromExplorerTests", Guid.NewGuid().ToString("N"));
 
     public void Dispose()
     {

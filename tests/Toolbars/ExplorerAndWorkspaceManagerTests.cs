@@ -21,12 +21,12 @@ namespace Rhino.Tests.Toolbars
   /// The RUI Explorer, the gear menu and the workspace manager as the toolbar host window (MockRhino)
   /// opens them, on a copy of the two-workspace folder with the Shapes file (one toolbar, one button).
   /// </summary>
-  public class ExplorerJobsTests : IDisposable
+  public class ExplorerAndWorkspaceManagerTests : IDisposable
   {
     private static readonly Guid ShapesToolbar = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000b1");
     private static readonly Guid ShapesButton = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000c1");
     private static readonly Guid ShapesGroup = new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000d1");
-    private readonly string root = Path.Combine(Path.GetTempPath(), "ExplorerJobsTests", Guid.NewGuid().ToString("N"));
+    private readonly string root = Path.Combine(Path.GetTempPath(), "ExplorerAndWorkspaceManagerTests", Guid.NewGuid().ToString("N"));
 
     public void Dispose()
     {
