@@ -167,12 +167,12 @@ namespace Rhino.UI.Internal
         Padding = new Padding(0, 0, 0, ButtonGap),
         Rows =
         {
-          cci(true, new TableRow(fileaslabel, VersionDropDown(), null)),
-          cci(false, mergePlanarFacesCheckbox, exportGroupsCheckbox),
-          cci(false,
+          GroupTable(true, new TableRow(fileaslabel, VersionDropDown(), null)),
+          GroupTable(false, mergePlanarFacesCheckbox, exportGroupsCheckbox),
+          GroupTable(false,
             new Rhino.UI.Controls.LabelSeparator { Text = Localization.LocalizeString("Curves", 3832) },
             new TableLayout { Spacing = new Size(8, 0), Rows = { new TableRow(maxanglelabel, numeric, null) } }),
-          cci(false, dontShowDialog),
+          GroupTable(false, dontShowDialog),
         },
       };
     }
@@ -181,7 +181,7 @@ namespace Rhino.UI.Internal
     /// Wraps rows in one table with standard spacing. Groups after the first get GroupGap of top
     /// padding, so the first group sits flush with the top.
     /// </summary>
-    internal static TableLayout cci(bool first, params TableRow[] rows)
+    internal static TableLayout GroupTable(bool first, params TableRow[] rows)
     {
       TableLayout l = new TableLayout { Spacing = new Size(8, RowSpacing), Padding = new Padding(0, (first ? 0 : GroupGap), 0, 0) };
       foreach (TableRow r in rows)
