@@ -340,7 +340,7 @@ namespace Rhino.UI.Internal.OptionsPages
             {
                 if (sender is Panel panel)
                 {
-                    int xxx = (int)panel.GetPreferredSize().Height;
+                    int preferredHeight = (int)panel.GetPreferredSize().Height;
                 }
             }
 
