@@ -953,8 +953,7 @@ namespace Rhino.UI.ViewModels
       if (falloff == 0)
         return intensity;
       var m2 = m_doc.ModelUnits.Size(LengthUnit.Meters);
-      var ret = intensity / m2;
-      return ret;
+      return intensity / m2;
     }
     
     /// <summary>
@@ -971,8 +970,7 @@ namespace Rhino.UI.ViewModels
       var m2 = m_doc.ModelUnits.Size(LengthUnit.Meters);
       if (m2.Equals(0))
         return intensity;
-      var ret = intensity * m2;
-      return ret;
+      return intensity * m2;
     }
 
 
