@@ -43,8 +43,7 @@ namespace Rhino.UI.Internal
                 {
                     // If the key is absent, docSN stays 0 and the lookup is made with 0.
                     Args.TryGetUnsignedInt("DocumentRuntimeSerialNumber", out uint docSN);
-                    var doc = RhinoDoc.FromRuntimeSerialNumber(docSN);
-                    return doc;
+                    return RhinoDoc.FromRuntimeSerialNumber(docSN);
                 }
             }
 
