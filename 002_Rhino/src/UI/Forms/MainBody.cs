@@ -256,7 +256,7 @@ namespace Rhino.UI.Forms
 
       var radioBtnPnl = new TableLayout
       {
-        Padding = new Padding(10, 4, 0, 6),
+        Padding = new Padding(10, TOP_TBL_PADDING, 0, BOTTOM_TBL_PADDING),
       };
       radioBtnPnl.Rows.Add(new TableRow(new TableCell(portraitRadioButton)));
       radioBtnPnl.Rows.Add(new TableRow(new TableCell(landscapeRadioButton)));
