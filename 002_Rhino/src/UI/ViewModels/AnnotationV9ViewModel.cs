@@ -393,8 +393,7 @@ namespace Rhino.UI.ViewModels
           tabStopPoints = tabStopPoints * (96f / 72f);
         ertDoc.TabStops = TabStopsType.Fixed(tabStopPoints);
 
-        Document erta = ertDoc;
-        erta.Add(new ParagraphElement { Text = editorText });
+        ertDoc.Add(new ParagraphElement { Text = editorText });
       }
       else
       {
