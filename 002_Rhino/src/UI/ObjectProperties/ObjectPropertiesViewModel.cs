@@ -1563,8 +1563,7 @@ namespace Rhino.UI.ObjectProperties
       // Extrusions are skipped because their faces are not read as sub-objects here.
       if (first_object.ObjectType != ObjectType.Extrusion)
       {
-        var foo = first_object.GetSelectedSubObjects();
-        first_sub_object = foo?.AsParallel()?.FirstOrDefault(c => c.ComponentIndexType == ComponentIndexType.BrepFace || c.ComponentIndexType == ComponentIndexType.SubdFace);
+        first_sub_object = first_object.GetSelectedSubObjects()?.AsParallel()?.FirstOrDefault(c => c.ComponentIndexType == ComponentIndexType.BrepFace || c.ComponentIndexType == ComponentIndexType.SubdFace);
       }
 
       if (first_sub_object.HasValue)
@@ -1723,8 +1722,7 @@ namespace Rhino.UI.ObjectProperties
       ComponentIndex? first_sub_object = null;
       if (first_object.ObjectType != ObjectType.Extrusion)
       {
-        var foo = first_object.GetSelectedSubObjects();
-        first_sub_object = foo?.AsParallel()?.FirstOrDefault(c => c.ComponentIndexType == ComponentIndexType.BrepFace || c.ComponentIndexType == ComponentIndexType.SubdFace);
+        first_sub_object = first_object.GetSelectedSubObjects()?.AsParallel()?.FirstOrDefault(c => c.ComponentIndexType == ComponentIndexType.BrepFace || c.ComponentIndexType == ComponentIndexType.SubdFace);
       }
 
       if (first_sub_object.HasValue)
