@@ -171,8 +171,8 @@ namespace Rhino.UI.ObjectProperties
         set_rotation.BindDataContext(c => c.Enabled, (HatchObjectPropertiesViewModel m) => m.HatchRotationAndScaleEnabled);
 
 
-        var tblqwe = new TableLayout { Spacing = rh_spacing };
-        tblqwe.Rows.Add(new TableRow(new TableCell(Centered(rela_centitogglepoint), true), new TableCell(set_rotation)));
+        var tbl_rotation = new TableLayout { Spacing = rh_spacing };
+        tbl_rotation.Rows.Add(new TableRow(new TableCell(Centered(rela_centitogglepoint), true), new TableCell(set_rotation)));
 
         // Scale takes no negative value because MinValue is 0.
         var numupdown_scale = new NumericUpDownWithUnitParsing(true)
@@ -381,7 +381,7 @@ namespace Rhino.UI.ObjectProperties
         ui_props.AddHeaderRow(Localization.LocalizeString("Hatch Properties", 2100));
         ui_props.AddFullRow(tabl);
         ui_props.AddRow(Localization.LocalizeString("Base point", 473), tblbase); 
-        ui_props.AddRow(Localization.LocalizeString("Rotation", 335), tblqwe);
+        ui_props.AddRow(Localization.LocalizeString("Rotation", 335), tbl_rotation);
         ui_props.AddRow(Localization.LocalizeString("Scale", 336), tblabc);
         ui_props.AddRow(Localization.LocalizeString("Pattern print width", 1748), Centered(print_width_1));
 
