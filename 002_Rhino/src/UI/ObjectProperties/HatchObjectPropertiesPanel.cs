@@ -184,11 +184,11 @@ namespace Rhino.UI.ObjectProperties
          .BindDataContext(c => c.IsAlternateTextVisible, (HatchObjectPropertiesViewModel m) => m.ScaleVaries)
          .BindDataContext(c => c.Enabled, (HatchObjectPropertiesViewModel m) => m.HatchRotationAndScaleEnabled);
 
-        var tblabc = new TableLayout { Spacing = rh_spacing };
+        var tbl_scale = new TableLayout { Spacing = rh_spacing };
         // Fills the column the rotation button uses, so the scale field lines up with the rotation
         // field above.
         var empty_panel = new Panel { MinimumSize = new Size(22, 8)};
-        tblabc.Rows.Add(new TableRow(new TableCell(Centered(numupdown_scale), true), new TableCell(empty_panel)));
+        tbl_scale.Rows.Add(new TableRow(new TableCell(Centered(numupdown_scale), true), new TableCell(empty_panel)));
 
         var print_width_1 = new SectionStylePrintWidthComboBox
         {
@@ -382,7 +382,7 @@ namespace Rhino.UI.ObjectProperties
         ui_props.AddFullRow(tabl);
         ui_props.AddRow(Localization.LocalizeString("Base point", 473), tblbase); 
         ui_props.AddRow(Localization.LocalizeString("Rotation", 335), tbl_rotation);
-        ui_props.AddRow(Localization.LocalizeString("Scale", 336), tblabc);
+        ui_props.AddRow(Localization.LocalizeString("Scale", 336), tbl_scale);
         ui_props.AddRow(Localization.LocalizeString("Pattern print width", 1748), Centered(print_width_1));
 
         ui_props.AddHeaderRow(Localization.LocalizeString("Boundary", 1752));
