@@ -148,7 +148,7 @@ namespace Rhino.UI.ObjectProperties
 
         // Rotation field; WhenDoneChanging writes to the view model once editing ends, not on
         // every keystroke.
-        var rela_centitogglepoint = new NumericUpDownWithUnitParsing(true)
+        var numupdown_rotation = new NumericUpDownWithUnitParsing(true)
         {
           ValueUpdateMode = NumericUpDownWithUnitParsingUpdateMode.WhenDoneChanging,
           HideAlternateTextWhenValueChanges = true, Increment = 1d,
@@ -172,7 +172,7 @@ namespace Rhino.UI.ObjectProperties
 
 
         var tbl_rotation = new TableLayout { Spacing = rh_spacing };
-        tbl_rotation.Rows.Add(new TableRow(new TableCell(Centered(rela_centitogglepoint), true), new TableCell(set_rotation)));
+        tbl_rotation.Rows.Add(new TableRow(new TableCell(Centered(numupdown_rotation), true), new TableCell(set_rotation)));
 
         // Scale takes no negative value because MinValue is 0.
         var numupdown_scale = new NumericUpDownWithUnitParsing(true)
