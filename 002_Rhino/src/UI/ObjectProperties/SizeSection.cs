@@ -556,7 +556,7 @@ namespace Rhino.UI.ObjectProperties
       double val = 0.0;
       if (from.Value1 is not null)
       {
-        double ddd = (double)from.Value1;
+        double toValue = (double)from.Value1;
         if (0 != lockedFrom)
         {
           double newValue = from.LockedValue;
@@ -564,17 +564,17 @@ namespace Rhino.UI.ObjectProperties
           // target is moved by the same amount as the source: to locked 3, from locked 0 to 1.5
           // gives 4.5.
           if (System.Math.Abs(newValue) < 0.000000000001)
-            ddd = to.LockedValue + (double)from.Value1 - from.LockedValue;
+            toValue = to.LockedValue + (double)from.Value1 - from.LockedValue;
           else
-            ddd = (double)from.Value1 / newValue * lockedFrom;
+            toValue = (double)from.Value1 / newValue * lockedFrom;
         }
         else
-          ddd = (double)from.Value1 - from.LockedValue;
+          toValue = (double)from.Value1 - from.LockedValue;
 
         // UpdateRange is off only for this assignment and turned back on straight after.
         to.UpdateRange = false;
-        to.Value1 = ddd;
-        val = ddd;
+        to.Value1 = toValue;
+        val = toValue;
         to.UpdateRange = true;
       }
       RegisterControls();
