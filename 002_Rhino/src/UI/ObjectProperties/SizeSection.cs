@@ -552,21 +552,21 @@ namespace Rhino.UI.ObjectProperties
       // handlers and set the partner sliders in a loop. Every path reattaches them before
       // returning.
       UnRegisterControls();
-      double lockedFrom = to.LockedValue;
+      double toLocked = to.LockedValue;
       double val = 0.0;
       if (from.Value1 is not null)
       {
         double toValue = (double)from.Value1;
-        if (0 != lockedFrom)
+        if (0 != toLocked)
         {
-          double newValue = from.LockedValue;
+          double fromLocked = from.LockedValue;
           // A source locked value near zero would make the ratio divide by almost nothing, so the
           // target is moved by the same amount as the source: to locked 3, from locked 0 to 1.5
           // gives 4.5.
-          if (System.Math.Abs(newValue) < 0.000000000001)
+          if (System.Math.Abs(fromLocked) < 0.000000000001)
             toValue = to.LockedValue + (double)from.Value1 - from.LockedValue;
           else
-            toValue = (double)from.Value1 / newValue * lockedFrom;
+            toValue = (double)from.Value1 / fromLocked * toLocked;
         }
         else
           toValue = (double)from.Value1 - from.LockedValue;
