@@ -397,7 +397,7 @@ namespace Rhino.UI.ViewModels
 
         // Captured before any property notifications, which could move the caret state. The
         // apply-mode check below must see the position at the time of the request.
-        bool is_cnaot = IsCursorAtEndOfBuffer;
+        bool is_cursor_at_end = IsCursorAtEndOfBuffer;
         ForceFontNameUpdateEvenIfSameFontSelected = false;
         bool is_varies = HasVariesFont;
 
@@ -430,7 +430,7 @@ namespace Rhino.UI.ViewModels
           // the editor scoped to the word.
           bool apply_to_whole_string =
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireString) ||
-            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cnaot) ||
+            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cursor_at_end) ||
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToWordAtInsertionPoint
              && ! RichTextAreaHasFocus && ! DidTextAreaHaveFocus)
               ;
@@ -505,7 +505,7 @@ namespace Rhino.UI.ViewModels
       {
         if ( ! IsBoldChangeable ) return;
 
-        bool is_cnaot = IsCursorAtEndOfBuffer;
+        bool is_cursor_at_end = IsCursorAtEndOfBuffer;
           // The one-shot request flag is captured and then cleared before the early returns below.
           // A request that changes nothing still gets consumed.
           bool set_bold_requested = SetBoldAction;
@@ -532,7 +532,7 @@ namespace Rhino.UI.ViewModels
           // word-at-insertion-point mode. The same applies to italic and underline.
           bool apply_to_whole_string =
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireString) ||
-            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cnaot) ||
+            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cursor_at_end) ||
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToWordAtInsertionPoint && !RichTextAreaHasFocus)
               ;
 
@@ -575,7 +575,7 @@ namespace Rhino.UI.ViewModels
       get { return m_font_is_italic; }
       set
       {
-        bool is_cnaot = IsCursorAtEndOfBuffer;
+        bool is_cursor_at_end = IsCursorAtEndOfBuffer;
           // Same one-shot request handling as bold. Unlike bold, italic has no IsItalicChangeable
           // guard here.
           bool set_italic_requested = SetItalicAction;
@@ -596,7 +596,7 @@ namespace Rhino.UI.ViewModels
         {
           bool apply_to_whole_string =
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireString) ||
-            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cnaot) ||
+            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cursor_at_end) ||
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToWordAtInsertionPoint && !RichTextAreaHasFocus)
               ;
 
@@ -641,7 +641,7 @@ namespace Rhino.UI.ViewModels
       get { return m_font_is_underlined; }
       set
       {
-        bool is_cnaot = IsCursorAtEndOfBuffer;
+        bool is_cursor_at_end = IsCursorAtEndOfBuffer;
           bool set_underline_requested = SetUnderlineAction;
         if (SetUnderlineAction)
         {
@@ -660,7 +660,7 @@ namespace Rhino.UI.ViewModels
         {
           bool apply_to_whole_string =
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireString) ||
-            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cnaot) ||
+            (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToEntireStringExceptWhenCaretAtEol && !is_cursor_at_end) ||
             (RtfFontApplyMode == RtfFontApplyModes.IfSelectionIsEmptyThenApplyToWordAtInsertionPoint && !RichTextAreaHasFocus)
               ;
 
