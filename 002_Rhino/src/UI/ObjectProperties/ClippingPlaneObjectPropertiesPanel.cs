@@ -114,10 +114,10 @@ namespace Rhino.UI.ObjectProperties
         txt_binding.Update(BindingUpdateMode.Destination);
       };
 
-      var rf = new DropDown();
-      rf.BindDataContext(c => c.DataStore, (ClippingPlaneObjectPropertiesViewModel m) => m.NameLabelStyleList);
-      rf.BindDataContext(c => c.SelectedIndex, (ClippingPlaneObjectPropertiesViewModel m) => m.NameLabelStyleSelectedIndex);
-      rf.BindDataContext(c => c.Enabled, (ClippingPlaneObjectPropertiesViewModel m) => m.PanelEnabled);
+      var dd_label_style = new DropDown();
+      dd_label_style.BindDataContext(c => c.DataStore, (ClippingPlaneObjectPropertiesViewModel m) => m.NameLabelStyleList);
+      dd_label_style.BindDataContext(c => c.SelectedIndex, (ClippingPlaneObjectPropertiesViewModel m) => m.NameLabelStyleSelectedIndex);
+      dd_label_style.BindDataContext(c => c.Enabled, (ClippingPlaneObjectPropertiesViewModel m) => m.PanelEnabled);
 
       var dab = new DropDown();
       dab.BindDataContext(c => c.DataStore, (ClippingPlaneObjectPropertiesViewModel m) => m.DimStyleNameList);
@@ -328,7 +328,7 @@ namespace Rhino.UI.ObjectProperties
 
       panel.AddHeaderRow(Localization.LocalizeString("Clipping Plane", 3027));
       panel.AddRow(Localization.LocalizeString("Name", 3028), txt_name, 1);
-      panel.AddRow(Localization.LocalizeString("Label", 2188), rf, 1);
+      panel.AddRow(Localization.LocalizeString("Label", 2188), dd_label_style, 1);
       panel.AddRow(Localization.LocalizeString("Annotation Style", 3246), dab, 1);
       panel.AddRow(Localization.LocalizeString("Custom Depth", 3029), cb_depth, 1);
 
