@@ -119,10 +119,10 @@ namespace Rhino.UI.ObjectProperties
       dd_label_style.BindDataContext(c => c.SelectedIndex, (ClippingPlaneObjectPropertiesViewModel m) => m.NameLabelStyleSelectedIndex);
       dd_label_style.BindDataContext(c => c.Enabled, (ClippingPlaneObjectPropertiesViewModel m) => m.PanelEnabled);
 
-      var dab = new DropDown();
-      dab.BindDataContext(c => c.DataStore, (ClippingPlaneObjectPropertiesViewModel m) => m.DimStyleNameList);
-      dab.BindDataContext(c => c.SelectedIndex, (ClippingPlaneObjectPropertiesViewModel m) => m.DimStyleSelectedIndex);
-      dab.BindDataContext(c => c.Enabled, (ClippingPlaneObjectPropertiesViewModel m) => m.PanelEnabled);
+      var dd_annotation_style = new DropDown();
+      dd_annotation_style.BindDataContext(c => c.DataStore, (ClippingPlaneObjectPropertiesViewModel m) => m.DimStyleNameList);
+      dd_annotation_style.BindDataContext(c => c.SelectedIndex, (ClippingPlaneObjectPropertiesViewModel m) => m.DimStyleSelectedIndex);
+      dd_annotation_style.BindDataContext(c => c.Enabled, (ClippingPlaneObjectPropertiesViewModel m) => m.PanelEnabled);
 
       var cb_depth = new CheckBox();
       cb_depth.BindDataContext(c => c.Checked, (ClippingPlaneObjectPropertiesViewModel m) => m.DepthEnabled);
@@ -329,7 +329,7 @@ namespace Rhino.UI.ObjectProperties
       panel.AddHeaderRow(Localization.LocalizeString("Clipping Plane", 3027));
       panel.AddRow(Localization.LocalizeString("Name", 3028), txt_name, 1);
       panel.AddRow(Localization.LocalizeString("Label", 2188), dd_label_style, 1);
-      panel.AddRow(Localization.LocalizeString("Annotation Style", 3246), dab, 1);
+      panel.AddRow(Localization.LocalizeString("Annotation Style", 3246), dd_annotation_style, 1);
       panel.AddRow(Localization.LocalizeString("Custom Depth", 3029), cb_depth, 1);
 
       // The depth row has no fixed caption; its text and the control's tooltip both follow
