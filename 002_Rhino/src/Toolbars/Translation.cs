@@ -316,7 +316,7 @@ internal class WorkspaceTranslation : Translation<LegacyWorkspaceFile, Workspace
 
   private void Translate(IOrientatedContainerData orientatedContainer, LegacyDockSite site)
   {
-    orientatedContainer.AutoHide = orientatedContainer.AutoHide;
+    orientatedContainer.AutoHide = site.AutoHide;
 
     foreach (LegacyDockedBand band in site.Bands)
     {
