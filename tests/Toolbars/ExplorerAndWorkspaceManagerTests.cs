@@ -389,6 +389,19 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal("Drafting", exported.Name.GetText());
     }
 
+    // A legacy .rhw whose left dock site auto-hides reads back with an auto-hiding left side.
+    [Fact]
+    public void LegacyWorkspace_AutoHideDockSite_KeepsAutoHide()
+    {
+      Directory.CreateDirectory(root);
+      var path = Path.Combine(root, "AutoHide.rhw");
+      File.WriteAllText(path, "<RhinoUI major_ver=\"3\" minor_ver=\"0\"><dock_sites>"
+        + "<dock_site location=\"Left\" auto_hide=\"true\"><band size=\"200\" /></dock_site></dock_sites></RhinoUI>");
+
+      Assert.True(AssembledSerialization.TryDeserialize(path, out WorkspaceData workspace).IsSuccess);
+      Assert.True(workspace.Left.AutoHide);
+    }
+
     // With one workspace left, the Delete key keeps it, as the disabled Delete button does.
     [Fact]
     public void WorkspaceManager_DeleteKey_KeepsLastWorkspace()

@@ -83,8 +83,7 @@ internal class WorkspaceTranslation : Translation<LegacyWorkspaceFile, Workspace
             return;
         }
 
-        // Assigns AutoHide to itself, so the target's value is unchanged.
-        orientatedDockSite.AutoHide = orientatedDockSite.AutoHide;
+        orientatedDockSite.AutoHide = site.AutoHide;
         var totalPixelSize = site.Bands.Sum(b => b.Size);
         for (int i = 0; i < site.Bands.Count; i++) {
             var legacyLongBand = site.Bands[i];
