@@ -10,6 +10,7 @@ using Rhino.UI.Internal.TabPanelForms;
 using Rhino.UI.Internal.TabPanels;
 using Rhino.UI.Internal.TabPanels.IO;
 using Rhino.UI.Internal.TabPanels.IO.Helpers;
+using Rhino.UI.Internal.TabPanels.IO.Legacy;
 using Rhino.UI.Internal.TabPanels.IO.Structures;
 using Rhino.UI.Internal.TabPanels.Flex;
 using Xunit;
@@ -400,6 +401,17 @@ namespace Rhino.Tests.Toolbars
 
       Assert.True(AssembledSerialization.TryDeserialize(path, out WorkspaceData workspace).IsSuccess);
       Assert.True(workspace.Left.AutoHide);
+    }
+
+    // A legacy text whose English entry is set twice, as the macro-name repair does, still
+    // holds one entry and equals the same text set once.
+    [Fact]
+    public void LegacyLocaleText_EnglishSetTwice_EqualsTextSetOnce()
+    {
+      var text = new LegacyLocaleText("Shapes");
+      text.UpdateText(LegacyLocale.English_US, "Shapes");
+
+      Assert.Equal(new LegacyLocaleText("Shapes"), text);
     }
 
     // With one workspace left, the Delete key keeps it, as the disabled Delete button does.

@@ -117,8 +117,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
             }
 
             // ContainsKey treats an empty string as absent, so a slot holding "" can be
-            // overwritten here. That overwrite goes through the setter, which increments Count a
-            // second time for the same slot.
+            // overwritten here.
             if (ContainsKey(locale))
             {
                 return false;
@@ -223,14 +222,12 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                     return;
                 }
 
-                // Count rises on every non-null assignment, even when the slot already held text.
-                // Overwriting an existing value therefore counts it twice, which is why
-                // TryAddLocale checks for an existing entry first.
+                // Count rises only when a null slot gets a value, so overwriting a text keeps it.
                 if (value == null)
                 {
                     Count--;
                 }
-                else
+                else if (PrivateSpanish == null)
                 {
                     Count++;
                 }
@@ -255,7 +252,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateEnglish_US == null)
                 {
                     Count++;
                 }
@@ -280,7 +277,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateCzech == null)
                 {
                     Count++;
                 }
@@ -305,7 +302,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateChinese_Taiwan == null)
                 {
                     Count++;
                 }
@@ -330,7 +327,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateGerman == null)
                 {
                     Count++;
                 }
@@ -355,7 +352,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateFrench == null)
                 {
                     Count++;
                 }
@@ -380,7 +377,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateJapanese == null)
                 {
                     Count++;
                 }
@@ -405,7 +402,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateItalian == null)
                 {
                     Count++;
                 }
@@ -430,7 +427,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateKorean == null)
                 {
                     Count++;
                 }
@@ -455,7 +452,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivatePolish == null)
                 {
                     Count++;
                 }
@@ -480,7 +477,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateRussian == null)
                 {
                     Count++;
                 }
@@ -505,7 +502,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateChinese == null)
                 {
                     Count++;
                 }
@@ -530,7 +527,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivateTurkish == null)
                 {
                     Count++;
                 }
@@ -555,7 +552,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
                 {
                     Count--;
                 }
-                else
+                else if (PrivatePortugese_Portugal == null)
                 {
                     Count++;
                 }
@@ -782,8 +779,8 @@ namespace Rhino.UI.Internal.TabPanels.IO.Legacy
             }
 
             // Comparing Count first gives a quick mismatch, but it also makes equality depend on
-            // how Count was reached: two instances with identical texts but differently
-            // accumulated counts compare unequal.
+            // Count: an instance whose Count was set from outside compares unequal to one with
+            // identical texts.
             if (this.Count != other.Count)
             {
                 return false;
