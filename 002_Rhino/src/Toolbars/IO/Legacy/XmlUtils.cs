@@ -34,10 +34,10 @@ internal static class XmlUtils
             var localeInt = textsNodes.Name.Replace("locale_", "");
             if (int.TryParse(localeInt, out var i))
                 items.TryAddLocale((LegacyLocale)i, textsNodes?.InnerText ?? string.Empty);
-            // Runs for every child, so an English entry is always attempted. Whether an existing
-            // English text survives depends on TryAddLocale.
-            items.TryAddLocale(LegacyLocale.English_US, string.Empty);
         }
+        // Runs after every child, so an English entry always exists and an English text read
+        // above is kept.
+        items.TryAddLocale(LegacyLocale.English_US, string.Empty);
         return items;
     }
 
