@@ -14,8 +14,8 @@ internal static class XmlUtils
 {
     public static LegacyLocaleText GetLocaleText(this XmlNode node, string key) => GetLocaleText(node?.SelectSingleNode(key));
     /// <summary>
-    /// A null node gives an empty text, and a leaf node is taken as plain English text. Otherwise
-    /// each child named like "locale_1033" adds its text under that numeric locale.
+    /// A null node gives an empty text, and a leaf or plain-text node is taken as English text.
+    /// Otherwise each child named like "locale_1033" adds its text under that numeric locale.
     /// </summary>
     public static LegacyLocaleText GetLocaleText(this XmlNode textNode)
     {
@@ -23,7 +23,7 @@ internal static class XmlUtils
         if (textNode == null)
             return items;
 
-        if (!textNode.HasChildNodes)
+        if (!textNode.HasChildNodes || textNode.FirstChild is XmlText)
         {
             items.TryAddLocale(LegacyLocale.English_US, textNode?.InnerText ?? string.Empty);
             return items;
