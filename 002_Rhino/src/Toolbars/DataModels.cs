@@ -182,9 +182,8 @@ namespace Rhino.Toolbars
     #endregion Toobar
 
     /// <summary>
-    /// Shared layout and theme settings. The colour pairs have no setters and no assignments in the
-    /// constructor, so each stays at its default, and the unsuffixed colours choose between them by
-    /// IsDarkMode.
+    /// Shared layout and theme settings. The colour pairs have no setters and hold the built-in dark
+    /// and light theme defaults, and the unsuffixed colours choose between them by IsDarkMode.
     /// </summary>
     internal class ToolbarSettings
     {
@@ -224,46 +223,46 @@ namespace Rhino.Toolbars
 
         public Font Font(int size = 8, FontStyle style = FontStyle.None) => Eto.Drawing.Fonts.Sans(size, style);
         public Color Text => IsDarkMode ? TextDark : TextLight;
-        public Color TextDark { get; }
-        public Color TextLight { get; }
+        public Color TextDark { get; } = Color.FromArgb(234, 234, 234);
+        public Color TextLight { get; } = Color.FromArgb(46, 47, 48);
         public Color Border => IsDarkMode ? BorderDark : BorderLight;
-        public Color BorderDark { get; }
-        public Color BorderLight { get; }
+        public Color BorderDark { get; } = Color.FromArgb(72, 72, 72);
+        public Color BorderLight { get; } = Color.FromArgb(192, 200, 217);
         public Color Background => IsDarkMode ? BackgroundDark : BackgroundLight;
-        public Color BackgroundDark { get; }
-        public Color BackgroundLight { get; }
+        public Color BackgroundDark { get; } = Color.FromArgb(50, 50, 50);
+        public Color BackgroundLight { get; } = Color.FromArgb(233, 235, 239);
         public Color FrameBackground => IsDarkMode ? FrameBackgroundDark : FrameBackgroundLight;
-        public Color FrameBackgroundDark { get; }
-        public Color FrameBackgroundLight { get; }
+        public Color FrameBackgroundDark { get; } = Color.FromArgb(36, 36, 36);
+        public Color FrameBackgroundLight { get; } = Color.FromArgb(216, 217, 221);
         public Color EditBackground => IsDarkMode ? EditBackgroundDark : EditBackgroundLight;
-        public Color EditBackgroundDark { get; }
-        public Color EditBackgroundLight { get; }
+        public Color EditBackgroundDark { get; } = Color.FromArgb(91, 91, 91);
+        public Color EditBackgroundLight { get; } = Colors.White;
         public Color ListBackground => IsDarkMode ? ListBackgroundDark : ListBackgroundLight;
-        public Color ListBackgroundDark { get; }
-        public Color ListBackgroundLight { get; }
+        public Color ListBackgroundDark { get; } = Color.FromArgb(34, 34, 34);
+        public Color ListBackgroundLight { get; } = Colors.White;
         public Color HighlightBorder => IsDarkMode ? HighlightBorderDark : HighlightBorderLight;
-        public Color HighlightBorderDark { get; }
-        public Color HighlightBorderLight { get; }
+        public Color HighlightBorderDark { get; } = Color.FromArgb(72, 137, 255);
+        public Color HighlightBorderLight { get; } = Color.FromArgb(108, 187, 255);
         public Color HighlightBackground => IsDarkMode ? HighlightBackgroundDark : HighlightBackgroundLight;
-        public Color HighlightBackgroundDark { get; }
-        public Color HighlightBackgroundLight { get; }
+        public Color HighlightBackgroundDark { get; } = Color.FromArgb(25, 25, 25);
+        public Color HighlightBackgroundLight { get; } = Color.FromArgb(179, 219, 255);
         public Color HoverBackground => IsDarkMode ? HoverBackgroundDark : HoverBackgroundLight;
-        public Color HoverBackgroundDark { get; }
-        public Color HoverBackgroundLight { get; }
+        public Color HoverBackgroundDark { get; } = Color.FromArgb(85, 85, 85);
+        public Color HoverBackgroundLight { get; } = Color.FromArgb(209, 216, 238);
         public Color PressedBorder => IsDarkMode ? PressedBorderDark : PressedBorderLight;
-        public Color PressedBorderDark { get; }
-        public Color PressedBorderLight { get; }
+        public Color PressedBorderDark { get; } = Color.FromArgb(44, 98, 139);
+        public Color PressedBorderLight { get; } = Color.FromArgb(44, 98, 139);
         public Color PressedBackground => IsDarkMode ? PressedBackgroundDark : PressedBackgroundLight;
-        public Color PressedBackgroundDark { get; }
-        public Color PressedBackgroundLight { get; }
+        public Color PressedBackgroundDark { get; } = Color.FromArgb(64, 86, 141);
+        public Color PressedBackgroundLight { get; } = Color.FromArgb(208, 216, 238);
         public Color DisabledText => IsDarkMode ? DisabledTextDark : DisabledTextLight;
-        public Color DisabledTextDark { get; }
-        public Color DisabledTextLight { get; }
+        public Color DisabledTextDark { get; } = Color.FromArgb(132, 132, 132);
+        public Color DisabledTextLight { get; } = Color.FromArgb(109, 109, 109);
         public Color DisabledBorder => IsDarkMode ? DisabledBorderDark : DisabledBorderLight;
-        public Color DisabledBorderDark { get; }
-        public Color DisabledBorderLight { get; }
+        public Color DisabledBorderDark { get; } = Color.FromArgb(56, 56, 56);
+        public Color DisabledBorderLight { get; } = Color.FromArgb(223, 223, 223);
         public Color DisabledBackground => IsDarkMode ? DisabledBackgroundDark : DisabledBackgroundLight;
-        public Color DisabledBackgroundDark { get; }
-        public Color DisabledBackgroundLight { get; }
+        public Color DisabledBackgroundDark { get; } = Colors.Transparent;
+        public Color DisabledBackgroundLight { get; } = Colors.Transparent;
     }
 }
