@@ -113,6 +113,18 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal(new[] { "M 0.00,0.00", "Q 10.00,20.00 30.00,40.00" }, path.Commands.Select(c => c.ToSvgString()));
     }
 
+    // An arc is part of the path: the half circle from (0,10) to (20,10) rises to y 0, and the
+    // line after it starts at the arc's end.
+    [Fact]
+    public void PathWithArc_BoundsHoldTheArc()
+    {
+      EtoApp.Ensure();
+      var svg = "<svg viewBox=\"0 0 48 48\"><path d=\"M0 10 A10 10 0 0 1 20 10 L20 30\" /></svg>";
+      Assert.True(SvgSerializer.Deserialize(svg, new SvgSerializerOptions(), out var doc));
+      var bounds = new InteractiveSvgPathElement(doc.GetAllElements().OfType<SPath>().Single()).GetBoundingBox();
+      Assert.Equal(new[] { 0f, 0f, 20f, 30f }, new[] { bounds.Left, bounds.Top, bounds.Right, bounds.Bottom }.Select(v => (float)System.Math.Round(v, 3)));
+    }
+
     // Bring Forward on the last shape of a group takes it out of the group, just in front of it.
     [Fact]
     public void BringForward_LastOfGroup_LeavesTheGroupInFront()

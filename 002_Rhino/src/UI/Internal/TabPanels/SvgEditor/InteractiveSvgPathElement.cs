@@ -691,9 +691,65 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
             }
             // An arc clears the stored control, so a following smooth curve does not reflect
             // across it.
-            case Arc:
+            case Arc arc:
+                AppendArc(p, start, arc, points.End);
                 previousControl = SPoint.Empty;
                 break;
+        }
+    }
+
+    /// <summary>
+    /// The graphics path takes no rotated elliptical arc, so the arc is added as cubics of at most
+    /// a quarter turn each, from its centre form as the SVG rules give it. Equal end points draw
+    /// nothing, a zero radius draws a line, and radii too small to reach the end grow to fit.
+    /// </summary>
+    private static void AppendArc(GraphicsPath p, SPoint start, Arc arc, SPoint end)
+    {
+        var rx = Math.Abs(arc.XRadius);
+        var ry = Math.Abs(arc.YRadius);
+        if (start == end)
+            return;
+        if (rx == 0 || ry == 0)
+        {
+            p.LineTo(end);
+            return;
+        }
+        var phi = arc.XAxisRotation * Math.PI / 180.0;
+        var cos = Math.Cos(phi);
+        var sin = Math.Sin(phi);
+        var half = (start - end) / 2;
+        var x1 = cos * half.X + sin * half.Y;
+        var y1 = -sin * half.X + cos * half.Y;
+        var lambda = x1 * x1 / (rx * rx) + y1 * y1 / (ry * ry);
+        if (lambda > 1)
+        {
+            rx *= Math.Sqrt(lambda);
+            ry *= Math.Sqrt(lambda);
+        }
+        var root = Math.Sqrt(Math.Max(0, (rx * rx * ry * ry - rx * rx * y1 * y1 - ry * ry * x1 * x1) / (rx * rx * y1 * y1 + ry * ry * x1 * x1)));
+        if (arc.LargeArc == arc.Sweep)
+            root = -root;
+        var cx1 = root * rx * y1 / ry;
+        var cy1 = -root * ry * x1 / rx;
+        var center = new SPoint(cos * cx1 - sin * cy1, sin * cx1 + cos * cy1) + (start + end) / 2;
+        var theta = Math.Atan2((y1 - cy1) / ry, (x1 - cx1) / rx);
+        var delta = Math.Atan2((-y1 - cy1) / ry, (-x1 - cx1) / rx) - theta;
+        if (arc.Sweep && delta < 0)
+            delta += 2 * Math.PI;
+        else if (!arc.Sweep && delta > 0)
+            delta -= 2 * Math.PI;
+
+        SPoint At(double a) => center + new SPoint(rx * Math.Cos(a) * cos - ry * Math.Sin(a) * sin, rx * Math.Cos(a) * sin + ry * Math.Sin(a) * cos);
+        SPoint Tangent(double a) => new(-rx * Math.Sin(a) * cos - ry * Math.Cos(a) * sin, -rx * Math.Sin(a) * sin + ry * Math.Cos(a) * cos);
+        var segments = Math.Max(1, (int)Math.Ceiling(Math.Abs(delta) / (Math.PI / 2) - 1e-9));
+        var step = delta / segments;
+        // Handle length for each cubic: 4/3 tan(step/4), about 0.552 of the radius for a quarter turn.
+        var handle = 4.0 / 3.0 * Math.Tan(step / 4);
+        for (var i = 0; i < segments; i++)
+        {
+            var a0 = theta + i * step;
+            var a1 = a0 + step;
+            p.AddBezier(At(a0), At(a0) + Tangent(a0) * handle, At(a1) - Tangent(a1) * handle, i == segments - 1 ? end : At(a1));
         }
     }
     
