@@ -15,7 +15,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
     {
       var panel = new SvgEditorPanel8(svg);
 
-      var dialog = new Dialog
+      var dialog = new Dialog<bool>
       {
         Title = Localization.LocalizeString("Edit Image", panel, 1856),
         Resizable = true,
@@ -24,9 +24,13 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       };
 
       // The dialog is disposed as soon as ShowModal returns, which is after the user closes it.
+      // Only OK closes it with true; Cancel or closing the window leaves svg as it was. An empty
+      // drawing composes to null, which also leaves svg as it was.
       using (dialog)
       {
-        dialog.ShowModal(owner);
+        if (!dialog.ShowModal(owner))
+          return false;
+        svg = panel.ViewModel.ComposeSvgString() ?? svg;
       }
 
       return true;
@@ -366,7 +370,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       };
 
       var btnOK = new Button { Text = "OK" };
-      btnOK.Click += (s, e) => { ParentWindow.Close(); };
+      btnOK.Click += (s, e) => { ((Dialog<bool>)ParentWindow).Close(true); };
       var btnCancel = new Button { Text = "Cancel" };
       btnCancel.Click += (s, e) => { ParentWindow.Close(); };
 
