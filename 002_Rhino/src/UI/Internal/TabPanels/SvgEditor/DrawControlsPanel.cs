@@ -67,7 +67,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
 
     /// <summary>
     /// Toggle button whose checked state mirrors the view model's flag for that tool. PaintBucket
-    /// and Scissors get no binding, so their buttons only toggle locally.
+    /// and Scissors get no binding, so their buttons are never shown checked.
     /// </summary>
     private ImageToggleButton CreateButton(string resoourcePath, SSE_SvgViewModel.DrawTools tool)
     {
@@ -116,11 +116,13 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         
       }
 
-      // Flipping Checked here only changes the button; the bindings are one-way, so the view model
-      // is not told and resets the state on its next change notification.
+      // The click has already flipped Checked; flipping it back leaves the state to the view model,
+      // which is told the tool here and sets Checked through the one-way binding.
       button.Click += (s, e) =>
       {
         button.Checked = !button.Checked;
+        if (ViewModel != null)
+          ViewModel.SelectedTool = tool;
       };
 
       return button;
