@@ -125,6 +125,18 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal(new[] { 0f, 0f, 20f, 30f }, new[] { bounds.Left, bounds.Top, bounds.Right, bounds.Bottom }.Select(v => (float)System.Math.Round(v, 3)));
     }
 
+    // An image in an icon smaller than the canvas is scaled with the other shapes when it opens.
+    [Fact]
+    public void OpenSmallIcon_ScalesTheImage()
+    {
+      EtoApp.Ensure();
+      var svg = "<svg width=\"12\" height=\"12\" viewBox=\"0 0 12 12\"><image id=\"pic\" x=\"1\" y=\"1\" width=\"4\" height=\"4\" /></svg>";
+      var model = OpenIcon(svg, new SvgViewOptions(SvgSwitcher.Regular));
+      Assert.True(model.TryGetSvg(out var saved));
+      var image = XElement.Parse(saved).Elements().Single();
+      Assert.Equal(new[] { "pic", "4", "4", "16", "16" }, new[] { "id", "x", "y", "width", "height" }.Select(a => image.Attribute(a)?.Value));
+    }
+
     // Bring Forward on the last shape of a group takes it out of the group, just in front of it.
     [Fact]
     public void BringForward_LastOfGroup_LeavesTheGroupInFront()

@@ -116,9 +116,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       double x = origin.X + (Image.X - origin.X) * scale;
       double y = origin.Y + (Image.Y - origin.Y) * scale;
 
-      // A new SvgImage replaces the element. Only the bitmap and the geometry set here are carried
-      // into it.
-      var newImage = new SvgImage(Image.Bitmap)
+      // A copy of the image with the geometry set here replaces the element, so its unique id,
+      // which the document tree finds it by, and its other attributes carry over.
+      var newImage = Image with
       {
         X = x,
         Y = y,
