@@ -188,5 +188,27 @@ namespace Rhino.Tests.RuiIo
       list.LoadToolBars(RuiFile.FromFileName(path), Guid.Empty);
       Assert.Equal(new[] { "Draw", "Draw" }, list.Items.Skip(1).Select(i => i.Text));
     }
+
+    // The command prompt's overflow panel shows content too tall for its strip in a popup; taken
+    // out of its window and put back, with the content still too tall, it shows it there again.
+    [Fact]
+    public void OverflowPanel_ReloadedWhileTooTall_ShowsContentInPopup()
+    {
+      EtoApp.Ensure();
+      var content = new Panel { Size = new Eto.Drawing.Size(50, 50) };
+      var overflow = new UI.Internal.DockBars.CommandBars.OverflowPanel { GetAvailableSize = () => new Eto.Drawing.SizeF(100, 10), Content = content };
+      var form = new Form { Content = overflow };
+      form.Show();
+      try
+      {
+        Application.Instance.RunIteration();
+        Assert.True(content.ParentWindow?.Visible);
+        form.Content = null;
+        form.Content = overflow;
+        Application.Instance.RunIteration();
+        Assert.True(content.ParentWindow?.Visible);
+      }
+      finally { form.Close(); }
+    }
   }
 }

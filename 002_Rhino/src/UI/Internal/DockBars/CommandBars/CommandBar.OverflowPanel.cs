@@ -85,8 +85,9 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
 				_floatingForm.Visible = false;
 				HookFormEvents(false);
 				// Detaches the content from the floating form so it can be parented inline again
-				// later.
+				// later, and clears the state so the next load shows it again.
 				_floatingFormContent.Content = null;
+				_isOverflowing = false;
 			}
 			base.OnUnLoad(e);
 		}
