@@ -136,6 +136,20 @@ namespace Rhino.Tests.Options
       ModelAidSettings.AutoGumballEnabled = true;
     }
 
+    // On the Modeling Aids page's snaps, "Ortho snap every" sits beside its angle, and the
+    // grid-snap group's rows, but for the trailing filler, each hold a control.
+    [Fact]
+    public void ModelingAids_GridSnapGroupHasNoEmptyRow()
+    {
+      EtoApp.Ensure();
+      var control = (Container)OptionsHook.Page(RhinoDoc.Create(null), 0, "Modeling Aids").PageControl;
+      var ortho = control.Children.OfType<CheckBox>().Single(c => c.Text == "Ortho snap every");
+      var group = (TableLayout)ortho.Parent.Parent;
+
+      Assert.Contains(ortho.Parent.Controls, c => c is NumericStepper);
+      Assert.DoesNotContain(group.Rows.Take(group.Rows.Count - 1), r => r.Cells.All(c => c.Control == null));
+    }
+
     // A snap spacing set on Document Properties > Grid lands on the active viewport's
     // construction plane.
     [Fact]

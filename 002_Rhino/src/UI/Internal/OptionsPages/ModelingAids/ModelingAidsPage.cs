@@ -163,7 +163,6 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
 
       var ortho = new CheckBox { Text = Localization.LocalizeString("Ortho snap every", 5143) };
       ortho.CheckedBinding.BindDataContext((ModelingAidsViewModel m) => m.ModelAidsState.Ortho);
-      layout.Rows.Add(new TableRow(ortho));
 
       // Uses the invariant culture, so the angle always shows with a '.' decimal point whatever
       // the system locale is. It is limited to one decimal place, stepping by 0.1.
@@ -177,8 +176,7 @@ namespace Rhino.UI.Internal.OptionsPages.ModelingAids
       orthoAngle.ValueBinding.BindDataContext((ModelingAidsViewModel m) => m.OrthoDegrees);
 
 
-      // The ortho checkbox was already added as a row of its own. Here it is placed again, beside
-      // the angle stepper and its unit label.
+      // The ortho checkbox sits beside the angle stepper and its unit label.
       layout.Rows.Add(new TableRow(
         new TableCell(
           new TableLayout
