@@ -189,6 +189,28 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(new[] { "Draw", "Draw" }, list.Items.Skip(1).Select(i => i.Text));
     }
 
+    // The button editor on a button whose icon sits in the file's bitmap table (no sheet drawn, so
+    // it has no preview): a dark SVG imported while the dark option is auto-convert becomes the
+    // dark preview.
+    [Fact]
+    public void ButtonEditorImportDarkSvg_ShowsTheImportedImage()
+    {
+      EtoApp.Ensure();
+      Guid macro = Guid.NewGuid(), bitmap = Guid.NewGuid();
+      var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+      System.IO.File.WriteAllText(path + ".rui", "<RhinoUI major_ver=\"3\" minor_ver=\"0\" guid=\"" + Guid.NewGuid() + "\"><macros>" +
+        "<macro_item guid=\"" + macro + "\" bitmap_id=\"" + bitmap + "\"><script>_Line</script></macro_item></macros><tool_bars>" +
+        "<tool_bar guid=\"" + Guid.NewGuid() + "\"><text><locale_1033>Main</locale_1033></text><tool_bar_item guid=\"" + Guid.NewGuid() + "\">" +
+        "<left_macro_id>" + macro + "</left_macro_id></tool_bar_item></tool_bar></tool_bars><bitmaps>" +
+        "<large_bitmap item_width=\"32\" item_height=\"32\"><bitmap_item guid=\"" + bitmap + "\" index=\"0\"/></large_bitmap></bitmaps></RhinoUI>");
+      System.IO.File.WriteAllText(path + ".svg", "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"32\" height=\"32\"/>");
+      var toolBar = RuiFile.FromFileName(path + ".rui").ToolBars.Collection.Values.Single();
+      var model = new RuiToolBarControlItemEditorModel(new RuiToolBarControlItem(toolBar.Collection.Values.Single()));
+      Assert.Equal(RuiPreviewImage.DarkModeOption.AutoConvert, model.DarkMode);
+      model.ImportSvgFile(path + ".svg", true);
+      Assert.NotNull(model.DarkPreviewImage);
+    }
+
     // The command prompt's overflow panel shows content too tall for its strip in a popup; taken
     // out of its window and put back, with the content still too tall, it shows it there again.
     [Fact]

@@ -356,11 +356,10 @@ namespace Rhino.UI.RuiIo.Controls
         string svgString = TrimSvgString(System.IO.File.ReadAllText(fileName));
         if (darkMode)
         {
-          DarkPreviewImage = IconFromSvgString(svgString, true);
-          // The option is set before SvgDark, so the DarkMode setter rebuilds from the old dark
-          // SVG and the following line of the import overwrites nothing; the preview set just
-          // above is the one that rebuilds it.
+          // The option is set first, so the preview the DarkMode setter rebuilds from the old data
+          // is replaced by the imported one.
           DarkMode = RuiPreviewImage.DarkModeOption.SpeifyDark;
+          DarkPreviewImage = IconFromSvgString(svgString, true);
           SvgDark = svgString;
         }
         else
