@@ -410,11 +410,10 @@ namespace Rhino.UI.Internal.RuiControls
         var svg = TrimSvgString(System.IO.File.ReadAllText(fileName));
         if (darkMode)
         {
-          // The preview is set before DarkMode so that the DarkMode setter, seeing the light Svg,
-          // can overwrite it with its own choice; when Svg is empty and the source is not a bitmap
-          // table, this preview is what remains.
-          DarkPreviewImage = IconFromSvgString(svg, true);
+          // The option is set first, so the preview the DarkMode setter rebuilds from the old data
+          // is replaced by the imported one.
           DarkMode = RuiPreviewImage.DarkModeOption.SpeifyDark;
+          DarkPreviewImage = IconFromSvgString(svg, true);
           SvgDark = svg;
         }
         else
