@@ -198,6 +198,23 @@ namespace Rhino.Tests.ObjectProperties
       Assert.NotNull(ShownPage(doc, 0, "Linear Dimension").PageControl);
     }
 
+    // With no blocks in the document, a selected leader's arrowhead reads as its type, and "Dot"
+    // picked from the arrowhead list becomes the leader's arrowhead.
+    [Fact]
+    public void LeaderArrowhead_PicksATypeWithoutBlocks()
+    {
+      var doc = NewDoc();
+      var style = doc.DimStyles[0];
+      var leader = new Leader { LeaderArrowType = DimensionStyle.ArrowType.SolidTriangle, DimensionStyleId = style.Id, ParentDimensionStyle = style, Font = style.Font, FirstCharFont = style.Font };
+      var obj = AddSelected(doc, new LeaderObject { ObjectType = ObjectType.Annotation, Geometry = leader });
+      var vm = new Rhino.UI.ViewModels.LeaderV9ViewModel(1, doc, new AnnotationObjectBase[] { obj }, Rhino.UI.ViewModels.Cep.Properties);
+
+      Assert.Equal("SolidTriangle", vm.ArrowheadType);
+      vm.ArrowheadType = "Dot";
+
+      Assert.Equal(DimensionStyle.ArrowType.Dot, ((Leader)doc.Objects.FindId(obj.Id).Geometry).LeaderArrowType);
+    }
+
     // A selected centermark brings up the Center-mark page (the older annotation base).
     [Fact]
     public void CentermarkSelected_ShowsTheCentermarkPage()

@@ -157,16 +157,16 @@ namespace Rhino.UI.Annotations
         // Key.
         arrowListItems = Names.ArrowTypeNames.Select(kvp => new ArrowImageListItem() { ArrowType = kvp.Key, Text = kvp.Value, Key = kvp.Value, Image = arrowTypeIcon(kvp.Key) }).ToList();
       }
+      else
+        return arrowListItems;
 
-      // When a list is passed in it is modified in place and returned, so repeated calls with the
-      // same list keep appending "varies" items.
+      // Only a list built here gets the "varies" item and loses its block item.
       var alis = arrowListItems;
 
       if (includeVaries)
         alis.Add(new ArrowImageListItem { ArrowType = DimensionStyle.ArrowType.None, Text = VariesString, Key = VariesString});
 
-      // Single throws unless the list holds exactly one UserBlock item, so a caller-supplied list
-      // already stripped of blocks, or one built twice, fails here.
+      // The fresh list holds exactly one UserBlock item, which Single finds.
       if (!includeBlocks)
         alis.Remove(alis.Single(li => li.ArrowType == DimensionStyle.ArrowType.UserBlock));
 

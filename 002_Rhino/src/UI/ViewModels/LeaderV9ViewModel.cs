@@ -233,9 +233,9 @@ namespace Rhino.UI.ViewModels
     {
       get
       {
-        // The list is rebuilt on every read. The last argument adds block-arrow entries only when
-        // the document has instance definitions; with no document it compares null > 0, which is
-        // false.
+        // The list is built on the first read and kept. The last argument adds block-arrow
+        // entries only when the document has instance definitions; with no document it compares
+        // null > 0, which is false.
         return m_arrowListItems = Functions.ArrowListItems(
           m_arrowListItems,
           VariesString,
