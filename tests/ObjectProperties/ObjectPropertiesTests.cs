@@ -127,6 +127,28 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("(varies)", ((Container)page.PageControl).Children.OfType<TextArea>().First().Text);
     }
 
+    // Two dots of differing text and height: the first dot's text and height, entered on the
+    // Dot page, land on both dots.
+    [Fact]
+    public void DotPage_GivesDotsOfDifferingValuesTheFirstDotsValues()
+    {
+      var doc = NewDoc();
+      var first = new TextDot("A0", Point3d.Origin) { FontHeight = 14 };
+      var second = new TextDot("B7", Point3d.Origin) { FontHeight = 20 };
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = first });
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = second });
+
+      var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
+      var vm = (Rhino.UI.ViewModels.TextDotViewModel)((Control)page.PageControl).DataContext;
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      vm.Text = "A0";
+      vm.PixelHeight = 14;
+
+      Assert.Equal("A0", second.Text);
+      Assert.Equal(14, second.FontHeight);
+      Assert.Equal("A0", vm.Text);
+    }
+
     // Attribute user text: a key added on the page lands on every selected object, and removing
     // it takes it off again.
     [Fact]

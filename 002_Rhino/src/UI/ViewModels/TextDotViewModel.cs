@@ -126,8 +126,9 @@ namespace Rhino.UI.ViewModels
       set
       {
         // Ordinal comparison, so a change of case alone still counts as an edit, unlike the
-        // case-insensitive check used to detect varying text.
-        if (string.CompareOrdinal(value, m_dot_geom.Text) == 0)
+        // case-insensitive check used to detect varying text. While the text varies, the first
+        // dot's text is an edit too.
+        if (!m_text_varies && string.CompareOrdinal(value, m_dot_geom.Text) == 0)
           return;
 
         m_dot_geom.Text = value;
@@ -141,7 +142,7 @@ namespace Rhino.UI.ViewModels
       get => m_text2_varies ? VariesString : m_dot_geom.SecondaryText;
       set
       {
-        if (string.CompareOrdinal(value, m_dot_geom.SecondaryText) == 0)
+        if (!m_text2_varies && string.CompareOrdinal(value, m_dot_geom.SecondaryText) == 0)
           return;
 
         m_dot_geom.SecondaryText = value;
@@ -157,7 +158,7 @@ namespace Rhino.UI.ViewModels
       get => m_pixelheight_varies ? -1 : m_dot_geom.FontHeight;
       set
       {
-        if (m_dot_geom.FontHeight == value)
+        if (!m_pixelheight_varies && m_dot_geom.FontHeight == value)
           return;
 
         // Heights outside 3..2048 pixels are rejected without touching the geometry, so a varies
