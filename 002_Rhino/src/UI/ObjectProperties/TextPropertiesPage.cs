@@ -166,9 +166,13 @@ namespace Rhino.UI.ObjectProperties
             viewmodel.GetType().GetProperty(e.PropertyName);
         if (pinfo == null)
           return;
-        // Both justification indices map to Justify, and the value handed on is the index
-        // property's own value, which the Justify case casts to TextJustification.
+        // Both justification indices map to Justify; the index (Left, Center, Right or Top,
+        // Middle, Bottom) is handed on as its TextJustification flag, and no choice as nothing.
         object o = pinfo.GetValue(viewmodel);
+        if (which == ChangeType.Justify)
+          o = (int)o < 0 || (int)o > 2 ? null : (object)(e.PropertyName == nameof(viewmodel.JustifyHorizontalIndex)
+            ? new[] { TextJustification.Left, TextJustification.Center, TextJustification.Right }
+            : new[] { TextJustification.Top, TextJustification.Middle, TextJustification.Bottom })[(int)o];
 
         // A check for doc == null occurs in ModifyObjects
         // so no need to check before hand.
@@ -282,8 +286,10 @@ namespace Rhino.UI.ObjectProperties
               }
             case ChangeType.Justify:
               {
-                //RH-30875 - use the vm value directly
+                //RH-30875 - use the vm value directly; the object's other axis is kept
+                const TextJustification horizontal = TextJustification.Left | TextJustification.Center | TextJustification.Right;
                 TextJustification justification = (TextJustification)newValue;
+                justification |= geometry.Justification & ((justification & horizontal) != 0 ? ~horizontal : horizontal);
                 if (geometry.Justification != justification)
                 {
                   geometry.Justification = justification;
