@@ -149,6 +149,25 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("A0", vm.Text);
     }
 
+    // Two dots of differing text and height: a dot made from the page's state on the second dot
+    // keeps that dot's own text and height.
+    [Fact]
+    public void DotPage_DotFromCurrentStateKeepsTheValuesThatVary()
+    {
+      var doc = NewDoc();
+      var second = new TextDot("B7", Point3d.Origin) { FontHeight = 20 };
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = new TextDot("A0", Point3d.Origin) { FontHeight = 14 } });
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = second });
+
+      var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
+      var vm = (Rhino.UI.ViewModels.TextDotViewModel)((Control)page.PageControl).DataContext;
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      var dot = vm.CreateDotFromCurrentState(second);
+
+      Assert.Equal("B7", dot.Text);
+      Assert.Equal(20, dot.FontHeight);
+    }
+
     // Attribute user text: a key added on the page lands on every selected object, and removing
     // it takes it off again.
     [Fact]

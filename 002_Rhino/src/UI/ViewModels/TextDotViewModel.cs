@@ -101,16 +101,19 @@ namespace Rhino.UI.ViewModels
     public TextDot CreateDotFromCurrentState(TextDot baseDot)
     {
       // Starting from baseDot keeps its location and any other state; only the four edited values
-      // are overwritten below.
+      // are overwritten below, text, secondary text and height only where they do not vary.
       var dot = null != baseDot ? baseDot.Duplicate() as TextDot : new TextDot(Text, Point3d.Origin);
 
       if (null == dot) // If the duplicate failed, create a new dot.
         dot = new TextDot(Text, Point3d.Origin);
 
-      dot.Text = Text;
-      dot.SecondaryText = Text2;
+      if (!m_text_varies)
+        dot.Text = Text;
+      if (!m_text2_varies)
+        dot.SecondaryText = Text2;
       dot.FontFace = FontFace;
-      dot.FontHeight = PixelHeight;
+      if (!m_pixelheight_varies)
+        dot.FontHeight = PixelHeight;
 
       return dot;
     }
