@@ -98,8 +98,9 @@ namespace Rhino.UI.DialogPanels
       {
         _commandText.Clear();
         _needsNewLine = false;
-        NotifyTextChanged();
       }
+
+      NotifyTextChanged();
     }
 
     public void AddText(string text)
