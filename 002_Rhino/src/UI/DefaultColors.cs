@@ -544,7 +544,7 @@ namespace Rhino.UI
 
         internal static Color? GetDefaultPaintColor(bool dark, PaintColor paintColor)
         {
-            return AppearanceSettings.DefaultPaintColor(paintColor).ToEto();
+            return AppearanceSettings.DefaultPaintColor(paintColor, dark).ToEto();
         }
 
         /// <summary>
