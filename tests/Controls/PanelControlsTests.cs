@@ -115,5 +115,16 @@ namespace Rhino.Tests.Controls
       Assert.Equal("Hello", editor.Document.Text);
     }
 
+    // The graphics transform's Xy is the weight of y in x' and Yx that of x in y', as in its layout.
+    [Fact]
+    public void Transform2d_XyAndYxAreTheSkewTerms()
+    {
+      var m = new Transform2d();
+      m.Skew(45, 0);
+      Assert.Equal(1f, m.Xy, 4);
+      m.Yx = 2;
+      Assert.Equal(new Eto.Drawing.PointF(1, 2), m.TransformPoint(new Eto.Drawing.PointF(1, 0)));
+    }
+
   }
 }

@@ -51,14 +51,14 @@ class Transform2d : IMatrix, IDisposable
 
 	public float Xy
 	{
-		get => _e[1];
-		set => _e[1] = value;
+		get => _e[2];
+		set => _e[2] = value;
 	}
 
 	public float Yx
 	{
-		get => _e[2];
-		set => _e[2] = value;
+		get => _e[1];
+		set => _e[1] = value;
 	}
 
 	public float Yy
