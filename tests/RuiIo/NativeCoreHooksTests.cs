@@ -240,5 +240,25 @@ namespace Rhino.Tests.RuiIo
         Assert.Single(layout.FileControllersRead);
       }
     }
+
+    static WindowLayoutFile ReadLayout(string dockBars)
+    {
+      var xml = "<RhinoUI major_ver=\"3\" minor_ver=\"0\">" + dockBars + "</RhinoUI>";
+      using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)))
+        return WindowLayoutFile.FromStream(stream, false);
+    }
+
+    // A dock bar's placement whose first attribute is one the reader does not know still reads
+    // the attributes after it.
+    [Fact]
+    public void WindowLayoutRead_PlacementWithUnknownAttribute_KeepsLaterAttributes()
+    {
+      EtoApp.Ensure();
+      var layout = ReadLayout("<dock_bars><dock_bar guid=\"5a1e0f3c-2d4b-4c6e-8f90-0000000000c1\">" +
+                              "<placement newer_setting=\"1\" dock_location=\"Left\" visible=\"true\" /></dock_bar></dock_bars>");
+      Assert.True(layout.DockBars.TryPeek(out var bar));
+      Assert.Equal(ControlBarDockLocation.Left, bar.Item2.Placement.DockLocation);
+      Assert.True(bar.Item2.Placement.Visible);
+    }
   }
 }

@@ -129,7 +129,6 @@ namespace Rhino.UI.Internal.TabPanels
 
           default:
             // Unknown attributes are skipped; whatever they hold is left at its default.
-            reader.Read();
             break;
         }
         // Runs once per attribute, so a later auto_size attribute overrides the true set here;
