@@ -260,5 +260,15 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(ControlBarDockLocation.Left, bar.Item2.Placement.DockLocation);
       Assert.True(bar.Item2.Placement.Visible);
     }
+
+    // A layout saved with the legacy "sidebar" command mode puts the command prompt in the side bar.
+    [Fact]
+    public void WindowLayoutRead_SidebarCommandMode_PromptInSidebar()
+    {
+      EtoApp.Ensure();
+      var layout = ReadLayout("<dock_bars command_mode=\"sidebar\" />");
+      Assert.Equal(Rhino.UI.CommandPromptLocation.Sidebar, layout.CommandLocation);
+      Assert.Equal(Rhino.UI.CommandPromptStyle.Popout, layout.CommandStyle);
+    }
   }
 }

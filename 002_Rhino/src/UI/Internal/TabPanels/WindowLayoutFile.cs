@@ -721,8 +721,8 @@ namespace Rhino.UI.Internal.TabPanels
                                 CommandStyle = CommandPromptStyle.Popout;
                                 break;
                             case "sidebar":
-                                CommandLocation = CommandPromptLocation.Popout;
-                                CommandStyle = CommandPromptStyle.Sidebar;
+                                CommandLocation = CommandPromptLocation.Sidebar;
+                                CommandStyle = CommandPromptStyle.Popout;
                                 break;
                         }
                         break;
