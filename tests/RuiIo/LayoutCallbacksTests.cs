@@ -241,5 +241,14 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(Rhino.ContentManager.ContentManagerType.Studio, restored[0]);
       Assert.Contains(Rhino.ContentManager.ContentManagerType.Lights, restored);
     }
+
+    // Fixed layout dimensions sorted through their comparable interface come out smallest first.
+    [Fact]
+    public void FixedDimensionsSort_SmallestFirst()
+    {
+      var dims = new[] { Rhino.UI.Internal.TabPanels.Flex.FDimension.Fixed(30), Rhino.UI.Internal.TabPanels.Flex.FDimension.Fixed(10) };
+      Array.Sort(dims);
+      Assert.Equal(new[] { 10, 30 }, dims.Select(d => (int)d));
+    }
   }
 }

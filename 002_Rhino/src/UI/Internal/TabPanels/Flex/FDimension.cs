@@ -375,15 +375,15 @@ namespace Rhino.UI.Internal.TabPanels.Flex
         /// <inheritdoc/>
         public int CompareTo(object obj)
         {
-            // Comparison is reversed: the argument is compared to this size, so a larger argument
-            // yields a positive result; unknown types compare as -1.
+            // This size is compared to the argument, so a larger argument yields a negative result;
+            // unknown types compare as -1.
             return obj switch
             {
-                FDimension dim => dim.Size.CompareTo(Size),
-                int i => i.CompareTo(Size),
-                float f => f.CompareTo(Size),
-                decimal d => d.CompareTo(Size),
-                double d => d.CompareTo(Size),
+                FDimension dim => Size.CompareTo(dim.Size),
+                int i => Size.CompareTo(i),
+                float f => ((float)Size).CompareTo(f),
+                decimal d => ((decimal)Size).CompareTo(d),
+                double d => ((double)Size).CompareTo(d),
                 _ => -1,
             };
         }
