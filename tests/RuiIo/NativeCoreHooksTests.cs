@@ -185,6 +185,31 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
+    class RejectingPanel : Rhino.UI.Internal.TabPanels.Controls.TabPanelModalDialogPanel
+    {
+      public override bool ValidateOnClose() => false;
+    }
+
+    class NumberDialog : Rhino.UI.Internal.TabPanels.Controls.TabPanelModalDialog<int>
+    {
+      public NumberDialog() : base("Number", false, new Eto.Drawing.Size(100, 50), new RejectingPanel()) { }
+    }
+
+    // A value the panel's validation rejects, after which the user cancels: the dialog returns
+    // the default, not the rejected value.
+    [Fact]
+    public void ModalDialog_RejectedValueThenCancel_ReturnsDefault()
+    {
+      EtoApp.Ensure();
+      var dialog = new NumberDialog();
+      Eto.Forms.Application.Instance.AsyncInvoke(() =>
+      {
+        dialog.Close(42);
+        ((Eto.Forms.Dialog<Rhino.Commands.Result>)dialog).Close(Rhino.Commands.Result.Cancel);
+      });
+      Assert.Equal(0, dialog.ShowModal());
+    }
+
     // A docked-layout lock the user turns on and off again is saved off.
     [Fact]
     public void LockLayoutTurnedOnAndOff_SavesOff()

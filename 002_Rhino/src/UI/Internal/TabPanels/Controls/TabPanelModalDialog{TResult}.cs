@@ -63,13 +63,15 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 
     /// <summary>
     /// Closes with Success first and only then stores the value, so Result is set by the time the
-    /// awaiting ShowModal call reads it.
+    /// awaiting ShowModal call reads it. A close that the panel's validation cancels leaves the
+    /// dialog open and stores nothing.
     /// </summary>
     public void Close(TResult result)
     {
       base.Close(Rhino.Commands.Result.Success);
 
-      Result = result;
+      if (!Visible)
+        Result = result;
     }
   }
 
