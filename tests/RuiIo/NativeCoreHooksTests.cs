@@ -131,6 +131,33 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
+    // A click whose fly-out would open where an open one starts closes that one and opens
+    // nothing; the clicked container's tooltips stay on.
+    [Fact]
+    public void CascadeAtOpenCascadesStart_OpensNothingAndKeepsToolTips()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      OpenRuiFromNative(CopyOf("UI/Shapes.rui"));
+      Assert.True(UIInstance.TryGetNewOrExistingInstance(doc.RuntimeSerialNumber, out var instance));
+      Assert.True(RuiCache.GlobalInstance.TryGetRuiFile(ShapesRuiId, out var rui));
+      Assert.True(rui.TryGetChild(new Guid("5a1e0f3c-2d4b-4c6e-8f90-0000000000b1"), out NewToolBar toolbar));
+      var first = new Rhino.UI.Internal.TabPanels.Flex.FlexiContainer(instance);
+      var second = new Rhino.UI.Internal.TabPanels.Flex.FlexiContainer(instance);
+      try
+      {
+        Rhino.UI.Internal.TabPanelForms.CascadePanel.Show(instance, first, rui, toolbar, new Eto.Drawing.PointF(10, 10), Eto.Drawing.Size.Empty);
+        Rhino.UI.Internal.TabPanelForms.CascadePanel.Show(instance, second, rui, toolbar, new Eto.Drawing.PointF(10, 10), Eto.Drawing.Size.Empty);
+        Assert.False(Rhino.UI.Internal.TabPanelForms.CascadePanel.AnyVisible());
+        Assert.True(second.Options.AllowToolTips);
+      }
+      finally
+      {
+        Rhino.UI.Internal.TabPanelForms.CascadePanel.Hide();
+        IntHook(Consts.RuiClose, ShapesRuiId, Guid.Empty);
+      }
+    }
+
     // The native core registers its "RUI file changed" callback; closing a .rui calls it, with
     // empty ids.
     [Fact]

@@ -59,7 +59,6 @@ internal class CascadePanel : MenuForm
     // Tooltips on the source container are suppressed while the popup is open and restored when it
     // closes.
     bool originalValue = flexi.Options.AllowToolTips;
-    flexi.Options.AllowToolTips = false;
 
     CascadePanel cascade = new CascadePanel(instance, flexi, ruiFile, toolbar, location);
     SetToLastSize(cascade, lastTornOffSize);
@@ -98,6 +97,7 @@ internal class CascadePanel : MenuForm
       return;
     }
 
+    flexi.Options.AllowToolTips = false;
     Chain.Add(cascade);
 
     // For toolbars docked right or bottom, the popup is shifted by its own width or height so that
