@@ -127,20 +127,27 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("(varies)", ((Container)page.PageControl).Children.OfType<TextArea>().First().Text);
     }
 
-    // Two dots of differing text and height: the first dot's text and height, entered on the
-    // Dot page, land on both dots.
-    [Fact]
-    public void DotPage_GivesDotsOfDifferingValuesTheFirstDotsValues()
+    // The Dot page's view model on two selected dots of differing text and height: "A0" at 14
+    // and the second, "B7" at 20.
+    static Rhino.UI.ViewModels.TextDotViewModel DotPageOnTwoDots(out TextDot second)
     {
       var doc = NewDoc();
-      var first = new TextDot("A0", Point3d.Origin) { FontHeight = 14 };
-      var second = new TextDot("B7", Point3d.Origin) { FontHeight = 20 };
-      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = first });
+      second = new TextDot("B7", Point3d.Origin) { FontHeight = 20 };
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = new TextDot("A0", Point3d.Origin) { FontHeight = 14 } });
       AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = second });
 
       var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
       var vm = (Rhino.UI.ViewModels.TextDotViewModel)((Control)page.PageControl).DataContext;
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      return vm;
+    }
+
+    // Two dots of differing text and height: the first dot's text and height, entered on the
+    // Dot page, land on both dots.
+    [Fact]
+    public void DotPage_GivesDotsOfDifferingValuesTheFirstDotsValues()
+    {
+      var vm = DotPageOnTwoDots(out var second);
       vm.Text = "A0";
       vm.PixelHeight = 14;
 
@@ -154,14 +161,7 @@ namespace Rhino.Tests.ObjectProperties
     [Fact]
     public void DotPage_DotFromCurrentStateKeepsTheValuesThatVary()
     {
-      var doc = NewDoc();
-      var second = new TextDot("B7", Point3d.Origin) { FontHeight = 20 };
-      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = new TextDot("A0", Point3d.Origin) { FontHeight = 14 } });
-      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = second });
-
-      var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
-      var vm = (Rhino.UI.ViewModels.TextDotViewModel)((Control)page.PageControl).DataContext;
-      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+      var vm = DotPageOnTwoDots(out var second);
       var dot = vm.CreateDotFromCurrentState(second);
 
       Assert.Equal("B7", dot.Text);
