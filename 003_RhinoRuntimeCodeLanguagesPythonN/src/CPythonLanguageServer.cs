@@ -81,9 +81,9 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
       try
       {
-        // Blocks the caller until the helper replies; any pipe or JSON failure is logged and
-        // yields an empty list instead of throwing.
-        var output = s_client.PostAsync("/diagnose", payload).GetAwaiter().GetResult();
+        // Blocks the caller until the helper replies or the token is cancelled; any pipe or JSON
+        // failure, or the cancel, is logged and yields an empty list instead of throwing.
+        var output = s_client.PostAsync("/diagnose", payload, token).GetAwaiter().GetResult();
         // A reply of "null" gives a null list and the loop throws, which the catch below also
         // logs.
         var pyDiagnostics = JsonSerializer.Deserialize<List<PyDiag>>(output);
@@ -174,7 +174,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
 
       try
       {
-        var output = s_client.PostAsync("/format", payload).GetAwaiter().GetResult();
+        var output = s_client.PostAsync("/format", payload, token).GetAwaiter().GetResult();
         var outJson = JsonSerializer.Deserialize<PyFormat>(output);
         // The helper rewrites the staged file in place, and unstaging here is what brings the
         // rewritten text back before it is returned.
@@ -246,9 +246,9 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         return RequestAsync("GET", requestUri, payload);
       }
 
-      public Task<string> PostAsync(string requestUri, string payload)
+      public Task<string> PostAsync(string requestUri, string payload, CancellationToken token = default)
       {
-        return RequestAsync("POST", requestUri, payload);
+        return RequestAsync("POST", requestUri, payload, token);
       }
 
       public Task<string> PutAsync(string requestUri, string payload)
@@ -261,12 +261,11 @@ namespace Rhino.Runtime.Code.Languages.PythonNet
         return RequestAsync("DELETE", requestUri, payload);
       }
 
-      public Task<string> RequestAsync(string verb, string requestUri, string payload)
+      public Task<string> RequestAsync(string verb, string requestUri, string payload, CancellationToken token = default)
       {
         var pipeClient = new NamedPipeClientStream(".", PipeName, PipeDirection.InOut);
-        // Connect waits with no timeout, so a request stalls for as long as the helper is not
-        // listening.
-        pipeClient.Connect();
+        // Connect waits with no timeout until the helper listens or the caller's token is cancelled.
+        pipeClient.ConnectAsync(token).GetAwaiter().GetResult();
         var streamWriter = new StreamWriter(pipeClient) { AutoFlush = true };
         // Each request is a verb and path line, then the payload, then a blank line that ends the
         // request.

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Rhino.Runtime.Code.Diagnostics;
 using Rhino.Runtime.Code.Editing;
 using Rhino.Runtime.Code.Languages.PythonNet;
@@ -36,6 +37,26 @@ namespace Rhino.Tests.Python
       var diagnostic = Assert.Single(Server().Diagnose(Code("x = 1\ny = (\n"), new EditContextDiagnoseOptions(), CancellationToken.None));
       Assert.Equal(DiagnosticSeverity.Error, diagnostic.Severity);
       Assert.Equal(2, diagnostic.Reference.LineNumber);
+    }
+
+    // With no helper listening on the pipe, a diagnose ends when its token is cancelled instead of
+    // waiting for ever, and gives no diagnostics.
+    [PythonFact]
+    public void DiagnoseWithNoHelperEndsOnCancel()
+    {
+      var client = typeof(CPythonLanguageServer<CPythonCode>).GetField("s_client", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+      var pipeName = client.GetType().GetProperty("PipeName");
+      var name = pipeName.GetValue(client);
+      pipeName.SetValue(client, name + "_none");
+      try
+      {
+        var cancel = new CancellationTokenSource(TimeSpan.FromSeconds(1));
+        var server = new CPythonLanguageServer(_py.Runtime, null);
+        var diagnose = Task.Run(() => server.Diagnose(Code("x = (\n"), new EditContextDiagnoseOptions(), cancel.Token));
+        Assert.True(diagnose.Wait(TimeSpan.FromSeconds(10)), "diagnose did not end on cancel");
+        Assert.Empty(diagnose.Result);
+      }
+      finally { pipeName.SetValue(client, name); }
     }
 
     // Completion gives names; formatting returns the staged text when nothing changed.
