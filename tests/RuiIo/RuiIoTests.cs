@@ -125,6 +125,17 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal("_Line", load.Result.Macros.GetItem(macroId).Script);
     }
 
+    // A read that logged a note and then a critical error has failed under the error tolerance
+    // the callers judge it by.
+    [Fact]
+    public void ResultWithNoteAndCriticalError_FailsUnderErrorTolerance()
+    {
+      var result = new Io.SerializerResult(Io.Severity.Err);
+      result.Log("RUI Version is higher than expected 6", Io.Severity.Info);
+      result.Log("rui file was not read", Io.Severity.Crit);
+      Assert.True(result.IsFailureWithTolerance(Io.Severity.Err));
+    }
+
     // Undo: the snapshot an undoable change takes keeps a floating group where it was: the
     // floating site's rectangle and the container's float point, size and dock side come back.
     [Fact]

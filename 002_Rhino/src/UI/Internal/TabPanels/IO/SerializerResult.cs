@@ -42,7 +42,7 @@ internal record SerializerResult
         {
             return false;
         }
-        return Messages.All(m => m.Level >= tolerance);
+        return Messages.Any(m => m.Level >= tolerance);
     }
 
     public SerializerResult(Severity tolerance)
