@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Reflection;
+using System.Xml;
 using Rhino.Runtime;
 using Rhino.Runtime.InteropWrappers;
 using Rhino.UI.Internal.TabPanels;
@@ -76,6 +77,25 @@ namespace Rhino.Tests.RuiIo
         Assert.Contains("fill=\"white\"", svg.ToString());
       }
       RhcStandIn_CallRuiIntHook((int)RuiConsts.RuiClose, fileId, Guid.Empty, IntPtr.Zero, 0);
+    }
+
+    // A floating bar the user sized is written with its dock side ahead of its size; read back,
+    // it keeps that size instead of auto-sizing.
+    [Fact]
+    public void SizedFloatingPlacement_ReadBack_DoesNotAutoSize()
+    {
+      var saved = new TabPanelDockBarPlacement { DockLocation = ControlBarDockLocation.Floating, FloatSize = new Eto.Drawing.Size(240, 60) };
+      var text = new System.Text.StringBuilder();
+      using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+        saved.Write(writer);
+      var read = new TabPanelDockBarPlacement();
+      using (var reader = XmlReader.Create(new StringReader(text.ToString())))
+      {
+        reader.MoveToContent();
+        read.ReadPlacement(reader);
+      }
+      Assert.Equal(new Eto.Drawing.Size(240, 60), read.FloatSize);
+      Assert.False(read.AutoSize);
     }
 
     // The default group restored for a document is docked on the top site, which auto-hides;

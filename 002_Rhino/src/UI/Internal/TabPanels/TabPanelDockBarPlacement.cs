@@ -131,11 +131,10 @@ namespace Rhino.UI.Internal.TabPanels
             // Unknown attributes are skipped; whatever they hold is left at its default.
             break;
         }
-        // Runs once per attribute, so a later auto_size attribute overrides the true set here;
-        // with no auto_size and no stored float size, the panel auto-sizes.
-        if (!is_auto_size_read && FloatSize == UnsetSize)
-          AutoSize = true;
       }
+      // With no auto_size and no stored float size, the panel auto-sizes.
+      if (!is_auto_size_read && FloatSize == UnsetSize)
+        AutoSize = true;
 
       // Moves the reader past the placement element once all attributes are consumed.
       reader.Read();
