@@ -158,6 +158,34 @@ namespace Rhino.Tests.RuiIo
       }
     }
 
+    // Two panels in one window, one of them taken out: a key pressed over the other still
+    // reaches it.
+    [Fact]
+    public void PanelTakenOutOfWindow_OtherPanelStillGetsKeys()
+    {
+      EtoApp.Ensure();
+      var doc = RhinoDoc.Create(null);
+      Assert.True(UIInstance.TryGetNewOrExistingInstance(doc.RuntimeSerialNumber, out var instance));
+      var first = new Rhino.UI.Internal.TabPanels.Flex.FlexiContainer(instance);
+      var second = new Rhino.UI.Internal.TabPanels.Flex.FlexiContainer(instance);
+      var holder = new Eto.Forms.Panel { Content = first };
+      var form = new Eto.Forms.Form { Content = new Eto.Forms.TableLayout(holder, second) };
+      try
+      {
+        form.Show();
+        holder.Content = null;
+        second.Size = new Eto.Drawing.Size(100, 40);
+        Eto.Forms.Mouse.Position = new Eto.Drawing.PointF(5, 5);
+        instance.UIState.Key = Eto.Forms.Keys.None;
+        ((Eto.Forms.Control.ICallback)((Eto.ICallbackSource)form).Callback).OnKeyDown(form, new Eto.Forms.KeyEventArgs(Eto.Forms.Keys.A, Eto.Forms.KeyEventType.KeyDown));
+        Assert.Equal(Eto.Forms.Keys.A, instance.UIState.Key);
+      }
+      finally
+      {
+        form.Close();
+      }
+    }
+
     // The native core registers its "RUI file changed" callback; closing a .rui calls it, with
     // empty ids.
     [Fact]

@@ -19,7 +19,8 @@ namespace Rhino.UI.Internal.TabPanels
       container.KeyDown -= KeyDown;
       container.KeyUp -= KeyUp;
 
-      if(container.ParentWindow != null)
+      // The window's subscription is shared by every panel in it; it stays while another one is loaded.
+      if(container.ParentWindow != null && !container.ParentWindow.Children.OfType<FlexiContainer>().Any(c => c != container && c.Loaded))
       {
         container.ParentWindow.KeyDown -= KeyDown;
         container.ParentWindow.KeyUp -= KeyUp;
@@ -53,6 +54,8 @@ namespace Rhino.UI.Internal.TabPanels
         // keydown happens on the root for the floating dialog, else the target container
         if (container.ParentWindow != null)
         {
+          container.ParentWindow.KeyDown -= KeyDown;
+          container.ParentWindow.KeyUp -= KeyUp;
           container.ParentWindow.KeyDown += KeyDown;
           container.ParentWindow.KeyUp += KeyUp;
         }
