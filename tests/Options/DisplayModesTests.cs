@@ -27,6 +27,22 @@ namespace Rhino.Tests.Options
       Assert.False(vm.BuiltIn);
     }
 
+    // Switching a copied mode's background to a two-color gradient shows the two gradient rows
+    // and hides the solid color row, as for a built-in mode.
+    [Fact]
+    public void CopiedMode_GradientBackground_ShowsGradientRows()
+    {
+      EtoApp.Ensure();
+      var mode = DisplayModeDescription.GetDisplayMode(DisplayModeDescription.CopyDisplayMode(DisplayModeDescription.ShadedId, "Shaded 5"));
+      var vm = new DisplayAttributesOptionsViewModel { DisplayModeDescription = mode };
+      var section = new ViewportSettingsSection(null, vm);
+      bool Shown(string row) => section.Children.OfType<Label>().Single(l => l.Text == row).Parent.Parent.Visible;
+
+      vm.SelectedBackgroundModeIndex = (int)DisplayPipelineAttributes.FrameBufferFillMode.Gradient2Color;
+
+      Assert.Equal((false, true, true), (Shown("Solid color"), Shown("Top color"), Shown("Bottom color")));
+    }
+
     // Cancel: the snapshot taken when the page opened is written back over later edits, and edits
     // made while do_not_write_data is set stay out of the mode.
     [Fact]

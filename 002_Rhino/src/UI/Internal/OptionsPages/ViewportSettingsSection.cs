@@ -390,8 +390,8 @@ namespace Rhino.UI.Internal.OptionsPages
 
     void EnableDisableControls()
     {
-      // Modified markers and background row visibility are only updated for built-in display
-      // modes. For other modes these rows keep whatever state they last had.
+      // Modified markers are only updated for built-in display modes. For other modes these rows
+      // keep whatever state they last had.
       if (m_view_model.BuiltIn) {
         background_row.Modified = (m_view_model.CopyDisplayModeDescription.SelectedBackgroundModeIndex != m_view_model.SelectedBackgroundModeIndex);
         solid_color_row.Modified = (m_view_model.CopyDisplayModeDescription.SolidColorEto != m_view_model.SolidColorEto);
@@ -413,20 +413,19 @@ namespace Rhino.UI.Internal.OptionsPages
         pre_process_gamma_row.Modified = (m_view_model.CopyDisplayModeDescription.PreProcessGamma != m_view_model.PreProcessGamma);
         post_process_framebuffer_row.Modified = (m_view_model.CopyDisplayModeDescription.PostProcessFrameBuffer != m_view_model.PostProcessFrameBuffer);
         post_process_gamma_row.Modified = (m_view_model.CopyDisplayModeDescription.PostProcessGamma != m_view_model.PostProcessGamma);
-
-        // Background rows follow the live FillMode of DisplayModeDescription, not
-        // SelectedBackgroundModeIndex. Exactly one group is shown: solid color, bitmap file name,
-        // the two 2-color gradient rows, or the four 4-color gradient rows. This only runs for
-        // built-in modes; otherwise the rows keep their earlier visibility.
-        solid_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.SolidColor);
-        filename_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Bitmap);
-        grad_top_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient2Color);
-        grad_bottom_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient2Color);
-        grad_top_left_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
-        grad_top_right_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
-        grad_bottom_left_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
-        grad_bottom_right_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
       }
+
+      // Background rows follow the live FillMode of DisplayModeDescription, not
+      // SelectedBackgroundModeIndex. Exactly one group is shown: solid color, bitmap file name,
+      // the two 2-color gradient rows, or the four 4-color gradient rows.
+      solid_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.SolidColor);
+      filename_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Bitmap);
+      grad_top_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient2Color);
+      grad_bottom_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient2Color);
+      grad_top_left_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
+      grad_top_right_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
+      grad_bottom_left_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
+      grad_bottom_right_color_row.Visible = (m_view_model.DisplayModeDescription.DisplayAttributes.FillMode == DisplayPipelineAttributes.FrameBufferFillMode.Gradient4Color);
 
       // Display modes without shading hide every ground plane and linear workflow row, together
       // with both separators, whatever usage indices are selected.
