@@ -125,6 +125,24 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal("sky.png", viewport.WallpaperFilename);
     }
 
+    // On the Hatch page of a hatch whose print width comes from its layer, picking the width the
+    // hatch already stores switches the hatch to that width of its own.
+    [Fact]
+    public void HatchPage_StoredWidthPicked_SwitchesTheHatchToItsOwnWidth()
+    {
+      var doc = NewDoc();
+      var solid = doc.HatchPatterns.Add(HatchPattern.Defaults.Solid);
+      var hatch = AddSelected(doc, new HatchObject { ObjectType = ObjectType.Hatch, Geometry = new Hatch { PatternIndex = solid } });
+      hatch.Attributes.PlotWeight = 0.35;
+      var page = ShownPage(doc, "Hatch Properties");
+      var vm = (Rhino.UI.ViewModels.HatchObjectPropertiesViewModel)((Control)page.PageControl).DataContext;
+
+      vm.PatternPrintWidthValue = 0.35;
+
+      var attributes = doc.Objects.FindId(hatch.Id).Attributes;
+      Assert.Equal((ObjectPlotWeightSource.PlotWeightFromObject, 0.35), (attributes.PlotWeightSource, attributes.PlotWeight));
+    }
+
     // A scale X of 2 typed in the Block Instance page's Transform section scales the
     // selected instance's transform by 2 along X.
     [Fact]

@@ -103,6 +103,13 @@ namespace Rhino.UI.ViewModels
           PatternPlotWeightSource = ObjectPlotWeightSource.PlotWeightFromParent;
           return;
         }
+        // A width equal to the one held changes only the source, so the PatternPlotWeightSource
+        // setter applies it; the PatternPlotWeightMillimeters setter below would see no change.
+        if (RhinoMath.EpsilonEquals(value, m_pattern_plot_weight_millimeters, CompareEpsilon))
+        {
+          PatternPlotWeightSource = ObjectPlotWeightSource.PlotWeightFromObject;
+          return;
+        }
 
         // Any value other than the -30 and -40 sentinels means a per-object width, so the source
         // is forced to PlotWeightFromObject. It is written to the field and raised by hand so the
