@@ -46,5 +46,24 @@ namespace Rhino.Tests.Options
       page.OnCancel();
       Assert.Equal(7, ChooseOneObjectSettings.XOffset);
     }
+
+    // Ctrl pressed on a button of the selection filter panel starts a one-shot filter, which hides
+    // the panel's Disable button; focus leaving the panel ends it and shows the button again.
+    [Fact]
+    public void SelectionFilterOneShot_HidesDisableUntilFocusLeaves()
+    {
+      EtoApp.Ensure();
+      Rhino.UI.DialogPanels.Core.Register();
+      var panel = (Rhino.UI.DialogPanels.SelectionFilterUi)Rhino.UI.Panels.GetPanel(typeof(Rhino.UI.DialogPanels.SelectionFilterUi).GUID, RhinoDoc.Create(null));
+      var window = new Form { Content = panel, Size = new Eto.Drawing.Size(600, 200) }; // the host's panel window
+      window.Show();
+      var disable = panel.Children.OfType<Rhino.UI.DialogPanels.OSnapButtonToggle>().Single(b => b.ID == "Disable");
+
+      ((Control.ICallback)((Eto.ICallbackSource)disable).Callback).OnKeyDown(disable, new KeyEventArgs(Keys.LeftControl | Keys.Control, KeyEventType.KeyDown));
+      Assert.False(disable.Visible);
+      ((Control.ICallback)((Eto.ICallbackSource)panel).Callback).OnLostFocus(panel, System.EventArgs.Empty);
+      window.Close();
+      Assert.True(disable.Visible);
+    }
   }
 }

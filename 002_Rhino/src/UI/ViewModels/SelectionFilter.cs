@@ -53,9 +53,9 @@ namespace Rhino.UI.ViewModels
         else
         {
           GetAppFilterState();
-          RaisePropertyChanged(nameof(PersistentFilterState));
-          RaisePropertyChanged(nameof(DisableCheckBoxVisibilityState));
         }
+        RaisePropertyChanged(nameof(PersistentFilterState));
+        RaisePropertyChanged(nameof(DisableCheckBoxVisibilityState));
       }
     }
 
