@@ -422,7 +422,7 @@ namespace Rhino.UI.Internal.DocumentProperties
       return myNumericEdit;
     }
     private int m_edit_max_decimal_places = 4;
-    private int m_edit_max_length = 3;
+    private int m_edit_max_length = 10;
     private int m_edit_width = 50;
     /// <summary>
     /// Options-page constructor. The preset parameters are picked from the document's style, and
