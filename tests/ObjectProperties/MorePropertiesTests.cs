@@ -215,6 +215,20 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(DimensionStyle.ArrowType.Dot, ((Leader)doc.Objects.FindId(obj.Id).Geometry).LeaderArrowType);
     }
 
+    // Two leaders of differing styles have no shared parent style; the mask color then reads as
+    // not overridden.
+    [Fact]
+    public void LeadersOfDifferingStyles_ReadTheMaskColorAsNotOverridden()
+    {
+      var doc = NewDoc();
+      var objs = new[] { doc.DimStyles[0], doc.DimStyles[doc.DimStyles.Add(new DimensionStyle { Name = "Other" }, false)] }
+        .Select(s => AddSelected(doc, new LeaderObject { ObjectType = ObjectType.Annotation, Geometry = new Leader { DimensionStyleId = s.Id, ParentDimensionStyle = s, Font = s.Font, FirstCharFont = s.Font } }))
+        .ToArray<AnnotationObjectBase>();
+      var vm = new Rhino.UI.ViewModels.LeaderV9ViewModel(1, doc, objs, Rhino.UI.ViewModels.Cep.Properties);
+
+      Assert.False(vm.IsMaskColorOverriden);
+    }
+
     // A selected centermark brings up the Center-mark page (the older annotation base).
     [Fact]
     public void CentermarkSelected_ShowsTheCentermarkPage()

@@ -1240,7 +1240,8 @@ namespace Rhino.UI.ViewModels
     public bool IsMaskColorOverriden
     {
       get {
-        return EtoMaskColor != Eto.Drawing.Color.FromArgb(ParentDimensionStyle.MaskColor.ToArgb());
+        // With no shared parent style (the selection's styles differ) there is nothing to compare.
+        return ParentDimensionStyle != null && EtoMaskColor != Eto.Drawing.Color.FromArgb(ParentDimensionStyle.MaskColor.ToArgb());
       }
     }
 
