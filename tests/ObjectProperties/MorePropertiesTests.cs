@@ -227,6 +227,7 @@ namespace Rhino.Tests.ObjectProperties
       var vm = new Rhino.UI.ViewModels.LeaderV9ViewModel(1, doc, objs, Rhino.UI.ViewModels.Cep.Properties);
 
       Assert.False(vm.IsMaskColorOverriden);
+      Assert.False(new Rhino.UI.ViewModels.RLeaderViewModel(1, doc, objs, Rhino.UI.ViewModels.Cep.Properties).IsMaskColorOverriden);
     }
 
     // A selected centermark brings up the Center-mark page (the older annotation base).

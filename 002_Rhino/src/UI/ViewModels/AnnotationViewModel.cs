@@ -898,10 +898,10 @@ namespace Rhino.UI.ViewModels
                                    Annotation.IsFieldOverridden(DimensionStyle.Field.MaskColorSource);
 
     /// <summary>
-    /// Compares against the parent style's color, so it throws when the annotation has no parent
+    /// Compares against the parent style's color, so it is false when the annotation has no parent
     /// style.
     /// </summary>
-    public bool IsMaskColorOverriden => EtoMaskColor != Color.FromArgb(ParentDimensionStyle.MaskColor.ToArgb());
+    public bool IsMaskColorOverriden => ParentDimensionStyle != null && EtoMaskColor != Color.FromArgb(ParentDimensionStyle.MaskColor.ToArgb());
 
     public double MaskOffset
     {
