@@ -215,6 +215,20 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(DimensionStyle.ArrowType.Dot, ((Leader)doc.Objects.FindId(obj.Id).Geometry).LeaderArrowType);
     }
 
+    // An underlined Arial run of a text opens in the annotation test dialog's document with its
+    // font and styles on its paragraph, where an edit reads them back.
+    [Fact]
+    public void AnnotationTestDialog_KeepsTheFontOfARun()
+    {
+      EtoApp.Ensure();
+      var text = new TextEntity();
+      text.SetTextRuns(new[] { new TextRun(new Font("Arial") { Underlined = true }, 1, 0.5, System.Drawing.Color.Black, false, false, true, false, "Hi") });
+      var paragraph = (Eto.ExtendedRichTextArea.Model.ParagraphElement)new Rhino.UI.AnnotationsUI.AnnotationTestDialogLexicalViewModel(text).Document.Single();
+
+      Assert.Equal("Arial", paragraph.Attributes?.Font?.FamilyName);
+      Assert.True(paragraph.Attributes.Underline);
+    }
+
     // Two leaders of differing styles have no shared parent style; the mask color then reads as
     // not overridden.
     [Fact]

@@ -81,6 +81,10 @@ namespace Rhino.UI.AnnotationsUI
           Text = _script+tr.Text,
         }
       };
+      // The run's font, with its face and decorations, goes on the paragraph, where
+      // eto2rhTextRun reads the font and styles back.
+      if (tr.TryGetFont(out var font))
+        pe.Attributes = new Attributes { Font = Functions.FontToEto(font, (font.Underlined ? FontDecoration.Underline : FontDecoration.None) | (font.Strikeout ? FontDecoration.Strikethrough : FontDecoration.None)) };
       return pe;
     }
 
