@@ -115,6 +115,25 @@ namespace Rhino.Tests.Controls
       Assert.Equal("Hello", editor.Document.Text);
     }
 
+    // A drop on the thumbnail view while it lists nothing finds no thumb and no place to insert.
+    [Fact]
+    public void ThumbView_DropOnEmptyList_FindsNoTarget()
+    {
+      EtoApp.Ensure();
+      var view = new ThumbView();
+      view.Children.OfType<Scrollable>().Single().Size = new Eto.Drawing.Size(200, 200);
+      var form = new Form { Content = view };
+      form.Show();
+      try
+      {
+        view.Items = new System.Collections.ArrayList();
+        var info = view.GetDragInfo(new DragEventArgs(view, new DataObject(), DragEffects.Move, new Eto.Drawing.PointF(10, 10), Keys.None, MouseButtons.Primary));
+        Assert.Null(info.m_thumb);
+        Assert.Equal(-1, info.m_insert_before_index);
+      }
+      finally { form.Close(); }
+    }
+
     // The graphics transform's Xy is the weight of y in x' and Yx that of x in y', as in its layout.
     [Fact]
     public void Transform2d_XyAndYxAreTheSkewTerms()

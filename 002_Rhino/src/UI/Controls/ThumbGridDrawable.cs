@@ -542,8 +542,8 @@ namespace Rhino.UI.Controls
     }
 
     /// <summary>
-    /// With no insertion target the drop goes after the last item; this indexes the last entry, so
-    /// the collection must not be empty.
+    /// With no insertion target the drop goes after the last item; with no items at all the insert
+    /// index stays -1.
     /// </summary>
     public ThumbView.ThumbGridDragInfo GetDragInfo(DragEventArgs e)
     {
@@ -567,7 +567,7 @@ namespace Rhino.UI.Controls
         info.m_thumb = td.Thumb;
         info.m_insert_before_index = td.Position;
       }
-      else
+      else if (m_collection_items.Count > 0)
       {
         td = ((ThumbDrawable)m_collection_items[m_collection_items.Count - 1]);
         if (td != null)
