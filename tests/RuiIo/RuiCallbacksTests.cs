@@ -212,5 +212,14 @@ namespace Rhino.Tests.RuiIo
       Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.MacroCount, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
       Assert.Equal(1, RhcStandIn_CallRuiIntHook((int)UnsafeNativeMethods.RuiFileFunctionConsts.GroupCount, ShapesRuiId, Guid.Empty, IntPtr.Zero, 0));
     }
+
+    // The RUI explorer's breadcrumb for an empty crumb (no item) builds and is not the active one.
+    [Fact]
+    public void BreadCrumbWithNoItem_IsNotActive()
+    {
+      EtoApp.Ensure();
+      var crumb = new UI.Internal.TabPanelDialogs.RuiExplorer.BreadCrumb(null, null, UI.Internal.TabPanelDialogs.RuiExplorer.CrumbStyle.Selectable);
+      Assert.False(crumb.Model.IsActive);
+    }
   }
 }

@@ -8,7 +8,7 @@ internal sealed class BreadCrumbViewModel : SimpleViewModel
   public PageTreeItem Item { get; }
 
   /// <summary>True when the breadcrumb represents the currently selected library node.</summary>
-  public bool IsActive => Item.Active;
+  public bool IsActive => Item?.Active == true;
 
   /// <summary>Creates a crumb for the given library node.</summary>
   public BreadCrumbViewModel(PageTreeItem item)
