@@ -213,10 +213,13 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
 				};
 				_floatingForm.Content = _floatingFormContent;
 
-				// Closing the form by other means returns the content inline and clears the state.
+				// Closing the form by other means returns the content inline and clears the state; the
+				// closed form and its window hooks are dropped, so the next overflow creates a new one.
 				_floatingForm.Closed += (s, e) => {
 					_isOverflowing = false;
 					ShowInline();
+					HookFormEvents(false);
+					_floatingForm = null;
 				};
 			}
 			else
