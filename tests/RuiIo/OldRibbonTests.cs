@@ -232,5 +232,18 @@ namespace Rhino.Tests.RuiIo
       }
       finally { form.Close(); }
     }
+
+    // A popup that fits neither aligned to the strip's top nor to its bottom, in a window with more
+    // room above the strip than below, ends at the strip's bottom and grows upward.
+    [Fact]
+    public void OverflowPopup_WithMoreRoomAbove_GrowsUpward()
+    {
+      EtoApp.Ensure();
+      var overflow = new UI.Internal.DockBars.CommandBars.OverflowPanel();
+      new Form { Content = overflow, Bounds = new Eto.Drawing.Rectangle(0, 0, 100, 1000) };
+      var top = typeof(UI.Internal.DockBars.CommandBars.OverflowPanel).GetMethod("GetPopupTop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+        .Invoke(overflow, new object[] { new Eto.Drawing.RectangleF(0, 700, 100, 50), 200f });
+      Assert.Equal(550f, top);
+    }
   }
 }

@@ -301,7 +301,7 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
 
 		/// <summary>
 		/// Prefers top-aligned with the strip, then bottom-aligned, within the container; otherwise
-		/// aligns to whichever container edge has more room in the window.
+		/// grows from the container toward whichever side has more room in the window.
 		/// </summary>
 		float GetPopupTop(RectangleF screenRect, float height)
 		{
@@ -324,7 +324,7 @@ namespace Rhino.UI.Internal.DockBars.CommandBars
 			var windowBounds = parentWindow.Bounds;
 			var spaceAbove = containerRect.Top - windowBounds.Top;
 			var spaceBelow = windowBounds.Bottom - containerRect.Bottom;
-			if (spaceAbove > spaceBelow)
+			if (spaceAbove < spaceBelow)
 				return containerRect.Top;
 
 			return containerRect.Bottom - height;
