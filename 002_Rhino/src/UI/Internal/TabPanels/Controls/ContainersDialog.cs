@@ -82,7 +82,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
                 // the row is selected first so the menu is built for this container.
                 if((new Rectangle(text.Size)).Contains(Point.Round(e.Location)))
                 {
-                  GridView?.SelectRow(args.Row);
+                  if(GridView != null)
+                    GridView.SelectedItem = text.DataContext as CollectionItem;
                   GridView?.ContextMenu?.Show();
                   e.Handled = true;
                 }
