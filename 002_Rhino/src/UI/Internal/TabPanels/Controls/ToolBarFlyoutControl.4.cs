@@ -27,8 +27,7 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 			// control without a TabPanelCollection flyout.
 			if (sender is not ToolBarControl barControl || barControl.ParentCollectionControl.Document is not Rhino.RhinoDoc doc
 				|| fromControl is not ITabbedControlContainer flyoutButton || flyoutButton.FlyoutCollection is not TabPanelCollection collection) return;
-			// The onClosed callback is not passed on, so it is never invoked from this path.
-			FlyOutToolBarContainerControl(fromControl, doc, collection, itemScreenRectangle, centered, onRunScript);
+			FlyOutToolBarContainerControl(fromControl, doc, collection, itemScreenRectangle, centered, onRunScript, onClosed);
 		}
 
 		/// <summary>
@@ -40,7 +39,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 		/// <param name="itemScreenRectangle">The screen rectangle position to open this flyout nearby.</param>
 		/// <param name="centered">Whether <see param="itemScreenRectangle"/> describes the center of the object, or the corner.</param>
 		/// <param name="onRunScript">A delegate to invoke whenever the collection control contained in this flyout requests script running.</param>
-		public static void FlyOutToolBarContainerControl(ToolBarControl fromControl, RhinoDoc doc, TabPanelCollection collection, RectangleF itemScreenRectangle, bool centered, Action<object, ToolBarControl.RunScriptEventArgs, bool> onRunScript)
+		/// <param name="onClosed">An optional callback to invoke when the flyout is closed.</param>
+		public static void FlyOutToolBarContainerControl(ToolBarControl fromControl, RhinoDoc doc, TabPanelCollection collection, RectangleF itemScreenRectangle, bool centered, Action<object, ToolBarControl.RunScriptEventArgs, bool> onRunScript, Action onClosed = null)
 		{
 			var flyout = new ToolBarFlyoutControl();
 			// The new panel takes the display mode of the control that opened the flyout, so the
@@ -57,6 +57,8 @@ namespace Rhino.UI.Internal.TabPanels.Controls
 			// Placement follows the given screen rectangle; with centered set, the rectangle is
 			// read as the middle of the item rather than as its corner.
 			flyout.PositionFromControl = new FollowControl(itemScreenRectangle) { Centered = centered, TriggeringControl = fromControl };
+			if (onClosed is not null)
+				flyout.Closed += (_, _) => onClosed();
 			flyout.Show();
 		}
 
