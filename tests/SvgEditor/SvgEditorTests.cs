@@ -157,5 +157,27 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal("5", XElement.Parse(saved).Elements().Last().Attribute("x").Value);
       Assert.Single(XElement.Parse(saved).Elements().Single(e => e.Name.LocalName == "g").Elements());
     }
+
+    // Ungrouping puts the shapes back in the document's own order, where Bring Forward moves them.
+    [Fact]
+    public void Ungroup_ThenBringForward_MovesTheShape()
+    {
+      EtoApp.Ensure();
+      var model = OpenIcon(Icon, new SvgViewOptions(SvgSwitcher.Regular));
+      var a = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 1, 1));
+      var b = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 5, 5));
+      model.OnDocumentUpdate(Modification.Add, a);
+      model.OnDocumentUpdate(Modification.Add, b);
+      model.HandleSelection(new InteractiveSvgObject[] { a, b }, Eto.Forms.Keys.None);
+      model.GroupSelected();
+      model.HandleSelection(model.CurrentDocument.Select(o => o is InteractiveSvgGroupElement), Eto.Forms.Keys.None);
+      model.UnGroupSelected();
+      model.HandleSelection(model.CurrentDocument.Select(o => o.UniqueId == a.UniqueId), Eto.Forms.Keys.None);
+
+      model.MoveForward();
+      Assert.True(model.TryGetSvg(out var saved));
+      Assert.Equal(new[] { "circle", "line", "rect", "rect" }, ShapeNames(saved));
+      Assert.Equal("1", XElement.Parse(saved).Elements().Last().Attribute("x").Value);
+    }
   }
 }

@@ -380,7 +380,12 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor.Data
                 if (index < 0) return false;
 
                 foundNode.Parent.Children.RemoveAt(index);
-                foundNode.Parent.Children.InsertRange(index, foundNode.Children);
+                // Add links each copy to the new parent, so the moved children no longer point at
+                // the removed node.
+                for (var i = 0; i < foundNode.Children.Count; i++)
+                {
+                    foundNode.Parent.Add(foundNode.Children[i], index + i);
+                }
 
                 // Only the removed node's own entry is dropped; its children stay registered.
                 Elements.Remove(foundNode.Id);
