@@ -158,6 +158,24 @@ namespace Rhino.Tests.SvgEditor
       Assert.Single(XElement.Parse(saved).Elements().Single(e => e.Name.LocalName == "g").Elements());
     }
 
+    // Join chains two paths where the first ends and the second starts: one path, one move, two lines.
+    [Fact]
+    public void JoinTwoPaths_MakesOnePath()
+    {
+      EtoApp.Ensure();
+      var model = OpenIcon(Icon, new SvgViewOptions(SvgSwitcher.Regular));
+      var first = new InteractiveSvgPathElement(new SPath(new SPath.MoveTo(SPath.Positioning.Absolute, new(0, 0)), new SPath.LineTo(SPath.Positioning.Absolute, new(10, 0))));
+      var second = new InteractiveSvgPathElement(new SPath(new SPath.MoveTo(SPath.Positioning.Absolute, new(10, 0)), new SPath.LineTo(SPath.Positioning.Absolute, new(10, 10))));
+      model.OnDocumentUpdate(Modification.Add, first);
+      model.OnDocumentUpdate(Modification.Add, second);
+      model.HandleSelection(new InteractiveSvgObject[] { first, second }, Eto.Forms.Keys.None);
+
+      model.JoinSelectedCurves();
+      Assert.True(model.TryGetSvg(out var saved));
+      var path = XElement.Parse(saved).Elements().Single(e => e.Name.LocalName == "path");
+      Assert.Equal("M 0.00,0.00 L 10.00,0.00 L 10.00,10.00", path.Attribute("d").Value);
+    }
+
     // Ungrouping puts the shapes back in the document's own order, where Bring Forward moves them.
     [Fact]
     public void Ungroup_ThenBringForward_MovesTheShape()

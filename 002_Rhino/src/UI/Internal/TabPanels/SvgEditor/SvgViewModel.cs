@@ -1011,18 +1011,20 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
         {
           InteractiveSvgLineElement line => new SPoint(line.Line.X1, line.Line.Y1),
           InteractiveSvgPolylineElement poly => poly.Polyline.Points.FirstOrDefault(),
-          InteractiveSvgPathElement => SPoint.Empty,
+          InteractiveSvgPathElement path => path.Path.Commands.FirstOrDefault() switch
+          {
+            MoveTo mv => mv.To,
+            _ => SPoint.Empty
+          },
           _ => SPoint.Empty
         };
         var end = element switch
         {
           InteractiveSvgLineElement line => new SPoint(line.Line.X2, line.Line.Y2),
           InteractiveSvgPolylineElement poly => poly.Polyline.Points.LastOrDefault(),
-          InteractiveSvgPathElement path => path.Path.Commands.FirstOrDefault() switch
-          {
-            MoveTo mv => mv.To,
-            _ => SPoint.Empty
-          },
+          // The path's commands are absolute, so its last command gives the end point. A closing
+          // command has none and leaves the path out.
+          InteractiveSvgPathElement path => path.Path.Commands.LastOrDefault()?.GetTruePoints(SPoint.Empty).End ?? SPoint.Empty,
           _ => SPoint.Empty
         };
         // An element counts as connectable only when both of its endpoints are known. Anything
@@ -1071,7 +1073,7 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
       var commands = newPath.Commands;
 
       // The new path opens with a move to the first element's start. Every element then
-      // contributes only line-to commands, so the joined segments draw as one continuous figure.
+      // contributes its segments without a move, so the joined segments draw as one continuous figure.
       commands.Add(new MoveTo(SPath.Positioning.Absolute, connectables[0].Start));
       foreach (var connect in connectables)
       {
@@ -1113,7 +1115,9 @@ namespace Rhino.UI.Internal.TabPanels.SvgEditor
     }
     List<IPathCommand> GetPathCommands(InteractiveSvgPathElement path)
     {
-      return new List<IPathCommand>(path.Path.Commands);
+      // The opening move is left out, as a line's start is: the previous element's end or the
+      // new path's opening move stands there already.
+      return new List<IPathCommand>(path.Path.Commands.Skip(1));
     }
     /// <summary>
     /// Every polyline point becomes a line-to, including the first one, which repeats the previous
