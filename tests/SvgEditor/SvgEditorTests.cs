@@ -176,6 +176,23 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal("M 0.00,0.00 L 10.00,0.00 L 10.00,10.00", path.Attribute("d").Value);
     }
 
+    // A path of relative steps opens scaled by two and is nudged one unit right: only its start
+    // moves, and the steps keep their lengths.
+    [Fact]
+    public void NudgeRelativePath_KeepsItsSteps()
+    {
+      EtoApp.Ensure();
+      var svg = "<svg width=\"24\" height=\"24\" viewBox=\"0 0 24 24\"><path d=\"M2 2 l4 0 l0 4\" data-control-points=\"2,2 6,2 6,6\" /></svg>";
+      var model = OpenIcon(svg, new SvgViewOptions(SvgSwitcher.Regular));
+      var commands = new SvgCommands(null, model);
+      commands.SelectAll.Execute();
+      commands.NudgeRight.Execute();
+
+      Assert.True(model.TryGetSvg(out var saved));
+      var d = XElement.Parse(saved).Elements().Single().Attribute("d").Value;
+      Assert.Equal("M 5.00,4.00 l 8.00,0.00 l 0.00,8.00", d);
+    }
+
     // Ungrouping puts the shapes back in the document's own order, where Bring Forward moves them.
     [Fact]
     public void Ungroup_ThenBringForward_MovesTheShape()

@@ -335,7 +335,7 @@ internal partial struct SPath
         }
 
         public readonly IPathCommand Scale(double scale) => new LineTo(this.Position, new(this.To.X * scale, this.To.Y * scale));
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new LineTo(this.Position, new(this.To.X + xTranslation, this.To.Y + yTranslation));
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new LineTo(this.Position, new(this.To.X + xTranslation, this.To.Y + yTranslation));
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             var to = this.To;
@@ -376,7 +376,7 @@ internal partial struct SPath
         /// <summary>
         /// Only the x offset applies, because the step stores a single X coordinate.
         /// </summary>
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new HorizontalLineTo(this.Position, this.X + xTranslation);
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new HorizontalLineTo(this.Position, this.X + xTranslation);
         /// <summary>
         /// A horizontal step keeps the current Y. Only a relative step adds the current X. From
         /// (4,7), "h 3" ends at (7,7).
@@ -415,7 +415,7 @@ internal partial struct SPath
         /// <summary>
         /// Only the y offset applies, because the step stores a single Y coordinate.
         /// </summary>
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new VerticalLineTo(this.Position, this.Y + yTranslation);
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new VerticalLineTo(this.Position, this.Y + yTranslation);
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             // A vertical step keeps the current X. Only a relative step adds the current Y.
@@ -492,7 +492,7 @@ internal partial struct SPath
         }
 
         public readonly IPathCommand Scale(double scale) => new CubicBezierCurve(this.Position, new(this.StartControl.X * scale, this.StartControl.Y * scale), new(this.EndControl.X * scale, this.EndControl.Y * scale), new(this.End.X * scale, this.End.Y * scale));
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new CubicBezierCurve(this.Position, new(this.StartControl.X + xTranslation, this.StartControl.Y + yTranslation), new(this.EndControl.X + xTranslation, this.EndControl.Y + yTranslation), new(this.End.X + xTranslation, this.End.Y + yTranslation));
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new CubicBezierCurve(this.Position, new(this.StartControl.X + xTranslation, this.StartControl.Y + yTranslation), new(this.EndControl.X + xTranslation, this.EndControl.Y + yTranslation), new(this.End.X + xTranslation, this.End.Y + yTranslation));
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             var startControl = this.StartControl;
@@ -545,7 +545,7 @@ internal partial struct SPath
         }
 
         public readonly IPathCommand Scale(double scale) => new SmoothCubicBezierCurve(this.Position, new(this.EndControl.X * scale, this.EndControl.Y * scale), new(this.End.X * scale, this.End.Y * scale));
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new SmoothCubicBezierCurve(this.Position, new(this.EndControl.X + xTranslation, this.EndControl.Y + yTranslation), new(this.End.X + xTranslation, this.End.Y + yTranslation));
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new SmoothCubicBezierCurve(this.Position, new(this.EndControl.X + xTranslation, this.EndControl.Y + yTranslation), new(this.End.X + xTranslation, this.End.Y + yTranslation));
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             var endControl = this.EndControl;
@@ -595,7 +595,7 @@ internal partial struct SPath
         }
 
         public readonly IPathCommand Scale(double scale) => new QuadraticBezierCurve(this.Position, new(this.MidControl.X * scale, this.MidControl.Y * scale), new(this.End.X * scale, this.End.Y * scale));
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new QuadraticBezierCurve(this.Position, new(this.MidControl.X + xTranslation, this.MidControl.Y + yTranslation), new(this.End.X + xTranslation, this.End.Y + yTranslation));
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new QuadraticBezierCurve(this.Position, new(this.MidControl.X + xTranslation, this.MidControl.Y + yTranslation), new(this.End.X + xTranslation, this.End.Y + yTranslation));
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             var midControl = this.MidControl;
@@ -639,7 +639,7 @@ internal partial struct SPath
         }
 
         public readonly IPathCommand Scale(double scale) => new SmoothQuadraticBezierCurve(this.Position, new(this.End.X * scale, this.End.Y * scale));
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new SmoothQuadraticBezierCurve(this.Position, new(this.End.X + xTranslation, this.End.Y + yTranslation));
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new SmoothQuadraticBezierCurve(this.Position, new(this.End.X + xTranslation, this.End.Y + yTranslation));
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             var endControl = this.End;
@@ -707,7 +707,7 @@ internal partial struct SPath
         /// <summary>
         /// Translating moves only the end. The radii describe size, not position.
         /// </summary>
-        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => new Arc(this.Position, this.XRadius, this.YRadius, this.XAxisRotation, this.LargeArc, this.Sweep, new(this.End.X + xTranslation, this.End.Y + yTranslation));
+        public readonly IPathCommand Translate(float xTranslation, float yTranslation) => this.Position == Positioning.Relative ? this : new Arc(this.Position, this.XRadius, this.YRadius, this.XAxisRotation, this.LargeArc, this.Sweep, new(this.End.X + xTranslation, this.End.Y + yTranslation));
         public readonly TruePoints GetTruePoints(SPoint relativePoint)
         {
             var end = this.End;
