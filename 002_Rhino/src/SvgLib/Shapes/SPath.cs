@@ -198,7 +198,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 
 		public IPathCommand Scale(double scale) => new LineTo(Position, new SPoint(To.X * scale, To.Y * scale));
 
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new LineTo(Position, new SPoint(To.X + xTranslation, To.Y + yTranslation));
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new LineTo(Position, new SPoint(To.X + xTranslation, To.Y + yTranslation));
 
 		public string ToSvgString() => FormattableString.Invariant($"{(Position == Positioning.Absolute ? Key : Key.ToLowerInvariant())} {To.X:0.00},{To.Y:0.00}");
 	}
@@ -236,7 +236,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 		/// <summary>
 		/// Only the x-coordinate moves, and yTranslation is ignored.
 		/// </summary>
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new HorizontalLineTo(Position, X + xTranslation);
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new HorizontalLineTo(Position, X + xTranslation);
 
 		public string ToSvgString() => FormattableString.Invariant($"{(Position == Positioning.Absolute ? Key : Key.ToLowerInvariant())} {X:0.00}");
 	}
@@ -271,7 +271,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 		/// <summary>
 		/// Only the y-coordinate moves, and xTranslation is ignored.
 		/// </summary>
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new VerticalLineTo(Position, Y + yTranslation);
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new VerticalLineTo(Position, Y + yTranslation);
 
 		public string ToSvgString() => FormattableString.Invariant($"{(Position == Positioning.Absolute ? Key : Key.ToLowerInvariant())} {Y:0.00}");
 	}
@@ -354,7 +354,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 			new SPoint(EndControl.X * scale,   EndControl.Y * scale),
 			new SPoint(End.X * scale,          End.Y * scale));
 
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new CubicBezierCurve(
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new CubicBezierCurve(
 			Position,
 			new SPoint(StartControl.X + xTranslation, StartControl.Y + yTranslation),
 			new SPoint(EndControl.X + xTranslation,   EndControl.Y + yTranslation),
@@ -403,7 +403,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 			new SPoint(EndControl.X * scale, EndControl.Y * scale),
 			new SPoint(End.X * scale,        End.Y * scale));
 
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new SmoothCubicBezierCurve(
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new SmoothCubicBezierCurve(
 			Position,
 			new SPoint(EndControl.X + xTranslation, EndControl.Y + yTranslation),
 			new SPoint(End.X + xTranslation,        End.Y + yTranslation));
@@ -448,7 +448,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 			new SPoint(MidControl.X * scale, MidControl.Y * scale),
 			new SPoint(End.X * scale,        End.Y * scale));
 
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new QuadraticBezierCurve(
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new QuadraticBezierCurve(
 			Position,
 			new SPoint(MidControl.X + xTranslation, MidControl.Y + yTranslation),
 			new SPoint(End.X + xTranslation,        End.Y + yTranslation));
@@ -488,7 +488,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 
 		public IPathCommand Scale(double scale) => new SmoothQuadraticBezierCurve(Position, new SPoint(End.X * scale, End.Y * scale));
 
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new SmoothQuadraticBezierCurve(Position, new SPoint(End.X + xTranslation, End.Y + yTranslation));
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new SmoothQuadraticBezierCurve(Position, new SPoint(End.X + xTranslation, End.Y + yTranslation));
 
 		public string ToSvgString() => FormattableString.Invariant($"{(Position == Positioning.Absolute ? Key : Key.ToLowerInvariant())} {End.X:0.00},{End.Y:0.00}");
 	}
@@ -548,7 +548,7 @@ internal struct SPath : ISvgElement, IEquatable<SPath> {
 		/// Translation moves only the end point; the radii and the rotation are sizes and angles,
 		/// not positions.
 		/// </summary>
-		public IPathCommand Translate(float xTranslation, float yTranslation) => new Arc(Position, XRadius, YRadius, XAxisRotation, LargeArc, Sweep, new SPoint(End.X + xTranslation, End.Y + yTranslation));
+		public IPathCommand Translate(float xTranslation, float yTranslation) => Position == Positioning.Relative ? this : new Arc(Position, XRadius, YRadius, XAxisRotation, LargeArc, Sweep, new SPoint(End.X + xTranslation, End.Y + yTranslation));
 
 		/// <summary>
 		/// Unlike the other commands, these values are written at full precision rather than with
