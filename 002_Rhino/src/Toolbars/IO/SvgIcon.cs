@@ -15,7 +15,7 @@ namespace Rhino.Toolbars.IO
         readonly Guid m_id = Guid.NewGuid();
         public Guid Id => m_id;
 
-        readonly Lazy<Eto.Drawing.Bitmap?> m_image = new Lazy<Eto.Drawing.Bitmap?>();
+        readonly Lazy<Eto.Drawing.Bitmap?> m_image;
         public Eto.Drawing.Bitmap? GetImage() => Image?.Value;
         private Lazy<Eto.Drawing.Bitmap?> Image => m_image;
 
@@ -56,6 +56,8 @@ namespace Rhino.Toolbars.IO
         public SvgIcon(string svg)
         {
             m_svg = svg;
+            // Built from the SVG on first use, at the 64x64 size the toolbar icon control draws from.
+            m_image = new Lazy<Eto.Drawing.Bitmap?>(() => Rhino.UI.EtoExtensions.ToEto(Rhino.UI.DrawingUtilities.BitmapFromSvg(m_svg, 64, 64)));
         }
 
         /// <summary>
