@@ -137,18 +137,25 @@ namespace Rhino.Tests.SvgEditor
       Assert.Equal(new[] { "pic", "4", "4", "16", "16" }, new[] { "id", "x", "y", "width", "height" }.Select(a => image.Attribute(a)?.Value));
     }
 
-    // Bring Forward on the last shape of a group takes it out of the group, just in front of it.
-    [Fact]
-    public void BringForward_LastOfGroup_LeavesTheGroupInFront()
+    // The test icon with two rectangles added and grouped, the second one on top.
+    static SvgViewModel OpenGroupOfTwo(out InteractiveSvgRectangleElement a, out InteractiveSvgRectangleElement b)
     {
       EtoApp.Ensure();
       var model = OpenIcon(Icon, new SvgViewOptions(SvgSwitcher.Regular));
-      var a = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 1, 1));
-      var b = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 5, 5));
+      a = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 1, 1));
+      b = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 5, 5));
       model.OnDocumentUpdate(Modification.Add, a);
       model.OnDocumentUpdate(Modification.Add, b);
       model.HandleSelection(new InteractiveSvgObject[] { a, b }, Eto.Forms.Keys.None);
       model.GroupSelected();
+      return model;
+    }
+
+    // Bring Forward on the last shape of a group takes it out of the group, just in front of it.
+    [Fact]
+    public void BringForward_LastOfGroup_LeavesTheGroupInFront()
+    {
+      var model = OpenGroupOfTwo(out var a, out var b);
       model.HandleSelection(model.CurrentDocument.Select(o => o.UniqueId == b.UniqueId), Eto.Forms.Keys.None);
 
       model.MoveForward();
@@ -197,14 +204,7 @@ namespace Rhino.Tests.SvgEditor
     [Fact]
     public void Ungroup_ThenBringForward_MovesTheShape()
     {
-      EtoApp.Ensure();
-      var model = OpenIcon(Icon, new SvgViewOptions(SvgSwitcher.Regular));
-      var a = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 1, 1));
-      var b = new InteractiveSvgRectangleElement(new SRectangle(2, 2, 5, 5));
-      model.OnDocumentUpdate(Modification.Add, a);
-      model.OnDocumentUpdate(Modification.Add, b);
-      model.HandleSelection(new InteractiveSvgObject[] { a, b }, Eto.Forms.Keys.None);
-      model.GroupSelected();
+      var model = OpenGroupOfTwo(out var a, out var b);
       model.HandleSelection(model.CurrentDocument.Select(o => o is InteractiveSvgGroupElement), Eto.Forms.Keys.None);
       model.UnGroupSelected();
       model.HandleSelection(model.CurrentDocument.Select(o => o.UniqueId == a.UniqueId), Eto.Forms.Keys.None);
