@@ -351,6 +351,23 @@ namespace Rhino.Tests.Toolbars
       Assert.Equal(new[] { "default.Drafting", "default.Drafting - copy", "default.Modeling" }, Workspaces());
     }
 
+    // Editing the selected workspace's name in the grid (the cell's binding sets it, then the grid
+    // reports the edit) renames the workspace itself, not only its row.
+    [Fact]
+    public void WorkspaceManager_EditName_RenamesWorkspace()
+    {
+      var window = Open();
+
+      InManager(window, manager =>
+      {
+        var grid = manager.Children.OfType<GridView>().Single();
+        ((TextBoxCell)grid.Columns[1].DataCell).Binding.SetValue(grid.SelectedItem, "Sketching");
+        ((Grid.ICallback)((Eto.ICallbackSource)grid).Callback).OnCellEdited(grid, new GridViewCellEventArgs(grid.Columns[1], grid.SelectedRow, 1, grid.SelectedItem));
+      });
+
+      Assert.Equal("Sketching", RuiCache.GlobalInstance.Files.SelectMany(f => f.Workspaces).Single(w => w.UniqueName == "default.Drafting").Name.GetText());
+    }
+
     // Import reads the picked .rhw into the default RUI file; a manager opened with one
     // workspace then enables Delete.
     [Fact]

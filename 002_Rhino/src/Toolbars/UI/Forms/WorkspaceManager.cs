@@ -96,6 +96,11 @@ internal sealed class WorkspaceManager : ToolbarDialog
         // Attached before the initial selection is made, so selecting the original row also calls
         // UpdateCurrentWorkspace, which returns early because that name is already current.
         Grid.SelectedItemsChanged += UpdateCurrentWorkspace;
+        // When an edit ends the row already holds the new name, so the name it had when the edit
+        // began is kept to find its workspace.
+        string editedName = null;
+        Grid.CellEditing += (s, e) => editedName = (e.Item as WorkspaceManagerViewModel.DummyWorkspace?)?.Name;
+        Grid.CellEdited += (s, e) => Model.RenameWorkspace(editedName, e.Row);
         for (int i = 0; i < Model.Spaces.Count; i++)
         {
             if (Model.Spaces[i] is not WorkspaceManagerViewModel.DummyWorkspace sp)

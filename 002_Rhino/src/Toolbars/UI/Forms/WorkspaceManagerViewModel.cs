@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Eto.Drawing;
 using Rhino.Toolbars.IO;
 using Rhino.Toolbars.IO.Structures;
@@ -15,7 +16,7 @@ internal sealed class WorkspaceManagerViewModel : SimpleViewModel
     /// </summary>
     public ObservableCollection<object> Spaces { get; } = new ObservableCollection<object>();
 
-    public string OriginalWorkspaceName { get; }
+    public string OriginalWorkspaceName { get; private set; }
 
     public WorkspaceManagerViewModel(RuiCache cache)
     {
@@ -57,6 +58,34 @@ internal sealed class WorkspaceManagerViewModel : SimpleViewModel
         // The row is removed whatever TryRemoveWorkspace returns.
         Spaces.Remove(ws);
         RaisePropertyChanged(nameof(Spaces));
+    }
+
+    internal void RenameWorkspace(string oldName, int row)
+    {
+        if (Spaces[row] is not DummyWorkspace ws)
+            return;
+
+        WorkspaceData space = Cache.Workspaces.FirstOrDefault(w => string.Equals(w.Name.GetText(Locale.English_US), oldName, StringComparison.OrdinalIgnoreCase));
+        bool wasCurrent = space != null && space == Cache.CurrentWorkspace;
+        // The cache keys workspaces by name, so the workspace is taken out and added back under the
+        // new one; a name that is already taken goes back to the old one, on the row too.
+        if (space is null || !Cache.TryRemoveWorkspace(oldName))
+            return;
+
+        LocaleText oldText = space.Name;
+        space.Name = new LocaleText(ws.Name, Locale.English_US);
+        if (!Cache.TryAddWorkspaceFile(space))
+        {
+            space.Name = oldText;
+            Cache.TryAddWorkspaceFile(space);
+            Spaces[row] = ws with { Name = oldName };
+        }
+        else if (string.Equals(OriginalWorkspaceName, oldName, StringComparison.OrdinalIgnoreCase))
+            OriginalWorkspaceName = ws.Name;
+
+        // Taking out the current workspace made another one current, so it is made current again.
+        if (wasCurrent)
+            Cache.TrySetCurrentWorkspaceFile(space);
     }
 
     internal void DuplicateNewWorkspace()

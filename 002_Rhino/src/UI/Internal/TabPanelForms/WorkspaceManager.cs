@@ -95,6 +95,7 @@ internal sealed class WorkspaceManager : ToolbarDialog
 	private void InitBindings()
 	{
 		SpacesGrid.SelectedItemsChanged += UpdateCurrentWorkspace;
+		SpacesGrid.CellEdited += (sender, e) => Model.RenameWorkspace(e.Item);
 		for (int i = 0; i < Model.Spaces.Count; i++)
 		{
 			if (Model.Spaces[i] is not WorkspaceManagerViewModel.DummyWorkspace workspace) continue;

@@ -93,6 +93,25 @@ internal sealed class WorkspaceManagerViewModel : SimpleViewModel
     }
   }
 
+  internal void RenameWorkspace(object editedItem)
+  {
+    if (editedItem is not DummyWorkspace space)
+    {
+      return;
+    }
+
+    // The edited row keeps its unique name, so the workspace is found by it and takes the new name;
+    // its unique name stays as it was, as the row's does.
+    foreach (WorkspaceData ws in RuiCache.GlobalInstance.Files.SelectMany(f => f.Workspaces))
+    {
+      if (string.Equals(ws.UniqueName, space.UniqueName, StringComparison.OrdinalIgnoreCase))
+      {
+        ws.Name = new LocaleText(space.Name, Locale.English_US);
+        return;
+      }
+    }
+  }
+
   internal void DuplicateNewWorkspace(string name)
   {
     WorkspaceData? copy = (WorkspaceData?)Instance.CurrentWorkspace?.ReturnCopy(true, false);
