@@ -168,6 +168,26 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(20, dot.FontHeight);
     }
 
+    // A dot of blank face selected after one in "Times": the page reads, and a dot made from its
+    // state takes, the blank face's "Arial", not the earlier "Times".
+    [Fact]
+    public void DotPage_BlankFaceAfterNamedFaceDropsTheEarlierFace()
+    {
+      var doc = NewDoc();
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = new TextDot("A0", Point3d.Origin) { FontFace = "Times" } });
+      var page = PagesFromHook(doc, 0).Cast<ObjectPropertiesPage>().Single(p => p.EnglishPageTitle == "Dot");
+      var vm = (Rhino.UI.ViewModels.TextDotViewModel)((Control)page.PageControl).DataContext;
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+
+      doc.Objects.UnselectAll();
+      var blank = new TextDot("B7", Point3d.Origin) { FontFace = "" };
+      AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = blank });
+      page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
+
+      Assert.Equal("Arial", vm.FontFace);
+      Assert.Equal("Arial", vm.CreateDotFromCurrentState(blank).FontFace);
+    }
+
     // Attribute user text: a key added on the page lands on every selected object, and removing
     // it takes it off again.
     [Fact]

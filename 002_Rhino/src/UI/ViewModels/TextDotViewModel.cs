@@ -56,9 +56,10 @@ namespace Rhino.UI.ViewModels
           {
             Text = geom_copy.Text;
             Text2 = geom_copy.SecondaryText;
-            FontFace = geom_copy.FontFace;
+            m_dot_geom.FontFace = geom_copy.FontFace;
             // Writing the properties copies the first dot's values into m_dot_geom, the working
-            // geometry the getters read from.
+            // geometry the getters read from; the face is written directly, as its setter would skip
+            // a blank one and keep the previous selection's face.
             PixelHeight = geom_copy.FontHeight;
           }
         }
