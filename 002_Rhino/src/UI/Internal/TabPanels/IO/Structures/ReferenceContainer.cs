@@ -58,9 +58,9 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
 
     public bool TryAddToolBar(Guid toolbarId, Guid fileId) => InternalChildren.TryAdd(new ReferencedToolbar(toolbarId, fileId));
 
-    public bool TryAddPanel(PanelItem panel) => InternalChildren.TryAdd(new ReferencedPanel(panel.Id, panel.PlugInId));
+    public bool TryAddPanel(PanelItem panel) => InternalChildren.TryAdd(new ReferencedPanel(panel.Id, panel.PlugInId, panel.Name.GetText()));
 
-    public bool TryAddPanel(Guid panelId, Guid plugInId) => InternalChildren.TryAdd(new ReferencedPanel(panelId, plugInId));
+    public bool TryAddPanel(Guid panelId, Guid plugInId) => InternalChildren.TryAdd(new ReferencedPanel(panelId, plugInId, string.Empty));
 
     public bool TryAdd(IToolbarOrPanel item)
     {
