@@ -142,7 +142,7 @@ namespace Rhino.UI.Internal.TabPanels.IO.Structures
       if (!Selected.Equals(data.Selected)) return false;
       if (!FloatingPoint.Equals(data.FloatingPoint)) return false;
       if (!Info.Equals(data.Info)) return false;
-      if (!this.IsEqualTo(data)) return false;
+      if (!this.IsEqualTo(data, ToolbarEquality.Deep)) return false;
 
       return true;
     }

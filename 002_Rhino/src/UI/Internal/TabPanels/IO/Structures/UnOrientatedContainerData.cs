@@ -212,7 +212,7 @@ internal sealed class UnOrientatedContainerData
     /// <inheritdoc />
     public bool Equals(UnOrientatedContainerData? toolbar)
     {
-        if (!ToolbarNodeExtensions.IsEqualTo(this, toolbar))
+        if (!ToolbarNodeExtensions.IsEqualTo(this, toolbar, ToolbarEquality.Deep))
         {
             return false;
         }
