@@ -47,7 +47,7 @@ namespace Rhino.UI.ObjectProperties
         if (!page.Value.Visible)
           continue;
 
-        Layout.Items.Add(_buttons[page.Key] = new NavigationButton(this, page.Value));
+        Layout.Items.Add(_buttons[page.Key] = new NavigationButton(PropertiesEditorPanel, page.Value));
       }
     }
 
