@@ -21,7 +21,7 @@ namespace Rhino.Runtime.Code.Languages.PythonNet.Attributes
     /// <param name="id">The unique id to refer to the resource within a runtime</param>
     /// <param name="key">The resource key that maps to a resource within the assembly</param>
     /// <param name="addToSysPath">Whether or not the resource should added to the engine's sys.path property</param>
-    public CPythonRuntimePackage(string id, string key, bool addToSysPath = false) : base(key, id)
+    public CPythonRuntimePackage(string id, string key, bool addToSysPath = false) : base(id, key, TargetArchitecture.Any)
     {
       AddToSysPath = addToSysPath;
     }
