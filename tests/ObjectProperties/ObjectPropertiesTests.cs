@@ -168,10 +168,11 @@ namespace Rhino.Tests.ObjectProperties
       Assert.Equal(20, dot.FontHeight);
     }
 
-    // A dot of blank face selected after one in "Times": the page reads, and a dot made from its
-    // state takes, the blank face's "Arial", not the earlier "Times".
+    // A dot of blank face and height 2 selected after one in "Times" at 14: the page reads, and a
+    // dot made from its state takes, the blank face's "Arial", not the earlier "Times"; the height
+    // reads 2, not 14.
     [Fact]
-    public void DotPage_BlankFaceAfterNamedFaceDropsTheEarlierFace()
+    public void DotPage_BlankFaceAndSmallHeightAfterAnotherDot_DropTheEarlierValues()
     {
       var doc = NewDoc();
       AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = new TextDot("A0", Point3d.Origin) { FontFace = "Times" } });
@@ -180,12 +181,13 @@ namespace Rhino.Tests.ObjectProperties
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
 
       doc.Objects.UnselectAll();
-      var blank = new TextDot("B7", Point3d.Origin) { FontFace = "" };
+      var blank = new TextDot("B7", Point3d.Origin) { FontFace = "", FontHeight = 2 };
       AddSelected(doc, new TextDotObject { ObjectType = ObjectType.TextDot, Geometry = blank });
       page.UpdatePage(new ObjectPropertiesPageEventArgs(page, doc));
 
       Assert.Equal("Arial", vm.FontFace);
       Assert.Equal("Arial", vm.CreateDotFromCurrentState(blank).FontFace);
+      Assert.Equal(2, vm.PixelHeight);
     }
 
     // Attribute user text: a key added on the page lands on every selected object, and removing

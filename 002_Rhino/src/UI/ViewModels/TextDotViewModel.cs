@@ -58,9 +58,9 @@ namespace Rhino.UI.ViewModels
             Text2 = geom_copy.SecondaryText;
             m_dot_geom.FontFace = geom_copy.FontFace;
             // Writing the properties copies the first dot's values into m_dot_geom, the working
-            // geometry the getters read from; the face is written directly, as its setter would skip
-            // a blank one and keep the previous selection's face.
-            PixelHeight = geom_copy.FontHeight;
+            // geometry the getters read from; face and height are written directly, as their setters
+            // would skip a blank face or a height below 3 and keep the previous selection's value.
+            m_dot_geom.FontHeight = geom_copy.FontHeight;
           }
         }
         else
